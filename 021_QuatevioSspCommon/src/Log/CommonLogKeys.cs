@@ -1,0 +1,126 @@
+using quatevio.Sdk.Log4Net;
+
+namespace Quatevio.Ssp.Common.Log
+{
+    public abstract class CommonLogKeys : QuatevioLogPropertyKey
+    {
+        protected CommonLogKeys()
+        {
+        }
+
+        public static readonly QuatevioLogPropertyKey ConfigurationFilePath = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117262265));
+        public static readonly QuatevioLogPropertyKey WatcherChangeType = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117262229));
+        public static readonly QuatevioLogPropertyKey GlobalConfigPath = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117262317));
+        public static readonly QuatevioLogPropertyKey GlobalConfigCacheName = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117262278));
+        public static readonly QuatevioLogPropertyKey GlobalConfigName = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117262370));
+        public static readonly QuatevioLogPropertyKey FallbackChunkLength = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117262395));
+        public static readonly QuatevioLogPropertyKey WorkstepControllerResult = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117262353));
+        public static readonly QuatevioLogPropertyKey WorkstepId = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117262450));
+        public static readonly QuatevioLogPropertyKey EnvelopeId = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117262401));
+        public static readonly QuatevioLogPropertyKey DocumentIds = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117262424));
+        public static readonly QuatevioLogPropertyKey DocumentId = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117262502));
+        public static readonly QuatevioLogPropertyKey SspBundleVersion = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117262517));
+        public static readonly QuatevioLogPropertyKey AuthenticationCertificateThumbprint = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117262478));
+        public static readonly QuatevioLogPropertyKey SslCertificateThumbprint = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117262588));
+        public static readonly QuatevioLogPropertyKey ProductName = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117262549));
+        public static readonly QuatevioLogPropertyKey ProductVersion = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117262635));
+        public static readonly QuatevioLogPropertyKey ProductGitHash = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117262654));
+        public static readonly QuatevioLogPropertyKey ProductMaxReleaseDate = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117262609));
+        public static readonly QuatevioLogPropertyKey MethodName = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117262701));
+        public static readonly QuatevioLogPropertyKey CustomizationId = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117262660));
+        public static readonly QuatevioLogPropertyKey DatabaseConnectionType = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117262678));
+        public static readonly QuatevioLogPropertyKey DatabaseConnectionString = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117262769));
+        public static readonly QuatevioLogPropertyKey Expiration = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117262738));
+        public static readonly QuatevioLogPropertyKey LicenseIssuedTo = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117262817));
+        public static readonly QuatevioLogPropertyKey LicenseChallenge = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117262843));
+        public static readonly QuatevioLogPropertyKey RequestUrl = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117262804));
+        public static readonly QuatevioLogPropertyKey EntityValidationError = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117262883));
+        public static readonly QuatevioLogPropertyKey IsLicensed = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117262911));
+        public static readonly QuatevioLogPropertyKey DelayInMs = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117262862));
+        public static readonly QuatevioLogPropertyKey TriesLeft = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117262878));
+        public static readonly QuatevioLogPropertyKey ConfigName = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117262958));
+        public static readonly QuatevioLogPropertyKey LanguageCode = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117262973));
+        public static readonly QuatevioLogPropertyKey AssemblyName = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117262930));
+        public static readonly QuatevioLogPropertyKey AssemblyType = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117263015));
+        public static readonly QuatevioLogPropertyKey AssemblyInstance = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117263036));
+        public static readonly QuatevioLogPropertyKey WscProcessUrl = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117262989));
+        public static readonly QuatevioLogPropertyKey UserIp = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117263073));
+        public static readonly QuatevioLogPropertyKey DocRefNumber = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117263092));
+        public static readonly QuatevioLogPropertyKey PageNumber = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117263041));
+        public static readonly QuatevioLogPropertyKey StartPageNumber = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117263064));
+        public static readonly QuatevioLogPropertyKey EndPageNumber = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117263146));
+        public static readonly QuatevioLogPropertyKey RetryCount = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117263166));
+        public static readonly QuatevioLogPropertyKey Dpi = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117263117));
+        public static readonly QuatevioLogPropertyKey TtlInMinutes = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117263131));
+        public static readonly QuatevioLogPropertyKey ClientIpAddress = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117263216));
+        public static readonly QuatevioLogPropertyKey LicenseFilePath = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117263170));
+        public static readonly QuatevioLogPropertyKey HttpContextUserIdentityName = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117263196));
+        public static readonly QuatevioLogPropertyKey LogDirectoryPath = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117263290));
+        public static readonly QuatevioLogPropertyKey CacheEntryKey = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117263251));
+        public static readonly QuatevioLogPropertyKey DeviceId = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117263335));
+        public static readonly QuatevioLogPropertyKey ExceptionMessage = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117263352));
+        public static readonly QuatevioLogPropertyKey ErrorMessage = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117263305));
+        public static readonly QuatevioLogPropertyKey CacheEntryRemovedReason = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117263326));
+        public static readonly QuatevioLogPropertyKey TransactionToken = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117263424));
+        public static readonly QuatevioLogPropertyKey ClientId = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117263377));
+        public static readonly QuatevioLogPropertyKey NumberOfFiles = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117263458));
+        public static readonly QuatevioLogPropertyKey HttpStatusCode = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117263478));
+        public static readonly QuatevioLogPropertyKey ColorValue = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117263433));
+        public static readonly QuatevioLogPropertyKey DocumentIdentifier = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117263456));
+        public static readonly QuatevioLogPropertyKey HashAlgorithm = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117263543));
+        public static readonly QuatevioLogPropertyKey AttributeName = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117263499));
+        public static readonly QuatevioLogPropertyKey NodeValue = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117263519));
+        public static readonly QuatevioLogPropertyKey ConfigurationNodePath = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117263599));
+        public static readonly QuatevioLogPropertyKey FirstName = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117263563));
+        public static readonly QuatevioLogPropertyKey LastName = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117263579));
+        public static readonly QuatevioLogPropertyKey Email = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117263660));
+        public static readonly QuatevioLogPropertyKey ArgumentName = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117263672));
+        public static readonly QuatevioLogPropertyKey ParameterName = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117263621));
+        public static readonly QuatevioLogPropertyKey ConfigurationParameterName = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117263641));
+        public static readonly QuatevioLogPropertyKey ConfigurationSectionName = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117263744));
+        public static readonly QuatevioLogPropertyKey SigningCertificateSubjectName = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117263705));
+        public static readonly QuatevioLogPropertyKey CurrentDateTime = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117263805));
+        public static readonly QuatevioLogPropertyKey MaxContentLength = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117263767));
+        public static readonly QuatevioLogPropertyKey TaskType = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117263856));
+        public static readonly QuatevioLogPropertyKey FromDocumentId = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117263865));
+        public static readonly QuatevioLogPropertyKey Amount = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117263828));
+        public static readonly QuatevioLogPropertyKey DocumentName = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117263839));
+        public static readonly QuatevioLogPropertyKey SigningCertificateThumbprint = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117263924));
+        public static readonly QuatevioLogPropertyKey FileName = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117263889));
+        public static readonly QuatevioLogPropertyKey Offset = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117263970));
+        public static readonly QuatevioLogPropertyKey ColorA = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117263981));
+        public static readonly QuatevioLogPropertyKey ColorR = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117264000));
+        public static readonly QuatevioLogPropertyKey ColorG = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117263947));
+        public static readonly QuatevioLogPropertyKey ColorB = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117263958));
+        public static readonly QuatevioLogPropertyKey HttpHeaderContentType = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117264033));
+        public static readonly QuatevioLogPropertyKey ChunkLength = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117264061));
+        public static readonly QuatevioLogPropertyKey Length = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117264019));
+        public static readonly QuatevioLogPropertyKey SupportedCssFile = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117264030));
+        public static readonly QuatevioLogPropertyKey BatchId = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117264119));
+        public static readonly QuatevioLogPropertyKey TaskId = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117264065));
+        public static readonly QuatevioLogPropertyKey ElementId = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117264084));
+        public static readonly QuatevioLogPropertyKey SignatureId = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117264164));
+        public static readonly QuatevioLogPropertyKey FormFieldId = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117264178));
+        public static readonly QuatevioLogPropertyKey FilePath = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117264136));
+        public static readonly QuatevioLogPropertyKey DirectoryPath = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117264145));
+        public static readonly QuatevioLogPropertyKey SamlResponse = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117264229));
+        public static readonly QuatevioLogPropertyKey HttpHeaderValue = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117264250));
+        public static readonly QuatevioLogPropertyKey EnterpriseLicenseValidationError = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117264212));
+        public static readonly QuatevioLogPropertyKey ActualDocumentIdLength = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117264309));
+        public static readonly QuatevioLogPropertyKey ActualCustomizationIdLength = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117264280));
+        public static readonly QuatevioLogPropertyKey ExpectedDocumentIdLength = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117264374));
+        public static readonly QuatevioLogPropertyKey ExpectedCustomizationIdLength = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117264343));
+        public static readonly QuatevioLogPropertyKey XmlMergeOperation = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117264443));
+        public static readonly QuatevioLogPropertyKey XmlUtilsEnumValue = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117264403));
+        public static readonly QuatevioLogPropertyKey XmlUtilsEnumType = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117264491));
+        public static readonly QuatevioLogPropertyKey XmlUtilsNodeName = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117264452));
+        public static readonly QuatevioLogPropertyKey DataType = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117264469));
+        public static readonly QuatevioLogPropertyKey XmlUtilsElement = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117264550));
+        public static readonly QuatevioLogPropertyKey XmlUtilsXmlRoot = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117264576));
+        public static readonly QuatevioLogPropertyKey XmlUtilsAttributeName = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117264530));
+        public static readonly QuatevioLogPropertyKey AuthenticationProvider = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117264622));
+        public static readonly QuatevioLogPropertyKey TransactionInformation = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117264585));
+        public static readonly QuatevioLogPropertyKey Pdf2ImageConfiguration = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117264684));
+        public static readonly QuatevioLogPropertyKey IsServerGC = QuatevioLogPropertyKey.Create(EncodedStrings.GetString(-117264647));
+    }
+}

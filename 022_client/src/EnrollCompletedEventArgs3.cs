@@ -1,0 +1,23 @@
+using System;
+using System.CodeDom.Compiler;
+using System.ComponentModel;
+using System.Diagnostics;
+using quateza.client.BioServerBiometric;
+
+[GeneratedCode("System.Web.Services", "4.0.30319.33440")]
+[DebuggerStepThrough]
+public sealed class EnrollCompletedEventArgs3 : AsyncCompletedEventArgs
+{
+	internal EnrollCompletedEventArgs3(object[] results, Exception exception, bool cancelled, object userState) : base(exception, cancelled, userState)
+	{
+		this.results = results;
+	}
+
+	public EnrollResultInfo_v1 GetEnrollResult()
+	{
+		base.RaiseExceptionIfNecessary();
+		return (EnrollResultInfo_v1)this.results[0];
+	}
+
+	private object[] results;
+}

@@ -1,0 +1,22 @@
+using quateza.client.BioServerBiometric;
+using System.ComponentModel;
+using System.Diagnostics;
+
+[System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.0.30319.33440")]
+[DebuggerStepThrough()]
+public sealed class IdentifyUserBySignatureDynamicToDynamicV1CompletedEventArgs : AsyncCompletedEventArgs
+{
+    private object[] results;
+
+    internal IdentifyUserBySignatureDynamicToDynamicV1CompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) :
+        base(exception, cancelled, userState)
+    {
+        this.results = results;
+    }
+
+    public quateza.client.BioServerBiometric.IdentifyResultInfo_v1 GetResult()
+    {
+        RaiseExceptionIfNecessary();
+        return ((quateza.client.BioServerBiometric.IdentifyResultInfo_v1)(results[0]));
+    }
+}

@@ -1,0 +1,1615 @@
+internal sealed partial class MainForm2 : BaseForm
+{
+	private void InitializeComponent()
+	{
+		   this.components = new System.ComponentModel.Container();
+            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(MainForm2));
+            this.toolTip = new System.Windows.Forms.ToolTip(this.components);
+            this.openFileDialog = new System.Windows.Forms.OpenFileDialog();
+            this.saveFileDialog = new System.Windows.Forms.SaveFileDialog();
+            this.mainLayout = new ColumnLayout();
+            this.customAction1Button = new StateImageButton();
+            this.editMode = new StatefulImageButton();
+            this.flipButton = new StateImageButton();
+            this.sortButton = new StateImageButton();
+            this.browseButton = new StateImageButton();
+            this.attachmentButton = new StateImageButton();
+            this.InputBox = new StateImageButton();
+            this.rotateButton = new StateImageButton();
+            this.moveUpButton = new StateImageButton();
+            this.removeButton = new StateImageButton();
+            this.textAnnotationButton = new StateImageButton();
+            this.deleteButton = new StateImageButton();
+            this.clearButton = new StateImageButton();
+            this.DocumentView = new PdfViewer();
+            this.footerLabel = new HoverImageLabel();
+            this.SignatureTree = new SignatureTreeView();
+            this.statusLabel = new HoverImageLabel();
+            this.contextMenu = new ActionMenu(this.components);
+            this.closePdfMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.printMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.exitMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.openMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.fileMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.viewMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.optionsMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.aboutMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.windowMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.LayoutPanel = new ColumnLayout();
+            this.PreviewPicture = new ImagePanel();
+            this.pasteItem = new ImagePanel();
+            this.footerLayout = new ColumnLayout();
+            this.redoItem = new ImagePanel();
+            this.undoItem = new ImagePanel();
+            this.copyItem = new ImagePanel();
+            this.pinButton = new ImagePanel();
+            this.DeviceLabel = new HoverImageLabel();
+            this.DevicePicture = new ImagePanel();
+            this.toolLayout = new ColumnLayout();
+            this.fillButton = new StateImageButton();
+            this.pageNavigationButtonA = new StateImageButton();
+            this.pageNavigationButtonB = new StateImageButton();
+            this.arrowButton = new StateImageButton();
+            this.helpButton = new StateImageButton();
+            this.pageNavigationButtonG = new StateImageButton();
+            this.eraserButton = new StateImageButton();
+            this.pageNavigationButtonE = new StateImageButton();
+            this.lineButton = new StateImageButton();
+            this.circleButton = new StateImageButton();
+            this.TitleLabel = new BorderedTextBox();
+            this.customAction2Button = new StateImageButton();
+            this.firstPageButton = new ImagePanel();
+            this.toggleItem = new ImagePanel();
+            this.contentPanel = new ImagePanel();
+            this.ContentContainer = new StyledFlowPanel();
+            this.previewPanel = new DropDownImageButton();
+            this.FooterPanel = new ImagePanel();
+            this.openButton = new ImagePanel();
+            this.HeaderPanel = new ImagePanel();
+            this.closeButton = new ImagePanel();
+            this.printButton = new ImagePanel();
+            this.ContentPanel = new ImagePanel();
+            this.UserConfigPanel = new StateImageButton();
+            this.lastPageButton = new ImagePanel();
+            this.UserConfigNotice = new StateImageButton();
+            this.pageUpButton = new ImagePanel();
+            this.showAllItem = new ImagePanel();
+            this.statusText = new HoverImageLabel();
+            this.pageDownButton = new ImagePanel();
+            this.infoLabel = new HoverImageLabel();
+            this.hideItem = new ImagePanel();
+            this.mainLayout.SuspendLayout();
+            this.contextMenu.SuspendLayout();
+            this.LayoutPanel.SuspendLayout();
+            this.footerLayout.SuspendLayout();
+            this.pinButton.SuspendLayout();
+            this.toolLayout.SuspendLayout();
+            this.toggleItem.SuspendLayout();
+            this.contentPanel.SuspendLayout();
+            this.lastPageButton.SuspendLayout();
+            this.pageUpButton.SuspendLayout();
+            this.pageDownButton.SuspendLayout();
+            this.SuspendLayout();
+            // 
+            // toolTip
+            // 
+            this.toolTip.AutoPopDelay = 2200;
+            this.toolTip.InitialDelay = 500;
+            this.toolTip.ReshowDelay = 100;
+            this.toolTip.ShowAlways = true;
+            // 
+            // openFileDialog
+            // 
+            this.openFileDialog.Filter = "AllFiles|*.*";
+            // 
+            // saveFileDialog
+            // 
+            this.saveFileDialog.CheckPathExists = false;
+            this.saveFileDialog.Filter = "AllFiles|*.*";
+            this.saveFileDialog.OverwritePrompt = false;
+            // 
+            // mainLayout
+            // 
+            this.mainLayout.Anchor = System.Windows.Forms.AnchorStyles.None;
+            this.mainLayout.AutoSize = true;
+            this.mainLayout.BackColor = SkinDocument.White;
+            this.mainLayout.SetBackColorKey("TopToolBar");
+            this.mainLayout.ColumnCount = 16;
+            this.mainLayout.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 65F));
+            this.mainLayout.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 65F));
+            this.mainLayout.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 65F));
+            this.mainLayout.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 65F));
+            this.mainLayout.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 65F));
+            this.mainLayout.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 10F));
+            this.mainLayout.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 65F));
+            this.mainLayout.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 10F));
+            this.mainLayout.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 65F));
+            this.mainLayout.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 65F));
+            this.mainLayout.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 65F));
+            this.mainLayout.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 65F));
+            this.mainLayout.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 65F));
+            this.mainLayout.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 65F));
+            this.mainLayout.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 10F));
+            this.mainLayout.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 65F));
+            this.mainLayout.Controls.Add(this.InputBox, 0, 0);
+            this.mainLayout.Controls.Add(this.removeButton, 1, 0);
+            this.mainLayout.Controls.Add(this.moveUpButton, 2, 0);
+            this.mainLayout.Controls.Add(this.browseButton, 3, 0);
+            this.mainLayout.Controls.Add(this.customAction1Button, 4, 0);
+            this.mainLayout.Controls.Add(this.sortButton, 6, 0);
+            this.mainLayout.Controls.Add(this.deleteButton, 8, 0);
+            this.mainLayout.Controls.Add(this.clearButton, 9, 0);
+            this.mainLayout.Controls.Add(this.textAnnotationButton, 10, 0);
+            this.mainLayout.Controls.Add(this.editMode, 11, 0);
+            this.mainLayout.Controls.Add(this.rotateButton, 12, 0);
+            this.mainLayout.Controls.Add(this.attachmentButton, 13, 0);
+            this.mainLayout.Controls.Add(this.flipButton, 15, 0);
+            this.mainLayout.ForeColor = SkinDocument.Ink;
+            this.mainLayout.SetForeColorKey("LeftToRight");
+            this.mainLayout.Location = new System.Drawing.Point(88, 0);
+            this.mainLayout.Margin = new System.Windows.Forms.Padding(0);
+            this.mainLayout.Name = "TopToolbarLayout";
+            this.mainLayout.RowCount = 1;
+            this.mainLayout.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Percent, 100F));
+            this.mainLayout.Size = new System.Drawing.Size(875, 75);
+            this.mainLayout.TabIndex = 30;
+            // 
+            // customAction1Button
+            // 
+            this.customAction1Button.BackColor = SkinDocument.White;
+            this.customAction1Button.SetNormalCaption("TopToolBar");
+            this.customAction1Button.SetDisabledImage(((System.Drawing.Image)(resources.GetObject("TopButtonScan.Image"))));
+            this.customAction1Button.SetCheckedCaption("TopButtonScan");
+            this.customAction1Button.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.customAction1Button.SetPressedImage(((System.Drawing.Image)(resources.GetObject("TopButtonScan.ImageOver"))));
+            this.customAction1Button.SetFocusCaption("TopButtonScan_ImageOver");
+            this.customAction1Button.Location = new System.Drawing.Point(240, 0);
+            this.customAction1Button.Margin = new System.Windows.Forms.Padding(0);
+            this.customAction1Button.Name = "TopButtonScan";
+            this.customAction1Button.SetNormalImage(((System.Drawing.Image)(resources.GetObject("TopButtonScan.ImageOverToDisabled"))));
+            this.customAction1Button.SetDisabledCaption("TopButtonScan_ImageOverToDisabled");
+            this.customAction1Button.Size = new System.Drawing.Size(65, 75);
+            this.customAction1Button.TabIndex = 35;
+            this.customAction1Button.Text = "Scan";
+            this.customAction1Button.Font = new System.Drawing.Font("Microsoft Sans Serif", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.customAction1Button.SetDisabledTextColor(SkinDocument.Silver);
+            this.customAction1Button.SetPressedCaption("TimelessBitmap16pt");
+            this.customAction1Button.SetNormalTextColor(SkinDocument.Ink);
+            this.customAction1Button.SetHoverCaption("TimelessMediuM-Bold8pt");
+            this.customAction1Button.UseVisualStyleBackColor = false;
+            this.customAction1Button.Click += new System.EventHandler((a, b) =>
+				{
+					this.CommitPendingEdits(false);
+					AppConfigFile.AppConfigSection.ServiceSettings.EndpointSettings endpoint = AppConfiguration.GlobalConfig.GetRootSection().GetServiceSettings().GetEndpointSettings();
+					this.RunWithStatus(endpoint.GetNode5().Value, endpoint.GetNode6().Value, endpoint.GetNode3().Value, endpoint.GetNode4().Value_AsBool, endpoint.GetNode7().Value);
+				});
+            // 
+            // editMode
+            // 
+            this.editMode.BackColor = SkinDocument.White;
+            this.editMode.SetNormalCaption("TopToolBar");
+            this.editMode.SetDisabledImage(((System.Drawing.Image)(resources.GetObject("TopButtonPrint.Image"))));
+            this.editMode.SetCheckedCaption("TopButtonPrint");
+            this.editMode.SetSuppressDropDown(false);
+            this.editMode.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.editMode.SetDropDownBelow(true);
+            this.editMode.SetPressedImage(((System.Drawing.Image)(resources.GetObject("TopButtonPrint.ImageOver"))));
+            this.editMode.SetFocusCaption("TopButtonPrint_ImageOver");
+            this.editMode.Location = new System.Drawing.Point(570, 0);
+            this.editMode.Margin = new System.Windows.Forms.Padding(0);
+            this.editMode.DropDownMenu = null;
+            this.editMode.Name = "TopButtonPrint";
+            this.editMode.SetNormalImage(((System.Drawing.Image)(resources.GetObject("TopButtonPrint.ImageOverToDisabled"))));
+            this.editMode.SetDisabledCaption("TopButtonPrint_ImageOverToDisabled");
+            this.editMode.Size = new System.Drawing.Size(65, 75);
+            this.editMode.TabIndex = 12;
+            this.editMode.Text = "Print";
+            this.editMode.Font = new System.Drawing.Font("Microsoft Sans Serif", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.editMode.SetDisabledTextColor(SkinDocument.Silver);
+            this.editMode.SetPressedCaption("TimelessBitmap16pt");
+            this.editMode.SetNormalTextColor(SkinDocument.Ink);
+            this.editMode.SetHoverCaption("TimelessMediuM-Bold8pt");
+            this.editMode.SetActive(false);
+            this.editMode.UseVisualStyleBackColor = false;
+            this.editMode.Click += new System.EventHandler(this.OnApplyClicked);
+            // 
+            // flipButton
+            // 
+            this.flipButton.BackColor = SkinDocument.White;
+            this.flipButton.SetNormalCaption("TopToolBar");
+            this.flipButton.SetDisabledImage(((System.Drawing.Image)(resources.GetObject("TopButtonSetting.Image"))));
+            this.flipButton.SetCheckedCaption("TopButtonSetting");
+            this.flipButton.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.flipButton.SetPressedImage(((System.Drawing.Image)(resources.GetObject("TopButtonSetting.ImageOver"))));
+            this.flipButton.SetFocusCaption("TopButtonSetting_ImageOver");
+            this.flipButton.Location = new System.Drawing.Point(765, 0);
+            this.flipButton.Margin = new System.Windows.Forms.Padding(0);
+            this.flipButton.Name = "TopButtonSetting";
+            this.flipButton.SetNormalImage(((System.Drawing.Image)(resources.GetObject("TopButtonSetting.ImageOverToDisabled"))));
+            this.flipButton.SetDisabledCaption("TopButtonSetting_ImageOverToDisabled");
+            this.flipButton.Size = new System.Drawing.Size(65, 75);
+            this.flipButton.TabIndex = 39;
+            this.flipButton.Text = "Settings";
+            this.flipButton.Font = new System.Drawing.Font("Microsoft Sans Serif", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.flipButton.SetDisabledTextColor(SkinDocument.Silver);
+            this.flipButton.SetPressedCaption("TimelessBitmap16pt");
+            this.flipButton.SetNormalTextColor(SkinDocument.Ink);
+            this.flipButton.SetHoverCaption("TimelessMediuM-Bold8pt");
+            this.flipButton.UseVisualStyleBackColor = false;
+            this.flipButton.Click += new System.EventHandler(this.OnDeleteClicked);
+            // 
+            // sortButton
+            // 
+            this.sortButton.BackColor = SkinDocument.White;
+            this.sortButton.SetNormalCaption("TopToolBar");
+            this.sortButton.SetDisabledImage(((System.Drawing.Image)(resources.GetObject("TopButtonOCR.Image"))));
+            this.sortButton.SetCheckedCaption("TopButtonOCR");
+            this.sortButton.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.sortButton.SetPressedImage(((System.Drawing.Image)(resources.GetObject("TopButtonOCR.ImageOver"))));
+            this.sortButton.SetFocusCaption("TopButtonOCR_ImageOver");
+            this.sortButton.Location = new System.Drawing.Point(315, 0);
+            this.sortButton.Margin = new System.Windows.Forms.Padding(0);
+            this.sortButton.Name = "TopButtonOCR";
+            this.sortButton.SetNormalImage(((System.Drawing.Image)(resources.GetObject("TopButtonOCR.ImageOverToDisabled"))));
+            this.sortButton.SetDisabledCaption("TopButtonOCR_ImageOverToDisabled");
+            this.sortButton.Size = new System.Drawing.Size(65, 75);
+            this.sortButton.TabIndex = 35;
+            this.sortButton.Text = "OCR";
+            this.sortButton.Font = new System.Drawing.Font("Microsoft Sans Serif", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.sortButton.SetDisabledTextColor(SkinDocument.Silver);
+            this.sortButton.SetPressedCaption("TimelessBitmap16pt");
+            this.sortButton.SetNormalTextColor(SkinDocument.Ink);
+            this.sortButton.SetHoverCaption("TimelessMediuM-Bold8pt");
+            this.sortButton.UseVisualStyleBackColor = false;
+            this.sortButton.Click += new System.EventHandler(this.OnChangeDisplayMode);
+            // 
+            // browseButton
+            // 
+            this.browseButton.BackColor = SkinDocument.White;
+            this.browseButton.SetNormalCaption("TopToolBar");
+            this.browseButton.SetDisabledImage(((System.Drawing.Image)(resources.GetObject("TopButtonSign.Image"))));
+            this.browseButton.SetCheckedCaption("TopButtonSign");
+            this.browseButton.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.browseButton.SetPressedImage(((System.Drawing.Image)(resources.GetObject("TopButtonSign.ImageOver"))));
+            this.browseButton.SetFocusCaption("TopToolBarButton1.ImageOver");
+            this.browseButton.Location = new System.Drawing.Point(180, 0);
+            this.browseButton.Margin = new System.Windows.Forms.Padding(0);
+            this.browseButton.Name = "TopButtonSign";
+            this.browseButton.SetNormalImage(((System.Drawing.Image)(resources.GetObject("TopButtonSign.ImageOverToDisabled"))));
+            this.browseButton.SetDisabledCaption("TopToolBarButton1.ImageOverToDisabled");
+            this.browseButton.Size = new System.Drawing.Size(65, 75);
+            this.browseButton.TabIndex = 34;
+            this.browseButton.Text = "Sign";
+            this.browseButton.Font = new System.Drawing.Font("Microsoft Sans Serif", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.browseButton.SetDisabledTextColor(SkinDocument.Silver);
+            this.browseButton.SetPressedCaption("TimelessBitmap16pt");
+            this.browseButton.SetNormalTextColor(SkinDocument.Ink);
+            this.browseButton.SetHoverCaption("TimelessMediuM-Bold8pt");
+            this.browseButton.UseVisualStyleBackColor = false;
+            this.browseButton.Click += new System.EventHandler(this.OnUndoRequested);
+            // 
+            // attachmentButton
+            // 
+            this.attachmentButton.BackColor = SkinDocument.White;
+            this.attachmentButton.SetNormalCaption("TopToolBar");
+            this.attachmentButton.SetDisabledImage(((System.Drawing.Image)(resources.GetObject("TopButtonSignbox.Image"))));
+            this.attachmentButton.SetCheckedCaption("TopButtonSignbox");
+            this.attachmentButton.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.attachmentButton.SetPressedImage(((System.Drawing.Image)(resources.GetObject("TopButtonSignBox.ImageOver"))));
+            this.attachmentButton.SetFocusCaption("TopButtonSignature.ImageOver");
+            this.attachmentButton.Location = new System.Drawing.Point(690, 0);
+            this.attachmentButton.Margin = new System.Windows.Forms.Padding(0);
+            this.attachmentButton.Name = "TopButtonSignbox";
+            this.attachmentButton.SetNormalImage(((System.Drawing.Image)(resources.GetObject("TopButtonSignature.ImageOverToDisabled"))));
+            this.attachmentButton.SetDisabledCaption("TopButtonSignature.ImageOverToDisabled");
+            this.attachmentButton.Size = new System.Drawing.Size(65, 75);
+            this.attachmentButton.TabIndex = 38;
+            this.attachmentButton.Text = "Signbox";
+            this.attachmentButton.Font = new System.Drawing.Font("Microsoft Sans Serif", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.attachmentButton.SetDisabledTextColor(SkinDocument.Silver);
+            this.attachmentButton.SetPressedCaption("TimelessBitmap16pt");
+            this.attachmentButton.SetNormalTextColor(SkinDocument.Ink);
+            this.attachmentButton.SetHoverCaption("TimelessMediuM-Bold8pt");
+            this.attachmentButton.UseVisualStyleBackColor = false;
+            this.attachmentButton.Click += new System.EventHandler(this.OnOpenDocumentRequested);
+            // 
+            // InputBox
+            // 
+            this.InputBox.BackColor = SkinDocument.White;
+            this.InputBox.SetNormalCaption("TopToolBar");
+            this.InputBox.SetDisabledImage(((System.Drawing.Image)(resources.GetObject("TopButtonNew.Image"))));
+            this.InputBox.SetCheckedCaption("TopButtonNew");
+            this.InputBox.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.InputBox.SetPressedImage(((System.Drawing.Image)(resources.GetObject("TopButtonNew.ImageOver"))));
+            this.InputBox.SetFocusCaption("TopButtonNew_ImageOver");
+            this.InputBox.Location = new System.Drawing.Point(0, 0);
+            this.InputBox.Margin = new System.Windows.Forms.Padding(0);
+            this.InputBox.Name = "TopButtonNew";
+            this.InputBox.SetNormalImage(((System.Drawing.Image)(resources.GetObject("TopButtonNew.ImageOverToDisabled"))));
+            this.InputBox.SetDisabledCaption("TopButtonNew_ImageOverToDisabled");
+            this.InputBox.Size = new System.Drawing.Size(65, 75);
+            this.InputBox.TabIndex = 31;
+            this.InputBox.Text = "New";
+            this.InputBox.Font = new System.Drawing.Font("Microsoft Sans Serif", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.InputBox.SetDisabledTextColor(SkinDocument.Silver);
+            this.InputBox.SetPressedCaption("TimelessBitmap16pt");
+            this.InputBox.SetNormalTextColor(SkinDocument.Ink);
+            this.InputBox.SetHoverCaption("TimelessMediuM-Bold8pt");
+            this.InputBox.UseVisualStyleBackColor = false;
+            this.InputBox.Click += (a, b) =>
+				{
+					this.CommitPendingEdits(false);
+					this.OpenDocument(null);
+				};
+            // 
+            // rotateButton
+            // 
+            this.rotateButton.BackColor = SkinDocument.White;
+            this.rotateButton.SetNormalCaption("TopToolBar");
+            this.rotateButton.SetDisabledImage(((System.Drawing.Image)(resources.GetObject("TopButtonShare.Image"))));
+            this.rotateButton.SetCheckedCaption("TopButtonShare");
+            this.rotateButton.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.rotateButton.SetPressedImage(((System.Drawing.Image)(resources.GetObject("TopButtonShare.ImageOver"))));
+            this.rotateButton.SetFocusCaption("TopButtonShare.ImageOver");
+            this.rotateButton.Location = new System.Drawing.Point(630, 0);
+            this.rotateButton.Margin = new System.Windows.Forms.Padding(0);
+            this.rotateButton.Name = "TopButtonShare";
+            this.rotateButton.SetNormalImage(((System.Drawing.Image)(resources.GetObject("TopButtonShare.ImageOverToDisabled"))));
+            this.rotateButton.SetDisabledCaption("TopButtonShare.ImageOverToDisabled");
+            this.rotateButton.Size = new System.Drawing.Size(65, 75);
+            this.rotateButton.TabIndex = 37;
+            this.rotateButton.Text = "Sychronize";
+            this.rotateButton.Font = new System.Drawing.Font("Microsoft Sans Serif", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.rotateButton.SetDisabledTextColor(SkinDocument.Silver);
+            this.rotateButton.SetPressedCaption("TimelessBitmap16pt");
+            this.rotateButton.SetNormalTextColor(SkinDocument.Ink);
+            this.rotateButton.SetHoverCaption("TimelessMediuM-Bold8pt");
+            this.rotateButton.UseVisualStyleBackColor = false;
+            this.rotateButton.Click += new System.EventHandler(this.OnAttachFileClicked);
+            // 
+            // moveUpButton
+            // 
+            this.moveUpButton.BackColor = SkinDocument.White;
+            this.moveUpButton.SetNormalCaption("TopToolBar");
+            this.moveUpButton.SetDisabledImage(((System.Drawing.Image)(resources.GetObject("TopButtonOpen.Image"))));
+            this.moveUpButton.SetCheckedCaption("TopButtonOpen");
+            this.moveUpButton.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.moveUpButton.SetPressedImage(((System.Drawing.Image)(resources.GetObject("TopButtonOpen.ImageOver"))));
+            this.moveUpButton.SetFocusCaption("TopButtonOpen_ImageOver");
+            this.moveUpButton.Location = new System.Drawing.Point(120, 0);
+            this.moveUpButton.Margin = new System.Windows.Forms.Padding(0);
+            this.moveUpButton.Name = "TopButtonOpen";
+            this.moveUpButton.SetNormalImage(((System.Drawing.Image)(resources.GetObject("TopButtonOpen.ImageOverToDisabled"))));
+            this.moveUpButton.SetDisabledCaption("TopButtonOpen_ImageOverToDisabled");
+            this.moveUpButton.Size = new System.Drawing.Size(65, 75);
+            this.moveUpButton.TabIndex = 33;
+            this.moveUpButton.Text = "Open";
+            this.moveUpButton.Font = new System.Drawing.Font("Microsoft Sans Serif", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.moveUpButton.SetDisabledTextColor(SkinDocument.Silver);
+            this.moveUpButton.SetPressedCaption("TimelessBitmap16pt");
+            this.moveUpButton.SetNormalTextColor(SkinDocument.Ink);
+            this.moveUpButton.SetHoverCaption("TimelessMediuM-Bold8pt");
+            this.moveUpButton.UseVisualStyleBackColor = false;
+            this.moveUpButton.Click += new System.EventHandler(this.OnSaveRequested);
+            // 
+            // removeButton
+            // 
+            this.removeButton.BackColor = SkinDocument.White;
+            this.removeButton.SetNormalCaption("TopToolBar");
+            this.removeButton.SetDisabledImage(((System.Drawing.Image)(resources.GetObject("TopButtonOpenFile.Image"))));
+            this.removeButton.SetCheckedCaption("TopButtonOpenFile");
+            this.removeButton.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.removeButton.SetPressedImage(((System.Drawing.Image)(resources.GetObject("TopButtonOpenFile.ImageOver"))));
+            this.removeButton.SetFocusCaption("TopButtonOpenFile_ImageOver");
+            this.removeButton.Location = new System.Drawing.Point(60, 0);
+            this.removeButton.Margin = new System.Windows.Forms.Padding(0);
+            this.removeButton.Name = "TopButtonOpenFile";
+            this.removeButton.SetNormalImage(((System.Drawing.Image)(resources.GetObject("TopButtonOpenFile.ImageOverToDisabled"))));
+            this.removeButton.SetDisabledCaption("TopButtonOpenFile_ImageOverToDisabled");
+            this.removeButton.Size = new System.Drawing.Size(65, 75);
+            this.removeButton.TabIndex = 32;
+            this.removeButton.Text = "Open File";
+            this.removeButton.Font = new System.Drawing.Font("Microsoft Sans Serif", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.removeButton.SetDisabledTextColor(SkinDocument.Silver);
+            this.removeButton.SetPressedCaption("TimelessBitmap16pt");
+            this.removeButton.SetNormalTextColor(SkinDocument.Ink);
+            this.removeButton.SetHoverCaption("TimelessMediuM-Bold8pt");
+            this.removeButton.UseVisualStyleBackColor = false;
+            this.removeButton.Click += (a, b) =>
+				{
+					this.CommitPendingEdits(false);
+					this.SaveDocumentAs();
+				};
+            // 
+            // textAnnotationButton
+            // 
+            this.textAnnotationButton.BackColor = SkinDocument.White;
+            this.textAnnotationButton.SetNormalCaption("TopToolBar");
+            this.textAnnotationButton.SetDisabledImage(((System.Drawing.Image)(resources.GetObject("TopButtonCopyToClipboard.Image"))));
+            this.textAnnotationButton.SetCheckedCaption("TopButtonCopyDataToClipboard");
+            this.textAnnotationButton.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.textAnnotationButton.SetPressedImage(((System.Drawing.Image)(resources.GetObject("TopButtonCopyToClipboard.ImageOver"))));
+            this.textAnnotationButton.SetFocusCaption("TopButtonCopyDataToClipboard_ImageOver");
+            this.textAnnotationButton.Location = new System.Drawing.Point(510, 0);
+            this.textAnnotationButton.Margin = new System.Windows.Forms.Padding(0);
+            this.textAnnotationButton.Name = "TopButtonCopyDataToClipboard";
+            this.textAnnotationButton.SetNormalImage(((System.Drawing.Image)(resources.GetObject("TopButtonCopyToClipboard.ImageOverToDisabled"))));
+            this.textAnnotationButton.SetDisabledCaption("TopButtonCopyDataToClipboard_ImageOverToDisabled");
+            this.textAnnotationButton.Size = new System.Drawing.Size(65, 75);
+            this.textAnnotationButton.TabIndex = 34;
+            this.textAnnotationButton.Text = "Clipboard";
+            this.textAnnotationButton.Font = new System.Drawing.Font("Microsoft Sans Serif", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.textAnnotationButton.SetDisabledTextColor(SkinDocument.Silver);
+            this.textAnnotationButton.SetPressedCaption("TimelessBitmap16pt");
+            this.textAnnotationButton.SetNormalTextColor(SkinDocument.Ink);
+            this.textAnnotationButton.SetHoverCaption("TimelessMediuM-Bold8pt");
+            this.textAnnotationButton.UseVisualStyleBackColor = false;
+            this.textAnnotationButton.Click += new System.EventHandler(this.OnSaveClicked);
+            // 
+            // deleteButton
+            // 
+            this.deleteButton.BackColor = SkinDocument.White;
+            this.deleteButton.SetNormalCaption("TopToolBar");
+            this.deleteButton.SetDisabledImage(((System.Drawing.Image)(resources.GetObject("TopButtonSaveSigRequestToClipboard.Image"))));
+            this.deleteButton.SetCheckedCaption("TopButtonSaveSigRequestToClipboard");
+            this.deleteButton.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.deleteButton.SetPressedImage(((System.Drawing.Image)(resources.GetObject("TopButtonSaveSigRequestToClipboard.ImageOver"))));
+            this.deleteButton.SetFocusCaption("TopButtonSaveSigRequestToClipboard_ImageOver");
+            this.deleteButton.Location = new System.Drawing.Point(390, 0);
+            this.deleteButton.Margin = new System.Windows.Forms.Padding(0);
+            this.deleteButton.Name = "TopButtonSaveSigRequestToClipboard";
+            this.deleteButton.SetNormalImage(((System.Drawing.Image)(resources.GetObject("TopButtonSaveSigRequestToClipboard.ImageOverToDisabled"))));
+            this.deleteButton.SetDisabledCaption("TopButtonSaveSigRequestToClipboard_ImageOverToDisabled");
+            this.deleteButton.Size = new System.Drawing.Size(65, 75);
+            this.deleteButton.TabIndex = 32;
+            this.deleteButton.Text = "Copy";
+            this.deleteButton.Font = new System.Drawing.Font("Microsoft Sans Serif", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.deleteButton.SetDisabledTextColor(SkinDocument.Silver);
+            this.deleteButton.SetPressedCaption("TimelessBitmap16pt");
+            this.deleteButton.SetNormalTextColor(SkinDocument.Ink);
+            this.deleteButton.SetHoverCaption("TimelessMediuM-Bold8pt");
+            this.deleteButton.UseVisualStyleBackColor = false;
+            this.deleteButton.Click += (a, b) =>
+            {
+                this.CommitPendingEdits(false);
+                this.AddSignature(null, string.Empty, string.Empty, AppConfiguration.GlobalConfig.GetCopySignMethod(), false, string.Empty);
+                this.SessionManager.SetStepThroughState(this.UpdateStepThroughState());
+            };
+            // 
+            // clearButton
+            // 
+            this.clearButton.BackColor = SkinDocument.White;
+            this.clearButton.SetNormalCaption("TopToolBar");
+            this.clearButton.SetDisabledImage(((System.Drawing.Image)(resources.GetObject("TopButtonOpenSigRequestFromClipboard.Image"))));
+            this.clearButton.SetCheckedCaption("TopButtonOpenSigRequestFromClipboard");
+            this.clearButton.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.clearButton.SetPressedImage(((System.Drawing.Image)(resources.GetObject("TopButtonOpenSigRequestFromClipboard.ImageOver"))));
+            this.clearButton.SetFocusCaption("TopButtonOpenSigRequestFromClipboard_ImageOver");
+            this.clearButton.Location = new System.Drawing.Point(450, 0);
+            this.clearButton.Margin = new System.Windows.Forms.Padding(0);
+            this.clearButton.Name = "TopButtonOpenSigRequestFromClipboard";
+            this.clearButton.SetNormalImage(((System.Drawing.Image)(resources.GetObject("TopButtonOpenSigRequestFromClipboard.ImageOverToDisabled"))));
+            this.clearButton.SetDisabledCaption("TopButtonOpenSigRequestFromClipboard_ImageOverToDisabled");
+            this.clearButton.Size = new System.Drawing.Size(65, 75);
+            this.clearButton.TabIndex = 33;
+            this.clearButton.Text = "Paste";
+            this.clearButton.Font = new System.Drawing.Font("Microsoft Sans Serif", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.clearButton.SetDisabledTextColor(SkinDocument.Silver);
+            this.clearButton.SetPressedCaption("TimelessBitmap16pt");
+            this.clearButton.SetNormalTextColor(SkinDocument.Ink);
+            this.clearButton.SetHoverCaption("TimelessMediuM-Bold8pt");
+            this.clearButton.UseVisualStyleBackColor = false;
+            this.clearButton.Click += (a, b) =>
+            {
+                this.CommitPendingEdits(false);
+                this.AddSignature(null, string.Empty, string.Empty, AppConfiguration.GlobalConfig.GetPasteSignMethod(), false, string.Empty);
+                this.SessionManager.SetStepThroughState(this.UpdateStepThroughState());
+            };
+            // 
+            // DocumentView
+            // 
+            this.DocumentView.BackColor = SkinDocument.OffWhite;
+            this.DocumentView.SetBackColorKey("TabPageSignature");
+            this.DocumentView.BackgroundImage = ((System.Drawing.Image)(resources.GetObject("touchableSignatureControl1.BackgroundImage")));
+            this.DocumentView.SetImageKey("DocumentPictureBox");
+            this.DocumentView.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Center;
+            this.DocumentView.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.DocumentView.ForeColor = SkinDocument.Ink;
+            this.DocumentView.SetForeColorKey("LeftToRight");
+            this.DocumentView.SetPageColor(System.Drawing.Color.Empty);
+            this.DocumentView.SetZoomFactor(0F);
+            this.DocumentView.Location = new System.Drawing.Point(312, 87);
+            this.DocumentView.Margin = new System.Windows.Forms.Padding(0);
+            this.DocumentView.Name = "DocumentPictureBox";
+            this.DocumentView.SetDocumentFile(null);
+            this.LayoutPanel.SetRowSpan(this.DocumentView, 8);
+            this.DocumentView.SelectSignature(null);
+            this.DocumentView.Size = new System.Drawing.Size(1002, 597);
+            this.DocumentView.TabIndex = 12;
+            this.DocumentView.SetZoomLevel(1D);
+            this.DocumentView.AddPageChangedHandler(new PdfViewer.PageChangedHandler(this.UpdatePageNavigation));
+            this.DocumentView.AddSignatureSelectedHandler(new System.EventHandler<ValueEventArgs<SignatureFieldModel>>(this.OnItemOpened));
+            this.DocumentView.AddSignatureDeselectedHandler(new System.EventHandler<ValueEventArgs<SignatureFieldModel>>(this.OnDeleteRequested));
+            this.DocumentView.AddSignatureModifiedHandler(new System.EventHandler<ValueEventArgs<SignatureFieldModel>>(this.OnBookmarkEditRequested));
+            this.DocumentView.AddSignatureActivatedHandler(new System.EventHandler<ValueEventArgs<SignatureFieldModel>>(this.OnSignaturesLoaded));
+            // 
+            // footerLabel
+            // 
+            this.footerLabel.BackColor = SkinDocument.White;
+            this.footerLabel.SetBackColorName("LeftToolbar");
+            this.footerLabel.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.footerLabel.ForeColor = SkinDocument.Ink;
+            this.footerLabel.SetForeColorName("LeftToRight");
+            this.footerLabel.Location = new System.Drawing.Point(0, 633);
+            this.footerLabel.Margin = new System.Windows.Forms.Padding(0);
+            this.footerLabel.Name = "HeaderLeftPanelButtonStamp";
+            this.footerLabel.Size = new System.Drawing.Size(250, 51);
+            this.footerLabel.TabIndex = 2;
+            this.footerLabel.Text = "Stamp";
+            this.footerLabel.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
+            // 
+            // SignatureTree
+            // 
+            this.SignatureTree.BackColor = SkinDocument.White;
+            this.SignatureTree.SetBackColorKey("LeftToolBar");
+            this.SignatureTree.BorderStyle = System.Windows.Forms.BorderStyle.None;
+            this.SignatureTree.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.SignatureTree.DrawMode = System.Windows.Forms.TreeViewDrawMode.OwnerDrawText;
+            this.SignatureTree.ForeColor = SkinDocument.Ink;
+            this.SignatureTree.SetForeColorKey("LeftToRight");
+            this.SignatureTree.HideSelection = false;
+            this.SignatureTree.SetSelectionColor(SkinDocument.OffWhite);
+            this.SignatureTree.SetHighlightColorKey("TreeControl");
+            this.SignatureTree.Location = new System.Drawing.Point(10, 10);
+            this.SignatureTree.Margin = new System.Windows.Forms.Padding(0);
+            this.SignatureTree.Name = "tvDocumentTreeControl";
+            this.SignatureTree.SetDocument(null);
+            this.SignatureTree.RightToLeft = System.Windows.Forms.RightToLeft.No;
+            this.SignatureTree.Size = new System.Drawing.Size(230, 138);
+            this.SignatureTree.TabIndex = 7;
+            this.SignatureTree.AddItemsRequested(new System.EventHandler<ValueEventArgs<System.Collections.Generic.List<SignatureFieldModel>>>(this.OnSelectionOpened));
+            this.SignatureTree.AddUnsignedRequested(new System.EventHandler<ValueEventArgs<System.Collections.Generic.List<SignatureFieldModel>>>(this.OnMultiDeleteRequested));
+            this.SignatureTree.AddItemActivated(new System.EventHandler<ValueEventArgs<SignatureFieldModel>>(this.OnItemEditRequested));
+            this.SignatureTree.AddExportRequested(new System.EventHandler<ValueEventArgs<string>>(this.OnTextFilterRequested));
+            this.SignatureTree.AddImportRequested(new System.EventHandler<ValueEventArgs<string>>(this.OnSearchTextSubmitted));
+            this.SignatureTree.AfterSelect += new System.Windows.Forms.TreeViewEventHandler(this.OnSignatureSelected);
+            // 
+            // statusLabel
+            // 
+            this.statusLabel.AutoEllipsis = true;
+            this.statusLabel.BackColor = SkinDocument.White;
+            this.statusLabel.SetBackColorName("LeftToolBar");
+            this.statusLabel.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.statusLabel.ForeColor = SkinDocument.Ink;
+            this.statusLabel.SetForeColorName("LeftToRight");
+            this.statusLabel.Location = new System.Drawing.Point(0, 553);
+            this.statusLabel.Margin = new System.Windows.Forms.Padding(0);
+            this.statusLabel.Name = "HeaderLeftPanelLabelDetail";
+            this.statusLabel.Padding = new System.Windows.Forms.Padding(10, 0, 10, 1);
+            this.statusLabel.Size = new System.Drawing.Size(250, 50);
+            this.statusLabel.TabIndex = 1;
+            this.statusLabel.Visible = false;
+            this.statusLabel.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.75F, System.Drawing.FontStyle.Regular);
+            this.statusLabel.TextAlign = System.Drawing.ContentAlignment.BottomLeft;
+            this.statusLabel.TextChanged += new System.EventHandler(this.OnLabelTextChanged);
+            // 
+            // contextMenu
+            // 
+            this.contextMenu.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.closePdfMenuItem,
+            this.printMenuItem,
+            this.exitMenuItem,
+            this.openMenuItem,
+            this.fileMenuItem,
+            this.viewMenuItem,
+            this.optionsMenuItem,
+            this.aboutMenuItem,
+            this.windowMenuItem});
+            this.contextMenu.Name = "cmsTopbarNewMenu";
+            this.contextMenu.ShowImageMargin = false;
+            this.contextMenu.Size = new System.Drawing.Size(126, 202);
+            this.contextMenu.Text = "_";
+            // 
+            // closePdfMenuItem
+            // 
+            this.closePdfMenuItem.Name = "closePdfMenuItem";
+            this.closePdfMenuItem.Size = new System.Drawing.Size(125, 22);
+            this.closePdfMenuItem.Text = "New Document";
+            this.closePdfMenuItem.Click += new System.EventHandler(this.OnClearAllClicked);
+            // 
+            // printMenuItem
+            // 
+            this.printMenuItem.Name = "printMenuItem";
+            this.printMenuItem.Size = new System.Drawing.Size(125, 22);
+            this.printMenuItem.Text = "New Signpad";
+            this.printMenuItem.Click += new System.EventHandler(this.OnOpenSecurityClicked);
+            // 
+            // exitMenuItem
+            // 
+            this.exitMenuItem.Name = "exitMenuItem";
+            this.exitMenuItem.Size = new System.Drawing.Size(125, 22);
+            this.exitMenuItem.Text = "Save Document";
+            this.exitMenuItem.Click += (a, b) =>
+				{
+					try
+					{
+						this.CommitPendingEdits(false);
+						PasswordConfirmDialog dialog = new PasswordConfirmDialog(this.GetSession());
+						if (dialog.ShowModal(this) == System.Windows.Forms.DialogResult.OK)
+						{
+							this.PersistDocumentState();
+							this.GetSession().GetDocument().SetPassword(dialog.GetPassword());
+							this.GetSession().GetDocument().GetFileData().WriteBytesToFile();
+							this.ResetView();
+							this.QueueSave(null);
+						}
+					}
+					catch (System.Exception ex)
+					{
+						this.log.Error("Could not create PDF reader.", ex);
+						System.Windows.Forms.MessageBox.Show(ex.Message + System.Environment.NewLine + ex.StackTrace);
+					}
+				};
+            // 
+            // openMenuItem
+            // 
+            this.openMenuItem.Name = "openMenuItem";
+            this.openMenuItem.Size = new System.Drawing.Size(125, 22);
+            this.openMenuItem.Text = "Open Document";
+            this.openMenuItem.Click += (a, b) =>
+				{
+					this.CommitPendingEdits(false);
+					this.StartSignatureCapture();
+				};
+            // 
+            // fileMenuItem
+            // 
+            this.fileMenuItem.Name = "fileMenuItem";
+            this.fileMenuItem.Size = new System.Drawing.Size(125, 22);
+            this.fileMenuItem.Text = "Settings";
+            this.fileMenuItem.Click += new System.EventHandler(this.OnSettingsRequested);
+            // 
+            // viewMenuItem
+            // 
+            this.viewMenuItem.Name = "viewMenuItem";
+            this.viewMenuItem.Size = new System.Drawing.Size(125, 22);
+            this.viewMenuItem.Text = "Force Update";
+            this.viewMenuItem.Click += (a, b) =>
+				{
+					try
+					{
+						LicenseForm licenseForm = new LicenseForm(this.GetSession());
+						licenseForm.ShowModal(this);
+						if (licenseForm.IsLicenseChanged())
+						{
+							quateza.Sdk.WinFormControls.Dialogs.MessageBoxes.Show(this, Translator.Translate("frmXGui", "Es wird beim nchsten Start eine erneute Anfrage nach einem Update gesendet."), Translator.Translate("Forced Update"), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Asterisk);
+						}
+					}
+					catch (System.Exception ex)
+					{
+						this.log.Error("Could not create PDF reader.", ex);
+						System.Windows.Forms.MessageBox.Show(ex.Message + System.Environment.NewLine + ex.StackTrace);
+					}
+				};
+            // 
+            // optionsMenuItem
+            // 
+            this.optionsMenuItem.Name = "optionsMenuItem";
+            this.optionsMenuItem.Size = new System.Drawing.Size(125, 22);
+            this.optionsMenuItem.Text = "About";
+            this.optionsMenuItem.Click += new System.EventHandler(this.OnRefreshRequested);
+            // 
+            // aboutMenuItem
+            // 
+            this.aboutMenuItem.Name = "aboutMenuItem";
+            this.aboutMenuItem.Size = new System.Drawing.Size(125, 22);
+            this.aboutMenuItem.Text = "Exit";
+            this.aboutMenuItem.Click += (a, b) =>
+				{
+					this.CommitPendingEdits(false);
+					this.OpenLogFile();
+				};
+            // 
+            // windowMenuItem
+            // 
+            this.windowMenuItem.Name = "windowMenuItem";
+            this.windowMenuItem.Size = new System.Drawing.Size(125, 22);
+            this.windowMenuItem.Text = "LogReader";
+            this.windowMenuItem.Click += new System.EventHandler(this.OnAboutRequested);
+            // 
+            // LayoutPanel
+            // 
+            this.LayoutPanel.BackColor = SkinDocument.LightGray;
+            this.LayoutPanel.SetBackColorKey("Main");
+            this.LayoutPanel.ColumnCount = 5;
+            this.LayoutPanel.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 250F));
+            this.LayoutPanel.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 60F));
+            this.LayoutPanel.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 2F));
+            this.LayoutPanel.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 100F));
+            this.LayoutPanel.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 60F));
+            this.LayoutPanel.Controls.Add(this.PreviewPicture, 1, 9);
+            this.LayoutPanel.Controls.Add(this.pasteItem, 1, 10);
+            this.LayoutPanel.Controls.Add(this.footerLayout, 2, 1);
+            this.LayoutPanel.Controls.Add(this.redoItem, 1, 5);
+            this.LayoutPanel.Controls.Add(this.undoItem, 1, 7);
+            this.LayoutPanel.Controls.Add(this.copyItem, 1, 6);
+            this.LayoutPanel.Controls.Add(this.pinButton, 0, 9);
+            this.LayoutPanel.Controls.Add(this.toolLayout, 4, 3);
+            this.LayoutPanel.Controls.Add(this.firstPageButton, 1, 4);
+            this.LayoutPanel.Controls.Add(this.toggleItem, 0, 5);
+            this.LayoutPanel.Controls.Add(this.contentPanel, 0, 7);
+            this.LayoutPanel.Controls.Add(this.footerLabel, 0, 10);
+            this.LayoutPanel.Controls.Add(this.previewPanel, 4, 1);
+            this.LayoutPanel.Controls.Add(this.FooterPanel, 3, 2);
+            this.LayoutPanel.Controls.Add(this.openButton, 0, 0);
+            this.LayoutPanel.Controls.Add(this.HeaderPanel, 2, 2);
+            this.LayoutPanel.Controls.Add(this.closeButton, 0, 1);
+            this.LayoutPanel.Controls.Add(this.printButton, 1, 1);
+            this.LayoutPanel.Controls.Add(this.ContentPanel, 0, 2);
+            this.LayoutPanel.Controls.Add(this.UserConfigPanel, 1, 3);
+            this.LayoutPanel.Controls.Add(this.DocumentView, 3, 3);
+            this.LayoutPanel.Controls.Add(this.statusLabel, 0, 8);
+            this.LayoutPanel.Controls.Add(this.lastPageButton, 0, 3);
+            this.LayoutPanel.Controls.Add(this.pageUpButton, 0, 4);
+            this.LayoutPanel.Controls.Add(this.pageDownButton, 0, 6);
+            this.LayoutPanel.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.LayoutPanel.ForeColor = SkinDocument.Ink;
+            this.LayoutPanel.SetForeColorKey("LeftToRight");
+            this.LayoutPanel.Location = new System.Drawing.Point(0, 0);
+            this.LayoutPanel.Margin = new System.Windows.Forms.Padding(0);
+            this.LayoutPanel.Name = "MainLayout";
+            this.LayoutPanel.RowCount = 11;
+            this.LayoutPanel.CellBorderStyle = System.Windows.Forms.TableLayoutPanelCellBorderStyle.None;
+            this.LayoutPanel.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, 10F));
+            this.LayoutPanel.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, 75F));
+            this.LayoutPanel.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, 2F));
+            this.LayoutPanel.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, 50F));
+            this.LayoutPanel.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, 50F));
+            this.LayoutPanel.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Percent, 50F));
+            this.LayoutPanel.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, 50F));
+            this.LayoutPanel.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Percent, 50F));
+            this.LayoutPanel.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, 50F));
+            this.LayoutPanel.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, 30F));
+            this.LayoutPanel.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, 50F));
+            this.LayoutPanel.SetRowSpan(this.contentPanel, 2);
+            this.LayoutPanel.SetRowSpan(this.undoItem, 2);
+            this.LayoutPanel.Size = new System.Drawing.Size(1374, 684);
+            this.LayoutPanel.TabIndex = 5;
+            // 
+            // PreviewPicture
+            // 
+            this.PreviewPicture.BackColor = SkinDocument.White;
+            this.PreviewPicture.SetBackColorKey("ToolStrip");
+            this.PreviewPicture.SetImageKey(string.Empty);
+            this.PreviewPicture.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Center;
+            this.PreviewPicture.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.PreviewPicture.ForeColor = SkinDocument.Ink;
+            this.PreviewPicture.SetForeColorKey("LeftToRight");
+            this.PreviewPicture.Location = new System.Drawing.Point(250, 603);
+            this.PreviewPicture.Margin = new System.Windows.Forms.Padding(0, 1, 0, 1);
+            this.PreviewPicture.Name = "StatusLeftPanel1";
+            this.PreviewPicture.Size = new System.Drawing.Size(60, 30);
+            this.PreviewPicture.TabIndex = 42;
+            // 
+            // pasteItem
+            // 
+            this.pasteItem.BackColor = SkinDocument.White;
+            this.pasteItem.SetBackColorKey("LeftToolbar");
+            this.pasteItem.SetImageKey(string.Empty);
+            this.pasteItem.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.pasteItem.ForeColor = SkinDocument.Ink;
+            this.pasteItem.SetForeColorKey("LeftToRight");
+            this.pasteItem.Location = new System.Drawing.Point(250, 633);
+            this.pasteItem.Margin = new System.Windows.Forms.Padding(0);
+            this.pasteItem.Name = "StatusLeftPanel2";
+            this.pasteItem.Size = new System.Drawing.Size(60, 51);
+            this.pasteItem.TabIndex = 42;
+            // 
+            // footerLayout
+            // 
+            this.footerLayout.AutoScroll = true;
+            this.footerLayout.BackColor = SkinDocument.White;
+            this.footerLayout.SetBackColorKey("TopToolBar");
+            this.footerLayout.ColumnCount = 3;
+            this.footerLayout.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 50F));
+            this.footerLayout.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle());
+            this.footerLayout.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 50F));
+            this.footerLayout.Controls.Add(this.mainLayout, 1, 0);
+            this.footerLayout.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.footerLayout.ForeColor = SkinDocument.Ink;
+            this.footerLayout.SetForeColorKey("LeftToRight");
+            this.footerLayout.Location = new System.Drawing.Point(312, 10);
+            this.footerLayout.Margin = new System.Windows.Forms.Padding(0);
+            this.footerLayout.Name = "pnlTopToolBarWrapper";
+            this.footerLayout.RowCount = 1;
+            this.footerLayout.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Percent, 100F));
+            this.footerLayout.Size = new System.Drawing.Size(this.mainLayout.Size.Width, this.mainLayout.Size.Height);
+            this.footerLayout.TabIndex = 31;
+            this.LayoutPanel.SetColumnSpan(this.footerLayout, 2);
+            // 
+            // redoItem
+            // 
+            this.redoItem.BackColor = SkinDocument.White;
+            this.redoItem.SetBackColorKey("LeftToolBar");
+            this.redoItem.SetImageKey(string.Empty);
+            this.redoItem.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.redoItem.ForeColor = SkinDocument.Ink;
+            this.redoItem.SetForeColorKey("LeftToRight");
+            this.redoItem.Location = new System.Drawing.Point(250, 187);
+            this.redoItem.Margin = new System.Windows.Forms.Padding(0);
+            this.redoItem.Name = "LeftSignPanelLeftToolBar";
+            this.redoItem.Size = new System.Drawing.Size(60, 158);
+            this.redoItem.TabIndex = 41;
+            // 
+            // undoItem
+            // 
+            this.undoItem.BackColor = SkinDocument.White;
+            this.undoItem.SetBackColorKey("LeftToolBar");
+            this.undoItem.SetImageKey(string.Empty);
+            this.undoItem.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.undoItem.ForeColor = SkinDocument.Ink;
+            this.undoItem.SetForeColorKey("LeftToRight");
+            this.undoItem.Location = new System.Drawing.Point(250, 395);
+            this.undoItem.Margin = new System.Windows.Forms.Padding(0);
+            this.undoItem.Name = "LeftDocPanelLeftToolbar";
+            this.LayoutPanel.SetRowSpan(this.undoItem, 2);
+            this.undoItem.Size = new System.Drawing.Size(60, 208);
+            this.undoItem.TabIndex = 41;
+            // 
+            // copyItem
+            // 
+            this.copyItem.BackColor = SkinDocument.White;
+            this.copyItem.SetBackColorKey("LeftToolBar");
+            this.copyItem.BackgroundImage = ((System.Drawing.Image)(resources.GetObject("LeftToolBar.BackgroundImage")));
+            this.copyItem.SetImageKey("LeftToolbarHeaderLeftButtonShadow");
+            this.copyItem.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Center;
+            this.copyItem.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.copyItem.ForeColor = SkinDocument.Ink;
+            this.copyItem.SetForeColorKey("LeftToRight");
+            this.copyItem.Location = new System.Drawing.Point(250, 346);
+            this.copyItem.Margin = new System.Windows.Forms.Padding(0, 1, 0, 1);
+            this.copyItem.Name = "ToolbarHeaderLeftButtonShadow";
+            this.copyItem.Size = new System.Drawing.Size(60, 48);
+            this.copyItem.TabIndex = 41;
+            // 
+            // pinButton
+            // 
+            this.pinButton.BackColor = SkinDocument.White;
+            this.pinButton.SetBackColorKey("ToolStrip");
+            this.pinButton.SetImageKey(string.Empty);
+            this.pinButton.Controls.Add(this.DeviceLabel);
+            this.pinButton.Controls.Add(this.DevicePicture);
+            this.pinButton.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.pinButton.ForeColor = SkinDocument.Ink;
+            this.pinButton.SetForeColorKey("LeftToRight");
+            this.pinButton.Location = new System.Drawing.Point(0, 603);
+            this.pinButton.Margin = new System.Windows.Forms.Padding(0, 1, 0, 1);
+            this.pinButton.Name = "LeftStatusPanel";
+            this.pinButton.Size = new System.Drawing.Size(250, 30);
+            this.pinButton.TabIndex = 1;
+            // 
+            // DeviceLabel
+            // 
+            this.DeviceLabel.AutoEllipsis = true;
+            this.DeviceLabel.BackColor = SkinDocument.White;
+            this.DeviceLabel.SetBackColorName("ToolStrip");
+            this.DeviceLabel.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.DeviceLabel.ForeColor = SkinDocument.Ink;
+            this.DeviceLabel.SetForeColorName("LeftToRight");
+            this.DeviceLabel.Location = new System.Drawing.Point(0, 0);
+            this.DeviceLabel.Margin = new System.Windows.Forms.Padding(0);
+            this.DeviceLabel.Name = "lblStatusBarLeftPanelMessage";
+            this.DeviceLabel.Padding = new System.Windows.Forms.Padding(10, 0, 10, 0);
+            this.DeviceLabel.Size = new System.Drawing.Size(190, 30);
+            this.DeviceLabel.TabIndex = 6;
+            this.DeviceLabel.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
+            // 
+            // DevicePicture
+            // 
+            this.DevicePicture.BackColor = SkinDocument.White;
+            this.DevicePicture.SetBackColorKey("ToolStrip");
+            this.DevicePicture.SetImageKey(string.Empty);
+            this.DevicePicture.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Center;
+            this.DevicePicture.Dock = System.Windows.Forms.DockStyle.Right;
+            this.DevicePicture.ForeColor = SkinDocument.Ink;
+            this.DevicePicture.SetForeColorKey("LeftToRight");
+            this.DevicePicture.Location = new System.Drawing.Point(190, 0);
+            this.DevicePicture.Margin = new System.Windows.Forms.Padding(0);
+            this.DevicePicture.Name = "LeftStatusBarTextLength";
+            this.DevicePicture.Size = new System.Drawing.Size(60, 30);
+            this.DevicePicture.TabIndex = 7;
+            // 
+            // toolLayout
+            // 
+            this.toolLayout.BackColor = SkinDocument.White;
+            this.toolLayout.SetBackColorKey("TopToolBar");
+            this.toolLayout.ColumnCount = 1;
+            this.toolLayout.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 100F));
+            this.toolLayout.Controls.Add(this.helpButton, 0, 1);
+            this.toolLayout.Controls.Add(this.pageNavigationButtonA, 0, 3);
+            this.toolLayout.Controls.Add(this.pageNavigationButtonB, 0, 4);
+            this.toolLayout.Controls.Add(this.TitleLabel, 0, 5);
+            this.toolLayout.Controls.Add(this.circleButton, 0, 6);
+            this.toolLayout.Controls.Add(this.lineButton, 0, 7);
+            this.toolLayout.Controls.Add(this.pageNavigationButtonE, 0, 9);
+            this.toolLayout.Controls.Add(this.eraserButton, 0, 10);
+            this.toolLayout.Controls.Add(this.pageNavigationButtonG, 0, 12);
+            this.toolLayout.Controls.Add(this.arrowButton, 0, 13);
+            this.toolLayout.Controls.Add(this.fillButton, 0, 15);
+            this.toolLayout.Controls.Add(this.customAction2Button, 0, 17);
+            this.toolLayout.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.toolLayout.ForeColor = SkinDocument.Ink;
+            this.toolLayout.SetForeColorKey("LeftToRight");
+            this.toolLayout.Location = new System.Drawing.Point(1314, 87);
+            this.toolLayout.Margin = new System.Windows.Forms.Padding(2, 0, 0, 0);
+            this.toolLayout.Name = "rightToolBar";
+            this.toolLayout.RowCount = 19;
+            this.LayoutPanel.SetRowSpan(this.toolLayout, 8);
+            this.toolLayout.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, 10F));
+            this.toolLayout.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, 50F));
+            this.toolLayout.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Percent, 50F));
+            this.toolLayout.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, 40F));
+            this.toolLayout.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, 40F));
+            this.toolLayout.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, 30F));
+            this.toolLayout.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, 40F));
+            this.toolLayout.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, 40F));
+            this.toolLayout.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, 25F));
+            this.toolLayout.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, 40F));
+            this.toolLayout.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, 40F));
+            this.toolLayout.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, 25F));
+            this.toolLayout.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, 40F));
+            this.toolLayout.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, 40F));
+            this.toolLayout.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, 25F));
+            this.toolLayout.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, 40F));
+            this.toolLayout.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Percent, 50F));
+            this.toolLayout.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, 40F));
+            this.toolLayout.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, 10F));
+            this.toolLayout.Size = new System.Drawing.Size(60, 615);
+            this.toolLayout.TabIndex = 44;
+            // 
+            // fillButton
+            // 
+            this.fillButton.Anchor = System.Windows.Forms.AnchorStyles.None;
+            this.fillButton.BackColor = SkinDocument.White;
+            this.fillButton.SetNormalCaption("TopToolBar");
+            this.fillButton.SetDisabledImage(((System.Drawing.Image)(resources.GetObject("RightPanelButtonRotateLeft.Image"))));
+            this.fillButton.SetCheckedCaption("RightPanelButtonRotateLeft");
+            this.fillButton.SetPressedImage(((System.Drawing.Image)(resources.GetObject("RightPanelButtonRotateLeft.ImageOver"))));
+            this.fillButton.SetFocusCaption("RightPanelButtonRotateLeft.ImageOver");
+            this.fillButton.Location = new System.Drawing.Point(14, 482);
+            this.fillButton.Margin = new System.Windows.Forms.Padding(0);
+            this.fillButton.Name = "RightPanelButtonRotateLeft";
+            this.fillButton.SetNormalImage(((System.Drawing.Image)(resources.GetObject("RightPanelButtonRotateLeft.ImageOverToDisabled"))));
+            this.fillButton.SetDisabledCaption("RightPanelButtonRotateLeft.ImageOverToDisabled");
+            this.fillButton.Size = new System.Drawing.Size(32, 32);
+            this.fillButton.TabIndex = 43;
+            this.fillButton.SetDisabledTextColor(SkinDocument.Silver);
+            this.fillButton.SetPressedCaption("TimelessBitmap16pt");
+            this.fillButton.SetNormalTextColor(SkinDocument.Ink);
+            this.fillButton.SetHoverCaption("TimelessMediuM-Bold8pt");
+            this.fillButton.UseVisualStyleBackColor = false;
+            this.fillButton.Click += new System.EventHandler(this.OnCloseClicked);
+            // 
+            // pageNavigationButtonA
+            // 
+            this.pageNavigationButtonA.Anchor = System.Windows.Forms.AnchorStyles.None;
+            this.pageNavigationButtonA.BackColor = SkinDocument.White;
+            this.pageNavigationButtonA.SetNormalCaption("TopToolBar");
+            this.pageNavigationButtonA.SetDisabledImage(((System.Drawing.Image)(resources.GetObject("RightPanelButtonPrev.Image"))));
+            this.pageNavigationButtonA.SetCheckedCaption("RightPanelButtonPrev");
+            this.pageNavigationButtonA.SetPressedImage(((System.Drawing.Image)(resources.GetObject("RightPanelButtonPrev.ImageOver"))));
+            this.pageNavigationButtonA.SetFocusCaption("RightPanelButtonPrev.ImageOver");
+            this.pageNavigationButtonA.Location = new System.Drawing.Point(14, 82);
+            this.pageNavigationButtonA.Margin = new System.Windows.Forms.Padding(0);
+            this.pageNavigationButtonA.Name = "RightPanelButtonPrev";
+            this.pageNavigationButtonA.SetNormalImage(((System.Drawing.Image)(resources.GetObject("RightPanelButtonPrev.ImageOverToDisabled"))));
+            this.pageNavigationButtonA.SetDisabledCaption("RightPanelButtonPrev.ImageOverToDisabled");
+            this.pageNavigationButtonA.Size = new System.Drawing.Size(32, 32);
+            this.pageNavigationButtonA.TabIndex = 35;
+            this.pageNavigationButtonA.SetDisabledTextColor(SkinDocument.Silver);
+            this.pageNavigationButtonA.SetPressedCaption("TimelessBitmap16pt");
+            this.pageNavigationButtonA.SetNormalTextColor(SkinDocument.Ink);
+            this.pageNavigationButtonA.SetHoverCaption("TimelessMediuM-Bold8pt");
+            this.pageNavigationButtonA.UseVisualStyleBackColor = false;
+            this.pageNavigationButtonA.Click += new System.EventHandler(this.OnNextPageClicked);
+            // 
+            // pageNavigationButtonB
+            // 
+            this.pageNavigationButtonB.Anchor = System.Windows.Forms.AnchorStyles.None;
+            this.pageNavigationButtonB.BackColor = SkinDocument.White;
+            this.pageNavigationButtonB.SetNormalCaption("TopToolBar");
+            this.pageNavigationButtonB.SetDisabledImage(((System.Drawing.Image)(resources.GetObject("RightPanelButtonNext.Image"))));
+            this.pageNavigationButtonB.SetCheckedCaption("RightPanelButtonNext");
+            this.pageNavigationButtonB.SetPressedImage(((System.Drawing.Image)(resources.GetObject("RightPanelButtonNext.ImageOver"))));
+            this.pageNavigationButtonB.SetFocusCaption("RightPanelButtonNext.ImageOver");
+            this.pageNavigationButtonB.Location = new System.Drawing.Point(14, 122);
+            this.pageNavigationButtonB.Margin = new System.Windows.Forms.Padding(0);
+            this.pageNavigationButtonB.Name = "RightPanelButtonNext";
+            this.pageNavigationButtonB.SetNormalImage(((System.Drawing.Image)(resources.GetObject("RightPanelButtonNext.ImageOverToDisabled"))));
+            this.pageNavigationButtonB.SetDisabledCaption("RightPanelButtonNext.ImageOverToDisabled");
+            this.pageNavigationButtonB.Size = new System.Drawing.Size(32, 32);
+            this.pageNavigationButtonB.TabIndex = 36;
+            this.pageNavigationButtonB.SetDisabledTextColor(SkinDocument.Silver);
+            this.pageNavigationButtonB.SetPressedCaption("TimelessBitmap16pt");
+            this.pageNavigationButtonB.SetNormalTextColor(SkinDocument.Ink);
+            this.pageNavigationButtonB.SetHoverCaption("TimelessMediuM-Bold8pt");
+            this.pageNavigationButtonB.UseVisualStyleBackColor = false;
+            this.pageNavigationButtonB.Click += new System.EventHandler(this.OnPreviousPageClicked);
+            // 
+            // arrowButton
+            // 
+            this.arrowButton.Anchor = System.Windows.Forms.AnchorStyles.None;
+            this.arrowButton.BackColor = SkinDocument.White;
+            this.arrowButton.SetNormalCaption("TopToolBar");
+            this.arrowButton.SetDisabledImage(((System.Drawing.Image)(resources.GetObject("RightPanelButtonPreviewShowHideModifyNote.Image"))));
+            this.arrowButton.SetCheckedCaption("RightPanelButtonPreviewShowHideModifyNote");
+            this.arrowButton.SetPressedImage(((System.Drawing.Image)(resources.GetObject("RightPanelButtonPreviewShowHideModifyNote.ImageOver"))));
+            this.arrowButton.SetFocusCaption("RightPanelButtonPreviewShowHideModifyNote.ImageOver");
+            this.arrowButton.Location = new System.Drawing.Point(14, 417);
+            this.arrowButton.Margin = new System.Windows.Forms.Padding(0);
+            this.arrowButton.Name = "RightPanelButtonPreviewShowHideModifyNote";
+            this.arrowButton.SetNormalImage(((System.Drawing.Image)(resources.GetObject("RightPanelButtonPreviewShowHideModifyNote.ImageOverToDisabled"))));
+            this.arrowButton.SetDisabledCaption("RightPanelButtonPreviewShowHideModifyNote.ImageOverToDisabled");
+            this.arrowButton.Size = new System.Drawing.Size(32, 32);
+            this.arrowButton.TabIndex = 42;
+            this.arrowButton.SetDisabledTextColor(SkinDocument.Silver);
+            this.arrowButton.SetPressedCaption("TimelessBitmap16pt");
+            this.arrowButton.SetNormalTextColor(SkinDocument.Ink);
+            this.arrowButton.SetHoverCaption("TimelessMediuM-Bold8pt");
+            this.arrowButton.UseVisualStyleBackColor = false;
+            this.arrowButton.Click += new System.EventHandler((a, b) =>
+            {
+                this.DocumentView.ZoomIn();
+                this.UpdateEditButtons(true, true);
+            });
+            // 
+            // helpButton
+            // 
+            this.helpButton.BackColor = SkinDocument.White;
+            this.helpButton.SetNormalCaption("TopToolBar");
+            this.helpButton.SetDisabledImage(((System.Drawing.Image)(resources.GetObject("RightPanelLabelControlSignatures.Image"))));
+            this.helpButton.SetCheckedCaption("RightPanelLabelControlSignatures");
+            this.helpButton.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.helpButton.SetPressedImage(((System.Drawing.Image)(resources.GetObject("RightPanelLabelControlSignatures.ImageOver"))));
+            this.helpButton.SetFocusCaption("RightPanelLabelControlSignatures.ImageOver");
+            this.helpButton.Location = new System.Drawing.Point(0, 10);
+            this.helpButton.Margin = new System.Windows.Forms.Padding(0);
+            this.helpButton.Name = "RightPanelLabelControlSignatures";
+            this.helpButton.SetNormalImage(((System.Drawing.Image)(resources.GetObject("RightPanelLabelControlSignatures.ImageOverToDisabled"))));
+            this.helpButton.SetDisabledCaption("RightPanelLabelControlSignatures.ImageOverToDisabled");
+            this.helpButton.Size = new System.Drawing.Size(60, 50);
+            this.helpButton.TabIndex = 34;
+            this.helpButton.SetDisabledTextColor(SkinDocument.Silver);
+            this.helpButton.SetPressedCaption("TimelessBitmap16pt");
+            this.helpButton.SetNormalTextColor(SkinDocument.Ink);
+            this.helpButton.SetHoverCaption("TimelessMediuM-Bold8pt");
+            this.helpButton.UseVisualStyleBackColor = false;
+            this.helpButton.ImageAlign = System.Drawing.ContentAlignment.TopCenter;
+            this.helpButton.Click += new System.EventHandler(this.OnNonEmptyEventReceived);
+            // 
+            // pageNavigationButtonG
+            // 
+            this.pageNavigationButtonG.Anchor = System.Windows.Forms.AnchorStyles.None;
+            this.pageNavigationButtonG.BackColor = SkinDocument.White;
+            this.pageNavigationButtonG.SetNormalCaption("TopToolBar");
+            this.pageNavigationButtonG.SetDisabledImage(((System.Drawing.Image)(resources.GetObject("RightPanelButtonZoomIn.Image"))));
+            this.pageNavigationButtonG.SetCheckedCaption("RightPanelButtonZoomIn");
+            this.pageNavigationButtonG.SetPressedImage(((System.Drawing.Image)(resources.GetObject("RightPanelButtonZoomIn.ImageOver"))));
+            this.pageNavigationButtonG.SetFocusCaption("RightPanelButtonZoomIn.ImageOver");
+            this.pageNavigationButtonG.Location = new System.Drawing.Point(14, 377);
+            this.pageNavigationButtonG.Margin = new System.Windows.Forms.Padding(0);
+            this.pageNavigationButtonG.Name = "RightPanelButtonZoomIn";
+            this.pageNavigationButtonG.SetNormalImage(((System.Drawing.Image)(resources.GetObject("RightPanelButtonZoomIn.ImageOverToDisabled"))));
+            this.pageNavigationButtonG.SetDisabledCaption("RightPanelButtonZoomIn.ImageOverToDisabled");
+            this.pageNavigationButtonG.Size = new System.Drawing.Size(32, 32);
+            this.pageNavigationButtonG.TabIndex = 41;
+            this.pageNavigationButtonG.SetDisabledTextColor(SkinDocument.Silver);
+            this.pageNavigationButtonG.SetPressedCaption("TimelessBitmap16pt");
+            this.pageNavigationButtonG.SetNormalTextColor(SkinDocument.Ink);
+            this.pageNavigationButtonG.SetHoverCaption("TimelessMediuM-Bold8pt");
+            this.pageNavigationButtonG.UseVisualStyleBackColor = false;
+            this.pageNavigationButtonG.Click += new System.EventHandler(this.OnEnableEditClicked);
+            // 
+            // eraserButton
+            // 
+            this.eraserButton.Anchor = System.Windows.Forms.AnchorStyles.None;
+            this.eraserButton.BackColor = SkinDocument.White;
+            this.eraserButton.SetNormalCaption("TopToolBar");
+            this.eraserButton.SetDisabledImage(((System.Drawing.Image)(resources.GetObject("RightPanelButtonZoomFit.Image"))));
+            this.eraserButton.SetCheckedCaption("RightPanelButtonZoomFit");
+            this.eraserButton.SetPressedImage(((System.Drawing.Image)(resources.GetObject("RightPanelButtonZoomFit.ImageOver"))));
+            this.eraserButton.SetFocusCaption("RightPanelButtonZoomFit.ImageOver");
+            this.eraserButton.Location = new System.Drawing.Point(14, 337);
+            this.eraserButton.Margin = new System.Windows.Forms.Padding(0);
+            this.eraserButton.Name = "RightPanelButtonZoomFit";
+            this.eraserButton.SetNormalImage(((System.Drawing.Image)(resources.GetObject("RightPanelButtonZoomFit.ImageOverToDisabled"))));
+            this.eraserButton.SetDisabledCaption("RightPanelButtonZoomFit.ImageOverToDisabled");
+            this.eraserButton.Size = new System.Drawing.Size(32, 32);
+            this.eraserButton.TabIndex = 40;
+            this.eraserButton.SetDisabledTextColor(SkinDocument.Silver);
+            this.eraserButton.SetPressedCaption("TimelessBitmap16pt");
+            this.eraserButton.SetNormalTextColor(SkinDocument.Ink);
+            this.eraserButton.SetHoverCaption("TimelessMediuM-Bold8pt");
+            this.eraserButton.UseVisualStyleBackColor = false;
+            this.eraserButton.Click += new System.EventHandler(this.OnLockEditClicked);
+            // 
+            // pageNavigationButtonE
+            // 
+            this.pageNavigationButtonE.Anchor = System.Windows.Forms.AnchorStyles.None;
+            this.pageNavigationButtonE.BackColor = SkinDocument.White;
+            this.pageNavigationButtonE.SetNormalCaption("TopToolBar");
+            this.pageNavigationButtonE.SetDisabledImage(((System.Drawing.Image)(resources.GetObject("RightPanelButtonZoomOut.Image"))));
+            this.pageNavigationButtonE.SetCheckedCaption("RightPanelButtonZoomOut");
+            this.pageNavigationButtonE.SetPressedImage(((System.Drawing.Image)(resources.GetObject("RightPanelButtonZoomOut.ImageOver"))));
+            this.pageNavigationButtonE.SetFocusCaption("RightPanelButtonZoomOut.ImageOver");
+            this.pageNavigationButtonE.Location = new System.Drawing.Point(14, 297);
+            this.pageNavigationButtonE.Margin = new System.Windows.Forms.Padding(0);
+            this.pageNavigationButtonE.Name = "RightPanelButtonZoomOut";
+            this.pageNavigationButtonE.SetNormalImage(((System.Drawing.Image)(resources.GetObject("RightPanelButtonZoomOut.ImageOverToDisabled"))));
+            this.pageNavigationButtonE.SetDisabledCaption("RightPanelButtonZoomOut.ImageOverToDisabled");
+            this.pageNavigationButtonE.Size = new System.Drawing.Size(32, 32);
+            this.pageNavigationButtonE.TabIndex = 39;
+            this.pageNavigationButtonE.SetDisabledTextColor(SkinDocument.Silver);
+            this.pageNavigationButtonE.SetPressedCaption("TimelessBitmap16pt");
+            this.pageNavigationButtonE.SetNormalTextColor(SkinDocument.Ink);
+            this.pageNavigationButtonE.SetHoverCaption("TimelessMediuM-Bold8pt");
+            this.pageNavigationButtonE.UseVisualStyleBackColor = false;
+            this.pageNavigationButtonE.Click += new System.EventHandler(this.OnDisableEditClicked);
+            // 
+            // lineButton
+            // 
+            this.lineButton.Anchor = System.Windows.Forms.AnchorStyles.None;
+            this.lineButton.BackColor = SkinDocument.White;
+            this.lineButton.SetNormalCaption("TopToolBar");
+            this.lineButton.SetDisabledImage(((System.Drawing.Image)(resources.GetObject("RightPanelButtonRight.Image"))));
+            this.lineButton.SetCheckedCaption("RightPanelButtonMoveRight");
+            this.lineButton.SetPressedImage(((System.Drawing.Image)(resources.GetObject("RightPanelButtonRight.ImageOver"))));
+            this.lineButton.SetFocusCaption("RightPanelButtonRight.ImageOver");
+            this.lineButton.Location = new System.Drawing.Point(14, 232);
+            this.lineButton.Margin = new System.Windows.Forms.Padding(0);
+            this.lineButton.Name = "RightPanelButtonMoveRight";
+            this.lineButton.SetNormalImage(((System.Drawing.Image)(resources.GetObject("RightPanelButtonRight.ImageOverToDisabled"))));
+            this.lineButton.SetDisabledCaption("RightPanelButtonRight.ImageOverToDisabled");
+            this.lineButton.Size = new System.Drawing.Size(32, 32);
+            this.lineButton.TabIndex = 38;
+            this.lineButton.SetDisabledTextColor(SkinDocument.Silver);
+            this.lineButton.SetPressedCaption("TimelessBitmap16pt");
+            this.lineButton.SetNormalTextColor(SkinDocument.Ink);
+            this.lineButton.SetHoverCaption("TimelessMediuM-Bold8pt");
+            this.lineButton.UseVisualStyleBackColor = false;
+            this.lineButton.Click += new System.EventHandler(this.OnRemoveItemClicked);
+            // 
+            // circleButton
+            // 
+            this.circleButton.Anchor = System.Windows.Forms.AnchorStyles.None;
+            this.circleButton.BackColor = SkinDocument.White;
+            this.circleButton.SetNormalCaption("TopToolBar");
+            this.circleButton.SetDisabledImage(((System.Drawing.Image)(resources.GetObject("RightPanelButtonDelete.Image"))));
+            this.circleButton.SetCheckedCaption("RightPanelButtonDelete");
+            this.circleButton.SetPressedImage(((System.Drawing.Image)(resources.GetObject("RightPanelButtonDelete.ImageOver"))));
+            this.circleButton.SetFocusCaption("RightPanelButtonDelete.ImageOver");
+            this.circleButton.Location = new System.Drawing.Point(14, 192);
+            this.circleButton.Margin = new System.Windows.Forms.Padding(0);
+            this.circleButton.Name = "RightPanelButtonDelete";
+            this.circleButton.SetNormalImage(((System.Drawing.Image)(resources.GetObject("RightPanelButtonDelete.ImageOverToDisabled"))));
+            this.circleButton.SetDisabledCaption("RightPanelButtonDelete.ImageOverToDisabled");
+            this.circleButton.Size = new System.Drawing.Size(32, 32);
+            this.circleButton.TabIndex = 37;
+            this.circleButton.SetDisabledTextColor(SkinDocument.Silver);
+            this.circleButton.SetPressedCaption("TimelessBitmap16pt");
+            this.circleButton.SetNormalTextColor(SkinDocument.Ink);
+            this.circleButton.SetHoverCaption("TimelessMediuM-Bold8pt");
+            this.circleButton.UseVisualStyleBackColor = false;
+            this.circleButton.Click += (a, b) =>
+            {
+                this.DocumentView.GoToNextPage();
+            };
+            // 
+            // TitleLabel
+            // 
+            this.TitleLabel.Anchor = System.Windows.Forms.AnchorStyles.None;
+            this.TitleLabel.BackColor = SkinDocument.White;
+            this.TitleLabel.SetBackColorKey("TopToolBar");
+            this.TitleLabel.BorderStyle = System.Windows.Forms.BorderStyle.None;
+            this.TitleLabel.SetBorderColor(System.Drawing.Color.Transparent);
+            this.TitleLabel.SetBorderColorKey("TimelessLight8pt");
+            this.TitleLabel.SetForeColorKey("LeftToRight");
+            this.TitleLabel.Location = new System.Drawing.Point(3, 166);
+            this.TitleLabel.Name = "RightNUD_PageNr";
+            this.TitleLabel.Size = new System.Drawing.Size(54, 13);
+            this.TitleLabel.TabIndex = 44;
+            this.TitleLabel.TextAlign = System.Windows.Forms.HorizontalAlignment.Center;
+            this.TitleLabel.Click += (a, b) =>
+            {
+                this.TitleLabel.SelectAll();
+            };
+            this.TitleLabel.Enter += new System.EventHandler(this.OnPageNumberEnter);
+            this.TitleLabel.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.OnPageNumberKeyPress);
+            // 
+            // customAction2Button
+            // 
+            this.customAction2Button.BackColor = SkinDocument.White;
+            this.customAction2Button.SetNormalCaption("TopToolBar");
+            this.customAction2Button.SetDisabledImage(((System.Drawing.Image)(resources.GetObject("RightPanelButton1.Image"))));
+            this.customAction2Button.SetCheckedCaption("RightPanelButton1");
+            this.customAction2Button.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.customAction2Button.SetPressedImage(((System.Drawing.Image)(resources.GetObject("RightPanelButton1.ImageOver"))));
+            this.customAction2Button.SetFocusCaption("RightPanelButton1.ImageOver");
+            this.customAction2Button.Location = new System.Drawing.Point(0, 556);
+            this.customAction2Button.Margin = new System.Windows.Forms.Padding(0);
+            this.customAction2Button.Name = "RightPanelButton1";
+            this.customAction2Button.SetNormalImage(((System.Drawing.Image)(resources.GetObject("RightPanelButton1.ImageOverToDisabled"))));
+            this.customAction2Button.SetDisabledCaption("RightPanelButton1.ImageOverToDisabled");
+            this.customAction2Button.Size = new System.Drawing.Size(60, 41);
+            this.customAction2Button.TabIndex = 45;
+            this.customAction2Button.SetDisabledTextColor(SkinDocument.Silver);
+            this.customAction2Button.SetPressedCaption("TimelessBitmap16pt");
+            this.customAction2Button.SetNormalTextColor(SkinDocument.Ink);
+            this.customAction2Button.SetHoverCaption("TimelessMediuM-Bold8pt");
+            this.customAction2Button.UseVisualStyleBackColor = false;
+            this.customAction2Button.Click += new System.EventHandler(this.OnExportClicked);
+            // 
+            // firstPageButton
+            // 
+            this.firstPageButton.BackColor = SkinDocument.White;
+            this.firstPageButton.SetBackColorKey("LeftToolBar");
+            this.firstPageButton.BackgroundImage = ((System.Drawing.Image)(resources.GetObject("LeftToolBarShadow.BackgroundImage")));
+            this.firstPageButton.SetImageKey("LeftToolbarHeaderBigLeftButtonTextShadow");
+            this.firstPageButton.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Center;
+            this.firstPageButton.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.firstPageButton.ForeColor = SkinDocument.Ink;
+            this.firstPageButton.SetForeColorKey("LeftToRight");
+            this.firstPageButton.Location = new System.Drawing.Point(250, 138);
+            this.firstPageButton.Margin = new System.Windows.Forms.Padding(0, 1, 0, 1);
+            this.firstPageButton.Name = "ToolbarHeaderBigLeftButtonTextShadow";
+            this.firstPageButton.Size = new System.Drawing.Size(60, 48);
+            this.firstPageButton.TabIndex = 40;
+            // 
+            // toggleItem
+            // 
+            this.toggleItem.BackColor = SkinDocument.White;
+            this.toggleItem.SetBackColorKey("LeftToolBar");
+            this.toggleItem.SetImageKey(string.Empty);
+            this.toggleItem.Controls.Add(this.SignatureTree);
+            this.toggleItem.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.toggleItem.ForeColor = SkinDocument.Ink;
+            this.toggleItem.SetForeColorKey("LeftToRight");
+            this.toggleItem.Location = new System.Drawing.Point(0, 187);
+            this.toggleItem.Margin = new System.Windows.Forms.Padding(0);
+            this.toggleItem.Name = "ToolbarContainerTop";
+            this.toggleItem.Padding = new System.Windows.Forms.Padding(10);
+            this.toggleItem.Size = new System.Drawing.Size(250, 158);
+            this.toggleItem.TabIndex = 41;
+            // 
+            // contentPanel
+            // 
+            this.contentPanel.BackColor = SkinDocument.White;
+            this.contentPanel.SetBackColorKey("LeftToolBar");
+            this.contentPanel.SetImageKey(string.Empty);
+            this.contentPanel.Controls.Add(this.ContentContainer);
+            this.contentPanel.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.contentPanel.ForeColor = SkinDocument.Ink;
+            this.contentPanel.SetForeColorKey("LeftToRight");
+            this.contentPanel.Location = new System.Drawing.Point(0, 395);
+            this.contentPanel.Margin = new System.Windows.Forms.Padding(0);
+            this.contentPanel.Name = "ToolbarContainerBottom";
+            this.contentPanel.Padding = new System.Windows.Forms.Padding(10);
+            this.contentPanel.Size = new System.Drawing.Size(250, 158);
+            this.contentPanel.TabIndex = 42;
+            // 
+            // ContentContainer
+            // 
+            this.ContentContainer.AutoScroll = true;
+            this.ContentContainer.BackColor = SkinDocument.White;
+            this.ContentContainer.SetBackColorName("LeftToolBar");
+            this.ContentContainer.SetBackgroundImagePath(string.Empty);
+            this.ContentContainer.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.ContentContainer.FlowDirection = System.Windows.Forms.FlowDirection.TopDown;
+            this.ContentContainer.ForeColor = SkinDocument.Ink;
+            this.ContentContainer.SetForeColorName("LeftToRight");
+            this.ContentContainer.Location = new System.Drawing.Point(10, 10);
+            this.ContentContainer.Margin = new System.Windows.Forms.Padding(0);
+            this.ContentContainer.Name = "ToolbarContainerBottomFlow";
+            this.ContentContainer.Size = new System.Drawing.Size(230, 138);
+            this.ContentContainer.TabIndex = 0;
+            // 
+            // previewPanel
+            // 
+            this.previewPanel.BackColor = SkinDocument.White;
+            this.previewPanel.SetNormalCaption("TopToolBar");
+            this.previewPanel.SetDisabledImage(((System.Drawing.Image)(resources.GetObject("TopButtonClose.Image"))));
+            this.previewPanel.SetCheckedCaption("TopButtonClose");
+            this.previewPanel.SetSuppressDropDown(false);
+            this.previewPanel.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.previewPanel.SetDropDownBelow(false);
+            this.previewPanel.SetPressedImage(((System.Drawing.Image)(resources.GetObject("TopButtonClose.ImageOver"))));
+            this.previewPanel.SetFocusCaption("TopButtonClose.ImageOver");
+            this.previewPanel.Location = new System.Drawing.Point(1314, 10);
+            this.previewPanel.Margin = new System.Windows.Forms.Padding(0);
+            this.previewPanel.DropDownMenu = this.contextMenu;
+            this.previewPanel.Name = "TopButtonClose";
+            this.previewPanel.SetNormalImage(((System.Drawing.Image)(resources.GetObject("TopButtonClose.ImageOverToDisabled"))));
+            this.previewPanel.SetDisabledCaption("TopButtonClose.ImageOverToDisabled");
+            this.previewPanel.Size = new System.Drawing.Size(60, 75);
+            this.previewPanel.TabIndex = 36;
+            this.previewPanel.SetDisabledTextColor(SkinDocument.Silver);
+            this.previewPanel.SetPressedCaption("TimelessBitmap16pt");
+            this.previewPanel.SetNormalTextColor(SkinDocument.Ink);
+            this.previewPanel.SetHoverCaption("LeftToRight");
+            this.previewPanel.UseVisualStyleBackColor = false;
+            // 
+            // FooterPanel
+            // 
+            this.FooterPanel.BackColor = SkinDocument.LightGray;
+            this.FooterPanel.SetBackColorKey("Main");
+            this.FooterPanel.SetImageKey(string.Empty);
+            this.LayoutPanel.SetColumnSpan(this.FooterPanel, 2);
+            this.FooterPanel.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.FooterPanel.ForeColor = SkinDocument.Ink;
+            this.FooterPanel.SetForeColorKey("LeftToRight");
+            this.FooterPanel.Location = new System.Drawing.Point(312, 85);
+            this.FooterPanel.Margin = new System.Windows.Forms.Padding(0);
+            this.FooterPanel.Name = "ContentLayoutFrame";
+            this.FooterPanel.Size = new System.Drawing.Size(1062, 2);
+            this.FooterPanel.TabIndex = 37;
+            // 
+            // openButton
+            // 
+            this.openButton.BackColor = SkinDocument.SlateDark;
+            this.openButton.SetBackColorKey("LayoutTopMainGreenStripe");
+            this.openButton.SetImageKey(string.Empty);
+            this.LayoutPanel.SetColumnSpan(this.openButton, 5);
+            this.openButton.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.openButton.ForeColor = SkinDocument.Ink;
+            this.openButton.SetForeColorKey("LeftToRight");
+            this.openButton.Location = new System.Drawing.Point(0, 0);
+            this.openButton.Margin = new System.Windows.Forms.Padding(0);
+            this.openButton.Name = "LayoutTopMainGreenStripe";
+            this.openButton.Size = new System.Drawing.Size(1374, 10);
+            this.openButton.TabIndex = 32;
+            // 
+            // HeaderPanel
+            // 
+            this.HeaderPanel.BackColor = SkinDocument.LightGray;
+            this.HeaderPanel.SetBackColorKey("Main");
+            this.HeaderPanel.SetImageKey(string.Empty);
+            this.HeaderPanel.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.HeaderPanel.ForeColor = SkinDocument.Ink;
+            this.HeaderPanel.SetForeColorKey("LeftToRight");
+            this.HeaderPanel.Location = new System.Drawing.Point(310, 10);
+            this.HeaderPanel.Margin = new System.Windows.Forms.Padding(0);
+            this.HeaderPanel.Name = "LayoutLeftMainDividingLine";
+            this.LayoutPanel.SetRowSpan(this.HeaderPanel, 9);
+            this.HeaderPanel.Size = new System.Drawing.Size(2, 674);
+            this.HeaderPanel.TabIndex = 33;
+            // 
+            // closeButton
+            // 
+            this.closeButton.BackColor = SkinDocument.White;
+            this.closeButton.SetBackColorKey("LeftToolBarHeader");
+            this.closeButton.BackgroundImage = ((System.Drawing.Image)(resources.GetObject("HeaderLeftPanelButtonLogo.BackgroundImage")));
+            this.closeButton.SetImageKey("LayoutLeftMainToolbarHeaderLogo");
+            this.closeButton.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Center;
+            this.closeButton.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.closeButton.ForeColor = SkinDocument.Ink;
+            this.closeButton.SetForeColorKey("LeftToRight");
+            this.closeButton.Location = new System.Drawing.Point(0, 10);
+            this.closeButton.Margin = new System.Windows.Forms.Padding(0);
+            this.closeButton.Name = "LayoutLeftMainToolbarHeaderLogo";
+            this.closeButton.Size = new System.Drawing.Size(250, 75);
+            this.closeButton.TabIndex = 34;
+            // 
+            // printButton
+            // 
+            this.printButton.BackColor = SkinDocument.White;
+            this.printButton.SetBackColorKey("LeftToolBarHeader");
+            this.printButton.BackgroundImage = ((System.Drawing.Image)(resources.GetObject("ToolbarHeaderLeftButton.BackgroundImage")));
+            this.printButton.SetImageKey("LayoutLeftMainToolbarHeaderNaviButton");
+            this.printButton.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Center;
+            this.printButton.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.printButton.ForeColor = SkinDocument.Ink;
+            this.printButton.SetForeColorKey("LeftToRight");
+            this.printButton.Location = new System.Drawing.Point(250, 10);
+            this.printButton.Margin = new System.Windows.Forms.Padding(0);
+            this.printButton.Name = "LayoutLeftMainToolbarHeaderNaviButton";
+            this.printButton.Size = new System.Drawing.Size(60, 75);
+            this.printButton.TabIndex = 35;
+            // 
+            // ContentPanel
+            // 
+            this.ContentPanel.BackColor = SkinDocument.LightGray;
+            this.ContentPanel.SetBackColorKey("Main");
+            this.ContentPanel.SetImageKey(string.Empty);
+            this.LayoutPanel.SetColumnSpan(this.ContentPanel, 2);
+            this.ContentPanel.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.ContentPanel.ForeColor = SkinDocument.Ink;
+            this.ContentPanel.SetForeColorKey("LeftToRight");
+            this.ContentPanel.Location = new System.Drawing.Point(0, 85);
+            this.ContentPanel.Margin = new System.Windows.Forms.Padding(0);
+            this.ContentPanel.Name = "LayoutLeftMainDividingTopToSubText";
+            this.ContentPanel.Size = new System.Drawing.Size(310, 2);
+            this.ContentPanel.TabIndex = 36;
+            // 
+            // UserConfigPanel
+            // 
+            this.UserConfigPanel.BackColor = SkinDocument.White;
+            this.UserConfigPanel.SetNormalCaption("LeftToolBar");
+            this.UserConfigPanel.SetNormalImage(((System.Drawing.Image)(resources.GetObject("LeftToolBarHeader.Image"))));
+            this.UserConfigPanel.SetDisabledCaption("LeftToolbarHeaderBigLeftButton.ImageOverToDisabled");
+            this.UserConfigPanel.SetPressedImage(((System.Drawing.Image)(resources.GetObject("LeftToolbarHeaderBigLeftButton.ImageOver"))));
+            this.UserConfigPanel.SetFocusCaption("LeftToolbarHeaderBigLeftButton.ImageOver");
+            this.UserConfigPanel.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Center;
+            this.UserConfigPanel.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.UserConfigPanel.Location = new System.Drawing.Point(250, 87);
+            this.UserConfigPanel.Margin = new System.Windows.Forms.Padding(0);
+            this.UserConfigPanel.Name = "LayoutLeftMainToolbarHeaderNaviButtonTextForeground";
+            this.UserConfigPanel.Size = new System.Drawing.Size(60, 50);
+            this.UserConfigPanel.TabIndex = 38;
+            this.UserConfigPanel.Click += (a, b) =>
+            {
+                AppConfiguration.UserConfig.GetRootSection().GetNode17().Value = @"QueueSignRequests";
+                AppConfiguration.SaveUserConfig();
+                this.ApplyLayout();
+            };
+            // 
+            // lastPageButton
+            // 
+            this.lastPageButton.BackColor = SkinDocument.White;
+            this.lastPageButton.SetBackColorKey("LeftToolBar");
+            this.lastPageButton.SetImageKey(string.Empty);
+            this.lastPageButton.Controls.Add(this.UserConfigNotice);
+            this.lastPageButton.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.lastPageButton.ForeColor = SkinDocument.Ink;
+            this.lastPageButton.SetForeColorKey("LeftToRight");
+            this.lastPageButton.Location = new System.Drawing.Point(0, 87);
+            this.lastPageButton.Margin = new System.Windows.Forms.Padding(0);
+            this.lastPageButton.Name = "LayoutLeftMainToolbarHeaderNaviButtonDesc";
+            this.lastPageButton.Size = new System.Drawing.Size(250, 50);
+            this.lastPageButton.TabIndex = 41;
+            // 
+            // UserConfigNotice
+            // 
+            this.UserConfigNotice.BackColor = SkinDocument.White;
+            this.UserConfigNotice.SetNormalCaption("LeftToolBar");
+            this.UserConfigNotice.SetNormalImage(((System.Drawing.Image)(resources.GetObject("LeftToolBarHeader.Image2"))));
+            this.UserConfigNotice.SetDisabledCaption("LeftToolbarHeaderBigLeftButton.ImageOverToDisabled2");
+            this.UserConfigNotice.SetPressedImage(((System.Drawing.Image)(resources.GetObject("LeftToolbarHeaderBigLeftButton.ImageOver2"))));
+            this.UserConfigNotice.SetFocusCaption("LeftToolbarHeaderBigLeftButton.ImageOver2");
+            this.UserConfigNotice.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Center;
+            this.UserConfigNotice.Dock = System.Windows.Forms.DockStyle.Right;
+            this.UserConfigNotice.Location = new System.Drawing.Point(190, 0);
+            this.UserConfigNotice.Margin = new System.Windows.Forms.Padding(0);
+            this.UserConfigNotice.Name = "LayoutLeftMainToolbarHeaderNaviButtonInfos";
+            this.UserConfigNotice.Size = new System.Drawing.Size(60, 50);
+            this.UserConfigNotice.TabIndex = 39;
+            this.UserConfigNotice.Click += new System.EventHandler(this.OnResetSettingClicked);
+            // 
+            // pageUpButton
+            // 
+            this.pageUpButton.BackColor = SkinDocument.White;
+            this.pageUpButton.SetBackColorKey("LeftToolBar");
+            this.pageUpButton.SetImageKey(string.Empty);
+            this.pageUpButton.Controls.Add(this.showAllItem);
+            this.pageUpButton.Controls.Add(this.statusText);
+            this.pageUpButton.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.pageUpButton.ForeColor = SkinDocument.Ink;
+            this.pageUpButton.SetForeColorKey("LeftToRight");
+            this.pageUpButton.Location = new System.Drawing.Point(0, 138);
+            this.pageUpButton.Margin = new System.Windows.Forms.Padding(0, 1, 0, 1);
+            this.pageUpButton.Name = "ToolbarHeaderBigLeftButtonText";
+            this.pageUpButton.Size = new System.Drawing.Size(250, 48);
+            this.pageUpButton.TabIndex = 42;
+            // 
+            // showAllItem
+            // 
+            this.showAllItem.BackColor = SkinDocument.White;
+            this.showAllItem.SetBackColorKey("LeftToolBar");
+            this.showAllItem.BackgroundImage = ((System.Drawing.Image)(resources.GetObject("HeaderLeftPanelButtonStamp2.BackgroundImage")));
+            this.showAllItem.SetImageKey("LeftToolbarHeaderBigLeftButtonTextShadow");
+            this.showAllItem.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Center;
+            this.showAllItem.Dock = System.Windows.Forms.DockStyle.Right;
+            this.showAllItem.ForeColor = SkinDocument.Ink;
+            this.showAllItem.SetForeColorKey("LeftToRight");
+            this.showAllItem.Location = new System.Drawing.Point(190, 0);
+            this.showAllItem.Margin = new System.Windows.Forms.Padding(0);
+            this.showAllItem.Name = "LeftToolbarHeaderBigLeftButtonTextHover";
+            this.showAllItem.Size = new System.Drawing.Size(60, 48);
+            this.showAllItem.TabIndex = 41;
+            // 
+            // statusText
+            // 
+            this.statusText.BackColor = SkinDocument.White;
+            this.statusText.SetBackColorName("LeftToolBar");
+            this.statusText.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.statusText.Font = new System.Drawing.Font("Microsoft Sans Serif", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.statusText.ForeColor = SkinDocument.Ink;
+            this.statusText.SetForeColorName("LeftToolbarHeaderBigLeftButtonText");
+            this.statusText.Location = new System.Drawing.Point(0, 0);
+            this.statusText.Margin = new System.Windows.Forms.Padding(0);
+            this.statusText.Name = "LeftToolbarHeaderBigLeftButtonText";
+            this.statusText.Padding = new System.Windows.Forms.Padding(15, 0, 0, 0);
+            this.statusText.Size = new System.Drawing.Size(250, 48);
+            this.statusText.TabIndex = 40;
+            this.statusText.Text = "Print";
+            this.statusText.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
+            // 
+            // pageDownButton
+            // 
+            this.pageDownButton.BackColor = SkinDocument.White;
+            this.pageDownButton.SetBackColorKey("LeftToolBar");
+            this.pageDownButton.SetImageKey(string.Empty);
+            this.pageDownButton.Controls.Add(this.infoLabel);
+            this.pageDownButton.Controls.Add(this.hideItem);
+            this.pageDownButton.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.pageDownButton.ForeColor = SkinDocument.Ink;
+            this.pageDownButton.SetForeColorKey("LeftToRight");
+            this.pageDownButton.Location = new System.Drawing.Point(0, 346);
+            this.pageDownButton.Margin = new System.Windows.Forms.Padding(0, 1, 0, 1);
+            this.pageDownButton.Name = "ToolbarHeaderLeftButtonText";
+            this.pageDownButton.Size = new System.Drawing.Size(250, 48);
+            this.pageDownButton.TabIndex = 43;
+            // 
+            // infoLabel
+            // 
+            this.infoLabel.BackColor = SkinDocument.White;
+            this.infoLabel.SetBackColorName("LeftToolBar");
+            this.infoLabel.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.infoLabel.Font = new System.Drawing.Font("Microsoft Sans Serif", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.infoLabel.ForeColor = SkinDocument.Ink;
+            this.infoLabel.SetForeColorName("LeftToolbarHeaderBigLeftButtonText");
+            this.infoLabel.Location = new System.Drawing.Point(0, 0);
+            this.infoLabel.Margin = new System.Windows.Forms.Padding(0);
+            this.infoLabel.Name = "ToolbarHeaderLeftButtonText";
+            this.infoLabel.Padding = new System.Windows.Forms.Padding(15, 0, 0, 0);
+            this.infoLabel.Size = new System.Drawing.Size(190, 48);
+            this.infoLabel.TabIndex = 43;
+            this.infoLabel.Text = "Print";
+            this.infoLabel.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
+            // 
+            // hideItem
+            // 
+            this.hideItem.BackColor = SkinDocument.White;
+            this.hideItem.SetBackColorKey("LeftToolBar");
+            this.hideItem.BackgroundImage = ((System.Drawing.Image)(resources.GetObject("HeaderLeftPanelButtonStamp.BackgroundImage")));
+            this.hideItem.SetImageKey("LeftToolbarHeaderLeftButtonShadow");
+            this.hideItem.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Center;
+            this.hideItem.Dock = System.Windows.Forms.DockStyle.Right;
+            this.hideItem.ForeColor = SkinDocument.Ink;
+            this.hideItem.SetForeColorKey("LeftToRight");
+            this.hideItem.Location = new System.Drawing.Point(190, 0);
+            this.hideItem.Margin = new System.Windows.Forms.Padding(0);
+            this.hideItem.Name = "LeftToolbarHeaderLeftButtonTextHover";
+            this.hideItem.Size = new System.Drawing.Size(60, 48);
+            this.hideItem.TabIndex = 42;
+            // 
+            // MainForm2
+            // 
+            this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+            this.BackgroundImageLayout = System.Windows.Forms.ImageLayout.None;
+            this.ClientSize = new System.Drawing.Size(1374, 684);
+            this.Controls.Add(this.LayoutPanel);
+            this.ForeColor = SkinDocument.Ink;
+            this.ShowInTaskbar = true;
+            this.ShowIcon = true;
+            this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
+            this.MinimumSize = new System.Drawing.Size(1225, 700);
+            this.Name = "frmXGui";
+            this.Text = "Signature Request";
+            this.WindowState = System.Windows.Forms.FormWindowState.Maximized;
+            this.mainLayout.ResumeLayout(false);
+            this.contextMenu.ResumeLayout(false);
+            this.LayoutPanel.ResumeLayout(false);
+            this.footerLayout.ResumeLayout(false);
+            this.footerLayout.PerformLayout();
+            this.pinButton.ResumeLayout(false);
+            this.toolLayout.ResumeLayout(false);
+            this.toolLayout.PerformLayout();
+            this.toggleItem.ResumeLayout(false);
+            this.contentPanel.ResumeLayout(false);
+            this.lastPageButton.ResumeLayout(false);
+            this.pageUpButton.ResumeLayout(false);
+            this.pageDownButton.ResumeLayout(false);
+            this.ResumeLayout(false);
+	}
+}

@@ -1,0 +1,319 @@
+using System;
+using System.Management;
+using log4net;
+using System.IO;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Drawing;
+using System.Windows.Forms;
+using System.Resources;
+using quateza.client.Classes;
+
+internal sealed partial class MainForm2 : BaseForm {
+   public MainForm2(PendingRequest a, String b, String[] g) : base(a) {
+      log.Debug(StringResolver.GetString(-378091872));
+      InitializeComponent();
+      // The collapsed and expanded widths are read from the designer layout before any code
+      // changes it, so they keep the widths the layout was designed with.
+      CollapsedWidth = (int)LayoutPanel.ColumnStyles[0].Width;
+      ExpandedWidth = (int)LayoutPanel.ColumnStyles[1].Width;
+      // gridWidth is taken here, before custom action buttons are removed or the header rows are
+      // hidden, so it reflects the designer's width.
+      gridWidth = ContentContainer.Width;
+      // ValidateNames is off, so the dialog does not check names itself. The checks below still
+      // require that the chosen file and its path exist, and only one file can be selected.
+      openFileDialog.ValidateNames = false;
+      openFileDialog.CheckFileExists = true;
+      openFileDialog.CheckPathExists = true;
+      openFileDialog.Multiselect = false;
+      ApplyToolbarState();
+      SignatureTree.RightToLeft = RightToLeft.Inherit;
+      SignatureTree.RightToLeftLayout = (SignatureTree.RightToLeft == RightToLeft.Yes);
+      editMode.DropDownMenu = sessionProvider;
+      // Page color and zoom are passed to the viewer from the hosted control twice: by these
+      // handlers on every later change, and once directly below so the viewer starts in step
+      // before any event fires.
+      sessionProvider.GetHostedControl().dgl(delegate (Object sender, EventArgs e) {
+         DocumentView.SetPageColor(sessionProvider.GetHostedControl().dgp());
+      });
+      sessionProvider.GetHostedControl().dgn(delegate (Object sender, EventArgs e) {
+         DocumentView.SetZoomFactor(sessionProvider.GetHostedControl().dgt());
+      });
+      // The current values are applied once now, because the handlers above only fire on a later
+      // change.
+      DocumentView.SetPageColor(sessionProvider.GetHostedControl().dgp());
+      DocumentView.SetZoomFactor(sessionProvider.GetHostedControl().dgt());
+      editMode.SetActive(false);
+      // Both controls share OnLeftMouseDown for mouse presses.
+      browseButton.MouseDown += OnLeftMouseDown;
+      optionsMenuItem.MouseDown += OnLeftMouseDown;
+      toolTip.SetToolTip(InputBox, Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378093235)));
+      toolTip.SetToolTip(deleteButton, Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378093232)));
+      toolTip.SetToolTip(clearButton, Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378093194)));
+      toolTip.SetToolTip(browseButton, Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378093291)));
+      toolTip.SetToolTip(removeButton, Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378093254)));
+      toolTip.SetToolTip(moveUpButton, Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378093089)));
+      toolTip.SetToolTip(attachmentButton, Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378093086)));
+      toolTip.SetToolTip(sortButton, Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378093182)));
+      toolTip.SetToolTip(flipButton, Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378093147)));
+      toolTip.SetToolTip(rotateButton, Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378093492)));
+      toolTip.SetToolTip(arrowButton, Translator.Translate(StringResolver.GetString(-378127581), StringResolver.GetString(-378093477)));
+      toolTip.SetToolTip(pageNavigationButtonG, Translator.Translate(StringResolver.GetString(-378127581), StringResolver.GetString(-378093443)));
+      toolTip.SetToolTip(eraserButton, Translator.Translate(StringResolver.GetString(-378127581), StringResolver.GetString(-378093561)));
+      toolTip.SetToolTip(pageNavigationButtonE, Translator.Translate(StringResolver.GetString(-378127581), StringResolver.GetString(-378093525)));
+      toolTip.SetToolTip(pageNavigationButtonB, Translator.Translate(StringResolver.GetString(-378127581), StringResolver.GetString(-378093362)));
+      toolTip.SetToolTip(circleButton, Translator.Translate(StringResolver.GetString(-378127581), StringResolver.GetString(-378093359)));
+      toolTip.SetToolTip(lineButton, Translator.Translate(StringResolver.GetString(-378127581), StringResolver.GetString(-378093324)));
+      toolTip.SetToolTip(pageNavigationButtonA, Translator.Translate(StringResolver.GetString(-378127581), StringResolver.GetString(-378093409)));
+      toolTip.SetToolTip(fillButton, Translator.Translate(StringResolver.GetString(-378127581), StringResolver.GetString(-378093405)));
+      toolTip.SetToolTip(editMode, Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378092730)));
+      toolTip.SetToolTip(textAnnotationButton, Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378092691)));
+      viewMenuItem.Text = Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378092684));
+      openMenuItem.Text = Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378092794));
+      closePdfMenuItem.Text = Translator.Translate(StringResolver.GetString(-378092777));
+      fileMenuItem.Text = Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378092766));
+      optionsMenuItem.Text = Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378092596));
+      aboutMenuItem.Text = Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378092583));
+      windowMenuItem.Text = Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378092565));
+      toolTip.SetToolTip(helpButton, Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378092549)));
+      InputBox.Text = Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378092642));
+      removeButton.Text = Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378092631));
+      moveUpButton.Text = Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378092618));
+      browseButton.Text = Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378092991));
+      sortButton.Text = Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378092946));
+      deleteButton.Text = Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378092935));
+      clearButton.Text = Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378093049));
+      editMode.Text = Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378093010));
+      textAnnotationButton.Text = Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378092995));
+      printMenuItem.Text = Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378092852));
+      rotateButton.Text = Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378092840));
+      exitMenuItem.Text = Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378092817));
+      flipButton.Text = Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378092802));
+      attachmentButton.Text = Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378092915));
+      statusText.Text = Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378092907));
+      infoLabel.Text = Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378092867));
+      // A missing setting counts as allowed: opening is enabled when the value is absent or set to
+      // true.
+      bool canOpen = AppConfiguration.GlobalConfig.__n4040efa73718e7474261fbc0().__naf360cd32634503095855556() == null || AppConfiguration.GlobalConfig.__n4040efa73718e7474261fbc0().__naf360cd32634503095855556().Value_AsBool;
+      // The open menu item needs all three conditions at once: opening allowed, the second flag
+      // off, and the global check returning true.
+      openMenuItem.Enabled = canOpen && !AppConfiguration.GlobalConfig.__n4040efa73718e7474261fbc0().__na674e6fb7a0fd121836be5d2().__na5e543258a342289d19ab625().Value_AsBool && AppConfiguration.GlobalConfig.cdo();
+      ReadyImage = SkinDocument.GetImageOrDefault(StringResolver.GetString(-378090170), null);
+      ConnectedImage = SkinDocument.GetImageOrDefault(StringResolver.GetString(-378090139), null);
+      DisconnectedImage = SkinDocument.GetImageOrDefault(StringResolver.GetString(-378090225), null);
+      MouseImage = SkinDocument.GetImageOrDefault(StringResolver.GetString(-378090198), null);
+      TabletImage = SkinDocument.GetImageOrDefault(StringResolver.GetString(-378090185), null);
+      PadImage = SkinDocument.GetImageOrDefault(StringResolver.GetString(-378090025), null);
+      customAction1Button.Text = AppConfiguration.GlobalConfig.__n4040efa73718e7474261fbc0().__na674e6fb7a0fd121836be5d2().__n11342109020b72157b1bed41().__n9d0f2f30a38643cb4403fe88().Value;
+      // A custom action counts as configured when this configured string is non-empty. The string
+      // is dereferenced without a null check, so each setting in this chain must exist for the
+      // form to be constructed.
+      bool hasCustomAction2 = AppConfiguration.GlobalConfig.__n4040efa73718e7474261fbc0().__na674e6fb7a0fd121836be5d2().__ndd415c87338a4c82723cabdf().__n336667d49524174137fd9036().Value.Length > 0;
+      bool hasCustomAction1 = AppConfiguration.GlobalConfig.__n4040efa73718e7474261fbc0().__na674e6fb7a0fd121836be5d2().__n11342109020b72157b1bed41().__n336667d49524174137fd9036().Value.Length > 0;
+      if (!hasCustomAction1) {
+         customAction1Button.Parent.Controls.Remove(customAction1Button);
+         mainLayout.ColumnStyles[4].SizeType = SizeType.Absolute;
+         mainLayout.ColumnStyles[4].Width = 0;
+      }
+      if (!hasCustomAction2) {
+         // Only the button is removed here; column 4 of mainLayout is collapsed to zero width when
+         // the first custom action button is missing, so when the second one is missing its slot
+         // keeps whatever column width the layout gives it.
+         customAction2Button.Parent.Controls.Remove(customAction2Button);
+      }
+      // Images are added in a fixed order, so a tree node's image index selects its image by
+      // position. Reordering these adds changes which icon every node shows.
+      SignatureTree.ImageList = new ImageList() {
+         ImageSize = new Size(24, 24),
+         ColorDepth = ColorDepth.Depth32Bit
+      };
+      SignatureTree.ImageList.Images.Add(SkinDocument.GetImageOrDefault(StringResolver.GetString(-378089992), null));
+      SignatureTree.ImageList.Images.Add(SkinDocument.GetImageOrDefault(StringResolver.GetString(-378090092), null));
+      SignatureTree.ImageList.Images.Add(SkinDocument.GetImageOrDefault(StringResolver.GetString(-378090055), null));
+      SignatureTree.ImageList.Images.Add(SkinDocument.GetImageOrDefault(StringResolver.GetString(-378090408), null));
+      SignatureTree.ImageList.Images.Add(SkinDocument.GetImageOrDefault(StringResolver.GetString(-378090370), null));
+      // Item height matches the 24x24 image size so that icons are not clipped.
+      SignatureTree.ItemHeight = 24;
+      SignatureTree.Font = new Font(StringResolver.GetString(-378131058), (float)9.25, FontStyle.Regular);
+      // The initial path and files passed in are kept for the load step. Both may be null, which
+      // is their default.
+      InitialFilePath = b;
+      InitialFiles = g;
+      BaseTitle = Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378131266));
+      BaseTitle += StringResolver.GetString(-378137893);
+      // Only a trial activation result adds the extra suffix to the title. Every other result
+      // keeps the plain title.
+      if (a.GetDataItem() == ActivationResult.Trial) {
+         BaseTitle += Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378090494));
+      }
+      Text = BaseTitle;
+      footerLabel.Text = string.Format(StringResolver.GetString(-378090477), Environment.NewLine, AppConfiguration.GetVersionString());
+      ApplyLayout();
+      // When this setting is on, the first three rows of LayoutPanel are set to zero height. The
+      // controls stay in the layout but take no space.
+      if (AppConfiguration.GlobalConfig.__n4040efa73718e7474261fbc0().__na674e6fb7a0fd121836be5d2().__nb73a7868510644bac75bb333().Value_AsBool) {
+         LayoutPanel.RowStyles[0].Height = 0;
+         LayoutPanel.RowStyles[1].Height = 0;
+         LayoutPanel.RowStyles[2].Height = 0;
+      }
+      if (AppConfiguration.GlobalConfig.__n4040efa73718e7474261fbc0().__na674e6fb7a0fd121836be5d2().__nd2a519636f9fb41c22163bab().Value_AsBool) {
+         previewPanel.Visible = false;
+      }
+      // Loading waits for the Shown event so that it starts after the window is visible, not while
+      // it is being constructed.
+      Shown += HandleLoad;
+      DocumentView.AddSignatureAddedHandler(OnTreeSelectionReset);
+      DocumentView.AddSignatureChangedHandler(OnNodeDoubleClicked);
+      // SaveWorker's work and completion handlers are the open routines. Completion runs back on
+      // the UI thread, so OnOpenCompleted can update controls.
+      SaveWorker.DoWork += DoBackgroundOpen;
+      SaveWorker.RunWorkerCompleted += OnOpenCompleted;
+      AllowDrop = true;
+      DragDrop += OnFileDropped;
+      // The drop effect starts as None and becomes Link only when opening files is enabled and the
+      // first dropped path is an existing file whose trimmed, lower-cased name ends with the
+      // configured extension. Only the first file is checked, and any other paths in the drop are
+      // ignored.
+      DragEnter += delegate (Object sender, DragEventArgs e) {
+         try {
+            e.Effect = DragDropEffects.None;
+            // Any other failure in the check, such as from the enablement lookup, is logged, and
+            // the effect stays None.
+            if (SessionManager.GetControlEnabled(ControlEnablementManager.ControlType.OpenFile)) {
+               // A failure reading the drag data leaves the effect at None, so the drop is refused
+               // and nothing is logged.
+               try {
+                  String[] files = (String[])e.Data.GetData(DataFormats.FileDrop);
+                  if (files != null && files.Length > 0) {
+                     if (!String.IsNullOrEmpty(files[0]) && File.Exists(files[0]) && files[0].Trim().ToLower().EndsWith(StringResolver.GetString(-378111622))) {
+                        e.Effect = DragDropEffects.Link;
+                     }
+                  }
+               } catch {
+               }
+            }
+         } catch (Exception ex) {
+            log.Error(StringResolver.GetString(-378085290), ex);
+         }
+      };
+      // ResetView runs last, after handlers, layout and images are set, so it works on a fully
+      // built form.
+      ResetView();
+   }
+
+   private static readonly log4net.ILog log = log4net.LogManager.GetLogger(StringResolver.GetString(-378140970));
+   /// <summary>
+   /// BaseTitle is static, so it is shared by every instance. The constructor overwrites it, and
+   /// the appended suffixes stay on it until the next instance is built.
+   /// </summary>
+   private static String BaseTitle = StringResolver.GetString(-378141305);
+
+   private ToolTip toolTip;
+   private OpenFileDialog openFileDialog;
+   private SaveFileDialog saveFileDialog;
+   private PdfViewer DocumentView;
+   private HoverImageLabel statusLabel;
+   private SignatureTreeView SignatureTree;
+   private ActionMenu contextMenu;
+   private ToolStripMenuItem openMenuItem;
+   private ToolStripMenuItem fileMenuItem;
+   private ToolStripMenuItem optionsMenuItem;
+   private ToolStripMenuItem aboutMenuItem;
+   private ColumnLayout mainLayout;
+   private ColumnLayout LayoutPanel;
+   private HoverImageLabel footerLabel;
+   private ImagePanel openButton;
+   private ImagePanel HeaderPanel;
+   private ImagePanel closeButton;
+   private ImagePanel printButton;
+   private ImagePanel ContentPanel;
+   private ImagePanel FooterPanel;
+   private StateImageButton InputBox;
+   private StateImageButton removeButton;
+   private StateImageButton moveUpButton;
+   private StateImageButton browseButton;
+   private StateImageButton deleteButton;
+   private StateImageButton clearButton;
+   private StateImageButton textAnnotationButton;
+   private StateImageButton rotateButton;
+   private StateImageButton attachmentButton;
+   private StateImageButton flipButton;
+   private StateImageButton sortButton;
+   private DropDownImageButton previewPanel;
+   private StatefulImageButton editMode;
+   private StateImageButton UserConfigPanel;
+   private StateImageButton UserConfigNotice;
+   private StateImageButton helpButton;
+   private HoverImageLabel DeviceLabel;
+   private ImagePanel firstPageButton;
+   private ImagePanel lastPageButton;
+   private ImagePanel pageUpButton;
+   private ImagePanel pageDownButton;
+   private HoverImageLabel statusText;
+   private ImagePanel showAllItem;
+   private ImagePanel hideItem;
+   private HoverImageLabel infoLabel;
+   private ToolStripMenuItem closePdfMenuItem;
+   private ImagePanel toggleItem;
+   private ImagePanel contentPanel;
+   private StyledFlowPanel ContentContainer;
+   private StateImageButton pageNavigationButtonA;
+   private StateImageButton pageNavigationButtonB;
+   private StateImageButton circleButton;
+   private StateImageButton lineButton;
+   private StateImageButton pageNavigationButtonE;
+   private StateImageButton eraserButton;
+   private StateImageButton pageNavigationButtonG;
+   private StateImageButton arrowButton;
+   private StateImageButton fillButton;
+   private ColumnLayout toolLayout;
+   private BorderedTextBox TitleLabel;
+   private StateImageButton customAction2Button;
+   private ImagePanel pinButton;
+   private ImagePanel DevicePicture;
+   private ToolStripMenuItem printMenuItem;
+   private ToolStripMenuItem exitMenuItem;
+   private ColumnLayout footerLayout;
+   private ImagePanel undoItem;
+   private ImagePanel redoItem;
+   private ImagePanel copyItem;
+   private ImagePanel pasteItem;
+   private ImagePanel PreviewPicture;
+   private ToolStripMenuItem viewMenuItem;
+   private StateImageButton customAction1Button;
+   private ToolStripMenuItem windowMenuItem;
+   private readonly int CollapsedWidth;
+   private readonly int ExpandedWidth;
+   private readonly int gridWidth;
+   private SignTaskHandler.TaskStatusInfo CurrentStatus;
+   private readonly Image ConnectedImage;
+   private readonly Image ReadyImage;
+   private readonly Image DisconnectedImage;
+   private readonly Image MouseImage;
+   private readonly Image TabletImage;
+   private readonly Image PadImage;
+
+   private IContainer components = null;
+   private readonly String InitialFilePath = null;
+   private readonly String[] InitialFiles = null;
+   private readonly ControlEnablementManager SessionManager = new ControlEnablementManager();
+   private readonly HostedControlToolStrip sessionProvider = new HostedControlToolStrip();
+   private PdfViewer.ViewState SavedSelection = null;
+   private bool isLoaded = false;
+   private bool isDirty = false;
+   private readonly BackgroundWorker SaveWorker = new BackgroundWorker();
+   /// <summary>
+   /// isBusy is volatile because it is read across threads, while background open work runs.
+   /// </summary>
+   private volatile bool isBusy = false;
+
+   /// <summary>
+   /// The designer components are released only on an explicit Dispose, never during finalization.
+   /// </summary>
+   protected override void Dispose(bool a) {
+      if (a && components != null) {
+         components.Dispose();
+      }
+      base.Dispose(a);
+   }
+}

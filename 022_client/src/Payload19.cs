@@ -1,0 +1,22 @@
+using quateza.client.BioServerBiometric;
+using System.ComponentModel;
+using System.Diagnostics;
+
+[System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.0.30319.33440")]
+[DebuggerStepThrough()]
+public sealed class Payload19 : AsyncCompletedEventArgs
+{
+    private object[] results;
+
+    internal Payload19(object[] results, System.Exception exception, bool cancelled, object userState) :
+        base(exception, cancelled, userState)
+    {
+        this.results = results;
+    }
+
+    public quateza.client.BioServerBiometric.VerifyResultInfo_v1 GetResult()
+    {
+        RaiseExceptionIfNecessary();
+        return ((quateza.client.BioServerBiometric.VerifyResultInfo_v1)(results[0]));
+    }
+}

@@ -1,0 +1,71 @@
+internal sealed class RequestTrimmer
+{
+    public bool IncludeFirstGroup;
+    public bool IncludeSecondGroup;
+    public bool IncludeFourthGroup;
+    public bool IncludeFifthGroup;
+    public bool IncludeThirdGroup;
+    public string PrimaryValue;
+    public string SecondaryValue;
+    public string TertiaryValue;
+
+
+    public RequestTrimmer()
+    {
+    }
+
+    /// <summary>
+    /// Works on a clone so the caller's template is never modified; each disabled group or empty
+    /// value clears its pair of entries by setting them to null.
+    /// </summary>
+    public ComponentKind TrimRequest(ComponentKind template)
+    {
+        ComponentKind clone = (ComponentKind)template.Clone();
+
+        // Each flag defaults to false, so a fresh trimmer clears all five groups unless a caller
+        // opts them in.
+        if (!IncludeFirstGroup)
+        {
+            clone.chf(StringResolver.GetString(-378111003), null);
+            clone.chf(StringResolver.GetString(-378117285), null);
+        }
+        if (!IncludeSecondGroup)
+        {
+            clone.chf(StringResolver.GetString(-378110987), null);
+            clone.chf(StringResolver.GetString(-378117278), null);
+        }
+        if (!IncludeThirdGroup)
+        {
+            clone.chf(StringResolver.GetString(-378111745), null);
+            clone.chf(StringResolver.GetString(-378117338), null);
+        }
+        if (!IncludeFourthGroup)
+        {
+            clone.chf(StringResolver.GetString(-378122827), null);
+            clone.chf(StringResolver.GetString(-378117364), null);
+        }
+        if (!IncludeFifthGroup)
+        {
+            clone.chf(StringResolver.GetString(-378123176), null);
+            clone.chf(StringResolver.GetString(-378117352), null);
+        }
+        // Null and empty count the same here: either one clears the matching pair of entries.
+        if (string.IsNullOrEmpty(PrimaryValue))
+        {
+            clone.chf(StringResolver.GetString(-378123153), null);
+            clone.chf(StringResolver.GetString(-378117326), null);
+        }
+        if (string.IsNullOrEmpty(SecondaryValue))
+        {
+            clone.chf(StringResolver.GetString(-378123167), null);
+            clone.chf(StringResolver.GetString(-378117181), null);
+        }
+        if (string.IsNullOrEmpty(TertiaryValue))
+        {
+            clone.chf(StringResolver.GetString(-378123141), null);
+            clone.chf(StringResolver.GetString(-378117181), null);
+        }
+
+        return clone;
+    }
+}

@@ -1,0 +1,23 @@
+using System;
+using System.CodeDom.Compiler;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.Web.Services;
+using quateza.client.BioServerUserProfile;
+
+[GeneratedCode("System.Web.Services", "4.0.30319.33440"), DebuggerStepThrough]
+public sealed class ResultBaseCompletedEventArgs2 : AsyncCompletedEventArgs
+{
+    private object[] results;
+
+    internal ResultBaseCompletedEventArgs2(object[] results, Exception exception, bool cancelled, object userState) : base(exception, cancelled, userState)
+    {
+        this.results = results;
+    }
+
+    public ResultBase GetResultBase()
+    {
+        base.RaiseExceptionIfNecessary();
+        return (ResultBase) this.results[0];
+    }
+}

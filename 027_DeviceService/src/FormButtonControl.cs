@@ -1,0 +1,36 @@
+using quateza.DeviceService.DataTypes.Types;
+using System.Drawing;
+
+internal sealed class FormButtonControl : ButtonBase
+{
+    public FormButton_v1 button;
+
+    public FormButtonControl()
+    {
+    }
+
+    /// <summary>
+    /// A retry button also counts as needing input; with no button bound, nothing is required.
+    /// </summary>
+    public bool RequiresInput()
+    {
+        if (button == null)
+            return false;
+
+        return button.NeedsSignatureData || button.IsRetryButton;
+    }
+
+    public bool IsRetry()
+    {
+        return button != null && button.IsRetryButton;
+    }
+
+    public void FitToText(Graphics g, int availableWidth, int margin)
+    {
+        int width = availableWidth - (2 * margin);
+        AutoSize = false;
+        SizeF size = g.MeasureString(Text, Font);
+        // Width is the measured text rounded up plus 8 px, e.g. 41.2 becomes 42 + 8 = 50.
+        Size = new Size((int)System.Math.Ceiling(size.Width) + 8, System.Math.Max(4, width));
+    }
+}

@@ -1,0 +1,11 @@
+using quateza.Sdk.Biometric.Signature.Devices;
+
+
+public sealed class SignatureDeviceControl : DeviceControl
+{
+	public SignatureDeviceControl(string documentId, bool isInputDisabled)
+	{
+		// The NonScreenDevice receives this control as its owner.
+		base.SetImplementation(new NonScreenDevice(documentId, isInputDisabled, this));
+	}
+}

@@ -1,0 +1,61 @@
+using log4net;
+using System;
+
+internal static class SignatureLog
+{
+    /// <summary>
+    /// These keys are resolved once, when the class is first used, and are not read anywhere in
+    /// this class.
+    /// </summary>
+    public static string PrimaryKey = StringResolver.Resolve(-135342920);
+    public static string SecondaryKey = StringResolver.Resolve(-135342968);
+    public static string TertiaryKey = StringResolver.Resolve(-135342953);
+    public static string QuaternaryKey = StringResolver.Resolve(-135342977);
+    public static string FallbackKey = StringResolver.Resolve(-135343030);
+
+    private static readonly ILog _log = LogManager.GetLogger(StringResolver.Resolve(-135343009));
+
+    /// <summary>
+    /// The three level methods share one format and pass arguments in the order overlayName, value,
+    /// messageFormat, so placeholder order decides where each appears.
+    /// </summary>
+    public static void DebugLog(string overlayName, string messageFormat, string value)
+    {
+        _log.DebugFormat(
+            StringResolver.Resolve(-135346631),
+            overlayName,
+            value,
+            messageFormat);
+    }
+    public static void InfoLog(string overlayName, string messageFormat, string value)
+    {
+        _log.InfoFormat(
+            StringResolver.Resolve(-135346631),
+            overlayName,
+            value,
+            messageFormat);
+    }
+    public static void WarnLog(string overlayName, string messageFormat, string value)
+    {
+        _log.WarnFormat(
+            StringResolver.Resolve(-135346631),
+            overlayName,
+            value,
+            messageFormat);
+    }
+
+    public static void ErrorLog(
+        string settingName,
+        string categoryName,
+        string valueToFormat,
+        Exception exc)
+    {
+        // The exception goes as a separate argument so log4net records it with its stack trace,
+        // not only in the message text.
+        _log.Error(
+            StringResolver.Resolve(-135339704) + settingName +
+            StringResolver.Resolve(-135337900) + valueToFormat +
+            StringResolver.Resolve(-135346686) + categoryName,
+            exc);
+    }
+}

@@ -1,0 +1,53 @@
+using System;
+
+namespace quateza.Sdk.Biometric.Signature.Devices.Centerm.Native
+{
+    /// <summary>
+    /// Default values of 1248 x 573 with a pressure limit of 1024 stay in place for any part that
+    /// is missing or fails to parse.
+    /// </summary>
+    public class CentermSignatureHeader
+    {
+        private int width = 1248;
+        private int height = 573;
+        private int pressureLimit = 1024;
+
+        public int Width { get => this.width; private set => this.width = value; }
+
+        public int Height { get => this.height; private set => this.height = value; }
+
+        public int PressureLimit { get => this.pressureLimit; private set => this.pressureLimit = value; }
+
+        public static CentermSignatureHeader FromSignatureString(string centermSignatureHeaderString)
+        {
+            var header = new CentermSignatureHeader();
+
+            if (!string.IsNullOrEmpty(centermSignatureHeaderString))
+            {
+                // Expects the form "(w,h,Pn)". The part that is dropped, first or last character,
+                // depends on the index: TryParse fails on "(w", so the default width stays, and
+                // Substring(1) strips the "P".
+                var parts = centermSignatureHeaderString.Split(new[] { ',' });
+
+                if (int.TryParse(parts[0], out var width))
+                {
+                    header.Width = width;
+                }
+
+                if (int.TryParse(parts[1], out var height))
+                {
+                    header.Height = height;
+                }
+
+                // "Pn)" becomes "n)" after Substring(1), which will not parse, so the default
+                // pressure limit stays.
+                if (int.TryParse(parts[2].Substring(1), out var pressureLimit))
+                {
+                    header.PressureLimit = pressureLimit;
+                }
+            }
+
+            return header;
+        }
+    }
+}

@@ -1,0 +1,57 @@
+using System.Collections.Generic;
+using System.Text;
+
+namespace quateza.Sdk.PdfNetUtilities.PdfParser.Internal
+{
+    public static class StringUtils
+    {
+        /// <summary>
+        /// Inclusive bounds in decimal code points, 1456 to 1514, within the Hebrew block.
+        /// </summary>
+        public static readonly List<KeyValuePair<int, int>> RtlCharUnicodeRanges = new List<KeyValuePair<int, int>>()
+        {
+            //  http://www.unicode.org/Public/UNIDATA/Blocks.txt
+            //  0590; 05FF; Hebrew
+            //  Not all einzeln characters are assigned and some are not renderable so we create a more restrictive renderable range
+            new KeyValuePair<int, int>(1456, 1514)
+        };
+
+        public static bool IsRtlChar(char c)
+        {
+            foreach (var charRange in RtlCharUnicodeRanges)
+            {
+                if (c >= charRange.Key && c <= charRange.Value)
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        public static string FlipRtlCharacterSequences(string str)
+        {
+            var flippedStr = new StringBuilder();
+            var isRtl = false;
+            // One RTL character anywhere triggers reversal. An empty string is returned as is.
+            foreach (var c in str)
+            {
+                if (IsRtlChar(c))
+                {
+                    isRtl = true;
+                    break;
+                }
+            }
+            if (!isRtl)
+            {
+                return str;
+            }
+            // Reverses every UTF-16 unit, so Latin text and digits in a mixed string come out
+            // backwards too, and surrogate pairs end up in swapped order.
+            for (var i = str.Length - 1; i >= 0; i--)
+            {
+                flippedStr.Append(str[i]);
+            }
+            return flippedStr.ToString();
+        }
+    }
+}

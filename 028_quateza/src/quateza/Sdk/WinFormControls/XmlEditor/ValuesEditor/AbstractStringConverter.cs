@@ -1,0 +1,22 @@
+using System.ComponentModel;
+
+namespace quateza.Sdk.WinFormControls.XmlEditor.ValuesEditor
+{
+    /// <summary>
+	/// <c>AbstractStringConverter</c> allows to convert a value from string to an 
+	/// object and vice versa. MS-Properties grid uses this string-object conversion.
+	/// </summary>
+	public abstract class AbstractStringConverter : StringConverter
+	{
+		/// <summary>
+		/// Returns the Quateza Xml Editor Control instance that hosts the AbstractStringConverter object.
+		/// </summary>
+		protected abstract XmlEditorControl XmlEditorControl { get; }
+
+		/// <summary>
+		/// Returns the data source object (typically <c>LicenseInformation</c>, or <c>SigPlus</c>
+		/// object) 
+		/// </summary>
+		protected abstract object XmlEditorControlData { get; }
+	}
+}

@@ -1,0 +1,31 @@
+namespace quateza.Sdk.Biometric.Signature.Devices.StepOverSignPadDevice.Types
+{
+	/// <summary>
+	/// Byte-sized so that it matches the single mode byte of the pad; Unknown uses the top value
+	/// 255.
+	/// </summary>
+	public enum PadModes : byte
+	{
+		Signature = 0x0,
+
+		CustomerLogo = 0x01,
+
+		Calibrate = 0x02,
+
+		SignatureBmpPrepare = 0x03,
+
+		SignatureBmpRun = 0x04,
+
+		DocView = 0x05,
+
+		DocSign = 0x06,
+
+		Configuration = 0x07,
+
+		PadOpenSign = 0x08,
+
+		PadOpenDirect = 0x09,
+
+		Unknown = 255
+	}
+}

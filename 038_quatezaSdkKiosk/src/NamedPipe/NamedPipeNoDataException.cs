@@ -1,0 +1,23 @@
+using System;
+using System.Xml.Serialization;
+using System.IO.Pipes;
+using quateza.Sdk.Pdf;
+
+namespace quateza.Sdk.Kiosk.NamedPipe
+{
+    /// <summary>
+    /// Derives from ApplicationException, so handlers catching ApplicationException also catch this
+    /// no-data case.
+    /// </summary>
+    public class NamedPipeNoDataException : ApplicationException
+    {
+        public NamedPipeNoDataException(string message)
+            : base(message)
+        {
+        }
+        public NamedPipeNoDataException(string message, Exception innerException)
+            : base(message, innerException)
+        {
+        }
+    }
+}

@@ -1,0 +1,120 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using quateza.Sdk.Kiosk.Serialization;
+using quateza.Sdk.Kiosk.Stp.Content;
+
+namespace quateza.Sdk.Kiosk
+{
+    public class ParameterList : SerializableKioskObject
+    {
+        private IDictionary<string, string> _entries;
+
+        public ParameterList()
+        {
+            this.Entries = new Dictionary<string, string>();
+        }
+
+        public IDictionary<string, string> Entries
+        {
+            get => _entries;
+            set => _entries = value;
+        }
+        public override void SerializeTo(List<DataType> dataTypeList)
+        {
+            if (this.Entries == null)
+            {
+                this.Entries = new Dictionary<string, string>();
+            }
+            dataTypeList.Add((DataType)new SignedInt32DataType(this.Entries.Count));
+            foreach (KeyValuePair<string, string> entry in (IEnumerable<KeyValuePair<string, string>>)this.Entries)
+            {
+                dataTypeList.Add((DataType)new Utf8StringDataType(entry.Key));
+                dataTypeList.Add((DataType)new Utf8StringDataType(entry.Value ?? string.Empty));
+            }
+        }
+
+        public override int DeserializeFrom(List<DataType> dataTypeList, int startIdx)
+        {
+            int num1 = (int)dataTypeList[startIdx].GetValue();
+            int num2 = startIdx + 1;
+            this.Entries = (IDictionary<string, string>)new Dictionary<string, string>();
+            for (int index = 0; index < num1; ++index)
+            {
+                this.Entries.Add((string)dataTypeList[num2].GetValue(), (string)dataTypeList[num2 + 1].GetValue());
+                num2 += 2;
+            }
+            return num2;
+        }
+
+        /// <summary>
+        /// Returns the value of the parameter with the given name.
+        /// When 'ignoreCase' is true, the search compares trimmed, lower-cased strings.
+        /// </summary>
+        public string Get(string paramName, bool ignoreCase)
+        {
+            if (Entries != null)
+            {
+                if (!ignoreCase)
+                {
+                    if (Entries.ContainsKey(paramName))
+                    {
+                        return Entries[paramName];
+                    }
+                }
+                else
+                {
+                    foreach (var kvp in Entries)
+                    {
+                        if (Normalise(kvp.Key).Equals(Normalise(paramName)))
+                        {
+                            return kvp.Value;
+                        }
+                    }
+                }
+            }
+
+            return null;
+        }
+
+        /// <summary>
+        /// Returns whether an entry with the given name exists.
+        /// When 'ignoreCase' is true, the search compares trimmed, lower-cased strings.
+        /// </summary>
+        public bool Has(string paramName, bool ignoreCase)
+        {
+            return Get(paramName, ignoreCase) != null;
+        }
+
+        /// <summary>
+        /// Returns a list of all available names.
+        /// When 'ignoreCase' is true, duplicate entries will be removed from the result.
+        /// </summary>
+        public string[] Available(bool ignoreCase)
+        {
+            List<String> list = new List<string>();
+            foreach (var kvp in Entries)
+            {
+                if (!ignoreCase)
+                {
+                    list.Add(kvp.Key);
+                }
+                else
+                {
+                    string normalized = Normalise(kvp.Key);
+                    if (!list.Contains(normalized))
+                    {
+                        list.Add(normalized);
+                    }
+                }
+            }
+
+            return list.ToArray();
+        }
+
+        private static string Normalise(string str)
+        {
+            return str.Trim().ToLower();
+        }
+    }
+}

@@ -1,0 +1,13 @@
+namespace quateza.sdk.pdf.PdfConversion.FileExtensions.ImageFileExtensions
+{
+    public sealed class JpegCodeStreamImageFileExtension : AbstractImageFileExtension
+    {
+        /// <summary>
+        /// Always unsupported, whatever the base class or the platform reports.
+        /// </summary>
+        public override bool IsSupported()
+        {
+            return false;
+        }
+    }
+}

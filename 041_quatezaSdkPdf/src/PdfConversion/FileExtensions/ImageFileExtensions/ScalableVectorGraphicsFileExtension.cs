@@ -1,0 +1,13 @@
+namespace quateza.sdk.pdf.PdfConversion.FileExtensions.ImageFileExtensions
+{
+    public sealed class ScalableVectorGraphicsFileExtension : AbstractImageFileExtension
+    {
+        /// <summary>
+        /// Always unsupported, regardless of the base class.
+        /// </summary>
+        public override bool IsSupported()
+        {
+            return false;
+        }
+    }
+}

@@ -1,0 +1,24 @@
+using System.Collections.Generic;
+
+namespace quateza.sdk.pdf.PdfConversion.FileExtensions.OfficeFileExtensions
+{
+    public sealed class MsOutlookMessageFileExtension : AbstractMsOfficeFileExtension
+    {
+        public override KeyValuePair<bool, bool> ConvertWrittenFile()
+        {
+            return new KeyValuePair<bool, bool>(
+                true,
+                true
+            );
+        }
+
+        /// <summary>
+        /// Always unsupported, even though the Outlook message extension is listed among the Office
+        /// extensions.
+        /// </summary>
+        public override bool IsSupported()
+        {
+            return false;
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using System.Xml;
+
+namespace quateza.Sdk.Biometric.Signature.Types.Binding
+{
+    public interface IBinding
+    {
+        XmlDocument ToXmlDocument();
+    }
+}

@@ -1,0 +1,9 @@
+namespace quateza.Sdk.Signing.Common.Verification
+{
+    public enum SignatureIntegrity
+    {
+        Ok,
+        Broken,
+        UnsupportedFormat
+    }
+}

@@ -1,0 +1,9 @@
+namespace quateza.Sdk.Signing.Common.Verification.Timestamp
+{
+    public enum TimestampNotices
+    {
+        None,
+        TimestampCertUnknown,
+        NoTimestampAvailable
+    }
+}

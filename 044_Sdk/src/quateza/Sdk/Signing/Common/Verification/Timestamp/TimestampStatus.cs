@@ -1,0 +1,8 @@
+namespace quateza.Sdk.Signing.Common.Verification.Timestamp
+{
+    public enum TimestampStatus
+    {
+        TrustedTime,
+        Unknown
+    }
+}

@@ -1,0 +1,60 @@
+namespace quateza.Sdk.WinFormControls.Colors
+{
+    /// <summary>
+    /// Members take implicit values from 0 in declaration order and are grouped by name prefix.
+    /// Inserting or reordering a member shifts the value of every later one, so a stored number
+    /// would then map to a different name.
+    /// </summary>
+    public enum DefaultColors
+    {
+        ICONBUTTON_TEXT_ENABLED,
+        ICONBUTTON_TEXT_DISABLED,
+        SHADEDBUTTON_TEXT_ENABLED,
+        SHADEDBUTTON_TEXT_DISABLED,
+        SHADEDBUTTON_TEXT_ACTIVE,
+        SHADEDBUTTON_GRADIENT1_ENABLED,
+        SHADEDBUTTON_GRADIENT1_DISABLED,
+        SHADEDBUTTON_GRADIENT1_ACTIVE,
+        SHADEDBUTTON_GRADIENT2_ENABLED,
+        SHADEDBUTTON_GRADIENT2_DISABLED,
+        SHADEDBUTTON_GRADIENT2_ACTIVE,
+        SHADEDBUTTON_BORDER_ENABLED,
+        SHADEDBUTTON_BORDER_DISABLED,
+        SHADEDBUTTON_BORDER_ACTIVE,
+        IMAGELISTBOX_FORECOLOR,
+        IMAGELISTBOX_BACKGROUND,
+        IMAGELISTBOX_HIGHLIGHTCOLOR,
+        CTX_BACKCOLOR,
+        CTX_BORDERCOLOR,
+        CTX_IMAGEBARCOLOR,
+        CTX_HIGHLIGHTITEMCOLOR,
+        CTX_HIGHLIGHTITEMBORDER,
+        CTX_TEXT_ENABLED,
+        CTX_TEXT_DISABLED,
+        CTX_TEXT_ACTIVE,
+        MEN_BACKCOLOR,
+        MEN_BORDERCOLOR,
+        MEN_IMAGEBARCOLOR,
+        MEN_HIGHLIGHTITEMCOLOR,
+        MEN_HIGHLIGHTITEMBORDER,
+        MEN_TEXT_ENABLED,
+        MEN_TEXT_DISABLED,
+        MEN_TEXT_ACTIVE,
+        MEN_BAR_BACKCOLOR,
+        MEN_BAR_BORDERCOLOR,
+        MEN_BAR_HIGHLIGHTITEMCOLOR,
+        MEN_BAR_HIGHLIGHTITEMBORDER,
+        MEN_BAR_TEXT_ENABLED,
+        MEN_BAR_TEXT_DISABLED,
+        MEN_BAR_TEXT_ACTIVE,
+        BANNER_FORECOLOR,
+        BANNER_BACKCOLOR,
+        TPANEL_TEXT_ENABLED,
+        TPANEL_TEXT_DISABLED,
+        TPANEL_BORDER,
+        TPANEL_BACKCOLOR,
+        TPANEL_GRADIENT1,
+        TPANEL_GRADIENT2,
+        DDL_ARROW
+    }
+}

@@ -1,0 +1,18 @@
+using System.Drawing.Design;
+
+namespace quateza.Sdk.WinFormControls.XmlEditor.ValuesEditor
+{
+    /// <summary>
+    /// Subclasses must supply the owning editor control and its associated data.
+    /// </summary>
+    public abstract class AbstractValuesUITypeEditor : UITypeEditor
+    {
+        #region properties
+
+        protected abstract XmlEditorControl XmlEditorControl { get; }
+
+        protected abstract object XmlEditorControlData { get; }
+
+        #endregion properties
+    }
+}
