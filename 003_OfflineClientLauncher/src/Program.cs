@@ -17,6 +17,6 @@ internal static class Program
         Application.EnableVisualStyles();
         // This must run before any window is created, or Windows Forms throws.
         Application.SetCompatibleTextRenderingDefault(false);
-        Application.Run(new MainForm(args));
+        Application.Run(new OfflineClientLauncher.ActionForm(args));
     }
 }
