@@ -6,6 +6,7 @@ SUDO=""; [ "$(id -u)" != 0 ] && SUDO=sudo
 need=""
 command -v mono >/dev/null || need="$need mono-complete"
 command -v xvfb-run >/dev/null || need="$need xvfb xauth"
+command -v pdftoppm >/dev/null || need="$need poppler-utils"
 [ -e /usr/lib/libgdiplus.so ] || [ -e /usr/lib/libgdiplus.so.0 ] || ls /usr/lib/*/libgdiplus.so* >/dev/null 2>&1 || need="$need libgdiplus"
 if [ -n "$need" ]; then
   $SUDO apt-get update -qq
