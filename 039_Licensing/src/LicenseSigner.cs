@@ -217,7 +217,7 @@ internal static class LicenseSigner
 
         byte[] inBytes = System.Text.Encoding.UTF32.GetBytes(content.ToString());
 
-        Digest digest = new Digest(Digest.DigestAlgorithms.SHA256);
+        Digest digest = new Digest(Digest.DigestAlgorithms.Sha256);
         return digest.ComputeHash(inBytes);
     }
 

@@ -394,6 +394,8 @@ namespace quateza.Sdk.Localization
             }
         }
 
+        public string T(string lang, string groupId, string id, params object[] formatParams) => this.Translate(lang, groupId, id, formatParams);
+
         public string TranslateMarked(string lang, TranslationMarker translationMarker) =>
             translationMarker.GetLocalization((groupId, id, param1) => this.Translate(lang, groupId, id, param1.ToArray<object>()));
 

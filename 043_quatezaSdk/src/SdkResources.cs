@@ -23,6 +23,11 @@ namespace quateza.Sdk
         private static readonly Dictionary<string, byte[]> customResources;
         public static int EncryptionCertificateIndex;
 
+        /// <summary>
+        /// Name of the sRGB ICC profile resource that PDF/A output intents embed.
+        /// </summary>
+        public const string sRGB_icc = "srgb.icc";
+
         static SdkResources()
         {
             syncRoot = new object();
@@ -185,6 +190,11 @@ namespace quateza.Sdk
         public static XmlDocument GetXml(string name)
         {
             using (Stream stream = Get(name)) return SafeXmlDocument.FromStream(stream, false);
+        }
+
+        public static string GetString(string name)
+        {
+            using (StreamReader reader = new StreamReader(Get(name))) return reader.ReadToEnd();
         }
 
         public static Bitmap GetImage(string name)

@@ -10,8 +10,11 @@ using System.IO;
 using System.Linq;
 using quateza.Sdk.Signing.Pkcs7;
 using quateza.Sdk.Signing.Common.Timestamping;
+using quateza.Sdk.Common.Exceptions;
 using quateza.Sdk.Crypto.Utilities.Digests;
 using Attribute = Org.BouncyCastle.Asn1.Cms.Attribute;
+using AttributeTable = Org.BouncyCastle.Asn1.Cms.AttributeTable;
+using SignerInfo = Org.BouncyCastle.Asn1.Cms.SignerInfo;
 
 
 
@@ -33,6 +36,15 @@ internal class ArchiveTimestampBuilder
         PkcsObjectIdentifiers.IdAAEtsCertValues,
         PkcsObjectIdentifiers.IdAAEtsRevocationValues
     };
+
+    /// <summary>
+    /// Keeps the OID fields below from being read before they are used: without a static
+    /// constructor Mono's JIT runs the field initializers when it compiles any method that names
+    /// them (.NET Framework waits for the first read).
+    /// </summary>
+    static ArchiveTimestampBuilder()
+    {
+    }
 
     public ArchiveTimestampBuilder(CmsSignedData signedData)
     {
@@ -105,7 +117,7 @@ internal class ArchiveTimestampBuilder
         if (unsignedAttributes == null) {
             unsignedAttributes = new AttributeTable(new Asn1EncodableVector());
         }
-        byte[] encoded = IPkcs7Signer.hv(SignedData);
+        byte[] encoded = IPkcs7Signer.GetSignedContentBytes(SignedData);
         // This digest covers the encoding returned for the whole SignedData and becomes the second
         // part of the timestamp input.
         byte[] digest = ComputeDigest(config.HashAlgorithm, encoded);
@@ -176,7 +188,7 @@ internal class ArchiveTimestampBuilder
     {
         var vec = new Asn1EncodableVector();
 
-        Asn1Set revocationInfo = SignedData.GetRevocationInfo();
+        Asn1Set revocationInfo = Org.BouncyCastle.Asn1.Cms.SignedData.GetInstance(SignedData.ContentInfo.Content).CRLs;
         // Signed data without revocation information yields an empty sequence, not an omitted one.
         if (revocationInfo != null)
         {

@@ -17,6 +17,10 @@ using DigestAlgorithms = quateza.Sdk.Crypto.Utilities.Digests.Digest.DigestAlgor
 /// </summary>
 internal sealed class SignatureTimestampChecker : ArchiveTimestampBuilder
 {
+    public SignatureTimestampChecker(CmsSignedData signedData) : base(signedData)
+    {
+    }
+
     public bool IsTimestampValid(SignerInformation s)
     {
         Attribute timestampAttribute = s.UnsignedAttributes[ArchiveTimestampOid];

@@ -25,6 +25,18 @@ namespace quateza.Sdk.Utilities.Conversion
     /// <summary>
     /// The size in points
     /// </summary>
-    Points
+    Points,
+    /// <summary>
+    /// The size in centimeters
+    /// </summary>
+    Centimeters,
+    /// <summary>
+    /// The size in micrometers
+    /// </summary>
+    Micrometers,
+    /// <summary>
+    /// The unit is not known
+    /// </summary>
+    Unknown
   }
 }

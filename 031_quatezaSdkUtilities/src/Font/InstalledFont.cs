@@ -7,6 +7,8 @@ using System.Text.RegularExpressions;
 
 namespace quateza.Sdk.Utilities.Font
 {
+    using Encoding = System.Text.Encoding;
+
     public class InstalledFont
     {
         private string _fontName;

@@ -12,6 +12,14 @@ namespace quateza.Sdk.Utilities.Locking
     /// <summary>
     /// lock object for guarding device accesses
     /// </summary>
-    DeviceAccessLock = 1
+    DeviceAccessLock = 1,
+    /// <summary>
+    /// lock object of the signing client's access level
+    /// </summary>
+    SandCAccessLevel = 2,
+    /// <summary>
+    /// lock object for a single running instance
+    /// </summary>
+    Instance = 3
   }
 }

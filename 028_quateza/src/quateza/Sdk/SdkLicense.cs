@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Net;
-using quateza.Sdk.Licensing.AssemblySignature;
+using quateza.Sdk.AssemblySignature;
 using quateza.Sdk.Licensing.Components;
 using quateza.Sdk.Licensing.ProductLicense;
 
@@ -12,7 +12,7 @@ namespace quateza.Sdk
     public static class SdkLicense
     {
         private static readonly object SdkLock;
-        private static readonly Dictionary<LicensedComponent, LicenseGuard> Licensing;
+        private static readonly Dictionary<LicensedComponent, LicenseBase> Licensing;
 
         /// <summary>
         /// Static constructor
@@ -20,12 +20,12 @@ namespace quateza.Sdk
         static SdkLicense()
         {
             SdkLock = new object();
-            Licensing = new Dictionary<LicensedComponent, LicenseGuard>();
+            Licensing = new Dictionary<LicensedComponent, LicenseBase>();
             // Both guards get the same lock object, so licence checks for the two components are
             // serialized against each other.
             lock (SdkLock)
             {
-                Licensing.Add(LicensedComponent.ClientSdk, new Sha1HashComparer(SdkLock));
+                Licensing.Add(LicensedComponent.ClientSdk, new DefaultStringSet(SdkLock));
                 Licensing.Add(LicensedComponent.DeviceSdk, new DeviceSdkLicenseHandler(SdkLock));
             }
         }
@@ -40,10 +40,10 @@ namespace quateza.Sdk
             // A valid ClientSdk licence also covers DeviceSdk, so either guard being licensed is
             // enough.
             if (component == LicensedComponent.DeviceSdk)
-                return Licensing[LicensedComponent.ClientSdk].IsLicensed() || Licensing[LicensedComponent.DeviceSdk].IsLicensed();
+                return Licensing[LicensedComponent.ClientSdk].IsValidLocked() || Licensing[LicensedComponent.DeviceSdk].IsValidLocked();
             // Only ClientSdk and DeviceSdk are registered; any other component throws
             // KeyNotFoundException.
-            return Licensing[component].IsLicensed();
+            return Licensing[component].IsValidLocked();
         }
 
         /// <summary>
@@ -53,7 +53,7 @@ namespace quateza.Sdk
         /// <returns>The challenge that was generated</returns>
         public static string CreateChallenge(LicensedComponent component)
         {
-            return Licensing[component].GetChallenge();
+            return Licensing[component].BuildChallenge();
         }
 
         /// <summary>
@@ -76,7 +76,7 @@ namespace quateza.Sdk
         {
             // Whether the caller's assembly has the corporate strong name is passed to Activate
             // along with the challenge and response.
-            Licensing[component].Activate(challenge, response, AssemblySignatureCheck.MethodCallerAssemblyHasCorporateStrongName());
+            Licensing[component].ActivateWithKey(challenge, response, AssemblySignatureCheck.MethodCallerAssemblyHasCorporateStrongName());
         }
 
         /// <summary>
@@ -86,7 +86,7 @@ namespace quateza.Sdk
         /// <param name="license">License to load</param>
         public static void SetLicense(LicensedComponent component, License license)
         {
-            Licensing[component].Activate(license);
+            Licensing[component].ActivateFromLicense(license);
         }
 
         /// <summary>
@@ -97,9 +97,9 @@ namespace quateza.Sdk
         public static void ResetLicenses()
         {
             // Resets every registered guard, including those never activated.
-            foreach (KeyValuePair<LicensedComponent, LicenseGuard> i in Licensing)
+            foreach (KeyValuePair<LicensedComponent, LicenseBase> i in Licensing)
             {
-                i.Value.Reset();
+                i.Value.ResetValidity();
             }
         }
 
@@ -113,11 +113,11 @@ namespace quateza.Sdk
         /// <param name="credentials">Credentials to use for accessing the service</param>
         /// <param name="proxy">Proxy to use for accessing the server (Or null)</param>
         /// <returns>The license loaded from server</returns>
-        public static License RetrieveFromLicenseServer(LicensedComponent component, string licenseServiceUrl, ICredentials credentials, IWebProxy proxy)
+        public static License RetrieveFromLicenseServer(LicensedComponent component, string licenseServiceUrl, ICredentials credentials = null, IWebProxy proxy = null)
         {
             // This only fetches the licence; it still has to be passed to SetLicense to take
             // effect.
-            return Licensing[component].RequestLicenseFromServer(licenseServiceUrl, credentials, proxy);
+            return Licensing[component].RetrieveLicenseFromServer(licenseServiceUrl, credentials, proxy);
         }
     }
 }

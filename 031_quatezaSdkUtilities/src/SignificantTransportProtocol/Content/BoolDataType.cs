@@ -4,6 +4,14 @@ namespace quateza.Sdk.Utilities.SignificantTransportProtocol.Content
     
     public partial class BoolDataType : DataType
     {
+        public BoolDataType(byte[] data, int startIdx) : base(data, startIdx, 4)
+        {
+        }
+
+        public BoolDataType(bool value) : base(value)
+        {
+        }
+
         /// <summary>
         /// A 2-byte type id followed by a 2-byte value. True is written as 04 00 01 00.
         /// </summary>

@@ -6,6 +6,14 @@ namespace quateza.Sdk.Utilities.SignificantTransportProtocol.Content
 
     public partial class ByteArrayDataType : DataType
     {
+        public ByteArrayDataType(byte[] data, int startIdx) : base(data, startIdx, 3)
+        {
+        }
+
+        public ByteArrayDataType(byte[] value) : base(value)
+        {
+        }
+
         /// <summary>
         /// A 2-byte type id followed by a 4-byte little-endian length, then the raw bytes.
         /// </summary>

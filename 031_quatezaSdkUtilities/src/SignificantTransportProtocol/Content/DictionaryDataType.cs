@@ -7,6 +7,14 @@ namespace quateza.Sdk.Utilities.SignificantTransportProtocol.Content
 
     public partial class DictionaryDataType<TK, TV> : DataType where TK : DataType where TV : DataType
     {
+        public DictionaryDataType(byte[] data, int startIdx) : base(data, startIdx, 8)
+        {
+        }
+
+        public DictionaryDataType(IDictionary<TK, TV> value) : base(value)
+        {
+        }
+
         /// <summary>
         /// The layout is a type id (2 bytes), an entry count (4 bytes), then for each entry a
         /// 4-byte key length, the key bytes, a 4-byte value length and the value bytes. Each key

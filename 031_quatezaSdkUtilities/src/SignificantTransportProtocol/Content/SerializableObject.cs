@@ -8,6 +8,10 @@ namespace quateza.Sdk.Utilities.SignificantTransportProtocol.Content
   {
     private int _originalTypeLength;
 
+    protected SerializableObject()
+    {
+    }
+
     protected SerializableObject(byte[] data, int startIdx, short expectedTypeId)
     {
       var typeId = BitConverter.ToInt16(data, startIdx);

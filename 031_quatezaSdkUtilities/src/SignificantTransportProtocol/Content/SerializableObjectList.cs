@@ -8,6 +8,10 @@ namespace quateza.Sdk.Utilities.SignificantTransportProtocol.Content
   {
     private short _typeId;
 
+    protected SerializableObjectList()
+    {
+    }
+
     protected SerializableObjectList(byte[] data, int startIdx, short expectedTypeId)
     {
       var typeIdAsType = new SignedInt16DataType(data, startIdx);

@@ -5,6 +5,14 @@ namespace quateza.Sdk.Utilities.SignificantTransportProtocol.Content
 
   public class SignedFloat64DataType : DataType
   {
+    public SignedFloat64DataType(byte[] data, int startIdx) : base(data, startIdx, 5)
+    {
+    }
+
+    public SignedFloat64DataType(double value) : base(value)
+    {
+    }
+
     public static int TypeLength = 2 + sizeof(double);
 
     protected override int InitWithBytes(byte[] data, int startIdx)

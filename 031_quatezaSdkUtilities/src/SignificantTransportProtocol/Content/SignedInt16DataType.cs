@@ -5,6 +5,14 @@ namespace quateza.Sdk.Utilities.SignificantTransportProtocol.Content
 
   public class SignedInt16DataType : DataType
   {
+    public SignedInt16DataType(byte[] data, int startIdx) : base(data, startIdx, 9)
+    {
+    }
+
+    public SignedInt16DataType(short value) : base(value)
+    {
+    }
+
     public static int TypeLength = 2 + sizeof(ushort);
 
     protected override int InitWithBytes(byte[] data, int startIdx)

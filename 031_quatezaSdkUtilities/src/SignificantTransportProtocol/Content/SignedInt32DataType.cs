@@ -5,6 +5,14 @@ namespace quateza.Sdk.Utilities.SignificantTransportProtocol.Content
 
   public class SignedInt32DataType : DataType
   {
+    public SignedInt32DataType(byte[] data, int startIdx) : base(data, startIdx, 1)
+    {
+    }
+
+    public SignedInt32DataType(int value) : base(value)
+    {
+    }
+
     public static int TypeLength = 2 + sizeof(int);
 
     protected override int InitWithBytes(byte[] data, int startIdx)

@@ -5,6 +5,14 @@ namespace quateza.Sdk.Utilities.SignificantTransportProtocol.Content
 
   public class SignedInt64DataType : DataType
   {
+    public SignedInt64DataType(byte[] data, int startIdx) : base(data, startIdx, 10)
+    {
+    }
+
+    public SignedInt64DataType(long value) : base(value)
+    {
+    }
+
     public static int TypeLength = 2 + sizeof(long);
 
     protected override int InitWithBytes(byte[] data, int startIdx)

@@ -4,6 +4,14 @@ namespace quateza.Sdk.Utilities.SignificantTransportProtocol.Content
 
   public class SignedInt8DataType : DataType
   {
+    public SignedInt8DataType(byte[] data, int startIdx) : base(data, startIdx, 7)
+    {
+    }
+
+    public SignedInt8DataType(sbyte value) : base(value)
+    {
+    }
+
     public static int TypeLength = 2 + sizeof(sbyte);
 
     protected override int InitWithBytes(byte[] data, int startIdx)

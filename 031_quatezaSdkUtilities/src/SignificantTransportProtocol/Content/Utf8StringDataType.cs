@@ -8,6 +8,14 @@ namespace quateza.Sdk.Utilities.SignificantTransportProtocol.Content
 
   public partial class Utf8StringDataType : DataType
   {
+    public Utf8StringDataType(byte[] data, int startIdx) : base(data, startIdx, 2)
+    {
+    }
+
+    public Utf8StringDataType(string value) : base(value)
+    {
+    }
+
     public const string ListEntrySeparator = "#%#";
     public const int TypeHeaderLength = sizeof(int) + sizeof(short);
 

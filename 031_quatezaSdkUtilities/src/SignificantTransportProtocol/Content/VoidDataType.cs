@@ -4,6 +4,14 @@ namespace quateza.Sdk.Utilities.SignificantTransportProtocol.Content
 
   public class VoidDataType : DataType
   {
+    public VoidDataType(byte[] data, int startIdx) : base(data, startIdx, 0)
+    {
+    }
+
+    public VoidDataType() : base(null)
+    {
+    }
+
     public static int TypeLength = 2;
 
     protected override int InitWithBytes(byte[] data, int startIdx)

@@ -9,6 +9,14 @@ namespace quateza.Sdk.Utilities.SignificantTransportProtocol.Content
 
   public class ZlibCompressedByteArrayDataType : DataType
   {
+    public ZlibCompressedByteArrayDataType(byte[] data, int startIdx) : base(data, startIdx, 6)
+    {
+    }
+
+    public ZlibCompressedByteArrayDataType(byte[] value) : base(value)
+    {
+    }
+
     public const int TypeHeaderLength = sizeof(short) + 2 * sizeof(int);
 
     protected override int InitWithBytes(byte[] data, int startIdx)

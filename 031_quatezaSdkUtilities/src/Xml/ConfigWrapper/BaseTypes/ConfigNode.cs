@@ -6,6 +6,10 @@ namespace quateza.Sdk.Utilities.Xml.ConfigWrapper.BaseTypes
 {
 	public class ConfigNode : ConfigBase
 	{
+		public ConfigNode(ConfigBase parent, string xpath, XmlDocument xml) : base(parent, xpath, xml)
+		{
+		}
+
 		/// <summary>
 		/// Returns the node at XPath. If it is missing and the path contains "/.", the missing
 		/// elements after that point are created.

@@ -13,10 +13,11 @@ using Org.BouncyCastle.Security;
 using Org.BouncyCastle.Security.Certificates;
 using Org.BouncyCastle.Utilities;
 using Org.BouncyCastle.X509;
+using AttributeTable = Org.BouncyCastle.Asn1.Cms.AttributeTable;
 
 namespace Org.BouncyCastle.bouncyCastleWrapper
 {
-	public class CMSSignedHashGenerator : CmsSignedDataGenerator
+	public partial class CMSSignedHashGenerator : CmsSignedDataGenerator
 	{
 		private bool removeSigningTime;
 	private readonly IList<SignerEntry> signerEntries;
@@ -180,8 +181,8 @@ namespace Org.BouncyCastle.bouncyCastleWrapper
 	{
 	    // The digest OID and encryption OID for this entry come from the signer's own algorithm
 	    // details.
-	    signerEntries.Add(new SignerEntry(this, signerInfoGenerator.contentSigner, signerInfoGenerator.sigId,
-		signerInfoGenerator.signedGen, signerInfoGenerator.unsignedGen, null));
+	    signerEntries.Add(new SignerEntry(this, GetInternal<ISignatureFactory>(signerInfoGenerator, "contentSigner"), GetInternal<SignerIdentifier>(signerInfoGenerator, "sigId"),
+		GetInternal<CmsAttributeTableGenerator>(signerInfoGenerator, "signedGen"), GetInternal<CmsAttributeTableGenerator>(signerInfoGenerator, "unsignedGen"), null));
 	}
 	private void DoAddSigner(
 		AsymmetricKeyParameter	privateKey,
@@ -327,7 +328,7 @@ namespace Org.BouncyCastle.bouncyCastleWrapper
 
 	    private sealed class SignerEntry
 	    {
-		private readonly CmsSignedGenerator outer;
+		private readonly CMSSignedHashGenerator outer;
 		private readonly ISignatureFactory sigCalc;
 	        private readonly SignerIdentifier signerID;
 	        private readonly string digestOID;
@@ -335,7 +336,7 @@ namespace Org.BouncyCastle.bouncyCastleWrapper
 	        private readonly CmsAttributeTableGenerator sAttr;
 	        private readonly CmsAttributeTableGenerator unsAttr;
 	        private readonly AttributeTable baseSignedTable;
-	        internal SignerEntry(CmsSignedGenerator outer, AsymmetricKeyParameter key, SecureRandom rand, SignerIdentifier id,
+	        internal SignerEntry(CMSSignedHashGenerator outer, AsymmetricKeyParameter key, SecureRandom rand, SignerIdentifier id,
 			string digestOid, string encOid, CmsAttributeTableGenerator sAttr, CmsAttributeTableGenerator unsAttr,
 			AttributeTable baseSignedAttrTable)
 		{
@@ -355,7 +356,7 @@ namespace Org.BouncyCastle.bouncyCastleWrapper
 		    baseSignedTable = baseSignedAttrTable;
 		}
 
-		internal SignerEntry(CmsSignedGenerator outer, ISignatureFactory contentSigner, SignerIdentifier id, 
+		internal SignerEntry(CMSSignedHashGenerator outer, ISignatureFactory contentSigner, SignerIdentifier id, 
 			CmsAttributeTableGenerator sAttr, CmsAttributeTableGenerator unsAttr, AttributeTable baseSignedAttrTable)
 		{
 		    this.outer = outer;

@@ -13,6 +13,15 @@ namespace quateza.Sdk.Licensing.ProductLicense
     /// </summary>
     public abstract class AbstractLicense
     {
+        // Element names of the licence document. The names of the shipped licence format are not
+        // part of the sources; each name stands in as its own text.
+        internal const string ROOT_NODE_NAME = "ROOT_NODE_NAME";
+        internal const string CHALLENGE_NODE_NAME = "CHALLENGE_NODE_NAME";
+        internal const string ISSUED_TO_NODE_NAME = "ISSUED_TO_NODE_NAME";
+        internal const string EXPIRATION_NODE_NAME = "EXPIRATION_NODE_NAME";
+        internal const string IS_DEMO_NODE_NAME = "IS_DEMO_NODE_NAME";
+        internal const string SIGNATURE_NODE_NAME = "SIGNATURE_NODE_NAME";
+
         /// <summary>
         /// Creates a xml document representation of the license
         /// </summary>
@@ -20,7 +29,7 @@ namespace quateza.Sdk.Licensing.ProductLicense
         {
             // The XML layout is owned by ProductLicenseXml, so ToXmlDocument and LoadXmlDocument
             // stay symmetric only while that class reads back what it writes.
-            return ProductLicenseXml.SerializeLicense(this);
+            return LicenseXmlSerializer.ToXmlDocument(this);
         }
 
         /// <summary>
@@ -30,7 +39,7 @@ namespace quateza.Sdk.Licensing.ProductLicense
         {
             // Fills this instance in place, so fields absent from the document may keep their
             // previous values.
-            ProductLicenseXml.ParseLicense(this, xmlDocument);
+            LicenseXmlSerializer.LoadFromXml(this, xmlDocument);
         }
 
         /// <summary>

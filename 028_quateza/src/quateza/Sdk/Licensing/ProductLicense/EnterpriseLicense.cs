@@ -41,7 +41,7 @@ namespace quateza.Sdk.Licensing.ProductLicense
 
         public bool CheckSignature(X509Certificate2 certificate)
         {
-            return LicenseSigner.VerifyRsaSignature(this, certificate);
+            return LicenseSigner.VerifyCertificateSignature(this, certificate);
         }
 
         /// <summary>
@@ -50,7 +50,7 @@ namespace quateza.Sdk.Licensing.ProductLicense
         /// </summary>
         public void CreateSignature(X509Certificate2 certificate)
         {
-            LicenseSigner.SignLicense(this, certificate);
+            LicenseSigner.SignWithCertificate(this, certificate);
         }
 
         /// <summary>

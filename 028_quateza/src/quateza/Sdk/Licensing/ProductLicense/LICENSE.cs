@@ -50,7 +50,7 @@ public class License : AbstractLicense
       if (!AssemblySignature.AssemblySignatureCheck.MethodCallerAssemblyHasCorporateStrongName())
         throw new ProductLicenseException(StringResourceCache.GetCachedString(-1440439096));
       // Signs this instance in place.
-      LicenseSigner.EncryptLicense(this);
+      LicenseSigner.EncryptAndSign(this);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]

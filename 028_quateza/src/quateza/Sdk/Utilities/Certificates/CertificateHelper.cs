@@ -14,7 +14,7 @@ using Org.BouncyCastle.Security;
 using Org.BouncyCastle.X509;
 using X509Certificate = Org.BouncyCastle.X509.X509Certificate;
 
-namespace quateza.Sdk.Utilities.Certificates
+namespace quateza.Sdk.Certificate
 {
 	/// <summary>
 	/// Small helper class that handles most of the bouncy castle related buisness.
@@ -404,7 +404,7 @@ namespace quateza.Sdk.Utilities.Certificates
 		/// <returns></returns>
 		public bool IsOcspResponseForThisCertificate(OcspResp ocsp)
 		{
-			if (ocsp.Status != OcspRespGenerator.Successful)
+			if (ocsp.Status != OCSPRespGenerator.Successful)
 			{
 				return false;
 			}

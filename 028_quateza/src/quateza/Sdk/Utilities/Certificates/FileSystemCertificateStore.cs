@@ -4,7 +4,7 @@ using System.IO;
 using System.Security.Cryptography.X509Certificates;
 using quateza.Sdk;
 
-namespace quateza.Sdk.Utilities.Certificates
+namespace quateza.Sdk.Certificate
 {
     /// <summary>
     /// Keeps one certificate per file path in the watched folder, kept current by a file watcher

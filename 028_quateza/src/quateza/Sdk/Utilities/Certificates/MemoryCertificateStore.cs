@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Security.Cryptography.X509Certificates;
 
-namespace quateza.Sdk.Utilities.Certificates
+namespace quateza.Sdk.Certificate
 {
     /// <summary>
     /// Serves a fixed collection given by the caller; nothing is cached.

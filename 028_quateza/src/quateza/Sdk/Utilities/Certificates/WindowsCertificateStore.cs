@@ -3,7 +3,7 @@ using System.Runtime.Caching;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 
-namespace quateza.Sdk.Utilities.Certificates
+namespace quateza.Sdk.Certificate
 {
     public class WindowsCertificateStore : AbstractCertificateStore
     {

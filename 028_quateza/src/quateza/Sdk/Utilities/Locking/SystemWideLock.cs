@@ -134,7 +134,7 @@ namespace quateza.Sdk.Utilities.Locking
                     // Opening with FileShare.None fails with an IOException while another process
                     // has the file open; that failure is how a lock held elsewhere is detected.
                     var newLockFile = new FileStream(path, FileMode.Create, FileAccess.ReadWrite, FileShare.None, 4096, FileOptions.DeleteOnClose);
-                    var dataToWrite = Encoding.UTF8.GetBytes("herewearekeeping");
+                    var dataToWrite = System.Text.Encoding.UTF8.GetBytes("herewearekeeping");
                     newLockFile.Write(dataToWrite, 0, dataToWrite.Length);
                     newLockFile.Flush();
                     lockFiles.Add(Name, newLockFile);

@@ -11,5 +11,6 @@ namespace quateza.Sdk.Utilities.Native
 		/// </summary>
 		ERROR_INSUFFICIENT_BUFFER = 122,
 		NoMoreData = 0x103,
+		ERROR_NO_MORE_ITEMS = NoMoreData,
 	}
 }

@@ -6,7 +6,7 @@ namespace quateza.Sdk.WinFormControls.Buttons
 	/// <summary>
 	/// Keeps hover, press and focus flags that derived buttons read in OnPaint.
 	/// </summary>
-	public abstract class ButtonBase : Button, IColorToDefault
+	public abstract partial class ButtonBase : Button, IColorToDefault
 	{
 		private bool fillBaseRectWithParentColor = true;
 		public bool FillBaseRectWithParentColor

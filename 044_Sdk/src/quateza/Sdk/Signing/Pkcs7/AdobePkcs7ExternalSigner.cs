@@ -14,6 +14,10 @@ namespace quateza.Sdk.Signing.Pkcs7
     /// </summary>
     public class AdobePkcs7ExternalSigner : Pkcs7ExternalSigner
     {
+        public AdobePkcs7ExternalSigner()
+        {
+        }
+
         public AdobePkcs7ExternalSigner(
             byte[] encoded,
             Digest.DigestAlgorithms signatureAlgorithm,

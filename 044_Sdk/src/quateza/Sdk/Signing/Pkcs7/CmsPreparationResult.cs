@@ -41,6 +41,10 @@ namespace quateza.Sdk.Signing.Pkcs7
             set { _hashAlgorithm = value; }
         }
 
+        public CmsPreparationResult()
+        {
+        }
+
         /// <summary>
         /// Deserialization constructor; the key names must match those written in GetObjectData.
         /// </summary>

@@ -526,7 +526,7 @@ namespace quateza.Sdk.Signing.Pkcs7
                     var issuerSerial = new Org.BouncyCastle.Asn1.X509.IssuerSerial(generalName, new Org.BouncyCastle.Asn1.DerInteger(bouncyCastleSigningCert.SerialNumber));
 
                     // Create EssCertIDv2 instance of certificate hash and issuer serial
-                    var digestAlgorithm = new Org.BouncyCastle.Asn1.X509.AlgorithmIdentifier(new Org.BouncyCastle.Asn1.DerObjectIdentifier(quateza.Sdk.Crypto.Utilities.Digests.Digest.MapDigestAlgorithmToOid(quateza.Sdk.Crypto.Utilities.Digests.Digest.DigestAlgorithms.SHA256)));
+                    var digestAlgorithm = new Org.BouncyCastle.Asn1.X509.AlgorithmIdentifier(new Org.BouncyCastle.Asn1.DerObjectIdentifier(quateza.Sdk.Crypto.Utilities.Digests.Digest.MapDigestAlgorithmToOid(quateza.Sdk.Crypto.Utilities.Digests.Digest.DigestAlgorithms.Sha256)));
                     var essCertIdv2 = new Org.BouncyCastle.Asn1.Ess.EssCertIDv2(digestAlgorithm, certHash, issuerSerial);
 
 
@@ -622,15 +622,15 @@ namespace quateza.Sdk.Signing.Pkcs7
         {
             switch (hashAlgorithm)
             {
-                case quateza.Sdk.Crypto.Utilities.Digests.Digest.DigestAlgorithms.MD5:
+                case quateza.Sdk.Crypto.Utilities.Digests.Digest.DigestAlgorithms.Md5:
                     return Org.BouncyCastle.Cms.CmsSignedGenerator.DigestMD5;
-                case quateza.Sdk.Crypto.Utilities.Digests.Digest.DigestAlgorithms.SHA1:
+                case quateza.Sdk.Crypto.Utilities.Digests.Digest.DigestAlgorithms.Sha1:
                     return Org.BouncyCastle.Cms.CmsSignedGenerator.DigestSha1;
-                case quateza.Sdk.Crypto.Utilities.Digests.Digest.DigestAlgorithms.SHA256:
+                case quateza.Sdk.Crypto.Utilities.Digests.Digest.DigestAlgorithms.Sha256:
                     return Org.BouncyCastle.Cms.CmsSignedGenerator.DigestSha256;
-                case quateza.Sdk.Crypto.Utilities.Digests.Digest.DigestAlgorithms.SHA384:
+                case quateza.Sdk.Crypto.Utilities.Digests.Digest.DigestAlgorithms.Sha384:
                     return Org.BouncyCastle.Cms.CmsSignedGenerator.DigestSha384;
-                case quateza.Sdk.Crypto.Utilities.Digests.Digest.DigestAlgorithms.SHA512:
+                case quateza.Sdk.Crypto.Utilities.Digests.Digest.DigestAlgorithms.Sha512:
                     return Org.BouncyCastle.Cms.CmsSignedGenerator.DigestSha512;
                 default:
                     throw new ArgumentOutOfRangeException(nameof(hashAlgorithm));

@@ -12,6 +12,7 @@ using Org.BouncyCastle.Utilities.Collections;
 using quateza.Sdk.Crypto.Utilities.AsymmetricSigners;
 using quateza.Sdk.Crypto.Utilities.Digests;
 using quateza.Sdk.Signing.Common.Timestamping;
+using quateza.Sdk.Common.Exceptions;
 using X509Certificate = Org.BouncyCastle.X509.X509Certificate;
 
 namespace quateza.Sdk.Signing.Pkcs7
@@ -109,8 +110,8 @@ namespace quateza.Sdk.Signing.Pkcs7
                 // S values are re-encoded after verification; the positive sign flag keeps a high
                 // leading bit from reading as negative.
                 var ecdsaSignatureValues = new EcdsaSignatureValues(signature);
-                signature = new DerSequence(new DerInteger(new BigInteger(1, ecdsaSignatureValues.R)),
-                    new DerInteger(new BigInteger(1, ecdsaSignatureValues.S))).GetDerEncoded();
+                signature = new DerSequence(new DerInteger(new BigInteger(1, ecdsaSignatureValues.SignatureR)),
+                    new DerInteger(new BigInteger(1, ecdsaSignatureValues.SignatureS))).GetDerEncoded();
             }
 
             // First sigAttrs (authenticatedAttributes)
@@ -128,12 +129,12 @@ namespace quateza.Sdk.Signing.Pkcs7
                 // number because, in the RSA case, the placeholder CMS was built with a different
                 // certificate.
                 TbsCertificateStructure tbscertificate = TbsCertificateStructure.GetInstance(Asn1Object.FromByteArray(signerCert.GetTbsCertificate()));
-                SignerInformation signerInfo =  new SignerInformation(
+                SignerInformation signerInfo =  ToSignerInformation(
                     new SignerInfo(
                         new SignerIdentifier(new IssuerAndSerialNumber(tbscertificate.Issuer, tbscertificate.SerialNumber.Value)),
                         infoStruct.DigestAlgorithm, infoStruct.AuthenticatedAttributes,
                         infoStruct.DigestEncryptionAlgorithm, encodedData, infoStruct.UnauthenticatedAttributes),
-                    si.ContentType, DummyCms.SignedContent, null);
+                    DummyCms);
 
                 if (timestampConfiguration != null)
                 {
@@ -330,7 +331,7 @@ namespace quateza.Sdk.Signing.Pkcs7
             var originalCms = new CmsSignedData(cmsObject);
             // The new signature covers the existing container's signed content, so it signs the
             // same data as the signers already there.
-            var originalSignedContent = IPkcs7Signer.getCmsSignedContent(originalCms);
+            var originalSignedContent = IPkcs7Signer.GetSignedContentBytes(originalCms);
             var preparationResult = PrepareSignature(originalSignedContent, configuration);
             return preparationResult;
         }
@@ -395,6 +396,23 @@ namespace quateza.Sdk.Signing.Pkcs7
                 mergedSignerInfos.AddRange(cms.GetSignerInfos().GetSigners());
                 getAllCertificatesFromCms(cms, mergedCerts);
             }
+        }
+
+        /// <summary>
+        /// BouncyCastle keeps the SignerInformation constructor internal, so the signer info is read
+        /// back from a copy of the CMS that holds only this signer.
+        /// </summary>
+        private static SignerInformation ToSignerInformation(SignerInfo signerInfo, CmsSignedData cms)
+        {
+            var signedData = SignedData.GetInstance(cms.ContentInfo.Content);
+            var singleSigner = new SignedData(signedData.DigestAlgorithms, signedData.EncapContentInfo,
+                signedData.Certificates, signedData.CRLs, new DerSet(signerInfo));
+            foreach (SignerInformation signer in new CmsSignedData(cms.SignedContent,
+                new ContentInfo(CmsObjectIdentifiers.SignedData, singleSigner)).GetSignerInfos().GetSigners())
+            {
+                return signer;
+            }
+            return null;
         }
 
         private static void getAllCertificatesFromCms(CmsSignedData cms, List<X509Certificate> certs)

@@ -19,6 +19,7 @@ using quateza.Sdk.Signing.Common.Verification;
 using quateza.Sdk.Signing.Common.Verification.Timestamp;
 using DerObjectIdentifier = Org.BouncyCastle.Asn1.DerObjectIdentifier;
 using X509Certificate = Org.BouncyCastle.X509.X509Certificate;
+using ContentInfo = Org.BouncyCastle.Asn1.Cms.ContentInfo;
 using quateza.Sdk.Signing.Certificates;
 using quateza.Sdk.Signing.Common.Timestamping;
 
@@ -57,7 +58,7 @@ namespace quateza.Sdk.Signing.Pkcs7
             // For attached data, the original data is the content encapsulated in the CMS.
             var result = new Pkcs7VerificationResult {
                 IsDetached = false,
-                OriginalData = IPkcs7Signer.GetContent(signedCms)
+                OriginalData = IPkcs7Signer.GetSignedContentBytes(signedCms)
             };
 
             var returnResult = ValidateCmsSignedData(signedCms, result);
@@ -162,7 +163,7 @@ namespace quateza.Sdk.Signing.Pkcs7
             byte[] innerCms;
             try
             {
-                innerCms = IPkcs7Signer.GetContent(new CmsSignedData(cms));
+                innerCms = IPkcs7Signer.GetSignedContentBytes(new CmsSignedData(cms));
                 if(innerCms != null)
                 {
                     return ExtractInnermostSignedData(innerCms);
@@ -389,7 +390,7 @@ namespace quateza.Sdk.Signing.Pkcs7
                     // The timestamp's message imprint must be the hash of the signature value,
                     // taken with the hash algorithm the token names. The hash is recomputed with
                     // that algorithm before the token is verified.
-                    var digest = new Digest(tst.TimeStampInfo.MessageImprintAlgOid);
+                    var digest = new Digest(Digest.MapOidToDigestAlgorithm(tst.TimeStampInfo.MessageImprintAlgOid));
                     byte[] sigBytes = signerInfo.GetSignature();
 
                     byte[] signatureDigest = digest.ComputeHash(sigBytes);
@@ -542,7 +543,7 @@ namespace quateza.Sdk.Signing.Pkcs7
         /// <returns></returns>
         private static CadesLevels GetCadesLevelOfSignatureResult(Pkcs7SignatureVerificationResult signatureResult, CmsSignedData cms, List<Pkcs7SignatureVerificationResult> allSignerresults)
         {
-            var signerAsSignature = IPkcs7Signer.GetSignerAsSignature(cms, signatureResult.Id);
+            var signerAsSignature = IPkcs7Signer.FindSignerInformation(cms, signatureResult.Id);
             // A signature without content type, message digest, signing time and a
             // signing-certificate attribute (v1 or v2) gets no level at all, even if it has
             // timestamps and revocation data.

@@ -2,8 +2,6 @@ using System.Drawing;
 
 using quateza.Sdk.Biometric.Signature.Events;
 using quateza.Sdk.Biometric.Signature.Types;
-using quateza.Sdk.Biometric.Signature.Types.Biometrics.Constraints;
-using quateza.Sdk.Biometric.Signature.Types.Biometrics.Extensions;
 using quateza.Sdk.Biometric.Signature.Types.Binding;
 using quateza.Sdk.Biometric.Signature.Types.Connection;
 using quateza.Sdk.Biometric.Signature.Types.Device;

@@ -6,7 +6,6 @@ using quateza.Sdk.Biometric.Signature.Rendering.CubicSpline;
 using quateza.Sdk.Biometric.Signature.Rendering.CubicSpline.BezierSpline;
 using quateza.Sdk.Biometric.Signature.Rendering.StepOver;
 using quateza.Sdk.Biometric.Signature.Types.Signature;
-using quateza.Sdk.Biometric.Signature.Devices.SignotecDevice.SignotecDeviceImplementation;
 
 namespace quateza.Sdk.Biometric.Signature.Types
 {
@@ -207,7 +206,7 @@ namespace quateza.Sdk.Biometric.Signature.Types
 
                     // Timer values are resolved before GetTime is read, so the difference is taken
                     // over resolved times rather than the raw counter.
-                    List<RawSignaturePacket> signaturePackets = new List<RawSignaturePacket>(SignatureDataProcessing.ResolveTimerTimesBulks(s.GetRawPackets(), 2));
+                    List<RawSignaturePacket> signaturePackets = new List<RawSignaturePacket>(SignatureDataProcessing.ResolveTimerTimesBulks(s.RawSignaturePackets, 2));
                     if (signaturePackets.Count <= 0)
                         return int.MaxValue;
 
@@ -244,7 +243,7 @@ namespace quateza.Sdk.Biometric.Signature.Types
                 if (stepOverSignature == null)
                     return int.MaxValue;
 
-                signaturePacketsLength = stepOverSignature.GetRawPackets()?.Count;
+                signaturePacketsLength = stepOverSignature.RawSignaturePackets?.Count;
                 if (!signaturePacketsLength.HasValue || signaturePacketsLength <= 0)
                     return int.MaxValue;
             }

@@ -23,6 +23,15 @@ namespace quateza.Sdk.Licensing.ProductLicense.Exceptions
         }
 
         /// <summary>
+        /// Initializes a new instance of the <see cref="ProductLicenseException"/> class with the general error code.
+        /// </summary>
+        /// <param name="message">The message of the exception.</param>
+        public ProductLicenseException(string message)
+            : this(ErrorCode.General, message)
+        {
+        }
+
+        /// <summary>
         /// Initializes a new instance of the <see cref="ProductLicenseException"/> class.
         /// </summary>
         /// <param name="error">The error code of this exception.</param>

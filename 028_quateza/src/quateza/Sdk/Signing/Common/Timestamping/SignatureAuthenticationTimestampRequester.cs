@@ -5,6 +5,7 @@ using System.Net;
 using System.Security.Cryptography.X509Certificates;
 using System.Security.Cryptography.Pkcs;
 using Org.BouncyCastle.Tsp;
+using quateza.Sdk.Common.Exceptions;
 
 namespace quateza.Sdk.Signing.Common.Timestamping
 {
@@ -61,7 +62,7 @@ namespace quateza.Sdk.Signing.Common.Timestamping
             cms.ComputeSignature(signer);
             binaryRequest = cms.Encode();
 
-            TimeStampResponse timeStampResponse = null;
+            Org.BouncyCastle.Tsp.TimeStampResponse timeStampResponse = null;
             // Send the request to the Timestamp-Server and get the response.
             try
             {
@@ -75,7 +76,7 @@ namespace quateza.Sdk.Signing.Common.Timestamping
                 if (httpWebResponse.StatusCode == HttpStatusCode.OK)
                 {
                     Stream responseStream = httpWebResponse.GetResponseStream();
-                    timeStampResponse = new TimeStampResponse(responseStream);
+                    timeStampResponse = new Org.BouncyCastle.Tsp.TimeStampResponse(responseStream);
                     responseStream.Close();
                 }
             }
@@ -93,7 +94,7 @@ namespace quateza.Sdk.Signing.Common.Timestamping
             {
                 throw new TimeStampGenerationException(string.Format("Error getting TRequest - Bad Http Status Code: {0}:{1}", timeStampResponse.Status, timeStampResponse.GetStatusString()));
             }
-            return TimeStampValidator.ValidateTimeStampResponse(_serverUri, timeStampResponse, request);
+            return TimeStampValidator.ValidateTimestampResponse(_serverUri, timeStampResponse, request, false);
         }
     }
 }

@@ -80,6 +80,10 @@ namespace quateza.Sdk.Crypto.Utilities.AsymmetricSigners
     /// </summary>
     public class EcdsaSigner : AsymmetricSigner
     {
+        public EcdsaSigner(X509Certificate2 certificate) : base(certificate)
+        {
+        }
+
         #region public methods
         /// <summary>
         /// Calculates how large the signature might become in bytes.

@@ -19,6 +19,10 @@ namespace quateza.Sdk.Crypto.Utilities.AsymmetricSigners
 {
     public class RsaSigner : AsymmetricSigner
     {
+        public RsaSigner(X509Certificate2 certificate) : base(certificate)
+        {
+        }
+
         public override int GetSignatureSize() => 
             ((RsaKeyParameters)Certificate.GetPublicKey()).Modulus.BitLength;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Security.Cryptography;
-using quateza.Sdk.Common.ExceptionHandling;
 using quateza.Sdk.Crypto.Utilities.Digests;
 
 namespace quateza.Sdk.Crypto.Utilities.AsymmetricSigners

@@ -1,5 +1,4 @@
 using System;
-using quateza.Sdk.Common.ExceptionHandling;
 
 namespace quateza.Sdk.Crypto.Utilities.Digests
 {

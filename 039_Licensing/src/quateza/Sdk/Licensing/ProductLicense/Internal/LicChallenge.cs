@@ -12,7 +12,7 @@ namespace quateza.Sdk.Licensing.ProductLicense.Internal
     {
         private static byte[] GetSHA1(string input)
         {
-            var sha1 = new Digest(Digest.DigestAlgorithms.SHA1);
+            var sha1 = new Digest(Digest.DigestAlgorithms.Sha1);
             // UTF-8 fixes the byte form of the binding, so the same text yields the same digest
             // wherever it is checked.
             return sha1.ComputeHash(Encoding.UTF8.GetBytes(input));

@@ -13,8 +13,7 @@ using Org.BouncyCastle.Asn1.Tsp;
 using Org.BouncyCastle.Math;
 using Org.BouncyCastle.Tsp;
 using quateza.Sdk.Certificate;
-using quateza.Sdk.Signing.Common.XadES.Ocsp;
-using quateza.Sdk.Signing.Common.XadES.Ocsp.OcspHandlers;
+using quateza.Sdk.Common.Exceptions;
 using quateza.Sdk.Utilities;
 #endregion
 

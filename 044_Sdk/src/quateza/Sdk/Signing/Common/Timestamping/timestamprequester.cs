@@ -25,6 +25,20 @@ namespace quateza.Sdk.Signing.Common.Timestamping
         private readonly string _username;
         private readonly bool _usePreemptiveAuthentication;
 
+        public BasicAuthenticationTimeStampRequester(
+                Uri serverUri,
+                IWebProxy proxy,
+                List<X509Certificate2> signingCertificates,
+                string username,
+                string password,
+                bool usePreemptiveAuthentication = false)
+            : base(serverUri, proxy, signingCertificates, new NetworkCredential(username, password))
+        {
+            this._username = username;
+            this._password = password;
+            this._usePreemptiveAuthentication = usePreemptiveAuthentication;
+        }
+
         public string Password
         {
             get { return this._password; }

@@ -4,6 +4,9 @@ namespace quateza.Sdk.Signing.Common.Verification
     {
         Ok,
         Broken,
-        UnsupportedFormat
+        UnsupportedFormat,
+        Valid = Ok,
+        Invalid = Broken,
+        Trusted = Ok
     }
 }

@@ -135,6 +135,13 @@ namespace quateza.Sdk.Signing.SignedResponse.BiometricServer
             Result = result;
         }
 
+        /// <summary>
+        /// Empty instance, filled by LoadFromXml (SignedResponseBuilder creates it this way).
+        /// </summary>
+        public BiometricServerResponse()
+        {
+        }
+
         #region interface methods
 
         /// <summary>
@@ -369,8 +376,9 @@ namespace quateza.Sdk.Signing.SignedResponse.BiometricServer
             // GetElementsByTagName matches elements at any depth below the root, not only direct
             // children, and only the first match is used. Only that element's first child node is
             // copied into a new document, which becomes EncryptedBiometricDataV2; ToXml writes
-            // exactly one child there.
-            if (encDataElements.Count > 0)
+            // exactly one child there. V1 data holds an element of the same name, so this is
+            // skipped once V1 data has been read.
+            if (encDataElements.Count > 0 && EncryptedBiometricDataV1 == null)
             {
                 // we are expecting encrypted data
                 var encData = SafeXmlDocument.NewInstance(false);

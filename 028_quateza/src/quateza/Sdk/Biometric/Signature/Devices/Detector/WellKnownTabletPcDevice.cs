@@ -1,9 +1,3 @@
-using quateza.Sdk.Utilities.Extensions;
-using quateza.Sdk.Utilities.Log;
-using quateza.Sdk.Utilities.Wintab;
-
-using WintabDotNet;
-
 namespace quateza.Sdk.Biometric.Signature.Devices.Detector
 {
     public class WellKnownTabletPcDevice : WellKnownDevice
@@ -14,6 +8,11 @@ namespace quateza.Sdk.Biometric.Signature.Devices.Detector
         /// A const, so its value is compiled into callers; changing it needs them rebuilt.
         /// </summary>
         public const string UniqueDeviceTypeIdentifier = "TabletPc";
+
+        public WellKnownTabletPcDevice(string vendorId, string productId, string productFriendlyName, string friendlyName)
+            : base(WellKnownDeviceType.TabletPc, productId, vendorId, null, friendlyName, typeof(TabletPcDevice.TabletPcDeviceControl), UniqueDeviceTypeIdentifier)
+        {
+        }
         #endregion
     }
 }

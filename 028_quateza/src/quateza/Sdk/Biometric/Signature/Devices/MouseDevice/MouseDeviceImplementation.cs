@@ -225,6 +225,16 @@ namespace quateza.Sdk.Biometric.Signature.Devices.MouseDevice
       return true;
     }
 
+
+    protected override void DoPerformReset()
+    {
+    }
+
+
+    protected override void DoPerformShowInformation(Image informationImage)
+    {
+    }
+
     #endregion
   }
 }

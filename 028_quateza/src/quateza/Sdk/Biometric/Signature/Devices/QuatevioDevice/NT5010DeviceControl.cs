@@ -1,8 +1,7 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using quateza.Sdk.Biometric.Signature.Devices.QuatevioDevice.Native;
-using NativeType = quateza.Sdk.Biometric.Signature.Devices.QuatevioDevice.Native.QuatevioTabletCoreDriver;
+using NativeType = quateza.Sdk.Biometric.Signature.Devices.ViewSonicDevice.Native.ViewSonicTabletCoreDriver;
 
 namespace quateza.Sdk.Biometric.Signature.Devices.QuatevioDevice
 {
@@ -16,7 +15,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices.QuatevioDevice
     /// The implementation is bound in the constructor, so every forwarding member below can cast
     /// DeviceImplementation without a null check.
     /// </summary>
-    public NT5010DeviceControl()
+    public NT5010DeviceControl() : base(true)
     {
       this.SetImplementation((IDeviceImplementation)new NT5010DeviceImplementation((DeviceControl)this));
     }

@@ -6,11 +6,11 @@ using System.IO;
 using System.Threading;
 using quateza.Sdk.Biometric.Signature.Devices.Detector;
 using quateza.Sdk.Biometric.Signature.Devices.QuatevioDevice.Exceptions;
-using quateza.Sdk.Biometric.Signature.Devices.QuatevioDevice.Native;
+using quateza.Sdk.Biometric.Signature.Devices.ViewSonicDevice.Native;
+using QuatevioTabletCoreDriver = quateza.Sdk.Biometric.Signature.Devices.ViewSonicDevice.Native.ViewSonicTabletCoreDriver;
 using quateza.Sdk.Biometric.Signature.Types;
 using quateza.Sdk.Biometric.Signature.Types.Binding;
 using quateza.Sdk.Biometric.Signature.Types.Device;
-using quateza.Sdk.Biometric.Signature.Types.Logging;
 using quateza.Sdk.Biometric.Signature.Types.Signature;
 using quateza.Sdk.Utilities.Conversion;
 using quateza.Sdk.Utilities.ImageProcessing;
@@ -192,7 +192,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices.QuatevioDevice
 		/// Reads the UID and capabilities under the lock and fills deviceInformation from them. A
 		/// failed capability query throws before any pressure or size values are written.
 		/// </summary>
-		protected override void DoConnectionOpen(DeviceInformation deviceInformation)
+		protected override void DoConnectionOpen(ref DeviceInformation deviceInformation)
 		{
 			SdkLogging.Log("NT5010DeviceImplementation.DoConnectionOpen: Trying to open connection to device ...");
 
@@ -321,7 +321,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices.QuatevioDevice
 			SdkLogging.Log("NT5010DeviceImplementation.DoPerformShowInformation: Showing information done.");
 		}
 
-		protected override void DoPerformStartSigningInitializeDevice(Image signingBackgroundImage, uint noUserInteractionTimeoutInMilliseconds, uint signatureFinishedTimeoutInMilliseconds, IBinding binding, DeviceInformation deviceInformation)
+		protected override void DoPerformStartSigningInitializeDevice(Image signingBackgroundImage, ref uint noUserInteractionTimeoutInMilliseconds, ref uint signatureFinishedTimeoutInMilliseconds, IBinding binding, DeviceInformation deviceInformation)
 		{
 			SdkLogging.Log("NT5010DeviceImplementation.DoPerformStartSigningInitializeDevice: Initializing device signing process ...");
 
@@ -348,7 +348,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices.QuatevioDevice
 					// The order matters here. The callback is registered and the area set before
 					// inking starts, and BeginCapture comes last so no sample arrives before the
 					// callback exists.
-					QuatevioTabletCoreDriver.SetInkingMode(QuatevioTabletCoreDriver.VS_INKINGMODE.VS_INKINGMODE_EASYINK); // enables LCD support
+					QuatevioTabletCoreDriver.SetInkingMode(1); // enables LCD support
 					QuatevioTabletCoreDriver.BeginCapture(deviceInformation.Pressure.Supported, 0, out var captureError);
 					QuatevioTabletCoreDriverException.CheckResult(nameof(QuatevioTabletCoreDriver.BeginCapture), captureError);
 				}
@@ -361,7 +361,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices.QuatevioDevice
 			SdkLogging.Log("NT5010DeviceImplementation.DoPerformStartSigningInitializeDevice: Initializing device signing process done.");
 		}
 
-		protected override void DoPerformStartWaitingForConfirmation(Image confirmationImage, uint noUserInteractionTimeoutInMilliseconds)
+		protected override void DoPerformStartWaitingForConfirmation(Image confirmationImage, uint noUserInteractionTimeoutInMilliseconds, DeviceInformation deviceInformation)
 		{
 			SdkLogging.Log("NT5010DeviceImplementation.DoPerformStartWaitingForConfirmation: Starting confirmation phase ...");
 
@@ -388,7 +388,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices.QuatevioDevice
 					QuatevioTabletCoreDriverException.CheckResult(nameof(QuatevioTabletCoreDriver.EndCapture), error);
 					// This only runs when EndCapture succeeds. If EndCapture fails, the inking
 					// mode stays as it was.
-					QuatevioTabletCoreDriver.SetInkingMode(QuatevioTabletCoreDriver.VS_INKINGMODE.VS_INKINGMODE_NOINK); // free LCD display for own rendering
+					QuatevioTabletCoreDriver.SetInkingMode(0); // free LCD display for own rendering
 				}
 				catch (Exception ex)
 				{

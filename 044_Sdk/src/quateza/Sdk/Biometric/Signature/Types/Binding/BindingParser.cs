@@ -9,6 +9,11 @@ namespace quateza.Sdk.Biometric.Signature.Types.Binding
 	/// </summary>
 	public static class BindingParser
 	{
+	/// <summary>
+	/// Name of the element that wraps a binding inside a signature data container.
+	/// </summary>
+	public const string RootNodeName = "Binding";
+
 	public static IBinding LoadFromXml(XmlNode bindingElement)
 	{
 	    if (bindingElement.Name.Trim().Equals("DocumentBinding", StringComparison.InvariantCultureIgnoreCase))

@@ -152,17 +152,17 @@ namespace quateza.Sdk.Biometric.Signature.Types.Binding
 	    }
   
 	    string id = null;
-	    if (root.SelectSingleNode("TransactionID") != null)
-	      id = root.SelectSingleNode("TransactionID").InnerText.Trim();
+	    if (root["TransactionID", root.NamespaceURI] != null)
+	      id = root["TransactionID", root.NamespaceURI].InnerText.Trim();
   
 	    return new HashBinding()
 	        {
-	          Hash = Convert.FromBase64String(root.SelectSingleNode("DigestValue").InnerText.Trim()),
+	          Hash = Convert.FromBase64String(root["DigestValue", root.NamespaceURI].InnerText.Trim()),
 	          DigestAlgorithm =
 	            (Digest.DigestAlgorithms) Enum.Parse(typeof (Digest.DigestAlgorithms),
-	                                                 root.SelectSingleNode("DigestAlgorithm").InnerText.Trim(), true),
-	          Offset = long.Parse(root.SelectSingleNode("Offset").InnerText.Trim(), CultureInfo.InvariantCulture),
-	          Length = long.Parse(root.SelectSingleNode("Length").InnerText.Trim(), CultureInfo.InvariantCulture),
+	                                                 root["DigestAlgorithm", root.NamespaceURI].InnerText.Trim(), true),
+	          Offset = long.Parse(root["Offset", root.NamespaceURI].InnerText.Trim(), CultureInfo.InvariantCulture),
+	          Length = long.Parse(root["Length", root.NamespaceURI].InnerText.Trim(), CultureInfo.InvariantCulture),
 	          TransactionIdentifier = id
 	        };
     }

@@ -75,7 +75,7 @@ namespace quateza.Sdk.Biometric.Signature.Types.Binding
 	    }
   
 	    var list = new List<IBinding>();
-	    var bindingList = root.SelectNodes("DocumentBinding");
+	    var bindingList = root.GetElementsByTagName("DocumentBinding");
 	    if (bindingList != null)
 	    {
 	      foreach (var node in bindingList)

@@ -64,7 +64,7 @@ namespace quateza.Sdk.Biometric.Signature.Types.Binding
   
 	    return new TransactionBinding
 	    {
-	      TransactionIdentifier = root.SelectSingleNode("TransactionID").InnerText
+	      TransactionIdentifier = root["TransactionID", root.NamespaceURI].InnerText
 	    };
 	  }
 	}

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using quateza.Sdk.Signing.Pkcs7.Timserv;
 using System.Security.Cryptography.X509Certificates;
 
 namespace quateza.Sdk.Signing.Common.Verification.Timestamp

@@ -1,5 +1,5 @@
 using System;
-using quateza.Sdk.Biometric.Signature.Devices.QuatevioDevice.Native;
+using quateza.Sdk.Biometric.Signature.Devices.ViewSonicDevice.Native;
 
 namespace quateza.Sdk.Biometric.Signature.Devices.QuatevioDevice.Exceptions
 {

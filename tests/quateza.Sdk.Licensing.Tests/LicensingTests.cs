@@ -1,0 +1,70 @@
+using System;
+using System.Collections.Generic;
+using quateza.Sdk.Licensing.ChallengeResponse;
+using quateza.Sdk.Licensing.ProductLicense;
+using quateza.Sdk.Licensing.ProductLicense.Exceptions;
+using Xunit;
+
+namespace quateza.Sdk.Licensing.Tests
+{
+    public class LicensingTests
+    {
+        [Fact]
+        public void ChallengesNameTheProductAndTheMachine()
+        {
+            var challenge = ChallengeResponseLicense.CreateChallenge(1, "machine", "user");
+            Assert.Matches("^01[0-9A-F]{40}$", challenge);
+            Assert.Equal(challenge, ChallengeResponseLicense.CreateChallenge(1, "machine", "user"));
+            Assert.NotEqual(challenge, ChallengeResponseLicense.CreateChallenge(1, "other", "user"));
+            Assert.StartsWith("00", ChallengeResponseLicense.CreateChallenge(0));
+            Assert.True(ChallengeResponseLicense.ExpirationDateIsTimeUnlimited(DateTime.MaxValue));
+        }
+
+        [Theory]
+        [InlineData(1, "garbage")]
+        [InlineData(1, "unlimited:00112233")]
+        [InlineData(1, "2099-12-31:" + "AB")]
+        [InlineData(1, "someday:00112233")]
+        [InlineData(1, "2099-12-31:xyz")]
+        [InlineData(2, "unlimited:00112233")]
+        public void WrongResponsesAreRefused(byte product, string response)
+        {
+            var challenge = ChallengeResponseLicense.CreateChallenge(1, "machine", "user");
+            Assert.Throws<ApplicationException>(() => ChallengeResponseLicense.Check(challenge, response, product));
+        }
+
+        [Fact]
+        public void ProductLicenceRoundTripsAndIsBoundToTheMachine()
+        {
+            var license = new License { IssuedTo = "Someone", Expiration = "2000-01-31", IsDemoLicense = false, Signature = "sig",
+                Products = new List<Product> { new Product { NameString = "Viewer", VersionString = "2", Features = "f", MaxReleaseDate = "unlimited" } } };
+            license.CreateChallenge("machine");
+            var copy = License.FromXmlDocument(license.ToXmlDocument());
+            Assert.Equal(license.Challenge, copy.Challenge);
+            Assert.Equal("Viewer", copy.Products[0].NameString);
+            Assert.True(copy.CheckChallenge("machine"));
+            Assert.False(copy.CheckChallenge("other machine"));
+            Assert.True(copy.IsExpired());
+        }
+
+        [Theory]
+        [InlineData("viewer", "2.1", "2020-01-01", true)]
+        [InlineData("Viewer", "3.0", "2020-01-01", false)]
+        [InlineData("Viewer", "2.1", "2031-01-01", false)]
+        [InlineData("Editor", "2.1", "2020-01-01", false)]
+        public void ProductsMatchByNameVersionAndReleaseDate(string name, string version, string releaseDate, bool found)
+        {
+            var license = new License { Products = new List<Product> { new Product { NameString = " Viewer ", VersionString = "2", MaxReleaseDate = "2030-12-31" } } };
+            Assert.Equal(found, license.FindProduct(name, version, releaseDate) != null);
+        }
+
+        [Theory]
+        [InlineData("2020-13-01")]
+        [InlineData("2020-01-01 12:00:00")]
+        [InlineData("")]
+        public void ReleaseDatesOtherThanADayAreRefused(string releaseDate)
+        {
+            Assert.Throws<ProductLicenseException>(() => new License().FindProduct("Viewer", "2", releaseDate));
+        }
+    }
+}
