@@ -11,7 +11,7 @@ namespace quatevio.Common.Xml
     public interface IXmlUtilities
     {
         XElement CloneNode(XElement root, string xPath, bool optional);
-        XElement GetNode(XElement root, string xPath, bool optional);
+        XElement GetNode(XElement root, string xPath, bool optional = true);
         /// <summary>
         /// name must be a plain element name, not a path.
         /// </summary>

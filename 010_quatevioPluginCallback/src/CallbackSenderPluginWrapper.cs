@@ -21,9 +21,9 @@ namespace quatevio.Plugin.Callback
         #region ICallbackSenderPlugin Members
         public async Task SendCallbackAsync(string uri, CancellationToken token)
         {
-            // Awaits the Task returned by the "SendCallback" member, so the extension's completion
+            // Awaits the Task returned by the "SendCallbackAsync" member, so the extension's completion
             // and failures reach the caller.
-            await this.Invoke<Task>("SendCallback", uri, token);
+            await this.Invoke<Task>("SendCallbackAsync", uri, token);
         }
         #endregion
     }

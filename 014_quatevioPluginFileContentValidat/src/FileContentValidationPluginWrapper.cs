@@ -31,7 +31,7 @@ namespace quatevio.Plugin.FileContentValidation
         {
             // The returned task is awaited so a failure inside the plugin surfaces to the caller
             // of this method. If the call yields a null task, the await throws.
-            await Invoke<Task>("Validate", fileName, fileContent, (object)isPartialFile);
+            await Invoke<Task>("ValidateAsync", fileName, fileContent, (object)isPartialFile);
         }
 
         /// <summary>
@@ -42,7 +42,7 @@ namespace quatevio.Plugin.FileContentValidation
         {
             // The sequence is forwarded as one argument without being enumerated here, so a lazy
             // sequence is first evaluated by the plugin.
-            await Invoke<Task>("ValidateMultiple", files);
+            await Invoke<Task>("ValidateMultipleAsync", files);
         }
 
         /// <summary>

@@ -1,6 +1,7 @@
 namespace quatevio.Plugin.GenericSigning.Types.v1.Types
 {
     using quatevio.Plugin.GenericSigning.Types.Common;
+    using XmlElement = quatevio.Plugin.GenericSigning.Types.Common.XmlElement;
     using quatevio.Plugin.GenericSigning.Types.v1.Types.DataFields;
     using System.Collections.Generic;
     using System.Xml;

@@ -1,6 +1,7 @@
 namespace quatevio.Plugin.GenericSigning.Types.v1.Types
 {
     using quatevio.Plugin.GenericSigning.Types.Common;
+    using XmlElement = quatevio.Plugin.GenericSigning.Types.Common.XmlElement;
     using System.Xml;
     using System.Xml.Linq;
 

@@ -140,7 +140,7 @@ namespace quatevio.Plugin.Internal
 			_overrideConfigDelegate?.Invoke(element);
 		}
 
-		public async System.Threading.Tasks.Task<TResult> InvokeAsync<TResult>(string methodName, object[] parameters)
+		public async System.Threading.Tasks.Task<TResult> InvokeAsync<TResult>(string methodName, params object[] parameters)
 		{
 			return await InternalLog.RunWithTelemetry(methodName, async () =>
 			{
@@ -176,7 +176,7 @@ namespace quatevio.Plugin.Internal
 			}).ConfigureAwait(false);
 		}
 
-		public TResult Invoke<TResult>(string methodName, object[] parameters)
+		public TResult Invoke<TResult>(string methodName, params object[] parameters)
 		{
 			return InternalLog.RunWithTelemetry(methodName, () =>
 			{
@@ -207,7 +207,7 @@ namespace quatevio.Plugin.Internal
 			});
 		}
 
-		public void Invoke(string methodName, object[] parameters)
+		public void Invoke(string methodName, params object[] parameters)
 		{
 			InternalLog.RunWithTelemetry($"{PluginWrapperName}.{methodName}", () =>
 			{
@@ -385,10 +385,10 @@ namespace quatevio.Plugin.Internal
 
 			System.Collections.Generic.List<System.Reflection.MethodInfo> interfaceMethods = pluginStandardType.GetMethods().ToList();
 			// Methods of every inherited interface are added as well, since GetMethods on an
-			// interface type does not return the members of its base interfaces; ICloneable and
-			// the interface itself are excluded by name.
+			// interface type does not return the members of its base interfaces; ICloneable,
+			// IPluginInternal (which the wrapper implements itself) and the interface itself are excluded by name.
 			foreach (System.Reflection.MethodInfo[] concreteInterfaceMethods in pluginStandardType.GetInterfaces()
-				         .Where(type => type.Name != "ICloneable" && type.Name != pluginStandardType.Name).ToList()
+				         .Where(type => type.Name != "ICloneable" && type.Name != nameof(IPluginInternal) && type.Name != pluginStandardType.Name).ToList()
 				         .Select(type => type.GetMethods()))
 			{
 				interfaceMethods.AddRange(concreteInterfaceMethods);

@@ -95,7 +95,7 @@ namespace quatevio.Plugin.GenericSigning
         {
             // The type argument is Task because the plugin's CloseSigningSessionAsync returns no
             // value. Other members in this class pass the result type they expect back.
-            await InvokeAsync<Task>("CloseSigningSessionAsync", sessionKey, additionalPluginInformation).ConfigureAwait(false);
+            await Invoke<Task>("CloseSigningSessionAsync", sessionKey, additionalPluginInformation).ConfigureAwait(false);
         }
 
         public async Task<Types.v1.Types.DataFieldsForAutomaticESealingConfiguration> GetDataFieldsForAutomaticESealingConfigurationAsync()

@@ -110,7 +110,7 @@ namespace quatevio.Plugin.GenericSigning
         {
             // The generic argument is Task and the result is awaited without being returned, so
             // callers only observe completion or a thrown exception.
-            await InvokeAsync<Task>(nameof(CloseSigningSessionAsync), sessionKey, additionalPluginInformation).ConfigureAwait(false);
+            await Invoke<Task>(nameof(CloseSigningSessionAsync), sessionKey, additionalPluginInformation).ConfigureAwait(false);
         }
 
         public async Task<DataFieldsForAutomaticESealingConfiguration> GetDataFieldsForAutomaticESealingConfigurationAsync()

@@ -85,7 +85,7 @@ namespace quatevio.Plugin.GenericSigning {
         public async Task CloseSigningSessionAsync(string sessionKey, Dictionary<string, string> additionalPluginInformation) {
             // The target returns a bare Task, so Task is the type argument and the awaited result
             // is discarded; completion or failure of the plugin call is what reaches the caller.
-            await this.InvokeAsync<Task>(MethodNameLookup.ce(371929045), new object[] {
+            await this.Invoke<Task>(MethodNameLookup.ce(371929045), new object[] {
                         sessionKey,
                         additionalPluginInformation}).ConfigureAwait(false);
         }

@@ -111,9 +111,9 @@ namespace quatevio.Plugin.GenericSigning
 
         public async Task CloseSigningSessionAsync(string sessionKey, Dictionary<string, string> additionalPluginInformation)
         {
-            // Only this method requests InvokeAsync<Task> and returns no value. The awaited Task
+            // Only this method requests Invoke<Task> and returns no value. The awaited Task
             // is discarded, so the session-closing call yields no result to the caller.
-            await InvokeAsync<Task>(MethodNameLookup.ce(371929045), sessionKey, additionalPluginInformation)
+            await Invoke<Task>(MethodNameLookup.ce(371929045), sessionKey, additionalPluginInformation)
                 .ConfigureAwait(false);
         }
 

@@ -1,0 +1,7 @@
+namespace quatevio.Sdk.Log4Net
+{
+	public enum TelemetryType
+	{
+		Information
+	}
+}
