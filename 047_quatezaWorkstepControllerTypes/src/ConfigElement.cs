@@ -9,7 +9,7 @@ namespace quateza.WorkstepController.Types
     /// Base for configuration parts that can write themselves as XML. The ToXml overloads all end
     /// in AppendToDocument.
     /// </summary>
-    public abstract class ConfigElement : IConfigElement
+    public abstract partial class ConfigElement : IConfigElement
     {
         #region IConfigElement members
 
@@ -58,7 +58,7 @@ namespace quateza.WorkstepController.Types
         /// The comment is written only when asked for and always comes just before the element it
         /// describes.
         /// </summary>
-        protected virtual void WriteElement(XmlWriter writer, Boolean addComments, String nodeName, String nodeValue, String comment)
+        protected virtual void WriteElement(XmlWriter writer, Boolean addComments, String nodeName, String nodeValue, String comment = null)
         {
             if (addComments)
             {
@@ -96,7 +96,7 @@ namespace quateza.WorkstepController.Types
             WorkstepConfigurationParser.WriteElement(writer, nodeName, nodeValue);
         }
 
-        protected virtual void WriteElement(XmlWriter writer, Boolean addComments, String nodeName, int nodeValue, String comment)
+        protected virtual void WriteElement(XmlWriter writer, Boolean addComments, String nodeName, int nodeValue, String comment = null)
         {
             if (addComments)
             {
@@ -158,7 +158,7 @@ namespace quateza.WorkstepController.Types
     /// <summary>
     /// Base for top-level configuration elements.
     /// </summary>
-    public abstract class ConfigElementRoot : ConfigElement
+    public abstract partial class ConfigElementRoot : ConfigElement
     {
         protected ConfigElementRoot()
         {

@@ -44,7 +44,12 @@ namespace quateza.WorkstepController.Types
          /// Use 2 colors
          /// </summary>
          [XmlEnum("BLACK_N_WHITE")]
-         BlackWhite
+         BlackWhite,
+
+         /// <summary>
+         /// The default color depth of the SDK
+         /// </summary>
+         SDK_DEFAULT
       }
 
       /// <summary>
@@ -227,7 +232,12 @@ namespace quateza.WorkstepController.Types
          /// the generated configuration.
          /// </summary>
          [XmlEnum("EXPIRED")]
-         Expired
+         Expired,
+
+         /// <summary>
+         /// Not rejected
+         /// </summary>
+         None
       }
 
       /// <summary>

@@ -44,8 +44,8 @@ namespace quateza.WorkstepController.Types
 		{
 			// DocRefNumber is read with no default and InitialState is parsed ignoring case. How a
 			// missing or invalid attribute is handled is left to WorkstepConfigurationParser.
-			DocRefNumber = GetAttributeIntValue(root, "DocRefNumber");
-            InitialState = (Enums.DocumentStates)EnumParse(typeof(Enums.DocumentStates), GetAttributeValue(root, XmlInitialState), true);
+			DocRefNumber = WorkstepConfigurationParser.GetAttributeIntValue(root, "DocRefNumber");
+            InitialState = (Enums.DocumentStates)EnumParse(typeof(Enums.DocumentStates), WorkstepConfigurationParser.GetAttributeValue(root, XmlInitialState), true);
 		}
 	}
 

@@ -79,6 +79,13 @@ namespace quateza.WorkstepController.Types
         }
         
 		/// <summary>
+		/// Reads the element without updates from a document field.
+		/// </summary>
+		protected PositionedElement(XElement root) : this(root, false)
+		{
+		}
+
+		/// <summary>
 		/// Creates a Position and initializes the properties using the provided root element. 
 		/// </summary>
 		/// <param name="root">
@@ -93,12 +100,12 @@ namespace quateza.WorkstepController.Types
 			{
 				ConfigElement = root;
 				AllowUpdatingFromDocumentField = allowUpdatingFromDocumentField;
-				Id = GetAttributeValue(root, "id", "");
+				Id = WorkstepConfigurationParser.GetAttributeValue(root, "id", "");
                 // When updates from a document field are allowed, a missing page gives null so it
                 // can be filled later. Otherwise it defaults to 0.
-                PageNumber = GetNullableIntValue(root, XmlPositionPage, allowUpdatingFromDocumentField ? (int?)null : 0, allowUpdatingFromDocumentField);
+                PageNumber = WorkstepConfigurationParser.GetNullableIntValue(root, XmlPositionPage, allowUpdatingFromDocumentField ? (int?)null : 0, allowUpdatingFromDocumentField);
                 // DocRefNumber is read from a child element, not an attribute, and defaults to 1.
-                DocRefNumber = GetIntValue(root.Element("DocRefNumber"), 1);
+                DocRefNumber = WorkstepConfigurationParser.GetIntValue(root.Element("DocRefNumber"), 1);
 
 				Position = ToPosition(root, allowUpdatingFromDocumentField);
 			}
@@ -171,7 +178,7 @@ namespace quateza.WorkstepController.Types
 				}
 				// A null page is left out completely, so on re-read it gets the constructor
 				// default again.
-				WriteElement(writer, XmlPositionPage, PageNumber.Value);
+				WorkstepConfigurationParser.WriteElement(writer, XmlPositionPage, PageNumber.Value);
 			}
 		
 			//document number
@@ -179,7 +186,7 @@ namespace quateza.WorkstepController.Types
 			{
                 writer.WriteComment("The document number this element is in");
             }
-            WriteElement(writer, "DocRefNumber", DocRefNumber);
+            WorkstepConfigurationParser.WriteElement(writer, "DocRefNumber", DocRefNumber);
             
 			//position
 			bool skipPosition = true;
@@ -194,22 +201,22 @@ namespace quateza.WorkstepController.Types
 				{
 					writer.WriteComment("The elements lower left x coordinate relative to the lower left corner of the page in points");
 				}
-				WriteElement(writer, XmlSignaturePosX, Position.X);
+				WorkstepConfigurationParser.WriteElement(writer, XmlSignaturePosX, Position.X);
 				if (outputDefinition.AddXmlComments)
 				{
 					writer.WriteComment("The elements lower left y coordinate relative to the lower left corner of the page in points");
 				}
-				WriteElement(writer, XmlSignaturePosY, Position.Y);
+				WorkstepConfigurationParser.WriteElement(writer, XmlSignaturePosY, Position.Y);
 				if (outputDefinition.AddXmlComments)
 				{
 					writer.WriteComment("The elements width in points");
 				}
-				WriteElement(writer, "width", Position.Width);
+				WorkstepConfigurationParser.WriteElement(writer, "width", Position.Width);
 				if (outputDefinition.AddXmlComments)
 				{
 					writer.WriteComment("The elements height in points");
 				}
-				WriteElement(writer, "height", Position.Height);
+				WorkstepConfigurationParser.WriteElement(writer, "height", Position.Height);
 			}
 		}
 
@@ -256,10 +263,10 @@ namespace quateza.WorkstepController.Types
 				}
 			}
 
-			var x = GetFloatValue(root, XmlSignaturePosX, null);
-			var y = GetFloatValue(root, XmlSignaturePosY, null);
-			var windth = GetFloatValue(root, "width", null);
-			var height2 = GetFloatValue(root, "height", null);
+			var x = WorkstepConfigurationParser.GetFloatValue(root, XmlSignaturePosX, null);
+			var y = WorkstepConfigurationParser.GetFloatValue(root, XmlSignaturePosY, null);
+			var windth = WorkstepConfigurationParser.GetFloatValue(root, "width", null);
+			var height2 = WorkstepConfigurationParser.GetFloatValue(root, "height", null);
 			return new RectangleF(x, y, windth, height2);
 		}
 		#endregion Methods

@@ -46,8 +46,8 @@ namespace quateza.WorkstepController.Types
         {
             if (root != null)
             {
-                PositionUnit = (Enums.PositionUnits)EnumParse(typeof(Enums.PositionUnits), GetAttributeValue(root, XmlAttrPosUnit), true);
-                ReferenceCorner = (Enums.ReferenceCorners)EnumParse(typeof(Enums.ReferenceCorners), GetAttributeValue(root, XmlAttrPosRefCorner), true);
+                PositionUnit = (Enums.PositionUnits)EnumParse(typeof(Enums.PositionUnits), WorkstepConfigurationParser.GetAttributeValue(root, XmlAttrPosUnit), true);
+                ReferenceCorner = (Enums.ReferenceCorners)EnumParse(typeof(Enums.ReferenceCorners), WorkstepConfigurationParser.GetAttributeValue(root, XmlAttrPosRefCorner), true);
                 // This replaces the initializer's list, so the result holds only the tasks found
                 // in root.
                 ReadingTasks = new List<ReadingTask>();

@@ -10,6 +10,10 @@ namespace quateza.WorkstepController.Types {
     /// </summary>
     public class SignaturePluginConfiguration : ConfigElement {
         /// <summary>
+        /// The element name WorkstepConfiguration reads the plugin configurations from.
+        /// </summary>
+        public const string XmlSignaturePluginConfiguration = "signaturePluginConfiguration";
+        /// <summary>
         /// These names are public so other code can reference the XML element and attribute names.
         /// </summary>
         public const String XmlSigningCertificateRevocationInformationIncludeMode = "SigningCertificateRevocationInformationIncludeMode";

@@ -76,7 +76,9 @@ namespace quateza.WorkstepController.Types
             FinalizeAction = 29,
             SignPkcs7 = 30,
             PrepareSignPkcs7Field = 31,
-            FinishPkcs7Signature = 32
+            FinishPkcs7Signature = 32,
+            AppendFile,
+            AppendDatafield
         }
 
         public bool Enabled { get; set; }

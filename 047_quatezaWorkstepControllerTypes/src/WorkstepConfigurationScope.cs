@@ -18,6 +18,21 @@ namespace quateza.WorkstepController.Types
         /// <summary>
         /// Workstep creation service.
         /// </summary>
-        Creator
+        Creator,
+
+        /// <summary>
+        /// Server-side output (ToXml(isServer: true)); the same as Manager.
+        /// </summary>
+        Server = Manager,
+
+        /// <summary>
+        /// Client-side output (ToXml(isServer: false)); the same as Viewer.
+        /// </summary>
+        Client = Viewer,
+
+        /// <summary>
+        /// Manager output that also holds the parts public to the engine; the same as Manager.
+        /// </summary>
+        ManagerAndEnginePublic = Manager
     }
 }

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml;
 using System.Xml.Linq;
-using quateza.WorkstepController.Types.Enums;
+using static quateza.WorkstepController.Types.Enums;
 
 namespace quateza.WorkstepController.Types
 {

@@ -17,7 +17,7 @@ namespace quateza.WorkstepController.Types
     /// Ad-hoc signing step setup, read from and written to XML. The signature size comes either
     /// from a SigTemplate element or from DefaultWidth/DefaultHeight, never both.
     /// </summary>
-    public class AdhocWorkstepConfiguration : WorkstepSettings
+    public partial class AdhocWorkstepConfiguration : WorkstepSettings
     {
         #region W8
         public bool EnforceBiometricAuthentication { get; set; }

@@ -13,7 +13,7 @@ namespace quateza.WorkstepController.Types
     /// "AnalyzedDocument" XML element. List properties may be null; writing checks each of them
     /// except PageSizes, and reading leaves a list null when its container element is absent.
     /// </summary>
-    public class AnalyzedDocument : ConfigElement
+    public partial class AnalyzedDocument : ConfigElement
     {
         #region Constants
 

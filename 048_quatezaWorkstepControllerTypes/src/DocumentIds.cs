@@ -7,7 +7,7 @@ namespace quateza.WorkstepController.Types
     /// <summary>
     /// Contains a list of DocumentIds.
     /// </summary>
-    public class DocumentIds : ConfigElement
+    public partial class DocumentIds : ConfigElement
     {
         /// <summary>
         /// The xml root name of the element.

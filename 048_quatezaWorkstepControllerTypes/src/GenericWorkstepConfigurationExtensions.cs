@@ -28,7 +28,7 @@ namespace quateza.WorkstepController.Types
                             // computed from page sizes and raw values together, before any scaling
                             // to points.
                             if (wsConfig.ReadingTaskInformation.ReferenceCorner !=
-                                Enums.ReferenceCorners.UpperLeft)
+                                Enums.ReferenceCorners.Upper_Left)
                             {
                                 readingTask.Position =
                                     UpdatePositionToUpperLeft(pageSizes, readingTask.Position,
@@ -36,7 +36,7 @@ namespace quateza.WorkstepController.Types
                                         readingTask.PageNumber, readingTask.Id);
                             }
 
-                            if (wsConfig.ReadingTaskInformation.PositionUnit != Enums.PositionUnits.Points)
+                            if (wsConfig.ReadingTaskInformation.PositionUnit != Enums.PositionUnits.PdfUnits)
                             {
                                 readingTask.Position = TransformRectangleFloatToPoints(readingTask.Position,
                                     wsConfig.ReadingTaskInformation.PositionUnit);
@@ -46,10 +46,10 @@ namespace quateza.WorkstepController.Types
 				}
 				// Marked as upper-left even when no tasks exist, so a second call does not convert
 				// the positions again.
-				wsConfig.ReadingTaskInformation.ReferenceCorner = Enums.ReferenceCorners.UpperLeft;
+				wsConfig.ReadingTaskInformation.ReferenceCorner = Enums.ReferenceCorners.Upper_Left;
 			}
 
-			if (wsConfig.SignatureTemplate != null && wsConfig.SignatureTemplate.ReferenceCorner != Enums.ReferenceCorners.UpperLeft)
+			if (wsConfig.SignatureTemplate != null && wsConfig.SignatureTemplate.ReferenceCorner != Enums.ReferenceCorners.Upper_Left)
 			{
 				if (wsConfig.SignatureTemplate.Sigs != null && wsConfig.SignatureTemplate.Sigs.Count > 0)
 				{
@@ -63,7 +63,7 @@ namespace quateza.WorkstepController.Types
 						}
 					}
 				}
-				wsConfig.SignatureTemplate.ReferenceCorner = Enums.ReferenceCorners.UpperLeft;
+				wsConfig.SignatureTemplate.ReferenceCorner = Enums.ReferenceCorners.Upper_Left;
 			}
 		}
 
@@ -96,7 +96,7 @@ namespace quateza.WorkstepController.Types
 			RectangleF posF = formsElement.Position;
 			float x, y;
 			UpdatePosition(posF.X, posF.Y, posF.Width, posF.Height, mediaBox.Width, mediaBox.Height,
-				Enums.ReferenceCorners.LowerLeft, out x, out y);
+				Enums.ReferenceCorners.Lower_Left, out x, out y);
 			formsElement.Position = new RectangleF(x, y, posF.Width, posF.Height);
 		}
 
@@ -148,11 +148,11 @@ namespace quateza.WorkstepController.Types
 		{
 			switch (unit)
 			{
-				case Enums.PositionUnits.Points:
+				case Enums.PositionUnits.PdfUnits:
 					return value;
-				case Enums.PositionUnits.Inch:
+				case Enums.PositionUnits.Inches:
 					return value * 72;
-				case Enums.PositionUnits.Millimeter:
+				case Enums.PositionUnits.Millimeters:
 					// 1 inch is 25.4 mm and 72 points. For example, 25.4 mm becomes 72 pt.
 					return value / 25.4f * 72;
 				default:
@@ -169,19 +169,19 @@ namespace quateza.WorkstepController.Types
 		{
             switch(refCorner)
             {
-                case Enums.ReferenceCorners.LowerLeft:
+                case Enums.ReferenceCorners.Lower_Left:
                     newX = x;
                     newY = mediaBoxHeight - height - y;
                     break;
-                case Enums.ReferenceCorners.LowerRight:
+                case Enums.ReferenceCorners.Lower_Right:
                     newX = mediaBoxWidth - width - x;
                     newY = mediaBoxHeight - height - y;
                     break;
-                case Enums.ReferenceCorners.UpperRight:
+                case Enums.ReferenceCorners.Upper_Right:
                     newX = mediaBoxWidth - width - x;
                     newY = y;
                     break;
-                case Enums.ReferenceCorners.UpperLeft:
+                case Enums.ReferenceCorners.Upper_Left:
                 // Unknown corners are treated as upper-left and the position is left unchanged.
                 default:
                     newX = x;

@@ -13,7 +13,7 @@ namespace quateza.WorkstepController.Types
 	/// <summary>
 	/// Represents the configuration for the modification task
 	/// </summary>
-	public class Modification : ConfigElement
+	public partial class Modification : ConfigElement
 	{
 		/// <summary>
 		/// This is the root element of the modification configuration.

@@ -14,7 +14,7 @@ namespace quateza.WorkstepController.Types
 	/// Selects one page with Number, or a range with RangeFrom and RangeTo, in the document given
 	/// by DocRefNumber.
 	/// </summary>
-	public class PageConfiguration : ConfigElement
+	public partial class PageConfiguration : ConfigElement
 	{
 		internal const string XmlPage = "Page";
 

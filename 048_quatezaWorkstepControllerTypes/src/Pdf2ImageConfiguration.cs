@@ -9,7 +9,7 @@ namespace quateza.WorkstepController.Types
     /// Rendering settings for one document: the base image options plus a per-page list, form
     /// clearing and forced re-rendering.
     /// </summary>
-    public class Pdf2ImageConfiguration : Pdf2ImageConfigurationBase
+    public partial class Pdf2ImageConfiguration : Pdf2ImageConfigurationBase
     {
         #region constants
         public const string XmlRoot = "Pdf2ImageConfiguration";

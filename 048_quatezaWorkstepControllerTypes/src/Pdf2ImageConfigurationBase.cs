@@ -10,7 +10,7 @@ namespace quateza.WorkstepController.Types
 	/// Shared image settings: resolution, format, colour depth, compression and an optional fixed
 	/// pixel size.
 	/// </summary>
-	public abstract class Pdf2ImageConfigurationBase : ConfigElementRoot
+	public abstract partial class Pdf2ImageConfigurationBase : ConfigElementRoot
 	{
 		#region enums
 
@@ -49,7 +49,7 @@ namespace quateza.WorkstepController.Types
 		protected Pdf2ImageConfigurationBase()
 		{
 			// 24-bit colour is the default both here and when the XML leaves colour depth empty.
-			ColorDepth = Enums.ColorDepths.Color24Bit;
+			ColorDepth = Enums.ColorDepths.Color16M;
 		}
 
 		protected Pdf2ImageConfigurationBase(XElement root) : base(root)
@@ -69,7 +69,7 @@ namespace quateza.WorkstepController.Types
                 }
                 else
                 {
-                    ColorDepth = Enums.ColorDepths.Color24Bit;
+                    ColorDepth = Enums.ColorDepths.Color16M;
                 }
 				
                 // Compression is limited to the range 0 to 100 by GetIntValueInBetween.

@@ -13,7 +13,7 @@ namespace quateza.WorkstepController.Types
     /// <summary>
     /// Section replacement configuration
     /// </summary>
-    public class Pdf2ImageSectionConfiguration : Pdf2ImageConfigurationBase
+    public partial class Pdf2ImageSectionConfiguration : Pdf2ImageConfigurationBase
     {
         /// <summary>
         /// Defaults match those the XML constructor uses when the values are absent: bottom-left
@@ -21,7 +21,7 @@ namespace quateza.WorkstepController.Types
         /// </summary>
         public Pdf2ImageSectionConfiguration()
         {
-            PositionReferenceCorner = Enums.ReferenceCorners.BottomLeft;
+            PositionReferenceCorner = Enums.ReferenceCorners.Lower_Left;
             DocRefNumber = 1;
         }
 

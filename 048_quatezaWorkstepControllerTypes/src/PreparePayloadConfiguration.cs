@@ -13,7 +13,7 @@ namespace quateza.WorkstepController.Types
     /// <summary>
     /// configuration for WSC types PreparePayloadConfiguration
     /// </summary>
-    public class PreparePayloadConfiguration : AbstractGenericParameterList
+    public partial class PreparePayloadConfiguration : AbstractGenericParameterList
     {
         #region xml config names
 

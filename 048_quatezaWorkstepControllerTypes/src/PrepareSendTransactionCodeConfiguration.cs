@@ -9,7 +9,7 @@ using quateza.Sdk.Logging;
 
 namespace quateza.WorkstepController.Types
 {
-    public class PrepareSendTransactionCodeConfiguration : AbstractGenericParameterList
+    public partial class PrepareSendTransactionCodeConfiguration : AbstractGenericParameterList
     {
         #region xml config names
 

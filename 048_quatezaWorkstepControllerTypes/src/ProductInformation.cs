@@ -14,7 +14,7 @@ namespace quateza.WorkstepController.Types
     /// <summary>
     /// Additional information about the workstep process using a workstep
     /// </summary>
-    public class ProductInformation : ConfigElement
+    public partial class ProductInformation : ConfigElement
     {
         public const string XmlRoot = "ProductInformation";
 

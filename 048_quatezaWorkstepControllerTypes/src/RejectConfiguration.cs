@@ -14,7 +14,7 @@ namespace quateza.WorkstepController.Types
     /// <summary>
     /// rejection of a document
     /// </summary>
-    public class RejectConfiguration : ConfigElementRoot
+    public partial class RejectConfiguration : ConfigElementRoot
     {
         #region xml config names
 

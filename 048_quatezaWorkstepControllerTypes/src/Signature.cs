@@ -15,7 +15,7 @@ namespace quateza.WorkstepController.Types
 	/// signatureConfig, image, sig type, information block, signature data, then transaction and
 	/// additional information.
 	/// </summary>
-	public class Signature : ConfigElementRoot
+	public partial class Signature : ConfigElementRoot
 	{
 		public new const string XmlRoot = "signature";
 
@@ -61,7 +61,7 @@ namespace quateza.WorkstepController.Types
 		{
 			this.AdditionalInformation = new List<KeyValuePair<string, string>>();
 			this.DocRefNumber = 1;
-			this.PositionReferenceCorner = Enums.ReferenceCorners.TopLeft;
+			this.PositionReferenceCorner = Enums.ReferenceCorners.Upper_Left;
 			this.ForceAcceptSignatureVerification = false;
 			this.Initialize(root);
 		}
@@ -70,7 +70,7 @@ namespace quateza.WorkstepController.Types
 		{
 			this.AdditionalInformation = new List<KeyValuePair<string, string>>();
 			this.DocRefNumber = 1;
-			this.PositionReferenceCorner = Enums.ReferenceCorners.TopLeft;
+			this.PositionReferenceCorner = Enums.ReferenceCorners.Upper_Left;
 			this.ForceAcceptSignatureVerification = false;
 		}
 
@@ -646,7 +646,7 @@ namespace quateza.WorkstepController.Types
 		/// </summary>
 		public SignaturePreparation()
 		{
-			this.SignatureHashAlgorithm = Enums.HashAlgorithms.SHA256;
+			this.SignatureHashAlgorithm = Enums.HashAlgorithms.Sha256;
 		}
 
 		public SignaturePreparation(XElement root)

@@ -6,7 +6,7 @@ namespace quateza.WorkstepController.Types
 	/// Single configuration check: a boolean attribute plus optional error info holding ID and
 	/// message.
 	/// </summary>
-	public class VerifyWorkstepconfigurationResult : ConfigElement
+	public partial class VerifyWorkstepconfigurationResult : ConfigElement
 	{
 		public bool VerificationSuccessfull { get; set; }
 		public ErrorInfo VerificationException { get; set; }

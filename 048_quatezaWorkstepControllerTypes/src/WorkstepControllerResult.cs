@@ -15,7 +15,7 @@ namespace quateza.WorkstepController.Types
 	/// Top-level reply envelope. Ok carries an optional OkInfo child; Failed carries errorInfo with
 	/// optional additionalErrorInfo entries.
 	/// </summary>
-	public class WorkstepControllerResult : ConfigElement
+	public partial class WorkstepControllerResult : ConfigElement
 	{
 		internal const string XmlErrorInfo = "errorInfo";
 		internal const string XmlError = "error";

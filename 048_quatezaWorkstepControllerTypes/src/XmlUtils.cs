@@ -37,6 +37,11 @@ namespace quateza.WorkstepController.Types
 			return WorkstepConfigurationParser.GetChildNode(root);
 		}
 
+		public static bool HasNode(System.Xml.Linq.XElement root, string nodeName)
+		{
+			return WorkstepConfigurationParser.HasNode(root, nodeName);
+		}
+
 		public static string GetValue(System.Xml.Linq.XElement root, string nodeName, bool ignoreException = false)
 		{
 			return WorkstepConfigurationParser.GetValue(root, nodeName, ignoreException);
@@ -115,6 +120,11 @@ namespace quateza.WorkstepController.Types
 		public static bool GetBoolValue(System.Xml.Linq.XElement element, bool defaultValue)
 		{
 			return WorkstepConfigurationParser.GetBoolValue(element, defaultValue);
+		}
+
+		public static bool GetBoolValue(System.Xml.Linq.XElement element)
+		{
+			return WorkstepConfigurationParser.GetBoolValue(element?.Value);
 		}
 
 		public static DateTime GetDateTimeValue(System.Xml.Linq.XElement element, string nodeName, DateTime? defaultValue = null)

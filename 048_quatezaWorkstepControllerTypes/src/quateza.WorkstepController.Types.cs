@@ -634,7 +634,7 @@ namespace quateza.WorkstepController.Types {
 }
 
 namespace quateza.WorkstepController.Types {
-	public class ErrorInfo {
+	public partial class ErrorInfo {
 		public ErrorInfo() {
 		}
 

@@ -14,14 +14,17 @@ namespace quatevio.Sdk.Log4Net
 
 		public ThreadSafeList<KeyValuePair<QuatevioLogPropertyKey, string>> Properties { get; } = new ThreadSafeList<KeyValuePair<QuatevioLogPropertyKey, string>>();
 
-		private static readonly QuatevioLogPropertyKey ErrorId = QuatevioLogPropertyKey.Create("ErrorId");
+		public string ErrorId { get; private set; }
+
+		private static readonly QuatevioLogPropertyKey ErrorIdKey = QuatevioLogPropertyKey.Create("ErrorId");
 
 		protected static T Fill<T>(T message, string template, string errorId, (QuatevioLogPropertyKey, string)[] properties) where T : QuatevioLogMessage
 		{
 			message.Template = template;
+			message.ErrorId = errorId;
 			if (errorId != null)
 			{
-				message.Properties.Add(new KeyValuePair<QuatevioLogPropertyKey, string>(ErrorId, errorId));
+				message.Properties.Add(new KeyValuePair<QuatevioLogPropertyKey, string>(ErrorIdKey, errorId));
 			}
 			foreach ((QuatevioLogPropertyKey key, string value) in properties)
 			{

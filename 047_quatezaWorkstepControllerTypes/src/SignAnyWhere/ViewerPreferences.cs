@@ -12,6 +12,7 @@ public class ViewerPreferences : ConfigElement {
 	/// Same root name as the implementation class so both read and write the same element.
 	/// </summary>
 	public const string XmlRoot = "ViewerPreferences";
+	public const string XmlPreferenceSaveSignatureLog = "PreferenceSaveSignatureLog";
 
 	/// <summary>Implemented preferences which are not available as explicit .NET property.</summary>
 	public Dictionary<string, string> Preferences {

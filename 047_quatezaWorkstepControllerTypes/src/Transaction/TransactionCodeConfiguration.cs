@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Xml;
-using quateza.WorkstepController.Types.Enums;
+using static quateza.WorkstepController.Types.Enums;
 
 namespace quateza.WorkstepController.Types.Transaction
 {

@@ -8,7 +8,7 @@ namespace quateza.WorkstepController.Types.Auditing
     /// One signed document entry: reference number, file name, page count and an optional typed
     /// hash.
     /// </summary>
-    public class AuditTrailDocumentInfo : ConfigElement
+    public partial class AuditTrailDocumentInfo : ConfigElement
 	{
 		public const string XmlRoot = "Document";
 

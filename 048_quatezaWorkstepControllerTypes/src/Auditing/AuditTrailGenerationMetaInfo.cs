@@ -9,7 +9,7 @@ namespace quateza.WorkstepController.Types.Auditing
     /// <summary>
     /// quateza.WorkstepController.Types.Auditing.AuditTrailGenerationMetaInfo
     /// </summary>
-    public class AuditTrailGenerationMetaInfo : ConfigElement
+    public partial class AuditTrailGenerationMetaInfo : ConfigElement
     {
         /// <summary>
         /// Metadata written with the audit trail: creation time, workstep and envelope ids,

@@ -7,7 +7,7 @@ namespace quateza.WorkstepController.Types.Auditing
     /// <summary>
     /// quateza.WorkstepController.Types.Auditing.AuditTrailResource
     /// </summary>
-    public class AuditTrailResource : ConfigElement
+    public partial class AuditTrailResource : ConfigElement
     {
         public const string XmlRoot = "AuditTrailResource";
 

@@ -6,7 +6,7 @@ namespace quateza.WorkstepController.Types.Auditing
     /// <summary>
     /// quateza.WorkstepController.Types.Auditing.BinaryAuditTrailXmlResult
     /// </summary>
-    public class BinaryAuditTrailXmlResult : ConfigElementRoot
+    public partial class BinaryAuditTrailXmlResult : ConfigElementRoot
     {
         /// <summary>
         /// Root wrapper for audit trail data carried as a base64 string.

@@ -3,7 +3,7 @@ using System.Xml.Linq;
 
 namespace quateza.WorkstepController.Types.FormFilling
 {
-    public class ComboBoxFill : PdfFormFill
+    public partial class ComboBoxFill : PdfFormFill
     {
         public const string XmlRoot = "comboBox";
 

@@ -1,6 +1,6 @@
 using Quatevio.Ssp.Common.Log;
 using quatevio.Sdk.Log4Net;
-using quateza.WorkstepController.Types.FormFilling.InputValidationNumber;
+using static quateza.WorkstepController.Types.FormFilling.InputValidationNumber;
 namespace quateza.WorkstepController.Types.Log
 {
     /// <summary>

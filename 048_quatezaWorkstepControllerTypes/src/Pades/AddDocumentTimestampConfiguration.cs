@@ -13,7 +13,7 @@ namespace quateza.WorkstepController.Types.Pades
 		{
 			// A new instance uses SHA1. An instance read from XML uses the value of
 			// signatureHashAlgorithm instead.
-			this.SignatureHashAlgorithm = Enums.HashAlgorithms.SHA1;
+			this.SignatureHashAlgorithm = Enums.HashAlgorithms.Sha1;
 		}
 
 		public AddDocumentTimestampConfiguration(XElement root)

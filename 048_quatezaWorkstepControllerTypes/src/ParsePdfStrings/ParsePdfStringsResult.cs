@@ -9,7 +9,7 @@ namespace quateza.WorkstepController.Types.ParsePdfStrings
     /// <summary>
     /// Holds both kinds of match found in one run: signature strings and field markups.
     /// </summary>
-    public class ParsePdfStringsResult : ConfigElementRoot
+    public partial class ParsePdfStringsResult : ConfigElementRoot
     {
         #region Constructors
 

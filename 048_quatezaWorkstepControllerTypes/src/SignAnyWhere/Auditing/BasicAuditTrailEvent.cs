@@ -6,7 +6,7 @@ using System.Linq;
 using System.Xml;
 using System.Xml.Linq;
 using quateza.WorkstepController.Types.Auditing;
-using quateza.WorkstepController.Types.Enums;
+using static quateza.WorkstepController.Types.Enums;
 using quateza.WorkstepController.Types.Log;
 using quateza.Sdk.Utilities;
 
@@ -106,7 +106,7 @@ namespace quateza.WorkstepController.Types.SignAnywhere.Auditing
                     if (RequestHeaderFields.Any(r =>
                             !string.IsNullOrEmpty(r.Key) && r.Key.Equals(XForwardForHeaderKey)))
                     {
-                        return (!SystemInfo.IsValidHostNameFromXForwardedFor(UserHostAddress));
+                        return (!quateza.Sdk.Web.Utilities.NetworkUtilities.IsValidHostNameFromXForwardedFor(UserHostAddress));
                     }
                 }
 

@@ -70,8 +70,8 @@ namespace quateza.WorkstepController.Types.Signing.GenericSigningPlugin
             // deeper are ignored.
             var signaturesXElements = root.Elements(Signature.XmlRoot);
 
-            instance.PluginId = XmlUtils.GetValue<string>(root, nameof(PluginId), null);
-            instance.TransactionId = XmlUtils.GetValue<string>(root, nameof(TransactionId), null);
+            instance.PluginId = XmlUtils.GetValue(root, nameof(PluginId), null);
+            instance.TransactionId = XmlUtils.GetValue(root, nameof(TransactionId), null);
             // With no signature elements this gives an empty array, not null.
             instance.Signatures = signaturesXElements.Select(p => new Signature(p)).ToArray();
 

@@ -168,7 +168,7 @@ namespace quateza.WorkstepController.Types.Signing.GenericSigningPlugin
                 SignatureImage = XmlUtils.GetValue(root, nameof(SignatureImage), string.Empty),
                 ClientPollingIntervalInSeconds = XmlUtils.GetValue(root, nameof(ClientPollingIntervalInSeconds), string.Empty),
                 ConsentText = XmlUtils.GetValue(root, nameof(ConsentText), string.Empty),
-                LanguageCode = XmlUtils.GetValue<string>(root, nameof(LanguageCode), string.Empty),
+                LanguageCode = XmlUtils.GetValue(root, nameof(LanguageCode), string.Empty),
                 AcceptanceCheckBoxesTitle = XmlUtils.GetValue(root, nameof(AcceptanceCheckBoxesTitle), string.Empty),
                 AcceptanceCheckBoxLabels = acceptanceCheckBoxLabels.ToArray()
             };

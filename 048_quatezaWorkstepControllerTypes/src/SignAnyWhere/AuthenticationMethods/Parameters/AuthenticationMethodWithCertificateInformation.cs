@@ -1,7 +1,7 @@
 using System;
 using System.Xml;
 using System.Xml.Linq;
-using quateza.WorkstepController.Types.Enums;
+using static quateza.WorkstepController.Types.Enums;
 using quateza.WorkstepController.Types.Exceptions;
 using quateza.WorkstepController.Types.Log;
 

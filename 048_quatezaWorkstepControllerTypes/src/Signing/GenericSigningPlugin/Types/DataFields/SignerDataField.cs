@@ -6,7 +6,7 @@ namespace quateza.WorkstepController.Types.Signing.GenericSigningPlugin.Types.Da
     /// <summary>
     /// Signer field whose label is a plain attribute, not a translated one.
     /// </summary>
-    public class SignerDataField : DefaultValueAndRequiredDataField
+    public partial class SignerDataField : DefaultValueAndRequiredDataField
     {
         public SignerDataField() { }
 

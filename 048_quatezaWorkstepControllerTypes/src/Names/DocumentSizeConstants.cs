@@ -1,0 +1,12 @@
+// A class this assembly's callers use but that is not in the repository, written from the callers.
+// A name also written as a plain string or XmlRoot constant beside its caller takes that name;
+// every other value is its member name (an unknown root name: the class name).
+
+namespace quateza.WorkstepController.Types
+{
+    internal static class DocumentSizeConstants
+    {
+        public const string XmlRoot = "DocumentSizeConstants";
+        public const string XmlAttrDocRef = "XmlAttrDocRef";
+    }
+}

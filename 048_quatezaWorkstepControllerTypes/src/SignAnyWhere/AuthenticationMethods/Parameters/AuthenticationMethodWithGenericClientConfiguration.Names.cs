@@ -1,0 +1,15 @@
+// Names this class uses but does not declare (they stood in a part of the class that is missing).
+// A name also written as a plain string or XmlRoot constant beside its caller takes that name;
+// an Xml-prefixed name otherwise drops the prefix and takes the letter case of the class's other
+// Xml names; every other name is its member name, and an unknown root name is the class name.
+
+namespace quateza.WorkstepController.Types.SignAnyWhere.AuthenticationMethods.Parameters
+{
+    public partial class AuthenticationMethodWithGenericClientConfiguration
+    {
+        protected const string AT_NAME = "AT_NAME";
+        protected const string AT_PROVIDER_IDENTIFIER = "AT_PROVIDER_IDENTIFIER";
+        protected const string EL_PARAMETER = "EL_PARAMETER";
+        protected const string EL_PARAMETERS = "EL_PARAMETERS";
+    }
+}

@@ -1,0 +1,14 @@
+// Names this class uses but does not declare (they stood in a part of the class that is missing).
+// A name also written as a plain string or XmlRoot constant beside its caller takes that name;
+// an Xml-prefixed name otherwise drops the prefix and takes the letter case of the class's other
+// Xml names; every other name is its member name, and an unknown root name is the class name.
+
+namespace quateza.WorkstepController.Types.SignAnyWhere.PollingConfigs
+{
+    public partial class GetGenericSigningPluginAuthenticationStatusConfiguration
+    {
+        public const string XML_ROOT = nameof(GetGenericSigningPluginAuthenticationStatusConfiguration);
+        public const string EL_DATAFIELD_VALUES = "EL_DATAFIELD_VALUES";
+        public const string EL_IS_CALL_FROM_VIEWER = "EL_IS_CALL_FROM_VIEWER";
+    }
+}

@@ -1,0 +1,55 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Drawing;
+using System.Xml.Linq;
+using quateza.WorkstepController.Types.Auditing;
+using quateza.WorkstepController.Types.Exceptions;
+using quateza.WorkstepController.Types.FormFilling;
+using quateza.WorkstepController.Types.SignAnywhere.Auditing;
+using Xunit;
+
+namespace quateza.WorkstepController.Types.Tests
+{
+    public class WorkstepResultTypesTests
+    {
+        [Theory] // 047-23: positions become points from the upper left corner (the corner is moved before the unit is scaled)
+        [InlineData("Millimeters", "Upper_Left", 72, 0, 72, 144)]
+        [InlineData("PdfUnits", "Lower_Right", 544.2, 791.2, 25.4, 50.8)]
+        public void ConvertsReadingTaskPositionsToUpperLeftPoints(string unit, string corner, double x, double y, double width, double height)
+        {
+            var workstep = new WorkstepConfiguration(XElement.Parse("<workstepConfiguration><ReadingTaskInfo positionUnit=\"" + unit + "\" positionReferenceCorner=\"" + corner + "\">"
+                + "<ReadingTask id=\"r\" pageNumber=\"1\" DocRefNumber=\"1\"><Position positionX=\"25.4\" positionY=\"0\" width=\"25.4\" height=\"50.8\" /></ReadingTask></ReadingTaskInfo></workstepConfiguration>"), new ParsingDefinition());
+
+            workstep.UpdatePositionsToUpperLeft(new Dictionary<int, List<SizeF>> { { 1, new List<SizeF> { new SizeF(595, 842) } } });
+
+            RectangleFloat position = workstep.ReadingTaskInformation.ReadingTasks[0].Position;
+            Assert.Equal(new[] { x, y, width, height }, new[] { position.X, position.Y, position.Width, position.Height }.Select(v => Math.Round(v, 1)));
+            Assert.Equal(Enums.ReferenceCorners.Upper_Left, workstep.ReadingTaskInformation.ReferenceCorner);
+        }
+
+        [Fact] // 047-19: an audit trail event is written under its class name and read back by GeneralAuditTrailEvent
+        public void WritesAndReadsAuditTrailEvents()
+        {
+            var header = new List<KeyValuePair<string, string>> { new KeyValuePair<string, string>("X-Forwarded-For", "not a host!") };
+            var written = new BasicAuditTrailEvent("Server", "Signed", "signed page 1", "not a host!", "agent", "1.5", "2.5", "Graz", "", "10", "de", null, new List<int> { 1, 3 }, header);
+
+            var read = (BasicAuditTrailEvent)GeneralAuditTrailEvent.FromXElement(XElement.Parse(written.ToXml(true)));
+
+            Assert.Equal(new[] { "Signed", "signed page 1", "Graz", "de" }, new[] { read.EventType, read.Description, read.GeolocationCity, read.UsedLanguage });
+            Assert.Equal(new[] { 1, 3 }, read.DocRefNumbers);
+            Assert.True(read.UserHostAddressValidationFailed);
+            Assert.Null(GeneralAuditTrailEvent.FromXElement(XElement.Parse("<Other />")));
+        }
+
+        [Fact] // 047-24: once configured, parse errors come as WorkstepConfigurationException and wrong input as GeneralWorkstepException
+        public void ConfiguredParserRaisesWorkstepExceptions()
+        {
+            SspWorkstepConfigurationParser.Configure();
+
+            Assert.Throws<WorkstepConfigurationException>(() => InputValidationBase.FromXElementFactory(XElement.Parse("<inputValidation><type>email</type><format>x</format></inputValidation>")));
+            var error = Assert.Throws<GeneralWorkstepException>(() => new InputValidationEmail(XElement.Parse("<inputValidation><type>email</type></inputValidation>")).ValidateInput("no-mail"));
+            Assert.False(string.IsNullOrEmpty(error.SupportId));
+        }
+    }
+}
