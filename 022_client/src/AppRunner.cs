@@ -59,7 +59,7 @@ internal static class AppRunner
             options.SetSignMethod(SignMethod.Stamp);
             // FileSignatures()[0] throws if the resource contains no signature field; that is
             // caught and logged as a failure.
-            controller.SignItem(controller.FileSignatures()[0], options, true, null);
+            controller.SignItem(controller.FileSignatures[0], options, true, null);
             controller.Close3();
             Log.Info(StringResolver.GetString(-378128680));
         }

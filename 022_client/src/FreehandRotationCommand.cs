@@ -12,7 +12,7 @@ using quateza.Sdk.Utilities.Types;
 /// </summary>
 internal sealed class FreehandRotationCommand : PdfOperationBase
 {
-    public FreehandRotationCommand(PdfSignController aController) : base(aController.PdfFile(), "PLACEFIELD_VERIFYVALIDITY_DESCRIPTION_DATASIGO") { }
+    public FreehandRotationCommand(PdfSignController aController) : base(aController.PdfFile, "PLACEFIELD_VERIFYVALIDITY_DESCRIPTION_DATASIGO") { }
 
     #region Rotate the ink
 

@@ -3,7 +3,7 @@ using quateza.Sdk.Pdf;
 using quateza.Sdk.Utilities.Types;
 
 internal sealed class PageRotationOperation : PdfOperationBase {
-    public PageRotationOperation(PdfSignController controller) : base(controller.PdfFile(), StringResolver.GetString(-378111941)) { }
+    public PageRotationOperation(PdfSignController controller) : base(controller.PdfFile, StringResolver.GetString(-378111941)) { }
 
     protected override object ExecuteOnDocument(PdfDocument pdfDocument, object[] parameters) {
         ReadOnlyCollection<SignatureFieldModel> sigpages = parameters[0] as ReadOnlyCollection<SignatureFieldModel>;

@@ -136,7 +136,7 @@ internal sealed class PdfAttachmentManager
             // mixed with new ones. The catch clears it again before wrapping the error, leaving
             // the list empty on failure.
             this.GetAttachments().Clear();
-            this.GetAttachments().AddRange(new AttachmentListOperation(this.GetDocument().PdfFile()).GetAttachments());
+            this.GetAttachments().AddRange(new AttachmentListOperation(this.GetDocument().PdfFile).GetAttachments());
         }
         catch (System.Exception a)
         {
@@ -160,7 +160,7 @@ internal sealed class PdfAttachmentManager
         bool result = this.ProcessEntries(a);
         // The instance is marked dirty only when something was attached and the options require
         // saving. A call that attaches nothing clears the dirty flag even if it was set earlier.
-        this.SetIsDirty(result && this.GetDocument().Options().IsSaveRequired());
+        this.SetIsDirty(result && this.GetDocument().Options.IsSaveRequired());
         return result;
     }
 
@@ -178,7 +178,7 @@ internal sealed class PdfAttachmentManager
         new AttachmentWriter(this.GetDocument()).Attach(a, b, g);
         // Writes the PDF bytes to disk right after each single attachment. The batch paths in
         // ProcessEntries attach without writing.
-        this.GetDocument().PdfFile().WriteBytesToFile();
+        this.GetDocument().PdfFile.WriteBytesToFile();
         Log.Info("Attachment " + a + " is " + (g ? "in" : "not"));
 
         if (!g)
@@ -186,7 +186,7 @@ internal sealed class PdfAttachmentManager
             this.GetFileEntries().Add(new System.Collections.Generic.KeyValuePair<string, string>(Path.GetFileName(a), a));
         }
         
-        this.SetIsDirty(this.GetDocument().Options().IsSaveRequired());
+        this.SetIsDirty(this.GetDocument().Options.IsSaveRequired());
     }
     
     public void AddPendingFiles()
@@ -323,7 +323,7 @@ internal sealed class PdfAttachmentManager
                         // C:\docs\a.txt.
                         if (string.IsNullOrEmpty(text2))
                         {
-                            text2 = Path.GetDirectoryName(this.GetDocument().PdfFile().FileName);
+                            text2 = Path.GetDirectoryName(this.GetDocument().PdfFile.FileName);
                         }
                         text = Path.Combine(text2, current.Key);
                     }

@@ -4,7 +4,7 @@ using quateza.Sdk.Pdf;
 internal sealed class PdfSignatureFieldUpdater : PdfOperationBase
 {
   public PdfSignatureFieldUpdater(PdfSignController controller)
-    : base(controller.PdfFile(), "PdfSignatureUpdater.UpdateFields")
+    : base(controller.PdfFile, "PdfSignatureUpdater.UpdateFields")
   {
   }
 

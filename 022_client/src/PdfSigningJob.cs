@@ -12,7 +12,7 @@ using PdfSignature = quateza.Sdk.Pdf.PdfSignature;
 internal sealed class PdfSigningJob : PdfOperationBase
 {
     public PdfSigningJob(PdfSignController controller)
-        : base(controller.PdfFile(), StringResolver.GetString(-378111807))
+        : base(controller.PdfFile, StringResolver.GetString(-378111807))
     {
     }
 

@@ -332,8 +332,8 @@ internal sealed class PdfViewer : ImagePanel
                         }
                         // The in-memory data is replaced before the file is written. If writing
                         // fails, the data already holds the new bytes.
-                        this.GetDocumentFile().PdfFile().Data = bytes;
-                        this.GetDocumentFile().PdfFile().WriteBytesToFile();
+                        this.GetDocumentFile().PdfFile.Data = bytes;
+                        this.GetDocumentFile().PdfFile.WriteBytesToFile();
                     }
                 }
                 finally
@@ -539,7 +539,7 @@ internal sealed class PdfViewer : ImagePanel
 
         try
         {
-            this.pdfDocument = new PdfDocument(this.GetDocumentFile().PdfFile().Data, this.GetDocumentFile().PdfFile().GetPassword());
+            this.pdfDocument = new PdfDocument(this.GetDocumentFile().PdfFile.Data, this.GetDocumentFile().PdfFile.GetPassword());
 
             this.annotationView.SetPageInfos(new List<PdfAnnotationView.PageInfo>());
 
@@ -551,7 +551,7 @@ internal sealed class PdfViewer : ImagePanel
 
             this.annotationView.Visible = true;
 
-            this.annotationView.SetDoc(this.pdfDocument.GetPdfDoc(), this.GetDocumentFile().PdfFile().GetPassword());
+            this.annotationView.SetDoc(this.pdfDocument.GetPdfDoc(), this.GetDocumentFile().PdfFile.GetPassword());
 
             this.annotationView.SetPagePresentationMode(pdftron.PDF.PDFViewCtrl.PagePresentationMode.e_single_continuous);
             this.SetEditMode(true);
@@ -612,7 +612,7 @@ internal sealed class PdfViewer : ImagePanel
         {
             // The global read-only setting overrides the per-document option. Any failure while
             // reading either one counts as read-only.
-            return AppConfiguration.GlobalConfig.GetClientSettings().GetReadOnlySetting().Value_AsBool || this.GetDocumentFile().Options().IsReadOnly();
+            return AppConfiguration.GlobalConfig.GetClientSettings().GetReadOnlySetting().Value_AsBool || this.GetDocumentFile().Options.IsReadOnly();
         }
         catch
         {
@@ -720,7 +720,7 @@ internal sealed class PdfViewer : ImagePanel
     }
     public bool HasSignatureNamed(string name)
     {
-        foreach (SignatureFieldModel field in this.GetDocumentFile().AllSignatures())
+        foreach (SignatureFieldModel field in this.GetDocumentFile().AllSignatures)
         {
             // Names are compared trimmed and case-insensitively, against both the signature models
             // and the document field names.
@@ -729,7 +729,7 @@ internal sealed class PdfViewer : ImagePanel
                 return true;
             }
         }
-        IEnumerator<string> enumerator2 = this.GetDocumentFile().FieldNames().GetEnumerator();
+        IEnumerator<string> enumerator2 = this.GetDocumentFile().FieldNames.GetEnumerator();
         while (enumerator2.MoveNext())
         {
             string fieldName = enumerator2.Current;
@@ -743,7 +743,7 @@ internal sealed class PdfViewer : ImagePanel
     public string GenerateSignatureName()
     {
         SortedList<int, int> sortedList = new SortedList<int, int>();
-        foreach (SignatureFieldModel field in this.GetDocumentFile().AllSignatures())
+        foreach (SignatureFieldModel field in this.GetDocumentFile().AllSignatures)
         {
             string fieldName = field.GetName().Trim().ToLower();
             if (fieldName.StartsWith(StringResolver.GetString(-378127771)))
@@ -766,7 +766,7 @@ internal sealed class PdfViewer : ImagePanel
         }
         // Both the signature models and the document's own field names are scanned, so a generated
         // name clashes with neither.
-        foreach (string name in this.GetDocumentFile().FieldNames())
+        foreach (string name in this.GetDocumentFile().FieldNames)
         {
             string normalizedName = name.Trim().ToLower();
             if (normalizedName.StartsWith(StringResolver.GetString(-378127771)))
@@ -1169,7 +1169,7 @@ internal sealed class PdfViewer : ImagePanel
         // The field is marked dirty and queued in the controller's pending signatures.
         // CreateSignatureField does neither.
         field.SetDirty(true);
-        this.GetDocumentFile().PendingSignatures().Add(field);
+        this.GetDocumentFile().PendingSignatures.Add(field);
         return field;
     }
     private void PlaceSignatureField(SignatureFieldModel field, double width, double height)

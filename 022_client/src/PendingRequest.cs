@@ -40,6 +40,10 @@ internal sealed class PendingRequest
 		return this.payload;
 	}
 
+	// the names the forms call it by
+	public PdfSignController ccq() => this.payload;
+	public PdfSignController GetPdf() => this.payload;
+
 	public void SetPayload(PdfSignController value)
 	{
 		this.payload = value;

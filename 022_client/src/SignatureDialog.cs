@@ -901,7 +901,7 @@ internal sealed class SignatureDialog : AccentForm
 			{
 				// Escape cancels a running capture first. It closes the dialog only when the pad
 				// is idle or there is no pad.
-				if (m_oPadManager != null && m_oPadManager.GetDeviceControl().State != ResponseTypes.eIdle)
+				if (m_oPadManager != null && m_oPadManager.GetDeviceControl().State != States.Idle)
 				{
 					m_oPadManager.GetDeviceControl().PerformCancel();
 					AbortCapture();
@@ -946,7 +946,7 @@ internal sealed class SignatureDialog : AccentForm
 					// finished here, or the external device would stay in signing mode. A StepOver
 					// pad's confirm dialog is turned off first, so it does not wait for the
 					// signer.
-					if (m_oPadManager.GetDeviceControl().State != ResponseTypes.eIdle)
+					if (m_oPadManager.GetDeviceControl().State != States.Idle)
 					{
 						if (m_oPadManager.GetDeviceControl() is StepOverSignPadDeviceControl)
 						{

@@ -8,7 +8,7 @@ internal sealed class SignatureFieldAdder : PdfOperationBase
 {
 	#region Constructor
 	public SignatureFieldAdder(PdfSignController aController)
-		: base(aController.PdfFile(), "SignatureFieldAdder")
+		: base(aController.PdfFile, "SignatureFieldAdder")
 	{
 	}
 	#endregion

@@ -226,9 +226,9 @@ internal sealed class SignatureFieldMenu : MenuBase
       if (m_treeView.GetDocument() != null && SecondMenuItem.Enabled && m_treeView.SelectedNode != null && !string.IsNullOrEmpty(m_treeView.SelectedNode.Text))
       {
         // Signing in the Local scope is refused whenever any two fields share a tab index.
-        m_toolStripMenuItemSignSigfieldsOfUser.Enabled = m_treeView.GetDocument().UndoHistory().HasFields(m_treeView.SelectedNode.Text, SigningSequence.FieldScope.Local) && !m_treeView.GetDocument().UndoHistory().HasDuplicateIndex();
+        m_toolStripMenuItemSignSigfieldsOfUser.Enabled = m_treeView.GetDocument().UndoHistory.HasFields(m_treeView.SelectedNode.Text, SigningSequence.FieldScope.Local) && !m_treeView.GetDocument().UndoHistory.HasDuplicateIndex();
         // Skipping checks fields in the GlobalColumnFirst scope instead of the Local scope.
-        m_toolStripMenuItemSkipSigfieldsOfUser.Enabled = m_treeView.GetDocument().UndoHistory().HasFields(m_treeView.SelectedNode.Text, SigningSequence.FieldScope.GlobalColumnFirst);
+        m_toolStripMenuItemSkipSigfieldsOfUser.Enabled = m_treeView.GetDocument().UndoHistory.HasFields(m_treeView.SelectedNode.Text, SigningSequence.FieldScope.GlobalColumnFirst);
       }
       else
       {

@@ -64,7 +64,7 @@ internal sealed partial class SigningSequence
     // A tab index of -1 is ignored, so any number of fields may be without an index. Example:
     // indices 1, -1, -1, 2 give false; 1, 2, 1 give true.
     var indices = new List<int>();
-    foreach (SignatureFieldModel field in GetContext().AllSignatures())
+    foreach (SignatureFieldModel field in GetContext().AllSignatures)
     {
       if (field.GetTabIndex() == -1)
         continue;
@@ -130,7 +130,7 @@ internal sealed partial class SigningSequence
     {
       s_log.Error("Signing the next field failed.", ex);
       // Any failure ends the sequence held by the context's UndoHistory and returns false.
-      GetContext().UndoHistory().Abort();
+      GetContext().UndoHistory.Abort();
       return false;
     }
   }
@@ -140,7 +140,7 @@ internal sealed partial class SigningSequence
     // A null name falls back to the configured default signer, which may itself be null.
     if (fieldName == null)
       fieldName = GetDefaultFieldName();
-    ICollection<SignatureFieldModel> fields = SignatureFieldModel.FilterFields(GetContext().AllSignatures(), fieldName, GetPageNumbers(), scope == FieldScope.Local, true);
+    ICollection<SignatureFieldModel> fields = SignatureFieldModel.FilterFields(GetContext().AllSignatures, fieldName, GetPageNumbers(), scope == FieldScope.Local, true);
     return fields.Count > 0;
   }
 
@@ -166,7 +166,7 @@ internal sealed partial class SigningSequence
     s_log.Info("Signing sequence started for " + (GetFieldName() ?? "(all)"));
     // The total includes fields that are already signed, and the current index starts at their
     // count. Example: 5 fields with 2 signed start at 2 of 5.
-    ICollection<SignatureFieldModel> fields = SignatureFieldModel.FilterFields(GetContext().AllSignatures(), GetFieldName(), GetPageNumbers(), GetMode() == FieldScope.Local, false);
+    ICollection<SignatureFieldModel> fields = SignatureFieldModel.FilterFields(GetContext().AllSignatures, GetFieldName(), GetPageNumbers(), GetMode() == FieldScope.Local, false);
     SetTotalCount(fields.Count);
     SetCurrentIndex(SignatureFieldModel.CountSigned(fields));
     SetActive(true);
@@ -207,7 +207,7 @@ internal sealed partial class SigningSequence
   /// </summary>
   private SignatureFieldModel FindNextField()
   {
-    ICollection<SignatureFieldModel> fields = SignatureFieldModel.FilterFields(GetContext().AllSignatures(), GetFieldName(), GetPageNumbers(), GetMode() == FieldScope.Local, true);
+    ICollection<SignatureFieldModel> fields = SignatureFieldModel.FilterFields(GetContext().AllSignatures, GetFieldName(), GetPageNumbers(), GetMode() == FieldScope.Local, true);
     if (fields == null)
       fields = new List<SignatureFieldModel>();
 

@@ -11,7 +11,7 @@ public sealed class SignatureImageResultCompletedEventArgs : System.ComponentMod
     }
 }
 internal sealed class RemoveFieldsOperation : PdfOperationBase {
-    public RemoveFieldsOperation(PdfSignController controller) : base(controller.PdfFile(), StringResolver.GetString(-378111602)) {
+    public RemoveFieldsOperation(PdfSignController controller) : base(controller.PdfFile, StringResolver.GetString(-378111602)) {
     }
     protected override object ExecuteOnDocument(quateza.Sdk.Pdf.PdfDocument document, object[] parameters) {
         foreach (string fieldName in parameters[0] as string[]) {

@@ -51,7 +51,7 @@ namespace TeldaBex
             String appName = System.Windows.Forms.Application.ExecutablePath;
             if (Program.driverId != null)
             {
-                System.Diagnostics.Process.Start(appName, "teldaBex:" + Program.driverId + " restart");
+                System.Diagnostics.Process.Start(appName, "teldaBex:/" + Program.driverId + " restart");
             } else
             {
                 System.Diagnostics.Process.Start(appName, "restart");

@@ -80,7 +80,7 @@ namespace TeldaBex
                     Kiosk.Current = new Kiosk();
 
                     Kiosk.Current.Event += DriverHub.KioskEvent;
-                    Kiosk.Current.Error += (object sender, Exception ex) => { DriverHub.KioskEvent("SdkError", ex.ToString()); };
+                    Kiosk.Current.Error += (object sender, Exception ex) => { DriverHub.KioskEvent("SdkError", ex.ToString(), null); };
                     Kiosk.Current.KioskCode += DriverHub.KioskCode;
                     Kiosk.Current.EndKiosk += DriverHub.EndKiosk;
 

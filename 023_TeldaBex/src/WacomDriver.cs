@@ -45,7 +45,7 @@ namespace TeldaBex
                     {
                         if (Enum.TryParse(device.WellKnownDevice.UniqueDeviceTypeIdentifier.Replace("Wacom_", ""), out WacomSignPadDeviceType type))
                         {
-                            wacomSignPad = new WacomSignPadDeviceImplementation(type) { ConnectionSettings = device.ConnectionSettings };
+                            wacomSignPad = new WacomSignPadDeviceImplementation(null, type) { ConnectionSettings = device.ConnectionSettings };
                             AttachToFailureEvents();
                             AttachToOtherEvents();
                         }
@@ -127,7 +127,7 @@ namespace TeldaBex
 
         public static void SetRotation()
         {
-            wacomSignPad.AbsoluteClockwiseRotation = ClockwiseRotation.Degrees180;
+            wacomSignPad.AbsoluteClockwiseRotation = ClockwiseRotation.By180Degrees;
         }
 
         public static void AttachToFailureEvents()

@@ -24,12 +24,12 @@ internal static class DigestHelper
 
 	public static Digest CreateDigest(Digest.DigestAlgorithms algorithm)
 	{
-		return new Digest(Digest.MapDigestAlgorithmToOid(algorithm));
+		return new Digest(algorithm);
 	}
 
 	public static Digest CreateDigest(string stringRepresent)
 	{
 		// Goes through GetDigestAlgorithm, so unsupported names fail with the same coded error.
-		return new Digest(Digest.MapDigestAlgorithmToOid(DigestHelper.GetDigestAlgorithm(stringRepresent)));
+		return new Digest(DigestHelper.GetDigestAlgorithm(stringRepresent));
 	}
 }

@@ -93,4 +93,68 @@ internal static class IoUtilities
         // A UNC root must name a server and a share: "\\server\share" passes, "\\server" does not.
         return root.Trim('\\').IndexOf('\\') != -1;
     }
+
+    public static bool FileExists(string fileName, string folder)
+    {
+        return File.Exists(Path.Combine(folder, fileName));
+    }
+
+    /// <summary>
+    /// The folder is created when missing, and an existing file is replaced.
+    /// </summary>
+    public static void WriteAllDataTo(string fileName, string folder, byte[] data)
+    {
+        Directory.CreateDirectory(folder);
+        File.WriteAllBytes(Path.Combine(folder, fileName), data);
+    }
+
+    /// <summary>
+    /// A missing file throws FileNotFoundException.
+    /// </summary>
+    public static byte[] ReadAllDataFrom(string fileName, string folder)
+    {
+        return File.ReadAllBytes(Path.Combine(folder, fileName));
+    }
+
+    /// <summary>
+    /// The content is overwritten with random bytes before the file is deleted, so cached data
+    /// does not stay readable on disk.
+    /// </summary>
+    public static void DeleteFile(string fileName, string folder)
+    {
+        var path = Path.Combine(folder, fileName);
+        File.WriteAllBytes(path, FillRandom(new FileInfo(path).Length));
+        File.Delete(path);
+    }
+
+    /// <summary>
+    /// Like WriteAllDataTo, but an existing file throws IOException.
+    /// </summary>
+    public static void CreateFile(string fileName, string folder, byte[] data)
+    {
+        Directory.CreateDirectory(folder);
+        using (var stream = new FileStream(Path.Combine(folder, fileName), FileMode.CreateNew, FileAccess.Write))
+        {
+            stream.Write(data, 0, data.Length);
+        }
+    }
+
+    /// <summary>
+    /// The path is resolved against applicationpath. A folder lists its files; otherwise the last
+    /// part of the path is a search pattern, so "Profiles\*.xml" lists the XML files there.
+    /// </summary>
+    public static string[] FindFiles(string path, string applicationpath)
+    {
+        path = ResolvePath(path, applicationpath);
+        if (Directory.Exists(path))
+        {
+            return Directory.GetFiles(path);
+        }
+        return Directory.GetFiles(Path.GetDirectoryName(path), Path.GetFileName(path));
+    }
+
+    public static byte[] GetFileContent(string path, string applicationpath)
+    {
+        return File.ReadAllBytes(ResolvePath(path, applicationpath));
+    }
 }

@@ -64,6 +64,6 @@ internal sealed class LicenseToken
     public static string ComputeHash2(string value)
     {
         // Uppercasing first makes the hash case-insensitive; a null value throws.
-        return Convert.ToBase64String(new Digest(StringResolver.Resolve(-135336005)).ComputeHash(Encoding.ASCII.GetBytes(value.ToUpper())));
+        return Convert.ToBase64String(DigestHelper.CreateDigest(StringResolver.Resolve(-135336005)).ComputeHash(Encoding.ASCII.GetBytes(value.ToUpper())));
     }
 }

@@ -26,6 +26,10 @@ internal sealed class NonScreenDevice2 : SignatureDeviceBase
 
     }
 
+    protected override void DoPerformStartWaitingForConfirmation(Image image, uint noUserInteractionTimeout, DeviceInformation deviceInformation)
+    {
+    }
+
     protected override Rectangle DoMapClickableAreaToDeviceCoordinates(DeviceInformation deviceInformation, ClickableArea clickableArea)
     {
         // Areas pass through unchanged; a null area maps to Rectangle.Empty.

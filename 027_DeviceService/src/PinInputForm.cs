@@ -247,7 +247,7 @@ public sealed class PinInputForm : BorderedDialog
       }
 
       // The font is replaced only when the definition yields one.
-      Font font = buttonDefinition.Font?.ToSystemFont();
+      Font font = buttonDefinition.Font?.CreateFont();
       if (font != null)
       {
         button.Font = font;

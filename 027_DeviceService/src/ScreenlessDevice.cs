@@ -26,6 +26,10 @@ internal sealed class ScreenlessDevice : SignatureDeviceBase
     {
     }
 
+    protected override void DoPerformStartWaitingForConfirmation(Image image, uint noUserInteractionTimeout, DeviceInformation deviceInformation)
+    {
+    }
+
     protected override Rectangle DoMapClickableAreaToDeviceCoordinates(
         DeviceInformation information,
         ClickableArea area)

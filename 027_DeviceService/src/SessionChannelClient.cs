@@ -6,23 +6,13 @@ using System.Diagnostics;
 using System.Reflection;
 using System.Runtime.Caching;
 using System.Threading;
-using TableSchema;
 using quateza.DeviceService.DataTypes.EventParameters;
 using quateza.DeviceService.DataTypes.Parameters;
-using quateza.DeviceService.DbUtilities;
 using quateza.DeviceService.HubLogic;
-using quateza.Sdk.Biometric.Common;
 using quateza.Sdk.Biometric.Signature;
-using quateza.Sdk.Biometric.Signature.Results;
-using quateza.Sdk.Common;
-using quateza.Sdk.Common.RemoteSigning;
-using quateza.Sdk.Crypto;
-using quateza.Sdk.Crypto.Utilities.MimeCms;
-using quateza.Sdk.Encryption;
 using quateza.Sdk.Localization;
 using quateza.Sdk.RemoteChannel;
 using quateza.Sdk.Signing;
-using quateza.Sdk.Signing.Signatures;
 using quateza.Sdk.Utilities.SignificantTransportProtocol.Content;
 
 

@@ -42,7 +42,7 @@ public sealed class SettingsForm : Form
         lbCopyright.Text = AppSettings.AssemblyDescription;
         lbCopyright.Left -= lbCopyright.Right - x;
 
-        lbApplicationPath.Text = ResourceLoader.aoe(Assembly.GetExecutingAssembly(), string.Format(StringResolver.Resolve(-135337617), DateTime.UtcNow.Year));
+        lbApplicationPath.Text = ResourceLoader.ReadCopyright(Assembly.GetExecutingAssembly(), string.Format(StringResolver.Resolve(-135337617), DateTime.UtcNow.Year));
         lbEndpointsHeadline.Text = AppSettings.Translate(StringResolver.Resolve(-135337587), StringResolver.Resolve(-135337614), new object[0]);
 
         // Set before the loop so each address label copies the bold font.

@@ -295,7 +295,7 @@ internal sealed class SignatureBarForm : Form
                 // A failure to stop is caught separately so hiding and cancel still happen.
                 try
                 {
-                    if (device.State == States.Signing)
+                    if (device.State == States.PerformingSigning)
                     {
                         device.StopSigning();
                     }

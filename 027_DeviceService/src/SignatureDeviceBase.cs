@@ -29,6 +29,18 @@ public abstract class SignatureDeviceBase : DeviceImplementationEventDriven
     protected readonly bool ThrowOnInconsistent;
     protected readonly bool AutoReplay;
 
+    /// <summary>
+    /// The recorded signature is the SDK's sample, the one its test device replays.
+    /// </summary>
+    protected SignatureDeviceBase(string deviceName, bool throwOnInconsistent, DeviceControl deviceControl, Size expectedImageSize, bool autoReplay)
+        : base(deviceControl, expectedImageSize, false)
+    {
+        DeviceName = deviceName;
+        ThrowOnInconsistent = throwOnInconsistent;
+        AutoReplay = autoReplay;
+        SignatureData = SignatureDataContainer.FromXmlDocument(quateza.Sdk.SdkResources.GetXml("21086303.bvf"));
+    }
+
     public override string UniqueDeviceTypeIdentifier => DeviceName;
 
     public override string FriendlyName => DeviceName;

@@ -12,7 +12,7 @@ public sealed class SignatureDeviceControl2 : quateza.Sdk.Biometric.Signature.De
     /// <param name="key">The device key.</param>
     /// <param name="internalDebug">if set to <c>true</c> [internal debug].</param>
     /// <param name="useTransparent">if set to <c>true</c> [use transparent].</param>
-    public SignatureDeviceControl2(String key, Boolean internalDebug, Boolean useTransparent = true)
+    public SignatureDeviceControl2(String key, Boolean internalDebug, Boolean useTransparent = true) : base(true)
     {
         // The screen device receives this control as its owner; transparency stays on unless the
         // caller passes false.

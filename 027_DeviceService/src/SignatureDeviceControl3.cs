@@ -5,7 +5,7 @@ using quateza.Sdk.Biometric.Signature.Devices;
 /// </summary>
 public sealed class SignatureDeviceControl3 : DeviceControl
 {
-    public SignatureDeviceControl3(string parameter, bool proxied)
+    public SignatureDeviceControl3(string parameter, bool proxied) : base(true)
     {
         SetImplementation(new NonScreenDevice2(parameter, proxied, this));
     }

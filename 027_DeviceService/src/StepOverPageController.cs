@@ -461,7 +461,7 @@ internal sealed class StepOverPageController
         // Reports the step count from the last BuildPages call.
         _stepOverPageButtonClickedHandler?.Invoke(
                               sender,
-                              StepOverButtons.Confirm,
+                              StepOverButtons.StartSigning,
                               _steps);
     }
 
@@ -469,7 +469,7 @@ internal sealed class StepOverPageController
     {
         _stepOverPageButtonClickedHandler?.Invoke(
                               sender,
-                              StepOverButtons.Cancel,
+                              StepOverButtons.None,
                               _steps);
     }
     #endregion

@@ -2,11 +2,15 @@ using log4net;
 using Microsoft.Win32;
 using System;
 using System.Diagnostics;
+using System.Drawing;
 using System.Globalization;
 using System.IO;
 using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows.Forms;
+using quateza.Sdk.Biometric.Signature.Devices;
+using quateza.Sdk.Biometric.Signature.Types;
+using quateza.Sdk.Biometric.Signature.Types.Device;
 
 internal static partial class Program
 {
@@ -667,5 +671,19 @@ internal static partial class Program
 /// </summary>
 public sealed class ScreenDevice : SignatureDeviceBase
 {
+    public ScreenDevice(string key, bool internalDebug, DeviceControl deviceControl, bool useTransparent)
+        : base(key, internalDebug, deviceControl, new Size(800, 480), true)
+    {
+    }
+
     public override bool IsScreenDevice => true;
+
+    protected override void DoPerformShowInformation(Image image) { }
+
+    protected override void DoPerformStartWaitingForConfirmation(Image image, uint noUserInteractionTimeout, DeviceInformation deviceInformation) { }
+
+    protected override Rectangle DoMapClickableAreaToDeviceCoordinates(DeviceInformation deviceInformation, ClickableArea area)
+    {
+        return area?.Area ?? Rectangle.Empty;
+    }
 }

@@ -421,7 +421,7 @@ internal static class SignatureDeviceManager
             if (!AppSettings.IsLegacyModeEnabled())
             {
                 GetMainForm().Visible = false;
-                Program.GetMainForm().ResetView();
+                Program.GetMainForm().HideWindow();
             }
 
             //try cancel all DeviceControls
@@ -431,10 +431,10 @@ internal static class SignatureDeviceManager
                 LOG.InfoFormat("cancel device '{0}'", deviceLookupId);
                 try
                 {
-                    // Controls that were never initialized are skipped. A control whose cancel
+                    // Idle controls are skipped. A control whose cancel
                     // throws is dropped from Devices, so the next GetOrCreateDevice builds a new
                     // one.
-                    if (tempDeviceControl.Value.State != States.NotInit)
+                    if (tempDeviceControl.Value.State != States.Idle)
                     {
                         tempDeviceControl.Value.PerformCancel();
                     }
@@ -769,13 +769,13 @@ internal static class SignatureDeviceManager
                 case StepOverButtons.NextPage:
                     type = DeviceStatus.NextPage;
                     break;
-                case StepOverButtons.PrevPage:
+                case StepOverButtons.PreviousPage:
                     type = DeviceStatus.PreviousPage;
                     break;
-                case StepOverButtons.Continue:
+                case StepOverButtons.StartSigning:
                     type = DeviceStatus.ContinueClicked;
                     break;
-                case StepOverButtons.Abort:
+                case StepOverButtons.None:
                     type = DeviceStatus.AbortClicked;
                     break;
                 // An unknown button is reported as a communication error, and no button event is
@@ -808,7 +808,7 @@ internal static class SignatureDeviceManager
             LOG.Info("DeviceControl.SignatureStarted");
             // AllowClose decides whether the close button is enabled along with the others.
             GetMainForm().SetButtonsEnabled(GetMainForm().AllowClose
-                ? SignatureBarForm.ButtonState.EnabledWithClose
+                ? SignatureBarForm.ButtonState.Enabled
                 : SignatureBarForm.ButtonState.Enabled);
         }
         catch (Exception exception)

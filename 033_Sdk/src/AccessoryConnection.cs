@@ -256,7 +256,7 @@ internal sealed partial class AccessoryConnection
         {
           _safeFileHandle = Hid.CreateHandleForDeviceAccess(_hidConnectionSettings.HidPath);
           WinUsb.WinUsb_Initialize(_safeFileHandle, out _deviceHandleControl);
-          WinUsb.WinUsb_GetDescriptor(_deviceHandleControl, 0x00, out var deviceDescriptor, out var descriptorLength, 1033);
+          WinUsb.WinUsb_GetDescriptor(_deviceHandleControl, 0x00, out USB_CONFIGURATION_DESCRIPTOR deviceDescriptor, out var descriptorLength, 1033);
 
           var usbDeviceHandle = _deviceHandleControl;
           var usbInterfaceDescriptor = new USB_INTERFACE_DESCRIPTOR();

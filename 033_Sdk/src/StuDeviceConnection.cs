@@ -6,13 +6,11 @@ using System.Runtime.InteropServices;
 using System.Threading;
 using Microsoft.Win32.SafeHandles;
 using quateza.Sdk;
-using quateza.Sdk.Biometric.Signature.Devices.Detection;
-using quateza.Sdk.Biometric.Signature.Devices.Detector.WellKnownDevices;
+using static quateza.Sdk.Biometric.Signature.Devices.Detector.WellKnownDevices;
 using quateza.Sdk.Biometric.Signature.Devices.WacomSignPadDevice;
 using quateza.Sdk.Biometric.Signature.Devices.WacomSignPadDevice.Exceptions;
 using quateza.Sdk.Biometric.Signature.Types.Connection;
 using quateza.Sdk.Biometric.Utilities.Native;
-using quateza.Sdk.Common;
 
 /// <summary>
 /// Represents internal operations of a Wacom signature pad (STU).

@@ -89,6 +89,17 @@ namespace quateza.Sdk.Fcx
             }
         }
 
+        /// <summary>
+        /// Creates the FCX core and hooks its PIN and PKCS11 library requests and the PIN expiry.
+        /// </summary>
+        protected QuatevioFcxServiceWrapper()
+        {
+            FcxCore = new fcxCore();
+            FcxCore.OnGetPin += FcxCore_OnGetPin;
+            FcxCore.OnGetPKCS11Lib += FcxCore_OnOnGetPKCS11Lib;
+            _mPinTimer.Elapsed += PinInvalid;
+        }
+
         private List<string> GetCardReadersInternal(bool onlyLocal, bool localStorage)
         {
             var mReader = FcxCore.GetReaders(onlyLocal, localStorage);

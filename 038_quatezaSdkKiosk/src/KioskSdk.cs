@@ -7,6 +7,7 @@ using System.Xml;
 using System.Drawing;
 using System.IO;
 using quateza.Sdk.Kiosk.Stp.Content;
+using SdkCommandParameters = quateza.Sdk.Kiosk.Serialization.SdkCommandParameters;
 
 namespace quateza.Sdk.Kiosk
 {

@@ -19,6 +19,8 @@ namespace quateza.Sdk.Pdf
 
 		private Bitmap signatureImage;
 
+		private PdfSignature.PdfSignatureLock lockInformation;
+
 		public bool Signed
 		{
 			get
@@ -89,6 +91,26 @@ namespace quateza.Sdk.Pdf
 			{
 				signatureImage = value;
 			}
+		}
+
+		/// <summary>
+		/// The lock the signature field carries, read from the document.
+		/// </summary>
+		public PdfSignature.PdfSignatureLock LockInformation
+		{
+			get
+			{
+				return lockInformation;
+			}
+			set
+			{
+				lockInformation = value;
+			}
+		}
+
+		public ParsedSignatureField()
+			: this(null)
+		{
 		}
 
 		/// <summary>

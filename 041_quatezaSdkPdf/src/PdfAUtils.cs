@@ -242,14 +242,14 @@ namespace quateza.Sdk.Pdf
                     {
                         FontSize = 12,
                         Bold = true,
-                        Alignment = HorizontalAlignment.HorizontalCenter,
+                        Alignment = HorizontalAlignment.Center,
                         Position = new PointD( sectionMargin, pdfPageHeight ),
                         WordWrap = true,
                         PdfACompliantColorSpace = true,
                         WriteToExistingTextBlock = false //do not write heading on new text block
                     };
 
-                    var content64Element = new TextBlockElement( textFont, Convert.ToBase64String( content ), lineEndX )
+                    var content64Element = new TextBlockElement( textFont, System.Convert.ToBase64String( content ), lineEndX )
                     {
                         FontSize = 6,
                         Position = new PointD( sectionMargin, pdfPageHeight + paddingToText ),

@@ -70,6 +70,14 @@ namespace quateza.Sdk.Pdf
         }
 
         /// <summary>
+        /// Opens the document with <see cref="PdfSaveMode.AutoDetect"/> and <see cref="PdfASaveMode.AutoDetect"/>.
+        /// </summary>
+        public PdfDocument(byte[] pdfDocumentRawBytes, string pdfDocumentReadPassword)
+            : this(pdfDocumentRawBytes, pdfDocumentReadPassword, PdfSaveMode.AutoDetect, PdfASaveMode.AutoDetect)
+        {
+        }
+
+        /// <summary>
         /// Constructor for creating a new PdfDocument instance. The rawdata is loaded into the PDFDoc object (using the PDFNet wrapper)
         /// </summary>
         /// <param name="pdfDocumentRawBytes">raw data containing the pdf document</param>

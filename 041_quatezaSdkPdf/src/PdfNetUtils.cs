@@ -34,6 +34,11 @@ namespace quateza.Sdk.Pdf
       #region Constants
 
       /// <summary>
+      /// Key of the id each file attachment annotation gets; the annotation name of ISO 32000-1, 12.5.2.
+      /// </summary>
+      internal const string AnnotAttachmentIdKey = PdfConstants.PdfNameName;
+
+      /// <summary>
       /// The helvetica standard font.
       /// </summary>
       public const string StandardFontHelvetica = "builtin:helvetica";

@@ -59,7 +59,7 @@ namespace quateza.Sdk.Pdf
       /// <param name="signatureDataContainerXmlString">String containing the xml containing the signature data container xml file</param>
       public void LoadFromXmlString(string signatureDataContainerXmlString)
       {
-         var dataContainerDocmument = SafeXmlDocument.FromString(signatureDataContainerXmlString, checkIntegrity: false);
+         var dataContainerDocmument = SafeXmlDocument.FromString(signatureDataContainerXmlString, false);
          LoadFromXmlDocument(dataContainerDocmument);
       }
 
@@ -105,7 +105,7 @@ namespace quateza.Sdk.Pdf
                {
                   // The child is re-parsed into a separate document, so the result is not tied to
                   // the wrapper document.
-                  BiometricSignature = SafeXmlDocument.FromString(pdfSignatureNode.OuterXml, checkIntegrity: false);
+                  BiometricSignature = SafeXmlDocument.FromString(pdfSignatureNode.OuterXml, false);
                }
             }
             catch (Exception ex)

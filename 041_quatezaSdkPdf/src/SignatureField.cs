@@ -94,17 +94,17 @@ namespace quateza.Sdk.Pdf
         /// </summary>
         public static readonly string[] DefaultProperties = new[]
             {
-            PdfSignature.ExpectedName,
-            PdfSignature.ExpectedCreationTimestamp,
-            PdfSignature.ExpectedReason,
-            PdfSignature.ExpectedContactInfo,
-            PdfSignature.ExpectedLocation,
+            PdfSignature.PdfSignature.ExpectedName,
+            PdfSignature.PdfSignature.ExpectedCreationTimestamp,
+            PdfSignature.PdfSignature.ExpectedReason,
+            PdfSignature.PdfSignature.ExpectedContactInfo,
+            PdfSignature.PdfSignature.ExpectedLocation,
 
-            PdfSignature.ExpectedTsaDomain,
-            PdfSignature.ExpectedTsaUser,
-            PdfSignature.ExpectedCertificate,
-            PdfSignature.ExpectedAlgorithm,
-            PdfSignature.ExpectedCompatibilityMode
+            PdfSignature.PdfSignature.ExpectedTsaDomain,
+            PdfSignature.PdfSignature.ExpectedTsaUser,
+            PdfSignature.PdfSignature.ExpectedCertificate,
+            PdfSignature.PdfSignature.ExpectedAlgorithm,
+            PdfSignature.PdfSignature.ExpectedCompatibilityMode
         };
 
         /// <summary>

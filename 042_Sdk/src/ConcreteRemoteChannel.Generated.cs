@@ -11,7 +11,7 @@ using quateza.Sdk.Utilities.SignificantTransportProtocol.Content;
 /// <summary>
 /// Protocol calls sent through a RemoteChannelDevice communication channel.
 /// </summary>
-internal sealed class RemoteChannelCommands
+internal sealed partial class RemoteChannelCommands
 {
 	/// <summary>
 	/// Sends the assembly version plus three fixed strings; the reply is read as one signed integer

@@ -11,7 +11,7 @@ using quateza.Sdk.Utilities.SignificantTransportProtocol.Content;
 /// Static wrappers that map each signature-pad operation to a named remote method on the channel.
 /// Every call blocks until the reply arrives or its timeout expires.
 /// </summary>
-internal sealed class RemoteChannelCommands2
+internal sealed partial class RemoteChannelCommands2
 {
    #region Methods
    

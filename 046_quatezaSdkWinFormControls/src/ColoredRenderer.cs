@@ -10,7 +10,7 @@ namespace quateza.Sdk.WinFormControls
 	/// Paints menu bars (MenuStrip) and drop-down or context menus with separately settable
 	/// colours; each colour keeps its built-in default so it can be restored.
 	/// </summary>
-	internal sealed class ColoredRenderer : ToolStripRenderer, IColorToDefault
+	internal class ColoredRenderer : ToolStripRenderer, IColorToDefault
 	{
 		// Normal Item
 		private readonly ColorRepresenter _itemBg;

@@ -48,5 +48,37 @@ namespace quateza.client.Classes.Utils
 		public static string LogfileUser = Path.Combine(DirUserhome, "client.log");
 		public static string LogfilePrinter = Path.Combine(DirUserhome, "printer.log");
 		public static string LogfileInstall = Path.Combine(DirApp, "log/xyzClient.txt");
+
+		/// <summary>
+		/// First argument before a Base64 UTF-8 file path, as the Office and launcher helpers pass it.
+		/// </summary>
+		public const string UrlSchemaPrefix = "-b64";
+
+		/// <summary>
+		/// Key of the secret parameter that the log masks. No source names its text, so it holds its
+		/// own name and masks nothing until it is given.
+		/// </summary>
+		public const string UrlSchemaCmdSecret = "UrlSchemaCmdSecret";
+
+		// Skin colour keys. No source names their texts, so each key is its own name.
+		public const string SkinColorBackgroundMain = "SkinColorBackgroundMain";
+		public const string SkinColorBackgroundSecondary = "SkinColorBackgroundSecondary";
+		public const string SkinColorBackgroundSubtle = "SkinColorBackgroundSubtle";
+		public const string SkinColorBackgroundLight = "SkinColorBackgroundLight";
+		public const string SkinColorTextMainDark = "SkinColorTextMainDark";
+		public const string SkinColorTextWhite = "SkinColorTextWhite";
+		public const string SkinColorTextMidgray = "SkinColorTextMidgray";
+		public const string SkinColorTextGhost = "SkinColorTextGhost";
+		public const string SkinColorTextGhosthigh = "SkinColorTextGhosthigh";
+		public const string SkinColorTextGhostlow = "SkinColorTextGhostlow";
+		public const string SkinColorAlertMain = "SkinColorAlertMain";
+		public const string SkinColorAlertHighlight = "SkinColorAlertHighlight";
+		public const string SkinColorAlertHover = "SkinColorAlertHover";
+		public const string VsNetFrameTabUnselectedText = "VsNetFrameTabUnselectedText";
+		public const string SkinColorTextGray = "SkinColorTextGray";
+		public const string GlassPaneOpacity = "GlassPaneOpacity";
+		public const string SkinColorSecondaryText = "SkinColorSecondaryText";
+		public const string SkinColorMassCompUserSelected = "SkinColorMassCompUserSelected";
+		public const string SkinColorAlert2 = "SkinColorAlert2";
 	}
 }

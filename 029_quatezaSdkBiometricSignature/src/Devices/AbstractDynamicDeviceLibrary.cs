@@ -115,12 +115,12 @@ namespace quateza.Sdk.Biometric.Signature.Devices
             propertyInfo?.SetValue(o, value);
         }
 
-        public void InvokeMethod(object o, string methodName, object[] arguments = null)
+        public void InvokeMethod(object o, string methodName, params object[] arguments)
         {
             InvokeMethodInternal(o, methodName, arguments);
         }
 
-        public T InvokeMethod<T>(object o, string methodName, object[] arguments = null)
+        public T InvokeMethod<T>(object o, string methodName, params object[] arguments)
         {
             try
             {

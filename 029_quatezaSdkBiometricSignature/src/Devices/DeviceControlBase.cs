@@ -759,7 +759,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices
         base.OnPaint(e);
 
         // check if this DLL is not licensed to create a signature
-        if (!SdkLicense.IsLicensed(Sdk.Licensing.Components.LicensedComponent.SignatureDevices))
+        if (!SdkLicense.IsLicensed(Sdk.Licensing.Components.LicensedComponent.DeviceSdk))
         {
           // The watermark is drawn after the base paint so it sits on top of the background. It is
           // drawn only on the non-realtime path, so it does not appear while a realtime image is

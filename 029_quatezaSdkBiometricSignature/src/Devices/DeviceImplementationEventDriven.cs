@@ -25,7 +25,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices
 
 		protected abstract void DoConnectionCloseDevice();
 
-		protected DeviceImplementationEventDriven(DeviceControl deviceControl, Size expectedImageSize, bool cancelOnIdle, ExpectedImageSizeSpec expectedImageSizeSpec)
+		protected DeviceImplementationEventDriven(DeviceControl deviceControl, Size expectedImageSize, bool cancelOnIdle, ExpectedImageSizeSpec expectedImageSizeSpec = default(ExpectedImageSizeSpec))
 			: base(deviceControl, expectedImageSize, cancelOnIdle, expectedImageSizeSpec)
 		{
 			// Created without a due time, so it does not fire until ResetSigFinishTimer arms it.

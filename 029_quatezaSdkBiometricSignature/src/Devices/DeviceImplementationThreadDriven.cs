@@ -52,7 +52,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices
 
 		protected abstract bool CanRaiseSigFinish();
 
-		protected DeviceImplementationThreadDriven(DeviceControl deviceControl, Size expectedImageSize, bool cancelOnIdle, int performThreadSleepAfterRuns, int performThreadSleepWaitTime, ExpectedImageSizeSpec expectedImageSizeSpec)
+		protected DeviceImplementationThreadDriven(DeviceControl deviceControl, Size expectedImageSize, bool cancelOnIdle, int performThreadSleepAfterRuns, int performThreadSleepWaitTime, ExpectedImageSizeSpec expectedImageSizeSpec = default(ExpectedImageSizeSpec))
 			: base(deviceControl, expectedImageSize, cancelOnIdle, expectedImageSizeSpec)
 		{
 			_performThreadSleepAfterRuns = performThreadSleepAfterRuns;

@@ -9,6 +9,11 @@ namespace quateza.Sdk.Biometric.Signature.Exceptions
     /// </summary>
     public sealed class SignatureDataIsInconsistentException : ApplicationException
     {
+        /// <summary>
+        /// Text of the error a remote channel client sends for inconsistent signature data.
+        /// </summary>
+        public const string MESSAGE = "Signature data is inconsistent";
+
         private ISignatureDataContainer signatureDataContainer;
 
         public SignatureDataIsInconsistentException(ISignatureDataContainer signatureDataContainer, string message)

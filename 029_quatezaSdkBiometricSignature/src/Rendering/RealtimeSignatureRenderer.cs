@@ -213,7 +213,7 @@ namespace quateza.Sdk.Biometric.Signature.Rendering
 
             // The watermark is drawn into the canvas itself, so every clear or resize draws it
             // again.
-            if (!SdkLicense.IsLicensed(LicensedComponent.SignatureCapture))
+            if (!SdkLicense.IsLicensed(LicensedComponent.DeviceSdk))
             {
                 UnlicensedWatermarkRenderer.RenderUnlicensedText(RealtimeSignatureImageGraphics, RealtimeRenderingControl.Size, Color.Red);
             }

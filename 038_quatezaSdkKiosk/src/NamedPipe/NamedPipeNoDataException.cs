@@ -1,7 +1,6 @@
 using System;
 using System.Xml.Serialization;
 using System.IO.Pipes;
-using quateza.Sdk.Pdf;
 
 namespace quateza.Sdk.Kiosk.NamedPipe
 {

@@ -28,6 +28,11 @@ namespace quateza.Sdk.Pdf.Exceptions
 			SetIdentifierType(identifierType);
 		}
 
+		public SigningCertificateNotFoundInStoreException(string identifier, SignatureCryptographicDataCertificateStore.CertificateDescriptorTypes identifierType)
+			: this(identifier, identifierType, null)
+		{
+		}
+
 		private void SetIdentifier(string value)
 		{
 			identifier = value;

@@ -1,6 +1,5 @@
 namespace quateza.Sdk.Pdf.PdfAnnotation
 {
-  using quateza.Sdk.Pdf.PdfAnnotationsHidden;
   using quateza.Sdk.Utilities.Types;
 
   /// <summary>

@@ -19,7 +19,7 @@ namespace quateza.Sdk.Pdf.PdfConversion
         /// <param name="cancellationToken">The cancellation token.</param>
         /// <param name="onDocument">Called with the converted document before it is saved.</param>
         internal static async Task<byte[]> AwaitConversion(
-            this DocumentConversion conversion, int timeoutMilliseconds, CancellationToken? cancellationToken = null, Action<PDFDoc> onDocument = null)
+            this pdftron.PDF.DocumentConversion conversion, int timeoutMilliseconds, CancellationToken? cancellationToken = null, Action<PDFDoc> onDocument = null)
         {
             TaskCompletionSource<PDFDoc> completionSource = new TaskCompletionSource<PDFDoc>();
             // The timeout starts counting here, before the licence check and the conversion. For

@@ -43,7 +43,7 @@ namespace quateza.Sdk.Pdf.PdfForms
 		/// <summary>
 		///     Create the field appearance when complete layout is available.
 		/// </summary>
-		internal override void CreateFieldAppearance(PDFDoc doc, Field field, Annots.Widget widget, Page page)
+		internal override void CreateFieldAppearance(PDFDoc doc, Field field, pdftron.PDF.Annots.Widget widget, Page page)
 		{
 			PdfForm.AddFont(doc, this.FontSettings, widget, field);
 

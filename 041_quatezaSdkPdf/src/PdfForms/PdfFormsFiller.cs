@@ -117,7 +117,7 @@ namespace quateza.Sdk.Pdf.PdfForms
                         {
                             // A parse failure of the index suffix is reported as a field-not-found
                             // error, not as a format error.
-                            radioButtonFormFieldIndexToFill = int.Parse(radioButtonFormFieldValue.SelectedRadioButtonId.Substring(lastIndexOf + 21));
+                            radioButtonFormFieldIndexToFill = int.Parse(radioButtonFormFieldValue.SelectedRadioButtonId.Substring(lastIndexOf + PdfRadioButtonDataExport.IndexDelimiter.Length));
                         }
                         catch (Exception)
                         {

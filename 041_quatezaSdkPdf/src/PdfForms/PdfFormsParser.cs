@@ -5,7 +5,6 @@ using System.Drawing;
 using System.Linq;
 using pdftron.PDF;
 using pdftron.SDF;
-using quateza.Sdk.Extensions;
 
 namespace quateza.Sdk.Pdf.PdfForms
 {

@@ -10,6 +10,15 @@ public class FieldMarkupVariableParseResult : ParseResult
     /// Content b=c.
     /// </summary>
     static readonly Regex regex = new Regex(@"#([\w]+)=(.*)", RegexOptions.Compiled);
+
+    /// <summary>
+    /// Takes page, bounding box, pattern, value and field state of another result.
+    /// </summary>
+    public FieldMarkupVariableParseResult(ParseResult template)
+        : base(template.PageNumber, template.BoundingBox, template.PatternFound, template.Value, template.SigFieldAlreadyExists)
+    {
+    }
+
     public void ParseVariable()
     {
         this.Name = string.Empty;

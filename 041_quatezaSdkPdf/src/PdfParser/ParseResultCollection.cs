@@ -26,7 +26,7 @@ namespace quateza.Sdk.Pdf.PdfParser
 
             // Each start and end string is split into single characters, each escaped and joined
             // with "|". Regex.Escape leaves "/" alone, so it is escaped here explicitly. Example:
-            // start "ab", end "c" gives "a|b(.*?)+(c){1}+".
+            // start "ab", end "c" gives "a|b(.*?)+(c){1}".
             string tmpJoinedPatterns;
             string tmpIteratorPattern = string.Empty;
             // Patterns are joined with "|". An empty list yields an empty regex, which matches the
@@ -48,7 +48,7 @@ namespace quateza.Sdk.Pdf.PdfParser
                 if (!string.IsNullOrEmpty(tmpEndEscaped))
                 {
                     tmpJoinedPatterns = tmpJoinedPatterns + tmpStartEscaped;
-                    tmpJoinedPatterns = tmpJoinedPatterns + @"(.*?)+(" + tmpEndEscaped + @"){1}+";
+                    tmpJoinedPatterns = tmpJoinedPatterns + @"(.*?)+(" + tmpEndEscaped + @"){1}";
                 }
                 else if (pattern.SearchEntireWordOnly)
                 {

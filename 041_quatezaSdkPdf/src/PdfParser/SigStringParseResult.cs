@@ -18,6 +18,13 @@ namespace quateza.Sdk.Pdf.PdfParser
             Parameters = new Dictionary<String, List<string>>();
         }
 
+        /// <summary>
+        /// Takes page, bounding box, pattern, value and field state of another result.
+        /// </summary>
+        public SigStringParseResult(ParseResult template) : this(template.PageNumber, template.BoundingBox, template.PatternFound, template.Value, template.SigFieldAlreadyExists)
+        {
+        }
+
         public Dictionary<String, List<string>> Parameters { get; set; }
 
         /// <summary>

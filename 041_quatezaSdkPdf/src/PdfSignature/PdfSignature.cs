@@ -26,6 +26,18 @@ namespace quateza.Sdk.Pdf.PdfSignature
     /// </summary>
     internal static class PdfSignature
     {
+        // The reserved property names of a signature field (SignatureField.DefaultProperties).
+        internal const string ExpectedName = "ExpectedName";
+        internal const string ExpectedCreationTimestamp = "ExpectedCreationTimestamp";
+        internal const string ExpectedReason = "ExpectedReason";
+        internal const string ExpectedContactInfo = "ExpectedContactInfo";
+        internal const string ExpectedLocation = "ExpectedLocation";
+        internal const string ExpectedTsaDomain = "ExpectedTsaDomain";
+        internal const string ExpectedTsaUser = "ExpectedTsaUser";
+        internal const string ExpectedCertificate = "ExpectedCertificate";
+        internal const string ExpectedAlgorithm = "ExpectedAlgorithm";
+        internal const string ExpectedCompatibilityMode = "ExpectedCompatibilityMode";
+
         static PdfSignature()
         {
             ThirdPartyLicenses.InitPdfNet();

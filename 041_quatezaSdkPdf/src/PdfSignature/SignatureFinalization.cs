@@ -5,7 +5,6 @@ using System.Security.Cryptography;
 using System.Security.Cryptography.Pkcs;
 using System.Text;
 using quateza.Sdk.Crypto.Utilities.Digests;
-using quateza.Sdk.Pdf.PdfSignature.HandleSignature;
 using quateza.Sdk.Signing.Common;
 using quateza.Sdk.Signing.Common.Timestamping;
 using quateza.Sdk.Signing.Pkcs7;

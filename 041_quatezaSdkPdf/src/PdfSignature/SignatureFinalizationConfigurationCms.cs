@@ -13,6 +13,15 @@ namespace quateza.Sdk.Pdf.PdfSignature
     private byte[] cms;
 
     /// <summary>
+    /// Creates a new instance of this class.
+    /// </summary>
+    /// <param name="signaturePreparationResult">Details about the prepared PDF document, details are taken from here.</param>
+    public SignatureFinalizationConfigurationCms(SignatureSerializationData signaturePreparationResult)
+      : base(signaturePreparationResult)
+    {
+    }
+
+    /// <summary>
     /// Gets or sets the CMS to embed as PDF signature.
     /// </summary>
     public byte[] Cms

@@ -5,7 +5,6 @@ using pdftron.PDF;
 using pdftron.PDF.Annots;
 using pdftron.SDF;
 using quateza.Sdk.Utilities.Conversion;
-using quateza.Sdk.Utilities.Math;
 using Rect = pdftron.PDF.Rect;
 
 namespace quateza.Sdk.Pdf.PdfSignature {

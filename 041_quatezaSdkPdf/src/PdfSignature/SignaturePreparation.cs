@@ -16,6 +16,11 @@ namespace quateza.Sdk.Pdf.PdfSignature
 {
 	internal class SignaturePreparation : SignatureHandlingBase
 	{
+		// Filter and SubFilter values of ISO 32000-1, 12.8.3.
+		private const string PDF_SigningStandardizedFilter = PdfConstants.PdfNameAdobePpkLite;
+		private const string PadesSubfilterPart4 = PdfConstants.PdfNameFilterPades;
+		private const string PAdES_SubFilter_KEY = PdfConstants.PdfNameFilterDetached;
+
 		///	<summary>
 		///	directory path to temporary directory
 		///	</summary>

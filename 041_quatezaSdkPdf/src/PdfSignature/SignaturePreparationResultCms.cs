@@ -9,6 +9,11 @@ namespace quateza.Sdk.Pdf.PdfSignature
 		{
 		}
 
+		protected SignaturePreparationResultCms(SignatureSerializationData data)
+			: base(data)
+		{
+		}
+
 		public SignaturePreparationResultCms(SerializationInfo info, StreamingContext context)
 			: base(info, context)
 		{

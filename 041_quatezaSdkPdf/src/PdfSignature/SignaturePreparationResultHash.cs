@@ -17,6 +17,14 @@ namespace quateza.Sdk.Pdf.PdfSignature
 		}
 
 		/// <summary>
+		/// Takes over the serialization data of another result; the hash values are set by the caller.
+		/// </summary>
+		protected SignaturePreparationResultHash(SignatureSerializationData data)
+			: base(data)
+		{
+		}
+
+		/// <summary>
 		/// Initializes a new instance of the <see cref="SignaturePreparationResultHash"/> class.
 		/// </summary>
 		/// <param name="info">Serialization info.</param>

@@ -22,11 +22,15 @@ namespace quateza.Sdk.Pdf.PdfSignature
         private SignatureTimestampConfiguration m_SignatureTimestampConfiguration;
         private byte[] m_PreparedDocument;
 
+        protected SignatureSerializationData()
+        {
+        }
+
         protected SignatureSerializationData(SerializationInfo info, StreamingContext context)
         {
             // SHA256 is the fallback when no algorithm entry exists. It matches what GetObjectData
             // writes when there is no timestamp requester.
-            var digestAlgorithm = Digest.DigestAlgorithms.SHA256;
+            var digestAlgorithm = Digest.DigestAlgorithms.Sha256;
             string timestampServerUri = null;
             string timestampUsername = null;
             string timestampPassword = null;
@@ -255,7 +259,7 @@ namespace quateza.Sdk.Pdf.PdfSignature
             {
                 // These values mirror the constructor defaults. A null server URI is what makes
                 // the constructor skip the timestamp configuration.
-                info.AddValue(nameof(Digest.DigestAlgorithms), Digest.DigestAlgorithms.SHA256);
+                info.AddValue(nameof(Digest.DigestAlgorithms), Digest.DigestAlgorithms.Sha256);
                 info.AddValue(nameof(TimestampRequester) + nameof(TimestampRequester.ServerUri), null);
                 info.AddValue(nameof(SignatureTimestampConfiguration.SkipNonce), false);
                 info.AddValue(nameof(SignatureTimestampConfiguration.SkipTimestampTokenCertificateVerification), false);

@@ -23,6 +23,13 @@ namespace quateza.Sdk.Pdf.PdfVerification
     public class BiometricData
     {
         /// <summary>
+        /// An empty container, for signatures without biometric data.
+        /// </summary>
+        public BiometricData()
+        {
+        }
+
+        /// <summary>
         /// Constructor for encrypted biometric signing container.
         /// </summary>
         /// <param name="encryptedPenSignature">The encrypted pen signature stored as signing container binary in the signing plugin format,

@@ -11,7 +11,6 @@ using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using quateza.Sdk.Certificate;
 using quateza.Sdk.Crypto.Utilities.Digests;
-using quateza.Sdk.ImageProcessing.Metadata;
 using quateza.Sdk.Pdf.Exceptions;
 using quateza.Sdk.Pdf.PdfSignature;
 using quateza.Sdk.Pdf.PdfSignature.Pades;
@@ -235,7 +234,7 @@ namespace quateza.Sdk.Pdf.PdfVerification
                 // back into text.
                 byte[] encryptedPenSignatureBytes = penSignatureVersion == EncryptedPenSigVersions.EncContainer ?
                     Encoding.UTF32.GetBytes(encPenSignature) :
-                    encPenSignature.HexStringToBytes();
+                    HexEncoding.HexStringToBytes(encPenSignature);
 
                 // Hex that decodes to nothing also leads to the empty default result.
                 if (encryptedPenSignatureBytes != null && encryptedPenSignatureBytes.Length != 0)
@@ -309,12 +308,12 @@ namespace quateza.Sdk.Pdf.PdfVerification
                             {
                                 sigField.BioData = data.PenSignatureVersion == EncryptedPenSigVersions.EncContainer ?
                                     Encoding.UTF32.GetString(data.EncryptedPenSignature) :
-                                    data.EncryptedPenSignature.ToHexString();
+                                    HexEncoding.ToHexString(data.EncryptedPenSignature);
                             }
 
                             if (data.EncryptionCertificate != null)
                             {
-                                sigField.BioDataCertificateInfo = Convert.ToBase64String(data.EncryptionCertificate.RawData);
+                                sigField.BioDataCertificateInfo = System.Convert.ToBase64String(data.EncryptionCertificate.RawData);
                             }
 
                             // Custom fields are set without a HasProperty check, so they overwrite
@@ -436,13 +435,13 @@ namespace quateza.Sdk.Pdf.PdfVerification
                 if (verificationResults.Count > 1)
                 {
                     var certificationLevel = PdfNetUtils.GetCertificationLevel(doc);
-                    if (certificationLevel != CertificationLevels.None)
+                    if (certificationLevel != CertificationLevels.Unrestricted)
                     {
                         foreach (PdfVerificationResult verificationResult in verificationResults)
                         {
                             if (certificationLevel == CertificationLevels.NoChangesAllowed)
                             {
-                                verificationResult.Integrity = SignatureIntegrity.Errors;
+                                verificationResult.Integrity = SignatureIntegrity.Broken;
                             }
 
                             verificationResult.Certified = true;
@@ -532,7 +531,7 @@ namespace quateza.Sdk.Pdf.PdfVerification
                 }
                 else
                 {
-                    verificationResult = new PdfVerificationResult(filter, SignatureIntegrity.Unknown, parsedSignature, -1)
+                    verificationResult = new PdfVerificationResult(filter, SignatureIntegrity.UnsupportedFormat, parsedSignature, -1)
                     {
                         SigningCertificateInformation = new CertificateValidationResult()
                     };
@@ -699,7 +698,7 @@ namespace quateza.Sdk.Pdf.PdfVerification
             PdfVerificationResult pdfResult;
             if (byteRangeExceedsDocument)
             {
-                pdfResult = new PdfVerificationResult(filter, SignatureIntegrity.Errors, sigField, originalData.Length)
+                pdfResult = new PdfVerificationResult(filter, SignatureIntegrity.Broken, sigField, originalData.Length)
                 {
                     SigningCertificateInformation = new CertificateValidationResult()
                 };
@@ -733,12 +732,12 @@ namespace quateza.Sdk.Pdf.PdfVerification
                         pdfResult.TimeTrustState.ValidatedTimeInUtc = signingTimeCs.Value;
                     }
                 }
-                pdfResult.TimeTrustState.Notice = TimestampNotices.SigningTimeNotValidated;
+                pdfResult.TimeTrustState.Notice = TimestampNotices.NoTimestampAvailable;
             }
 
             // Appended bytes are only reported as a later revision when the signed part itself
             // verified. A result that already has errors keeps only its error state.
-            if (additionOfRevisionDetected == true && pdfResult.Integrity == SignatureIntegrity.NoErrors)
+            if (additionOfRevisionDetected == true && pdfResult.Integrity == SignatureIntegrity.Ok)
             {
                 pdfResult.RevisionAddedAfterSignature = true;
             }
@@ -821,14 +820,14 @@ namespace quateza.Sdk.Pdf.PdfVerification
             TimeStampValidator validator = new TimeStampValidator();
 
             // Calculate fileContentToken digest using the digest algorithm defined in the timestampToken
-            byte[] messageDigest = new Digest(validator.GetHashAlgorithmOidFromToken(timestampToken)).ComputeHash(fileContent);
+            byte[] messageDigest = new Digest(Digest.MapOidToDigestAlgorithm(validator.GetHashAlgorithmOidFromToken(timestampToken))).ComputeHash(fileContent);
 
             ValidateTimeResult timestampValidationResult = validator.VerifyTimeStampToken(messageDigest, timestampToken);
 
-            PdfVerificationResult verificationResult = new PdfVerificationResult(filter, SignatureIntegrity.NoErrors, parsedSignature, fileContent.Length);
-            if (timestampValidationResult.ErrorCode != TimestampErrors.Valid)
+            PdfVerificationResult verificationResult = new PdfVerificationResult(filter, SignatureIntegrity.Ok, parsedSignature, fileContent.Length);
+            if (timestampValidationResult.ErrorCode != TimestampErrors.None)
             {
-                verificationResult.Integrity = SignatureIntegrity.Errors;
+                verificationResult.Integrity = SignatureIntegrity.Broken;
             }
 
             // The signer is the time server's certificate, and no chain is supplied.
@@ -852,12 +851,12 @@ namespace quateza.Sdk.Pdf.PdfVerification
                 var timeSignature = timeSignatureResult[0];
                 if (additionOfRevisionDetected)
                 {
-                    timeSignature.Integrity = SignatureIntegrity.Errors;
+                    timeSignature.Integrity = SignatureIntegrity.Broken;
                 }
                 else
                 {
-                    bool digestMatches = Arrays.AreEqual(new Digest(Digest.DigestAlgorithms.SHA1).ComputeHash(originalData), timeSignatureResult.OriginalData);
-                    timeSignature.Integrity = digestMatches ? SignatureIntegrity.NoErrors : SignatureIntegrity.Errors;
+                    bool digestMatches = Arrays.AreEqual(new Digest(Digest.DigestAlgorithms.Sha1).ComputeHash(originalData), timeSignatureResult.OriginalData);
+                    timeSignature.Integrity = digestMatches ? SignatureIntegrity.Ok : SignatureIntegrity.Broken;
                 }
 
                 // Note: real sign time is never available, so we simply use the signature timestamp available

@@ -66,7 +66,7 @@ namespace quateza.Sdk.Pdf.PdfWatermark
 
                 // The font is disposed at the end of this block, so SetFont and StampText must
                 // both happen inside it.
-                using ( pdftron.PDF.Font stamperFont = PdfNetUtils.GetFont( m_pdfDoc, fontName, isBold, isItalic, isFontEmbedding ) )
+                using ( pdftron.PDF.Font stamperFont = PdfNetUtils.GetFont( m_pdfDoc, fontName, isBold, isItalic, isFontEmbedding, false, false ) )
                 {
                     stamper.SetFont( stamperFont );
                     // The sign is flipped, so the stamp turns the opposite way to what

@@ -162,7 +162,7 @@ namespace quateza.Sdk.Pdf.PdfWriter
             // it in a try/catch phrase
             try
             {
-                using (var ifc = new InstalledFontCollection())
+                using (var ifc = new System.Drawing.Text.InstalledFontCollection())
                 {
                     // Only the family names are kept. They are compared on every Add.
                     this.installedFonts = from font in ifc.Families

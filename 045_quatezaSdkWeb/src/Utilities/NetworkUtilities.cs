@@ -9,6 +9,8 @@ namespace quateza.Sdk.Web.Utilities
     using System.Text.RegularExpressions;
     using System.Web;
 
+    using NetworkInterface = quateza.Sdk.Web.NetworkInterface;
+
     /// <summary>
     /// The network utilities class.
     /// </summary>

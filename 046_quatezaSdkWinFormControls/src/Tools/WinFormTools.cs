@@ -104,7 +104,7 @@ namespace quateza.Sdk.WinFormControls.Tools
         /// order of the blocks matters. Example: radius 5 gives 10x10 arc boxes anchored at each
         /// corner.
         /// </summary>
-        public static GraphicsPath RoundedRect(Rectangle frame, float radius, bool roundUR, bool roundUL, bool roundLR, bool roundLL)
+        public static GraphicsPath RoundedRect(this Rectangle frame, float radius, bool roundUR, bool roundUL, bool roundLR, bool roundLL)
         {
             GraphicsPath path = new GraphicsPath();
             float diameter = radius * 2;
@@ -170,7 +170,7 @@ namespace quateza.Sdk.WinFormControls.Tools
             return path;
         }
 
-        public static GraphicsPath RoundedRect(Rectangle frame, float radius)
+        public static GraphicsPath RoundedRect(this Rectangle frame, float radius)
         {
             // Shortcut that rounds all four corners.
             return RoundedRect(frame, radius, true, true, true, true);
@@ -192,26 +192,26 @@ namespace quateza.Sdk.WinFormControls.Tools
             return true;
         }
 
-        public static Rectangle ShrinkedRectKeepOrigin(Rectangle rect, int delta)
+        public static Rectangle ShrinkedRectKeepOrigin(this Rectangle rect, int delta)
         {
             // Trims delta only from the right and bottom edges. A delta larger than the size gives
             // a negative width or height.
             return new Rectangle(rect.X, rect.Y, rect.Width - delta, rect.Height - delta);
         }
 
-        public static Rectangle ShrinkedRectZeroOrigin(Rectangle rect, int delta)
+        public static Rectangle ShrinkedRectZeroOrigin(this Rectangle rect, int delta)
         {
             return new Rectangle(0, 0, rect.Width - delta, rect.Height - delta);
         }
 
-        public static Rectangle ShrinkedRectCenterOrigin(Rectangle rect, int halfDelta)
+        public static Rectangle ShrinkedRectCenterOrigin(this Rectangle rect, int halfDelta)
         {
             // Trims halfDelta from every side, so width and height each shrink by 2*halfDelta.
             // Example: 100x50 with halfDelta 5 gives (X+5, Y+5, 90, 40).
             return new Rectangle(rect.X + halfDelta, rect.Y + halfDelta, rect.Width - 2 * halfDelta, rect.Height - 2 * halfDelta);
         }
 
-        public static Rectangle ShrinkedRectCenterZeroOrigin(Rectangle rect, int halfDelta)
+        public static Rectangle ShrinkedRectCenterZeroOrigin(this Rectangle rect, int halfDelta)
         {
             // Same size as ShrinkedRectCenterOrigin, but offset from (0,0) for drawing in local
             // coordinates.

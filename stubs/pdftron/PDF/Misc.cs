@@ -237,6 +237,18 @@ namespace pdftron.PDF
             }
         }
     }
+
+    /// <summary>The optional CAD conversion module, which this engine does not have.</summary>
+    public static class CADModule
+    {
+        public static bool IsModuleAvailable() => false;
+    }
+
+    /// <summary>The optional advanced imaging module (DICOM, RAW), which this engine does not have.</summary>
+    public static class AdvancedImagingModule
+    {
+        public static bool IsModuleAvailable() => false;
+    }
 }
 
 namespace pdftron.PDF.PDFA

@@ -91,7 +91,7 @@ namespace pdftron.PDF
         public Page GetPage(int pageNumber)
         {
             List<Obj> p = PageObjs();
-            return pageNumber >= 1 && pageNumber <= p.Count ? new Page(p[pageNumber - 1]) : new Page(null);
+            return pageNumber >= 1 && pageNumber <= p.Count ? new Page(p[pageNumber - 1]) : null;
         }
 
         public PageIterator GetPageIterator() => new PageIterator(this, 1);
@@ -285,7 +285,7 @@ namespace pdftron.PDF
 
         public int GetIndex()
         {
-            PDFDoc d = _page.doc as PDFDoc;
+            PDFDoc d = _page?.doc as PDFDoc;
             return d == null ? 0 : d.PageObjs().IndexOf(_page) + 1;
         }
 

@@ -28,6 +28,7 @@ namespace pdftron.SDF
         internal byte[] streamData; // encoded as written in the file
         internal SDFDoc doc;
         internal int objNum;        // > 0 when indirect (or for a Ref, the referenced number)
+        internal int owner;         // for a direct object, the number of the indirect object it sits in
         internal int gen;
         internal bool free;
 
@@ -77,6 +78,7 @@ namespace pdftron.SDF
         {
             if (kind == ObjKind.Array) return items.Count;
             if (IsDict()) return keys.Count;
+            if (kind == ObjKind.String) return str?.Length ?? 0;
             return 0;
         }
 
@@ -169,7 +171,15 @@ namespace pdftron.SDF
                 return new Obj(ObjKind.Ref) { doc = o.doc, objNum = o.objNum, gen = o.gen };
             }
             o.SetDoc(doc);
+            o.SetOwner(objNum > 0 ? objNum : owner);
             return o;
+        }
+
+        private void SetOwner(int n)
+        {
+            owner = n;
+            if (items != null) foreach (Obj c in items) if (c.objNum == 0) c.SetOwner(n);
+            if (dict != null) foreach (Obj c in dict.Values) if (c.objNum == 0) c.SetOwner(n);
         }
 
         internal void SetDoc(SDFDoc d)
@@ -190,7 +200,8 @@ namespace pdftron.SDF
         public byte[] GetRawBuffer() => kind == ObjKind.String ? str : streamData;
 
         /// <summary>Byte offset of the indirect object in the file it was read from (-1 for a new one).</summary>
-        public int GetOffset() => doc == null ? -1 : (int)doc.OffsetOf(this);
+        /// <summary>Where the object starts in the last saved file; a direct object gives the start of the indirect object it sits in.</summary>
+        public int GetOffset() => doc == null ? -1 : (int)doc.OffsetOf(objNum > 0 ? objNum : owner);
 
         internal byte[] DecodedBytes()
         {

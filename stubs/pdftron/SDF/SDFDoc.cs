@@ -128,10 +128,10 @@ namespace pdftron.SDF
             return new PdfLexer(data, first + e.Value, this).ReadObject();
         }
 
-        internal long OffsetOf(Obj o)
+        internal long OffsetOf(int objNum)
         {
             XRef x;
-            if (o.objNum > 0 && _xref.TryGetValue(o.objNum, out x) && x.type == 1 && _snapshot.ContainsKey(o.objNum)) return x.offset;
+            if (objNum > 0 && _xref.TryGetValue(objNum, out x) && x.type == 1 && _snapshot.ContainsKey(objNum)) return x.offset;
             return -1;
         }
 

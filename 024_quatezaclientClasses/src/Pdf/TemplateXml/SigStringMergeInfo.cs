@@ -20,12 +20,12 @@ namespace quateza.client.Classes.Pdf.TemplateXml
 
         private static string GetRefValue(SigStringParseResult sigField)
         {
-            if (!sigField.HasParameter(Reference.TAG_REF, true))
+            if (!sigField.HasParameter(SignatureFields.SignatureFieldParameter.Ref, true))
             {
                 return String.Empty;
             }
             // Only the first "ref" value is used.
-            return TemplateXmlParser.NormalizeReference(sigField.GetParameterValue(Reference.TAG_REF, true)[0]);
+            return TemplateXmlParser.NormalizeReference(sigField.GetParameterValue(SignatureFields.SignatureFieldParameter.Ref, true)[0]);
 
         }
 

@@ -18,6 +18,15 @@ namespace quateza.client.Classes.Pdf.TemplateXml
         public const string MergeInfoWidth = "width";
         public const string MergeInfoHeight = "height";
 
+        // ID, Page, X, Y, W, H and WIDTH: the position keys of a field, which a merge leaves alone
+        public const string Tag_Id = "ID";
+        public const string Tag_Page = "PAGE";
+        public const string Tag_X = "X";
+        public const string Tag_Y = "Y";
+        public const string Tag_W = "W";
+        public const string Tag_H = "H";
+        public const string Tag_WIDTH = "WIDTH";
+
         /// <summary>
         /// Returns the trimmed inner text of the first node matching the XPath. A missing node
         /// means the document is malformed, so it throws.

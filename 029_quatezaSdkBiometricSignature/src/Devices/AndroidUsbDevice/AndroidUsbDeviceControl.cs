@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.Drawing;
 using quateza.Sdk.Biometric.Signature.Devices;
-using quateza.Sdk.Biometric.Signature.Types.Biometric;
-using quateza.Sdk.Biometric.Signature.Types.Biometric.Modules;
 using quateza.Sdk.Biometric.Signature.Types.Binding;
 using quateza.Sdk.Biometric.Signature.Types.Device;
 using quateza.Sdk.Utilities.Types;

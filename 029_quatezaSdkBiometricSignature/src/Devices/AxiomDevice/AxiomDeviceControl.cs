@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using quateza.Sdk.Biometric.Signature.UI;
 using quateza.Sdk.Biometric.Signature.Devices.AxiomDevice.Exceptions;
 using quateza.Sdk.Biometric.Signature.Types.Device;
 using quateza.Sdk.Biometric.Signature.Types.Signature;

@@ -1,6 +1,5 @@
 using System.Drawing;
 using System.Windows.Forms;
-using quateza.Sdk.Biometric.Signature.UI;
 using quateza.Sdk.Biometric.Signature.Devices.AxiomDevice.Exceptions;
 using quateza.Sdk.Biometric.Signature.Devices.Detector;
 using quateza.Sdk.Biometric.Signature.Types;
@@ -208,7 +207,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices.AxiomDevice
             deviceInformation.SignatureArea.Size = signatureAreaSize;
             signatureSize = signatureAreaSize;
 
-            deviceInformation.PhysicalSizeMetricUnit = MetricUnits.pdfUnits;
+            deviceInformation.PhysicalSizeMetricUnit = MetricUnits.PdfUnits;
             deviceInformation.PhysicalSizeInMetricUnit = physicalSizeInMilimeters;
 
             // Transform size coordinates origin to match the device ui

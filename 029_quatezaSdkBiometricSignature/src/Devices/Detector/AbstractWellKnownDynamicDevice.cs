@@ -5,6 +5,12 @@ namespace quateza.Sdk.Biometric.Signature.Devices.Detector
     /// </summary>
     public abstract class AbstractWellKnownDynamicDevice : WellKnownDevice
     {
+        protected AbstractWellKnownDynamicDevice(WellKnownDeviceType deviceType, string pid, string vid, string devStr,
+                                                 string friendlyName, System.Type controlType, string uniqueDeviceTypeIdentifier, bool allowedToBeDetectedAsUsbDevice = false)
+            : base(deviceType, pid, vid, devStr, friendlyName, controlType, uniqueDeviceTypeIdentifier, allowedToBeDetectedAsUsbDevice)
+        {
+        }
+
         #region Overridden methods
 
         /// <summary>

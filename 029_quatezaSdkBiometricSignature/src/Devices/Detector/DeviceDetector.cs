@@ -368,12 +368,12 @@ namespace quateza.Sdk.Biometric.Signature.Devices.Detector
                         {
                             // A string index of zero means the device provides no such string, so
                             // an empty string is used instead of a read.
-                            string manufacturer = (usbDevDscr.iManufacturer > 0) ? WinUsb.WinUsb_GetDescriptor(hWinUsbHandle, usbDevDscr.iManufacturer, 0x409) : string.Empty;
-                            string product = (usbDevDscr.iProduct > 0) ? WinUsb.WinUsb_GetDescriptor(hWinUsbHandle, usbDevDscr.iProduct, 0x409) : string.Empty;
+                            string manufacturer = (usbDevDscr.ManufacturerIndex > 0) ? WinUsb.WinUsb_GetDescriptor(hWinUsbHandle, usbDevDscr.ManufacturerIndex, 0x409) : string.Empty;
+                            string product = (usbDevDscr.ProductIndex > 0) ? WinUsb.WinUsb_GetDescriptor(hWinUsbHandle, usbDevDscr.ProductIndex, 0x409) : string.Empty;
                             // IDs are formatted as four upper-case hex digits, so 0x18d1 becomes
                             // "18D1".
-                            string sProductID = usbDevDscr.idProduct.ToString("X4");
-                            string sVendorID = usbDevDscr.idVendor.ToString("X4");
+                            string sProductID = usbDevDscr.ProductId.ToString("X4");
+                            string sVendorID = usbDevDscr.VendorId.ToString("X4");
                             // If both strings are empty, the friendly name is a single space.
                             string friendlyName = manufacturer + " " + product;
                             retVal.Add(new DetectedDevice(sett,
@@ -415,6 +415,25 @@ namespace quateza.Sdk.Biometric.Signature.Devices.Detector
             {
                 return false;
             }
+            catch (PlatformNotSupportedException)
+            {
+                // COM classes can't be created by class id where there is no COM, so no ink either.
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// Finds the connection settings of the first Android device that is connected in accessory mode,
+        /// or null if there is none.
+        /// </summary>
+        public static HidConnectionSettings DetectAndroidUsbDeviceInAccessoryMode()
+        {
+            foreach (HidConnectionSettings sett in SetupApi.FindDevicePathsForConnectedDevicesForGuid(AandroidUsbAccessoryDeviceGuid,
+                                                                            b => true))
+            {
+                return sett;
+            }
+            return null;
         }
 
         /// <summary>

@@ -13,6 +13,11 @@ namespace quateza.Sdk.Biometric.Signature.Devices.Detector
         /// </summary> 
         public const string GoogleVid = "18D1";
 
+        public WellKnownAndroidUsbDevice(string friendlyName, string productId, string vendorId)
+            : base(WellKnownDeviceType.AndroidUsb, productId, vendorId, null, friendlyName, typeof(AndroidUsbDevice.AndroidUsbDeviceControl), friendlyName)
+        {
+        }
+
         /// <summary>
         /// Determines whether HidConnectionSettings are for android accessory mode.<para/>
         /// Detects if the specified hidConSettings are from an USB HID Device of (presumably) a signature pad.

@@ -7,6 +7,11 @@ namespace quateza.Sdk.Biometric.Signature.Devices.Detector
     /// </summary>
     public class WellKnownAxiomDevice : AbstractWellKnownDynamicDevice
     {
+        public WellKnownAxiomDevice()
+            : base(WellKnownDeviceType.Other, null, null, null, "Axiom", typeof(AxiomDevice.AxiomDeviceControl), "AxiomSignPad")
+        {
+        }
+
         /// <summary>
         /// Checks if the native dynamic device library is loaded
         /// </summary>

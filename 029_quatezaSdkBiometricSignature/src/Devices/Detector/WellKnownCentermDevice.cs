@@ -7,6 +7,11 @@ namespace quateza.Sdk.Biometric.Signature.Devices.Detector
     /// </summary>
     public class WellKnownCentermDevice : AbstractWellKnownDynamicDevice
     {
+        public WellKnownCentermDevice(string pid, string vid, string devStr, System.Type controlType, string uniqueDeviceTypeIdentifier, bool allowedToBeDetectedAsUsbDevice = false)
+            : base(WellKnownDeviceType.Other, pid, vid, devStr, uniqueDeviceTypeIdentifier, controlType, uniqueDeviceTypeIdentifier, allowedToBeDetectedAsUsbDevice)
+        {
+        }
+
         /// <summary>
         /// Checks if the native dynamic device library is loaded
         /// </summary>

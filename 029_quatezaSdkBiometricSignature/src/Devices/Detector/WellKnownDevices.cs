@@ -10,8 +10,8 @@ using quateza.Sdk.Biometric.Signature.Devices.SignotecDevice;
 using quateza.Sdk.Biometric.Signature.Devices.StepOverSignPadDevice;
 using quateza.Sdk.Biometric.Signature.Devices.TopazDevice;
 using quateza.Sdk.Biometric.Signature.Devices.ViewSonicDevice;
+using quateza.Sdk.Biometric.Signature.Devices.QuatevioDevice;
 using quateza.Sdk.Biometric.Signature.Devices.WacomSignPadDevice;
-using quateza.Sdk.Resource;
 using quateza.Sdk.Utilities;
 
 namespace quateza.Sdk.Biometric.Signature.Devices.Detector
@@ -27,6 +27,11 @@ namespace quateza.Sdk.Biometric.Signature.Devices.Detector
         /// device list
         /// </summary>
         public static readonly List<WellKnownDevice> List = new List<WellKnownDevice>();
+
+        /// <summary>
+        /// Part of the hardware id of an Android device in accessory mode (PID 2D00 to 2D0F) behind the Google vendor id.
+        /// </summary>
+        internal const string AndroidUsbDeviceHardwareIdUsbIfClass0Subclass0_Protocol0 = "pid_2d0";
 
         /// <summary>
         /// Topaz device type 1

@@ -14,6 +14,11 @@ namespace quateza.Sdk.Biometric.Signature.Devices.Detector
         /// </summary>
         public const string UniqueDeviceTypeIdentifier = @"WinTabPadDevice";
 
+        public WellKnownWinTabDevice(string vendorId, string productId, string productFriendlyName, string friendlyName)
+            : base(WellKnownDeviceType.WinTab, productId, vendorId, null, friendlyName, typeof(WinTabDevice.WinTabDeviceControl), UniqueDeviceTypeIdentifier)
+        {
+        }
+
         /// <summary>
         /// parentForm is ignored. ControlType must have a public constructor that takes this
         /// device.

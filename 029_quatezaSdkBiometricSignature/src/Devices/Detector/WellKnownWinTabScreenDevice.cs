@@ -14,6 +14,11 @@ namespace quateza.Sdk.Biometric.Signature.Devices.Detector
         /// </summary>
         public const string UniqueDeviceTypeIdentifier = @"WinTabScreenDevice";
 
+        public WellKnownWinTabScreenDevice(string vendorId, string productId, string productFriendlyName, string friendlyName)
+            : base(WellKnownDeviceType.WinTabScreen, productId, vendorId, null, friendlyName, typeof(WinTabDevice.WinTabDeviceControl), UniqueDeviceTypeIdentifier)
+        {
+        }
+
         /// <summary>
         /// The size is in millimetres. It stays null unless the configuration provides an override.
         /// </summary>

@@ -10,7 +10,6 @@ using quateza.Sdk.Biometric.Signature.Types.Binding;
 using quateza.Sdk.Biometric.Signature.Types.Device;
 using quateza.Sdk.Biometric.Signature.Types.Signature;
 using quateza.Sdk.Utilities.Conversion;
-using quateza.Sdk.FoundationManager;
 
 namespace quateza.Sdk.Biometric.Signature.Devices.EnSignDevice
 {
@@ -199,7 +198,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices.EnSignDevice
             deviceInformation.SignatureArea.Size = new Size(
                 (int)Math.Ceiling( deviceInformation.SignatureArea.Width / (double)this.ScreenRectangle.Width * this.Control.Width ),
                 (int)Math.Ceiling( deviceInformation.SignatureArea.Height / (double)this.ScreenRectangle.Height * this.Control.Height ) );
-            deviceInformation.PhysicalSizeMetricUnit = MetricUnits.PDFUnit;
+            deviceInformation.PhysicalSizeMetricUnit = MetricUnits.PdfUnits;
             deviceInformation.PhysicalSizeInMetricUnit = this._physicalSize.IsEmpty ? new Size( 1024, 600 ) : this._physicalSize;
             deviceInformation.PhysicalSizeInMetricUnit = new Size(
                 (int)Math.Ceiling( deviceInformation.PhysicalSizeInMetricUnit.Width / (double)this.ScreenRectangle.Width * this.Control.Width ),

@@ -9,7 +9,6 @@ using quateza.Sdk.Biometric.Signature.Types.Binding;
 using quateza.Sdk.Biometric.Signature.Types.Device;
 using quateza.Sdk.Biometric.Signature.Types.Signature;
 using quateza.Sdk.Utilities.Conversion;
-using quateza.Sdk.FoundationManager;
 
 namespace quateza.Sdk.Biometric.Signature.Devices.EnSignDevice
 {
@@ -205,7 +204,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices.EnSignDevice
             deviceInformation.SignatureArea.Size = new Size(
                 (int)Math.Ceiling( deviceInformation.SignatureArea.Width / (double)this.ScreenRectangle.Width * this.Control.Width ),
                 (int)Math.Ceiling( deviceInformation.SignatureArea.Height / (double)this.ScreenRectangle.Height * this.Control.Height ) );
-            deviceInformation.PhysicalSizeMetricUnit = MetricUnits.PDFUnit;
+            deviceInformation.PhysicalSizeMetricUnit = MetricUnits.PdfUnits;
             // Fallback physical size in PDF units, used only when no size was read at open.
             deviceInformation.PhysicalSizeInMetricUnit = this._physicalSize.IsEmpty ? new Size( 617, 385 ) : this._physicalSize;
             deviceInformation.PhysicalSizeInMetricUnit = new Size(

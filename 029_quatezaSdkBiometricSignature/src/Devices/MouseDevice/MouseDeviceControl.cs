@@ -11,7 +11,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices.MouseDevice
         public MouseDeviceControl(bool capturesBiometricData)
             : base(capturesBiometricData)
         {
-            this.SetImplementation(new MouseDeviceImplementation(this));
+            this.SetImplementation(new MouseDeviceImplementation(this, this));
         }
 
     }

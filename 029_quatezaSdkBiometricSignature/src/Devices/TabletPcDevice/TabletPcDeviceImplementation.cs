@@ -115,7 +115,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices.TabletPcDevice
       deviceInformation.Pressure.Maximum = maxPressure;
       deviceInformation.SignatureArea.Location = bounds.Location;
       deviceInformation.SignatureArea.Size = bounds.Size;
-      deviceInformation.PhysicalSizeMetricUnit = MetricUnits.Pel;
+      deviceInformation.PhysicalSizeMetricUnit = MetricUnits.Pixels;
       // Default physical size is the control size in pels, kept when the monitor reports no usable
       // image size.
       deviceInformation.PhysicalSizeInMetricUnit = new Size(this._captureControl.Width, this._captureControl.Height);

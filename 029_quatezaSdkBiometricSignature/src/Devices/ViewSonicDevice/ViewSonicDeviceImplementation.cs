@@ -6,9 +6,8 @@ using System.IO;
 using System.Threading;
 using quateza.Sdk.Biometric.Signature.Devices.Detector;
 using quateza.Sdk.Biometric.Signature.Devices.ViewSonicDevice.Exceptions;
-using quateza.Sdk.Biometric.Signature.Devices.ViewSonicDevice.Interop;
 using quateza.Sdk.Biometric.Signature.Devices.ViewSonicDevice.Native;
-using quateza.Sdk.Biometric.Signature.Devices.Vtl.Native;
+using static quateza.Sdk.Biometric.Signature.Devices.ViewSonicDevice.Native.ViewSonicTabletCoreDriver;
 using quateza.Sdk.Biometric.Signature.Types;
 using quateza.Sdk.Biometric.Signature.Types.Binding;
 using quateza.Sdk.Biometric.Signature.Types.Device;
@@ -110,11 +109,11 @@ namespace quateza.Sdk.Biometric.Signature.Devices.ViewSonicDevice
                 // sample after a lift, not on every hover sample.
                 if (b.Pressure > 0)
                 {
-                    RefreshDeviceControl(showEditBox: false);
+                    RefreshDeviceControl(false);
                 }
                 else if (penWasDown)
                 {
-                    RefreshDeviceControl(showEditBox: true);
+                    RefreshDeviceControl(true);
                 }
 
                 penWasDown = b.Pressure > 0;
@@ -241,7 +240,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices.ViewSonicDevice
                 // screen size. For the physical size this means that value is taken as
                 // millimetres.
                 deviceInformation.SignatureArea.Size = maxSize.IsEmpty ? GetDeviceScreenSize(deviceType) : maxSize;
-                deviceInformation.PhysicalSizeMetricUnit = MetricUnits.Millimeter;
+                deviceInformation.PhysicalSizeMetricUnit = MetricUnits.Millimeters;
                 deviceInformation.PhysicalSizeInMetricUnit = phySize.IsEmpty ? GetDeviceScreenSize(deviceType) : phySize;
                 
                 // The pen callback is registered last, after all device information is filled in.

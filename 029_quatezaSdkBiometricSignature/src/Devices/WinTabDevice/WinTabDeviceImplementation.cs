@@ -7,7 +7,7 @@ using quateza.Sdk.Biometric.Signature.Devices.Detector;
 using quateza.Sdk.Biometric.Signature.Devices.WinTabDevice.Native;
 using quateza.Sdk.Biometric.Signature.Exceptions;
 using quateza.Sdk.Biometric.Signature.Types.Binding;
-using quateza.Sdk.Biometric.Signature.Types.ClickableArea;
+using quateza.Sdk.Biometric.Signature.Types;
 using quateza.Sdk.Biometric.Signature.Types.Device;
 using quateza.Sdk.Biometric.Signature.Types.Signature;
 using quateza.Sdk.Utilities;
@@ -49,6 +49,8 @@ namespace quateza.Sdk.Biometric.Signature.Devices.WinTabDevice
 		private long lastInsideDeviceTime;
 		private bool mouseButtonDown;
 
+
+		private const string DefaultDeviceName = "Generic WinTab device";
 
 		public WinTabDeviceImplementation(DeviceControl deviceControl, WellKnownDevice wellKnownDevice = null) : base(deviceControl, Size.Empty, false, 1, 10)
 		{
@@ -403,7 +405,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices.WinTabDevice
 			// because the signing start methods pass it to WinTabOpenSigningContext.
 			outputBottom = logContext.OutOrgY + logContext.OutExtY;
 
-			deviceInformation.PhysicalSizeMetricUnit = MetricUnits.Pixel;
+			deviceInformation.PhysicalSizeMetricUnit = MetricUnits.Pixels;
 			if (isScreen)
 			{
 				deviceInformation.SignatureArea.Location = new Point(0, 0);
@@ -511,6 +513,12 @@ namespace quateza.Sdk.Biometric.Signature.Devices.WinTabDevice
 			return signatureDataContainer;
 		}
 
+		protected override void DoConnectionCloseDevice()
+		{
+			if (!contextHandle.Equals(IntPtr.Zero))
+				CloseContext();
+		}
+
 		protected override void DoPerformCancelDevice()
 		{
 			if (!contextHandle.Equals(IntPtr.Zero))
@@ -523,7 +531,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices.WinTabDevice
 		}
 
 		protected override Rectangle DoMapClickableAreaToDeviceCoordinates(
-			DeviceInformation deviceInformation, IClickableArea clickableArea)
+			DeviceInformation deviceInformation, ClickableArea clickableArea)
 		{
 			if (!isScreen)
 				throw new NotSupportedException(@"Mapping the areas is not supported when using local devices.");

@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using quateza.Sdk.Biometric.Signature.Types.Signature;
-using quateza.Sdk.Resources;
 using Rectangle = System.Drawing.Rectangle;
 
 namespace quateza.Sdk.Biometric.Signature.Rendering.StepOver

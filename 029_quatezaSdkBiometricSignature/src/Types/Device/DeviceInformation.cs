@@ -16,6 +16,11 @@ namespace quateza.Sdk.Biometric.Signature.Types.Device
 	public class DeviceInformation : SerializableObjectList
 	{
 		/// <summary>
+		/// Name of the XML element that holds the device information.
+		/// </summary>
+		public const string RootNodeName = XmlRootNode;
+
+		/// <summary>
 		/// Copies by writing the source to XML and loading it back, so the copy shares no nested
 		/// objects with the source. A null source leaves the defaults from the parameterless
 		/// constructor.
@@ -76,7 +81,7 @@ namespace quateza.Sdk.Biometric.Signature.Types.Device
 		public void LoadFromXml(string signatureDataContainerXmlString)
 		{
 			XmlNode devInfoNode = SafeXmlDocument
-				.FromString(signatureDataContainerXmlString, false).SelectSingleNode("/sigCaptDevInfo");
+				.FromString(signatureDataContainerXmlString, false).SelectSingleNode("/" + XmlRootNode);
 			if (devInfoNode == null)
 			{
 				throw new ArgumentException("No node \"sigCaptDevInfo\" could be found in the provided XML data.");
@@ -134,7 +139,7 @@ namespace quateza.Sdk.Biometric.Signature.Types.Device
 				// The unit defaults to Centimeter when the optional "metric" attribute is absent.
 				// When present, it is parsed ignoring case, and an unknown name throws and is
 				// wrapped below.
-				PhysicalSizeMetricUnit = MetricUnits.Centimeter;
+				PhysicalSizeMetricUnit = MetricUnits.Centimeters;
 				if (devInfoPhysicalNode.Attributes["metric"] != null)
 				{
 					PhysicalSizeMetricUnit = (MetricUnits)Enum.Parse(typeof(MetricUnits), devInfoPhysicalNode.Attributes["metric"].Value, true);
@@ -179,7 +184,7 @@ namespace quateza.Sdk.Biometric.Signature.Types.Device
 			}
 
 
-			XmlNode devInfoPressureNode = devInfoNode.SelectSingleNode("pressure");
+			XmlNode devInfoPressureNode = devInfoNode.SelectSingleNode("pressure[last()]");
 			try
 			{
 				this.Pressure.Supported = XmlConvert.ToBoolean(devInfoPressureNode.Attributes["supported"].Value);
@@ -285,7 +290,7 @@ namespace quateza.Sdk.Biometric.Signature.Types.Device
 			// For now we use "Millimeter" since we currently can't determine this information from the provided data.
 			// [DEV-613]
 			deviceInfo.PhysicalSizeInMetricUnit = new Size(signatureArea.Width, signatureArea.Height);
-			deviceInfo.PhysicalSizeMetricUnit = MetricUnits.Millimeter;
+			deviceInfo.PhysicalSizeMetricUnit = MetricUnits.Millimeters;
 
 			deviceInfo.SignatureArea.Location = signatureArea.Location;
 			deviceInfo.SignatureArea.Size = signatureArea.Size;
@@ -346,7 +351,7 @@ namespace quateza.Sdk.Biometric.Signature.Types.Device
 					writer.WriteAttributeString("version", this.CapturingComponent.Version ?? string.Empty);
 					// Without a Significant license the stored Licensing value is replaced by
 					// "undefined" in the output.
-					writer.WriteAttributeString("licensing", SdkLicense.IsLicensed(LicensedComponent.Significant) ? this.CapturingComponent.Licensing : "undefined");
+					writer.WriteAttributeString("licensing", SdkLicense.IsLicensed(LicensedComponent.DeviceSdk) ? this.CapturingComponent.Licensing : "undefined");
 					writer.WriteEndElement(); // </library>
 
 					// <physical>

@@ -18,7 +18,7 @@ namespace quateza.Sdk.Biometric.Signature.Types.IsoIec19794
         {
             switch (sourceUnit)
             {
-                case MetricUnits.Pdf:
+                case MetricUnits.PdfUnits:
                 // Unknown is treated the same as PDF units.
                 case MetricUnits.Unknown:
                     return MetricConversion.InchToMm(
@@ -40,7 +40,7 @@ namespace quateza.Sdk.Biometric.Signature.Types.IsoIec19794
         {
             switch (sourceUnit)
             {
-                case MetricUnits.Pdf:
+                case MetricUnits.PdfUnits:
                 case MetricUnits.Unknown:
                     return sourceValue;
 

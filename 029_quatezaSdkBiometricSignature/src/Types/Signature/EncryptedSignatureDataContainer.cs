@@ -284,7 +284,7 @@ namespace quateza.Sdk.Biometric.Signature.Types.Signature
         /// </summary>
         private static void LoadEncryptedSessionKey(EncryptedSignatureDataContainer encryptedSignatureDataContainer, XmlElement root)
         {
-            var encryptedSessionKeyXml = root.SelectSingleNode("RSAEncryptedKey");
+            var encryptedSessionKeyXml = root.SelectSingleNode("*[local-name()='RSAEncryptedKey']");
             if (encryptedSessionKeyXml == null)
             {
                 throw new ArgumentException("Missing element </RSAEncryptedKey>");
@@ -329,7 +329,7 @@ namespace quateza.Sdk.Biometric.Signature.Types.Signature
         /// </summary>
         private static void LoadEncryptedData(EncryptedSignatureDataContainer encryptedSignatureDataContainer, XmlNode root)
         {
-            var cipherDataXml = root.SelectSingleNode("CipherData");
+            var cipherDataXml = root.SelectSingleNode("*[local-name()='CipherData']");
 
             if (cipherDataXml == null)
             {

@@ -198,7 +198,6 @@ namespace quateza.Sdk.Biometric.Signature.Types.Signature
                 {
                     // Write root element
                     writer.WriteStartElement(XmlRootNode);
-                    writer.WriteAttributeString("xmlns", "http://www.quateza.com/SigPlus/SignatureDataContainer/1.0");
 
                     // Write device information 
                     writer.WriteRaw(this.DeviceInformation.ToXmlDocument().OuterXml);
@@ -213,7 +212,6 @@ namespace quateza.Sdk.Biometric.Signature.Types.Signature
 
                     // Signature data element
                     writer.WriteStartElement("SignatureData");
-                    writer.WriteAttributeString("xmlns", "http://www.quateza.com/SigPlus/SignatureDataContainer/1.0");
                     writer.WriteAttributeString("packingMethod", XmlConvert.ToString(packedSignatureData.PackingMethode));
                     writer.WriteAttributeString("numberOfPackets", XmlConvert.ToString(packedSignatureData.NrOfPackets));
                     writer.WriteString(packedSignatureData.SignatureAsString);
@@ -605,7 +603,7 @@ namespace quateza.Sdk.Biometric.Signature.Types.Signature
             signatureData.DeviceInformation.SignatureArea = new SignatureArea(new Point((int)xmax, (int)xmin),
                 new Size((int)(ymax - xmax), (int)(ymin - xmin)));
 
-            signatureData.DeviceInformation.PhysicalSizeMetricUnit = MetricUnits.MicrometerUnit;
+            signatureData.DeviceInformation.PhysicalSizeMetricUnit = MetricUnits.Micrometers;
             // This is the default used when no scaling values exist: the physical size equals the
             // pixel size in micrometres.
             signatureData.DeviceInformation.PhysicalSizeInMetricUnit = signatureData.DeviceInformation.SignatureArea.Size;
@@ -618,8 +616,8 @@ namespace quateza.Sdk.Biometric.Signature.Types.Signature
                 double metricSizeYInMeter = (ymin - xmin) / signature.Channels[IsoIec19794Channel.Y].Attributes[IsoIec19794ChannelAttribute.ScalingValue];
 
                 signatureData.DeviceInformation.PhysicalSizeInMetricUnit = new Size(
-                    (int)Math.Ceiling(MetricConversion.ToPdfUnits(metricSizeXInMeter * 1000, MetricUnits.MillimeterUnit)),
-                    (int)Math.Ceiling(MetricConversion.ToPdfUnits(metricSizeYInMeter * 1000, MetricUnits.MillimeterUnit)));
+                    (int)Math.Ceiling(MetricConversion.ToPdfUnits(metricSizeXInMeter * 1000, MetricUnits.Millimeters)),
+                    (int)Math.Ceiling(MetricConversion.ToPdfUnits(metricSizeYInMeter * 1000, MetricUnits.Millimeters)));
             }
 
             // Optional Z-Axis
@@ -782,7 +780,7 @@ namespace quateza.Sdk.Biometric.Signature.Types.Signature
             signatureData.DeviceInformation.SignatureArea = new SignatureArea(new Point((int)xmax, (int)xmin),
                 new Size((int)(ymax - xmax), (int)(ymin - xmin)));
 
-            signatureData.DeviceInformation.PhysicalSizeMetricUnit = MetricUnits.MicrometerUnit;
+            signatureData.DeviceInformation.PhysicalSizeMetricUnit = MetricUnits.Micrometers;
             signatureData.DeviceInformation.PhysicalSizeInMetricUnit = signatureData.DeviceInformation.SignatureArea.Size;
 
             if (signature.Channels[IsoIec19794Channel.X].Attributes.ContainsKey(IsoIec19794ChannelAttribute.ScalingValue) &&
@@ -794,8 +792,8 @@ namespace quateza.Sdk.Biometric.Signature.Types.Signature
 
                 // Unlike the 2007 reader, this value is passed on without the ×1000 step. The ISO
                 // scaling here is per millimetre, so the quotient is already in millimetres.
-                signatureData.DeviceInformation.PhysicalSizeInMetricUnit = new Size((int)Math.Ceiling(MetricConversion.ToPdfUnits(metricSizeXInMeter, MetricUnits.MillimeterUnit)),
-                    (int)Math.Ceiling(MetricConversion.ToPdfUnits(metricSizeYInMeter, MetricUnits.MillimeterUnit)));
+                signatureData.DeviceInformation.PhysicalSizeInMetricUnit = new Size((int)Math.Ceiling(MetricConversion.ToPdfUnits(metricSizeXInMeter, MetricUnits.Millimeters)),
+                    (int)Math.Ceiling(MetricConversion.ToPdfUnits(metricSizeYInMeter, MetricUnits.Millimeters)));
             }
 
             // Optional Z-Axis
@@ -938,9 +936,7 @@ namespace quateza.Sdk.Biometric.Signature.Types.Signature
               // Extract binding
                 try
                 {
-                    // The prefixed XPath is evaluated without a namespace manager, so it depends
-                    // on the prefix being resolvable.
-                    currentNode = rootNode.SelectSingleNode("signer:Binding");
+                    currentNode = rootNode.SelectSingleNode(BindingParser.RootNodeName);
 
                     if (currentNode != null)
                     {
@@ -1093,7 +1089,7 @@ namespace quateza.Sdk.Biometric.Signature.Types.Signature
             foreach (var certificateStore in certificateStores)
             {
                 var foundCertificate = certificateStore.FindNewestCertificateByThumbprint(encryptedSignatureDataContainer.EncryptionCertificate.Thumbprint,
-                    requirePrivateKey: true);
+                    requiresPrivateKey: true);
 
                 decryptionCertificate = foundCertificate;
 

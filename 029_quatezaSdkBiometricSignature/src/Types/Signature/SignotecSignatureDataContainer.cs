@@ -1,7 +1,6 @@
 using System;
 using System.Text;
 using System.Xml;
-using quateza.Sdk.Biometric.Common;
 using quateza.Sdk.Biometric.Signature.Exceptions;
 using quateza.Sdk.Biometric.Signature.Types.Binding;
 using quateza.Sdk.Crypto.Utilities.Digests;
@@ -167,7 +166,7 @@ namespace quateza.Sdk.Biometric.Signature.Types.Signature
             }
 
             return HashBinding.FromData(new byte[] { 0, 1, 2, 3 },
-                                        Digest.DigestAlgorithms.SHA512);
+                                        Digest.DigestAlgorithms.Sha512);
         }
 
         /// <summary>
@@ -263,7 +262,7 @@ namespace quateza.Sdk.Biometric.Signature.Types.Signature
             {
                 throw new SignatureDataXmlParseFailedException(
                     "Could not load an SignotecSignatureDataContainer from XML document.",
-                    signotecSignatureDataContainerXml, inner: e);
+                    signotecSignatureDataContainerXml, e);
             }
         }
 

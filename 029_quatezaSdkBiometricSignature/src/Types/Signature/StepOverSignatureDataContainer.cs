@@ -10,7 +10,6 @@ using System.Xml;
 using quateza.Sdk.Biometric.Signature.Exceptions;
 using quateza.Sdk.Biometric.Signature.Types.Binding;
 using quateza.Sdk.Certificate;
-using quateza.Sdk.Resource;
 using quateza.Sdk.Utilities.Conversion;
 using quateza.Sdk.Utilities.Extensions;
 using quateza.Sdk.Utilities.Xml;
@@ -284,7 +283,7 @@ namespace quateza.Sdk.Biometric.Signature.Types.Signature
 
             SignatureRealSize signatureRealSize = new SignatureRealSize
             {
-                MetricUnit = MetricUnits.inch,
+                MetricUnit = MetricUnits.Inches,
                 PhysicalPosition = new PointF(targetRect.X * factorX, (RenderingSize.Height - targetRect.Height - targetRect.Y) * factorY),
                 PhysicalSize = new SizeF(targetRect.Width * factorX, targetRect.Height * factorY),
                 DevicePhysicalSize = new SizeF(SignatureAreaSizeInPoints.Width, (float)SignatureAreaSizeInPoints.Height)

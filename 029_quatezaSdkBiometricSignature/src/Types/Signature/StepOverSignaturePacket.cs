@@ -1,4 +1,3 @@
-using quateza.Sdk.Biometric.Signature.Types.Interfaces;
 
 namespace quateza.Sdk.Biometric.Signature.Types.Signature
 {

@@ -13,6 +13,11 @@ namespace quateza.Sdk.Pdf.PdfSignature.Pades
     /// </summary>
     internal class DocumentTimestamp : SignatureHandlingBase
     {
+        public DocumentTimestamp(byte[] documentContent, string password, bool incrementalSave)
+            : base(documentContent, password, incrementalSave)
+        {
+        }
+
         /// <summary>
         /// Adds a DocumentTimestamp to the PDF document, according to the PAdES specification (PDFTron doesn't have native support for this feature).
         /// Contrary to regular a regular <see cref="XS_PdfSignature"/> this particular signer candidate doesn't operate on the signature structures themselves.
@@ -63,8 +68,8 @@ namespace quateza.Sdk.Pdf.PdfSignature.Pades
             // POST request to retrieve the timestamp response
             var timestampResponse = timestampConfiguration.TimestampRequester.GetTimeStamp(documentBytesHash, MapSignatureAlgorithms(signerCandidateDigestAlgorithm), timestampConfiguration.SkipTimestampTokenCertificateVerification, timestampConfiguration.SkipNonce);
 
-            string signatureString = BitConverter.ToString(TimestampRequester.GetTimestampRespInstance(timestampResponse).TimeStampToken.GetDerEncoded());
-            signatureString = signatureString.Replace("0x", string.Empty).ToLower();
+            string signatureString = BitConverter.ToString(TimestampRequester.GetTimestampRespInstance((ExternalTimestampResponse)timestampResponse).TimeStampToken.GetDerEncoded());
+            signatureString = signatureString.Replace("-", string.Empty).ToLower();
             // Pads with '0' to exactly the placeholder length. The 2 accounts for the angle
             // brackets. A token longer than the reserved space makes the count negative and
             // throws.
@@ -94,7 +99,7 @@ namespace quateza.Sdk.Pdf.PdfSignature.Pades
         /// <param name="signatureKey">The key of the signature (which is the UUID of the XS_Signature)</param>
         private RawDocumentWithIndexers BuildSignatureDictionaryPlaceholder(PDFDoc document, int pageNumber, string signatureKey)
         {
-            using (var widget = CreateSignatureAnnot(document, pageNumber, signatureKey))
+            using (var widget = CreateSignatureAnnot(document, pageNumber, signatureKey, null))
             {
                 using (var appearance = PdfNetUtils.CreateInvisibleImageAppearance(document))
                 {
@@ -116,11 +121,11 @@ namespace quateza.Sdk.Pdf.PdfSignature.Pades
         {
             return algo switch
             {
-                Digest.DigestAlgorithms.MD5 => Org.BouncyCastle.Cms.CmsSignedGenerator.DigestMD5,
-                Digest.DigestAlgorithms.SHA1 => Org.BouncyCastle.Cms.CmsSignedGenerator.DigestSha1,
-                Digest.DigestAlgorithms.SHA256 => Org.BouncyCastle.Cms.CmsSignedGenerator.DigestSha256,
-                Digest.DigestAlgorithms.SHA384 => Org.BouncyCastle.Cms.CmsSignedGenerator.DigestSha384,
-                Digest.DigestAlgorithms.SHA512 => CmsSignedGenerator.DigestSha512,
+                Digest.DigestAlgorithms.Md5 => Org.BouncyCastle.Cms.CmsSignedGenerator.DigestMD5,
+                Digest.DigestAlgorithms.Sha1 => Org.BouncyCastle.Cms.CmsSignedGenerator.DigestSha1,
+                Digest.DigestAlgorithms.Sha256 => Org.BouncyCastle.Cms.CmsSignedGenerator.DigestSha256,
+                Digest.DigestAlgorithms.Sha384 => Org.BouncyCastle.Cms.CmsSignedGenerator.DigestSha384,
+                Digest.DigestAlgorithms.Sha512 => CmsSignedGenerator.DigestSha512,
                 _ => throw new ArgumentOutOfRangeException($"Digest algorithm {algo} is either not implemented or not supported in BouncyCaste in the required Timestamp Digest Strength of 256 bits")
             };
         }

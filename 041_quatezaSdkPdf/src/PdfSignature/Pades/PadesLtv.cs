@@ -98,8 +98,9 @@ namespace quateza.Sdk.Pdf.PdfSignature.Pades
              *   >>
              * >>
              */
-            pdfDocument.GetRoot().PutDict("Extensions").PutDict("ADBE").PutName("BaseVersion", "1.7")
-                .PutNumber("ExtensionLevel", (double)extensionLevel);
+            var adbe = pdfDocument.GetRoot().PutDict("Extensions").PutDict("ADBE");
+            adbe.PutName("BaseVersion", "1.7");
+            adbe.PutNumber("ExtensionLevel", (double)extensionLevel);
         }
 
         /// <summary>

@@ -128,7 +128,7 @@ namespace quateza.Sdk.Pdf.PdfWriter.Elements
 
         private Utilities.Types.RectangleD CreateImage ( System.Drawing.Bitmap bitmap, pdftron.PDF.PDFDoc doc, pdftron.PDF.ElementBuilder elementBuilder, pdftron.PDF.ElementWriter elementWriter )
         {
-            using ( pdftron.PDF.Image image = PdfNetUtils.BitmapToImage( doc, bitmap, PdfACompliant ) )
+            using ( pdftron.PDF.Image image = PdfNetUtils.BitmapToImage( doc, bitmap, PdfACompliant, false, null ) )
             {
                 // Position.Y is treated as the top edge. PDF coordinates grow upward, so the image
                 // starts at Y minus Height; Y=700 with Height=100 covers 600 to 700.

@@ -7,6 +7,11 @@ namespace quateza.Sdk.Pdf.PdfWriter.Elements
 {
     public class PaperclipImageElement : AbstractBaseElement
     {
+        public PaperclipImageElement(double width, double height, double x, double y)
+            : base(new SizeD(width, height), new PointD(x, y))
+        {
+        }
+
         public override RectangleD DrawToPage(PDFDoc doc, Page page, ElementWriter elementWriter, ElementBuilder elementBuilder)
         {
             elementWriter.Begin(page);

@@ -67,9 +67,9 @@ namespace quateza.Sdk.Pdf.PdfWriter.Elements
 
             // Each call embeds the data again, encrypted, and stamps it with the current UTC time.
             // Drawing twice therefore adds two attachments.
-            AttachmentWriter.AddAttachmentWithVisualElement(doc, page.GetIndex(), pdfAttachment: null,
-                title: global::l.cn(97599708)/*"---"*/, topLeft: imgLeftTop, rightBottom: imgRightBottom, reference: attachmentReference,
-                description: description, data: data, encrypt: true, modificationDate: DateTime.UtcNow);
+            AttachmentWriter.AddAttachmentWithVisualElement(doc, page.GetIndex(), null,
+                global::l.cn(97599708)/*"---"*/, imgLeftTop, imgRightBottom, attachmentReference,
+                description, data, true, DateTime.UtcNow);
 
 
             return txtBounds;

@@ -229,7 +229,7 @@ namespace quateza.DeviceService.HubLogic
             return RunInvoked(methodName, decodedParameters, () =>
             {
                 EnsureIsLocked();
-                SignatureDeviceManager.GetMainForm().SetButtonsEnabled(ButtonState.Idle);
+                SignatureDeviceManager.GetMainForm().SetButtonsEnabled(SignatureBarForm.ButtonState.Disabled);
 
                 try
                 {
@@ -254,7 +254,7 @@ namespace quateza.DeviceService.HubLogic
                 EnsureIsLocked();
                 // Transparent pixels become white before the image is sent. The image is disposed
                 // when this block ends, so it is only valid for the calls inside.
-                using (var image = decodedParameters.Image.ReplaceTransparency(Color.White))
+                using (var image = decodedParameters.Image.RenderBitmap(Color.White))
                 {
                     try
                     {
@@ -302,7 +302,7 @@ namespace quateza.DeviceService.HubLogic
                 && parameter.Image.SizeInPixels.Height > 0)
             {
                 Rectangle captureArea;
-                bitmap = new DisposableHolder<Bitmap>(parameter.Image.GetCropped(out captureArea));
+                bitmap = new DisposableHolder<Bitmap>(parameter.Image.ComposeSignedImage(out captureArea));
                 // A capture area that is not the whole bitmap only works on step-over pads. For
                 // example, a 640x480 bitmap with area (0,0,640,480) signs normally, while area
                 // (10,10,300,100) needs doc mode.
@@ -330,15 +330,15 @@ namespace quateza.DeviceService.HubLogic
                 // give 0 for each timeout. A negative int wraps in the uint cast, so -1 becomes
                 // 4294967295.
                 device.PerformStartSigningUsingTimeouts(isStepOverSignMode ? null : bitmap.GetValue(),
-                    SignatureDeviceManager.ConvertButtons(parameter.Buttons, device),
+                    SignatureDeviceManager.GetClickableAreas(parameter.Buttons, device),
                     (uint)(parameter.SignTimeouts?.NoUserInteractionTimeoutInMs ?? 0),
                     (uint)(parameter.SignTimeouts?.SigFinishTimeoutInMs ?? 0),
                     (uint)(parameter.SignTimeouts?.SigAbortTimeoutInMs ?? 0),
-                    parameter.Binding?.Convert());
+                    parameter.Binding?.ToBinding());
                 // A null SignTimeouts or a null or non-positive finish timeout makes this
                 // comparison false, so closing stays disallowed.
                 SignatureDeviceManager.GetMainForm().AllowClose = parameter.SignTimeouts?.SigFinishTimeoutInMs > 0;
-                SignatureDeviceManager.GetMainForm().SetButtonsEnabled(ButtonState.SignStarted);
+                SignatureDeviceManager.GetMainForm().SetButtonsEnabled(SignatureBarForm.ButtonState.ByInput);
             }
             catch (AccessoryException ex)
             {
@@ -374,13 +374,13 @@ namespace quateza.DeviceService.HubLogic
             return RunInvoked(methodName, decodedParameters, () =>
             {
                 EnsureIsLocked();
-                using (var image = decodedParameters.Image.ReplaceTransparency(Color.White))
+                using (var image = decodedParameters.Image.RenderBitmap(Color.White))
                 {
                     try
                     {
                         DeviceControl device = SignatureDeviceManager.GetOrCreateDevice(decodedParameters.Device);
                         if (device != null)
-                            device.PerformStartWaitingForConfirmationUsingTimeout(image, SignatureDeviceManager.ConvertButtons(decodedParameters.Buttons), (uint)decodedParameters.NoUserInteractionTimeoutInMs);
+                            device.PerformStartWaitingForConfirmationUsingTimeout(image, SignatureDeviceManager.GetClickableAreas(decodedParameters.Buttons), (uint)decodedParameters.NoUserInteractionTimeoutInMs);
                         SignatureDeviceManager.SetDeviceImage(device, image);
                     }
                     catch (AccessoryException ex)
@@ -402,7 +402,7 @@ namespace quateza.DeviceService.HubLogic
             return RunInvoked(methodName, decodedParameters, () =>
             {
                 EnsureIsLocked();
-                SignatureDeviceManager.GetMainForm().SetButtonsEnabled(ButtonState.Idle);
+                SignatureDeviceManager.GetMainForm().SetButtonsEnabled(SignatureBarForm.ButtonState.Disabled);
 
                 // try to reconnect to opened signature device
                 DeviceControl device = SignatureDeviceManager.GetOrCreateDevice(decodedParameters.Device);
@@ -529,10 +529,10 @@ namespace quateza.DeviceService.HubLogic
                         // uses the device's physical size.
                         if (decodedParameters.RenderSignatureOnly)
                         {
-                            using (Bitmap bitmap = device.RenderCapturedSignatureOnly(0, decodedParameters.ResultImageSizeInPixels.ToDrawingSize(), decodedParameters.PenWidth, PressureMode.Cumulative, RenderQuality.High25, ImageHelper.ParseColor(decodedParameters.PenColor), Color.Transparent))
+                            using (Bitmap bitmap = device.RenderCapturedSignatureOnly(0, decodedParameters.ResultImageSizeInPixels.ToDrawingSize(), decodedParameters.PenWidth, PressureMode.SignatureMaxPressure, RenderQuality.High, ImageHelper.ParseColor(decodedParameters.PenColor), Color.Transparent))
                             {
                                 // resolution information in image size to produced correct print sizes in pixel-metrics
-                                if (realSize.MetricUnit != MetricUnits.Unassigned)
+                                if (realSize.MetricUnit != MetricUnits.Unknown)
                                 {
                                     // calculate bitmaps resolution using the physical signature size and the bitmaps pixel size
                                     double wPdf = MetricConversion.ToPdfUnits(realSize.PhysicalSize.Width, realSize.MetricUnit); // in PDF units
@@ -549,9 +549,9 @@ namespace quateza.DeviceService.HubLogic
                         }
                         else
                         {
-                            using (Bitmap bitmap = device.RenderCapturedSignatureAsDrawnOnTheTablet(0, decodedParameters.ResultImageSizeInPixels.ToDrawingSize(), decodedParameters.PenWidth, PressureMode.Cumulative, RenderQuality.High25, ImageHelper.ParseColor(decodedParameters.PenColor), Color.Transparent))
+                            using (Bitmap bitmap = device.RenderCapturedSignatureAsDrawnOnTheTablet(0, decodedParameters.ResultImageSizeInPixels.ToDrawingSize(), decodedParameters.PenWidth, PressureMode.SignatureMaxPressure, RenderQuality.High, ImageHelper.ParseColor(decodedParameters.PenColor), Color.Transparent))
                             {
-                                if (realSize.MetricUnit != MetricUnits.Unassigned)
+                                if (realSize.MetricUnit != MetricUnits.Unknown)
                                 {
                                     // calculate bitmaps resolution using the physical signature size and the bitmaps pixel size
                                     double wPdf = MetricConversion.ToPdfUnits(realSize.DevicePhysicalSize.Width, realSize.MetricUnit); // in PDF units
@@ -595,15 +595,15 @@ namespace quateza.DeviceService.HubLogic
                 switch (device.AbsoluteClockwiseRotation)
                 {
                     case ClockwiseRotation.NoRotation:
-                        device.AbsoluteClockwiseRotation = ClockwiseRotation.By180DegreesRelativeNoRotation;
+                        device.AbsoluteClockwiseRotation = ClockwiseRotation.By180Degrees;
                         break;
                     case ClockwiseRotation.By90Degrees:
-                        device.AbsoluteClockwiseRotation = ClockwiseRotation.By270DegreesRelativeBy90Degrees;
+                        device.AbsoluteClockwiseRotation = ClockwiseRotation.By270Degrees;
                         break;
-                    case ClockwiseRotation.By180DegreesRelativeNoRotation:
+                    case ClockwiseRotation.By180Degrees:
                         device.AbsoluteClockwiseRotation = ClockwiseRotation.NoRotation;
                         break;
-                    case ClockwiseRotation.By270DegreesRelativeBy90Degrees:
+                    case ClockwiseRotation.By270Degrees:
                         device.AbsoluteClockwiseRotation = ClockwiseRotation.By90Degrees;
                         break;
                 }
@@ -629,10 +629,10 @@ namespace quateza.DeviceService.HubLogic
                         device.AbsoluteClockwiseRotation = ClockwiseRotation.By90Degrees;
                         break;
                     case ClockwiseRotation_v1.By180Degrees:
-                        device.AbsoluteClockwiseRotation = ClockwiseRotation.By180DegreesRelativeNoRotation;
+                        device.AbsoluteClockwiseRotation = ClockwiseRotation.By180Degrees;
                         break;
                     case ClockwiseRotation_v1.By270Degrees:
-                        device.AbsoluteClockwiseRotation = ClockwiseRotation.By270DegreesRelativeBy90Degrees;
+                        device.AbsoluteClockwiseRotation = ClockwiseRotation.By270Degrees;
                         break;
                 }
                 return Success();
@@ -749,7 +749,7 @@ namespace quateza.DeviceService.HubLogic
                         LogInfo(methodId + "(3/4): Taking display information into sign form configuration information: " + sign.Name);
 
                         // let the sign form go to sign display screen
-                        result.SignScreen = sign.ToScreenIndex();
+                        result.SignScreen = DisplayInfos.ToScreen(sign);
                     }
                     else
                     {
@@ -807,17 +807,17 @@ namespace quateza.DeviceService.HubLogic
                         // given.
                         if (decodedParameters.ShadowBoundsInPixels == null || string.IsNullOrWhiteSpace(decodedParameters.ShadowColor))
                         {
-                            Program.GetMainForm().HideShadow();
+                            Program.GetMainForm().HideWindow();
                         }
                         else
                         {
-                            Program.GetMainForm().ShowShadow(decodedParameters.ShadowBoundsInPixels.ToRectangle(), ImageHelper.ParseColor(decodedParameters.ShadowColor));
+                            Program.GetMainForm().ShowAt(decodedParameters.ShadowBoundsInPixels.ToRectangle(), ImageHelper.ParseColor(decodedParameters.ShadowColor));
                         }
 
                         try
                         {
                             Rectangle crop;
-                            var bitmap = decodedParameters.Image.GetCropped(out crop);
+                            var bitmap = decodedParameters.Image.ComposeSignedImage(out crop);
                             var imageNoCroppingTransparency = ImageHelper.RenderBitmap(crop.Size, Color.Transparent, bitmap, crop, false);
                             SignatureDeviceManager.GetMainForm().ShowForDevice(
                                 formBounds.ToRectangle(),
@@ -836,7 +836,7 @@ namespace quateza.DeviceService.HubLogic
                         {
                             // The shadow is hidden again so a failed show leaves no shadow on
                             // screen.
-                            Program.GetMainForm().HideShadow();
+                            Program.GetMainForm().HideWindow();
                             throw;
                         }
 
@@ -848,7 +848,7 @@ namespace quateza.DeviceService.HubLogic
                     }
 
                     visibleChanged = SignatureDeviceManager.GetMainForm().Visible;
-                }), methodId + "(1/2): Showing sign form on screen device ...", InvocationFlags.None);
+                }), methodId + "(1/2): Showing sign form on screen device ...", InvocationFlags.Automatic);
 
                 // A form that is already visible after the update needs no new dialog.
                 if (visibleChanged)
@@ -908,7 +908,7 @@ namespace quateza.DeviceService.HubLogic
                 EnsureIsLocked();
 
                 SignatureDeviceManager.GetMainForm().Visible = false;
-                Program.GetMainForm().HideShadow();
+                Program.GetMainForm().HideWindow();
                 return Success();
             });
         }
@@ -927,7 +927,7 @@ namespace quateza.DeviceService.HubLogic
 
                 // The changes are offsets, so (100,200) moved by (-10,5) ends at (90,205). The
                 // shadow form is skipped once disposed.
-                if (decodedParameters.ShadowFormLoationChange != null && !Program.GetMainForm().IsFormDisposed())
+                if (decodedParameters.ShadowFormLoationChange != null && !Program.GetMainForm().IsDisposed)
                 {
                     Point changeLocation = decodedParameters.ShadowFormLoationChange.ToPoint();
                     Program.GetMainForm().Location = new Point(Program.GetMainForm().Location.X + changeLocation.X, Program.GetMainForm().Location.Y + changeLocation.Y);
@@ -966,7 +966,7 @@ namespace quateza.DeviceService.HubLogic
             {
                 EnsureIsLocked();
 
-                using (var image = decodedParameters.Image.ReplaceTransparency(Color.White))
+                using (var image = decodedParameters.Image.RenderBitmap(Color.White))
                 {
                     var paramV2 = decodedParameters as StartDocViewParameter_v2;
                     // Null elements are skipped before drawing.
@@ -1017,14 +1017,14 @@ namespace quateza.DeviceService.HubLogic
             return RunInvoked(methodName, parameter, () =>
             {
                 EnsureIsLocked();
-                using (var image = decodedParameters.Image.ReplaceTransparency(Color.White))
+                using (var image = decodedParameters.Image.RenderBitmap(Color.White))
                 {
-                    using (var overlayImage = decodedParameters.OverlayImage.ReplaceTransparency(Color.Transparent))
+                    using (var overlayImage = decodedParameters.OverlayImage.RenderBitmap(Color.Transparent))
                     {
-                        using (var prevButton = decodedParameters.UpButton.Convert())
-                        using (var nextButton = decodedParameters.DownButton.Convert())
-                        using (var upButton = decodedParameters.PrevButton.Convert())
-                        using (var downButton = decodedParameters.NextButton.Convert())
+                        using (var prevButton = decodedParameters.UpButton.CreateClickableArea())
+                        using (var nextButton = decodedParameters.DownButton.CreateClickableArea())
+                        using (var upButton = decodedParameters.PrevButton.CreateClickableArea())
+                        using (var downButton = decodedParameters.NextButton.CreateClickableArea())
                         {
                             var device = SignatureDeviceManager.GetOrCreateDevice(decodedParameters.Device);
                             if (device.IsDocViewWithConfirmationDevice())

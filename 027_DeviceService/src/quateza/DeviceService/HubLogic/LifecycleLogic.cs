@@ -156,7 +156,7 @@ namespace quateza.DeviceService.HubLogic
             // take the lock through these methods until all device work has been cancelled.
             ApplicationLock.Instance.Release(ConnectionId, false);
             LogInfo(methodName + " LifecycleManager.ReleaseLock(ConnectionId): ");
-            ExecuteCodeInvoked(() => SignatureDeviceManager.CancelAllDevices(), StringResolver.Resolve(-135346507), InvocationFlags.None);
+            ExecuteCodeInvoked(() => SignatureDeviceManager.CancelAllDevices(), StringResolver.Resolve(-135346507), InvocationFlags.Automatic);
             LogInfo(methodName + " CheckForTimeouts");
         }
     }

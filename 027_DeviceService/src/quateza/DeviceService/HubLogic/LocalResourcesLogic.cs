@@ -83,7 +83,7 @@ namespace quateza.DeviceService.HubLogic
                 Digest.DigestAlgorithms digestAlgorithm = DigestHelper.GetDigestAlgorithm(parameter.HashAlgorithm);
 
                 //Currently only SHA256 is supported
-                if (digestAlgorithm != Digest.DigestAlgorithms.SHA256)
+                if (digestAlgorithm != Digest.DigestAlgorithms.Sha256)
                 {
                     throw new CodedException(nameof(parameter.HashAlgorithm), string.Format("SignHash_v1: Signing with certificates is currently only supported with hash digest algorithms of SHA 256. (Digest: {0})", digestAlgorithm));
                 }

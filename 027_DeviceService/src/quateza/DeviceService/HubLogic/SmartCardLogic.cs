@@ -6,6 +6,7 @@ namespace quateza.DeviceService.HubLogic
     using DataTypes.Results;
     using DataTypes.Results.Smartcard;
     using DataTypes.Types;
+    using Helpers;
 
     /// <summary>
     /// No smart card is ever accessed here. Each call checks the lock and then returns a fixed

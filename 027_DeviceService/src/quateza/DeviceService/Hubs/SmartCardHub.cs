@@ -8,7 +8,6 @@ using quateza.DeviceService.DataTypes.Parameters.Smartcards;
 using quateza.DeviceService.DataTypes.Results;
 using quateza.DeviceService.DataTypes.Results.Smartcard;
 using quateza.DeviceService.HubLogic;
-using quateza.Sdk.Common.Smartcard;
 
 namespace quateza.DeviceService.Hubs
 {

@@ -15,6 +15,11 @@ namespace quateza.Sdk.Biometric.Signature.Devices.AxiomDevice.Native
 // ReSharper disable InconsistentNaming
         public const string NativeDllName = "SiSTabletW.dll";
 
+        private SisTablet()
+            : base(NativeDllName)
+        {
+        }
+
         #region Return Value constants
 
         /// <summary>

@@ -16,6 +16,11 @@ namespace quateza.Sdk.Biometric.Signature.Devices.Centerm.Native
 
 public const string NativeDllName = "Centerm.dll";
 
+private CentermA10Driver()
+    : base(NativeDllName)
+{
+}
+
         #endregion
 
         protected override void Dispose(bool disposing)

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
-using quateza.Sdk.Common;
 
 namespace quateza.Sdk.Biometric.Signature.Devices.Centerm.Native
 {

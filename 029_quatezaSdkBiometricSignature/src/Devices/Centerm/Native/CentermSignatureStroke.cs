@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using quateza.Sdk.Common;
 
 namespace quateza.Sdk.Biometric.Signature.Devices.Centerm.Native
 {

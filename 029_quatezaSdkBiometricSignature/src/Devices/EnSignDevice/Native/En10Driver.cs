@@ -14,6 +14,11 @@ namespace quateza.Sdk.Biometric.Signature.Devices.EnSignDevice.Native
         /// </summary>
         public const string NativeDllName = "EN10Driver.dll";
 
+        private En10Driver()
+            : base(NativeDllName)
+        {
+        }
+
         /// <summary>
         /// The static instance of the <see cref="En10Driver"/>-Class.
         /// </summary>

@@ -19,6 +19,11 @@ namespace quateza.Sdk.Biometric.Signature.Devices.SignotecDevice.Native
         /// </summary>
         public const string NativeDllName = "STPadLib.dll";
 
+        private STPadLib()
+            : base(NativeDllName)
+        {
+        }
+
         /// <summary>
         /// Defines the SHA1 option for use with RSASetHash.
         /// </summary>

@@ -13,6 +13,11 @@ namespace quateza.Sdk.Biometric.Signature.Devices.TopazDevice.Native
         /// </summary>
         public const string NativeDllName = "SigPlusNET.dll";
 
+        private SigPlusNetLib()
+            : base(NativeDllName)
+        {
+        }
+
         private static SigPlusNetLib _instance;
 
         private static readonly object _lock = new object();

@@ -5,7 +5,6 @@ using System.Text;
 using System.Threading;
 using quateza.Sdk.Biometric.Signature.Devices.WinTabDevice.Exceptions;
 using quateza.Sdk.Biometric.Signature.Exceptions;
-using quateza.Sdk.Biometric.Signature.Native.WinApi;
 using quateza.Sdk.Biometric.Signature.Types.Device;
 using quateza.Sdk.Utilities;
 
@@ -30,8 +29,8 @@ namespace quateza.Sdk.Biometric.Signature.Devices.WinTabDevice.Native
             // A zero return from WTInfo is treated as failure and turned into an exception before
             // the device count is read.
             WinTabException.CheckLastError(WinTabWrapper.WTInfo(
-                (uint)WinTabWrapper.WTInfoCategories.WTI_INTERFACE,
-                (uint)WinTabWrapper.WInterfaceFunctions.IFC_NDEVICES,
+                (uint)WinTabWrapper.WTI_INTERFACE,
+                (uint)WinTabWrapper.WTI_INTERFACE_Indexes.IFC_NDEVICES,
                 out numberOfDevices) != 0);
             // Returns false when WinTab is present but reports zero devices.
             return (numberOfDevices > 0);
@@ -43,8 +42,8 @@ namespace quateza.Sdk.Biometric.Signature.Devices.WinTabDevice.Native
             // WTInfo returns the number of bytes written, so zero means the axis was not filled in
             // and the last error is checked.
             if (WinTabWrapper.WTInfo(
-                (uint)WinTabWrapper.WTInfoCategories.WTI_DEVICES,
-                (uint)WinTabWrapper.DeviceIndex.DVC_X,
+                (uint)WinTabWrapper.WTI_DEVICES,
+                (uint)WinTabWrapper.WTI_DEVICES_Indexes.DVC_X,
                 ref xAxis) == 0)
             {
                 WinTabException.CheckLastError();
@@ -56,8 +55,8 @@ namespace quateza.Sdk.Biometric.Signature.Devices.WinTabDevice.Native
         {
             var yAxis = new WinTabWrapper.Axis();
             if (WinTabWrapper.WTInfo(
-                (uint)WinTabWrapper.WTInfoCategories.WTI_DEVICES,
-                (uint)WinTabWrapper.DeviceIndex.DVC_Y,
+                (uint)WinTabWrapper.WTI_DEVICES,
+                (uint)WinTabWrapper.WTI_DEVICES_Indexes.DVC_Y,
                 ref yAxis) == 0)
             {
                 WinTabException.CheckLastError();
@@ -79,7 +78,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices.WinTabDevice.Native
             var outputContext = new WinTabWrapper.LogContext();
 
             if (WinTabWrapper.WTInfo(
-                (uint)WinTabWrapper.WTInfoCategories.WTI_DEFSYSCTX,
+                (uint)WinTabWrapper.WTI_DEFSYSCONTEXT,
                 0,
                 ref outputContext) == 0)
             {
@@ -134,8 +133,8 @@ namespace quateza.Sdk.Biometric.Signature.Devices.WinTabDevice.Native
             // Get the pressure information
             var axis = new WinTabWrapper.Axis();
             if (WinTabWrapper.WTInfo(
-                (uint)WinTabWrapper.WTInfoCategories.WTI_DEVICES,
-                (uint)WinTabWrapper.DeviceIndex.DVC_NPRESSURE,
+                (uint)WinTabWrapper.WTI_DEVICES,
+                (uint)WinTabWrapper.WTI_DEVICES_Indexes.DVC_NPRESSURE,
                 ref axis) == 0)
             {
                 WinTabException.CheckLastError();
@@ -196,8 +195,8 @@ namespace quateza.Sdk.Biometric.Signature.Devices.WinTabDevice.Native
                 // The buffer is zeroed first so text WTInfo leaves unterminated ends in zeros
                 // rather than leftover memory.
                 Marshal.Copy(buffer, 0, bufferPtr, buffer.Length);
-                var result = WinTabWrapper.WTInfo((uint)WinTabWrapper.WTInfoCategories.WTI_DEVICES,
-                                       (uint)WinTabWrapper.DeviceIndex.DVC_PNPID,
+                var result = WinTabWrapper.WTInfo((uint)WinTabWrapper.WTI_DEVICES,
+                                       (uint)WinTabWrapper.WTI_DEVICES_Indexes.DVC_PNPID,
                                        bufferPtr);
                 if (result == 0)
                     return string.Empty;
@@ -218,8 +217,8 @@ namespace quateza.Sdk.Biometric.Signature.Devices.WinTabDevice.Native
                 Thread.Sleep(100);
                 Marshal.Copy(buffer, 0, bufferPtr, buffer.Length);
 
-                result = WinTabWrapper.WTInfo((uint)WinTabWrapper.WTInfoCategories.WTI_DEVICES,
-                                       (uint)WinTabWrapper.DeviceIndex.DVC_PNPID,
+                result = WinTabWrapper.WTInfo((uint)WinTabWrapper.WTI_DEVICES,
+                                       (uint)WinTabWrapper.WTI_DEVICES_Indexes.DVC_PNPID,
                                        bufferPtr);
                 if (result == 0)
                     return string.Empty;
@@ -248,8 +247,8 @@ namespace quateza.Sdk.Biometric.Signature.Devices.WinTabDevice.Native
             try
             {
                 Marshal.Copy(buffer, 0, bufferPtr, buffer.Length);
-                var result = WinTabWrapper.WTInfo((uint)WinTabWrapper.WTInfoCategories.WTI_INTERFACE,
-                                       (uint)WinTabWrapper.WInterfaceFunctions.IFC_WINTABID,
+                var result = WinTabWrapper.WTInfo((uint)WinTabWrapper.WTI_INTERFACE,
+                                       (uint)WinTabWrapper.WTI_INTERFACE_Indexes.IFC_WINTABID,
                                        bufferPtr);
                 if (result == 0)
                     return string.Empty;

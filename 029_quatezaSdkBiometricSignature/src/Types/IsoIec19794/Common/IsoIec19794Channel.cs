@@ -69,6 +69,14 @@ namespace quateza.Sdk.Biometric.Signature.Types.IsoIec19794.Common
         /// <summary>
         /// Device Rotation
         /// </summary>
-        R = 0
+        R = 0,
+        /// <summary>
+        /// Azimuth, the same channel as <see cref="AZ"/>
+        /// </summary>
+        A = AZ,
+        /// <summary>
+        /// Elevation, the same channel as <see cref="EL"/>
+        /// </summary>
+        E = EL
     }
 }

@@ -6,6 +6,11 @@ namespace quateza.sdk.pdf.PdfConversion.FileExtensions.CadFileExtensions
 {
     public abstract class AbstractCadFileExtension : AbstractFileExtension
     {
+        protected AbstractCadFileExtension(FileExtensionEnum[] fileExtensions, ulong? magicNumber)
+            : base(fileExtensions, magicNumber)
+        {
+        }
+
         /// <summary>
         /// CAD output is always re-read, and both flags are true.
         /// </summary>
@@ -26,7 +31,7 @@ namespace quateza.sdk.pdf.PdfConversion.FileExtensions.CadFileExtensions
         {
             // The global CAD switch is tested before the module probe, so the module is never
             // queried when CAD conversion is disabled.
-            if (base.IsSupported() && DocumentConversion.CADConversionEnabled)
+            if (base.IsSupported() && quateza.Sdk.Pdf.PdfConversion.DocumentConversion.CADConversionEnabled)
                 return CADModule.IsModuleAvailable();
             return false;
         }

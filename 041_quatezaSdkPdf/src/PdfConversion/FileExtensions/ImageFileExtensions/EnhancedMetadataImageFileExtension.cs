@@ -8,6 +8,11 @@ namespace quateza.sdk.pdf.PdfConversion.FileExtensions.ImageFileExtensions
     /// </summary>
     public sealed class EnhancedMetadataImageFileExtension : AbstractImageFileExtension
     {
+        public EnhancedMetadataImageFileExtension()
+            : base(new[] { FileExtensionEnum.Emf }, null)
+        {
+        }
+
         public override KeyValuePair<bool, bool> ConvertWrittenFile()
         {
             return new KeyValuePair<bool, bool>(

@@ -4,6 +4,11 @@ namespace quateza.sdk.pdf.PdfConversion.FileExtensions.ImageFileExtensions
 {
     public sealed class MicrosoftHdPhotoImageFileExtension : AbstractImageFileExtension
     {
+        public MicrosoftHdPhotoImageFileExtension()
+            : base(new[] { FileExtensionEnum.Hdp, FileExtensionEnum.Jxr }, null)
+        {
+        }
+
         /// <summary>
         /// Supported only where the base check passes and the platform is Windows NT.
         /// </summary>

@@ -8,6 +8,11 @@ namespace quateza.sdk.pdf.PdfConversion.FileExtensions.ImageFileExtensions
     /// </summary>
     public sealed class WindowsMetafileImageFileExtension : AbstractImageFileExtension
     {
+        public WindowsMetafileImageFileExtension()
+            : base(new[] { FileExtensionEnum.Wmf }, null)
+        {
+        }
+
         public override KeyValuePair<bool, bool> ConvertWrittenFile()
         {
             return new KeyValuePair<bool, bool>(

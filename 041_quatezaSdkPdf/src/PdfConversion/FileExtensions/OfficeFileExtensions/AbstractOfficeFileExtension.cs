@@ -6,6 +6,11 @@ namespace quateza.sdk.pdf.PdfConversion.FileExtensions.OfficeFileExtensions
 {
     public abstract class AbstractOfficeFileExtension : AbstractFileExtension
     {
+        protected AbstractOfficeFileExtension(FileExtensionEnum[] fileExtensions, ulong? magicNumber)
+            : base(fileExtensions, magicNumber)
+        {
+        }
+
         public override KeyValuePair<bool, bool> ConvertWrittenFile()
         {
             return new KeyValuePair<bool, bool>(

@@ -4,6 +4,11 @@ namespace quateza.sdk.pdf.PdfConversion.FileExtensions.OfficeFileExtensions
 {
     public abstract class AbstractOpenOfficeFileExtension : AbstractOfficeFileExtension
     {
+        protected AbstractOpenOfficeFileExtension(FileExtensionEnum[] fileExtensions, ulong? magicNumber)
+            : base(fileExtensions, magicNumber)
+        {
+        }
+
         /// <summary>
         /// Both flags are false, and every format derived from this class reports itself as
         /// unsupported.

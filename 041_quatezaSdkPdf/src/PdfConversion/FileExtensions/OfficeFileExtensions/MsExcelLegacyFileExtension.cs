@@ -4,6 +4,11 @@ namespace quateza.sdk.pdf.PdfConversion.FileExtensions.OfficeFileExtensions
 {
     public sealed class MsExcelLegacyFileExtension : AbstractMsOfficeFileExtension
     {
+        public MsExcelLegacyFileExtension()
+            : base(new[] { FileExtensionEnum.Xls }, null)
+        {
+        }
+
         /// <summary>
         /// Unlike the other Office handlers shown here, the second flag is false, while the written
         /// file is still re-read.

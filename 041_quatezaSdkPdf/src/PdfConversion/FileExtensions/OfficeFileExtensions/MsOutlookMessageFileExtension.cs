@@ -4,6 +4,11 @@ namespace quateza.sdk.pdf.PdfConversion.FileExtensions.OfficeFileExtensions
 {
     public sealed class MsOutlookMessageFileExtension : AbstractMsOfficeFileExtension
     {
+        public MsOutlookMessageFileExtension()
+            : base(new[] { FileExtensionEnum.Msg }, null)
+        {
+        }
+
         public override KeyValuePair<bool, bool> ConvertWrittenFile()
         {
             return new KeyValuePair<bool, bool>(

@@ -4,6 +4,11 @@ namespace quateza.sdk.pdf.PdfConversion.FileExtensions.OfficeFileExtensions
 {
     public sealed class MsPublisherFileExtension : AbstractMsOfficeFileExtension
     {
+        public MsPublisherFileExtension()
+            : base(new[] { FileExtensionEnum.Pub }, null)
+        {
+        }
+
         public override KeyValuePair<bool, bool> ConvertWrittenFile()
         {
             return new KeyValuePair<bool, bool>(

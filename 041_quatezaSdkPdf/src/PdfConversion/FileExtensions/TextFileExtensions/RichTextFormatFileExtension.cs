@@ -4,6 +4,11 @@ namespace quateza.sdk.pdf.PdfConversion.FileExtensions.TextFileExtensions
 {
     public sealed class RichTextFormatFileExtension : AbstractTextFileExtension
     {
+        public RichTextFormatFileExtension()
+            : base(new[] { FileExtensionEnum.Rtf }, null)
+        {
+        }
+
         public override KeyValuePair<bool, bool> ConvertWrittenFile()
         {
             return new KeyValuePair<bool, bool>(

@@ -5,6 +5,11 @@ namespace quateza.sdk.pdf.PdfConversion.FileExtensions.XmlFileExtensions
 {
     public class AbstractPaperSpecificationFileExtension : AbstractXmlFileExtension
     {
+        protected AbstractPaperSpecificationFileExtension(FileExtensionEnum[] fileExtensions, ulong? magicNumber)
+            : base(fileExtensions, magicNumber)
+        {
+        }
+
         public override KeyValuePair<bool,bool> ConvertWrittenFile()
         {
             return new KeyValuePair<bool,bool>(

@@ -5,6 +5,11 @@ namespace quateza.sdk.pdf.PdfConversion.FileExtensions.XmlFileExtensions
 {
     public sealed class XamlTextFileExtension : AbstractXmlFileExtension
     {
+        public XamlTextFileExtension()
+            : base(new[] { FileExtensionEnum.Xaml }, null)
+        {
+        }
+
         public override KeyValuePair<bool, bool> ConvertWrittenFile()
         {
             return new KeyValuePair<bool, bool>(true, true);

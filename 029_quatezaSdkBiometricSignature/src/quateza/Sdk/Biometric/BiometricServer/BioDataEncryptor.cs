@@ -8,7 +8,7 @@ using System.Text;
 using System.Xml;
 using quateza.Sdk.Biometric.Signature.Types.Signature;
 using quateza.Sdk.Signing.SignedResponse.BiometricServer;
-using quateza.Sdk.Signing.XmlDSig;
+using static quateza.Sdk.Signing.XmlDSig;
 using quateza.Sdk.Utilities.Xml;
 
 namespace quateza.Sdk.Biometric.BiometricServer

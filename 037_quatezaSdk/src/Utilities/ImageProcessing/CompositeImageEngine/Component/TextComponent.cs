@@ -22,7 +22,7 @@ namespace quateza.Sdk.Utilities.ImageProcessing.CompositeImageEngine.Component
 		/// <summary>
 		/// Gets or sets the font.
 		/// </summary>
-		public Font Font { get; set; }
+		public System.Drawing.Font Font { get; set; }
 
 		/// <summary>
 		/// Gets or sets a value indicating whether this instance is multi line.

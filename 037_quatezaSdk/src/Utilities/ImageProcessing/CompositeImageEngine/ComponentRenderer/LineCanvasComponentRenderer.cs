@@ -12,6 +12,11 @@ namespace quateza.Sdk.Utilities.ImageProcessing.CompositeImageEngine.ComponentRe
   /// </summary>
   public class LineCanvasComponentRenderer : AbstractSealGraphicComponentRenderer
   {
+    public LineCanvasComponentRenderer(int dpi, Graphics graphics)
+      : base(dpi, graphics)
+    {
+    }
+
     protected override void ValidateComponent(AbstractSealGraphicComponent component)
     {
       if (component == null) throw new ArgumentNullException("component");

@@ -15,6 +15,11 @@ namespace quateza.Sdk.Utilities.ImageProcessing.CompositeImageEngine.ComponentRe
   /// </summary>
   public class TableComponentRenderer : AbstractSealGraphicComponentRenderer
   {
+    public TableComponentRenderer(int dpi, Graphics graphics)
+      : base(dpi, graphics)
+    {
+    }
+
     protected override void ValidateComponent(AbstractSealGraphicComponent component)
     {
       if (component == null) throw new ArgumentNullException("component");

@@ -11,6 +11,11 @@ namespace quateza.Sdk.Utilities.ImageProcessing.CompositeImageEngine.ComponentRe
   /// </summary>
   public class TextComponentRenderer : AbstractSealGraphicComponentRenderer
   {
+    public TextComponentRenderer(int dpi, Graphics graphics)
+      : base(dpi, graphics)
+    {
+    }
+
     protected override void ValidateComponent(AbstractSealGraphicComponent component)
     {
       if (component == null) throw new ArgumentNullException("component");

@@ -9,6 +9,11 @@ namespace quateza.sdk.pdf.PdfConversion.FileExtensions.ImageFileExtensions.Advan
     /// </summary>
     public abstract class AbstractAdvancedImageFileExtension : AbstractImageFileExtension
     {
+        protected AbstractAdvancedImageFileExtension(FileExtensionEnum[] fileExtensions, ulong? magicNumber)
+            : base(fileExtensions, magicNumber)
+        {
+        }
+
         public override OptionsBase GetConversionOptions()
         {
             return new AdvancedImagingConvertOptions();
@@ -25,7 +30,7 @@ namespace quateza.sdk.pdf.PdfConversion.FileExtensions.ImageFileExtensions.Advan
         public override bool IsSupported()
         {
             // Needs the global switch first, and only then the module availability probe.
-            if (base.IsSupported() && DocumentConversion.AdvancedImageConversionEnabled)
+            if (base.IsSupported() && quateza.Sdk.Pdf.PdfConversion.DocumentConversion.AdvancedImageConversionEnabled)
                 return AdvancedImagingModule.IsModuleAvailable();
             return false;
         }

@@ -94,7 +94,7 @@ namespace quateza.DeviceService.DataTypes.Types.DocView
 								}
 							});
 
-							using (var f = FontSettings.Font?.GetFont(minFontSize))
+							using (var f = FontSettings.Font?.CreateFont(minFontSize))
 							{
 								var stringFormat = FontSettings?.CreateStringFormat();
 								for (var i = 0; i < items.Count; i++)

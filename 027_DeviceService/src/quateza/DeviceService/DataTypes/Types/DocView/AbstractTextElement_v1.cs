@@ -24,7 +24,7 @@ namespace quateza.DeviceService.DataTypes.Types.DocView
 		/// </summary>
 		protected Font FitFontToArea(Graphics g, string text, Rectangle r)
 		{
-			var f = FontSettings.Font.GetFont(FontSettings.Font.Size > 0 ? FontSettings.Font.Size : 17);
+			var f = FontSettings.Font.CreateFont(FontSettings.Font.Size > 0 ? FontSettings.Font.Size : 17);
 			var sf = FontSettings.CreateStringFormat();
 			var measuredString = g.MeasureString(text, f, r.Width, sf);
 
@@ -32,7 +32,7 @@ namespace quateza.DeviceService.DataTypes.Types.DocView
 			{
 				// Each rejected font is disposed before the next size is made.
 				f.Dispose();
-				f = FontSettings.Font.GetFont(f.Size - 0.25f);
+				f = FontSettings.Font.CreateFont(f.Size - 0.25f);
 				measuredString = g.MeasureString(text, f, r.Width, sf);
 			}
 

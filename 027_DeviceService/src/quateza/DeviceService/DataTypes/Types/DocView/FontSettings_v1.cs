@@ -53,10 +53,10 @@ public sealed class FontSettings_v1 {
 	internal StringFormat CreateStringFormat()
 		=> new() {
 			Alignment = HorizontalAlignment == HorizontalAlignment_v1.Center
-				? StringAlignment.Center : HorizontalAlignment == HorizontalAlignment_v1.Near
+				? StringAlignment.Center : HorizontalAlignment == HorizontalAlignment_v1.Left
 					? StringAlignment.Near : StringAlignment.Far,
 			LineAlignment = VerticalAlignment == VerticalAlignment_v1.Center
-				? StringAlignment.Center : VerticalAlignment == VerticalAlignment_v1.Near
+				? StringAlignment.Center : VerticalAlignment == VerticalAlignment_v1.Top
 					? StringAlignment.Near : StringAlignment.Far
 		};
 }

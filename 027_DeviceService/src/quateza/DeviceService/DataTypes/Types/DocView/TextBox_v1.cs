@@ -28,7 +28,7 @@ namespace quateza.DeviceService.DataTypes.Types.DocView
                 using (SolidBrush brush = new SolidBrush(color))
                 using (Font font = this.FitFontToArea(graphic, Text, finalBounds))
                 {
-                    graphic.DrawString(Text, font, brush, finalBounds, FontSettings.ToStringFormat());
+                    graphic.DrawString(Text, font, brush, finalBounds, FontSettings.CreateStringFormat());
                 }
             }
         }

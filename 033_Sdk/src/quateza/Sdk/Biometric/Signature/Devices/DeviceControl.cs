@@ -21,6 +21,14 @@ namespace quateza.Sdk.Biometric.Signature.Devices
 	public abstract partial class DeviceControl : DeviceControlBase
 	{
 		/// <summary>
+		/// Creates the control; <paramref name="capturesBiometricData"/> tells the device whether biometric data is captured.
+		/// </summary>
+		protected DeviceControl(bool capturesBiometricData)
+			: base(capturesBiometricData)
+		{
+		}
+
+		/// <summary>
 		/// DeviceImplementation
 		/// </summary>
 		public IDeviceImplementation DeviceImplementation

@@ -7,7 +7,6 @@ using System.Threading;
 using System.Windows.Forms;
 using quateza.Sdk.Biometric.Signature.Events;
 using quateza.Sdk.Biometric.Signature.Exceptions;
-using quateza.Sdk.Biometric.Signature.Filtering;
 using quateza.Sdk.Biometric.Signature.Rendering.CubicSpline;
 using quateza.Sdk.Biometric.Signature.Types;
 using quateza.Sdk.Biometric.Signature.Types.Binding;
@@ -17,7 +16,6 @@ using quateza.Sdk.Biometric.Signature.Types.Signature;
 using quateza.Sdk.ImageProcessing.Licensing.Tools;
 using quateza.Sdk.Utilities.Enumerations;
 using quateza.Sdk.Utilities.ImageProcessing.CompositeImageEngine.ComponentRenderer.Types;
-using quateza.Sdk.Utilities.MathHelpers;
 
 namespace quateza.Sdk.Biometric.Signature.Devices
 {
@@ -141,7 +139,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices
             DeviceControl = deviceControl;
             _signatureCache = new SignatureCache();
             State = States.Idle;
-            _absoluteClockwiseRotation = ClockwiseRotation.None;
+            _absoluteClockwiseRotation = ClockwiseRotation.NoRotation;
             // Both timers are created without a due time, so they stay inactive until Change arms
             // them.
             _noUserInteractionTimer = new System.Threading.Timer(OnNoUserInteractionTimerCallback);
@@ -296,7 +294,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices
 
                     // The watermark is drawn onto the returned bitmap when the rendering component
                     // is unlicensed.
-                    if (!SdkLicense.IsLicensed(Licensing.Components.LicensedComponent.SignatureRenderingGenerateSignatureImage))
+                    if (!SdkLicense.IsLicensed(Licensing.Components.LicensedComponent.DeviceSdk))
                     {
                         UnlicensedWatermarkRenderer.RenderUnlicensedText(bitmap, Color.Red);
                     }
@@ -326,7 +324,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices
                     var bitmap = _signatureCache.RenderCapturedSignatureOnly(signatureIndex, sizeInPixels,
                         absoluteBrushWidthInPixel, pressureMode, renderQuality, penColor, backgroundColor);
 
-                    if (!SdkLicense.IsLicensed(Licensing.Components.LicensedComponent.SignatureRenderingGenerateSignatureImage))
+                    if (!SdkLicense.IsLicensed(Licensing.Components.LicensedComponent.DeviceSdk))
                     {
                         UnlicensedWatermarkRenderer.RenderUnlicensedText(bitmap, Color.Red);
                     }
@@ -359,7 +357,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices
                     // target area.
                     using (var g = ComponentRendererUtils.CreateHighQualityGraphics(bitmap))
                     {
-                        if (!SdkLicense.IsLicensed(Licensing.Components.LicensedComponent.SignatureRenderingGenerateSignatureImage))
+                        if (!SdkLicense.IsLicensed(Licensing.Components.LicensedComponent.DeviceSdk))
                         {
                             UnlicensedWatermarkRenderer.RenderUnlicensedText(g, bitmap.Size, Color.Red);
                         }
@@ -1259,7 +1257,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices
 
             // For 90 and 270 degrees the expected image size, the signature area and the physical
             // size swap width and height, so later checks work in the rotated orientation.
-            if (AbsoluteClockwiseRotation == ClockwiseRotation.Degrees_90 || AbsoluteClockwiseRotation == ClockwiseRotation.Degrees_270)
+            if (AbsoluteClockwiseRotation == ClockwiseRotation.By90Degrees || AbsoluteClockwiseRotation == ClockwiseRotation.By270Degrees)
             {
                 ExpectedImageSize = new Size(ExpectedImageSize.Height, ExpectedImageSize.Width);
                 _deviceInformation.SignatureArea.Location = new Point(_deviceInformation.SignatureArea.Location.Y, _deviceInformation.SignatureArea.Location.X);
@@ -1310,7 +1308,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices
             // Rewrites the packet's X and Y in place, so any raw device value still needed later
             // has to be read before this call. The device area's Top is treated as the larger Y
             // value, and the result runs from that edge downwards.
-            if (deviceRotation == ClockwiseRotation.Degrees_180)
+            if (deviceRotation == ClockwiseRotation.By180Degrees)
             {
                 // Under 180 degrees X is mirrored against the area's Right edge and Y keeps its
                 // raw value. Example: Right 2000 and raw X 300 give X 1700.
@@ -1320,7 +1318,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices
                 return;
             }
 
-            if (deviceRotation == ClockwiseRotation.Degrees_270)
+            if (deviceRotation == ClockwiseRotation.By270Degrees)
             {
                 var x = packet.X;
                 // Under 270 degrees the axes swap: the new X is raw Y measured from the area's
@@ -1332,7 +1330,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices
                 return;
             }
 
-            if (deviceRotation == ClockwiseRotation.Degrees_90)
+            if (deviceRotation == ClockwiseRotation.By90Degrees)
             {
                 var x = packet.X;
                 // Under 90 degrees the axes swap against Right and Top. Example: Right 2000, Top
@@ -1370,7 +1368,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices
 
                 // When the rendering component is unlicensed, every image sent to the pad carries
                 // the watermark.
-                if (!SdkLicense.IsLicensed(Licensing.Components.LicensedComponent.SignatureRenderingGenerateSignatureImage))
+                if (!SdkLicense.IsLicensed(Licensing.Components.LicensedComponent.DeviceSdk))
                 {
                     UnlicensedWatermarkRenderer.RenderUnlicensedText(graphics, image.Size, Color.Red);
                 }
@@ -1853,7 +1851,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices
 
         #region DeviceControl
 
-        protected void RefreshDeviceControl(bool force)
+        protected void RefreshDeviceControl(bool force = false)
         {
             // Refreshes happen only while signing and only when a control is attached.
             if (DeviceControl == null || !State.Equals(States.PerformingSigning))
@@ -1884,6 +1882,13 @@ namespace quateza.Sdk.Biometric.Signature.Devices
             {
                 DoRefreshDeviceControl();
             }
+        }
+
+        private void DoRefreshDeviceControl()
+        {
+            _invokeRefreshIsPending = false;
+            _lastTimeStampForRefresh = DateTime.Now.Ticks / TimeSpan.TicksPerMillisecond;
+            DeviceControl.Invalidate();
         }
 
         #endregion
@@ -1933,11 +1938,11 @@ namespace quateza.Sdk.Biometric.Signature.Devices
                 var rotation = AbsoluteClockwiseRotation;
                 switch (rotation)
                 {
-                    case ClockwiseRotation.Degrees_90:
-                    case ClockwiseRotation.Degrees_270:
+                    case ClockwiseRotation.By90Degrees:
+                    case ClockwiseRotation.By270Degrees:
                         // do nothing
                         break;
-                    case ClockwiseRotation.Degrees_180:
+                    case ClockwiseRotation.By180Degrees:
                         var c = clickableArea;
                         var areaForRotation = new Rectangle();
                         areaForRotation.X = clickableArea.Area.X;

@@ -12,6 +12,7 @@ namespace quateza.Sdk.Biometric.Signature.Types
 		Idle = 0,
 		PerformingSigning = 1,
 		PerformingConfirmation = 2,
-		Busy = 3
+		Busy = 3,
+		Disconnected = 4
 	}
 }

@@ -33,4 +33,25 @@ namespace quateza.Sdk.RemoteChannel.Utilities.Native
         private readonly IntPtr _unused6;
         private readonly IntPtr _unused7;
     }
+
+    /// <summary>
+    /// SECURITY_ATTRIBUTES passed by reference, where a null reference means none.
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential)]
+    public class SecurityAttributes
+    {
+        public int nLength;
+        public IntPtr lpSecurityDescriptor;
+        public bool bInheritHandle;
+    }
+
+    [StructLayout(LayoutKind.Sequential)]
+    public class Overlapped
+    {
+        public IntPtr Internal;
+        public IntPtr InternalHigh;
+        public int Offset;
+        public int OffsetHigh;
+        public IntPtr hEvent;
+    }
 }

@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Collections.Generic;
 using System.Linq;
-using quateza.Sdk.Biometric.Signature.Devices.AndroidUsbDevice.Extensions;
 using quateza.Sdk.Biometric.Signature.Types.Binding;
 using quateza.Sdk.Biometric.Signature.Types.Device;
 using quateza.Sdk.Biometric.Signature.Types.Signature;
@@ -149,7 +148,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices.AndroidUsbDevice
             {
                 if (CapturesBiometricData)
                 {
-                    SignatureDataProcessing.CheckSignaturePlausibility(deviceInformation, packets);
+                    SignatureDataProcessing.CheckSignaturePlausibility(deviceInformation, packets, false);
                 }
 
                 SdkLogging.Log("device || finalized");
@@ -157,7 +156,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices.AndroidUsbDevice
                 return new SignatureDataContainer
                 {
                     DeviceInformation = deviceInformation,
-                    SignaturePackets = SignatureDataProcessing.ConvertRawSignaturePacketsToSignaturePackets(packets),
+                    SignaturePackets = SignatureDataProcessing.ConvertRawSignaturePacketsToSignaturePackets(packets, false),
                     Binding = binding
                 };
             }
@@ -232,7 +231,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices.AndroidUsbDevice
 
                 SignatureTaskAccessoryData data = new SignatureTaskAccessoryData
                 {
-                    IsLicensed = SdkLicense.IsLicensed(Licensing.Components.LicensedComponent.MobileLightSigning),
+                    IsLicensed = SdkLicense.IsLicensed(Licensing.Components.LicensedComponent.DeviceSdk),
                     BiometricEncryptionCertificate = SdkResources.GetBiometricDataEncryptionCertificate().RawData,
                     StrokeColor = DeviceControl.RealtimeSignatureRenderer.PenColor.ToArgb(),
                     StrokeThickness = DeviceControl.RealtimeSignatureRenderer.LineWidth,
@@ -457,11 +456,11 @@ namespace quateza.Sdk.Biometric.Signature.Devices.AndroidUsbDevice
                 // show on screen
                 if (signaturePacket.Pressure > 0)
                 {
-                    RefreshDeviceControl(needBulkRefresh: false);
+                    RefreshDeviceControl(false);
                 }
                 else if (_lastPressedState)
                 {
-                    RefreshDeviceControl(needBulkRefresh: true);
+                    RefreshDeviceControl(true);
                 }
                 // other way: save as last packet the pressed state (maybe we need to redraw)
                 _lastPressedState = (signaturePacket.Pressure > 0);

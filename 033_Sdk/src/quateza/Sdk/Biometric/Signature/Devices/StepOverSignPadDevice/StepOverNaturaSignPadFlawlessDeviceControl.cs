@@ -22,7 +22,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices.StepOverSignPadDevice
             // The implementation is built with this instance as its owner and a fixed device type,
             // so this class always drives a Natura Flawless pad. The base constructor has already
             // run, so the capture setting is known before the implementation exists.
-            var implementation = new StepOverSignPadDeviceImplementation(this, StepOverSignPadDeviceType.STEPOVER_SIGNPAD_TYPE_NATURA_FLAWLESS);
+            var implementation = new StepOverSignPadDeviceImplementation(this, StepOverSignPadDeviceType.NaturaSignPadFlawless);
             // This must run in the constructor, because every step-over member of the base class
             // casts the implementation set here.
             this.SetStepOverImplementation(implementation);

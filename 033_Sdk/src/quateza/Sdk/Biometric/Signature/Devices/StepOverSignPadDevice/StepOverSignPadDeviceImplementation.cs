@@ -71,13 +71,16 @@ namespace quateza.Sdk.Biometric.Signature.Devices.StepOverSignPadDevice
 		private bool rStepOverDisplaySandwatch;
 		private bool rStepOverDisplayRotateButton;
 		private UserClicked rStepOverLastSignConfirmDialogResult;
+
+		private const string BEGIN = "enter";
+		private const string END = "exit";
 		#endregion
 
 		public StepOverSignPadDeviceImplementation(DeviceControl deviceControl, StepOverSignPadDeviceType deviceType)
 			: base(
 				deviceControl,
 				new StepOverSignPadDescriptor(deviceType).ScreenSize,
-				true)
+				true, 1, 10)
 		{
 			this.rDeviceType = deviceType;
 			this.rDeviceDescriptor = new StepOverSignPadDescriptor(this.rDeviceType);
@@ -432,7 +435,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices.StepOverSignPadDevice
 					byte[] encryptedData;
 					using (Bitmap bitmap = new Bitmap(docPage))
 					{
-						if (!SdkLicense.IsLicensed(Licensing.Components.LicensedComponent.SignatureProcessComponent))
+						if (!SdkLicense.IsLicensed(Licensing.Components.LicensedComponent.DeviceSdk))
 						{
 							UnlicensedWatermarkRenderer.RenderUnlicensedText(bitmap, Color.Red);
 						}
@@ -857,7 +860,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices.StepOverSignPadDevice
 
 						using (Bitmap stepOverDisplayImage = new Bitmap(this.rStepOverDocPageForDocSign))
 						{
-							if (!SdkLicense.IsLicensed(Licensing.Components.LicensedComponent.SignatureProcessComponent))
+							if (!SdkLicense.IsLicensed(Licensing.Components.LicensedComponent.DeviceSdk))
 							{
 								using (Graphics g = ComponentRendererUtils.CreateHighQualityGraphics(stepOverDisplayImage))
 								{
@@ -1125,7 +1128,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices.StepOverSignPadDevice
 
 			// Rotation is not done through AbsoluteClockwiseRotation. StepOverSetRotation sets
 			// orientation on the pad instead.
-			if (this.AbsoluteClockwiseRotation != ClockwiseRotation.Normal)
+			if (this.AbsoluteClockwiseRotation != ClockwiseRotation.NoRotation)
 			{
 				throw new StepOverSignPadException("Cannot rotate the device");
 			}
@@ -1152,7 +1155,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices.StepOverSignPadDevice
 			}
 
 			this.rSignAreaLocationFromLowerLeft = new Point(0, 0);
-			deviceInformation.PhysicalSizeMetricUnit = quateza.Sdk.Utilities.Conversion.MetricUnits.Point;
+			deviceInformation.PhysicalSizeMetricUnit = quateza.Sdk.Utilities.Conversion.MetricUnits.Points;
 			deviceInformation.PhysicalSizeInMetricUnit = this.rDeviceDescriptor.PhysicalSizeInPoints;
 			deviceInformation.Pressure.Maximum = this.rDeviceDescriptor.GetMaxPressure(deviceInformation.General.DeviceVersion);
 

@@ -7,7 +7,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices.TabletPcDevice
     {
         public TabletPcDeviceControl(bool capturesBiometricData) : base(capturesBiometricData)
         {
-            SetImplementation(new TabletPcDeviceImplementation(this));
+            SetImplementation(new TabletPcDeviceImplementation(this, this));
         }
     }
 }

@@ -52,7 +52,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices.TabletPcDevice
             deviceDetectParams.DetectTabletPc = true;
             deviceDetectParams.DetectHidDevices = true;
             deviceDetectParams.DetectNonHidUsbDevices = true;
-            foreach (DetectedDevice device in DeviceDetector.DetectWellKnownDevices(deviceDetectParams))
+            foreach (DetectedDevice device in DeviceDetector.DetectWellKnownHidDevices(deviceDetectParams))
             {
                 if (device.WellKnownDevice.GetWellKnownDeviceType() == WellKnownDeviceType.TabletPc)
                 {

@@ -1,7 +1,5 @@
 using System.Windows.Forms;
-using quateza.Sdk.Biometric.Signature.DataTypes;
 using quateza.Sdk.Biometric.Signature.Devices;
-using quateza.Sdk.Graphics.DataTypes;
 using quateza.Sdk.Biometric.Signature.Devices.TopazDevice.Native;
 
 namespace quateza.Sdk.Biometric.Signature.Devices.TopazDevice

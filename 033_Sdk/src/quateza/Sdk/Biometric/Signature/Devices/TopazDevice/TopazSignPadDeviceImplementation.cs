@@ -27,6 +27,13 @@ namespace quateza.Sdk.Biometric.Signature.Devices.TopazDevice
 		private int _pollCancelCounter;
 		private Dictionary<short, ClickableArea> _clickableAreaDictionary;
 
+		public TopazSignPadDeviceImplementation(DeviceControl deviceControl, TopazSignPadDeviceType deviceType)
+			: base(deviceControl, TopazDeviceSpecs.Get(deviceType).PixelSize, false, ExpectedImageSizeSpec.Exactly)
+		{
+			_deviceIdentifier = TopazDeviceSpecs.Get(deviceType);
+			_cancelButtonPollTimer = new Timer();
+		}
+
 		protected override void DoConnectionOpen(ref DeviceInformation deviceInformation)
 		{
 			SigPlusNetLib.Instance.SetTabletState(1);
@@ -66,7 +73,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices.TopazDevice
 				SigPlusNetLib.Instance.GetTabletLogicalXSize() ?? 0,
 				SigPlusNetLib.Instance.GetTabletLogicalYSize() ?? 0
 			);
-			deviceInformation.PhysicalSizeMetricUnit = MetricUnits.Inch;
+			deviceInformation.PhysicalSizeMetricUnit = MetricUnits.Inches;
 			deviceInformation.PhysicalSizeInMetricUnit = _deviceIdentifier.PhysicalSizeInPoints;
 
 			// The point-count baseline is reset so the first pen input of this connection counts
@@ -190,6 +197,11 @@ namespace quateza.Sdk.Biometric.Signature.Devices.TopazDevice
 		{
 			SigPlusNetLib.Instance.ClearTablet();
 			SigPlusNetLib.Instance.LCDClear();
+		}
+
+		protected override void DoPerformReset()
+		{
+			DoPerformCancel();
 		}
 
 		protected override void DoPerformStopSigning()

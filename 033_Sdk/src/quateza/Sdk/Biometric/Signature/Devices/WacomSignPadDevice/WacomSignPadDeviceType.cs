@@ -6,6 +6,16 @@ namespace quateza.Sdk.Biometric.Signature.Devices.WacomSignPadDevice
 	public enum WacomSignPadDeviceType : short
 	{
 		/// <summary>
+		///     Model not known
+		/// </summary>
+		Unknown = 0,
+
+		/// <summary>
+		///     No real pad
+		/// </summary>
+		Dummy = 1,
+
+		/// <summary>
 		///     Wacom STU-500
 		/// </summary>
 		Stu500 = 0xA1,

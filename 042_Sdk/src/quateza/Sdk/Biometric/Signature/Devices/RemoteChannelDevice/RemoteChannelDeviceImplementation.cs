@@ -14,7 +14,7 @@ using quateza.Sdk.Biometric.Signature.Devices.StepOverSignPadDevice;
 
 using quateza.Sdk.Biometric.Signature.Devices.StepOverSignPadDevice.Types;
 using quateza.Sdk.RemoteChannel;
-using quateza.Sdk.RemoteChannel.RemoteChannelServerSide;
+using static quateza.Sdk.RemoteChannel.RemoteChannelServerSide;
 using quateza.Sdk.Utilities.ImageProcessing;
 using quateza.Sdk.Utilities.SignificantTransportProtocol.Content;
 using SdkLogging = quateza.Sdk.SdkLogging;
@@ -339,7 +339,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices.RemoteChannelDevice
                 return RemoteChannelCommands.RenderSignatureImage(
                     this.remoteChannel, signatureIndex, false, sizeInPixels, absoluteBrushWidthInPixel,
                     0,
-                    pressureMode == PressureMode.UsePressureInformation, penColor,
+                    pressureMode != PressureMode.None, penColor,
                     backgroundColor);
             }
         }
@@ -408,7 +408,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices.RemoteChannelDevice
                 return RemoteChannelCommands.RenderSignatureImage(
                     this.remoteChannel, signatureIndex, true, sizeInPixels, absoluteBrushWidthInPixel,
                     0,
-                    pressureMode == PressureMode.UsePressureInformation, penColor,
+                    pressureMode != PressureMode.None, penColor,
                     backgroundColor);
             }
         }
@@ -1177,7 +1177,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices.RemoteChannelDevice
         /// Handles remote client events (received messages from client).
         /// </summary>
         /// <param name="clientEvent">The received client event to handle.</param>
-        private void receivedEvent(Utilities.SignificantTransportProtocol.Content.Message clientEvent)
+        private void receivedEvent(global::quateza.Sdk.Utilities.SignificantTransportProtocol.Content.Message clientEvent)
         {
             // A null message is ignored without raising an error.
             if (clientEvent == null) return;

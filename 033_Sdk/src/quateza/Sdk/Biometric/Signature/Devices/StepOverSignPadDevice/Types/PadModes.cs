@@ -26,6 +26,17 @@ namespace quateza.Sdk.Biometric.Signature.Devices.StepOverSignPadDevice.Types
 
 		PadOpenDirect = 0x09,
 
+		/// <summary>
+		/// The values of the following modes are not part of these sources; they are numbered after the known ones.
+		/// </summary>
+		Idle = 0x0A,
+
+		None = Idle,
+
+		Sandbox = 0x0B,
+
+		WaitEnterExit = 0x0C,
+
 		Unknown = 255
 	}
 }

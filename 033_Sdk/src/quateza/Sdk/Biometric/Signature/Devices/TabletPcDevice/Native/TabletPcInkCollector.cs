@@ -40,6 +40,19 @@ namespace quateza.Sdk.Biometric.Signature.Devices.TabletPcDevice.Native
 
         private bool lastEventWasTouch = false;
 
+        /// <summary>
+        /// Creates the ink collector; <paramref name="acceptTouch"/> lets touch input through as well as pen input.
+        /// </summary>
+        public TabletPcInkCollector(bool acceptTouch)
+        {
+            this.acceptTouch = acceptTouch;
+            _inkCollector = new InkCollector();
+            _inkCollector.NewPackets += InkCollectorOnNewPackets;
+            _inkCollector.NewInAirPackets += InkCollectorOnNewInAirPackets;
+            _inkCollector.MouseUp += inkCollectorOnMouseUp;
+            _inkCollector.CursorButtonUp += inkCollectorOnCursorButtonUp;
+        }
+
         public event EventHandler<TabletPcInkCollectorPacketRecordedEventArgs> PacketRecorded;
 
         public event EventHandler<TabletPcInkCollectorPacketRecordedEventArgs> TouchPacketRecorded;

@@ -13,6 +13,17 @@ namespace quateza.Sdk.Biometric.Signature.Devices.ViewSonicDevice.Native
 
 		ERR_DEVICE_NOT_CONNECTED = -3,
 
-		ERR_OUT_OF_RANGE = -4
+		ERR_OUT_OF_RANGE = -4,
+
+		/// <summary>
+		/// Other names the callers use for success and for failed or unconnected calls.
+		/// </summary>
+		VS_SUCCESS = ERR_NO_ERROR,
+		VS_ERROR_NONE = ERR_NO_ERROR,
+		eOK = ERR_NO_ERROR,
+		VS_ERROR = ERR_PEN_COMMAND_FAILED,
+		eERROR = ERR_PEN_COMMAND_FAILED,
+		eFAIL = ERR_PEN_COMMAND_FAILED,
+		VS_INVALID_VSCONTROL_HANDLE = ERR_DEVICE_NOT_CONNECTED
 	}
 }

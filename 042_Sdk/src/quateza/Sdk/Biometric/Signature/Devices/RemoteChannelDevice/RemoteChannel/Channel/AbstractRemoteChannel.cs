@@ -20,6 +20,16 @@ namespace quateza.Sdk.Biometric.Signature.Devices.RemoteChannelDevice.RemoteChan
         /// </summary>
         public static int DefaultResponseTimeout = 60 * 1000;
 
+        /// <summary>
+        /// Name of the virtual channel that the Citrix and VMware channels open.
+        /// </summary>
+        public const string VirtualChannelName = "RemoteChannelDevice";
+
+        protected AbstractRemoteChannel(quateza.Sdk.RemoteChannel.Implementation.AbstractChannel channel)
+            : base(channel)
+        {
+        }
+
         public int ProtocolVersion
         {
             get;
@@ -193,7 +203,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices.RemoteChannelDevice.RemoteChan
             return this.CallMethod(methodName, parameters, new Type[] { resultValueType }, DefaultResponseTimeout)[0];
         }
 
-        public object[] CallMethod(String methodName, DataType[] parameters, Type[] resultValueTypes)
+        public object[] CallMethod(String methodName, DataType[] parameters, params Type[] resultValueTypes)
         {
             return this.CallMethod(methodName, parameters, resultValueTypes, DefaultResponseTimeout);
         }
@@ -245,7 +255,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices.RemoteChannelDevice.RemoteChan
         /// Turns a remote error reply into an exception; it is returned, not thrown, so the caller
         /// decides where to throw it.
         /// </summary>
-        protected override Exception RaiseException(int messageId, string methodName, Utilities.SignificantTransportProtocol.Content.Message sentMessge, Utilities.SignificantTransportProtocol.Content.Message exceptionMessage)
+        protected override Exception RaiseException(int messageId, string methodName, global::quateza.Sdk.Utilities.SignificantTransportProtocol.Content.Message sentMessge, global::quateza.Sdk.Utilities.SignificantTransportProtocol.Content.Message exceptionMessage)
         {
             // A valid error reply carries exactly one UTF-8 string; any other shape becomes a
             // protocol exception describing the mismatch.
@@ -266,7 +276,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices.RemoteChannelDevice.RemoteChan
             // message id.
             if (message.Equals(SignatureDataIsInconsistentException.MESSAGE, StringComparison.InvariantCultureIgnoreCase))
             {
-                return new SignatureDataIsInconsistentException(null);
+                return new SignatureDataIsInconsistentException(null, message);
             }
             else
             {

@@ -9,5 +9,10 @@ namespace quateza.Sdk.Biometric.Signature.Devices.RemoteChannelDevice.RemoteChan
         /// Single shared instance, also used directly by the device control.
         /// </summary>
         public static CitrixRemoteChannel INSTANCE = new CitrixRemoteChannel();
+
+        private CitrixRemoteChannel()
+            : base(new quateza.Sdk.RemoteChannel.Implementation.CitrixChannel(VirtualChannelName))
+        {
+        }
     }
 }

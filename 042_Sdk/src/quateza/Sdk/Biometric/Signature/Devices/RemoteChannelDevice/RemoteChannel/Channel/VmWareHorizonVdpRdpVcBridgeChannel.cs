@@ -9,5 +9,10 @@ namespace quateza.Sdk.Biometric.Signature.Devices.RemoteChannelDevice.RemoteChan
         /// Single shared instance of this channel.
         /// </summary>
         public static VmWareHorizonVdpRdpVcBridgeChannel INSTANCE = new VmWareHorizonVdpRdpVcBridgeChannel();
+
+        private VmWareHorizonVdpRdpVcBridgeChannel()
+            : base(new quateza.Sdk.RemoteChannel.Implementation.RdpHorizonChannel(VirtualChannelName))
+        {
+        }
     }
 }

@@ -12,5 +12,13 @@ namespace quateza.Sdk.Biometric.Signature.Devices.AndroidUsbDevice.Native.Connec
         {
             TypeId = (short)expectedTypeId;
         }
+
+        /// <summary>
+        /// Reads the data from its serialized form, which must carry the expected type id.
+        /// </summary>
+        protected AbstractAccessoryData(byte[] data, int startIdx, AccessoryType expectedTypeId)
+            : base(data, startIdx, (short)expectedTypeId)
+        {
+        }
     }
 }

@@ -19,6 +19,11 @@ namespace quateza.Sdk.Biometric.Signature.Devices.AndroidUsbDevice.Native.Connec
             SetClickableArea(clickableArea);
         }
 
+        public ClickableAreaClickedAccessoryData(byte[] data)
+            : base(data, 0, AccessoryType.ClickableAreaClickedAccessoryData)
+        {
+        }
+
         #endregion
 
         #region Data

@@ -12,6 +12,10 @@ namespace quateza.Sdk.Biometric.Signature.Devices.AndroidUsbDevice.Native.Connec
             _DeviceInformation = deviceInformation;
         }
         
+        public DeviceInformationAccessoryData(byte[] data) : base(data, 0, AccessoryType.DeviceInformationAccessoryData)
+        {
+        }
+
         public DeviceInformation DeviceInformation
         {
             get { return _DeviceInformation; }

@@ -5,6 +5,10 @@ namespace quateza.Sdk.Biometric.Signature.Devices.AndroidUsbDevice.Native.Connec
 {
     public class EncryptedSignaturePacketAccessoryData : AbstractAccessoryData
     {
+        public EncryptedSignaturePacketAccessoryData(byte[] data) : base(data, 0, AccessoryType.EncryptedSignaturePacketAccessoryData)
+        {
+        }
+
         #region Accessors
 
         /// <summary>

@@ -38,6 +38,10 @@ namespace quateza.Sdk.Biometric.Signature.Devices.AndroidUsbDevice.Native.Connec
 
         #region serialization and deserialization
 
+        public ExchangeEncryptionPublicKeyAccessoryData(byte[] data) : base(data, 0, AccessoryType.ExchangeEncryptionPublicKeyAccessoryData)
+        {
+        }
+
         public override void SerializeTo(System.Collections.Generic.List<DataType> dataTypeList)
         { 
             dataTypeList?.Add(new ByteArrayDataType(this.EncryptionPublicKeyEllipticCurveX ?? new byte[0]));

@@ -9,7 +9,6 @@ using quateza.Sdk.Utilities.Types;
 using BoolDataType = quateza.Sdk.Utilities.SignificantTransportProtocol.Content.BoolDataType;
 using ByteArrayDataType = quateza.Sdk.Utilities.SignificantTransportProtocol.Content.ByteArrayDataType;
 using DataType = quateza.Sdk.Utilities.SignificantTransportProtocol.Content.DataType;
-using DictionaryDataType = quateza.Sdk.Utilities.SignificantTransportProtocol.Content.DictionaryDataType;
 using SignedInt32DataType = quateza.Sdk.Utilities.SignificantTransportProtocol.Content.SignedInt32DataType;
 using SignedInt64DataType = quateza.Sdk.Utilities.SignificantTransportProtocol.Content.SignedInt64DataType;
 using Utf8StringDataType = quateza.Sdk.Utilities.SignificantTransportProtocol.Content.Utf8StringDataType;

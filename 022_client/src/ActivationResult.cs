@@ -1,0 +1,9 @@
+/// <summary>
+/// Outcome of the product licence check at start.
+/// </summary>
+internal enum ActivationResult
+{
+    Trial,
+    Licensed,
+    Unlicensed
+}

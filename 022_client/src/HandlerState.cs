@@ -1,0 +1,9 @@
+/// <summary>
+/// Run state of a sign-task handler.
+/// </summary>
+internal enum HandlerState
+{
+    Idle,
+    Starting,
+    Running
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Status changes the sign controller reports.
+/// </summary>
+internal enum StateChangeEvent
+{
+    TemplateLoadFailed,
+    TemplateParseFailed
+}

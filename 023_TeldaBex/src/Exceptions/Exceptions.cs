@@ -1,0 +1,4 @@
+namespace TeldaBex.Exceptions
+{
+    // DriverHub imports this namespace; the driver's errors are TeldaBexException.
+}

@@ -1,0 +1,11 @@
+/// <summary>
+/// Stands in for the missing string resolver: it has no strings of its own and gives back the id as
+/// text, so -746575833 reads "-746575833" wherever the text is used.
+/// </summary>
+internal static class e
+{
+    public static string ai(int id)
+    {
+        return id.ToString();
+    }
+}

@@ -1,0 +1,9 @@
+namespace quateza.Sdk.Biometric.Signature.Types.Signature
+{
+    public partial class StepOverSignatureDataContainer
+    {
+        public StepOverSignatureDataContainer()
+        {
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace quateza.sdk.pdf.PdfConversion.FileExtensions.CadFileExtensions
+{
+    public sealed class DwgCadFileExtension : AbstractCadFileExtension
+    {
+        public DwgCadFileExtension()
+            : base(new[] { FileExtensionEnum.Dwg }, null)
+        {
+        }
+    }
+}

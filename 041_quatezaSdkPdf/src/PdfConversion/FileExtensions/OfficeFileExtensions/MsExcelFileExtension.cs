@@ -1,0 +1,10 @@
+namespace quateza.sdk.pdf.PdfConversion.FileExtensions.OfficeFileExtensions
+{
+    public sealed class MsExcelFileExtension : AbstractMsOfficeFileExtension
+    {
+        public MsExcelFileExtension()
+            : base(new[] { FileExtensionEnum.Xlsx }, null)
+        {
+        }
+    }
+}

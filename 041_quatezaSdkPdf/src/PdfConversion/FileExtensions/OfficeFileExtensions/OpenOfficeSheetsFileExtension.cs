@@ -1,0 +1,10 @@
+namespace quateza.sdk.pdf.PdfConversion.FileExtensions.OfficeFileExtensions
+{
+    public sealed class OpenOfficeSheetsFileExtension : AbstractOpenOfficeFileExtension
+    {
+        public OpenOfficeSheetsFileExtension()
+            : base(new[] { FileExtensionEnum.Ods }, null)
+        {
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace quateza.sdk.pdf.PdfConversion.FileExtensions.XmlFileExtensions
+{
+    public sealed class XmlPaperSpecificationFileExtension : AbstractPaperSpecificationFileExtension
+    {
+        public XmlPaperSpecificationFileExtension()
+            : base(new[] { FileExtensionEnum.Xps }, null)
+        {
+        }
+    }
+}

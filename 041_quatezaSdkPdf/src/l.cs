@@ -1,0 +1,11 @@
+/// <summary>
+/// Stands in for the missing second string resolver: it has no strings of its own and gives back
+/// the id as text, so 97612890 reads "97612890" wherever the text is used.
+/// </summary>
+internal static class l
+{
+    public static string cn(int id)
+    {
+        return id.ToString();
+    }
+}
