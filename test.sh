@@ -3,14 +3,10 @@
 set -eo pipefail
 cd "$(dirname "$0")"
 SUDO=""; [ "$(id -u)" != 0 ] && SUDO=sudo
-need=""
-command -v mono >/dev/null || need="$need mono-complete"
-command -v xvfb-run >/dev/null || need="$need xvfb xauth"
-command -v pdftoppm >/dev/null || need="$need poppler-utils"
-[ -e /usr/lib/libgdiplus.so ] || [ -e /usr/lib/libgdiplus.so.0 ] || ls /usr/lib/*/libgdiplus.so* >/dev/null 2>&1 || need="$need libgdiplus"
-if [ -n "$need" ]; then
+pkgs="mono-complete xvfb xauth libgdiplus poppler-utils gcc libc6-dev libx11-6 libxrandr2"
+if ! dpkg -s $pkgs >/dev/null 2>&1; then
   $SUDO apt-get update -qq
-  DEBIAN_FRONTEND=noninteractive $SUDO apt-get install -y -qq $need >/dev/null
+  DEBIAN_FRONTEND=noninteractive $SUDO apt-get install -y -qq $pkgs >/dev/null
 fi
 export MONO_IOMAP=all
 dotnet build Quateza.sln -nologo -v:q -clp:NoSummary

@@ -7,7 +7,7 @@ using System.Xml.XPath;
 /// The application settings file. It rebuilds its whole tree of typed nodes from the current Xml
 /// document on every reload.
 /// </summary>
-public class AppConfigFile : ConfigFile
+public partial class AppConfigFile : ConfigFile
 {
     private AppConfigSection _userConfigData;
     public AppConfigFile(XmlDocument iXmlDocument)
@@ -40,7 +40,7 @@ public class AppConfigFile : ConfigFile
     /// The root settings group. It has no parent, and every node and nested group below it is
     /// created with this section as parent and shares the same XmlDocument.
     /// </summary>
-    public sealed class AppConfigSection : ConfigBase
+    public sealed partial class AppConfigSection : ConfigBase
     {
         ConfigNode _node1;
         ConfigNode _node2;
@@ -280,7 +280,7 @@ public class AppConfigFile : ConfigFile
         /// The timing group. It is a ConfigBase of its own, so its nodes are created with it as
         /// parent, not with the root section.
         /// </summary>
-        public sealed class TimingSettings : ConfigBase
+        public sealed partial class TimingSettings : ConfigBase
         {
             ConfigNode _node1;
             ConfigNode _node2;
@@ -351,7 +351,7 @@ public class AppConfigFile : ConfigFile
         /// <summary>
         /// The limits group, with three nodes under its own parent.
         /// </summary>
-        public sealed class LimitSettings : ConfigBase
+        public sealed partial class LimitSettings : ConfigBase
         {
             ConfigNode _node1;
             ConfigNode _node2;
@@ -381,7 +381,7 @@ public class AppConfigFile : ConfigFile
         /// The service group. It holds twenty-two plain nodes plus three nested groups, all
         /// parented to this section.
         /// </summary>
-        public sealed class ServiceSettings : ConfigBase
+        public sealed partial class ServiceSettings : ConfigBase
         {
             ConfigNode _node1;
             ConfigNode _node2;
@@ -542,7 +542,7 @@ public class AppConfigFile : ConfigFile
             /// The endpoint group. Its resolver keys are partly reused by ServiceLimitSettings, but
             /// each group passes itself as parent.
             /// </summary>
-            public sealed class EndpointSettings : ConfigBase
+            public sealed partial class EndpointSettings : ConfigBase
             {
                 ConfigNode _node1;
                 ConfigNode _node2;
@@ -595,7 +595,7 @@ public class AppConfigFile : ConfigFile
             /// <summary>
             /// The retry group, with four nodes parented to this section.
             /// </summary>
-            public sealed class RetrySettings : ConfigBase
+            public sealed partial class RetrySettings : ConfigBase
             {
                 ConfigNode _node1;
                 ConfigNode _node2;
@@ -633,7 +633,7 @@ public class AppConfigFile : ConfigFile
             /// nodes are built under different parents, so changing a key here also changes the
             /// name used in the endpoint group.
             /// </summary>
-            public sealed class ServiceLimitSettings : ConfigBase
+            public sealed partial class ServiceLimitSettings : ConfigBase
             {
                 ConfigNode _node1;
                 ConfigNode _node2;
@@ -681,7 +681,7 @@ public class AppConfigFile : ConfigFile
         /// <summary>
         /// The display group, with seven nodes parented to this section.
         /// </summary>
-        public sealed class DisplaySettings : ConfigBase
+        public sealed partial class DisplaySettings : ConfigBase
         {
             ConfigNode _node1;
             ConfigNode _node2;
@@ -735,7 +735,7 @@ public class AppConfigFile : ConfigFile
         /// The logging group. Nodes 2 and 3 use the same resolver keys as display nodes 4 and 5.
         /// They are separate ConfigNode instances under a different parent.
         /// </summary>
-        public sealed class LoggingSettings : ConfigBase
+        public sealed partial class LoggingSettings : ConfigBase
         {
             ConfigNode _node1;
             ConfigNode _node2;
@@ -770,7 +770,7 @@ public class AppConfigFile : ConfigFile
         /// <summary>
         /// The features group, with two nodes parented to this section.
         /// </summary>
-        public sealed class FeatureSettings : ConfigBase
+        public sealed partial class FeatureSettings : ConfigBase
         {
             ConfigNode _node1;
             ConfigNode _node2;
@@ -793,7 +793,7 @@ public class AppConfigFile : ConfigFile
         /// <summary>
         /// The network group, with two nodes parented to this section.
         /// </summary>
-        public sealed class NetworkSettings : ConfigBase
+        public sealed partial class NetworkSettings : ConfigBase
         {
             ConfigNode _node1;
             ConfigNode _node2;

@@ -22,7 +22,7 @@ static partial class BioUserService
     /// <summary>
     /// User service.
     /// </summary>
-    private static BioServerUserProfileService userProfileService;
+    private static BioServerUserProfileClient userProfileService;
 
     private static readonly object syncLock = new object();
     private static readonly ILog log = LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
@@ -67,7 +67,7 @@ static partial class BioUserService
     /// User service.
     /// </summary>
     /// <exception cref="System.ApplicationException">Web service connection protocol type WS-* is not supported.</exception>
-    private static BioServerUserProfileService GetUserProfileService()
+    private static BioServerUserProfileClient GetUserProfileService()
     {
         lock (syncLock)
         {
@@ -80,7 +80,7 @@ static partial class BioUserService
             {
                 ServiceLocator.ServiceHandle handle = ServiceLocator.GetService(ServiceLocator.ServiceKind.BioUserHandling);
 
-                userProfileService = new BioServerUserProfileService(handle.GetUrl());
+                userProfileService = new BioServerUserProfileClient(handle.GetUrl());
                 userProfileService.Proxy = ServiceLocator.GetProxy(ServiceLocator.ServiceKind.BioUserHandling);
 
                 handle.AddToMonitor(userProfileService);

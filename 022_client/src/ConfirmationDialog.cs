@@ -26,7 +26,7 @@ internal sealed class ConfirmationDialog : AccentForm
         Shown += delegate(object sender, EventArgs e) { BringToFront(); };
         this.labelInstructions.Text = captionMain;
 
-        ApplySkin();
+        InitializeForm();
 
         this.buttonOkEnh1.Text = Translator.Translate("Generic.Caption.Ok");
         this.buttonCancelEnh1.Text = Translator.Translate("Generic.Caption.Cancel");

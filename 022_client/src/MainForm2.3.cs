@@ -33,7 +33,7 @@ internal sealed partial class MainForm2 : BaseForm
     {
         try
         {
-            FileHandler pdfFile = this.cfo().ccq().PdfFile();
+            FileHandler pdfFile = this.cfo().ccq().PdfFile;
 
             Directory.CreateDirectory(ClientConstants.DirUserPrintCache);
             // A new GUID per call gives every print job its own cache file, so jobs started back
@@ -60,27 +60,27 @@ internal sealed partial class MainForm2 : BaseForm
     /// </summary>
     private void RecoverFileAccess()
     {
-        if (this.cfo().ccq() == null || this.cfo().ccq().PdfFile() == null)
+        if (this.cfo().ccq() == null || this.cfo().ccq().PdfFile == null)
         {
             return;
         }
 
         try
         {
-            this.cfo().ccq().PdfFile().UnlockFile();
+            this.cfo().ccq().PdfFile.UnlockFile();
 
             try
             {
                 // The first attempt clears the local profiles. The system-level call below runs
                 // only if this one throws.
-                FileLocker.cus(string.Empty, string.Empty, string.Empty, new[] { this.cfo().ccq().PdfFile().FileName });
+                FileLocker.cus(string.Empty, string.Empty, string.Empty, new[] { this.cfo().ccq().PdfFile.FileName });
             }
             catch (Exception x)
             {
                 log.Error("Unable to clear local notification profiles.", x);
                 try
                 {
-                    FileLocker.cur(string.Empty, this.cfo().ccq().PdfFile().FileName);
+                    FileLocker.cur(string.Empty, this.cfo().ccq().PdfFile.FileName);
                 }
                 catch (Exception x2)
                 {
@@ -93,12 +93,12 @@ internal sealed partial class MainForm2 : BaseForm
 
             // Re-locking runs whether or not the profiles were cleared, so the file ends up locked
             // again unless this call itself throws.
-            this.cfo().ccq().PdfFile().LockFile();
+            this.cfo().ccq().PdfFile.LockFile();
 
         }
         catch (Exception x)
         {
-            log.Error("Unable to lock temp file: " + this.cfo().ccq().PdfFile().FileName, x);
+            log.Error("Unable to lock temp file: " + this.cfo().ccq().PdfFile.FileName, x);
             this.ShowError(x.Message);
         }
     }
@@ -111,9 +111,9 @@ internal sealed partial class MainForm2 : BaseForm
     {
         // A working file that vanished from disk is reported before anything else. Nothing is
         // written in that case.
-        if (this.cfo().ccq() != null && !File.Exists(this.cfo().ccq().PdfFile().FileName))
+        if (this.cfo().ccq() != null && !File.Exists(this.cfo().ccq().PdfFile.FileName))
         {
-            MainForm2.log.Error("File '" + this.cfo().ccq().PdfFile().FileName + "' does not exist anylonger.");
+            MainForm2.log.Error("File '" + this.cfo().ccq().PdfFile.FileName + "' does not exist anylonger.");
             this.ShowError(Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378084821)));
             return;
         }
@@ -150,7 +150,7 @@ internal sealed partial class MainForm2 : BaseForm
                 log.Debug("Removed '" + item.GetName());
             }
 
-            this.cfo().ccq().PdfFile().WriteBytesToFile();
+            this.cfo().ccq().PdfFile.WriteBytesToFile();
         }
         catch (FileNotFoundException x)
         {
@@ -185,9 +185,9 @@ internal sealed partial class MainForm2 : BaseForm
     /// </summary>
     private void SaveSignature(SignatureFieldModel signature, bool confirm)
     {
-        if (this.cfo().ccq() != null && !File.Exists(this.cfo().ccq().PdfFile().FileName))
+        if (this.cfo().ccq() != null && !File.Exists(this.cfo().ccq().PdfFile.FileName))
         {
-            MainForm2.log.Error("File '" + this.cfo().ccq().PdfFile().FileName + "' does not exist anylonger.");
+            MainForm2.log.Error("File '" + this.cfo().ccq().PdfFile.FileName + "' does not exist anylonger.");
             this.ShowError(Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378084821)));
             return;
         }
@@ -209,7 +209,7 @@ internal sealed partial class MainForm2 : BaseForm
             // before the debug log, so the log line appears only after the write succeeded.
             this.PersistDocumentState();
             this.cfo().ccq().RemoveItem(signature);
-            this.cfo().ccq().PdfFile().WriteBytesToFile();
+            this.cfo().ccq().PdfFile.WriteBytesToFile();
             log.Debug("Removed '" + signature.GetName());
         }
         catch (FileNotFoundException x)
@@ -254,7 +254,7 @@ internal sealed partial class MainForm2 : BaseForm
 
         // This check runs after the state object is built, and reads the controller without a null
         // check, so a controller must be loaded.
-        if (string.IsNullOrEmpty(this.cfo().ccq().PdfFile().FileName) || taskState.sourcePath.Length == 0)
+        if (string.IsNullOrEmpty(this.cfo().ccq().PdfFile.FileName) || taskState.sourcePath.Length == 0)
         {
             return;
         }
@@ -301,11 +301,11 @@ internal sealed partial class MainForm2 : BaseForm
                     // The restart launches a new instance and passes the current file path, if one
                     // is set, so that instance reopens the document. This instance then closes.
                     ProcessStartInfo x = new ProcessStartInfo(Application.ExecutablePath);
-                    if (this.cfo().ccq() != null && this.cfo().ccq().PdfFile() != null && this.cfo().ccq().PdfFile().FileName != null)
+                    if (this.cfo().ccq() != null && this.cfo().ccq().PdfFile != null && this.cfo().ccq().PdfFile.FileName != null)
                     {
-                        if (this.cfo().ccq().PdfFile().FileName.Length > 0)
+                        if (this.cfo().ccq().PdfFile.FileName.Length > 0)
                         {
-                            x.Arguments = "\"" + this.cfo().ccq().PdfFile().FileName + "\"";
+                            x.Arguments = "\"" + this.cfo().ccq().PdfFile.FileName + "\"";
                         }
                     }
 
@@ -376,9 +376,9 @@ internal sealed partial class MainForm2 : BaseForm
 
         // After enrollment, a StepOver pad with an open document goes back into PDF signing. Every
         // other device has any pending signing cancelled.
-        if (SignaturePadManager.IsStepOverSignPad() && this.cfo().ccq() != null && this.cfo().ccq().PdfFile() != null)
+        if (SignaturePadManager.IsStepOverSignPad() && this.cfo().ccq() != null && this.cfo().ccq().PdfFile != null)
         {
-            SignaturePadManager.StartPdfSigning(StringResolver.GetString(-378102771), 1, SignaturePadManager.GetActiveInstance().GetDeviceControl() as StepOverSignPadDeviceControl, cfo().ccq().PdfFile());
+            SignaturePadManager.StartPdfSigning(StringResolver.GetString(-378102771), 1, SignaturePadManager.GetActiveInstance().GetDeviceControl() as StepOverSignPadDeviceControl, cfo().ccq().PdfFile);
         }
         else
         {
@@ -742,8 +742,8 @@ internal sealed partial class MainForm2 : BaseForm
         this.DocumentView.SetDocumentFile(this.cfo().ccq());
         this.SignatureTree.SetDocument(this.cfo().ccq());
 
-        this.cfo().ccq().UndoHistory().AddSigned(this.OnTreeNodeActivated);
-        this.cfo().ccq().Session().byp(this.OnOperationStatusChanged);
+        this.cfo().ccq().UndoHistory.AddSigned(this.OnTreeNodeActivated);
+        this.cfo().ccq().Session.byp(this.OnOperationStatusChanged);
         this.cfo().ccq().AddStatusChangedHandler(this.OnZoomModeChanged);
 
         MainForm2.OpenWorkState workState = new MainForm2.OpenWorkState();
@@ -758,9 +758,9 @@ internal sealed partial class MainForm2 : BaseForm
 
     private void ResetDocument()
     {
-        if (this.cfo().ccq() != null && !File.Exists(this.cfo().ccq().PdfFile().FileName))
+        if (this.cfo().ccq() != null && !File.Exists(this.cfo().ccq().PdfFile.FileName))
         {
-            MainForm2.log.Error("File '" + this.cfo().ccq().PdfFile().FileName + "' does not exist anylonger.");
+            MainForm2.log.Error("File '" + this.cfo().ccq().PdfFile.FileName + "' does not exist anylonger.");
             this.ShowError(Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378084821)));
             return;
         }
@@ -776,7 +776,7 @@ internal sealed partial class MainForm2 : BaseForm
                     this.ResetView();
                     // The saved state is restored in memory, written to disk, then reloaded.
                     this.cfo().ccq().RestoreState();
-                    this.cfo().ccq().PdfFile().WriteBytesToFile();
+                    this.cfo().ccq().PdfFile.WriteBytesToFile();
                     this.QueueSave(null);
                 }
             }
@@ -787,14 +787,14 @@ internal sealed partial class MainForm2 : BaseForm
             this.ShowError(Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378081648)));
             // After a failure, pending signatures are dropped and the view cleared, so nothing
             // half-applied stays visible.
-            this.cfo().ccq().PendingSignatures().Clear();
+            this.cfo().ccq().PendingSignatures.Clear();
             this.ResetView();
         }
         catch (Exception x)
         {
             MainForm2.log.Error("Cannot remove signature!", x);
             this.ShowError(StringResolver.GetString(-378103548));
-            this.cfo().ccq().PendingSignatures().Clear();
+            this.cfo().ccq().PendingSignatures.Clear();
             this.ResetView();
         }
     }
@@ -1024,7 +1024,7 @@ internal sealed partial class MainForm2 : BaseForm
         bool proceed = true;
         if (this.cfo().ccq() != null)
         {
-            if (this.cfo().ccq().Session().bza())
+            if (this.cfo().ccq().Session.bza())
             {
                 DialogResult x = MessageBoxes.Show(this, Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378103315)), Translator.Translate(StringResolver.GetString(-378086450)), MessageBoxButtons.OKCancel, MessageBoxIcon.Exclamation);
                 // Choosing OK on this dialog sets proceed to false, and only Cancel lets the flow
@@ -1035,7 +1035,7 @@ internal sealed partial class MainForm2 : BaseForm
             if (proceed)
             {
                 bool hasViewChanges = this.DocumentView != null && this.DocumentView.HasChanges();
-                bool hasPendingSignatures = this.cfo().ccq().PendingSignatures().Count > 0;
+                bool hasPendingSignatures = this.cfo().ccq().PendingSignatures.Count > 0;
                 // Unsaved view changes or pending signatures prompt only while the user setting is
                 // enabled.
                 if ((hasViewChanges || hasPendingSignatures) && AppConfiguration.UserConfig.__n4040efa73718e7474261fbc0().__n73c1e4fb6615f9f6acf6de6c().Value_AsBool)

@@ -18,7 +18,7 @@ sealed partial class PasswordConfirmDialog : AccentForm
     {
         InitializeComponent();
         Shown += new EventHandler(OnShown);
-        ApplyFormStyle();
+        InitializeForm();
         buttonOkay.Text = Translator.Translate(StringResolver.GetString(-378133771));
         buttonCancel.Text = Translator.Translate(StringResolver.GetString(-378131209));
         labelInputInstructions.Text = Translator.Translate("AddUser", StringResolver.GetString(-378089370));

@@ -19,7 +19,7 @@ internal sealed class PinEntryDialog : AccentForm {
         InitializeComponent();
         // Focus is set on Shown because a control cannot take focus before the form is visible.
         Shown += PinEntryDialog_Shown;
-        ApplyTheme();
+        InitializeForm();
 
         // Button captions are set after the theme is applied, overriding the designer texts.
         buttonOk.Text = Translator.Translate(StringResolver.GetString(-378133771));

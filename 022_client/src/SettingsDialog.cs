@@ -118,7 +118,7 @@ internal sealed class SettingsDialog : AccentForm
 
         // Controls are filled only after the labels are localized and before the skin is applied.
         this.LoadSettingsToControls();
-        this.ApplySkin();
+        this.InitializeForm();
     }
 
     /// <summary>

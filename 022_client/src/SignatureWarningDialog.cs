@@ -21,7 +21,7 @@ internal sealed class SignatureWarningDialog : AccentForm
 
 		// Runs after the translated texts are set above, so the localized strings are in place
 		// before it.
-		UpdateLocalizedValues();
+		InitializeForm();
 	}
 
 	private void onClick_publicButtonEnableDemoMode(object sender, EventArgs e)

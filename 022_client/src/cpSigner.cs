@@ -133,7 +133,7 @@ internal sealed class SignOptionsForm : AccentForm
         // listed item.
         cmbCertificate.Items.AddRange(AppConfiguration.GetAllLayoutNames());
 
-        ApplySkin();
+        InitializeForm();
         // Run once here because the text changes below raise TextChanged, which calls this again.
         UpdateSignButton();
 

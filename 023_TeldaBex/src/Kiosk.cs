@@ -25,6 +25,7 @@ namespace TeldaBex
 
         private readonly KioskSdk sdk = new KioskSdk();
         private readonly object connectLock = new object();
+        private int connecting;
 
         public Kiosk()
         {
@@ -42,14 +43,39 @@ namespace TeldaBex
                 }
             };
             sdk.Error += (sender, error) => Error?.Invoke(this, error);
+            ConnectInBackground();
         }
 
         /// <summary>
-        /// True when the kiosk application answers and has its pad connected.
+        /// True when the kiosk application is connected and has its pad. Without a connection it
+        /// answers false at once and connects in the background (the SDK waits up to 9 s for a
+        /// kiosk application that is starting), so a later call finds a kiosk started meanwhile.
         /// </summary>
         public static bool IsAvailable()
         {
-            return Current != null && Current.Connect() && Current.sdk.IsDeviceConnected();
+            if (Current == null)
+            {
+                return false;
+            }
+            if (!Current.sdk.Connected)
+            {
+                Current.ConnectInBackground();
+                return false;
+            }
+            return Current.sdk.IsDeviceConnected();
+        }
+
+        private void ConnectInBackground()
+        {
+            if (Interlocked.Exchange(ref connecting, 1) == 1)
+            {
+                return;
+            }
+            new Thread(() =>
+            {
+                Connect();
+                connecting = 0;
+            }) { IsBackground = true, Name = "Kiosk connect" }.Start();
         }
 
         private bool Connect()

@@ -1,4 +1,5 @@
 using quateza.DeviceService.DataTypes.Types;
+using quateza.Sdk.WinFormControls.Buttons;
 using System.Drawing;
 
 internal sealed class FormButtonControl : ButtonBase
@@ -23,6 +24,18 @@ internal sealed class FormButtonControl : ButtonBase
     public bool IsRetry()
     {
         return button != null && button.IsRetryButton;
+    }
+
+    /// <summary>
+    /// The colours come from the button definition, so there is no default to go back to.
+    /// </summary>
+    public override void ResetColorToDefault()
+    {
+    }
+
+    protected override void OnPaint(System.Windows.Forms.PaintEventArgs pevent)
+    {
+        PaintStyled(pevent);
     }
 
     public void FitToText(Graphics g, int availableWidth, int margin)

@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using log4net;
 using quateza.DeviceService.DataTypes.Types;
 using quateza.DeviceService.DataTypes.Types.PinInput;
+using ButtonBase = quateza.Sdk.WinFormControls.Buttons.ButtonBase;
 
 /// <summary>
 /// A borderless PIN dialog that lays its controls out in code. Confirming is possible only with a

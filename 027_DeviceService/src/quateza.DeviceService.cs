@@ -24,6 +24,7 @@ using quateza.Sdk.Biometric.Signature.Devices.ViewSonicDevice;
 using quateza.Sdk.Biometric.Signature.Devices.WacomSignPadDevice;
 using quateza.Sdk.Biometric.Signature.Devices.TabletPcDevice;
 using quateza.Sdk.Biometric.Signature.Devices.AxiomDevice;
+using quateza.Sdk.Biometric.Signature.Devices.QuatevioDevice;
 using quateza.DeviceService.DataTypes.Types.DocView;
 using Point = System.Drawing.Point;
 
@@ -503,81 +504,81 @@ internal static class SignatureDeviceManager
         {
             DeviceControl deviceControl = null;
 
-            if (device.LookupId.Equals(WellKnownDevices.SignotecSigmaLcd.LookupId))
+            if (device.LookupId.Equals(LocalDevices.SignotecSigmaLcd.LookupId))
             {
-                deviceControl = new SignatureDeviceControl2(WellKnownDevices.SignotecSigmaLcd.LookupId, false, true)
+                deviceControl = new SignatureDeviceControl2(LocalDevices.SignotecSigmaLcd.LookupId, false, true)
                 {
                     //create a realtime renderer
                     RealtimeSignatureRenderer = new BezierSplineRealtimeSignatureRenderer(Color.DarkBlue)
                 };
             }
-            else if (device.LookupId.Equals(WellKnownDevices.MicrosoftWindowsTabletPc.LookupId))
+            else if (device.LookupId.Equals(LocalDevices.MicrosoftWindowsTabletPc.LookupId))
             {
-                deviceControl = new SignatureDeviceControl2(WellKnownDevices.MicrosoftWindowsTabletPc.LookupId, false, false)
+                deviceControl = new SignatureDeviceControl2(LocalDevices.MicrosoftWindowsTabletPc.LookupId, false, false)
                 {
                     //create a realtime renderer
                     RealtimeSignatureRenderer = new BezierSplineRealtimeSignatureRenderer(Color.DarkBlue)
                 };
             }
-            else if (device.LookupId.Equals(WellKnownDevices.Wacom_Bamboo_USB.LookupId))
+            else if (device.LookupId.Equals(LocalDevices.Wacom_Bamboo_USB.LookupId))
             {
-                deviceControl = new SignatureDeviceControl2(WellKnownDevices.Wacom_Bamboo_USB.LookupId, true, true)
+                deviceControl = new SignatureDeviceControl2(LocalDevices.Wacom_Bamboo_USB.LookupId, true, true)
                 {
                     //create a realtime renderer
                     RealtimeSignatureRenderer = new BezierSplineRealtimeSignatureRenderer(Color.DarkBlue)
                 };
             }
-            else if (device.LookupId.Equals(WellKnownDevices.Wacom_PenOnly_USB.LookupId))
+            else if (device.LookupId.Equals(LocalDevices.Wacom_PenOnly_USB.LookupId))
             {
-                deviceControl = new SignatureDeviceControl(WellKnownDevices.Wacom_PenOnly_USB.LookupId, false)
+                deviceControl = new SignatureDeviceControl(LocalDevices.Wacom_PenOnly_USB.LookupId, false)
                 {
                     //create a realtime renderer
                     RealtimeSignatureRenderer = new BezierSplineRealtimeSignatureRenderer(Color.DarkBlue)
                 };
             }
-            else if (device.LookupId.Equals(WellKnownDevices.GenericWacomPlus.LookupId))
+            else if (device.LookupId.Equals(LocalDevices.GenericWacomPlus.LookupId))
             {
-                deviceControl = new SignatureDeviceControl3(WellKnownDevices.GenericWacomPlus.LookupId, false)
+                deviceControl = new SignatureDeviceControl3(LocalDevices.GenericWacomPlus.LookupId, false)
                 {
                     //create a realtime renderer
                     RealtimeSignatureRenderer = new BezierSplineRealtimeSignatureRenderer(Color.DarkBlue)
                 };
             }
-            else if (device.LookupId.Equals(WellKnownDevices.PressureProWacomPlus.LookupId))
+            else if (device.LookupId.Equals(LocalDevices.PressureProWacomPlus.LookupId))
             {
-                deviceControl = new DeviceControlAdapter(WellKnownDevices.PressureProWacomPlus.LookupId, false)
+                deviceControl = new DeviceControlAdapter(LocalDevices.PressureProWacomPlus.LookupId, false)
                 {
                     //create a realtime renderer
                     RealtimeSignatureRenderer = new BezierSplineRealtimeSignatureRenderer(Color.DarkBlue)
                 };
             }
-            else if (device.LookupId.Equals(WellKnownDevices.SignotecSigmaLcdStepOver.LookupId))
+            else if (device.LookupId.Equals(LocalDevices.SignotecSigmaLcdStepOver.LookupId))
             {
-                deviceControl = new PenDeviceControl(WellKnownDevices.SignotecSigmaLcdStepOver.LookupId, false, true)
+                deviceControl = new PenDeviceControl(LocalDevices.SignotecSigmaLcdStepOver.LookupId, false, true)
                 {
                     //create a realtime renderer
                     RealtimeSignatureRenderer = new BezierSplineRealtimeSignatureRenderer(Color.DarkBlue)
                 };
             }
-            else if (device.LookupId.Equals(WellKnownDevices.Mouse.LookupId))
+            else if (device.LookupId.Equals(LocalDevices.Mouse.LookupId))
             {
-                deviceControl = new MouseDeviceControl()
+                deviceControl = new MouseDeviceControl(true)
                 {
                     //create a realtime renderer
                     RealtimeSignatureRenderer = new BezierSplineRealtimeSignatureRenderer(Color.DarkBlue)
                 };
             }
-            else if (device.LookupId.Equals(WellKnownDevices.MicrosoftWindowsTablet.LookupId))
+            else if (device.LookupId.Equals(LocalDevices.MicrosoftWindowsTablet.LookupId))
             {
-                deviceControl = new WinTabDeviceControl()
+                deviceControl = new WinTabDeviceControl(true)
                 {
                     //create a realtime renderer
                     RealtimeSignatureRenderer = new BezierSplineRealtimeSignatureRenderer(Color.DarkBlue)
                 };
             }
-            else if (device.LookupId.Equals(WellKnownDevices.SignotecSigmaStepOver.LookupId))
+            else if (device.LookupId.Equals(LocalDevices.SignotecSigmaStepOver.LookupId))
             {
-                deviceControl = new TabletPcDeviceControl()
+                deviceControl = new TabletPcDeviceControl(true)
                 {
                     //create a realtime renderer
                     RealtimeSignatureRenderer = new BezierSplineRealtimeSignatureRenderer(Color.DarkBlue)
@@ -610,7 +611,7 @@ internal static class SignatureDeviceManager
             {
                 ThrowExceptionIfTrue(device.LookupId, () => En10Driver.Instance.IsNativeLibraryLoaded);
 
-                deviceControl = new EnSign10DeviceControl()
+                deviceControl = new EnSign10DeviceControl(true)
                 {
                     //create a realtime renderer
                     RealtimeSignatureRenderer = new BezierSplineRealtimeSignatureRenderer(Color.DarkBlue)
@@ -621,7 +622,7 @@ internal static class SignatureDeviceManager
             {
                 ThrowExceptionIfTrue(device.LookupId, () => En11Driver.Instance.IsNativeLibraryLoaded);
 
-                deviceControl = new EnSign11DeviceControl()
+                deviceControl = new EnSign11DeviceControl(true)
                 {
                     //create a realtime renderer
                     RealtimeSignatureRenderer = new BezierSplineRealtimeSignatureRenderer(Color.DarkBlue)

@@ -45,6 +45,7 @@ namespace TeldaBex.Tests
             Kiosk.Current.Error += (object sender, Exception ex) => { DriverHub.KioskEvent("SdkError", ex.ToString(), null); };
             Kiosk.Current.KioskCode += DriverHub.KioskCode;
             Kiosk.Current.EndKiosk += DriverHub.EndKiosk;
+            for (int i = 0; i < 100 && !Kiosk.IsAvailable(); i++) System.Threading.Thread.Sleep(100);
             hub = WebApp.Start(HubUrl);
         }
 
@@ -58,7 +59,7 @@ namespace TeldaBex.Tests
         }
 
         /// <summary>
-        /// A self-signed signing certificate in the user's store, its key in the key container that
+        /// A signing certificate of an unknown issuer (no revocation list can be had) in the user's store, its key in the key container that
         /// Mono's store reads for it (named by the hash of the signed part, as Mono's certmgr does).
         /// </summary>
         private static X509Certificate2 AddCertificate(string subject)
@@ -66,14 +67,15 @@ namespace TeldaBex.Tests
             var keys = new RsaKeyPairGenerator();
             keys.Init(new Org.BouncyCastle.Crypto.KeyGenerationParameters(new SecureRandom(), 2048));
             var pair = keys.GenerateKeyPair();
+            var issuer = keys.GenerateKeyPair();
             var generator = new X509V3CertificateGenerator();
             generator.SetSerialNumber(BigInteger.ValueOf(DateTime.Now.Ticks));
-            generator.SetIssuerDN(new X509Name(subject));
+            generator.SetIssuerDN(new X509Name("CN=Test CA"));
             generator.SetSubjectDN(new X509Name(subject));
             generator.SetNotBefore(DateTime.UtcNow.AddDays(-1));
             generator.SetNotAfter(DateTime.UtcNow.AddDays(1));
             generator.SetPublicKey(pair.Public);
-            var certificate = generator.Generate(new Asn1SignatureFactory("SHA256WITHRSA", pair.Private));
+            var certificate = generator.Generate(new Asn1SignatureFactory("SHA256WITHRSA", issuer.Private));
             var result = new X509Certificate2(certificate.GetEncoded());
             var key = new RSACryptoServiceProvider(Container(certificate));
             key.ImportParameters(DotNetUtilities.ToRSAParameters((RsaPrivateCrtKeyParameters)pair.Private));

@@ -93,7 +93,7 @@ namespace quateza.Sdk.ImageProcessing.Tests
 
         public static IEnumerable<object[]> BrokenTables()
         {
-            // overlapping cells, a span past the last column, columns wider than the area, an unknown renderer input
+            // overlapping cells, a span past the last column, columns wider than the area
             yield return new object[] { new[] { CellDimension.CreateAbsolute(10), CellDimension.CreateAbsolute(10) }, new[] { Text("a").ToCellData(0, 0, 2), Text("b").ToCellData(0, 1) }, typeof(ArgumentException) };
             yield return new object[] { new[] { CellDimension.CreateAbsolute(10) }, new[] { Text("a").ToCellData(0, 0, 2) }, typeof(ArgumentOutOfRangeException) };
             yield return new object[] { new[] { CellDimension.CreateAbsolute(500) }, new[] { Text("a").ToCellData(0, 0) }, typeof(InvalidSizeProvidedException) };

@@ -29,6 +29,7 @@ using quateza.Sdk.Utilities;
 using quateza.Sdk.Utilities.Conversion;
 using quateza.Sdk.Utilities.Enumerations;
 using quateza.Sdk.Utilities.Extensions;
+using quateza.DeviceService.Helpers;
 
 namespace quateza.DeviceService.HubLogic
 {

@@ -1,0 +1,29 @@
+// Handlers of the asynchronous calls of BioServerUserProfileClient, one per operation as the web reference declares them.
+
+public delegate void DynamicSignatureImageCompletedEventHandler(object sender, DynamicSignatureImageCompletedEventArgs e);
+public delegate void DynamicSignatureInfoCompletedEventHandler(object sender, DynamicSignatureInfoCompletedEventArgs e);
+public delegate void ProfileAddCompletedEventHandler(object sender, ProfileAddCompletedEventArgs e);
+public delegate void ProfileDeleteCompletedEventHandler(object sender, ProfileDeleteCompletedEventArgs e);
+public delegate void ProfileHistorySignaturesCompletedEventHandler(object sender, ProfileHistorySignaturesCompletedEventArgs e);
+public delegate void ProfileInfoCompletedEventHandler(object sender, ProfileInfoCompletedEventArgs e);
+public delegate void ProfileInfoV2CompletedEventHandler(object sender, ProfileInfoV2CompletedEventArgs e);
+public delegate void ProfileResetStatisticsCompletedEventHandler(object sender, ProfileResetStatisticsCompletedEventArgs e);
+public delegate void ProfileResumeCompletedEventHandler(object sender, ProfileResumeCompletedEventArgs e);
+public delegate void ProfileSignaturesCompletedEventHandler(object sender, ProfileSignaturesCompletedEventArgs e);
+public delegate void ProfileSuspendCompletedEventHandler(object sender, ProfileSuspendCompletedEventArgs e);
+public delegate void StaticSignatureImageCompletedEventHandler(object sender, StaticSignatureImageCompletedEventArgs e);
+public delegate void UserAddCompletedEventHandler(object sender, UserAddCompletedEventArgs e);
+public delegate void UserChangeAttributesCompletedEventHandler(object sender, UserChangeAttributesCompletedEventArgs e);
+public delegate void UserDeleteCompletedEventHandler(object sender, UserDeleteCompletedEventArgs e);
+public delegate void UserInfoCompletedEventHandler(object sender, UserInfoCompletedEventArgs e);
+public delegate void UserInfosFromAllProfilesCompletedEventHandler(object sender, UserInfosFromAllProfilesCompletedEventArgs e);
+public delegate void UserInfosFromAllUsersCompletedEventHandler(object sender, UserInfosFromAllUsersCompletedEventArgs e);
+public delegate void UserInfosFromFilteredUsersCompletedEventHandler(object sender, UserInfosFromFilteredUsersCompletedEventArgs e);
+public delegate void UserInfosFromUserFilteredRangeCompletedEventHandler(object sender, UserInfosFromUserFilteredRangeCompletedEventArgs e);
+public delegate void UserInfosFromUserRangeCompletedEventHandler(object sender, UserInfosFromUserRangeCompletedEventArgs e);
+public delegate void UserResetStatisticsCompletedEventHandler(object sender, UserResetStatisticsCompletedEventArgs e);
+public delegate void UserResumeCompletedEventHandler(object sender, UserResumeCompletedEventArgs e);
+public delegate void UserReturnNumberUsersCompletedEventHandler(object sender, UserReturnNumberUsersCompletedEventArgs e);
+public delegate void UserSuspendCompletedEventHandler(object sender, UserSuspendCompletedEventArgs e);
+public delegate void UserTurnOffValidationCompletedEventHandler(object sender, UserTurnOffValidationCompletedEventArgs e);
+public delegate void UserTurnOnValidationCompletedEventHandler(object sender, UserTurnOnValidationCompletedEventArgs e);
