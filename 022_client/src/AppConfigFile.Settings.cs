@@ -10,7 +10,7 @@ public partial class AppConfigFile
     public GlobalConfigSection GetGlobalConfig() => new GlobalConfigSection(GetRootSection(), "GlobalConfig", Xml);
     public SettingsSection GetSettings() => new SettingsSection(GetRootSection(), "Settings", Xml);
     public SignatureSettingsSection GetSignatureSettings() => new SignatureSettingsSection(GetRootSection(), "SignatureSettings", Xml);
-    public ConfigNode GetSigning() => new ConfigNode(GetRootSection(), "Signing", Xml);
+    public SigningSection GetSigning() => new SigningSection(GetRootSection(), "Signing", Xml);
     public StartupSettingsSection GetStartupSettings() => new StartupSettingsSection(GetRootSection(), "StartupSettings", Xml);
     public PdfSettingsSection PdfSettings() => new PdfSettingsSection(GetRootSection(), "PdfSettings", Xml);
     public n4040efa73718e7474261fbc0Section __n4040efa73718e7474261fbc0() => new n4040efa73718e7474261fbc0Section(GetRootSection(), "__n4040efa73718e7474261fbc0", Xml);
@@ -78,6 +78,11 @@ public partial class AppConfigFile
                 { }
                 public ConfigNode GetExternalButtonEnabled() => new ConfigNode(this, "ExternalButtonEnabled", Xml);
                 public ConfigNode GetUrl() => new ConfigNode(this, "Url", Xml);
+            }
+
+            public sealed partial class EndpointSettings
+            {
+                public ConfigNode __n7beabaed31c6df1f06c2c10f() => new ConfigNode(this, "__n7beabaed31c6df1f06c2c10f", Xml);
             }
         }
 
@@ -268,6 +273,22 @@ public partial class AppConfigFile
             { }
             public ConfigNode GetAppearanceModeOption() => new ConfigNode(this, "AppearanceModeOption", Xml);
             public ConfigNode GetAppearanceTextOption() => new ConfigNode(this, "AppearanceTextOption", Xml);
+        }
+    }
+
+    public sealed partial class SigningSection : ConfigBase
+    {
+        public SigningSection(ConfigBase iParent, string iName, XmlDocument iXmlDocument)
+            : base(iParent, iName, iXmlDocument)
+        { }
+        public FieldLayoutSection GetFieldLayout() => new FieldLayoutSection(this, "FieldLayout", Xml);
+        public ConfigNode GetUseDefaultSigner() => new ConfigNode(this, "UseDefaultSigner", Xml);
+
+        public sealed partial class FieldLayoutSection : ConfigBase
+        {
+            public FieldLayoutSection(ConfigBase iParent, string iName, XmlDocument iXmlDocument)
+                : base(iParent, iName, iXmlDocument)
+            { }
         }
     }
 

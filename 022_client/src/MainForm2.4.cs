@@ -564,7 +564,7 @@ sealed partial class MainForm2 : BaseForm
     {
         CommitPendingEdits(false);
 
-        var settings = AppConfiguration.GlobalConfig.GetRootSection().GetServiceSettings().__ndd415c87338a4c82723cabdf();
+        var settings = AppConfiguration.GlobalConfig.GetRootSection().GetServiceSettings().GetEndpointSettings();
 
         this.RunWithStatus(settings.GetNode4().Value, settings.GetNode5().Value,
             settings.GetNode2().Value, settings.GetNode3().Value_AsBool,
