@@ -281,6 +281,7 @@ public partial class AppConfigFile
         public SigningSection(ConfigBase iParent, string iName, XmlDocument iXmlDocument)
             : base(iParent, iName, iXmlDocument)
         { }
+        public ConfigNode GetDefaultSigner() => new ConfigNode(this, "DefaultSigner", Xml);
         public FieldLayoutSection GetFieldLayout() => new FieldLayoutSection(this, "FieldLayout", Xml);
         public ConfigNode GetUseDefaultSigner() => new ConfigNode(this, "UseDefaultSigner", Xml);
 
@@ -289,6 +290,7 @@ public partial class AppConfigFile
             public FieldLayoutSection(ConfigBase iParent, string iName, XmlDocument iXmlDocument)
                 : base(iParent, iName, iXmlDocument)
             { }
+            public ConfigNode GetLineTolerance() => new ConfigNode(this, "LineTolerance", Xml);
         }
     }
 

@@ -16,6 +16,11 @@ public sealed class ColumnLayout : TableLayoutPanel, IExecutable
     {
     }
 
+    public string GetBackColorName()
+    {
+        return backColorName;
+    }
+
     public void SetBackColorName(string a)
     {
         backColorName = a ?? string.Empty;

@@ -28,7 +28,7 @@ internal sealed class FilePickerDialog : AccentForm {
             // Browse click.
             Shown += new System.EventHandler(OnDialogShown);
         }
-        cfq();
+        InitializeForm();
     }
     public string GetFilePath() {
         return filePathTextBox.Text;

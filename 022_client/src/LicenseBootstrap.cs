@@ -33,7 +33,7 @@ internal static class LicenseBootstrap
             var fileLicenseCheck = LicenseCheck.Perform(ClientConstants.FileLicense, true);
 
             // An expired license counts as unlicensed with zero days and shows no dialog.
-            if (fileLicenseCheck.State == LicenseCheck.LicenseState.OutOfDate)
+            if (fileLicenseCheck.State == LicenseCheck.LicenseState.Expired)
             {
                 license.SetSequence(0);
                 license.SetDataItem(ActivationResult.Unlicensed);
@@ -43,7 +43,7 @@ internal static class LicenseBootstrap
 
             // A license that is about to expire still counts as licensed. The remaining days are
             // stored as the sequence.
-            if (fileLicenseCheck.State == LicenseCheck.LicenseState.ToBeExpired)
+            if (fileLicenseCheck.State == LicenseCheck.LicenseState.TimeLimited)
             {
                 license.SetSequence(fileLicenseCheck.RemainingDays);
                 license.SetDataItem(ActivationResult.Licensed);
@@ -72,7 +72,7 @@ internal static class LicenseBootstrap
 
             // In trial, the license dialog opens only if the user answers Yes. Any other answer
             // continues the trial silently.
-            if (fileLicenseCheck.State == LicenseCheck.LicenseState.Trial)
+            if (fileLicenseCheck.State == LicenseCheck.LicenseState.Demo)
             {
                 // ask if trial should be continued
                 using (SignatureWarningDialog continueTrial = new SignatureWarningDialog(license))

@@ -902,9 +902,9 @@ internal sealed partial class MainForm2 : BaseForm
     private void ApplyLayout()
     {
         // The layout state is saved and replaced while columns change, then restored at the end.
-        string layoutState = this.LayoutPanel.dlb();
+        string layoutState = this.LayoutPanel.GetBackColorName();
 
-        this.LayoutPanel.dlc(StringResolver.GetString(-378126756));
+        this.LayoutPanel.SetBackColorName(StringResolver.GetString(-378126756));
         // Both columns start collapsed so only the chosen one gets a width below.
         this.LayoutPanel.ColumnStyles[0].Width = 0f;
         this.LayoutPanel.ColumnStyles[1].Width = 0f;
@@ -928,7 +928,7 @@ internal sealed partial class MainForm2 : BaseForm
                 this.LayoutPanel.ColumnStyles[0].Width = (float)this.CollapsedWidth;
             }
         }
-        this.LayoutPanel.dlc(layoutState);
+        this.LayoutPanel.SetBackColorName(layoutState);
         this.HeaderPanel.BringToFront();
         this.ContentPanel.BringToFront();
         this.FooterPanel.BringToFront();

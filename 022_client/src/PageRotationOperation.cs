@@ -10,7 +10,7 @@ internal sealed class PageRotationOperation : PdfOperationBase {
 
         // All pages are rotated before any field is moved, so field bounds must be recomputed
         // afterwards.
-        pdfDocument.RotateAllPages(quateza.Sdk.Utilities.Enumerations.ClockwiseRotation.Rotate90);
+        pdfDocument.RotateAllPages(quateza.Sdk.Utilities.Enumerations.ClockwiseRotation.By90Degrees);
 
         foreach (SignatureFieldModel sigpage in sigpages) {
             // Fields that are null or whose page is outside 1..NumberOfPages are left unchanged.

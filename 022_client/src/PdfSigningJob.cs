@@ -26,7 +26,7 @@ internal sealed class PdfSigningJob : PdfOperationBase
         try
         {
             Digest.DigestAlgorithms digestAlgorithm = getDigestAlgorithm();
-            string label = options.GetAppearance().Get(StringResolver.GetString(-378111003)) ?? string.Empty;
+            string label = options.GetAppearance().GetValueAsString(StringResolver.GetString(-378111003)) ?? string.Empty;
             // With keepModification set, the field keeps its current label and sign method;
             // otherwise the options overwrite both and a failure rolls them back.
             if (!keepModification)
@@ -39,7 +39,7 @@ internal sealed class PdfSigningJob : PdfOperationBase
             bool useUtcTime = AppConfiguration.GlobalConfig.GetRootSection().GetServiceSettings().GetUseUtcTime().Attribute_DisableUserConfig ? AppConfiguration.GlobalConfig.GetRootSection().GetServiceSettings().GetUseUtcTime().Value_AsBool : AppConfiguration.UserConfig.GetRootSection().GetUseUtcTime().Value_AsBool;
             // The signing time is stamped into the appearance before the image is drawn, so the
             // image and the signature use the same clock choice.
-            options.GetAppearance().Set(StringResolver.GetString(-378110987), useUtcTime ? DateTime.UtcNow : DateTime.Now);
+            options.GetAppearance().SetValue(StringResolver.GetString(-378110987), useUtcTime ? DateTime.UtcNow : DateTime.Now);
             X509Certificate2 cert;
             // A null store means no certificate was found in the options or by fingerprint, so the
             // default signing certificate is used and the direct hash path below is taken.
@@ -176,9 +176,9 @@ internal sealed class PdfSigningJob : PdfOperationBase
                 configuration.SignatureInformation.EncryptedBiometricSignatureContainer = quateza.Sdk.Pdf.PdfSignatureXmlContainer.FromXmlDocument(snapshot.GetXmlDocument());
             }
         }
-        configuration.SignatureInformation.ContactInformation = options.GetAppearance().Get(StringResolver.GetString(-378111745));
-        configuration.SignatureInformation.Location = options.GetAppearance().Get(StringResolver.GetString(-378123176));
-        configuration.SignatureInformation.Reason = options.GetAppearance().Get(StringResolver.GetString(-378122827));
+        configuration.SignatureInformation.ContactInformation = options.GetAppearance().GetValueAsString(StringResolver.GetString(-378111745));
+        configuration.SignatureInformation.Location = options.GetAppearance().GetValueAsString(StringResolver.GetString(-378123176));
+        configuration.SignatureInformation.Reason = options.GetAppearance().GetValueAsString(StringResolver.GetString(-378122827));
         configuration.SignatureInformation.SignatureAppearanceImage = image;
         // The label is stored as a custom field under the fixed key "IdContract".
         configuration.SignatureInformation.CustomFields = new System.Collections.Generic.List<System.Collections.Generic.KeyValuePair<string, string>>()

@@ -26,44 +26,44 @@ internal sealed class RequestTrimmer
         // opts them in.
         if (!IncludeFirstGroup)
         {
-            clone.chf(StringResolver.GetString(-378111003), null);
-            clone.chf(StringResolver.GetString(-378117285), null);
+            clone.SetValue(StringResolver.GetString(-378111003), null);
+            clone.SetValue(StringResolver.GetString(-378117285), null);
         }
         if (!IncludeSecondGroup)
         {
-            clone.chf(StringResolver.GetString(-378110987), null);
-            clone.chf(StringResolver.GetString(-378117278), null);
+            clone.SetValue(StringResolver.GetString(-378110987), null);
+            clone.SetValue(StringResolver.GetString(-378117278), null);
         }
         if (!IncludeThirdGroup)
         {
-            clone.chf(StringResolver.GetString(-378111745), null);
-            clone.chf(StringResolver.GetString(-378117338), null);
+            clone.SetValue(StringResolver.GetString(-378111745), null);
+            clone.SetValue(StringResolver.GetString(-378117338), null);
         }
         if (!IncludeFourthGroup)
         {
-            clone.chf(StringResolver.GetString(-378122827), null);
-            clone.chf(StringResolver.GetString(-378117364), null);
+            clone.SetValue(StringResolver.GetString(-378122827), null);
+            clone.SetValue(StringResolver.GetString(-378117364), null);
         }
         if (!IncludeFifthGroup)
         {
-            clone.chf(StringResolver.GetString(-378123176), null);
-            clone.chf(StringResolver.GetString(-378117352), null);
+            clone.SetValue(StringResolver.GetString(-378123176), null);
+            clone.SetValue(StringResolver.GetString(-378117352), null);
         }
         // Null and empty count the same here: either one clears the matching pair of entries.
         if (string.IsNullOrEmpty(PrimaryValue))
         {
-            clone.chf(StringResolver.GetString(-378123153), null);
-            clone.chf(StringResolver.GetString(-378117326), null);
+            clone.SetValue(StringResolver.GetString(-378123153), null);
+            clone.SetValue(StringResolver.GetString(-378117326), null);
         }
         if (string.IsNullOrEmpty(SecondaryValue))
         {
-            clone.chf(StringResolver.GetString(-378123167), null);
-            clone.chf(StringResolver.GetString(-378117181), null);
+            clone.SetValue(StringResolver.GetString(-378123167), null);
+            clone.SetValue(StringResolver.GetString(-378117181), null);
         }
         if (string.IsNullOrEmpty(TertiaryValue))
         {
-            clone.chf(StringResolver.GetString(-378123141), null);
-            clone.chf(StringResolver.GetString(-378117181), null);
+            clone.SetValue(StringResolver.GetString(-378123141), null);
+            clone.SetValue(StringResolver.GetString(-378117181), null);
         }
 
         return clone;

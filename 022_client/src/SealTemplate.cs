@@ -392,7 +392,7 @@ internal sealed partial class SealTemplate
                     if (content == null)
                         throw new TemplateException("No content found in Layout [" + node.OuterXml + "].");
 
-                    if (ComponentKind.IsGenerableNodeName(content.Name))
+                    if (ComponentKind.IsValidName(content.Name))
                     {
                         AbstractSealGraphicComponent component = _GenerateTextComponent(content.Name, content, rightToLeft, dataFormat, signedAt, true);
                         // A text generator may return null, and that item is then left out; the

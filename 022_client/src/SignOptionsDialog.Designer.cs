@@ -187,7 +187,7 @@ internal partial class SignOptionsDialog
         // 
         flowLayoutPanel1.Anchor = ((AnchorStyles)(((AnchorStyles.Top | AnchorStyles.Left) | AnchorStyles.Right)));
         flowLayoutPanel1.BackColor = SkinDocument.White;
-        flowLayoutPanel1.dlc(StringResolver.GetString(-378126756));
+        flowLayoutPanel1.SetBackColorName(StringResolver.GetString(-378126756));
         flowLayoutPanel1.ColumnCount = 4;
         flowLayoutPanel1.ColumnStyles.Add(new ColumnStyle());
         flowLayoutPanel1.ColumnStyles.Add(new ColumnStyle());
@@ -197,7 +197,7 @@ internal partial class SignOptionsDialog
         flowLayoutPanel1.Controls.Add(label2, 0, 0);
         flowLayoutPanel1.Controls.Add(pictureBox2, 2, 0);
         flowLayoutPanel1.ForeColor = SkinDocument.Ink;
-        flowLayoutPanel1.dle(StringResolver.GetString(-378126767));
+        flowLayoutPanel1.SetForeColorName(StringResolver.GetString(-378126767));
         flowLayoutPanel1.Location = new System.Drawing.Point(34, 109);
         flowLayoutPanel1.Margin = new Padding(0);
         flowLayoutPanel1.Name = StringResolver.GetString(-378087134);

@@ -15,7 +15,7 @@ internal sealed partial class SignOptionsDialog : AccentForm
         // visible has no effect.
         Shown += new EventHandler(Dialog_Shown);
 
-        cfq();
+        InitializeForm();
 
         btnOK.Text = Translator.Translate(StringResolver.GetString(-378133771));
         cancelBtn.Text = Translator.Translate(StringResolver.GetString(-378131209));

@@ -1434,17 +1434,17 @@ internal sealed class SignatureDialog : AccentForm
 	{
 		switch (m_oPadManager.GetDeviceControl().AbsoluteClockwiseRotation)
 		{
-			case ClockwiseRotation.eZeroDegrees:
-				m_oPadManager.GetDeviceControl().AbsoluteClockwiseRotation = ClockwiseRotation.eOneHundredAndEightyDegrees;
+			case ClockwiseRotation.NoRotation:
+				m_oPadManager.GetDeviceControl().AbsoluteClockwiseRotation = ClockwiseRotation.By180Degrees;
 				break;
-			case ClockwiseRotation.eNinetyDegrees:
-				m_oPadManager.GetDeviceControl().AbsoluteClockwiseRotation = ClockwiseRotation.eTwoHundredAndSeventyDegrees;
+			case ClockwiseRotation.By90Degrees:
+				m_oPadManager.GetDeviceControl().AbsoluteClockwiseRotation = ClockwiseRotation.By270Degrees;
 				break;
-			case ClockwiseRotation.eOneHundredAndEightyDegrees:
-				m_oPadManager.GetDeviceControl().AbsoluteClockwiseRotation = ClockwiseRotation.eZeroDegrees;
+			case ClockwiseRotation.By180Degrees:
+				m_oPadManager.GetDeviceControl().AbsoluteClockwiseRotation = ClockwiseRotation.NoRotation;
 				break;
-			case ClockwiseRotation.eTwoHundredAndSeventyDegrees:
-				m_oPadManager.GetDeviceControl().AbsoluteClockwiseRotation = ClockwiseRotation.eNinetyDegrees;
+			case ClockwiseRotation.By270Degrees:
+				m_oPadManager.GetDeviceControl().AbsoluteClockwiseRotation = ClockwiseRotation.By90Degrees;
 				break;
 		}
 		btn_StartSigning_Click(null, null);

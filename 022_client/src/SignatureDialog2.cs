@@ -782,17 +782,17 @@ internal sealed class SignatureDialog2 : BaseForm
         _deviceHandling.GetDeviceControl().PerformCancel();
         switch (_deviceHandling.GetDeviceControl().AbsoluteClockwiseRotation)
         {
-            case ClockwiseRotation._0:
-                _deviceHandling.GetDeviceControl().AbsoluteClockwiseRotation = ClockwiseRotation._180;
+            case ClockwiseRotation.NoRotation:
+                _deviceHandling.GetDeviceControl().AbsoluteClockwiseRotation = ClockwiseRotation.By180Degrees;
                 break;
-            case ClockwiseRotation._90:
-                _deviceHandling.GetDeviceControl().AbsoluteClockwiseRotation = ClockwiseRotation._270;
+            case ClockwiseRotation.By90Degrees:
+                _deviceHandling.GetDeviceControl().AbsoluteClockwiseRotation = ClockwiseRotation.By270Degrees;
                 break;
-            case ClockwiseRotation._180:
-                _deviceHandling.GetDeviceControl().AbsoluteClockwiseRotation = ClockwiseRotation._0;
+            case ClockwiseRotation.By180Degrees:
+                _deviceHandling.GetDeviceControl().AbsoluteClockwiseRotation = ClockwiseRotation.NoRotation;
                 break;
-            case ClockwiseRotation._270:
-                _deviceHandling.GetDeviceControl().AbsoluteClockwiseRotation = ClockwiseRotation._90;
+            case ClockwiseRotation.By270Degrees:
+                _deviceHandling.GetDeviceControl().AbsoluteClockwiseRotation = ClockwiseRotation.By90Degrees;
                 break;
         }
         ButtonConfirm_Click(null, null);

@@ -83,7 +83,7 @@ internal sealed partial class SignatureEnrollmentDialog : AccentForm {
         // SetState(Ready) enables Start unconditionally. This call disables it again while either
         // name field is empty.
         OnInputTextChanged(null, null);
-        cfq();
+        InitializeForm();
     }
 
     private static readonly log4net.ILog Log = log4net.LogManager.GetLogger(StringResolver.GetString(-378130761));

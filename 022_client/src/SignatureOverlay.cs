@@ -200,7 +200,7 @@ internal sealed class SignatureOverlay : ResizableDragPanel
 		this.GetContextMenu().Show(this.menuButton, (mouseEventArgs != null) ? mouseEventArgs.Location : new Point(this.menuButton.Size.Width, this.menuButton.Size.Height));
 	}
 
-	protected override void RefreshContent()
+	protected override void OnResizeCompleted()
 	{
 	}
 

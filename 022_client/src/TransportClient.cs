@@ -197,7 +197,7 @@ internal sealed class TransportClient
 			SignatureData = (byte[])values[2].GetValue(),
 			RealSize = new SignatureRealSize
 			{
-				MetricUnit = MetricUnits.cm,
+				MetricUnit = MetricUnits.Centimeters,
 				DevicePhysicalSize = new System.Drawing.SizeF((float)((double)values[3].GetValue()), (float)((double)values[4].GetValue())),
 				PhysicalSize = new System.Drawing.SizeF((float)((double)values[5].GetValue()), (float)((double)values[6].GetValue())),
 				PhysicalPosition = new System.Drawing.PointF((float)((double)values[7].GetValue()), (float)((double)values[8].GetValue()))

@@ -126,11 +126,11 @@ internal sealed class XmlAttributeHelper
 	private static bool MatchesCondition(string condition, ComponentKind kind)
 	{
 		// An undefined condition is treated as a template error, not as a non-match.
-		if (!ComponentKind.IsDefined(condition))
+		if (!ComponentKind.IsValidName(condition))
 		{
 			throw new TemplateException(StringResolver.GetString(-378119045) + condition + StringResolver.GetString(-378117503));
 		}
-		return kind.Matches(condition);
+		return kind.HasValue(condition);
 	}
 
 	public static bool MatchesFilter(XmlNode node, ComponentKind kind)

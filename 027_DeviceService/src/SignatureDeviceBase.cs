@@ -38,7 +38,7 @@ public abstract class SignatureDeviceBase : DeviceImplementationEventDriven
         DeviceName = deviceName;
         ThrowOnInconsistent = throwOnInconsistent;
         AutoReplay = autoReplay;
-        SignatureData = SignatureDataContainer.FromXmlDocument(quateza.Sdk.SdkResources.GetXml("21086303.bvf"));
+        SignatureData = SignatureDataContainer.FromXmlDocument(quateza.Sdk.SdkResources.GetXml("_testSignature.xml"));
     }
 
     public override string UniqueDeviceTypeIdentifier => DeviceName;

@@ -249,7 +249,7 @@ namespace TeldaBex.Tests
         [InlineData(false, false, false, 0, "OK")]
         [InlineData(true, true, false, 0, "OK")]
         [InlineData(true, false, false, 1, "ERROR: Authentication required")]
-        [InlineData(false, false, true, 1, "ERROR: The certificate revocation list could not be checked!")]
+        [InlineData(false, false, true, 1, "ERROR: crlNotChecked")]
         public async Task SignsWithCertificate(bool authentication, bool withESigUrl, bool checkCrl, int code, string message)
         {
             string id = "cert" + authentication + withESigUrl + checkCrl;

@@ -27,7 +27,7 @@ namespace quateza.DeviceService.Tests
         [Fact]
         public async Task GetInformationAnswersWithoutTokenForThisConnection()
         {
-            using (var connection = _service.Connect(out var lifecycle, out _, out _))
+            using (var connection = _service.Connect(out var lifecycle, out _, out _, out _))
             {
                 var info = await lifecycle.Invoke<ClientInformationResult_v1>("GetInformation_v1", new { InformationAboutClient = "test" });
                 Assert.True(info.Success);
@@ -41,7 +41,6 @@ namespace quateza.DeviceService.Tests
         [InlineData("lifecycleHub", "AcquireLock_v2", null)]
         [InlineData("deviceHub", "DetectDevices_v1", "foreign")]
         [InlineData("localResourcesHub", "LookupUserRegistry_v1", "")]
-        [InlineData("pdfHub", "PrintPdf_v1", "foreign")]
         [InlineData("smartCardHub", "VerifyPin_v1", null)]
         public async Task CallsWithoutValidTokenAreRefused(string hub, string method, string token)
         {
@@ -64,9 +63,19 @@ namespace quateza.DeviceService.Tests
         }
 
         [Fact]
+        public async Task PrintStopsAtThePdfLicenceGate()
+        {
+            using (_service.Connect(out _, out _, out _, out var pdf))
+            {
+                var error = await Assert.ThrowsAnyAsync<Exception>(() => pdf.Invoke<BaseResult_v1>("PrintPdf_v1", new { Name = "a" }));
+                Assert.Contains("PdfLogic", error.Message);
+            }
+        }
+
+        [Fact]
         public async Task SmartCardHubNeedsTheLockThenAnswersFixed()
         {
-            using (var connection = _service.Connect(out _, out _, out var smartCard))
+            using (var connection = _service.Connect(out _, out _, out var smartCard, out _))
             {
                 var refused = await smartCard.Invoke<JObject>("GetAvailableReaders_v1", new { });
                 Assert.Equal("E006", (string)refused["Error"]["Code"]);
@@ -90,7 +99,7 @@ namespace quateza.DeviceService.Tests
         [Fact]
         public async Task SignatureOnSimulatedPadIsCapturedAndItsEventsReachTheLockOwner()
         {
-            using (var connection = _service.Connect(out _, out var deviceHub, out _))
+            using (var connection = _service.Connect(out _, out var deviceHub, out _, out _))
             {
                 var ended = new TaskCompletionSource<JObject>();
                 deviceHub.On<JObject>("DeviceEvent_v1", e => { if ((string)e["EventName"] == "QuatezaServiceEnded") ended.TrySetResult(e); });

@@ -27,14 +27,14 @@ namespace quateza.DeviceService.Tests
             _host = WebApp.Start<SignalR.Startup>(Url);
         }
 
-        public HubConnection Connect(out IHubProxy lifecycle, out IHubProxy device, out IHubProxy smartCard)
+        public HubConnection Connect(out IHubProxy lifecycle, out IHubProxy device, out IHubProxy smartCard, out IHubProxy pdf)
         {
             var connection = new HubConnection(Url);
             lifecycle = connection.CreateHubProxy("lifecycleHub");
             device = connection.CreateHubProxy("deviceHub");
             smartCard = connection.CreateHubProxy("smartCardHub");
             connection.CreateHubProxy("localResourcesHub");
-            connection.CreateHubProxy("pdfHub");
+            pdf = connection.CreateHubProxy("pdfHub");
             connection.Start().Wait();
             return connection;
         }
