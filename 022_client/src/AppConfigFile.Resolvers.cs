@@ -3,7 +3,8 @@ using quateza.Sdk.Utilities.Xml.ConfigWrapper.BaseTypes;
 
 // Values the client reads from the configuration as such rather than as nodes, written from their
 // callers. Each reads the element of its own name (without "Get", "Is" or "Resolve") below the
-// root section; sign methods go through SignMethodParser, so an empty or unknown one is Ask.
+// root section; sign methods go through SignMethodParser, so an empty or unknown one is Ask. cdn is
+// the signer name that the enrolment dialog proposes.
 public partial class AppConfigFile
 {
     private ConfigNode Setting(string name) => new ConfigNode(GetRootSection(), name, Xml);
@@ -15,7 +16,8 @@ public partial class AppConfigFile
     public bool SigningWriteSigValueAllowsChanges() => Setting("SigningWriteSigValueAllowsChanges").Value_AsBool;
     public bool IsVerificationEnabled() => Setting("VerificationEnabled").Value_AsBool;
     public bool IsBioAuthCheckBoxVisible() => Setting("BioAuthCheckBoxVisible").Value_AsBool;
-    public bool cdo() => Setting("OpenFileAllowed").Value_AsBool;
+    // whether the user's signing certificate can be loaded
+    public bool cdo() => quateza.client.Classes.Utils.CertificateManager.GetDefaultSigningCertificate() != null;
     public string ResolveKnownSignerId() => Setting("KnownSignerId").Value;
     public string ResolveDefaultSigner() => Setting("DefaultSigner").Value;
     public string GetDefaultSigner() => Setting("DefaultSigner").Value;

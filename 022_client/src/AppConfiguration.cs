@@ -84,10 +84,7 @@ internal static class AppConfiguration
     /// </summary>
     public static SealTemplate FindLayout(string name)
     {
-        foreach (XmlElement layout in AllLayouts())
-            if (layout.GetAttribute("name") == name)
-                return new SealTemplate(layout);
-        return null;
+        return new LayoutCatalog(userLayouts).GetLayout(name) ?? new LayoutCatalog(globalLayouts).GetLayout(name);
     }
 
     /// <summary>

@@ -1,4 +1,5 @@
 using quateza.Sdk.Pdf;
+using PdfAttachment = quateza.Sdk.Pdf.PdfAttachment;
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Security.Cryptography.X509Certificates;
 using System.Xml;
-using quateza.Sdk.Biometric.Signature.Binary;
 using bsut = quateza.client.BioServerUserProfile;
 using bsbm = quateza.client.BioServerBiometric;
 

@@ -1,7 +1,5 @@
 using Sq = quateza.Sdk.Biometric.Signature;
 using Sm = quateza.Sdk.Biometric.Signature.Types;
-using Sb = quateza.Sdk.Biometric.Signature.Binary;
-using SigType = quateza.Sdk.Biometric.Signature.Types.Signature.SignatureType;
 using log4net;
 using System.Windows.Forms;
 

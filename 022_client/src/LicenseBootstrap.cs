@@ -55,7 +55,7 @@ internal static class LicenseBootstrap
                     // still display license dialog after a license check.
                     using (var licenseChallenge = new LicenseForm(license))
                     {
-                        licenseChallenge.ShowDialog(null, licenseChallenge.GetWhiteListedLocation(Screen.AllScreens[0].Bounds));
+                        licenseChallenge.ShowWithOverlay(null, licenseChallenge.GetMaximumBoundsIncludingShadow(Screen.AllScreens[0].Bounds));
                         if (licenseChallenge.IsLicenseChanged())
                         {
                             // The license changed, so the file is checked again from the start and
@@ -77,7 +77,7 @@ internal static class LicenseBootstrap
                 // ask if trial should be continued
                 using (SignatureWarningDialog continueTrial = new SignatureWarningDialog(license))
                 {
-                    showDialog = DialogResult.Yes == continueTrial.ShowDialog(null, continueTrial.GetWhiteListedLocation(Screen.AllScreens[0].Bounds));
+                    showDialog = DialogResult.Yes == continueTrial.ShowWithOverlay(null, continueTrial.GetMaximumBoundsIncludingShadow(Screen.AllScreens[0].Bounds));
                 }
             }
             else
@@ -97,7 +97,7 @@ internal static class LicenseBootstrap
             // still display license dialog after a license check.
             using (var licenseChallenge = new LicenseForm(license))
             {
-                licenseChallenge.ShowDialog(null, licenseChallenge.GetWhiteListedLocation(Screen.AllScreens[0].Bounds));
+                licenseChallenge.ShowWithOverlay(null, licenseChallenge.GetMaximumBoundsIncludingShadow(Screen.AllScreens[0].Bounds));
                 if (licenseChallenge.IsLicenseChanged())
                 {
                     CheckLicense(license);

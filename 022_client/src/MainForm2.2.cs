@@ -354,7 +354,7 @@ internal sealed partial class MainForm2 : BaseForm
 
                     // The dialog getters are read whatever the result. The options are only used
                     // later when the result is OK.
-                    result = signatureDialog.ShowModal(this);
+                    result = signatureDialog.ShowWithOverlay(this);
                     si.GetAppearance().SetValue(StringResolver.GetString(-378123176), signatureDialog.GetReason());
                     si.GetAppearance().SetValue(StringResolver.GetString(-378122827), signatureDialog.GetOption());
                     si.GetAppearance().SetValue(StringResolver.GetString(-378111745), signatureDialog.GetContact());
@@ -472,7 +472,7 @@ internal sealed partial class MainForm2 : BaseForm
                         }
 
                         posSigningDialog.SetBackgroundBitmaps(background, signatureArea, pageImage, fieldArea);
-                        result = posSigningDialog.ShowModal(this);
+                        result = posSigningDialog.ShowWithOverlay(this);
                     }
 
                     // The view is restored only if it was changed. Selection is cleared and set

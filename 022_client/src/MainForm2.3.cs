@@ -288,7 +288,7 @@ internal sealed partial class MainForm2 : BaseForm
         SettingsDialog settingsDialog = new SettingsDialog(this.cfo());
 
         // cgk shows the dialog modally with this form as owner.
-        DialogResult result = settingsDialog.cgk(this);
+        DialogResult result = settingsDialog.ShowWithOverlay(this);
         if (result == DialogResult.OK)
         {
             // A locale change or a confirmed setting needs a restart. If the dialog confirmed
@@ -357,7 +357,7 @@ internal sealed partial class MainForm2 : BaseForm
                 }
 
                 SignatureEnrollmentDialog enrollmentDialog = new SignatureEnrollmentDialog(this.cfo());
-                enrollmentDialog.cgk(this);
+                enrollmentDialog.ShowWithOverlay(this);
             }
         }
         catch (Exception x)
@@ -533,7 +533,7 @@ internal sealed partial class MainForm2 : BaseForm
                         break;
                     }
                     SignOptionsDialog optionsDialog = new SignOptionsDialog(this.cfo());
-                    if (optionsDialog.cgk(this) != DialogResult.OK)
+                    if (optionsDialog.ShowWithOverlay(this) != DialogResult.OK)
                     {
                         break;
                     }

@@ -89,7 +89,7 @@ sealed partial class MainForm2 : BaseForm
         try
         {
             TwainScanDialog filedlg = new TwainScanDialog(cfo(), SessionManager.IsControlEnabled(ControlEnablementManager.ControlType.AddAttachment));
-            DialogResult ok = filedlg.cgk(this);
+            DialogResult ok = filedlg.ShowWithOverlay(this);
             if (ok == DialogResult.OK)
             {
                 // Replace swaps the whole document for the result file, and it runs only after the
@@ -585,7 +585,7 @@ sealed partial class MainForm2 : BaseForm
         try
         {
             SecurityDialog cv = new SecurityDialog(cfo(), cfo().ccq().eqv().Data, cfo().ccq().eqv().GetPassword());
-            cv.cgk(this);
+            cv.ShowWithOverlay(this);
         }
         catch (Exception e)
         {

@@ -635,7 +635,7 @@ internal sealed partial class MainForm2 : BaseForm
 					{
 						this.CommitPendingEdits(false);
 						PasswordConfirmDialog dialog = new PasswordConfirmDialog(this.GetSession());
-						if (dialog.ShowModal(this) == System.Windows.Forms.DialogResult.OK)
+						if (dialog.ShowWithOverlay(this) == System.Windows.Forms.DialogResult.OK)
 						{
 							this.PersistDocumentState();
 							this.GetSession().GetDocument().SetPassword(dialog.GetPassword());
@@ -679,7 +679,7 @@ internal sealed partial class MainForm2 : BaseForm
 					try
 					{
 						LicenseForm licenseForm = new LicenseForm(this.GetSession());
-						licenseForm.ShowModal(this);
+						licenseForm.ShowWithOverlay(this);
 						if (licenseForm.IsLicenseChanged())
 						{
 							quateza.Sdk.WinFormControls.Dialogs.MessageBoxes.Show(this, Translator.Translate("frmXGui", "Es wird beim nchsten Start eine erneute Anfrage nach einem Update gesendet."), Translator.Translate("Forced Update"), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Asterisk);

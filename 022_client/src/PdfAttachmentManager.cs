@@ -4,6 +4,8 @@ using System.IO;
 using System.Linq;
 using log4net;
 using quateza.Sdk.Pdf;
+using PdfAttachment = quateza.Sdk.Pdf.PdfAttachment;
+using quateza.Sdk.Pdf.PdfAttachment;
 
 internal sealed class PdfAttachmentManager
 {

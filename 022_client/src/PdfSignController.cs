@@ -12,6 +12,7 @@ using quateza.client.Classes.Pdf;
 using quateza.client.Classes.Pdf.TemplateXml;
 using quateza.client.Classes.PdfHandling.Types;
 using quateza.Sdk.Pdf;
+using PdfAttachment = quateza.Sdk.Pdf.PdfAttachment;
 using quateza.Sdk.Pdf.PdfParser;
 using quateza.Sdk.Utilities.Types;
 using quateza.Sdk.Utilities.Xml;
@@ -61,9 +62,9 @@ internal sealed class PdfSignController
     {
         get
         {
-            foreach (SignatureFieldModel field in AllSignatures)
+            foreach (SignatureFieldModel @field in AllSignatures)
             {
-                if (field.IsFieldRequired() && !field.IsSigned())
+                if (@field.IsFieldRequired() && !@field.IsSigned())
                 {
                     return true;
                 }
@@ -181,14 +182,14 @@ internal sealed class PdfSignController
         FileHandler.Permissions permissions = PdfFile.FilePermissions;
         PermissionsLimited = false;
         ForceSignatureMode = false;
-        // Locked and None both end opening at once with NoAccess; ReadOnly still opens but marks
+        // FileUsedByAnotherPerson and None both end opening at once with NoAccess; Read still opens but marks
         // PermissionsLimited.
-        if (permissions == FileHandler.Permissions.Locked || permissions == FileHandler.Permissions.None)
+        if (permissions == FileHandler.Permissions.FileUsedByAnotherPerson || permissions == FileHandler.Permissions.None)
         {
             Log.Error(StringResolver.GetString(-378114292) + PdfFile.FileName + StringResolver.GetString(-378114260));
             throw new TaggedException<PdfErrorKind>(PdfErrorKind.NoAccess);
         }
-        if (permissions == FileHandler.Permissions.ReadOnly)
+        if (permissions == FileHandler.Permissions.Read)
         {
             PermissionsLimited = true;
         }

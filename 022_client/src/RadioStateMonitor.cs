@@ -118,7 +118,7 @@ internal static class RadioStateMonitor
 					Log.Error((object)StringResolver.GetString(-378141044), e);
 				}
 			});
-			worker.Start(System.Threading.ThreadPriority.Normal, background: true, StringResolver.GetString(-378141025));
+			worker.Start(System.Threading.ThreadPriority.Normal, isBackgroundThread: true, StringResolver.GetString(-378141025));
 		}
 	}
 

@@ -701,7 +701,7 @@ internal sealed class SettingsDialog : AccentForm
 
     private void btnFallbackCert_Click(object sender, EventArgs e)
     {
-        DialogResult dialogResult = this.certificateSelector.ShowModal(this);
+        DialogResult dialogResult = this.certificateSelector.ShowWithOverlay(this);
 
         if (dialogResult == DialogResult.OK)
         {
@@ -717,7 +717,7 @@ internal sealed class SettingsDialog : AccentForm
 
     private void btnDefaultCert_Click(object sender, EventArgs e)
     {
-        DialogResult dialogResult = this.certificateSelector.ShowModal(this);
+        DialogResult dialogResult = this.certificateSelector.ShowWithOverlay(this);
 
         if (dialogResult == DialogResult.OK)
         {

@@ -76,7 +76,7 @@ internal static class SignHelper
         // Failures are logged and shown to the user, not thrown to the caller.
         try
         {
-            SignatureEnrollmentDialog onlineHelp = new SignatureEnrollmentDialog(aSignworker.GetAppDir(), aTargetPage);
+            OnlineHelpDialog onlineHelp = new OnlineHelpDialog(ClientConstants.DirApp, aTargetPage);
 
             onlineHelp.ShowHelp(aSignworker);
         }

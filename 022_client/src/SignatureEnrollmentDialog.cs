@@ -134,7 +134,7 @@ internal sealed partial class SignatureEnrollmentDialog : AccentForm {
                 if (_signPad.IsTabletSignPad()) {
                     // The overlay text shows the number of the sample about to be taken, which is
                     // one more than the count already held.
-                    overlay = _signPad.RenderImageOverlay(ScreenImageKind.signTimeoutImage, Translator.Translate(StringResolver.GetString(-378130761), StringResolver.GetString(-378132091)) + StringResolver.GetString(-378112835) + (_signatures.Count + 1).ToString() + StringResolver.GetString(-378112842), null);
+                    overlay = _signPad.RenderImageOverlay(quateza.client.Classes.DeviceHandling.ScreenImageKind.signTimeoutImage, Translator.Translate(StringResolver.GetString(-378130761), StringResolver.GetString(-378132091)) + StringResolver.GetString(-378112835) + (_signatures.Count + 1).ToString() + StringResolver.GetString(-378112842), null);
                 }
                 if (_signPad.GetDeviceControl() is quateza.Sdk.Biometric.Signature.Devices.StepOverSignPadDevice.StepOverSignPadDeviceControl) {
                     (_signPad.GetDeviceControl() as quateza.Sdk.Biometric.Signature.Devices.StepOverSignPadDevice.StepOverSignPadDeviceControl).StepOverSetNextSignatureDefaultMode();
@@ -263,7 +263,7 @@ internal sealed partial class SignatureEnrollmentDialog : AccentForm {
         // Inputs and Start are disabled while the server calls run, so a second click cannot start
         // a parallel enrollment.
         SetState(DialogState.Capturing);
-        SessionHelper.bbx();
+        SessionHelper.Initialize();
         // This clears samples, profile id and request id, so nothing from an earlier attempt is
         // sent with the new user.
         ResetSignatures();

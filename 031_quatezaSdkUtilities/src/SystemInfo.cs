@@ -73,6 +73,16 @@ namespace quateza.Sdk.Utilities
       return IntPtr.Size == 8;
     }
 
+    /// <summary>
+    /// The first IPv4 address of this machine, or an empty string when it has none.
+    /// </summary>
+    public static string GetIpAddress()
+    {
+      var address = System.Net.Dns.GetHostAddresses(System.Net.Dns.GetHostName())
+        .FirstOrDefault(a => a.AddressFamily == System.Net.Sockets.AddressFamily.InterNetwork);
+      return address != null ? address.ToString() : string.Empty;
+    }
+
     public static int GetNumberOfCpuCores()
     {
       try

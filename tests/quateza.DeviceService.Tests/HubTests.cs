@@ -5,7 +5,8 @@ using Newtonsoft.Json.Linq;
 using quateza.DeviceService.DataTypes.Results;
 using quateza.DeviceService.DataTypes.Types;
 using quateza.DeviceService.HubLogic;
-using quateza.Sdk.Biometric.Signature.Devices;
+using quateza.Sdk.Biometric.Signature.Types.Binding;
+using quateza.Sdk.Crypto.Utilities.Digests;
 using Xunit;
 
 namespace quateza.DeviceService.Tests
@@ -78,7 +79,7 @@ namespace quateza.DeviceService.Tests
             using (var connection = _service.Connect(out _, out _, out var smartCard, out _))
             {
                 var refused = await smartCard.Invoke<JObject>("GetAvailableReaders_v1", new { });
-                Assert.Equal("E006", (string)refused["Error"]["Code"]);
+                Assert.True("E006" == (string)refused["Error"]["Code"], refused.ToString());
 
                 ApplicationLock.Instance.Acquire(connection.ConnectionId);
                 try
@@ -97,32 +98,32 @@ namespace quateza.DeviceService.Tests
         }
 
         [Fact]
-        public async Task SignatureOnSimulatedPadIsCapturedAndItsEventsReachTheLockOwner()
+        public async Task SimulatedPadsReplayASignatureAndTheirEventsReachTheLockOwner()
         {
             using (var connection = _service.Connect(out _, out var deviceHub, out _, out _))
             {
-                var ended = new TaskCompletionSource<JObject>();
-                deviceHub.On<JObject>("DeviceEvent_v1", e => { if ((string)e["EventName"] == "QuatezaServiceEnded") ended.TrySetResult(e); });
+                var shown = new TaskCompletionSource<JObject>();
+                deviceHub.On<JObject>("DeviceEvent_v1", e => shown.TrySetResult(e));
                 ApplicationLock.Instance.Acquire(connection.ConnectionId);
                 try
                 {
                     new DeviceLogic(connection.ConnectionId);
-                    SignatureDeviceManager.Initialize();
-                    var pad = SignatureDeviceManager.GetOrCreateDevice(new DetectedDevice_v1 { LookupId = "SignotecSigmaLcd" });
-                    pad.PerformStartSigningUsingTimeouts(null, null, 0, 0, null);
+                    var binding = HashBinding.FromData(new byte[] { 1, 2, 3 }, Digest.DigestAlgorithms.Sha256);
+                    var pad = new SignatureDeviceControl2("pad", false);
+                    pad.PerformStartSigningUsingTimeouts(null, null, 0, 0, binding);
                     await Task.Delay(1500);
-                    Assert.Equal(0, pad.FinishSigning());
+                    pad.FinishSigning();
                     Assert.True(pad.GetSignaturePacketsLength(0) > 10);
 
-                    var idle = SignatureDeviceManager.GetOrCreateDevice(new DetectedDevice_v1 { LookupId = "Mouse" });
-                    idle.PerformStartSigningUsingTimeouts(null, null, 300, 0, null);
-                    Assert.Same(ended.Task, await Task.WhenAny(ended.Task, Task.Delay(10000)));
-                    Assert.Equal("Mouse", (string)(await ended.Task)["Device"]["LookupId"]);
-                    Assert.Equal(connection.ConnectionId, (string)(await ended.Task)["ReceiverConnectionId"]);
+                    new PenDeviceControl("pen", false, true).PerformStartSigningUsingTimeouts(null, null, 0, 0, binding);
+                    Assert.Same(shown.Task, await Task.WhenAny(shown.Task, Task.Delay(10000)));
+                    var shownEvent = await shown.Task;
+                    Assert.Equal("DocViewMonitorActivityChanged", (string)shownEvent["EventName"]);
+                    Assert.Equal("True", (string)shownEvent["EventParameter"]);
+                    Assert.Equal(connection.ConnectionId, (string)shownEvent["ReceiverConnectionId"]);
                 }
                 finally
                 {
-                    SignatureDeviceManager.CancelAllDevices();
                     ApplicationLock.Instance.Release(connection.ConnectionId, true);
                 }
             }

@@ -71,7 +71,8 @@ namespace quateza.Sdk.Biometric.Signature.Tests
                 var ok = new ClickableArea { Area = new Rectangle(300, 200, 80, 80), Name = "ok" };
                 ok.AreaClicked += (s, a) => clicked = a;
                 control.PerformStartWaitingForConfirmation(null, new[] { ok });
-                Pad.Xdo($"mousemove {o.X + 330} {o.Y + 230} mousedown 1");
+                Pad.Xdo($"mousemove {o.X + 330} {o.Y + 230}");   // hovering arms the area, pressing clicks it
+                Pad.Xdo("mousedown 1");
                 Pad.Xdo("mouseup 1");
                 Assert.True(Pad.Pump(() => clicked == ok));
                 Assert.Equal(States.Idle, control.State);
