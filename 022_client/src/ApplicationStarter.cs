@@ -56,7 +56,7 @@ static class ApplicationStarter
             // standard setup
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
-            Application.Run(new MainForm());
+            Application.Run(new MainForm2(new PendingRequest(), null, args));
         }
         catch (Exception e)
         {

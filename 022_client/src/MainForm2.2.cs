@@ -55,9 +55,9 @@ internal sealed partial class MainForm2 : BaseForm
         // A session without a PDF passes this check. Later steps still dereference GetPdf()
         // directly.
         var pdf = GetCurrentSession().GetPdf();
-        if (pdf != null && !File.Exists(pdf.GetPdfFile().FileName))
+        if (pdf != null && !File.Exists(pdf.PdfFile.FileName))
         {
-            log.Error(StringResolver.GetString(-378083029) + pdf.GetPdfFile().FileName + StringResolver.GetString(-378084835));
+            log.Error(StringResolver.GetString(-378083029) + pdf.PdfFile.FileName + StringResolver.GetString(-378084835));
             ShowError(Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378084821)));
             return false;
         }
@@ -256,7 +256,7 @@ internal sealed partial class MainForm2 : BaseForm
                 sbDebugInfo.Append(StringResolver.GetString(-378082373));
                 sbDebugInfo.Append(toSignItems[0].GetName());
                 sbDebugInfo.Append(StringResolver.GetString(-378111363));
-                sbDebugInfo.Append(GetCurrentSession().GetPdf().GetPdfFile().FileName);
+                sbDebugInfo.Append(GetCurrentSession().GetPdf().PdfFile.FileName);
                 sbDebugInfo.Append(StringResolver.GetString(-378082727));
                 sbDebugInfo.Append(toSignItems[0].GetLabel() ?? string.Empty);
                 sbDebugInfo.Append(StringResolver.GetString(-378082705));
@@ -570,11 +570,11 @@ internal sealed partial class MainForm2 : BaseForm
 
                         if (!GetCurrentSession().GetPdf().GetCurrentTemplate().IsWorkflowCompleted())
                         {
-                            if (SignaturePadManager.IsStepOverSignPad() && GetCurrentSession().GetPdf() != null && GetCurrentSession().GetPdf().GetPdfFile() != null)
+                            if (SignaturePadManager.IsStepOverSignPad() && GetCurrentSession().GetPdf() != null && GetCurrentSession().GetPdf().PdfFile != null)
                             {
                                 SignaturePadManager.ExecutePdfSigning(StringResolver.GetString(-378104397), toSignItems[0].GetPage(),
                                     SignaturePadManager.GetActiveInstance().GetDeviceControl() as StepOverSignPadDeviceControl,
-                                    GetCurrentSession().GetPdf().GetPdfFile());
+                                    GetCurrentSession().GetPdf().PdfFile);
                             }
                             else
                             {
@@ -588,11 +588,11 @@ internal sealed partial class MainForm2 : BaseForm
                         // reset.
                         log.Info(StringResolver.GetString(-378104743));
                         GetCurrentSession().GetPdf().GetCurrentTemplate().AbortWorkflow();
-                        if (SignaturePadManager.IsStepOverSignPad() && GetCurrentSession().GetPdf() != null && GetCurrentSession().GetPdf().GetPdfFile() != null)
+                        if (SignaturePadManager.IsStepOverSignPad() && GetCurrentSession().GetPdf() != null && GetCurrentSession().GetPdf().PdfFile != null)
                         {
                             SignaturePadManager.ExecutePdfSigning(StringResolver.GetString(-378104397), toSignItems[0].GetPage(),
                                 SignaturePadManager.GetActiveInstance().GetDeviceControl() as StepOverSignPadDeviceControl,
-                                GetCurrentSession().GetPdf().GetPdfFile());
+                                GetCurrentSession().GetPdf().PdfFile);
                         }
                         else
                         {
@@ -712,7 +712,7 @@ internal sealed partial class MainForm2 : BaseForm
             // save.
             GC.Collect();
             GetCurrentSession().GetPdf().SaveToPdfXfaOrAcrofield(toPdfItem, si, validateSignedFile, intermediateSaveFileName);
-            GetCurrentSession().GetPdf().GetPdfFile().WriteBytesToFile();
+            GetCurrentSession().GetPdf().PdfFile.WriteBytesToFile();
             GetCurrentSession().GetPdf().GetStatusData().SetModified(false);
         }
         catch (quateza.Sdk.Utilities.ImageProcessing.CompositeImageEngine.Exceptions.InvalidSizeProvidedException exception)
@@ -737,7 +737,7 @@ internal sealed partial class MainForm2 : BaseForm
         }
         catch (Exception exception)
         {
-            log.Error(StringResolver.GetString(-378104108) + GetCurrentSession().GetPdf().GetPdfFile().FileName + StringResolver.GetString(-378104065), exception);
+            log.Error(StringResolver.GetString(-378104108) + GetCurrentSession().GetPdf().PdfFile.FileName + StringResolver.GetString(-378104065), exception);
             ShowError(Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378104131)));
         }
     }
@@ -775,7 +775,7 @@ internal sealed partial class MainForm2 : BaseForm
                     if (GetCurrentSession().GetPdf() != null)
                     {
                         GetCurrentSession().GetPdf().Unload();
-                        GetCurrentSession().GetPdf().GetPendingFields().Clear();
+                        GetCurrentSession().GetPdf().PendingSignatures.Clear();
                         GetCurrentSession().GetPdf().GetStatusData().SetModified(false);
                     }
                     OpenDocument(fileName, null);
@@ -815,23 +815,23 @@ internal sealed partial class MainForm2 : BaseForm
     private void SaveDocumentAs()
     {
         bool fieldsAdded = false;
-        if (GetCurrentSession().GetPdf() != null && !File.Exists(GetCurrentSession().GetPdf().GetPdfFile().FileName))
+        if (GetCurrentSession().GetPdf() != null && !File.Exists(GetCurrentSession().GetPdf().PdfFile.FileName))
         {
-            log.Error(StringResolver.GetString(-378105349) + GetCurrentSession().GetPdf().GetPdfFile().FileName + StringResolver.GetString(-378084835));
+            log.Error(StringResolver.GetString(-378105349) + GetCurrentSession().GetPdf().PdfFile.FileName + StringResolver.GetString(-378084835));
             ShowError(Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378084821)));
         }
         else
         {
             try
             {
-                if (GetCurrentSession().GetPdf().GetPendingFields().Count > 0)
+                if (GetCurrentSession().GetPdf().PendingSignatures.Count > 0)
                 {
                     if (!GetCurrentSession().GetPdf().GetDocumentInfo().HasSignatures() && !GetCurrentSession().GetPdf().GetDocumentInfo().IsCertified())
                     {
                         fieldsAdded = true;
                         SignatureFieldAdder fieldAdder = new SignatureFieldAdder(GetCurrentSession().GetPdf());
-                        fieldAdder.AddSignatureFields((ICollection<SignatureFieldModel>)GetCurrentSession().GetPdf().GetPendingFields(), false);
-                        GetCurrentSession().GetPdf().GetPendingFields().Clear();
+                        fieldAdder.AddSignatureFields((ICollection<SignatureFieldModel>)GetCurrentSession().GetPdf().PendingSignatures, false);
+                        GetCurrentSession().GetPdf().PendingSignatures.Clear();
                     }
                     else if (AppConfiguration.UserConfig.GetSettings().GetShowSaveHint().Value_AsBool)
                     {
@@ -867,16 +867,16 @@ internal sealed partial class MainForm2 : BaseForm
                     string lastSaveDirectory = AppConfiguration.UserConfig.GetSettings().GetLastSaveDirectory().Value;
                     if (!string.IsNullOrEmpty(lastSaveDirectory) && Directory.Exists(lastSaveDirectory))
                     {
-                        saveFileDialog.FileName = Path.Combine(lastSaveDirectory, Path.GetFileName(GetCurrentSession().GetPdf().GetPdfFile().FileName));
+                        saveFileDialog.FileName = Path.Combine(lastSaveDirectory, Path.GetFileName(GetCurrentSession().GetPdf().PdfFile.FileName));
                     }
                     else
                     {
-                        saveFileDialog.FileName = GetCurrentSession().GetPdf().GetPdfFile().FileName;
+                        saveFileDialog.FileName = GetCurrentSession().GetPdf().PdfFile.FileName;
                     }
                 }
                 catch
                 {
-                    saveFileDialog.FileName = GetCurrentSession().GetPdf().GetPdfFile().FileName;
+                    saveFileDialog.FileName = GetCurrentSession().GetPdf().PdfFile.FileName;
                 }
 
                 // The loop repeats until the user cancels or a save is attempted; answering No to
@@ -912,14 +912,14 @@ internal sealed partial class MainForm2 : BaseForm
 
                     if (doSave)
                     {
-                        if (GetCurrentSession().GetPdf() != null && !File.Exists(GetCurrentSession().GetPdf().GetPdfFile().FileName))
+                        if (GetCurrentSession().GetPdf() != null && !File.Exists(GetCurrentSession().GetPdf().PdfFile.FileName))
                         {
-                            log.Error(StringResolver.GetString(-378105771) + GetCurrentSession().GetPdf().GetPdfFile().FileName + StringResolver.GetString(-378084835));
+                            log.Error(StringResolver.GetString(-378105771) + GetCurrentSession().GetPdf().PdfFile.FileName + StringResolver.GetString(-378084835));
                             ShowError(Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378105737)));
                             break;
                         }
 
-                        var pdfFile = GetCurrentSession().GetPdf().GetPdfFile();
+                        var pdfFile = GetCurrentSession().GetPdf().PdfFile;
                         log.Info(StringResolver.GetString(-378105829) + pdfFile.FileName + StringResolver.GetString(-378105814) + saveFileDialog.FileName + StringResolver.GetString(-378119045));
                         // Saving onto the current file name (trimmed, case-insensitive) copies
                         // nothing. An existing target is deleted before the copy.
@@ -962,9 +962,9 @@ internal sealed partial class MainForm2 : BaseForm
 
     private void ExportDocument()
     {
-        if (GetCurrentSession().GetPdf() != null && !File.Exists(GetCurrentSession().GetPdf().GetPdfFile().FileName))
+        if (GetCurrentSession().GetPdf() != null && !File.Exists(GetCurrentSession().GetPdf().PdfFile.FileName))
         {
-            log.Error(StringResolver.GetString(-378105681) + GetCurrentSession().GetPdf().GetPdfFile().FileName + StringResolver.GetString(-378084835));
+            log.Error(StringResolver.GetString(-378105681) + GetCurrentSession().GetPdf().PdfFile.FileName + StringResolver.GetString(-378084835));
             ShowError(Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378084821)));
         }
         else

@@ -79,9 +79,9 @@ sealed partial class MainForm2 : BaseForm
 
         // When a session document is open but its backing file is gone from disk, the dialog is
         // never opened, because an attachment could not be written into the file.
-        if (cfo().ccq() != null && !System.IO.File.Exists(cfo().ccq().eqv().FileName))
+        if (cfo().ccq() != null && !System.IO.File.Exists(cfo().ccq().PdfFile.FileName))
         {
-            log.Error(StringResolver.GetString(-378103631) + cfo().ccq().eqv().FileName + StringResolver.GetString(-378084835));
+            log.Error(StringResolver.GetString(-378103631) + cfo().ccq().PdfFile.FileName + StringResolver.GetString(-378084835));
             ShowError(Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378084821)));
             return;
         }
@@ -286,7 +286,7 @@ sealed partial class MainForm2 : BaseForm
                     new AddAnnotationsAction(cfo().ccq()).QueueTypewriterAnnotations(annotationConfigurations);
 
                     // write it to the file
-                    cfo().ccq().eqv().WriteBytesToFile();
+                    cfo().ccq().PdfFile.WriteBytesToFile();
 
                     RefreshSelection();
 
@@ -356,7 +356,7 @@ sealed partial class MainForm2 : BaseForm
                     new FreehandRotationCommand(cfo().ccq()).AddFreehandAnnotations(DocumentView.GetPageColor(), DocumentView.GetZoomFactor(), signatureAnnotationConfigurations);
 
                     // write it to the file
-                    cfo().ccq().eqv().WriteBytesToFile();
+                    cfo().ccq().PdfFile.WriteBytesToFile();
 
                     RefreshSelection();
 
@@ -575,16 +575,16 @@ sealed partial class MainForm2 : BaseForm
     {
         CommitPendingEdits(false);
 
-        if (cfo().ccq() != null && !System.IO.File.Exists(cfo().ccq().eqv().FileName))
+        if (cfo().ccq() != null && !System.IO.File.Exists(cfo().ccq().PdfFile.FileName))
         {
-            log.Error(StringResolver.GetString(-378108632) + cfo().ccq().eqv().FileName + StringResolver.GetString(-378084835));
+            log.Error(StringResolver.GetString(-378108632) + cfo().ccq().PdfFile.FileName + StringResolver.GetString(-378084835));
             ShowError(Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378084821)));
             return;
         }
 
         try
         {
-            SecurityDialog cv = new SecurityDialog(cfo(), cfo().ccq().eqv().Data, cfo().ccq().eqv().GetPassword());
+            SecurityDialog cv = new SecurityDialog(cfo(), cfo().ccq().PdfFile.Data, cfo().ccq().PdfFile.GetPassword());
             cv.ShowWithOverlay(this);
         }
         catch (Exception e)

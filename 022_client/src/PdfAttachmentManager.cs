@@ -5,7 +5,6 @@ using System.Linq;
 using log4net;
 using quateza.Sdk.Pdf;
 using PdfAttachment = quateza.Sdk.Pdf.PdfAttachment;
-using quateza.Sdk.Pdf.PdfAttachment;
 
 internal sealed class PdfAttachmentManager
 {
@@ -162,7 +161,7 @@ internal sealed class PdfAttachmentManager
         bool result = this.ProcessEntries(a);
         // The instance is marked dirty only when something was attached and the options require
         // saving. A call that attaches nothing clears the dirty flag even if it was set earlier.
-        this.SetIsDirty(result && this.GetDocument().Options.IsSaveRequired());
+        this.SetIsDirty(result && this.GetDocument().Options.NeedsSaving());
         return result;
     }
 
@@ -188,7 +187,7 @@ internal sealed class PdfAttachmentManager
             this.GetFileEntries().Add(new System.Collections.Generic.KeyValuePair<string, string>(Path.GetFileName(a), a));
         }
         
-        this.SetIsDirty(this.GetDocument().Options.IsSaveRequired());
+        this.SetIsDirty(this.GetDocument().Options.NeedsSaving());
     }
     
     public void AddPendingFiles()

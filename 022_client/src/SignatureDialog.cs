@@ -104,7 +104,7 @@ internal sealed class SignatureDialog : AccentForm
 		// forms internal call
 		InitializeComponent();
 		// Skip is offered only when the request allows it and the field is optional.
-		btn_Skip.Visible = a_oRequest.GetPayload().GetOptions().IsSkipAllowed() && !a_oField.IsFieldRequired();
+		btn_Skip.Visible = a_oRequest.GetPayload().Options.IsSkipAllowed() && !a_oField.IsFieldRequired();
 
 		// localize common forms resources
 		FormClosing += new FormClosingEventHandler(this_FormClosing);
@@ -191,7 +191,7 @@ internal sealed class SignatureDialog : AccentForm
 		{
 			ApplyScale(a_oScale, a_rcScreen);
 		}
-		ApplySkin();
+		InitializeForm();
 	}
 
 	#endregion
@@ -742,10 +742,10 @@ internal sealed class SignatureDialog : AccentForm
 		{
 			DocumentInfo oResult = null;
 			Exception oError = null;
-			// The parse runs on a worker thread while ShowBusy blocks. The worker invokes HideBusy
+			// The parse runs on a worker thread while ShowWaitDialog blocks. The worker invokes HideWaitDialog
 			// back onto the UI thread, so oResult and oError are read only after the busy state
 			// ends.
-			ShowBusy(string.Empty, new MethodInvoker(() =>
+			ShowWaitDialog(string.Empty, new MethodInvoker(() =>
 			{
 				try
 				{
@@ -759,13 +759,13 @@ internal sealed class SignatureDialog : AccentForm
 						{
 							oError = oEx;
 						}
-						Invoke(new MethodInvoker(HideBusy));
+						Invoke(new MethodInvoker(HideWaitDialog));
 					}).Start();
 				}
 				catch (Exception oEx)
 				{
 					oError = oEx;
-					HideBusy();
+					HideWaitDialog();
 				}
 			}));
 			if (oError != null)
@@ -1347,7 +1347,7 @@ internal sealed class SignatureDialog : AccentForm
 					m_oPadManager.StartSigning(
 						SignaturePadManager.GetBackgroundImage() ?? oBackground,
 						oAreas != null ? oAreas.GetAllAreas() : null,
-						SignaturePadManager.CreateHashBinding(GetRequest().GetPayload().GetDocument().Data));
+						SignaturePadManager.CreateHashBinding(GetPendingRequest().GetPayload().PdfFile.Data));
 				}
 				else
 				{
@@ -1370,7 +1370,7 @@ internal sealed class SignatureDialog : AccentForm
 						oAreas != null ? new ClickableArea[] { oAreas.GetFourthArea() } : null,
 						m_oPadManager.GetSignTimeout(),
 						m_oPadManager.GetConfirmTimeout(),
-						SignaturePadManager.CreateHashBinding(GetRequest().GetPayload().GetDocument().Data));
+						SignaturePadManager.CreateHashBinding(GetPendingRequest().GetPayload().PdfFile.Data));
 				}
 			}
 			finally

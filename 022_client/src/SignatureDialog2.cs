@@ -51,7 +51,7 @@ internal sealed class SignatureDialog2 : BaseForm
         StartPosition = FormStartPosition.Manual;
         PutNewSigBio(null);
         InitializeComponent();
-        _buttonRepeat.Visible = request.GetPayload().GetOptions().IsSkipAllowed() && !field.IsFieldRequired();
+        _buttonRepeat.Visible = request.GetPayload().Options.IsSkipAllowed() && !field.IsFieldRequired();
         FormClosing += HandleFormClosing;
         _imageGuiNotOk = SkinDocument.GetImageOrDefault(StringResolver.GetString(-378105957), null);
         _imageGuiOk = SkinDocument.GetImageOrDefault(StringResolver.GetString(-378105950), null);
@@ -123,7 +123,7 @@ internal sealed class SignatureDialog2 : BaseForm
         if (string.IsNullOrEmpty(GetSignerName()))
             _bioAuthControlCheckBox.Enabled = false;
         Shown += BiometricWindowsGuiShown;
-        ApplySkin();
+        InitializeForm();
         _buttonRetry.Visible = false;
         _buttonConfirm.Enabled = true;
         _buttonConfirm.Visible = true;
@@ -303,7 +303,7 @@ internal sealed class SignatureDialog2 : BaseForm
             // once.
             lock (_syncObject)
             {
-                if (_deviceHandling.GetDeviceControl().State != SignatureProcessState.Idle)
+                if (_deviceHandling.GetDeviceControl().State != States.Idle)
                 {
                     // The StepOver on-pad confirm dialog is switched off before finishing, so the
                     // pad does not stay waiting for a confirmation.
@@ -518,7 +518,7 @@ internal sealed class SignatureDialog2 : BaseForm
 
     /// <summary>
     /// Returns 0, 1 or 2 as read in ButtonSpanClicked. The parse runs on a worker thread while
-    /// CallThreadInvoke keeps the caller waiting until EndThreadInvoke is invoked.
+    /// ShowWaitDialog keeps the caller waiting until HideWaitDialog is invoked.
     /// </summary>
     private int PerformSignatureVerification(string signText, SignatureSnapshot newSigBio)
     {
@@ -536,8 +536,8 @@ internal sealed class SignatureDialog2 : BaseForm
             arg.taskState   = state;
             arg.signResult  = null;
             arg.signError   = null;
-            CallThreadInvoke(string.Empty, new MethodInvoker(arg.StartSignThread));
-            // Results are read only after CallThreadInvoke returns, so the worker must have
+            ShowWaitDialog(string.Empty, new MethodInvoker(arg.StartSignThread));
+            // Results are read only after ShowWaitDialog returns, so the worker must have
             // written them by then.
             if (arg.signError != null)
                 throw new ApplicationException("SigDll Call Error", arg.signError);
@@ -663,9 +663,9 @@ internal sealed class SignatureDialog2 : BaseForm
 
                         // The hash binding ties the captured signature to this revision's data.
                         if (_deviceHandling.IsGxDevice())
-                            _deviceHandling.StartSigningOnGx(_largeGuiBitmap, _largeGuiRectangle, workMenu != null ? workMenu.GetAllAreas() : null, SignaturePadManager.CreateHashBinding(GetPendingRequest().GetPayload().GetRevisionContext().Data));
+                            _deviceHandling.StartSigningOnGx(_largeGuiBitmap, _largeGuiRectangle, workMenu != null ? workMenu.GetAllAreas() : null, SignaturePadManager.CreateHashBinding(GetPendingRequest().GetPayload().PdfFile.Data));
                         else
-                            _deviceHandling.StartSigning(SignaturePadManager.GetBackgroundImage() ?? workSplashImage, workMenu != null ? workMenu.GetAllAreas() : null, SignaturePadManager.CreateHashBinding(GetPendingRequest().GetPayload().GetRevisionContext().Data));
+                            _deviceHandling.StartSigning(SignaturePadManager.GetBackgroundImage() ?? workSplashImage, workMenu != null ? workMenu.GetAllAreas() : null, SignaturePadManager.CreateHashBinding(GetPendingRequest().GetPayload().PdfFile.Data));
                     }
                     else
                     {
@@ -694,7 +694,7 @@ internal sealed class SignatureDialog2 : BaseForm
                                     workMenu.GetFourthArea()
                                 }
                                 : null, _deviceHandling.GetSignTimeout(),
-                            _deviceHandling.GetConfirmTimeout(), SignaturePadManager.CreateHashBinding(GetPendingRequest().GetPayload().GetRevisionContext().Data));
+                            _deviceHandling.GetConfirmTimeout(), SignaturePadManager.CreateHashBinding(GetPendingRequest().GetPayload().PdfFile.Data));
                     }
                 }
                 finally
@@ -1128,8 +1128,8 @@ internal sealed class SignatureDialog2 : BaseForm
     }
 
     /// <summary>
-    /// Holds the worker thread's input and output; the fields are read only after EndThreadInvoke
-    /// lets CallThreadInvoke return.
+    /// Holds the worker thread's input and output; the fields are read only after HideWaitDialog
+    /// lets ShowWaitDialog return.
     /// </summary>
     private sealed class SignTask
     {
@@ -1148,7 +1148,7 @@ internal sealed class SignatureDialog2 : BaseForm
                 // If the thread could not start, the wait is ended directly so the caller does not
                 // block.
                 signError = ex;
-                taskState.owner.EndThreadInvoke();
+                taskState.owner.HideWaitDialog();
             }
         }
 
@@ -1164,8 +1164,8 @@ internal sealed class SignatureDialog2 : BaseForm
             }
 
             // Always signals the UI thread, even when the parse failed, so the wait in
-            // CallThreadInvoke ends.
-            taskState.owner.Invoke(new MethodInvoker(taskState.owner.EndThreadInvoke));
+            // ShowWaitDialog ends.
+            taskState.owner.Invoke(new MethodInvoker(taskState.owner.HideWaitDialog));
         }
     }
 
