@@ -262,7 +262,7 @@ internal sealed partial class MainForm2 : BaseForm
         try
         {
             // A null status text is passed as an empty string.
-            this.cgm(statusText ?? string.Empty, new MethodInvoker(taskState.StartWorker));
+            this.ShowWaitDialog(statusText ?? string.Empty, new MethodInvoker(taskState.StartWorker));
         }
         catch (Exception x)
         {
@@ -753,7 +753,7 @@ internal sealed partial class MainForm2 : BaseForm
 
         // SaveWorker is shared with QueueSave. RunWorkerAsync throws if the worker is still busy.
         this.SaveWorker.RunWorkerAsync(workState);
-        this.cgm(Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378102057)));
+        this.ShowWaitDialog(Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378102057)));
     }
 
     private void ResetDocument()
@@ -810,7 +810,7 @@ internal sealed partial class MainForm2 : BaseForm
         workState.SetAnnotation(annotation);
 
         this.SaveWorker.RunWorkerAsync(workState);
-        this.cgm(Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378102057)));
+        this.ShowWaitDialog(Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378102057)));
     }
 
     private void AddSignature(string fieldName, string label, string contents, SignMethod signMethod, bool handwritten, string details)

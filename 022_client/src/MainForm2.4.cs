@@ -88,14 +88,14 @@ sealed partial class MainForm2 : BaseForm
 
         try
         {
-            TwainScanDialog filedlg = new TwainScanDialog(cfo(), SessionManager.IsControlEnabled(ControlEnablementManager.ControlType.AddAttachment));
+            FilePickerDialog filedlg = new FilePickerDialog(cfo(), SessionManager.IsControlEnabled(ControlEnablementManager.ControlType.AddAttachment));
             DialogResult ok = filedlg.ShowWithOverlay(this);
             if (ok == DialogResult.OK)
             {
                 // Replace swaps the whole document for the result file, and it runs only after the
                 // user agrees to discard the current changes. The other formats add the result as
                 // an attachment to the open document.
-                if (filedlg.GetOutputFormat() == TwainScanDialog.OutputFormat.Replace)
+                if (filedlg.IsSecondOptionSelected())
                 {
                     if (ConfirmDiscardChanges(Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378105532))))
                     {
@@ -106,7 +106,7 @@ sealed partial class MainForm2 : BaseForm
                             cfo().ccq().eqr().Clear();
                         }
 
-                        OpenDocument(filedlg.GetResultPath(), null);
+                        OpenDocument(filedlg.GetFilePath(), null);
                     }
                 }
                 else
@@ -121,13 +121,13 @@ sealed partial class MainForm2 : BaseForm
                     // Only this format builds a numbered name and disallows a duplicate name.
                     // Otherwise filename stays null and a name equal to an existing one is
                     // allowed.
-                    if (filedlg.GetOutputFormat() == TwainScanDialog.OutputFormat.OnlyDuplicatesWithNumber)
+                    if (!filedlg.IsSecondOptionSelected())
                     {
-                        filename = BuildAttachmentName(filedlg.GetResultPath());
+                        filename = BuildAttachmentName(filedlg.GetFilePath());
                         allowSameName = false;
                     }
 
-                    cfo().ccq().eqj().bze(filedlg.GetResultPath(), filename, allowSameName);
+                    cfo().ccq().eqj().bze(filedlg.GetFilePath(), filename, allowSameName);
 
                     ResetView();
 
@@ -229,8 +229,8 @@ sealed partial class MainForm2 : BaseForm
             if (!DocumentView.IsReady())
             {
                 DocumentView.CloseDocument();
-                DocumentView.SetPageColor(sessionProvider.GetHostedControl().dgp());
-                DocumentView.SetZoomFactor(sessionProvider.GetHostedControl().dgt());
+                DocumentView.SetPageColor(sessionProvider.GetHostedControl().GetSelectedColor());
+                DocumentView.SetZoomFactor(sessionProvider.GetHostedControl().GetLevel());
                 SessionManager.SetSigningAllowed(true);
 
                 editMode.SetSuppressDropDown(true);

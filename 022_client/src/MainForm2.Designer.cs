@@ -646,7 +646,7 @@ internal sealed partial class MainForm2 : BaseForm
 					}
 					catch (System.Exception ex)
 					{
-						this.log.Error("Could not create PDF reader.", ex);
+						log.Error("Could not create PDF reader.", ex);
 						System.Windows.Forms.MessageBox.Show(ex.Message + System.Environment.NewLine + ex.StackTrace);
 					}
 				};
@@ -687,7 +687,7 @@ internal sealed partial class MainForm2 : BaseForm
 					}
 					catch (System.Exception ex)
 					{
-						this.log.Error("Could not create PDF reader.", ex);
+						log.Error("Could not create PDF reader.", ex);
 						System.Windows.Forms.MessageBox.Show(ex.Message + System.Environment.NewLine + ex.StackTrace);
 					}
 				};

@@ -33,16 +33,16 @@ internal sealed partial class MainForm2 : BaseForm {
       // Page color and zoom are passed to the viewer from the hosted control twice: by these
       // handlers on every later change, and once directly below so the viewer starts in step
       // before any event fires.
-      sessionProvider.GetHostedControl().dgl(delegate (Object sender, EventArgs e) {
-         DocumentView.SetPageColor(sessionProvider.GetHostedControl().dgp());
+      sessionProvider.GetHostedControl().AddSelectedColorChanged(delegate (Object sender, EventArgs e) {
+         DocumentView.SetPageColor(sessionProvider.GetHostedControl().GetSelectedColor());
       });
-      sessionProvider.GetHostedControl().dgn(delegate (Object sender, EventArgs e) {
-         DocumentView.SetZoomFactor(sessionProvider.GetHostedControl().dgt());
+      sessionProvider.GetHostedControl().AddSelectedLevelChanged(delegate (Object sender, EventArgs e) {
+         DocumentView.SetZoomFactor(sessionProvider.GetHostedControl().GetLevel());
       });
       // The current values are applied once now, because the handlers above only fire on a later
       // change.
-      DocumentView.SetPageColor(sessionProvider.GetHostedControl().dgp());
-      DocumentView.SetZoomFactor(sessionProvider.GetHostedControl().dgt());
+      DocumentView.SetPageColor(sessionProvider.GetHostedControl().GetSelectedColor());
+      DocumentView.SetZoomFactor(sessionProvider.GetHostedControl().GetLevel());
       editMode.SetActive(false);
       // Both controls share OnLeftMouseDown for mouse presses.
       browseButton.MouseDown += OnLeftMouseDown;

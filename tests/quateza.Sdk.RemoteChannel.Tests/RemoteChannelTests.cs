@@ -24,6 +24,7 @@ namespace quateza.Sdk.RemoteChannel.Tests
         private readonly string _name = "rc-" + Guid.NewGuid().ToString("N").Substring(0, 8);
         private readonly PadEndpoint _endpoint;
         private readonly VirtualChannelRemoteChannel _channel;
+        private bool _opened;
 
         public RemoteChannelTests()
         {
@@ -33,6 +34,7 @@ namespace quateza.Sdk.RemoteChannel.Tests
 
         private void Open(int protocolVersion = 21)
         {
+            _opened = true;
             _endpoint.ProtocolVersion = protocolVersion;
             var open = Task.Run(() => _channel.Open());
             _endpoint.Start();
@@ -42,7 +44,7 @@ namespace quateza.Sdk.RemoteChannel.Tests
         public void Dispose()
         {
             _channel.Close();
-            _endpoint.SessionEnded.WaitOne(5000);
+            Assert.True(!_opened || _endpoint.SessionEnded.WaitOne(5000));
         }
 
         [Fact] // 042-02

@@ -8,6 +8,13 @@ namespace quateza.Sdk.Utilities.Xml
   /// </summary>
   public static class SafeXmlDocument
   {
+    /// <summary>
+    ///   The appSettings entries of a .NET configuration file: &lt;add key="..." value="..."/&gt;.
+    /// </summary>
+    public const string AppSettingsPath = "/configuration/appSettings";
+    public const string AppSettingAppKeyPath = "/configuration/appSettings/add";
+    public const string AppSettingKeyNodeName = "key";
+    public const string AppSettingAppKeyValueName = "value";
 
     /// <summary>
     ///   Creates an instance of a safely configured XmlDocument.
