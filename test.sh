@@ -3,7 +3,7 @@
 set -eo pipefail
 cd "$(dirname "$0")"
 SUDO=""; [ "$(id -u)" != 0 ] && SUDO=sudo
-pkgs="mono-complete xvfb xauth libgdiplus poppler-utils gcc libc6-dev libx11-6 libxrandr2 libpcsclite1 xdotool"
+pkgs="mono-complete xvfb xauth libgdiplus poppler-utils gcc libc6-dev libx11-6 libxrandr2 libpcsclite1 xdotool softhsm2"
 if ! dpkg -s $pkgs >/dev/null 2>&1; then
   $SUDO apt-get update -qq
   DEBIAN_FRONTEND=noninteractive $SUDO apt-get install -y -qq $pkgs >/dev/null

@@ -9,6 +9,14 @@ internal sealed class FieldPanelController : MenuBase
         this._overlay = overlay;
     }
 
+    private readonly PdfAnnotationView _view;
+
+    // The page view's menu acts on the field selected in the view.
+    public FieldPanelController(PdfAnnotationView view)
+    {
+        this._view = view;
+    }
+
 	/// <summary>
 	/// Delete and sign are also disabled on signed fields; edit depends only on the permission.
 	/// SetPermissions must be called before the menu opens, or _ruleSet is null.
@@ -23,7 +31,7 @@ internal sealed class FieldPanelController : MenuBase
 
     protected override SignatureFieldModel CreateSelection()
     {
-        return this._overlay.GetPayload();
+        return this._overlay != null ? this._overlay.GetPayload() : this._view.GetSelectedElement();
     }
 
     public void SetPermissions(ControlEnablementManager ruleSet)

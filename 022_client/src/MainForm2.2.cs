@@ -315,15 +315,15 @@ internal sealed partial class MainForm2 : BaseForm
                 si.SetAppearance(new ComponentKind());
 
                 LanguageDescriptor languageDescriptor = Translator.GetCurrentLanguage();
-                if (!string.IsNullOrEmpty(si.GetPosition().GetLanguageCode()))
+                if (!string.IsNullOrEmpty(si.GetPosition().GetLanguage()))
                 {
                     // An unknown language code aborts signing through the general catch, which
                     // also aborts an active workflow.
-                    if (!Translator.IsLanguageAvailable(si.GetPosition().GetLanguageCode()))
+                    if (!Translator.IsLanguageAvailable(si.GetPosition().GetLanguage()))
                     {
-                        throw new ApplicationException(StringResolver.GetString(-378104460) + si.GetPosition().GetLanguageCode() + StringResolver.GetString(-378104553));
+                        throw new ApplicationException(StringResolver.GetString(-378104460) + si.GetPosition().GetLanguage() + StringResolver.GetString(-378104553));
                     }
-                    languageDescriptor = Translator.FindLanguage(si.GetPosition().GetLanguageCode());
+                    languageDescriptor = Translator.FindLanguage(si.GetPosition().GetLanguage());
                 }
 
                 // The timestamp flag is taken from the RTL property of the chosen language.

@@ -575,7 +575,7 @@ internal sealed partial class MainForm2 : BaseForm
                 {
                     try
                     {
-                        this.CurrentStatus = PadDeviceReader.cet();
+                        this.CurrentStatus = PadDeviceReader.GetConnectionStatus();
                         this.UpdateDeviceView(this.CurrentStatus, null);
 
                         // A background thread checks the status every 2 seconds and reloads the
@@ -589,7 +589,7 @@ internal sealed partial class MainForm2 : BaseForm
                                 Thread.Sleep(2000);
                                 try
                                 {
-                                    var status = PadDeviceReader.cet();
+                                    var status = PadDeviceReader.GetConnectionStatus();
                                     if (status.GetSuccess() != this.CurrentStatus.GetSuccess() || status.GetSuccess() && !status.GetValue().Equals(this.CurrentStatus.GetValue()))
                                     {
                                         this.CurrentStatus = status;

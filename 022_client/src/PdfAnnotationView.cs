@@ -130,7 +130,7 @@ internal sealed class PdfAnnotationView : PDFViewCtrl
     private SignatureFieldModel selectedElement;                        // Campo de firma seleccionado.
     private List<PageInfo> pageInfos;                                   // Medidas de cada página.
 
-    private readonly ContextMenu contextMenu;                           // Menú contextual de los campos de firma.
+    private readonly FieldPanelController contextMenu;                           // Menú contextual de los campos de firma.
     private readonly PdfViewer viewer;                                  // Visor que contiene el documento.
     private EventHandler<ValueEventArgs<SignatureFieldModel>> annotationChanged;
     private EventHandler<ValueEventArgs<SignatureFieldModel>> annotationRemoved;
@@ -177,7 +177,7 @@ internal sealed class PdfAnnotationView : PDFViewCtrl
         this.SetCaching(true);
 
         // Menú contextual de los campos de firma.
-        contextMenu = new ContextMenu(this);
+        contextMenu = new FieldPanelController(this);
         // The first action of the field context menu is reported as a move, the second as a
         // removal and the third as a change. The shared overlay's menu below uses the same
         // mapping.
@@ -545,15 +545,15 @@ internal sealed class PdfAnnotationView : PDFViewCtrl
                 // The box's screen bounds are converted against the page stored in its payload,
                 // which ValidateTypewriterBoxMove keeps current.
                 var pageRect = ScreenToPageRect(box.GetPayload().GetPage(), box.cuk());
-                var annotation = new TypewriterAnnotationConfiguration();
+                var annotation = new TypewriterAnnotationConfiguration(0, default(PointD), null, null, default(quateza.Sdk.Utilities.Enumerations.HorizontalAlignment), null, null);
                 ((AnnotationConfiguration)annotation).PageNumber = box.GetPayload().GetPage();
                 // ScreenToPageRect already yields a lower-left origin, so X and Y are used
                 // directly as the lower-left position.
                 annotation.PositionInLowerLeft = new PointD(pageRect.X, pageRect.Y);
                 annotation.Size = new SizeD(pageRect.Width, pageRect.Height);
                 annotation.Text = box.cui();
-                annotation.TextAlign = HorizontalAlignment.Left;
-                annotation.TypewriterAnnotationFontSettings = new TypewriterAnnotationFont
+                annotation.TextAlign = quateza.Sdk.Utilities.Enumerations.HorizontalAlignment.Left;
+                annotation.TypewriterAnnotationFontSettings = new TypewriterAnnotationFont(default(Color), null, 0, false, false)
                 {
                     FontName = StringResolver.GetString(-378113299),
                     FontStyleBold = false,
@@ -994,7 +994,7 @@ internal sealed class PdfAnnotationView : PDFViewCtrl
         // adjusted the bounds on assignment by more than 0.001, the overlay is redrawn from the
         // field's values and the move is reported as rejected.
         field.SetPage(pageNumber);
-        field.SetBounds((RectangleD)pageRect);
+        field.SetBounds(new RectangleD(pageRect.X, pageRect.Y, pageRect.Width, pageRect.Height));
         if (Math.Abs(pageRect.Width - field.GetBounds().Width) > 0.001 || Math.Abs(pageRect.Height - field.GetBounds().Height) > 0.001)
         {
             SignatureOverlay.Hide();
@@ -1040,7 +1040,7 @@ internal sealed class PdfAnnotationView : PDFViewCtrl
         }
 
         box.GetPayload().SetPage(pageNumber);
-        box.GetPayload().SetBounds((RectangleD)pageRect);
+        box.GetPayload().SetBounds(new RectangleD(pageRect.X, pageRect.Y, pageRect.Width, pageRect.Height));
         if (Math.Abs(pageRect.Width - box.GetPayload().GetBounds().Width) > 0.001 || Math.Abs(pageRect.Height - box.GetPayload().GetBounds().Height) > 0.001)
         {
             var rect = GetScreenRect(box.GetPayload());
@@ -1169,13 +1169,13 @@ internal sealed class PdfAnnotationView : PDFViewCtrl
     private void DrawFormFields(Graphics graphics, Func<quateza.Sdk.Pdf.PdfForms.PdfForm, bool> filter, bool outlineOnly, int offsetX, int offsetY)
     {
         // Si no hay ningún campo que dibujar, nos vamos
-        if (viewer.IsReadOnly() || viewer.GetDocumentFile().eql().azj() == null || viewer.GetDocumentFile().eql().azj().PdfForms == null)
+        if (viewer.IsReadOnly() || viewer.GetDocumentFile().Options.GetFormsResult() == null || viewer.GetDocumentFile().Options.GetFormsResult().PdfForms == null)
             return;
 
         using (var brush = new SolidBrush(formFieldFillColor))
         {
             // Recorremos los campos visibles y editables del documento pdf
-            foreach (var form in viewer.GetDocumentFile().eql().azj().PdfForms.Where(f => f != null && !f.IsReadonly && !f.IsHidden && (filter == null || filter(f))))
+            foreach (var form in viewer.GetDocumentFile().Options.GetFormsResult().PdfForms.Where(f => f != null && !f.IsReadonly && !f.IsHidden && (filter == null || filter(f))))
             {
                 // Se añade un pincel para el borde externo de cada campo
                 using (var pen = new Pen(form.IsRequired ? requiredFormFieldBorderColor : formFieldBorderColor, 1f))
@@ -1306,7 +1306,7 @@ internal sealed class PdfAnnotationView : PDFViewCtrl
     /// <param name="offsetY"></param>
     private void DrawSignatureFields(Graphics graphics, Func<SignatureFieldModel, bool> filter, bool outlineOnly, int offsetX, int offsetY)
     {
-        foreach (var field in viewer.GetDocumentFile().eqt().Where(f => filter == null || filter(f)))
+        foreach (var field in viewer.GetDocumentFile().AllSignatures.Where(f => filter == null || filter(f)))
         {
             // Only fields on the current page and the pages immediately before and after it are
             // drawn.
@@ -1495,7 +1495,7 @@ internal sealed class PdfAnnotationView : PDFViewCtrl
         // once. A signed field is returned only if no unsigned field matches, and then the first
         // one found.
         SignatureFieldModel signedHit = null;
-        foreach (var field in viewer.GetDocumentFile().eqt())
+        foreach (var field in viewer.GetDocumentFile().AllSignatures)
         {
             if (GetScreenRect(field).Contains(location))
             {
@@ -1523,6 +1523,13 @@ internal sealed class PdfAnnotationView : PDFViewCtrl
         box.GetParentControl().Controls.Remove(box);
         // Only the closed box is removed. Other boxes stay open.
         typewriterBoxes.Remove(box);
+    }
+
+    // Scrolls the view so that the given canvas point is at its top left.
+    public void OnScroll(int x, int y)
+    {
+        SetHScrollPos(x);
+        SetVScrollPos(y);
     }
 
     public void SetContextMenuTarget(ControlEnablementManager manager)

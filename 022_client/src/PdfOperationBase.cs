@@ -71,7 +71,7 @@ internal abstract class PdfOperationBase
 		{
 			using (PdfDocument pdfDocument =
 				new PdfDocument(GetFileHandler().Data, GetFileHandler().GetPassword(),
-					aUsePermanentStorage ? PdfDocument.PdfSaveMode.PdfDataScratchFile : PdfDocument.PdfSaveMode.PdfDataMemory))
+					PdfDocument.PdfSaveMode.AutoDetect, PdfDocument.PdfASaveMode.AutoDetect))
 			{
 				// The operation must finish before the save, so its changes end up in the written
 				// bytes.

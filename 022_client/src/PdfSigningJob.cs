@@ -16,6 +16,12 @@ internal sealed class PdfSigningJob : PdfOperationBase
     {
     }
 
+    // Signing works on the file's bytes in SignDocument; no document operation runs through the base.
+    protected override object ExecuteOnDocument(quateza.Sdk.Pdf.PdfDocument aPdfDocument, object[] aParameters)
+    {
+        throw new NotSupportedException();
+    }
+
     public void SignDocument(SignatureFieldModel field, bool keepModification, SignatureOptions options, bool writeFileToDisk, bool writeBiometricData, string batchId)
     {
         LogInfo(StringResolver.GetString(-378111558));
@@ -49,7 +55,7 @@ internal sealed class PdfSigningJob : PdfOperationBase
                 cert = CertificateManager.GetDefaultSigningCertificate();
             }
             // The bitmap is disposed in the finally block below, after signing has consumed it.
-            Bitmap bmp = options.GetPosition().CreateSignatureImage(field.GetBounds().Size, options.GetUseTimestamp(), options.GetAppearance(), getSignatoryTextIfSet(useUtcTime), cert);
+            Bitmap bmp = options.GetPosition().RenderSeal(field.GetBounds().Size, options.GetUseTimestamp(), options.GetAppearance(), getSignatoryTextIfSet(useUtcTime), cert);
             try
             {
                 PdfSignature.SignaturePreparationConfiguration preparationConfiguration = createPreparationConfiguration(field, options, bmp, label, writeBiometricData, batchId);
@@ -148,7 +154,7 @@ internal sealed class PdfSigningJob : PdfOperationBase
         PdfSignature.SignaturePreparationConfiguration configuration = new PdfSignature.SignaturePreparationConfiguration()
         {
             ExistingSignatureFieldName = field.GetName(),
-            PdfACompliantSignature = !options.GetPosition().isNegative(),
+            PdfACompliantSignature = !options.GetPosition().HasTransparentColor(),
             SignatureLocation = new PdfSignature.SignatureLocation()
             {
                 MetricUnits = default(quateza.Sdk.Utilities.Conversion.MetricUnits),
@@ -160,7 +166,7 @@ internal sealed class PdfSigningJob : PdfOperationBase
             SignatureInformation = new PdfSignature.SignatureInformation()
             {
                 BatchId = batchId,
-                SignatureAppearanceImage = image,
+                SignatureAppearanceImage = (byte[])new ImageConverter().ConvertTo(image, typeof(byte[])),
             },
         };
         // Biometric data is embedded only if the caller asks for it and the appearance actually
@@ -179,7 +185,7 @@ internal sealed class PdfSigningJob : PdfOperationBase
         configuration.SignatureInformation.ContactInformation = options.GetAppearance().GetValueAsString(StringResolver.GetString(-378111745));
         configuration.SignatureInformation.Location = options.GetAppearance().GetValueAsString(StringResolver.GetString(-378123176));
         configuration.SignatureInformation.Reason = options.GetAppearance().GetValueAsString(StringResolver.GetString(-378122827));
-        configuration.SignatureInformation.SignatureAppearanceImage = image;
+        configuration.SignatureInformation.SignatureAppearanceImage = (byte[])new ImageConverter().ConvertTo(image, typeof(byte[]));
         // The label is stored as a custom field under the fixed key "IdContract".
         configuration.SignatureInformation.CustomFields = new System.Collections.Generic.List<System.Collections.Generic.KeyValuePair<string, string>>()
         {
@@ -307,7 +313,7 @@ internal sealed class PdfSigningJob : PdfOperationBase
         // The store is opened at the same location the certificate was found, so the thumbprint
         // lookup resolves.
         holder.SetCertificateStore(new quateza.Sdk.Certificate.WindowsCertificateStore(StoreName.My, storeLocation, null, null));
-        holder.Type = CertificateStoreHolder.CertificateDescriptorTypes.Thumbprint;
+        holder.Type = CertificateStoreHolder.CertificateDescriptorTypes.Sha1Thumbprint;
         return holder;
     }
 

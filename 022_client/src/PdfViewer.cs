@@ -548,7 +548,7 @@ internal sealed class PdfViewer : ImagePanel
 
             this.annotationView.Visible = true;
 
-            this.annotationView.SetDoc(this.pdfDocument.GetPdfDoc(), this.GetDocumentFile().PdfFile.GetPassword());
+            this.annotationView.SetDoc(this.pdfDocument.GetPdfDoc());
 
             this.annotationView.SetPagePresentationMode(pdftron.PDF.PDFViewCtrl.PagePresentationMode.e_single_continuous);
             this.SetEditMode(true);
@@ -669,10 +669,10 @@ internal sealed class PdfViewer : ImagePanel
 
             try
             {
-                if (this.annotationView.BitmapCache != null && this.annotationView.BitmapCache.CachedImage != null)
+                if (this.annotationView.BitmapCache != null && this.annotationView.BitmapCache.Image != null)
                 {
-                    this.annotationView.BitmapCache.CachedImage.Dispose();
-                    this.annotationView.BitmapCache.CachedImage = null;
+                    this.annotationView.BitmapCache.Image.Dispose();
+                    this.annotationView.BitmapCache.Image = null;
                 }
 
                 // The view reference is cleared before the document is disposed. From here on,

@@ -14,6 +14,16 @@ internal sealed class RequestTrimmer
     {
     }
 
+    // The signing dialog shows a row for each group that the seal includes, and a field row
+    // for each value that is set, with the value as its caption.
+    public bool ShowSignerName { get { return IncludeFirstGroup; } }
+    public bool ShowContact { get { return IncludeThirdGroup; } }
+    public bool ShowReason { get { return IncludeFourthGroup; } }
+    public bool ShowOption { get { return IncludeFifthGroup; } }
+    public string FirstFieldCaption { get { return PrimaryValue; } }
+    public string SecondFieldCaption { get { return SecondaryValue; } }
+    public string ThirdFieldCaption { get { return TertiaryValue; } }
+
     /// <summary>
     /// Works on a clone so the caller's template is never modified; each disabled group or empty
     /// value clears its pair of entries by setting them to null.

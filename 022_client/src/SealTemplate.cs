@@ -363,8 +363,8 @@ internal sealed partial class SealTemplate
         ci.BorderColor = mSignNoteBorderColor;
         ci.BorderThicknessInPoints = mSignNoteBorderThickness;
 
-        ci.HAlign = System.Windows.Forms.HorizontalAlignment.Center;
-        ci.VAlign = VerticalAlignment.Center;
+        ci.HAlign = (quateza.Sdk.Utilities.Enumerations.HorizontalAlignment)System.Windows.Forms.HorizontalAlignment.Center;
+        ci.VAlign = (quateza.Sdk.Utilities.Enumerations.VerticalAlignment)VerticalAlignment.Center;
 
         ci.RightToLeft = rightToLeft;
 
@@ -423,5 +423,44 @@ internal sealed partial class SealTemplate
         ci.Childs = components.ToArray();
 
         return ci.Generate();
+    }
+
+    // A text item shows the value of its parameter; without a value it is left out.
+    private AbstractSealGraphicComponent _GenerateTextComponent(string paramName, XmlNode content, bool rightToLeft, ComponentKind dataFormat, string signedAt, bool multiLine)
+    {
+        if (!dataFormat.HasValue(paramName))
+            return null;
+        return _CreateText(content, dataFormat.GetValueAsString(paramName), rightToLeft, multiLine);
+    }
+
+    // The signature item shows the signatory text given by the caller.
+    private AbstractSealGraphicComponent _GenerateSignatureRepresentationComponent(XmlNode content, bool rightToLeft, ComponentKind dataFormat, string signedAt, X509Certificate2 signingCertificate)
+    {
+        return _CreateText(content, signedAt ?? string.Empty, rightToLeft, true);
+    }
+
+    // The domain key item shows its text with the certificate items ("#i...") filled in.
+    private AbstractSealGraphicComponent _GenerateDomainKeyRepresentationComponent(XmlNode content, bool rightToLeft, bool multiLine, X509Certificate2 signingCertificate)
+    {
+        return _CreateText(content, _LocalizeDynamicItem(content.InnerText, signingCertificate), rightToLeft, multiLine);
+    }
+
+    private TextComponent _CreateText(XmlNode content, string text, bool rightToLeft, bool multiLine)
+    {
+        System.Windows.Forms.HorizontalAlignment hAlign;
+        VerticalAlignment vAlign;
+        XmlAttributeHelper.GetAlignments(content, out hAlign, out vAlign);
+        string font = XmlAttributeHelper.GetAttribute(content, "Font", string.Empty);
+        string color = XmlAttributeHelper.GetAttribute(content, "Color", string.Empty);
+        return new TextComponent()
+        {
+            Text = text,
+            Font = font.Length > 0 ? _convertFromStringToFont(font) : SystemFonts.DefaultFont,
+            Color = color.Length > 0 ? _convertFromStringToColor(color) : mSignNoteTextColor,
+            MultiLine = multiLine,
+            HAlign = (quateza.Sdk.Utilities.Enumerations.HorizontalAlignment)hAlign,
+            VAlign = (quateza.Sdk.Utilities.Enumerations.VerticalAlignment)vAlign,
+            RightToLeft = rightToLeft
+        };
     }
 }

@@ -94,7 +94,7 @@ internal sealed class SignPadDocumentViewer
             {
                 SignDocPage(iPageIndex - 1, false);
             }
-            else if (spoButton == StepOverButtons.Continue)
+            else if (spoButton == StepOverButtons.StartSigning)
             {
                 SignDocPage(iPageIndex, true);
             }

@@ -1158,7 +1158,7 @@ internal sealed class SignatureDialog : AccentForm
 				{
 					case UserClicked.Ok:
 						break;
-					case UserClicked.Retry:
+					case UserClicked.Repeat:
 						ExternalPerform_Retry(null, null);
 						return;
 					default:

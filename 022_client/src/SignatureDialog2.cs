@@ -371,7 +371,7 @@ internal sealed class SignatureDialog2 : BaseForm
                 {
                     case UserClicked.Ok:
                         break;
-                    case UserClicked.Reset:
+                    case UserClicked.Repeat:
                         ButtonRepeatConfirmationClicked(null, null);
                         return;
                     default:

@@ -11,6 +11,7 @@ using quateza.Sdk.Biometric.Signature.Devices.StepOverSignPadDevice;
 using quateza.Sdk.Biometric.Signature.Devices.TopazDevice;
 using quateza.Sdk.Biometric.Signature.Devices.WacomSignPadDevice;
 using quateza.Sdk.Biometric.Signature.Devices.ViewSonicDevice;
+using quateza.Sdk.Biometric.Signature.Devices.QuatevioDevice;
 using quateza.Sdk.Biometric.Signature.Rendering.CubicSpline.BezierSpline;
 using quateza.Sdk.Biometric.Signature.Rendering.StepOver;
 using quateza.Sdk.Crypto.Utilities.Digests;
@@ -1071,7 +1072,7 @@ internal sealed class SignaturePadManager
         PadDeviceReader padDeviceReader = GetDeviceControl() as PadDeviceReader;
         if (padDeviceReader == null)
             throw new ApplicationException("This method may only be used with a TabletPc device. It is not supported for real signature devices.");
-        padDeviceReader.cex(a, b, g, r);
+        padDeviceReader.PerformStartSigning(a, b, g, r);
     }
 
     public void StartSigning(Image a, ClickableArea[] b, IBinding g)

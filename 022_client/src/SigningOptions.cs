@@ -16,6 +16,7 @@ sealed class SigningOptions
     private bool allowSave;
     private bool allowPrint;
     private bool allowSign;
+    private bool allowSkip;
     private IX.PdfFormsParserResult formsResult;
 
     #endregion
@@ -88,6 +89,18 @@ sealed class SigningOptions
     public void SetFormsResult(IX.PdfFormsParserResult value)
     {
         formsResult = value;
+    }
+
+    // Nothing in the request sets this yet, so skipping a field is not offered.
+    public bool IsSkipAllowed()
+    {
+        return allowSkip;
+    }
+
+    // A document that may not be edited is shown read-only.
+    public bool IsReadOnly()
+    {
+        return !GetAllowEdit();
     }
 
     /// <summary>

@@ -21,7 +21,7 @@ public sealed class StatefulImageButton : DropDownImageButton
     public void SetActive(bool p_bActive)
     {
         m_bActive = p_bActive;
-        UpdateImage();
+        RefreshIfVisible();
     }
 
     /// <summary>
@@ -35,9 +35,9 @@ public sealed class StatefulImageButton : DropDownImageButton
         {
             image = GetDisabledImage();
         }
-        else if (m_bActive || m_bMouseOver || m_bMouseDown || (DropDownMenu != null && DropDownMenu.Visible))
+        else if (m_bActive || IsHovered || IsPressed || (DropDownMenu != null && DropDownMenu.Visible))
         {
-            image = GetHighlightImage();
+            image = GetPressedImage();
         }
         return image;
     }

@@ -23,9 +23,9 @@ sealed class XmlNodeReplacer : ConfigFileMerger
     /// <summary>
     /// Gets the default config.
     /// </summary>
-    protected override string DefaultConfigName
+    protected override string GetVersionXPath()
     {
-        get { return SIGNificantClient.DEFAULT_CONFIG_NAME; }
+        return SIGNificantClient.DEFAULT_CONFIG_NAME;
     }
 
     /// <summary>

@@ -8,7 +8,7 @@ using quateza.Sdk.RemoteChannel.Utilities.Native;
 /// Native win32 signatures.
 /// </summary>
 [SuppressUnmanagedCodeSecurity]
-internal static class NativePipeMethods
+public static class NativePipeMethods
 {
     #region NamedPipes
     [DllImport( "kernel32.dll", SetLastError = true )]

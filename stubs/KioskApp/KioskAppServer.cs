@@ -20,7 +20,6 @@ using quateza.Sdk.Kiosk.NamedPipe;
 using quateza.Sdk.Kiosk.Serialization;
 using quateza.Sdk.Kiosk.Serialization.SdkCommandParameters;
 using quateza.Sdk.Kiosk.Serialization.SdkCommandResults;
-using quateza.Sdk.Kiosk.Stp.Channel;
 using quateza.Sdk.Kiosk.Stp.Content;
 
 namespace KioskApp
@@ -115,7 +114,7 @@ namespace KioskApp
                     pipe.WaitForClientConnection();
                     while (!_stopping)
                     {
-                        Send(pipe, Answer(Receive(pipe)));
+                        NamedPipeClient.Send(pipe, Answer(NamedPipeClient.Receive(pipe)));
                     }
                 }
                 catch (Exception ex) when (ex is NamedPipeNoDataException || ex is IOException)
@@ -131,28 +130,6 @@ namespace KioskApp
                     return;
                 }
                 pipe = WindowsNamedPipeHandle.Create(_pipeName, NamedPipeClient.PacketSize);
-            }
-        }
-
-        private static Message Receive(NamedPipeHandle pipe)
-        {
-            var received = new ChannelPacketList(NamedPipeClient.PacketSize);
-            ChannelPacketList message;
-            while ((message = received.FindFirstCompleteSequence()) == null)
-            {
-                var data = pipe.Read();
-                received.Add(new ChannelPacket(data, data.Length));
-            }
-            return new Message(message.GetData(), 0, message[0].Type);
-        }
-
-        private static void Send(NamedPipeHandle pipe, Message message)
-        {
-            var packets = new ChannelPacketList(NamedPipeClient.PacketSize);
-            packets.AddMessage(message);
-            foreach (ChannelPacket packet in packets)
-            {
-                pipe.Write(packet.ToByte());
             }
         }
 

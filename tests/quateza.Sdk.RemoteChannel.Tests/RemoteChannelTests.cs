@@ -130,11 +130,11 @@ namespace quateza.Sdk.RemoteChannel.Tests
         {
             Assert.Throws<NamedPipeMissingException>(() => SyncNamedPipe.ConnectToPipe(_name, 64));
             var server = SyncNamedPipe.Create(_name, 64);
-            var received = Task.Run(() => { server.WaitForClientConnection(); var data = server.Read(); server.Write(new byte[] { 9 }); return data; });
+            var echo = Task.Run(() => { server.WaitForClientConnection(); server.Write(server.Read()); });
             var client = SyncNamedPipe.ConnectToPipe(_name, 64);
             client.Write(new byte[] { 1, 2, 3 });
-            Assert.Equal(new byte[] { 1, 2, 3 }, received.Result);
-            Assert.Equal(new byte[] { 9 }, client.Read());
+            Assert.Equal(new byte[] { 1, 2, 3 }, client.Read());
+            echo.Wait();
             Assert.Throws<ApplicationException>(() => client.Write(new byte[65]));
             server.Close();
             Assert.Throws<NamedPipeConnectionLostException>(() => client.Read());

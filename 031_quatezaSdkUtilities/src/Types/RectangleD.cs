@@ -51,6 +51,16 @@ namespace quateza.Sdk.Utilities.Types
             set { _height = value; }
         }
 
+        public PointD Location
+        {
+            get { return new PointD(X, Y); }
+        }
+
+        public SizeD Size
+        {
+            get { return new SizeD(Width, Height); }
+        }
+
         public double Left
         {
             get { return X; }

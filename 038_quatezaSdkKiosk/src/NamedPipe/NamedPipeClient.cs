@@ -124,8 +124,8 @@ namespace quateza.Sdk.Kiosk.NamedPipe
         }
 
         /// <summary>
-        /// Writes the message packet by packet and reads packets until the answer is complete. A
-        /// failing pipe is closed, Error is raised and the exception is thrown on.
+        /// Sends the message and reads the answer. A failing pipe is closed, Error is raised and the
+        /// exception is thrown on.
         /// </summary>
         private Message Exchange(Message request)
         {
@@ -140,21 +140,8 @@ namespace quateza.Sdk.Kiosk.NamedPipe
                         throw new ApplicationException("Named Pipe is not connected: " + _pipeName);
                     }
 
-                    var packets = new ChannelPacketList(PacketSize);
-                    packets.AddMessage(request);
-                    foreach (ChannelPacket packet in packets)
-                    {
-                        handle.Write(packet.ToByte());
-                    }
-
-                    var received = new ChannelPacketList(PacketSize);
-                    ChannelPacketList answer;
-                    while ((answer = received.FindFirstCompleteSequence()) == null)
-                    {
-                        byte[] data = handle.Read();
-                        received.Add(new ChannelPacket(data, data.Length));
-                    }
-                    return new Message(answer.GetData(), 0, answer[0].Type);
+                    Send(handle, request);
+                    return Receive(handle);
                 }
             }
             catch (Exception ex)
@@ -165,6 +152,34 @@ namespace quateza.Sdk.Kiosk.NamedPipe
                 }
                 throw;
             }
+        }
+
+        /// <summary>
+        /// Writes the message packet by packet; the kiosk application answers the same way.
+        /// </summary>
+        public static void Send(NamedPipeHandle handle, Message message)
+        {
+            var packets = new ChannelPacketList(PacketSize);
+            packets.AddMessage(message);
+            foreach (ChannelPacket packet in packets)
+            {
+                handle.Write(packet.ToByte());
+            }
+        }
+
+        /// <summary>
+        /// Reads packets until a message is complete.
+        /// </summary>
+        public static Message Receive(NamedPipeHandle handle)
+        {
+            var received = new ChannelPacketList(PacketSize);
+            ChannelPacketList message;
+            while ((message = received.FindFirstCompleteSequence()) == null)
+            {
+                byte[] data = handle.Read();
+                received.Add(new ChannelPacket(data, data.Length));
+            }
+            return new Message(message.GetData(), 0, message[0].Type);
         }
 
         private bool ReleaseBrokenPipe(NamedPipeHandle handle)

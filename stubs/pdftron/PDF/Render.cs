@@ -115,6 +115,8 @@ namespace pdftron.PDF
         }
 
         public PDFDoc GetDoc() => _doc;
+        public void CloseDoc() { _doc = null; Invalidate(); }
+        public void CancelRendering() { }
 
         public void ShowDialogs(bool show) { }
         public void ShowNavPanel(bool show) { }

@@ -13,6 +13,7 @@ namespace quateza.Sdk.Biometric.Signature.Types
 		PerformingSigning = 1,
 		PerformingConfirmation = 2,
 		Busy = 3,
-		Disconnected = 4
+		Disconnected = 4,
+		ClickableAreaActive = 5
 	}
 }

@@ -18,6 +18,7 @@ namespace quateza.Sdk.Biometric.Signature.Rendering.CubicSpline
 		/// <summary>
 		///     normalizes the brush width on the biggest recorded pressure value within the signature
 		/// </summary>
-		SignatureMaxPressure = 0x02
+		SignatureMaxPressure = 0x02,
+		Simulate = 0x03
 	}
 }

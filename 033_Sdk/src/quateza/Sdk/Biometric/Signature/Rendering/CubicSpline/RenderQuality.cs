@@ -20,6 +20,7 @@ namespace quateza.Sdk.Biometric.Signature.Rendering.CubicSpline
 
 		High = 25,
 
-		VeryHigh = 30
+		VeryHigh = 30,
+		UltraHigh = 35
 	}
 }

@@ -18,5 +18,6 @@ namespace quateza.Sdk.Biometric.Signature.Devices.StepOverSignPadDevice.Types
 		StartSigning = 204,
 
 		Rotate = 205,
+		Clear = 206,
 	}
 }

@@ -1,0 +1,46 @@
+using System;
+using System.Threading;
+
+/// <summary>
+/// Stand-in for the sign-task channel that takes requests from a paired phone over Bluetooth. That sender is not
+/// part of this build, so the channel receives no task: it waits until it is stopped.
+/// </summary>
+internal sealed class BluetoothServerConnection : SignTaskHandler
+{
+    private readonly ManualResetEvent stopped = new ManualResetEvent(false);
+
+    public BluetoothServerConnection() : base("BluetoothServerConnection", "Bluetooth")
+    {
+    }
+
+    protected override void Prepare()
+    {
+        stopped.Reset();
+    }
+
+    protected override void Cancel()
+    {
+        stopped.Set();
+    }
+
+    protected override string GetTaskData()
+    {
+        stopped.WaitOne();
+        throw new OperationCanceledException();
+    }
+
+    protected override SignTaskMessage ReceiveMessage()
+    {
+        stopped.WaitOne();
+        throw new OperationCanceledException();
+    }
+
+    protected override void SendMessage(SignTaskMessage message)
+    {
+    }
+
+    protected override bool RequiresAcceptance()
+    {
+        return true;
+    }
+}
