@@ -212,8 +212,8 @@ internal sealed partial class MainForm2 : BaseForm
                     {
                         try
                         {
-                            SignaturePadManager.GetPdfSignatureSession().Cancel();
-                            SignaturePadManager.GetPdfSignatureSession().SetActive(false);
+                            SignaturePadManager.GetPdfSignatureSession().WaitForRenderIdle();
+                            SignaturePadManager.GetPdfSignatureSession().EndPageListen(false);
                         }
                         catch (Exception exception)
                         {
@@ -304,14 +304,14 @@ internal sealed partial class MainForm2 : BaseForm
                 if (!SessionManager.IsModified())
                 {
                     log.Info(StringResolver.GetString(-378082633));
-                    new SignatureCertificateLoader(GetCurrentSession().GetPdf()).Load();
+                    GetCurrentSession().GetPdf().LoadSignatureFields();
                 }
 
                 SignatureOptions si = new SignatureOptions();
                 si.SetAnnotations(toSignItems);
                 // The position comes from the first field; its language code, when set, selects
                 // the language for the appearance texts.
-                si.SetPosition(GetCurrentSession().GetPdf().GetSignaturePosition(toSignItems[0]));
+                si.SetPosition(GetCurrentSession().GetPdf().ResolveDimensions(toSignItems[0]));
                 si.SetAppearance(new ComponentKind());
 
                 LanguageDescriptor languageDescriptor = Translator.GetCurrentLanguage();
@@ -679,7 +679,7 @@ internal sealed partial class MainForm2 : BaseForm
             try
             {
                 SaveWorker.RunWorkerAsync(openWorkState);
-                ShowStatus(Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378104059)));
+                ShowWaitDialog(Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378104059)));
                 return true;
             }
             catch (Exception exception)
@@ -711,9 +711,9 @@ internal sealed partial class MainForm2 : BaseForm
             // A full collection is forced before saving, to reduce memory pressure during the
             // save.
             GC.Collect();
-            GetCurrentSession().GetPdf().SaveToPdfXfaOrAcrofield(toPdfItem, si, validateSignedFile, intermediateSaveFileName);
+            GetCurrentSession().GetPdf().SignItem(toPdfItem, si, validateSignedFile, intermediateSaveFileName);
             GetCurrentSession().GetPdf().PdfFile.WriteBytesToFile();
-            GetCurrentSession().GetPdf().GetStatusData().SetModified(false);
+            GetCurrentSession().GetPdf().Session.SetIsDirty(false);
         }
         catch (quateza.Sdk.Utilities.ImageProcessing.CompositeImageEngine.Exceptions.InvalidSizeProvidedException exception)
         {
@@ -774,9 +774,9 @@ internal sealed partial class MainForm2 : BaseForm
                     Refresh();
                     if (GetCurrentSession().GetPdf() != null)
                     {
-                        GetCurrentSession().GetPdf().Unload();
+                        GetCurrentSession().GetPdf().Close3();
                         GetCurrentSession().GetPdf().PendingSignatures.Clear();
-                        GetCurrentSession().GetPdf().GetStatusData().SetModified(false);
+                        GetCurrentSession().GetPdf().Session.SetIsDirty(false);
                     }
                     OpenDocument(fileName, null);
                 }
@@ -795,7 +795,7 @@ internal sealed partial class MainForm2 : BaseForm
             catch (Exception exception)
             {
                 log.Error(StringResolver.GetString(-378105406), exception);
-                ClearStatus();
+                HideWaitDialog();
                 Refresh();
                 MessageBoxes.Show(
                     this,
@@ -975,7 +975,7 @@ internal sealed partial class MainForm2 : BaseForm
                 ResetView();
                 // Page rotation is applied after the state is persisted. A save is queued whether
                 // rotation succeeds or fails.
-                new PageRotationOperation(GetCurrentSession().GetPdf()).RotatePages(GetCurrentSession().GetPdf().GetPages());
+                new PageRotationOperation(GetCurrentSession().GetPdf()).RotatePages(GetCurrentSession().GetPdf().AllSignatures);
                 QueueSave(null);
             }
             catch (Exception exception)

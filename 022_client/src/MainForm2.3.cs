@@ -343,8 +343,8 @@ internal sealed partial class MainForm2 : BaseForm
                 if (SignaturePadManager.IsStepOverSignPad())
                     if (SignaturePadManager.GetPdfSignatureSession() != null)
                     {
-                        SignaturePadManager.GetPdfSignatureSession().eos();
-                        SignaturePadManager.GetPdfSignatureSession().eou(false);
+                        SignaturePadManager.GetPdfSignatureSession().WaitForRenderIdle();
+                        SignaturePadManager.GetPdfSignatureSession().EndPageListen(false);
                     }
 
                 // If the guard cannot be acquired, the method returns early. The finally block
@@ -738,12 +738,12 @@ internal sealed partial class MainForm2 : BaseForm
         this.SessionManager.DisableOpenAndScan();
 
         this.Text = MainForm2.BaseTitle + " - " + Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378102065)) + StringResolver.GetString(-378137893) + filePath;
-        this.cfo().ccr(new PdfSignController());
+        this.cfo().SetPayload(new PdfSignController());
         this.DocumentView.SetDocumentFile(this.cfo().ccq());
         this.SignatureTree.SetDocument(this.cfo().ccq());
 
         this.cfo().ccq().UndoHistory.AddSigned(this.OnTreeNodeActivated);
-        this.cfo().ccq().Session.byp(this.OnOperationStatusChanged);
+        this.cfo().ccq().Session.AddChangeHandler(this.OnOperationStatusChanged);
         this.cfo().ccq().AddStatusChangedHandler(this.OnZoomModeChanged);
 
         MainForm2.OpenWorkState workState = new MainForm2.OpenWorkState();
@@ -1024,7 +1024,7 @@ internal sealed partial class MainForm2 : BaseForm
         bool proceed = true;
         if (this.cfo().ccq() != null)
         {
-            if (this.cfo().ccq().Session.bza())
+            if (this.cfo().ccq().Session.GetIsDirty())
             {
                 DialogResult x = MessageBoxes.Show(this, Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378103315)), Translator.Translate(StringResolver.GetString(-378086450)), MessageBoxButtons.OKCancel, MessageBoxIcon.Exclamation);
                 // Choosing OK on this dialog sets proceed to false, and only Cancel lets the flow
@@ -1067,8 +1067,8 @@ internal sealed partial class MainForm2 : BaseForm
                 if (SignaturePadManager.IsStepOverSignPad() && SignaturePadManager.GetPdfSignatureSession() != null)
                 {
                     MainForm2.log.Debug("Reset StepOverTablet for other MIS_App");
-                    SignaturePadManager.GetPdfSignatureSession().eos();
-                    SignaturePadManager.GetPdfSignatureSession().eou(true);
+                    SignaturePadManager.GetPdfSignatureSession().WaitForRenderIdle();
+                    SignaturePadManager.GetPdfSignatureSession().EndPageListen(true);
                 }
                 else
                 {

@@ -31,7 +31,7 @@ sealed partial class MainForm2 : BaseForm
     #region [ additional helper functions ]
     public Rectangle GetContentBounds()
     {
-        return cfr(InputBox);
+        return AbsoluteControlArea(InputBox);
     }
     #endregion
     #region [ menu actions ]
@@ -102,8 +102,8 @@ sealed partial class MainForm2 : BaseForm
                         ResetView();
                         if (cfo().ccq() != null)
                         {
-                            cfo().ccq().esm();
-                            cfo().ccq().eqr().Clear();
+                            cfo().ccq().ClearSavedStates();
+                            cfo().ccq().PendingSignatures.Clear();
                         }
 
                         OpenDocument(filedlg.GetFilePath(), null);
@@ -127,7 +127,7 @@ sealed partial class MainForm2 : BaseForm
                         allowSameName = false;
                     }
 
-                    cfo().ccq().eqj().bze(filedlg.GetFilePath(), filename, allowSameName);
+                    cfo().ccq().Session.AddFile(filedlg.GetFilePath(), filename, allowSameName);
 
                     ResetView();
 
@@ -153,7 +153,7 @@ sealed partial class MainForm2 : BaseForm
     {
         var i = 0;
 
-        foreach (quateza.Sdk.Pdf.PdfAttachment.PdfAttachmentInformation pdfAttachment in cfo().ccq().eqj().byu())
+        foreach (quateza.Sdk.Pdf.PdfAttachment.PdfAttachmentInformation pdfAttachment in cfo().ccq().Session.GetAttachments())
         {
             var highestAtIndex = -1;
 
@@ -298,7 +298,7 @@ sealed partial class MainForm2 : BaseForm
                     DocumentView.UnloadDocument();
 
                     // update session attachment info
-                    AttachmentItemPanel.PopulatePanel(gridWidth, ContentContainer, cfo().ccq().eqj().byu());
+                    AttachmentItemPanel.PopulatePanel(gridWidth, ContentContainer, cfo().ccq().Session.GetAttachments());
 
                     DocumentView.LoadDocument(SavedSelection);
 
@@ -365,7 +365,7 @@ sealed partial class MainForm2 : BaseForm
                     DocumentView.UnloadDocument();
 
                     // update session attachment info
-                    AttachmentItemPanel.PopulatePanel(gridWidth, ContentContainer, cfo().ccq().eqj().byu());
+                    AttachmentItemPanel.PopulatePanel(gridWidth, ContentContainer, cfo().ccq().Session.GetAttachments());
 
                     DocumentView.LoadDocument(SavedSelection);
 
@@ -435,14 +435,14 @@ sealed partial class MainForm2 : BaseForm
 
         // When the document already has fields, all of them are walked. Otherwise the configured
         // value selects mandatory fields only, and the default is optional.
-        var hasFields = cfo().ccq().eqx().HasFields(null, SigningSequence.FieldScope.All);
+        var hasFields = cfo().ccq().UndoHistory.HasFields(null, SigningSequence.FieldScope.All);
         var configuredScope = AppConfiguration.GlobalConfig.GetRootSection().__nebac01d8a7f239e413b01995().__nc3512c565822d0f034484d98().Value;
         SigningSequence.FieldScope scope = SigningSequence.FieldScope.Optional;
         if (configuredScope != null && configuredScope.Trim().ToLower() == StringResolver.GetString(-378084756))
         {
             scope = SigningSequence.FieldScope.Mandatory;
         }
-        cfo().ccq().eqx().Start(null, hasFields ? SigningSequence.FieldScope.All : scope);
+        cfo().ccq().UndoHistory.Start(null, hasFields ? SigningSequence.FieldScope.All : scope);
     }
 
     private void OnResetSettingClicked(object a, EventArgs b)
@@ -470,9 +470,9 @@ sealed partial class MainForm2 : BaseForm
 
             if (cfo().ccq() != null)
             {
-                cfo().ccq().esm();
-                cfo().ccq().eqr().Clear();
-                cfo().ccq().eqj().bzb(false);
+                cfo().ccq().ClearSavedStates();
+                cfo().ccq().PendingSignatures.Clear();
+                cfo().ccq().Session.SetIsDirty(false);
             }
         }
         catch (Exception e)
@@ -610,14 +610,14 @@ sealed partial class MainForm2 : BaseForm
     {
         try
         {
-            // The report runs on its own thread so the UI stays responsive while mail is sent. cgl
-            // runs here only if the thread could not start.
+            // The report runs on its own thread so the UI stays responsive while mail is sent. The wait
+            // dialog is hidden here only if the thread could not start.
             new Thread(new ThreadStart(SendIssueReport)).Start();
         }
         catch (Exception e)
         {
             log.Error(StringResolver.GetString(-378108851), e);
-            cgl();
+            HideWaitDialog();
         }
     }
 
@@ -644,7 +644,7 @@ sealed partial class MainForm2 : BaseForm
             {
                 ShowInfo(Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378092403)));
             }
-            cgl();
+            HideWaitDialog();
         }));
     }
     #endregion

@@ -473,7 +473,7 @@ internal sealed partial class MainForm2 : BaseForm
             {
                 this.CommitPendingEdits(false);
                 this.AddSignature(null, string.Empty, string.Empty, AppConfiguration.GlobalConfig.GetCopySignMethod(), false, string.Empty);
-                this.SessionManager.SetStepThroughState(this.UpdateStepThroughState());
+                this.SessionManager.RefreshStates();
             };
             // 
             // clearButton
@@ -503,7 +503,7 @@ internal sealed partial class MainForm2 : BaseForm
             {
                 this.CommitPendingEdits(false);
                 this.AddSignature(null, string.Empty, string.Empty, AppConfiguration.GlobalConfig.GetPasteSignMethod(), false, string.Empty);
-                this.SessionManager.SetStepThroughState(this.UpdateStepThroughState());
+                this.SessionManager.RefreshStates();
             };
             // 
             // DocumentView
@@ -638,8 +638,8 @@ internal sealed partial class MainForm2 : BaseForm
 						if (dialog.ShowWithOverlay(this) == System.Windows.Forms.DialogResult.OK)
 						{
 							this.PersistDocumentState();
-							this.GetSession().GetDocument().SetPassword(dialog.GetPassword());
-							this.GetSession().GetDocument().GetFileData().WriteBytesToFile();
+							this.GetSession().GetPdf().PasswordProtect(dialog.GetPassword());
+							this.GetSession().GetPdf().PdfFile.WriteBytesToFile();
 							this.ResetView();
 							this.QueueSave(null);
 						}

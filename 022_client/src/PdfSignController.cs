@@ -92,6 +92,15 @@ internal sealed class PdfSignController
 
     public string ExtraOption { get; private set; }
 
+    private readonly WorkflowTemplate _currentTemplate = new WorkflowTemplate();
+
+    public WorkflowTemplate GetCurrentTemplate() => _currentTemplate;
+
+    public DocumentSignatureInfo GetDocumentInfo()
+    {
+        return new DocumentSignatureInfo(this);
+    }
+
     public void OpenPdf(string fileName, string[] args)
     {
         if (!File.Exists(fileName))

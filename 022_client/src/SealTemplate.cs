@@ -450,12 +450,11 @@ internal sealed partial class SealTemplate
         System.Windows.Forms.HorizontalAlignment hAlign;
         VerticalAlignment vAlign;
         XmlAttributeHelper.GetAlignments(content, out hAlign, out vAlign);
-        string font = XmlAttributeHelper.GetAttribute(content, "Font", string.Empty);
         string color = XmlAttributeHelper.GetAttribute(content, "Color", string.Empty);
         return new TextComponent()
         {
             Text = text,
-            Font = font.Length > 0 ? _convertFromStringToFont(font) : SystemFonts.DefaultFont,
+            Font = _convertFromStringToFont(XmlAttributeHelper.GetAttribute(content, "Font")),
             Color = color.Length > 0 ? _convertFromStringToColor(color) : mSignNoteTextColor,
             MultiLine = multiLine,
             HAlign = (quateza.Sdk.Utilities.Enumerations.HorizontalAlignment)hAlign,

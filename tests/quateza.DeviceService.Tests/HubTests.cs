@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.AspNet.SignalR.Client;
 using Newtonsoft.Json.Linq;
@@ -98,7 +99,18 @@ namespace quateza.DeviceService.Tests
         }
 
         [Fact]
-        public async Task SimulatedPadsReplayASignatureAndTheirEventsReachTheLockOwner()
+        public void SimulatedPadReplaysTheRecordedSignature()
+        {
+            var pad = new SignatureDeviceControl2("pad", false);
+            pad.PerformStartSigningUsingTimeouts(null, null, 0, 0, Binding);
+            Thread.Sleep(1500);
+            pad.FinishSigning();
+            Assert.True(pad.GetSignaturePacketsLength(0) > 10);
+            Assert.True(pad.GetSignatureDurationInMilliseconds(0) > 0);
+        }
+
+        [Fact]
+        public async Task PadEventsReachTheLockOwner()
         {
             using (var connection = _service.Connect(out _, out var deviceHub, out _, out _))
             {
@@ -108,14 +120,7 @@ namespace quateza.DeviceService.Tests
                 try
                 {
                     new DeviceLogic(connection.ConnectionId);
-                    var binding = HashBinding.FromData(new byte[] { 1, 2, 3 }, Digest.DigestAlgorithms.Sha256);
-                    var pad = new SignatureDeviceControl2("pad", false);
-                    pad.PerformStartSigningUsingTimeouts(null, null, 0, 0, binding);
-                    await Task.Delay(1500);
-                    pad.FinishSigning();
-                    Assert.True(pad.GetSignaturePacketsLength(0) > 10);
-
-                    new PenDeviceControl("pen", false, true).PerformStartSigningUsingTimeouts(null, null, 0, 0, binding);
+                    new PenDeviceControl("pen", false, true).PerformStartSigningUsingTimeouts(null, null, 0, 0, Binding);
                     Assert.Same(shown.Task, await Task.WhenAny(shown.Task, Task.Delay(10000)));
                     var shownEvent = await shown.Task;
                     Assert.Equal("DocViewMonitorActivityChanged", (string)shownEvent["EventName"]);
@@ -128,5 +133,7 @@ namespace quateza.DeviceService.Tests
                 }
             }
         }
+
+        private static readonly IBinding Binding = HashBinding.FromData(new byte[] { 1, 2, 3 }, Digest.DigestAlgorithms.Sha256);
     }
 }
