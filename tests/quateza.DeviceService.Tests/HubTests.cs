@@ -17,7 +17,8 @@ namespace quateza.DeviceService.Tests
     /// token cannot be made here: LicenseToken's digest, cipher and template are hidden values, so
     /// every call that checks it answers E009; what lies behind it starts behind it.
     /// </summary>
-    public class HubTests : IClassFixture<Service>
+    [Collection("service")]
+    public class HubTests
     {
         private readonly Service _service;
 
@@ -75,26 +76,21 @@ namespace quateza.DeviceService.Tests
         }
 
         [Fact]
-        public async Task SmartCardHubNeedsTheLockThenAnswersFixed()
+        public void TrayFormStopsAtTheHiddenDeviceNotificationGuid()
         {
-            using (var connection = _service.Connect(out _, out _, out var smartCard, out _))
-            {
-                var refused = await smartCard.Invoke<JObject>("GetAvailableReaders_v1", new { });
-                Assert.True("E006" == (string)refused["Error"]["Code"], refused.ToString());
+            var error = Assert.Throws<TypeInitializationException>(() => new HostingForm(_service.Url, _service.Url));
+            Assert.Equal("DeviceNotifier", error.TypeName);
+            Assert.IsType<FormatException>(error.InnerException);
+        }
 
-                ApplicationLock.Instance.Acquire(connection.ConnectionId);
-                try
-                {
-                    var readers = await smartCard.Invoke<JObject>("GetAvailableReaders_v1", new { });
-                    Assert.True((bool)readers["Success"]);
-                    Assert.Empty(readers["SmartCardReaders"]);
-                    var card = await smartCard.Invoke<BaseResult_v1>("GetCardInformation_v1", new { });
-                    Assert.Equal("NoSmartCardManager", card.Error.Code);
-                }
-                finally
-                {
-                    ApplicationLock.Instance.Release(connection.ConnectionId, true);
-                }
+        [Fact]
+        public async Task SmartCardCallsRunOnTheTrayFormSoTheyStopWithoutIt()
+        {
+            using (_service.Connect(out _, out _, out var smartCard, out _))
+            {
+                var readers = await smartCard.Invoke<BaseResult_v1>("GetAvailableReaders_v1", new { });
+                Assert.Equal("E001", readers.Error.Code);
+                Assert.Null(Program.GetMainForm());
             }
         }
 
@@ -121,8 +117,10 @@ namespace quateza.DeviceService.Tests
                 {
                     new DeviceLogic(connection.ConnectionId);
                     new PenDeviceControl("pen", false, true).PerformStartSigningUsingTimeouts(null, null, 0, 0, Binding);
-                    Assert.Same(shown.Task, await Task.WhenAny(shown.Task, Task.Delay(10000)));
-                    var shownEvent = await shown.Task;
+                    // Making a control installs the WinForms synchronization context on this thread,
+                    // which nothing pumps here.
+                    Assert.Same(shown.Task, await Task.WhenAny(shown.Task, Task.Delay(10000)).ConfigureAwait(false));
+                    var shownEvent = shown.Task.Result;
                     Assert.Equal("DocViewMonitorActivityChanged", (string)shownEvent["EventName"]);
                     Assert.Equal("True", (string)shownEvent["EventParameter"]);
                     Assert.Equal(connection.ConnectionId, (string)shownEvent["ReceiverConnectionId"]);

@@ -5,6 +5,7 @@ using System.Net;
 using System.Net.Sockets;
 using Microsoft.AspNet.SignalR.Client;
 using Microsoft.Owin.Hosting;
+using Xunit;
 
 namespace quateza.DeviceService.Tests
 {
@@ -12,6 +13,11 @@ namespace quateza.DeviceService.Tests
     /// The service's hubs hosted on the SignalR stand-in at 127.0.0.1, as HostingForm hosts them, and
     /// the data files AppSettings reads (they keep their hidden names: the ids as text).
     /// </summary>
+    [CollectionDefinition("service")]
+    public sealed class ServiceCollection : ICollectionFixture<Service>
+    {
+    }
+
     public sealed class Service : IDisposable
     {
         public readonly string Url;
