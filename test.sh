@@ -12,7 +12,7 @@ export MONO_IOMAP=all
 dotnet build Quateza.sln -nologo -v:q -clp:NoSummary
 log=$(mktemp)
 set +e
-xvfb-run -a dotnet test Quateza.sln --no-build -nologo --blame-hang-timeout 8m 2>&1 | tee "$log"
+xvfb-run -a dotnet test Quateza.sln --no-build -nologo --blame-hang-timeout 8m --blame-hang-dump-type none 2>&1 | tee "$log"
 rc=${PIPESTATUS[0]}
 set -e
 passed=$(grep -oE 'Passed: +[0-9]+' "$log" | awk '{s+=$2} END {print s+0}')
