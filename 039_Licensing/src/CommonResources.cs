@@ -15,6 +15,6 @@ internal static class CommonResources
 
     internal static string RequiredDateFormat
     {
-        get { return "' given. Required is YYYY-MM-DD or unlimited."; }
+        get { return "' given."; }
     }
 }
