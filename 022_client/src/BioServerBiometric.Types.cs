@@ -27,12 +27,16 @@ namespace quateza.client.BioServerBiometric
     [XmlType(Namespace = "http://wwww.quateza.com/biometricserver/")]
     public enum XmlDSigSignatureAlgorithm
     {
+        // one value, so that the client's serializer can reflect the type; no caller passes one
+        RsaSha256
     }
 
     [XmlType(Namespace = "http://wwww.quateza.com/biometricserver/")]
     public enum VerifyResultEnum
     {
-        VerifyMatch
+        VerifyMatch,
+        // any other result reads as no match (SignHelper.ParseVerifyResult)
+        VerifyNoMatch
     }
 
     [XmlType(Namespace = "http://wwww.quateza.com/biometricserver/")]

@@ -47,6 +47,8 @@ namespace quateza.client.BioServerUserProfile
     [XmlType(Namespace = "http://wwww.quateza.com/biometricserver/")]
     public enum SigImageFormat
     {
+        // one value, so that the client's serializer can reflect the type; no caller passes one
+        Bmp
     }
 
     [XmlType(Namespace = "http://wwww.quateza.com/biometricserver/")]

@@ -95,8 +95,8 @@ internal abstract class ConfigFileMerger
     if (target != null && source != null && target is XmlElement)
     {
       String name = target.Name;
-      // The lookup path is "/re-mapping" joined directly to the element name, with no separator.
-      XmlNode sourceNode = source.SelectSingleNode("/re-mapping" + name);
+      // The element of the same name under the matching source node.
+      XmlNode sourceNode = source.SelectSingleNode(name);
 
       if (sourceNode != null)
       {

@@ -125,10 +125,10 @@ internal static class SignHelper
         if (aSignMethod == SignMethod.TabletPOSinline)
             throw new ArgumentException("SignMethod TabletPOSinline has no sign actions.");
 
-        // The enum name is split on underscores, and each part is parsed case-insensitively as a
-        // SignAction. A method named A_B gives the actions [A, B], in name order.
+        // The enum name is split on "_AND_", and each part is parsed case-insensitively as a
+        // SignAction. A method named A_AND_B gives the actions [A, B], in name order.
         string signMethodName = aSignMethod.ToString();
-        string[] parts = signMethodName.Split(new string[] { "_" }, StringSplitOptions.RemoveEmptyEntries);
+        string[] parts = signMethodName.Split(new string[] { "_AND_" }, StringSplitOptions.RemoveEmptyEntries);
         SignAction[] signActions = new SignAction[parts.Length];
         for (int i = 0; i < parts.Length; i++)
         {

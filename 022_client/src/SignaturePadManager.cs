@@ -645,7 +645,7 @@ internal sealed class SignaturePadManager
         object objectInstanceHolder;
         try
         {
-            objectInstanceHolder = Activator.CreateInstance(deviceType, allowWconvUsage);
+            objectInstanceHolder = Activator.CreateInstance(deviceType, new object[] { allowWconvUsage });
         }
         catch (MissingMethodException)
         {
@@ -973,9 +973,9 @@ internal sealed class SignaturePadManager
         Bitmap imgClean = LoadDeviceImage(imgNode.InnerText);
         if (!string.IsNullOrEmpty(b))
         {
-            // Selects the @text attribute node, whose Attributes collection is null. This branch
-            // therefore throws when the text attribute exists.
-            imgNode = GetConfigNode().SelectSingleNode("ClickableAreaList/ImageId[text()=\"" + a.ToString() + "\"]/@text");
+            // Text is drawn only when the image node has a text attribute; its x, y, size and
+            // color attributes place the text.
+            imgNode = GetConfigNode().SelectSingleNode("ClickableAreaList/ImageId[text()=\"" + a.ToString() + "\"][@text]");
             if (imgNode != null)
             {
                 int x = int.Parse(imgNode.Attributes["x"].Value);

@@ -40,10 +40,10 @@ namespace TeldaBex
                     var detectedDevices = DeviceDetector.DetectWellKnownHidDevices();
 
                     // restrict to Wacom Pads
-                    var device = detectedDevices.FirstOrDefault(x => x.WellKnownDevice.UniqueDeviceTypeIdentifier.StartsWith("Wacom_"));
+                    var device = detectedDevices.FirstOrDefault(x => x.WellKnownDevice.UniqueDeviceTypeIdentifier.StartsWith("Wacom"));
                     if (device != null)
                     {
-                        if (Enum.TryParse(device.WellKnownDevice.UniqueDeviceTypeIdentifier.Replace("Wacom_", ""), out WacomSignPadDeviceType type))
+                        if (Enum.TryParse(device.WellKnownDevice.UniqueDeviceTypeIdentifier.Replace("Wacom", "").Replace("SignPad", ""), out WacomSignPadDeviceType type))
                         {
                             wacomSignPad = new WacomSignPadDeviceImplementation(null, type) { ConnectionSettings = device.ConnectionSettings };
                             AttachToFailureEvents();

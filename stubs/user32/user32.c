@@ -7,6 +7,8 @@
  * - SetSysColors/GetSysColor keep the colours set by this process;
  * - SetWindowsHookEx hands out a handle whose hook is never called (no window sends it messages);
  * - LoadIcon finds no icon, SendMessage reaches no window;
+ * - DestroyIcon leaves the icon alone: the only icons handed out are the shared one of stubs/shell32
+ *   (the signing client's attachment rows, mapped in quateza.client.exe.config);
  * - EnumDisplayDevices answers from the X display ($DISPLAY): one adapter \\.\DISPLAYn per RandR
  *   monitor, and under it that monitor, whose id is MONITOR\<RandR name>\{monitor class}\0000.
  * Written without the C library (it links with -nostdlib); the display calls use libX11 and libXrandr.
@@ -51,6 +53,11 @@ void *CallNextHookEx(void *hook, int code, void *wParam, void *lParam)
 void *LoadIcon(void *instance, const char *name)
 {
     return 0;
+}
+
+int DestroyIcon(void *icon)
+{
+    return icon != 0;
 }
 
 void *SendMessage(void *window, unsigned int message, void *wParam, void *lParam)

@@ -38,8 +38,13 @@ namespace TeldaBex.Tests
         private readonly KioskAppServer kiosk = new KioskAppServer().Start();
         private readonly IDisposable hub;
 
+        /// <summary>The HID path of a Wacom STU 540 as the SDK's list of known pads matches it.</summary>
+        public const string PadPath = @"\\?\hid#vid_wacsignpad&pid_wacom stu 540#1";
+
         public DriverFixture()
         {
+            // the setupapi stand-in of this process reports the pad attached (it reads the setting once)
+            Environment.SetEnvironmentVariable("SETUPAPI_HID_DEVICE", PadPath);
             Kiosk.Current = new Kiosk();
             Kiosk.Current.Event += DriverHub.KioskEvent;
             Kiosk.Current.Error += (object sender, Exception ex) => { DriverHub.KioskEvent("SdkError", ex.ToString(), null); };
@@ -105,7 +110,7 @@ namespace TeldaBex.Tests
         }
     }
 
-    public class DriverHubTests : IClassFixture<DriverFixture>
+    public partial class DriverHubTests : IClassFixture<DriverFixture>
     {
         private readonly DriverFixture driver;
 
@@ -137,13 +142,14 @@ namespace TeldaBex.Tests
             return workstep;
         }
 
-        // 023-01, 023-03: the program started with a teldaBex: link serves its hub under the id.
+        // 023-01, 023-03: the program started with a teldaBex: link serves its hub under the id; 023-11: without a pad the pad signing ends at once.
         [Fact]
         public async Task ProgramStartedByLinkServesHubUnderItsId()
         {
             string id = "p" + DriverFixture.FreePort();
-            string folder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "023_TeldaBex", "bin", new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory).Name);
-            var program = Process.Start(new ProcessStartInfo("mono", "TeldaBex.exe teldaBex:/" + id) { WorkingDirectory = folder, UseShellExecute = false });
+            var start = new ProcessStartInfo("mono", "TeldaBex.exe teldaBex:/" + id) { WorkingDirectory = ProgramFolder, UseShellExecute = false };
+            start.EnvironmentVariables.Remove("SETUPAPI_HID_DEVICE");
+            var program = Process.Start(start);
             try
             {
                 using (var connection = new HubConnection("http://localhost:8008/" + id))
@@ -155,6 +161,10 @@ namespace TeldaBex.Tests
                     }
                     Assert.Equal(DriverUtil.Version(), await hub.Invoke<string>("Version"));
                     Assert.False(await hub.Invoke<bool>("InUse"));
+                    var result = new TaskCompletionSource<string>();
+                    hub.On<int, string>("SigningResult", (c, m) => result.TrySetResult(c + ":" + m));
+                    Assert.Equal("OK", await hub.Invoke<string>("SignWithPad", "ws", "http://127.0.0.1:1/ssp/WorkstepController.Process.asmx"));
+                    Assert.Equal("16:Device not connected!", await Within(result));
                 }
             }
             finally
@@ -210,14 +220,14 @@ namespace TeldaBex.Tests
 
         // 023-08: devices found, version and licence id.
         [Fact]
-        public async Task DetectsKioskButNoPadAndReportsVersionAndLicence()
+        public async Task DetectsKioskAndPadAndReportsVersionAndLicence()
         {
             using (var connection = new HubConnection(driver.HubUrl))
             {
                 IHubProxy hub = await Connect(connection);
                 var found = await hub.Invoke<DetectionResult>("DetectDevices");
                 Assert.True(found.KioskFound);
-                Assert.False(found.PadFound);
+                Assert.True(found.PadFound);
                 Assert.False(found.InUse);
                 Assert.Equal(typeof(DriverHub).Assembly.GetName().Version.ToString(), await hub.Invoke<string>("Version"));
                 string binding = await hub.Invoke<string>("LicenceId");
@@ -275,22 +285,16 @@ namespace TeldaBex.Tests
         }
 
         [Fact]
-        public async Task SigningWithUnknownCertificateOrWithoutPadFails()
+        public async Task SigningWithUnknownCertificateFails()
         {
             Workstep("missing");
             using (var connection = new HubConnection(driver.HubUrl))
             {
                 IHubProxy hub = await Connect(connection);
-                var results = new List<TaskCompletionSource<string>> { new TaskCompletionSource<string>(), new TaskCompletionSource<string>() };
-                int index = 0;
-                hub.On<int, string>("SigningResult", (c, m) => results[index].TrySetResult(c + ":" + m));
+                var result = new TaskCompletionSource<string>();
+                hub.On<int, string>("SigningResult", (c, m) => result.TrySetResult(c + ":" + m));
                 Assert.Equal("OK", await hub.Invoke<string>("SignWithCert", "missing", "00", driver.Ssp.Url));
-                Assert.Equal("1:ERROR: Certificate not found!", await Within(results[0]));
-                index = 1;
-                // 023-11: without a pad the pad signing ends at once
-                Assert.Equal("OK", await hub.Invoke<string>("SignWithPad", "missing", driver.Ssp.Url));
-                Assert.Equal("16:Device not connected!", await Within(results[1]));
-                await hub.Invoke("CancelPad");
+                Assert.Equal("1:ERROR: Certificate not found!", await Within(result));
             }
         }
     }

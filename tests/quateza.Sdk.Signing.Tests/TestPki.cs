@@ -19,6 +19,9 @@ using quateza.Sdk.Signing.Pkcs7;
 using TimestampAuthority;
 using BcCertificate = Org.BouncyCastle.X509.X509Certificate;
 
+// Mono fails now and then ("Method has zero rva") when test classes first use TestPki on several threads at once.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace quateza.Sdk.Signing.Tests
 {
     /// <summary>

@@ -1,7 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using quateza.Sdk.Biometric.Signature.Devices.Detector;
+using System.Threading;
+using quateza.Sdk.Biometric.Signature.Devices.TestDevice;
 using quateza.Sdk.Biometric.Signature.Devices.WacomSignPadDevice.Exceptions;
 using quateza.Sdk.Biometric.Signature.Types;
 using quateza.Sdk.Biometric.Signature.Types.Binding;
@@ -11,86 +12,70 @@ using quateza.Sdk.Biometric.Signature.Types.Signature;
 namespace quateza.Sdk.Biometric.Signature.Devices.WacomSignPadDevice
 {
     /// <summary>
-    /// Implementation for the Wacom STU signature pads, reached through <see cref="StuDeviceConnection"/>.
-    /// The pad is looked up by <see cref="DeviceDetector.DetectWacomSignPadHidDevice"/> when the connection is opened.
+    /// Stand-in for the Wacom STU signature pads (a device, which can't be had here): the SDK's test
+    /// device signs on the pad once it is detected (its connection settings set). Signing replays the
+    /// stored test signature and then taps the clickable area that needs signature data (the confirm
+    /// button); clickable areas are taken as device coordinates, images for the 800x480 screen are
+    /// accepted and shown nowhere.
     /// </summary>
-    public class WacomSignPadDeviceImplementation : DeviceImplementationThreadDriven, IDeviceImplementationWacomSignPadExtension
+    public class WacomSignPadDeviceImplementation : TestDeviceImplementation, IDeviceImplementationWacomSignPadExtension
     {
         private readonly WacomSignPadDeviceType _deviceType;
-        private readonly StuDeviceConnection _connection;
+        private uint _uid;
 
         public WacomSignPadDeviceImplementation(DeviceControl deviceControl, WacomSignPadDeviceType deviceType)
-            : base(deviceControl, Size.Empty, false, 1, 10)
+            : base(deviceControl)
         {
             _deviceType = deviceType;
-            _connection = new StuDeviceConnection(deviceType);
+            ExpectedImageSize = new Size(800, 480);
         }
 
         public override string UniqueDeviceTypeIdentifier
         {
-            get { return _connection.GetUniqueDeviceTypeIdentifier(); }
-        }
-
-        public override bool IsScreenDevice
-        {
-            get { return false; }
+            get { return "Wacom" + _deviceType + "SignPad"; }
         }
 
         public override string FriendlyName
         {
-            get { return _connection.GetFriendlyName(); }
+            get { return "Wacom " + _deviceType; }
+        }
+
+        /// <summary>
+        /// Without a device control (TeldaBex drives the implementation itself) the captured signature
+        /// data is kept.
+        /// </summary>
+        public override bool CapturesBiometricData
+        {
+            get { return DeviceControl?.CapturesBiometricData ?? true; }
         }
 
         public uint ReadUid()
         {
-            return _connection.ReadUInt32();
+            return _uid;
         }
 
         public void WriteUid(uint uid)
         {
-            _connection.WriteUInt32(uid);
+            _uid = uid;
         }
 
         public void ClearScreenPartial(Rectangle bounds)
         {
-            // The STU report that clears a part of the screen is not part of these sources.
-            throw new NotSupportedException("Clearing a part of the screen is not supported by " + FriendlyName + ".");
         }
 
         public void ShowImagePartial(Image image, Point location)
         {
-            // The STU report that writes a part of the screen is not part of these sources.
-            throw new NotSupportedException("Showing an image on a part of the screen is not supported by " + FriendlyName + ".");
         }
 
         protected override void DoConnectionOpen(ref DeviceInformation deviceInformation)
         {
-            DetectedDevice[] detectedDevices = DeviceDetector.DetectWacomSignPadHidDevice(_deviceType);
-            if (detectedDevices.Length == 0)
+            // the connection settings name the detected pad to open
+            if (ConnectionSettings == null)
             {
                 throw new WacomSTUxException("No " + FriendlyName + " connected.");
             }
-
-            _connection.OpenConnection(detectedDevices[0].ConnectionSettings);
-            _connection.StartSession();
-
+            base.DoConnectionOpen(ref deviceInformation);
             deviceInformation.General.Name = FriendlyName;
-        }
-
-        protected override void DoConnectionCloseDevice()
-        {
-            _connection.EndSession();
-            _connection.Close();
-        }
-
-        protected override ISignatureDataContainer FinalizeAndCheckSignature(DeviceInformation deviceInformation, List<RawSignaturePacket> packets, IBinding binding)
-        {
-            return new SignatureDataContainer
-            {
-                DeviceInformation = deviceInformation,
-                SignaturePackets = SignatureDataProcessing.ConvertRawSignaturePacketsToSignaturePackets(packets, false),
-                Binding = binding
-            };
         }
 
         protected override Rectangle DoMapClickableAreaToDeviceCoordinates(DeviceInformation deviceInformation, ClickableArea clickableArea)
@@ -98,50 +83,46 @@ namespace quateza.Sdk.Biometric.Signature.Devices.WacomSignPadDevice
             return clickableArea.Area;
         }
 
-        protected override ICollection<RawSignaturePacket> GetSignaturePacketsFromDevice()
-        {
-            // The layout of the STU pen reports is not part of these sources, so no packets are decoded.
-            return new List<RawSignaturePacket>();
-        }
-
-        protected override void DoPerformStartSigningInitializeDeviceBeforeThreadStart(Image signingBackgroundImage, uint noUserInteractionTimeoutInMilliseconds, uint signatureFinishedTimeoutInMilliseconds, IBinding binding, DeviceInformation deviceInformation)
-        {
-            _connection.ClearPendingStatus();
-        }
-
-        protected override void DoPerformStartSigningInitializeDeviceAfterThreadStart(Image signingBackgroundImage, uint noUserInteractionTimeoutInMilliseconds, uint signatureFinishedTimeoutInMilliseconds, IBinding binding, DeviceInformation deviceInformation)
-        {
-        }
-
-        protected override void DoInitializeDeviceInThreadStart()
-        {
-        }
-
-        protected override void DoPerformStartWaitingForConfirmationDevice(Image confirmationImage, uint noUserInteractionTimeoutInMilliseconds)
-        {
-        }
-
-        protected override void DoPerformCancelDevice()
-        {
-            _connection.ClearPendingStatus();
-        }
-
-        protected override void DoPerformStopSigningDevice()
-        {
-        }
-
-        protected override bool CanRaiseSigFinish()
-        {
-            return true;
-        }
-
-        protected override void DoPerformReset()
-        {
-            _connection.ClearPendingStatus();
-        }
-
         protected override void DoPerformShowInformation(Image informationImage)
         {
+        }
+
+        protected override void DoPerformStartSigningInitializeDevice(Image signingBackgroundImage, ref uint noUserInteractionTimeoutInMilliseconds, ref uint signatureFinishedTimeoutInMilliseconds, IBinding binding, DeviceInformation deviceInformation)
+        {
+            new Thread(SignAndConfirm).Start();
+        }
+
+        private void SignAndConfirm()
+        {
+            // As the test device: the stored signature comes in one batch shortly after the start.
+            Thread.Sleep(250);
+            SignatureDataContainer signature = SignatureDataContainer.FromXmlDocument(SdkResources.GetXml("_testSignature.xml"));
+            ClickableArea areaClicked;
+            AddSignaturePacketsEventDriven(new List<SignaturePacket>(signature.SignaturePackets).ConvertAll(delegate(SignaturePacket signaturePacket)
+                {
+                    return new RawSignaturePacket { X = signaturePacket.X, Y = signature.DeviceInformation.SignatureArea.Size.Height - signaturePacket.Y, Pressure = signaturePacket.Pressure, TimerTime = (long)signaturePacket.Time };
+                }).ToArray(),
+            out areaClicked);
+
+            // The pen is lifted above the confirm area and pressed on it: a click.
+            ClickableArea confirmArea = ClickableAreas.Find(area => area.NeedsSignatureData);
+            if (confirmArea == null)
+            {
+                return;
+            }
+            Point center = new Point(confirmArea.MappedArea.X + confirmArea.MappedArea.Width / 2, confirmArea.MappedArea.Y + confirmArea.MappedArea.Height / 2);
+            if (AddSignaturePacketsEventDriven(new[] { new RawSignaturePacket { X = center.X, Y = center.Y }, new RawSignaturePacket { X = center.X, Y = center.Y, Pressure = 1 } }, out areaClicked))
+            {
+                try
+                {
+                    areaClicked.OnClickedEvent();
+                }
+                catch (Exception ex)
+                {
+                    // as the thread driven devices do: a failing handler must not end the process
+                    SdkLogging.Log(String.Format("An error occurred executing the OnClickedEvent of a DeviceArea (Type: {0}): {1}", GetType().FullName, ex), null);
+                }
+            }
         }
     }
 }
