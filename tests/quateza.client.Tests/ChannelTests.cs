@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Imaging;
+using System.IO;
 using System.IO.Pipes;
 using System.Linq;
 using System.Reflection;
@@ -272,7 +273,14 @@ public class ChannelTests : ClientTest
         public void SubmitSignResult(SetSignTaskResultParameterObject result) => Calls.Add("result " + result.token);
         public void CancelTask() => Calls.Add("cancel");
         public KeyValuePair<int, SignTaskDescription> GetCurrentDescription() => new KeyValuePair<int, SignTaskDescription>(5, new SignTaskDescription());
-        public void NotifyAcceptancePending() { Calls.Add("pending"); Channel.SetAcceptance(Accept); }
+        public void NotifyAcceptancePending()
+        {
+            Calls.Add("pending");
+            if (Channel == null)
+                SignTaskHandler.SetAllAcceptance(Accept);
+            else
+                Channel.SetAcceptance(Accept);
+        }
         public void NotifyAcceptanceFinished() { }
         public void NotifyStateChanged() { }
     }
@@ -299,18 +307,76 @@ public class ChannelTests : ClientTest
         protected override void SendMessage(SignTaskMessage message) => Answers.Add(Encoding.UTF8.GetString(message.Payload));
     }
 
-    // Job 022-37: serving sign tasks starts the local and the Bluetooth channel and the radio watch; both
-    // channels wait for a sender that is not part of this build (no phone, no local program, no radio).
-    [Fact]
-    public void SignTaskChannelsWaitForASender()
+    static SignTaskHandler Local => ((List<SignTaskHandler>)typeof(SignTaskHandler).GetField("Handlers", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null))[0];
+
+    static bool Reaches(Func<bool> condition) => SpinWait.SpinUntil(condition, 5000);
+
+    // A program on this machine: it connects to the local channel's pipe and sends frames of Id, Command, payload
+    // length (Int32s, little-endian) and payload, the first one carrying the task.
+    static NamedPipeClientStream Sender(string task)
     {
-        var callbacks = new Callbacks();
+        var pipe = new NamedPipeClientStream(UserFolder.GetUserFolderName() + "-signtask");
+        pipe.Connect(5000);
+        Send(pipe, 0, task);
+        Assert.True(Reaches(() => SignTaskHandler.GetCurrentStatus().GetValue() == task));
+        return pipe;
+    }
+
+    static void Send(NamedPipeClientStream pipe, int command, string payload)
+    {
+        var writer = new BinaryWriter(pipe);
+        byte[] bytes = Encoding.UTF8.GetBytes(payload);
+        writer.Write(command + 10);
+        writer.Write(command);
+        writer.Write(bytes.Length);
+        writer.Write(bytes);
+        writer.Flush();
+    }
+
+    // sends a command and gives the answer, a Response (5) to the command's Id
+    static string Request(NamedPipeClientStream pipe, int command, string payload)
+    {
+        Send(pipe, command, payload);
+        var reader = new BinaryReader(pipe);
+        Assert.Equal(new[] { command + 10, 5 }, new[] { reader.ReadInt32(), reader.ReadInt32() });
+        return Encoding.UTF8.GetString(reader.ReadBytes(reader.ReadInt32()));
+    }
+
+    // Job 022-37: serving sign tasks starts the local and the Bluetooth channel (a stand-in: no phone) and the
+    // radio watch (no radio). A program on this machine sends a task over the local pipe: the channel runs with
+    // it, the user accepts, the task's commands are answered, and after Finish the channels start again.
+    [Fact]
+    public void LocalProgramSendsASignTask()
+    {
+        var callbacks = new Callbacks { Accept = true };
         SignTaskHandler.StartAll("token", callbacks, true);
-        Thread.Sleep(300);
         Assert.False(RadioStateMonitor.IsRadioOn());
-        Assert.False(SignTaskHandler.GetCurrentStatus().GetSuccess());
+        using (var sender = Sender("task"))
+        {
+            Assert.Equal("-378138707", Request(sender, 0, "tok"));
+            Assert.Contains("\"HasDescription\":true", Request(sender, 2, "{\"returnDescription\":false}"));
+            Assert.Contains("\"Result\":\"t\"", Request(sender, 3, "{\"token\":\"t\"}"));
+            Assert.Contains("\"Success\":true", Request(sender, 1, ""));
+        }
+        Assert.True(Reaches(() => Local.GetState() == HandlerState.Starting));
         SignTaskHandler.StopAll("test", true);
-        Assert.Empty(callbacks.Calls);
+        Assert.Equal(new[] { "pending", "result t" }, callbacks.Calls);
+    }
+
+    // A sender that leaves mid-session: the channel starts again; stopped while it waits, its wait ends as
+    // canceled and it is idle and takes no sender.
+    [Fact]
+    public void LocalChannelRestartsWhenTheSenderLeaves()
+    {
+        var memory = new MemoryAppender();
+        BasicConfigurator.Configure(memory);
+        SignTaskHandler.StartAll("token", new Callbacks(), false);
+        Sender("task").Dispose();
+        Assert.True(Reaches(() => Local.GetState() == HandlerState.Starting));
+        SignTaskHandler.StopAll("test", false);
+        Assert.True(Reaches(() => memory.GetEvents().Any(e => e.LoggerName == "LocalSignTaskHandler" && e.RenderedMessage == "Task handling canceled")));
+        Assert.Equal(HandlerState.Idle, Local.GetState());
+        Assert.Throws<TimeoutException>(() => new NamedPipeClientStream(UserFolder.GetUserFolderName() + "-signtask").Connect(300));
     }
 
     // The commands of a sign task, after the request was accepted and before: each answer is JSON, a failure an
