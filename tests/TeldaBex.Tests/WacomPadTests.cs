@@ -106,7 +106,8 @@ namespace TeldaBex.Tests
             using (var connection = new HubConnection(driver.HubUrl))
             {
                 IHubProxy hub = await Connect(connection);
-                pad.PerformStartSigning(null, new[] { accept }, binding);
+                // no confirm area, so the replay can't finish this signing before the cancel arrives
+                pad.PerformStartSigning(null, new ClickableArea[0], binding);
                 await hub.Invoke("CancelPad");
             }
             Assert.Equal(States.Idle, pad.State);

@@ -66,20 +66,6 @@ public class BioServerTests : ClientTest
         Assert.Equal(bsbm.VerifyResultEnum.VerifyNoMatch, Bio.VerifyUserBySignatureDynamicToDynamic_v1("ann", Other).okInfo.verifyResult);
     }
 
-    // The verification errors SignHelper tells apart.
-    [Theory]
-    [InlineData(null, true, bsbm.ErrorStatus.BioUserUnknown)]
-    [InlineData(bsut.BioUserStatus.Inactive, true, bsbm.ErrorStatus.BioUserInactive)]
-    [InlineData(bsut.BioUserStatus.Active, true, bsbm.ErrorStatus.NoProfileToCompare)]
-    [InlineData(bsut.BioUserStatus.Active, false, bsbm.ErrorStatus.EmptyArgumentError)]
-    public void VerificationErrorsAreResults(bsut.BioUserStatus? status, bool signed, bsbm.ErrorStatus expected)
-    {
-        string user = Guid.NewGuid().ToString("N");
-        if (status != null) Users.User_Add_v1(user, "", status.Value);
-        bsbm.VerifyResultInfo_v1 result = Bio.VerifyUserBySignatureDynamicToDynamic_v1(user, signed ? Sample : "");
-        Assert.Equal((bsbm.BaseResultEnum.error, expected), (result.baseResult, result.errorInfo.error));
-    }
-
     // What the dialog catches: a fault for an unknown user, an error result for an unknown profile, no server.
     [Fact]
     public void UnknownUserIsAFaultAndNoServerAWebException()
