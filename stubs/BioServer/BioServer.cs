@@ -155,7 +155,7 @@ namespace BioServer
                     return Ok(null);
                 case "EnrollDynamicProfile_v3":
                     requestId = requestId.Length > 0 ? requestId : Guid.NewGuid().ToString("N");
-                    BioProfile enrolled = Users.Values.SelectMany(u => u.Profiles).FirstOrDefault(p => p.Id == argument("profileId"));
+                    BioProfile enrolled = FindProfile(argument("profileId"));
                     string[] signatures = call.Element(Service + "signatureDataContainerXmlStrArr")?.Elements().Select(x => (string)x).ToArray() ?? new string[0];
                     if (enrolled == null)
                     {
@@ -224,9 +224,14 @@ namespace BioServer
             return user;
         }
 
+        private BioProfile FindProfile(string id)
+        {
+            return Users.Values.SelectMany(u => u.Profiles).FirstOrDefault(p => p.Id == id);
+        }
+
         private BioProfile Profile(string id)
         {
-            BioProfile profile = Users.Values.SelectMany(u => u.Profiles).FirstOrDefault(p => p.Id == id);
+            BioProfile profile = FindProfile(id);
             if (profile == null)
             {
                 throw new InvalidOperationException("Unknown profile " + id);

@@ -39,28 +39,11 @@ public class SignTests : ClientTest, IDisposable
         AppConfiguration.dir = tablet;
     }
 
-    static T Get<T>(object o, string name)
-    {
-        return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
-    }
-
     static SignatureFieldModel NewField(bool signed = false)
     {
         var field = new SignatureFieldModel(new ParsedSignatureField());
         field.SetSigned(signed);
         return field;
-    }
-
-    // A session as the main window's open leaves it: the file is read, the engine refuses it.
-    static PdfSignController OpenedSession()
-    {
-        string pdf = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".pdf");
-        using (Stream test = typeof(MainForm2).Assembly.GetManifestResourceStream("quateza.client.Resources.Test.pdf"))
-        using (FileStream file = File.Create(pdf))
-            test.CopyTo(file);
-        var session = new PdfSignController();
-        Assert.ThrowsAny<ApplicationException>(() => session.OpenPdf(pdf, new string[0]));
-        return session;
     }
 
     static void LoadConfig()
@@ -78,7 +61,7 @@ public class SignTests : ClientTest, IDisposable
         LoadConfig();
         var field = NewField();
         Assert.Throws<XPathException>(() => SignHelper.ResolveSignMethod(field));
-        PdfSignController session = OpenedSession();
+        PdfSignController session = DocumentTests.Opened();
         session.PendingSignatures.Add(field);
         var stop = Assert.Throws<XPathException>(() => session.SignItem(field, new SignatureOptions(), true, null));
         Assert.Contains("getDigestAlgorithm", stop.StackTrace);
@@ -134,7 +117,7 @@ public class SignTests : ClientTest, IDisposable
         LoadConfig();
         Assert.Throws<XPathException>(() => AppConfiguration.GlobalConfig.GetCopySignMethod());
         Assert.Throws<XPathException>(() => AppConfiguration.GlobalConfig.GetPasteSignMethod());
-        PdfSignController session = OpenedSession();
+        PdfSignController session = DocumentTests.Opened();
         session.PlaceItems(new SignatureFieldModel[0], false);
         var field = NewField();
         session.PendingSignatures.Add(field);
@@ -149,7 +132,7 @@ public class SignTests : ClientTest, IDisposable
     {
         var skin = Assert.Throws<NullReferenceException>(() => SignatureOverlay.GetInstance());
         Assert.Contains("CreateImageButton", skin.StackTrace);
-        PdfSignController session = OpenedSession();
+        PdfSignController session = DocumentTests.Opened();
         var signed = NewField(true);
         session.FileSignatures.Add(signed);
         session.RemoveItem(signed);
@@ -175,8 +158,8 @@ public class SignTests : ClientTest, IDisposable
         var menu = new SignatureFieldMenu(tree);
         menu.SetPermissions(new ControlEnablementManager());
         typeof(SignatureFieldMenu).GetMethod("OnMenuOpening", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(menu, null);
-        Assert.Equal(sign, Get<ToolStripMenuItem>(menu, "SecondMenuItem").Enabled);
-        Assert.False(Get<ToolStripMenuItem>(menu, "FirstMenuItem").Enabled);
+        Assert.Equal(sign, DocumentTests.Field<ToolStripMenuItem>(menu, "SecondMenuItem").Enabled);
+        Assert.False(DocumentTests.Field<ToolStripMenuItem>(menu, "FirstMenuItem").Enabled);
     }
 
     // Job 022-30: the settings dialog stops at its first setting (ScreenTests); the certificate
@@ -198,8 +181,8 @@ public class SignTests : ClientTest, IDisposable
         var cert = new X509Certificate2(generator.Generate(new Asn1SignatureFactory("SHA256WITHRSA", pair.Private)).GetEncoded());
         var dialog = new CertificateSelectionDialog(new PendingRequest());
         dialog.SetCertificates(new X509Certificate2Collection(cert));
-        var picker = Get<CertificatePickerControl>(dialog, "picker");
-        dialog.Shown += (s, e) => { picker.SelectCertificateByThumbprint(null); Get<Button>(dialog, "okButton").PerformClick(); };
+        var picker = DocumentTests.Field<CertificatePickerControl>(dialog, "picker");
+        dialog.Shown += (s, e) => { picker.SelectCertificateByThumbprint(null); DocumentTests.Field<Button>(dialog, "okButton").PerformClick(); };
         Assert.Equal(DialogResult.OK, dialog.ShowDialog());
         Assert.Equal(cert.Thumbprint, dialog.GetSelectedCertificate().Thumbprint);
     }
@@ -252,10 +235,10 @@ public class SignTests : ClientTest, IDisposable
         dialog.Shown += (s, e) =>
         {
             if (radio != null)
-                Get<RadioButton>(dialog, radio).Checked = true;
-            extraShown = Get<CheckBox>(dialog, "cbExtraOption").Visible;
-            infoShown = Get<Control>(dialog, "flowLayoutPanel1").Visible;
-            Get<Button>(dialog, "btnOK").PerformClick();
+                DocumentTests.Field<RadioButton>(dialog, radio).Checked = true;
+            extraShown = DocumentTests.Field<CheckBox>(dialog, "cbExtraOption").Visible;
+            infoShown = DocumentTests.Field<Control>(dialog, "flowLayoutPanel1").Visible;
+            DocumentTests.Field<Button>(dialog, "btnOK").PerformClick();
         };
         Assert.Equal(DialogResult.OK, dialog.ShowDialog());
         Assert.Equal(mode, dialog.GetSelectedMode().ToString());
@@ -283,7 +266,7 @@ public class SignTests : ClientTest, IDisposable
         var stepOver = (StepOverSignPadDeviceControl)SignaturePadManager.StartSession("Pad").GetDeviceControl();
         var memory = new MemoryAppender();
         BasicConfigurator.Configure(memory);
-        SignaturePadManager.ExecutePdfSigning("", 1, stepOver, OpenedSession().PdfFile);
+        SignaturePadManager.ExecutePdfSigning("", 1, stepOver, DocumentTests.Opened().PdfFile);
         Assert.Null(SignaturePadManager.GetPdfSignatureSession());
         Assert.Contains(memory.GetEvents(), e => e.ExceptionObject is pdftron.Common.PDFNetException);
 
@@ -304,7 +287,7 @@ public class SignTests : ClientTest, IDisposable
     public void SignDialogsStopAtTheSessionsOptions()
     {
         var request = new PendingRequest();
-        request.SetPayload(OpenedSession());
+        request.SetPayload(DocumentTests.Opened());
         Assert.Null(request.GetPayload().Options);
         Assert.Throws<NullReferenceException>(() => new SignatureDialog(request, NewField(), SignMethod.Tablet, true, null, new X509Certificate2Collection(), AppConfiguration.DisplayScale, Rectangle.Empty));
         Assert.Throws<NullReferenceException>(() => new SignatureDialog2(request, NewField(), null));
@@ -332,9 +315,9 @@ public class SignTests : ClientTest, IDisposable
         try
         {
             var picker = new ImagePicker();
-            var list = Get<ListBox>(picker, "_fileSelector");
+            var list = DocumentTests.Field<ListBox>(picker, "_fileSelector");
             Assert.Equal(count, list.Items.Count);
-            Assert.True(Get<Button>(picker, "_btnUploadDefaultFile").Enabled);
+            Assert.True(DocumentTests.Field<Button>(picker, "_btnUploadDefaultFile").Enabled);
             string chosen = null;
             picker.AddSelectionHandler((s, e) => chosen = e.GetPayload().Key);
             list.SelectedIndex = count - 1;
@@ -358,16 +341,16 @@ public class SignTests : ClientTest, IDisposable
         Assert.Contains("SignOptionsForm", stop.StackTrace);
 
         var pin = new PinEntryDialog(new PendingRequest());
-        var ok = Get<Button>(pin, "buttonOk");
+        var ok = DocumentTests.Field<Button>(pin, "buttonOk");
         bool enabledEmpty = true;
-        pin.Shown += (s, e) => { enabledEmpty = ok.Enabled; Get<TextBox>(pin, "textBox").Text = "1234"; ok.PerformClick(); };
+        pin.Shown += (s, e) => { enabledEmpty = ok.Enabled; DocumentTests.Field<TextBox>(pin, "textBox").Text = "1234"; ok.PerformClick(); };
         Assert.Equal(DialogResult.OK, pin.ShowDialog());
         Assert.False(enabledEmpty);
         Assert.Equal("1234", pin.GetPin());
 
         var confirm = new ConfirmationDialog("Sign?");
-        confirm.Shown += (s, e) => Get<Button>(confirm, "buttonCancelEnh1").PerformClick();
+        confirm.Shown += (s, e) => DocumentTests.Field<Button>(confirm, "buttonCancelEnh1").PerformClick();
         Assert.Equal(DialogResult.Cancel, confirm.ShowDialog());
-        Assert.Equal("Sign?", Get<Label>(confirm, "labelInstructions").Text);
+        Assert.Equal("Sign?", DocumentTests.Field<Label>(confirm, "labelInstructions").Text);
     }
 }
