@@ -12,7 +12,9 @@ export MONO_IOMAP=all
 dotnet build Quateza.sln -nologo -v:q -clp:NoSummary
 log=$(mktemp)
 set +e
-xvfb-run -a dotnet test Quateza.sln --no-build -nologo --blame-hang-timeout 8m --blame-hang-dump-type none 2>&1 | tee "$log"
+# one test class at a time in each test assembly: Mono 6.8 now and then fails a type that several threads
+# load at once ("Method has zero rva"), and then every test of that class fails
+xvfb-run -a dotnet test Quateza.sln --no-build -nologo --blame-hang-timeout 8m --blame-hang-dump-type none -- xUnit.ParallelizeTestCollections=false 2>&1 | tee "$log"
 rc=${PIPESTATUS[0]}
 set -e
 passed=$(grep -oE 'Passed: +[0-9]+' "$log" | awk '{s+=$2} END {print s+0}')

@@ -42,10 +42,15 @@ namespace OfflineClientLauncher.Tests
             var p = Process.Start(psi);
             p.OutputDataReceived += (s, e) => { lock (log) log.AppendLine(e.Data); };
             p.BeginOutputReadLine();
-            for (int i = 0; i < 600 && !p.HasExited && (expected == null || !log.ToString().Contains(expected)); i++) Thread.Sleep(100);
+            for (int i = 0; i < 600 && !p.HasExited && (expected == null || !Text(log).Contains(expected)); i++) Thread.Sleep(100);
             if (!p.HasExited) p.Kill();
             p.WaitForExit();
-            return log.ToString();
+            return Text(log);
+        }
+
+        private static string Text(StringBuilder log)
+        {
+            lock (log) return log.ToString();
         }
 
         [Fact]

@@ -32,9 +32,10 @@ namespace TeldaBex.Tests
     /// </summary>
     public sealed class DriverFixture : IDisposable
     {
+        // the certificate and its key go into the store before any server thread of this process starts
+        public readonly X509Certificate2 Certificate = AddCertificate("CN=Test Signer");
         public readonly string HubUrl = "http://127.0.0.1:" + FreePort() + "/t";
         public readonly SspServer.SspServer Ssp = new SspServer.SspServer(FreePort()).Start();
-        public readonly X509Certificate2 Certificate = AddCertificate("CN=Test Signer");
         private readonly KioskAppServer kiosk = new KioskAppServer().Start();
         private readonly IDisposable hub;
 
