@@ -4,6 +4,7 @@ using System.Configuration;
 using System.Diagnostics;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Security.Cryptography;
@@ -32,10 +33,9 @@ namespace TeldaBex.Tests
     /// </summary>
     public sealed class DriverFixture : IDisposable
     {
-        // the certificate and its key go into the store before any server thread of this process starts
-        public readonly X509Certificate2 Certificate = AddCertificate("CN=Test Signer");
         public readonly string HubUrl = "http://127.0.0.1:" + FreePort() + "/t";
         public readonly SspServer.SspServer Ssp = new SspServer.SspServer(FreePort()).Start();
+        public readonly X509Certificate2 Certificate = AddCertificate("CN=Test Signer");
         private readonly KioskAppServer kiosk = new KioskAppServer().Start();
         private readonly IDisposable hub;
 
@@ -90,7 +90,15 @@ namespace TeldaBex.Tests
             my.Open(OpenFlags.ReadWrite);
             my.Add(result);
             my.Close();
-            return result;
+            // Mono's store gives about one generated key in thirty back without it (its native certificate
+            // refuses that key): such a certificate is taken out again and another key made
+            var check = new X509Store(StoreName.My, StoreLocation.CurrentUser);
+            check.Open(OpenFlags.ReadOnly);
+            bool withKey = check.Certificates.Cast<X509Certificate2>().Any(x => x.Thumbprint == result.Thumbprint && x.HasPrivateKey);
+            check.Close();
+            if (withKey) return result;
+            RemoveCertificate(result);
+            return AddCertificate(subject);
         }
 
         private static CspParameters Container(Org.BouncyCastle.X509.X509Certificate certificate)
@@ -103,11 +111,16 @@ namespace TeldaBex.Tests
             hub.Dispose();
             kiosk.Dispose();
             Ssp.Dispose();
+            RemoveCertificate(Certificate);
+        }
+
+        private static void RemoveCertificate(X509Certificate2 certificate)
+        {
             var my = new X509Store(StoreName.My, StoreLocation.CurrentUser);
             my.Open(OpenFlags.ReadWrite);
-            my.Remove(Certificate);
+            my.Remove(certificate);
             my.Close();
-            new RSACryptoServiceProvider(Container(new X509CertificateParser().ReadCertificate(Certificate.RawData))) { PersistKeyInCsp = false }.Clear();
+            new RSACryptoServiceProvider(Container(new X509CertificateParser().ReadCertificate(certificate.RawData))) { PersistKeyInCsp = false }.Clear();
         }
     }
 
