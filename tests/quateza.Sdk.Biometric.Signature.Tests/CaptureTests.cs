@@ -58,10 +58,9 @@ namespace quateza.Sdk.Biometric.Signature.Tests
             {
                 var o = control.PointToScreen(Point.Empty);
                 control.PerformStartSigningUsingTimeouts(null, null, 0, 0, Pad.Binding);
-                Pad.Xdo($"mousemove {o.X + 50} {o.Y + 150} mousedown 1");
-                for (int i = 1; i <= 20; i++)
-                    Pad.Xdo($"mousemove {o.X + 50 + i * 12} {o.Y + 150 + (int)(60 * Math.Sin(i / 3.0))}");
-                Pad.Xdo("mouseup 1");
+                // one xdotool for the whole stroke: a process per move can leave more than the pad's 100 ms gap on a busy machine
+                Pad.Xdo($"mousemove {o.X + 50} {o.Y + 150} mousedown 1 " + string.Join(" ", Enumerable.Range(1, 20).Select(i =>
+                    $"sleep 0.03 mousemove {o.X + 50 + i * 12} {o.Y + 150 + (int)(60 * Math.Sin(i / 3.0))}")) + " sleep 0.03 mouseup 1");
                 control.FinishSigning();
 
                 var packets = ((EncryptedSignatureDataContainer)control.GetSignature(0)).Decrypt(Pad.Key()).SignaturePackets;
