@@ -1,6 +1,7 @@
 // Stand-in for the interop assembly of the Microsoft Tablet PC ink library (COM type library
 // MSINKAUTLib, InkObj.dll), which exists only on Windows. It declares the types the Tablet PC device
-// of quateza.Sdk.Biometric.Signature uses; no ink collector can be created here, so constructing
+// of quateza.Sdk.Biometric.Signature uses, besides IInkCursor and IInkCursorButton, which the project
+// compiles in from 029's AUInk.cs; no ink collector can be created here, so constructing
 // InkCollector fails the way it does on a machine without the Tablet PC components.
 using System;
 using System.Collections;
@@ -93,18 +94,6 @@ namespace MSINKAUTLib
 
     public interface InkTablets : IEnumerable
     {
-    }
-
-    public interface IInkCursor
-    {
-        string Name { get; }
-
-        IInkTablet Tablet { get; }
-    }
-
-    public interface IInkCursorButton
-    {
-        string Name { get; }
     }
 
     public interface IInkStrokeDisp

@@ -21,7 +21,7 @@ namespace crypto
 			var sha512Digest = new Sha512Digest();
 			var generator = new Pkcs5S2ParametersGenerator(sha512Digest);
 			generator.Init(textInByteArray, Base64.Decode(salt), 2048);
-			var antiTamperKeyParameter = (KeyParameter)generator.GenerateDerivedParameters(sha512Digest.GetDigestSize() * 8);
+			var antiTamperKeyParameter = (KeyParameter)generator.GenerateDerivedMacParameters(sha512Digest.GetDigestSize() * 8);
 			return Base64.ToBase64String(antiTamperKeyParameter.GetKey());
 		}
 

@@ -6,12 +6,11 @@ using System.Runtime.InteropServices;
 namespace MSINKAUTLib
 {
     /// <summary>
-    /// Interop declaration of the ink cursor COM interface. TypeIdentifier matches it by GUID, so
+    /// Interop declaration of the ink cursor COM interface. COM matches it by GUID, so
     /// the GUID and DispIds must match the type library.
     /// </summary>
     [Guid("AD30C630-40C5-4350-8405-9C71012FC558")]
     [ComImport]
-    [TypeIdentifier]
     [DefaultMember("Name")]
     public interface IInkCursor
     {
@@ -39,7 +38,6 @@ namespace MSINKAUTLib
 
     [Guid("85EF9417-1D59-49B2-A13C-702C85430894")]
     [ComImport]
-    [TypeIdentifier]
     [DefaultMember("Name")]
     public interface IInkCursorButton
     {

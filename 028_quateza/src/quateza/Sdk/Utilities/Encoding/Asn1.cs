@@ -1,5 +1,4 @@
 using System;
-using quateza.Sdk.Utilities.ExceptionHandling;
 
 
 namespace quateza.Sdk.Utilities.Encoding

@@ -25,7 +25,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices.VpSignDevice
             var numberOfPackets = BitConverter.ToInt32(rawPackets, 16);
 
             if (!signature.StartsWith("XYVP"))
-                throw new ApplicationException(string.Format("VP signature data packet does not start with expected code [{0}], was [{1}].", signature, "XYVP"));
+                throw new ApplicationException(string.Format("VP signature data packet does not start with expected code [{0}], was [{1}].", "XYVP", signature));
 
             // The size field must equal the whole buffer, because the loop below reads records up
             // to the buffer's end.
