@@ -9,7 +9,7 @@ using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Security.Principal;
 using Quatevio.Ssp.Common.Log;
-using quateza.Sdk.Utilities.Certificates;
+using quateza.Sdk.Certificate;
 using FileInfo = System.IO.FileInfo;
 using FileSystemAccessRule = System.Security.AccessControl.FileSystemAccessRule;
 
@@ -26,10 +26,10 @@ namespace Quatevio.Ssp.Common
         /// <param name="certificates">The certificates to add</param>
         public static void AddCertificates(List<X509Certificate2> certificates, StoreLocation? storeLocation = null)
         {
-             // MaxAllowed opens the store with whatever access the process has; Add and Remove
-             // below fail if that is read-only.
+             // MaxAllowed opens the store with whatever access the process has (Mono opens it
+             // read-only unless ReadWrite is given too); Add and Remove below fail if that is read-only.
              var store = new X509Store(StoreName.My, storeLocation ?? GetStoreLocation());
-            store.Open(OpenFlags.MaxAllowed);
+            store.Open(OpenFlags.ReadWrite | OpenFlags.MaxAllowed);
 
             try
             {

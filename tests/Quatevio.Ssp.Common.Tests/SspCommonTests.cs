@@ -3,12 +3,20 @@ using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.IO;
 using System.Linq;
+using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Threading;
 using System.Xml.Linq;
 using log4net;
 using log4net.Appender;
 using Newtonsoft.Json.Linq;
+using Org.BouncyCastle.Asn1.X509;
+using Org.BouncyCastle.Crypto.Generators;
+using Org.BouncyCastle.Crypto.Operators;
+using Org.BouncyCastle.Crypto;
+using Org.BouncyCastle.Math;
+using Org.BouncyCastle.Security;
+using Org.BouncyCastle.X509;
 using quatevio.Sdk.Log4Net;
 using Quatevio.Ssp.Common;
 using Quatevio.Ssp.Common.Log;
@@ -84,6 +92,37 @@ namespace Quatevio.Ssp.Common.Tests
             Assert.Equal(2, attempts.Length);
             Assert.Contains(CommonLogKeys.TriesLeft.Name + "=3", attempts[1]);
             Assert.Throws<IOException>(() => retry.ActionWithRetry(() => throw new IOException("down"), null, 2, 1));
+        }
+
+        [Fact] // 021-05
+        public void AddsAndRemovesCertificatesInTheUserStore()
+        {
+            var keys = GeneratorUtilities.GetKeyPairGenerator("RSA");
+            keys.Init(new KeyGenerationParameters(new SecureRandom(), 2048));
+            var pair = keys.GenerateKeyPair();
+            var generator = new X509V3CertificateGenerator();
+            var name = new X509Name("CN=" + Guid.NewGuid());
+            generator.SetSerialNumber(BigInteger.One);
+            generator.SetIssuerDN(name);
+            generator.SetSubjectDN(name);
+            generator.SetNotBefore(DateTime.UtcNow.AddDays(-1));
+            generator.SetNotAfter(DateTime.UtcNow.AddDays(1));
+            generator.SetPublicKey(pair.Public);
+            var certificate = new X509Certificate2(generator.Generate(new Asn1SignatureFactory("SHA256WithRSA", pair.Private)).GetEncoded());
+            var certificates = new List<X509Certificate2> { certificate };
+            Func<int> count = () =>
+            {
+                using (var store = new X509Store(StoreName.My, StoreLocation.CurrentUser))
+                {
+                    store.Open(OpenFlags.ReadOnly);
+                    return store.Certificates.Find(X509FindType.FindByThumbprint, certificate.Thumbprint, false).Count;
+                }
+            };
+            CertificateUtils.AddCertificates(certificates, StoreLocation.CurrentUser);
+            Assert.Equal(1, count());
+            CertificateUtils.RemoveCertificates(certificates, StoreLocation.CurrentUser);
+            Assert.Equal(0, count());
+            Assert.Equal(StoreLocation.LocalMachine, CertificateUtils.GetStoreLocation());
         }
 
         [Fact] // 021-06
