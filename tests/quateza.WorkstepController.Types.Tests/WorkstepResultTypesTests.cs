@@ -42,6 +42,18 @@ namespace quateza.WorkstepController.Types.Tests
             Assert.Null(GeneralAuditTrailEvent.FromXElement(XElement.Parse("<Other />")));
         }
 
+        [Fact] // 047-13: a workstep information of an older server (no envelope) is read into one document and written so that it reads back the same
+        public void RoundTripsClientWorkstepInformation()
+        {
+            string written = new ClientWorkstepInformation(XElement.Parse("<WorkStepInformation><NumPages>2</NumPages><DocumentName>a.pdf</DocumentName><AuthenticationNecessary>1</AuthenticationNecessary><Policy />"
+                + "<AuthenticationInformation expiryDateOfAccessToken=\"2030-01-02T03:04:05Z\"><userInformation><firstName>A</firstName><lastName>B</lastName><eMail>a@b.c</eMail></userInformation></AuthenticationInformation></WorkStepInformation>")).ToXml(true);
+
+            var read = new ClientWorkstepInformation(XElement.Parse(written));
+
+            Assert.Equal(new object[] { 2, "a.pdf", true, "A" }, new object[] { read.NumberOfPages, read.DocumentName, read.AuthenticationNecessary, read.AuthenticationInformation.UserInformation.FirstName });
+            Assert.Equal(written, read.ToXml(true));
+        }
+
         [Fact] // 047-24: once configured, parse errors come as WorkstepConfigurationException and wrong input as GeneralWorkstepException
         public void ConfiguredParserRaisesWorkstepExceptions()
         {

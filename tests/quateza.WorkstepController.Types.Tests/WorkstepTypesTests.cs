@@ -9,6 +9,9 @@ using quateza.WorkstepController.Types.FormFilling;
 using quateza.WorkstepController.Types.RenderingConfiguration;
 using quateza.WorkstepController.Types.SignAnywhere;
 using quateza.WorkstepController.Types.SignAnywhere.AuthenticationMethods;
+using quateza.WorkstepController.Types.SignAnyWhere.AuthenticationMethods;
+using quateza.WorkstepController.Types.Signing.ExternalSigningProcess;
+using quateza.WorkstepController.Types.Signing.GenericSigningPlugin;
 using quateza.WorkstepController.Types.Transaction;
 using Xunit;
 
@@ -37,7 +40,7 @@ namespace quateza.WorkstepController.Types.Tests
             Assert.Equal(server, Parse(server).ToXml(WorkstepConfigurationScope.Manager));
         }
 
-        [Theory] // 047-05, 047-07 .. 047-10, 047-16, 047-18: each part reads its XML and writes the same XML back
+        [Theory] // 047-05, 047-07 .. 047-10, 047-13 .. 047-18, 047-20, 047-21: each part reads its XML and writes the same XML back
         [InlineData(typeof(SignaturePluginConfiguration), "<signaturePluginConfiguration><PluginId>p1</PluginId></signaturePluginConfiguration>")]
         [InlineData(typeof(ReadingTaskInfo), "<ReadingTaskInfo positionUnit=\"Millimeters\" positionReferenceCorner=\"Lower_Left\"><ReadingTask id=\"r\" pageNumber=\"1\" DocRefNumber=\"1\"><Position positionX=\"25.4\" positionY=\"0\" width=\"25.4\" height=\"50.8\" /></ReadingTask></ReadingTaskInfo>")]
         [InlineData(typeof(FinalizeActions), "<FinalizeActions><Timestamp DocRefNumbers=\"1\" /><LockForms /></FinalizeActions>")]
@@ -46,12 +49,41 @@ namespace quateza.WorkstepController.Types.Tests
         [InlineData(typeof(AuthenticationMethodCollection), "<AuthenticationMethods><AuthenticationMethod provider=\"Pin\" /><AuthenticationMethod code=\"\" codeGenerationTime=\"\" phonenumber=\"\" transactionId=\"\" provider=\"Sms\" /></AuthenticationMethods>")]
         [InlineData(typeof(FillPdfFormsConfiguration), "<fillPdfFormsConfiguration><textBox id=\"name\" generatedId=\"\" docRefNumber=\"1\"><Value>Jane</Value></textBox><checkBox id=\"ok\" generatedId=\"\" docRefNumber=\"1\"><IsChecked>1</IsChecked></checkBox></fillPdfFormsConfiguration>")]
         [InlineData(typeof(Pdf2ImageConfiguration), "<Pdf2ImageConfiguration><dpi>150</dpi><imageFormat>png</imageFormat><compressionLevel>50</compressionLevel><colorDepth>Color16M</colorDepth><pages><Page docRefNumber=\"1\" number=\"2\" /></pages><clearForms>0</clearForms><enforceReRender>0</enforceReRender><docRefNumber>1</docRefNumber></Pdf2ImageConfiguration>")]
+        [InlineData(typeof(WorkstepStatus), "<workstepStatus><appliedSignatures>2</appliedSignatures><appliedAttachments>1</appliedAttachments><appendedDocuments>0</appendedDocuments><appliedPictureAnnotations>0</appliedPictureAnnotations><appliedFreeHandAnnotations>0</appliedFreeHandAnnotations><appliedTextAnnotations>0</appliedTextAnnotations><filledFormGroups>3</filledFormGroups><unsignedFields>1</unsignedFields><finished>0</finished><rejected rejectType=\"Delegation\">1</rejected><rejectAdditionalInformation>late</rejectAdditionalInformation><rejectMessage>No</rejectMessage><errorOnRedirection /><totalNumberOfSignature>3</totalNumberOfSignature><WorkstepModifications /><agreementAccepted>Accepted</agreementAccepted><agreementDeclinedMessage /><policyAndValidityChecksDisabled>0</policyAndValidityChecksDisabled><audittrailEnabled>1</audittrailEnabled><documentIds><documentId>d1</documentId></documentIds><IncludeRevocationInformationFailedRoot><IncludeRevocationInformationRoot>d1</IncludeRevocationInformationRoot></IncludeRevocationInformationFailedRoot><SignaturesWithNegativeVerificationResultRoot /><SignaturesNotVerifiedRoot /></workstepStatus>")]
+        [InlineData(typeof(GetPushResultInformation), "<GetPushResultInformation><Status>Pending</Status></GetPushResultInformation>")]
+        [InlineData(typeof(ServerInformation), "<ServerInformation><Products /><Features /><ServerTime><TimeZoneStandardName>UTC</TimeZoneStandardName><ServerTimeInUtc>2030-01-02T03:04:05Z</ServerTimeInUtc><ServerTimeLocal>2030-01-02T04:04:05Z</ServerTimeLocal></ServerTime></ServerInformation>")]
+        [InlineData(typeof(ProductInformation), "<ProductInformation Name=\"Server\" ShortName=\"S\" Version=\"1.2\" GitHash=\"abc\" IsDemoLicense=\"1\" />")]
+        [InlineData(typeof(LicenseInformationForDeviceDriver), "<LicenseInformation><IsLicensed>0</IsLicensed><AccessToken>t</AccessToken><IsDemoLicense>1</IsDemoLicense><UnlicensedInformation><Link>x</Link></UnlicensedInformation></LicenseInformation>")]
+        [InlineData(typeof(GetLicenseDetailsForUserResult), "<GetLicenseDetailsForUserResult><MaxDevices>-1</MaxDevices><Licenses><LicenseMetaData><ProductString>P</ProductString><ProductVersionString>1</ProductVersionString><ProductMaxReleaseDate /><ClientIdentifier>c</ClientIdentifier><CreatedDate /><LastUsedDate /><ChangedDate /><Active>1</Active><IpAddress /></LicenseMetaData></Licenses></GetLicenseDetailsForUserResult>")]
+        [InlineData(typeof(RejectConfiguration), "<RejectConfiguration><RejectionMessage>No</RejectionMessage><RejectReason>Delegation</RejectReason><AdditionalInformation>to B</AdditionalInformation><UndoAllChanges>0</UndoAllChanges></RejectConfiguration>")]
+        [InlineData(typeof(AddAttachmentConfiguration), "<AddAttachmentConfiguration><attachmentName>a.pdf</attachmentName><attachmentId>a1</attachmentId><docRefNumber>2</docRefNumber><localTimeInUtc>2030-01-02T03:04:05Z</localTimeInUtc></AddAttachmentConfiguration>")]
+        [InlineData(typeof(PageRotationConfiguration), "<rotationConfiguration><clockwiseAngle>-90</clockwiseAngle><Pages><Page docRefNumber=\"2\" number=\"3\" /><Page docRefNumber=\"1\" rangeFrom=\"1\" rangeTo=\"4\" /></Pages></rotationConfiguration>")]
+        [InlineData(typeof(PrepareSendTransactionCodeConfiguration), "<PrepareSendTransactionCodeConfiguration><AdditionalInformation><Information key=\"k\">v</Information></AdditionalInformation><Provider>Sms</Provider></PrepareSendTransactionCodeConfiguration>")]
+        [InlineData(typeof(SignatureInformation), "<SignatureInformation><SigFieldId>s1</SigFieldId><UserHostAddress>10.0.0.1</UserHostAddress><SignedDateTime>2030-01-02T03:04:05Z</SignedDateTime><SignatureImage>AAEC</SignatureImage><AdditionalInformations><AdditionalInformation key=\"k\">v</AdditionalInformation></AdditionalInformations></SignatureInformation>")]
+        [InlineData(typeof(GeoLocation), "<geoLocation latitude=\"47.07\" longitude=\"15.44\" accuracy=\"10\" timeStamp=\"2030-01-02T03:04:05Z\" />")]
+        [InlineData(typeof(SigString), "<SigStringsForParsing><StartPattern>[sig</StartPattern><EndPattern>]</EndPattern><ClearSigString>1</ClearSigString><SearchEntireWordOnly>0</SearchEntireWordOnly></SigStringsForParsing>")]
+        [InlineData(typeof(PrepareGenericSigningPluginSignatureConfiguration), "<PrepareGenericSigningPluginSignatureConfiguration><PluginId>p1</PluginId><TransactionId>t1</TransactionId><DataFieldValues><Phone>123</Phone></DataFieldValues></PrepareGenericSigningPluginSignatureConfiguration>")]
+        [InlineData(typeof(SignGenericSigningPluginSignatureResult), "<SignGenericSigningPluginSignatureResult><SignStatus>Finished</SignStatus><PrepareGenericSigningPluginSignatureResult><TransactionId>t1</TransactionId><NextAction>CallPluginSign</NextAction><LocalizedPrimaryButtonText>Sign</LocalizedPrimaryButtonText><LocalizedTitle /><LocalizedSubtitle /><TransactionExpiration>2030-01-02T03:04:05Z</TransactionExpiration><SignatureImage /><ClientPollingIntervalInSeconds>5</ClientPollingIntervalInSeconds></PrepareGenericSigningPluginSignatureResult></SignGenericSigningPluginSignatureResult>")]
+        [InlineData(typeof(StartExternalSigningProcessResult), "<StartExternalSigningProcessResult><RequestId>r1</RequestId></StartExternalSigningProcessResult>")]
+        [InlineData(typeof(AuthenticationInformation), "<AuthenticationInformation expiryDateOfAccessToken=\"2030-01-02T03:04:05Z\"><userInformation><firstName>A</firstName><lastName>B</lastName><eMail>a@b.c</eMail></userInformation></AuthenticationInformation>")]
+        [InlineData(typeof(PrepareAuthenticationInformation), "<PrepareAuthenticationInformation expirationDateTimeUtc=\"2030-01-02T03:04:05Z\"><AdditionalInformation><Information key=\"k\">v</Information></AdditionalInformation></PrepareAuthenticationInformation>")]
         public void RoundTripsItsXml(Type type, string xml)
+        {
+            Assert.Equal(xml, Read(type, xml).ToXml(true));
+        }
+
+        private static ConfigElement Read(Type type, string xml)
         {
             MethodInfo fromXElement = type.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static).FirstOrDefault(m => m.Name == "FromXElement");
             object[] args = new object[] { XElement.Parse(xml), false }.Take(fromXElement?.GetParameters().Length ?? 1).ToArray();
-            var part = (ConfigElement)(fromXElement != null ? fromXElement.Invoke(null, args) : Activator.CreateInstance(type, args));
-            Assert.Equal(xml, part.ToXml(true));
+            try
+            {
+                return (ConfigElement)(fromXElement != null ? fromXElement.Invoke(null, args) : Activator.CreateInstance(type, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null, args, null));
+            }
+            catch (TargetInvocationException e)
+            {
+                throw e.InnerException;
+            }
         }
 
         [Fact] // 047-03, 047-04: policy defaults, tasks and their sequence mode
@@ -112,13 +144,19 @@ namespace quateza.WorkstepController.Types.Tests
             Assert.ThrowsAny<ApplicationException>(() => InputValidationBase.FromXElementFactory(XElement.Parse("<inputValidation>" + validation + "</inputValidation>")));
         }
 
-        [Theory] // parser rules the jobs rest on: a missing value without default, unreadable values and unknown enum names
-        [InlineData("<Task type=\"SignField\" DocRefNumber=\"x\" />")]
-        [InlineData("<Task type=\"SignField\" enabled=\"maybe\" />")]
-        [InlineData("<Task type=\"Sign\" />")]
-        public void RejectsUnreadableValues(string task)
+        [Theory] // parser rules the jobs rest on: unreadable values, unknown enum names, a date that is no date, a rule of the request (047-13 .. 047-21)
+        [InlineData(typeof(Task), "<Task type=\"SignField\" DocRefNumber=\"x\" />")]
+        [InlineData(typeof(Task), "<Task type=\"SignField\" enabled=\"maybe\" />")]
+        [InlineData(typeof(Task), "<Task type=\"Sign\" />")]
+        [InlineData(typeof(WorkstepStatus), "<workstepStatus><appliedSignatures>two</appliedSignatures></workstepStatus>")]
+        [InlineData(typeof(LicenseInformation), "<LicenseInformation><IsLicensed>maybe</IsLicensed></LicenseInformation>")]
+        [InlineData(typeof(PrepareSendTransactionCodeConfiguration), "<PrepareSendTransactionCodeConfiguration><TaskId>t1</TaskId><Provider>Sms</Provider></PrepareSendTransactionCodeConfiguration>")]
+        [InlineData(typeof(SigString), "<SigStringsForParsing><StartPattern>[sig</StartPattern><ClearSigString>maybe</ClearSigString></SigStringsForParsing>")]
+        [InlineData(typeof(PrepareGenericSigningPluginSignatureResult), "<PrepareGenericSigningPluginSignatureResult><TransactionExpiration>tomorrow</TransactionExpiration></PrepareGenericSigningPluginSignatureResult>")]
+        [InlineData(typeof(AuthenticationInformation), "<AuthenticationInformation expiryDateOfAccessToken=\"soon\" />")]
+        public void RejectsUnreadableValues(Type type, string xml)
         {
-            Assert.ThrowsAny<ApplicationException>(() => Task.FromXElement(XElement.Parse(task)));
+            Assert.ThrowsAny<ApplicationException>(() => Read(type, xml));
         }
 
         [Fact] // 047-12: the absolute expiry date is written as UTC text and read back; no element means no expiry

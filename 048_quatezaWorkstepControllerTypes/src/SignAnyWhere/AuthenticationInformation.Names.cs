@@ -7,6 +7,6 @@ namespace quateza.WorkstepController.Types.SignAnywhere
 {
     public partial class AuthenticationInformation
     {
-        protected const string EL_USER_INFORMATION = "EL_USER_INFORMATION";
+        protected const string EL_USER_INFORMATION = UserInformation.XmlRoot;
     }
 }
