@@ -231,6 +231,22 @@ namespace quateza.Sdk.Pdf.Tests
             }
         }
 
+        [Fact] // 041-18: the right-to-left check reads its shipped template; the stand-in keeps the stored order, so no flip
+        public void RtlCheckAnswersAndKeepsTheSetting()
+        {
+            pdftron.PDFNet.Initialize(string.Empty); // the check opens no test document, so nothing else starts the engine
+            FieldParser.FlipSigStringRtlOrder = true;
+            try
+            {
+                Assert.False(FieldParser.CheckFlipSigStringRtlOrder());
+                Assert.True(FieldParser.FlipSigStringRtlOrder);
+            }
+            finally
+            {
+                FieldParser.FlipSigStringRtlOrder = false;
+            }
+        }
+
         [Fact] // 041-19: writer elements on a page
         public void WriterElementsAreDrawn()
         {
@@ -258,7 +274,15 @@ namespace quateza.Sdk.Pdf.Tests
             using (Bitmap unlicensed = SdkResources.GetImage("Watermark.png"))
                 watermarker.AddImageWatermarkToPdf(new PdfWatermarkConfiguration { Positioning = PdfWatermarkPosition.Absolute, XInPoints = 10, YInPoints = 10, IsBackground = true, SizeRelativeToPageSize = 0.5f, Opacity = 1f }, unlicensed);
 
-            Assert.Contains("CONFIDENTIAL", TestPdf.Text(TestPdf.Open(TestPdf.Bytes(doc))));
+            PDFDoc stamped = TestPdf.Open(TestPdf.Bytes(doc));
+            Assert.Contains("CONFIDENTIAL", TestPdf.Text(stamped));
+            using (var draw = new PDFDraw())
+            {
+                // the image lies 10 pt from the lower left corner, 297.5 x 59.5 pt: its red frame crosses the row 40 pt up
+                draw.SetDPI(72);
+                Bitmap page = draw.GetBitmap(stamped.GetPage(1));
+                Assert.Contains(Enumerable.Range(10, 297), x => page.GetPixel(x, page.Height - 40).R > 150 && page.GetPixel(x, page.Height - 40).G < 100);
+            }
         }
 
         [Fact] // 041-21: PDF/A metadata and output intent
