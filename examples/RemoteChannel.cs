@@ -1,6 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using quateza.Sdk.Biometric.Signature.Devices.RemoteChannelDevice;
+using quateza.Sdk.Biometric.Signature.Types.Signature;
 using quateza.Sdk.RemoteChannel;
 using quateza.Sdk.RemoteChannel.Utilities.SignificantTransportProtocol.Channel;
 using quateza.Sdk.Utilities.SignificantTransportProtocol.Content;
@@ -11,7 +12,8 @@ namespace Examples
     // quateza.Sdk.RemoteChannel: `RemoteChannel [channel name]` splits a 40 kB message into channel packets and
     // joins it again, then opens a server-side remote channel over the virtual-channel stand-in to the endpoint
     // stand-in (stubs/VirtualChannel, named pipe "<channel name>"), shows the handshake, asks the remote pad
-    // for its name, state and signature count, and connects to the device with the licence flag.
+    // for its type, signature count and the first signature's size (protocol 8), shows the StepOver page view
+    // stopping at its hidden method name, and connects to the device with the licence flag.
     public static class RemoteChannel
     {
         public static int Run(string[] args)
@@ -21,14 +23,24 @@ namespace Examples
             Console.WriteLine("40000 bytes in " + packets.Count + " packets, joined: " + ((byte[])new Message(packets.FindFirstCompleteSequence().GetData(), 0, -1).Content[0].GetValue()).Length);
 
             var name = args.Length > 0 ? args[0] : "RemoteChannelDevice";
-            var endpoint = new PadEndpoint(name) { SignatureCount = 1 };
+            var endpoint = new PadEndpoint(name) { ProtocolVersion = 8 };
+            endpoint.Signatures.Add(SignatureDataContainer.FromSignaturePackets(new[] { new SignaturePacket { X = 10, Y = 20, Pressure = 90 }, new SignaturePacket { X = 250, Y = 90, Pressure = 90, Time = 600 } }));
             var channel = new VirtualChannelRemoteChannel(new VirtualChannelHost(name));
             var open = Task.Run(() => channel.Open());
             endpoint.Start();
             open.Wait();
             Console.WriteLine("protocol " + channel.ProtocolVersion + ", client " + channel.ClientSdkVersion + " / " + channel.ClientComponentsVersion);
             var pad = new RemoteChannelDeviceImplementation(null, channel);
-            Console.WriteLine("pad '" + pad.FriendlyName + "', state " + pad.State + ", signatures " + pad.FinishSigning());
+            var size = pad.GetRealSizeInformationOfSignature(0);
+            Console.WriteLine("pad '" + pad.UniqueDeviceTypeIdentifier + "', signatures " + pad.FinishSigning() + ", first " + size.PhysicalSize.Width + " x " + size.PhysicalSize.Height + " " + size.MetricUnit);
+            try
+            {
+                pad.StepOverViewDocPageEnd();
+            }
+            catch (NullReferenceException)
+            {
+                Console.WriteLine("StepOver page view: stops at its hidden method name (StringResourceCache has no resource)");
+            }
             try
             {
                 channel.ConnectToDevice();

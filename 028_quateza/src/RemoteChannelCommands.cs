@@ -7,7 +7,7 @@ using quateza.Sdk.Utilities.SignificantTransportProtocol.Content;
 /// <summary>
 /// the RemoteChannelCommands class provides methods to access devices on a remote machine
 /// </summary>
-internal sealed class RemoteChannelCommands
+internal sealed partial class RemoteChannelCommands
 {
     /// <summary>
     ///  gets the device state of the remote device
@@ -52,11 +52,11 @@ internal sealed class RemoteChannelCommands
     public static void SendImage(AbstractRemoteChannel remoteChannel, Bitmap image)
     {
         // send image  
-        byte[] imageData = (remoteChannel.ProtocolVersion >= 4) ? StepOverImage.CopyToStepOverImage(image) : RemoteCommands.EncodeImageToPng(remoteChannel, image);
+        byte[] imageData = (remoteChannel.ProtocolVersion >= 4) ? StepOverImage.CopyToStepOverImage(image) : RemoteChannelCommands3.ImageToPngBytes(remoteChannel, image);
 
         remoteChannel.CallMethod(StringResourceCache.GetCachedString(-1440412467), 
                new DataType[] { 
-                                    new ZlibCompressedByteArrayDataType(imageData, 0, imageData.Length)
+                                    new ZlibCompressedByteArrayDataType(imageData)
                                 }, typeof(VoidDataType));
     }
 
@@ -89,7 +89,7 @@ internal sealed class RemoteChannelCommands
 
     public static void SendImage(AbstractRemoteChannel remoteChannel, Bitmap image, Rectangle imageRectangle, string text)
     {
-        byte[] imageData = (remoteChannel.ProtocolVersion >= 4) ? StepOverImage.CopyToStepOverImage(image) : RemoteCommands.EncodeImageToPng(remoteChannel, image);
+        byte[] imageData = (remoteChannel.ProtocolVersion >= 4) ? StepOverImage.CopyToStepOverImage(image) : RemoteChannelCommands3.ImageToPngBytes(remoteChannel, image);
 
         remoteChannel.CallMethod(StringResourceCache.GetCachedString(-1440412639),
                new DataType[] { 

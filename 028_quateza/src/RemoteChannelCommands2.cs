@@ -7,7 +7,7 @@ using quateza.Sdk.Utilities.SignificantTransportProtocol.Content;
 /// Static helpers that invoke named methods on a remote signing channel; each call names the method
 /// through a cached string and passes typed parameters in a fixed order.
 /// </summary>
-internal sealed class RemoteChannelCommands2
+internal sealed partial class RemoteChannelCommands2
 {
     public static Size GetScreenSize(AbstractRemoteChannel communicatonChannel)
     {
@@ -66,7 +66,7 @@ internal sealed class RemoteChannelCommands2
         var bitmapData = new byte[0];
         if (backgroundImage != null)
         {
-            bitmapData = RemoteCommands.EncodeImageToPng(communicationChannel, backgroundImage);
+            bitmapData = RemoteChannelCommands3.ImageToPngBytes(communicationChannel, backgroundImage);
         }
 
         // The image bytes sit between the offsets and the colour, so the colour channels come last

@@ -2,7 +2,7 @@ using System.Drawing;
 using quateza.Sdk.Biometric.Signature.Devices.RemoteChannelDevice.RemoteChannel.Channel;
 using quateza.Sdk.Utilities.SignificantTransportProtocol.Content;
 
-internal sealed class RemoteChannelCommands3
+internal sealed partial class RemoteChannelCommands3
 {
     /// <summary>
     /// Only the corner X, Y and width of the sign area are sent; the device decides the height.
@@ -36,7 +36,7 @@ internal sealed class RemoteChannelCommands3
         byte[] backgroundBytes = new byte[0];
         if (background != null)
         {
-            backgroundBytes = RemoteCommands.EncodeImageToPng(remoteChannel, background);
+            backgroundBytes = RemoteChannelCommands3.ImageToPngBytes(remoteChannel, background);
         }
         ByteArrayDataType
             member12 = new ByteArrayDataType(backgroundBytes);
@@ -68,7 +68,7 @@ internal sealed class RemoteChannelCommands3
         byte[] backgroundBytes = new byte[0];
         if (background != null)
         {
-            backgroundBytes = RemoteCommands.EncodeImageToPng(remoteChannel, background);
+            backgroundBytes = RemoteChannelCommands3.ImageToPngBytes(remoteChannel, background);
         }
         ByteArrayDataType
             member9 = new ByteArrayDataType(backgroundBytes);

@@ -11,7 +11,7 @@ using quateza.Sdk.Utilities.SignificantTransportProtocol.Content;
 /// <summary>
 ///     RemoteChannelDevice delegate method caller.
 /// </summary>
-internal sealed class RemoteChannelCommands3
+internal sealed partial class RemoteChannelCommands3
 {
     /// <summary>
     ///	    Sends a bool to the remote channel and returns the bool it answers.

@@ -1,15 +1,19 @@
 // Stand-in for the endpoint's remote signature-pad service (the client end that a RemoteChannelDevice in the
 // terminal-server session talks to). Written from the server side's calls (AbstractRemoteChannel,
 // RemoteChannelDeviceImplementation): it is a RemoteChannelClientSide on the channel's pipe and answers the
-// handshake, the licence flag and challenge, device information, state, names and signature count. Calls
-// named by the SDK's hidden-string table are answered under their placeholders (the ids as text); the
-// others under the names the SDK gives them. Methods can be added or replaced; an exception thrown by a
-// method goes back as the remote error text.
+// handshake, the licence flag and challenge, device information, the pad's type name, whether it is
+// connected, and the count and size of the signatures it was given, from its Name, State and Signatures.
+// Calls named by 042's hidden-string table are answered under their placeholders (the ids as text), calls
+// that no file names under the SDK's own member names. The calls whose names 028's StringResourceCache hides
+// (StepOver page, signature size from version 9, device and monitor name, packet length, screen and signing
+// screens) never reach it: that resolver stops without its resource. Methods can be added or replaced; an
+// exception thrown by a method goes back as the remote error text.
 using System;
 using System.Collections.Generic;
 using System.Threading;
 using quateza.Sdk.Biometric.Signature.Types;
 using quateza.Sdk.Biometric.Signature.Types.Device;
+using quateza.Sdk.Biometric.Signature.Types.Signature;
 using quateza.Sdk.RemoteChannel;
 using quateza.Sdk.Utilities.SignificantTransportProtocol.Content;
 
@@ -22,7 +26,9 @@ namespace VirtualChannel
         public readonly ManualResetEvent SessionEnded = new ManualResetEvent(false);
         public Exception LastError;
         public int ProtocolVersion = 21;
-        public int SignatureCount;
+        public string Name = "Remote stand-in pad";
+        public States State = States.Idle;
+        public readonly List<SignatureDataContainer> Signatures = new List<SignatureDataContainer>();
 
         public PadEndpoint(string channelName, int bufferSize = 16384)
             : base(channelName, bufferSize)
@@ -40,11 +46,18 @@ namespace VirtualChannel
                 // licence challenge: empty challenge, machine and user name
                 { "1365138097", a => new DataType[] { new Utf8StringDataType(""), new Utf8StringDataType(Environment.MachineName), new Utf8StringDataType(""), new Utf8StringDataType(Environment.UserName), new Utf8StringDataType("") } },
                 { "1365138136", a => new DataType[] { new Utf8StringDataType(new DeviceInformation().ToXmlDocument().OuterXml) } },
-                { "1365138085", a => new DataType[] { new SignedInt32DataType(SignatureCount) } },
-                { "1365136174", a => new DataType[] { new BoolDataType(true) } },
-                { "StepOverPageRequests.GetState", a => new DataType[] { new SignedInt32DataType((int)States.Idle) } },
-                { "DeviceNameRequests.GetFriendlyName", a => new DataType[] { new Utf8StringDataType("Remote stand-in pad") } },
+                { "1365138085", a => new DataType[] { new SignedInt32DataType(Signatures.Count) } },
+                { "1365138461", a => new DataType[] { new Utf8StringDataType(Name) } },
+                { "1365136174", a => new DataType[] { new BoolDataType(State != States.Disconnected) } },
+                // real size of a stored signature (before version 9): unit, position and size
+                { "1365138724", a => RealSize(Signatures[(int)a[1].GetValue()].SignatureRealSize) },
             };
+        }
+
+        private static DataType[] RealSize(SignatureRealSize size)
+        {
+            return new DataType[] { new SignedInt32DataType((int)size.MetricUnit), new SignedFloat64DataType(size.PhysicalPosition.X), new SignedFloat64DataType(size.PhysicalPosition.Y),
+                new SignedFloat64DataType(size.PhysicalSize.Width), new SignedFloat64DataType(size.PhysicalSize.Height) };
         }
 
         private static DataType[] Void()

@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
@@ -7,6 +8,7 @@ using quateza.Sdk.Biometric.Signature.Devices.RemoteChannelDevice.RemoteChannel.
 using quateza.Sdk.Biometric.Signature.Devices.RemoteChannelDevice.RemoteChannel.Exceptions;
 using quateza.Sdk.Biometric.Signature.Exceptions;
 using quateza.Sdk.Biometric.Signature.Types;
+using quateza.Sdk.Biometric.Signature.Types.Signature;
 using quateza.Sdk.Licensing.ChallengeResponse;
 using quateza.Sdk.RemoteChannel;
 using quateza.Sdk.RemoteChannel.Utilities.SignificantTransportProtocol.Channel;
@@ -93,7 +95,8 @@ namespace quateza.Sdk.RemoteChannel.Tests
         public void PadOnTheEndpointAnswersTheDeviceCallsAndEvents()
         {
             Open();
-            _endpoint.SignatureCount = 2;
+            _endpoint.Signatures.Add(Signature());
+            _endpoint.Signatures.Add(Signature());
             var pad = new RemoteChannelDeviceImplementation(null, _channel);
             var started = new ManualResetEvent(false);
             var errors = new ManualResetEvent(false);
@@ -101,12 +104,66 @@ namespace quateza.Sdk.RemoteChannel.Tests
             pad.DeviceCommunicationError += (sender, error) => errors.Set();
             Assert.NotNull(pad.PerformGetDeviceInformation());
             Assert.Equal(2, pad.FinishSigning());
-            Assert.Equal(States.Idle, pad.State);
-            Assert.Equal("Remote stand-in pad", pad.FriendlyName);
             Assert.True(pad.IsDeviceConnected());
             _endpoint.RaiseEvent(new Utf8StringDataType("SignatureStartedByClient"));
             _endpoint.RaiseEvent(new Utf8StringDataType("Unheard"));
             Assert.True(started.WaitOne(5000) && errors.WaitOne(5000));
+        }
+
+        private static SignatureDataContainer Signature()
+        {
+            var signature = SignatureDataContainer.FromSignaturePackets(new[] { new SignaturePacket { X = 100, Y = 50, Pressure = 80 }, new SignaturePacket { X = 300, Y = 150, Pressure = 90, Time = 700 } });
+            signature.DeviceInformation.SignatureArea.Location = Point.Empty;
+            signature.DeviceInformation.SignatureArea.Size = new Size(1000, 500);
+            signature.DeviceInformation.PhysicalSizeInMetricUnit = new Size(100, 50);
+            return signature;
+        }
+
+        [Fact] // 042-01: the real size of a signature, asked the way of protocols below 9
+        public void SignatureSizeIsTheEndpointsStoredSignatureSize()
+        {
+            Open(8);
+            _endpoint.Signatures.Add(Signature());
+            var expected = _endpoint.Signatures[0].SignatureRealSize;
+            var size = new RemoteChannelDeviceImplementation(null, _channel).GetRealSizeInformationOfSignature(0);
+            Assert.Equal(new object[] { expected.MetricUnit, expected.PhysicalPosition, expected.PhysicalSize, SizeF.Empty },
+                new object[] { size.MetricUnit, size.PhysicalPosition, size.PhysicalSize, size.DevicePhysicalSize });
+        }
+
+        [Fact] // 042-01: below protocol 13 the pad's name is its type identifier
+        public void DeviceNameIsTheEndpointPadsName()
+        {
+            Open(12);
+            _endpoint.Name = "SignatureCaptureScreen";
+            var pad = new RemoteChannelDeviceImplementation(null, _channel);
+            Assert.Equal("SignatureCaptureScreen", pad.FriendlyName);
+            Assert.True(pad.IsScreenDevice);
+        }
+
+        [Fact]
+        public void MonitorAndPacketLengthNeedTheirProtocolVersions()
+        {
+            Open(19);
+            var pad = new RemoteChannelDeviceImplementation(null, _channel);
+            Assert.Equal("", pad.MonitorFriendlyName);
+            Assert.StartsWith("This method was added in version 20", Assert.Throws<RemoteChannelProtocolException>(() => pad.GetSignaturePacketsLength(0)).Message);
+        }
+
+        [Fact] // 042-01, 042-07: 028's calls name their methods through StringResourceCache, which has no resource here
+        public void CallsNamedByStringResourceCacheStopBeforeTheEndpoint()
+        {
+            Open();
+            _endpoint.Signatures.Add(Signature());
+            var pad = new RemoteChannelDeviceImplementation(null, _channel);
+            var page = new Bitmap(8, 4);
+            foreach (var call in new Action[] {
+                () => pad.GetRealSizeInformationOfSignature(0), () => pad.FriendlyName.ToString(), () => pad.MonitorFriendlyName.ToString(),
+                () => pad.GetSignaturePacketsLength(0), () => pad.StepOverSetNextSignatureDocMode(page, new Rectangle(1, 1, 4, 2), "sign"),
+                () => pad.StepOverViewDocPageBegin(32, 1, 2, true, false, true, true), () => pad.StepOverViewDocPageLoadChunk(0, new byte[32]),
+                () => pad.StepOverViewDocPageEnd(), () => pad.SetClientConfiguration("<Configuration/>") })
+                Assert.Contains("StringResourceCache", Assert.Throws<NullReferenceException>(call).StackTrace);
+            Assert.Equal(States.Disconnected, pad.State);
+            Assert.True(pad.IsDeviceConnected());
         }
 
         [Fact] // 042-01

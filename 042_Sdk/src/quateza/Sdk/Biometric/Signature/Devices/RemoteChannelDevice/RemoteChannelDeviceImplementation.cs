@@ -146,7 +146,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices.RemoteChannelDevice
                     // Channels below protocol version 3 cannot report a state, so they are
                     // reported as disconnected instead of failing.
                     result = remoteChannel.ProtocolVersion >= 3
-                        ? StepOverPageRequests.GetState(remoteChannel)
+                        ? RemoteChannelCommands.ReadState(remoteChannel)
                         : States.Disconnected;
                 }
                 catch
@@ -302,7 +302,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices.RemoteChannelDevice
             registerRemoteChannelEventsAndRenderHints();
 
             this.remoteChannel.CheckProtocolVersion(20);
-            return SignaturePacketRequests.GetPacketsLength(this.remoteChannel, signatureIndex);
+            return RemoteInt32Exchange.ExchangeInt32(this.remoteChannel, signatureIndex);
         }
 
         public Bitmap
@@ -431,7 +431,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices.RemoteChannelDevice
             // -> NOT ReturnsRawData mode:
             if (this.remoteChannel.ProtocolVersion >= 9)
             {
-                return SignatureSizeRequests.GetRealSize(this.remoteChannel, signatureIndex);
+                return SignatureSizeReader.GetSignatureRealSize(this.remoteChannel, signatureIndex);
             }
             else
             {
@@ -574,7 +574,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices.RemoteChannelDevice
                 {
                     // Offset and length are narrowed from the binding's values to int for the wire
                     // format.
-                    OverlayCommands.SendByteOverlay(this.remoteChannel, hashBinding.Hash, (int)hashBinding.Offset,
+                    RemoteChannelCommands3.SendSignatureImage(this.remoteChannel, hashBinding.Hash, (int)hashBinding.Offset,
                                               (int)hashBinding.Length,
                                               hashBinding.DigestAlgorithm.ToString(),
                                               noUserInteractionTimeoutInMilliseconds > 0 || signatureFinishedTimeoutInMilliseconds > 0 || signatureAbortTimeoutInMilliseconds > 0,
@@ -616,7 +616,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices.RemoteChannelDevice
 
                 if (this.remoteChannel.ProtocolVersion >= 11)
                 {
-                    OverlayCommands.SendTextOverlay(this.remoteChannel, transactionIdentifier,
+                    RemoteChannelCommands3.SendTextField(this.remoteChannel, transactionIdentifier,
                         noUserInteractionTimeoutInMilliseconds > 0 ||
                             signatureFinishedTimeoutInMilliseconds > 0 ||
                             signatureAbortTimeoutInMilliseconds > 0,
@@ -628,7 +628,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices.RemoteChannelDevice
                 }
                 else
                 {
-                    DisplayCommands.SendImageOverlay(this.remoteChannel, transactionIdentifier,
+                    RemoteChannelCommands2.SendSignBoxSettings(this.remoteChannel, transactionIdentifier,
                         noUserInteractionTimeoutInMilliseconds > 0 || signatureFinishedTimeoutInMilliseconds != 0,
                         (int) noUserInteractionTimeoutInMilliseconds,
                         (int) signatureFinishedTimeoutInMilliseconds,
@@ -743,7 +743,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices.RemoteChannelDevice
                     // identifier is returned in its place.
                     if (this.remoteChannel.ProtocolVersion >= 13)
                     {
-                        return DeviceNameRequests.GetFriendlyName(this.remoteChannel);
+                        return RemoteTextQuery.ReadName(this.remoteChannel);
                     }
                     else
                     {
@@ -795,7 +795,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices.RemoteChannelDevice
                     return string.Empty;
                 }
 
-                return MonitorRequests.GetMonitorFriendlyName(this.remoteChannel);
+                return RemoteStringQuery.ReadString(this.remoteChannel);
             }
         }
 
@@ -831,7 +831,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices.RemoteChannelDevice
 
             this.remoteChannel.CheckProtocolVersion(5);
 
-            DisplayCommands.SendText(this.remoteChannel, clientConfigurationXml);
+            RemoteChannelCommands2.SendStringCommand(this.remoteChannel, clientConfigurationXml);
         }
 
         /// <summary>
@@ -843,7 +843,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices.RemoteChannelDevice
 
             this.remoteChannel.CheckProtocolVersion(5);
 
-            DisplayCommands.SendCertificate(this.remoteChannel);
+            RemoteChannelCommands2.SendEncryptionCertificate(this.remoteChannel);
         }
 
         public bool IsDeviceConnected()
@@ -895,7 +895,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices.RemoteChannelDevice
                 }
                 else
                 {
-                    return DisplayCommands.GetSize(this.remoteChannel);
+                    return RemoteChannelCommands2.GetScreenSize(this.remoteChannel);
                 }
             }
         }
@@ -970,7 +970,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices.RemoteChannelDevice
             
             this.remoteChannel.CheckProtocolVersion(3);
 
-            StepOverPageRequests.StartDocMode(remoteChannel, docPage, docPageSignAreaInPixelsUpperLeft, text);
+            RemoteChannelCommands.SendImage(remoteChannel, docPage, docPageSignAreaInPixelsUpperLeft, text);
         }
 
         public void StepOverConfigureSignConfirmDialog(bool show, int timeoutInSeconds)
@@ -1052,7 +1052,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices.RemoteChannelDevice
             this.registerRemoteChannelEventsAndRenderHints();
 
             this.remoteChannel.CheckProtocolVersion(3);
-            StepOverPageRequests.BeginViewDocPage(remoteChannel, rleDataLength, pageNumber, totalPageNumber,
+            RemoteChannelCommands.SendConfiguration(remoteChannel, rleDataLength, pageNumber, totalPageNumber,
                                        enableZoomInButton,
                                        enableZoomOutButton, enablePageButtons,
                                        enableStartSigningButton);
@@ -1063,7 +1063,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices.RemoteChannelDevice
             this.registerRemoteChannelEventsAndRenderHints();
 
             this.remoteChannel.CheckProtocolVersion(3);
-            StepOverPageRequests.LoadViewDocPageChunk(remoteChannel, offset, data);
+            RemoteChannelCommands.SendCompressedData(remoteChannel, offset, data);
         }
 
         public void StepOverViewDocPageEnd()
@@ -1071,7 +1071,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices.RemoteChannelDevice
             this.registerRemoteChannelEventsAndRenderHints();
 
             this.remoteChannel.CheckProtocolVersion(3);
-            StepOverPageRequests.EndViewDocPage(remoteChannel);
+            RemoteChannelCommands.SendCommand(remoteChannel);
         }
 
         public void StepOverSetRotation(bool rotate180)

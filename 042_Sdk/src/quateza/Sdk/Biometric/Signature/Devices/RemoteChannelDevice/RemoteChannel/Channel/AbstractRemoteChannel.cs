@@ -162,7 +162,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices.RemoteChannelDevice.RemoteChan
                 // Client configuration and certificate commands need protocol 5 or later.
                 CheckProtocolVersion(5);
 
-                DisplayCommands.SendText(this, clientConfigurationXml);
+                RemoteChannelCommands2.SendStringCommand(this, clientConfigurationXml);
             }
         }
 
@@ -177,7 +177,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices.RemoteChannelDevice.RemoteChan
 
                 CheckProtocolVersion(5);
 
-                DisplayCommands.SendCertificate(this);
+                RemoteChannelCommands2.SendEncryptionCertificate(this);
             }
         }
 
