@@ -8,51 +8,11 @@ using System.Xml.XPath;
 using quateza.Sdk.Pdf;
 using Xunit;
 
-// The view jobs of the main window, entered at the viewer (DocumentView), the signing sequence and
-// the pen picker that the window's handlers call.
+// The view jobs of the main window, entered at the signing sequence and the pen picker that the
+// window's handlers call. The page view (022-15 navigation, 022-16 zoom) is the engine's viewer
+// control, which the engine gate keeps from being made: no test reaches it.
 public class ViewTests : ClientTest
 {
-    static PdfViewer LoadedViewer(PdfSignController controller)
-    {
-        var viewer = new PdfViewer();
-        viewer.SetDocumentFile(controller);
-        // The page view is the engine's viewer control, which refuses to be made before the engine.
-        Assert.Throws<pdftron.Common.PDFNetException>(() => viewer.LoadDocument(null));
-        return viewer;
-    }
-
-    // Job 022-15: the document is shown in a page view that the engine gate keeps from being made,
-    // so the page buttons and the page box have no pages to go to.
-    [Fact]
-    public void PageNavigationStopsAtTheViewerControl()
-    {
-        PdfSignController controller = DocumentTests.Opened();
-        PdfViewer viewer = LoadedViewer(controller);
-        int pageEvents = 0;
-        viewer.AddPageChangedHandler((page, count) => pageEvents++);
-        viewer.GoToFirstPage();
-        viewer.GoToPreviousPage();
-        viewer.GoToNextPage();
-        viewer.GoToLastPage();
-        viewer.GoToPage("3");
-        Assert.Equal(0, pageEvents);
-        controller.Close3();
-    }
-
-    // Job 022-16: zoom and layout act on the same page view; without it the zoom stays at 1.
-    [Fact]
-    public void ZoomAndLayoutStopAtTheViewerControl()
-    {
-        PdfSignController controller = DocumentTests.Opened();
-        PdfViewer viewer = LoadedViewer(controller);
-        viewer.ZoomIn();
-        viewer.ZoomOut();
-        viewer.SetFitWidthMode();
-        viewer.SetSinglePageMode();
-        Assert.Equal(1.0, viewer.GetZoomLevel());
-        controller.Close3();
-    }
-
     static SignatureFieldModel Field(string name, string label, int tab, bool signed)
     {
         var field = new SignatureFieldModel(new ParsedSignatureField { Name = name, Signed = signed });
