@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.IO;
 using System.Text;
 using quateza.Sdk.Utilities;
 using Xunit;
@@ -28,6 +29,24 @@ namespace quateza.Sdk.Tests
             Assert.Throws<CustomResourceFormatException>(() => SdkResources.SetCustomResource(Encoding.UTF8.GetBytes(xml.Replace("AAEC</" + prefix + "dje_zCC2U6", "!</" + prefix + "dje_zCC2U6"))));
             SdkResources.SetCustomResource(Encoding.UTF8.GetBytes("<resources/>"));
             Assert.NotNull(SdkResources.Get("Watermark.png"));
+        }
+
+        [Fact]
+        public void WithoutALicenceTheBiometricCertificateIsTheShippedOneWhateverTheIndex()
+        {
+            // the unlicensed certificate's hidden name is embedded under its placeholder
+            var shipped = new MemoryStream();
+            typeof(SdkResources).Assembly.GetManifestResourceStream("dje_zLHM8BV3TR72BNTA_ejddje_zMNQHUIAS9T1KZ5XT_ejd").CopyTo(shipped);
+            Assert.Equal(shipped.ToArray(), SdkResources.GetBiometricDataEncryptionCertificate().RawData);
+            SdkResources.EncryptionCertificateIndex = 2;
+            try
+            {
+                Assert.Equal(shipped.ToArray(), SdkResources.GetBiometricDataEncryptionCertificate().RawData);
+            }
+            finally
+            {
+                SdkResources.EncryptionCertificateIndex = 0;
+            }
         }
 
         [Fact]
