@@ -34,6 +34,36 @@ namespace quateza.Sdk.Localization.Tests
         }
 
         [Fact]
+        public void MarkersInTextTranslateAndMalformedOnesStayAsTheyAre()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(dir);
+            File.WriteAllText(Path.Combine(dir, "de.xlf"), Xliff);
+            try
+            {
+                using (var localization = new Localization(dir))
+                {
+                    var parser = new TranslationParser(localization);
+                    Assert.Equal("[jet-tx[Dialog:Title||7|]tj]", parser.GetTranslationMarker("Dialog", "Title", "7"));
+                    Assert.Equal("[jet-tx[ngxl:Title|]tj]", parser.GetWorkstepControllerTranslationMarker("Title"));
+                    Assert.Equal("[jet-sf[{0}!||x|]tj]", parser.GetStringFormatMarker("{0}!", "x"));
+
+                    var item = parser.ParseTranslationItem("[jet-sf[{0}!|||[jet-tx[Dialog|Title|||7|]tj]|]fs]");
+                    var inner = Assert.IsType<TranslationMarker>(Assert.IsType<StringFormatMarker>(item).Parameters[0]);
+                    Assert.Equal(new[] { "Dialog", "Title" }, new[] { inner.GroupIdentifier, inner.TransUnitIdentifier });
+                    Assert.Equal("Titel 7!", parser.GetLocalization(item, "de-AT"));
+
+                    var malformed = parser.ParseTranslationItem("[jet-tx[Dialog]tj]");
+                    Assert.Equal("[jet-tx[Dialog]tj]", parser.GetLocalization(Assert.IsType<SimpleMarker>(malformed), "de"));
+                }
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
+        }
+
+        [Fact]
         public void AMissingFolderIsRefused()
         {
             Assert.Throws<DirectoryNotFoundException>(() => new Localization(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())));
