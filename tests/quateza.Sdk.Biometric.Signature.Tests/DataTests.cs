@@ -1,10 +1,13 @@
 using System;
 using System.Drawing;
 using System.Linq;
+using System.Security.Cryptography;
+using System.Xml;
 using quateza.Sdk.Biometric.BiometricServer;
 using quateza.Sdk.Biometric.Signature.Exceptions;
 using quateza.Sdk.Biometric.Signature.Rendering.CubicSpline;
 using quateza.Sdk.Biometric.Signature.Rendering.CubicSpline.BezierSpline;
+using quateza.Sdk.Biometric.Signature.Types.Binding;
 using quateza.Sdk.Biometric.Signature.Types.IsoIec19794;
 using quateza.Sdk.Biometric.Signature.Types.IsoIec19794.v2007;
 using quateza.Sdk.Biometric.Signature.Types.Signature;
@@ -14,7 +17,7 @@ using static quateza.Sdk.Signing.XmlDSig;
 
 namespace quateza.Sdk.Biometric.Signature.Tests
 {
-    /// <summary>The signature data containers (029-05…08, 029-10, 029-22) on the test device's signature.</summary>
+    /// <summary>The signature data containers (029-05…10, 029-22) on the test device's signature.</summary>
     public class DataTests
     {
         private static readonly SignatureDataContainer Sample = Pad.Sample();
@@ -63,6 +66,64 @@ namespace quateza.Sdk.Biometric.Signature.Tests
             Assert.False(BioDataEncryptor.VerifySignatureDataContainerIntegrity(decrypted, bioData));
 
             Assert.ThrowsAny<Exception>(() => encrypted.Decrypt(new System.Security.Cryptography.X509Certificates.X509Certificate2(Pad.Key().RawData)));
+        }
+
+        [Fact]
+        public void StepOverContainerDecryptsWithTheDocumentHash()
+        {
+            // records of a counter and two packets (stroke, x, y, pressure as UInt16), each packet block
+            // AES-256 with the session key, the session key AES-256 with the document hash, then RSA
+            byte[] plain = { 1, 1, 0, 100, 0, 200, 0, 50, 0, 1, 0, 110, 0, 210, 0, 60, 0, 2, 2, 0, 44, 1, 100, 0, 70, 0, 0, 0, 0, 0, 0, 0, 0, 0 };
+            byte[] sessionKey = Enumerable.Range(1, 32).Select(i => (byte)i).ToArray();
+            byte[] encrypted = Enumerable.Range(0, 2).SelectMany(r => plain.Skip(r * 17).Take(1).Concat(Ecb(sessionKey, plain.Skip(r * 17 + 1).Take(16).ToArray()))).ToArray();
+            byte[] aesKey = ((RSA)Pad.Key().PublicKey.Key).Encrypt(Ecb(((HashBinding)Pad.Binding).Hash, sessionKey), RSAEncryptionPadding.Pkcs1);
+            string xml = "<StepOverSignatureDataContainer><EncryptedSignatureData>" + Convert.ToBase64String(encrypted) + "</EncryptedSignatureData>"
+                + "<EncryptionPublicKey>AA==</EncryptionPublicKey><EncryptedAESKey>" + Convert.ToBase64String(aesKey) + "</EncryptedAESKey>"
+                + "<NotaryInfo>CN=DO_NOT_USE_FOR_PROD-SignatureReaderTool</NotaryInfo><RenderingSize>200,100</RenderingSize>"
+                + "<RenderingPixels>" + Convert.ToBase64String(new byte[] { 10, 0, 20, 0, 59, 0, 69, 0 }) + "</RenderingPixels>"
+                + "<SignatureAreaLocationInPointsFromLowerLeft>0,0</SignatureAreaLocationInPointsFromLowerLeft><SignatureAreaSizeInPoints>100,50</SignatureAreaSizeInPoints>"
+                + new SignatureDataContainer(Sample) { Binding = Pad.Binding }.ToXmlDocument().DocumentElement.OuterXml + "</StepOverSignatureDataContainer>";
+
+            var container = StepOverSignatureDataContainer.FromXmlString(xml);
+            var decrypted = container.Decrypt(Pad.Key(), Pad.Key());
+
+            Assert.Equal(plain, container.DecryptedSignatureData);
+            // y from the top of the signature area (1000), a pen-up packet between the strokes, 2 ms a packet
+            Assert.Equal(new[] { (100, 800, 50, 2), (110, 790, 60, 4), (110, 790, 0, 4), (300, 900, 70, 6) },
+                decrypted.SignaturePackets.Select(p => (p.X, p.Y, (int)p.Pressure, p.Time)));
+            var size = container.GetSignatureRealSize();
+            Assert.Equal((new PointF(5, 15), new SizeF(25, 25), new SizeF(100, 50)), (size.PhysicalPosition, size.PhysicalSize, size.DevicePhysicalSize));
+            Assert.Equal("72ACB597FE4FB01AEAB7F0556BDE9205B01396F4", container.MapNotaryInfoToCertificateInfo().Thumbprint);
+            // other notary infos are searched for hidden markers (EmbeddedStrings), and writing names an attribute by one
+            Assert.Null(StepOverSignatureDataContainer.FromXmlString(xml.Replace("DO_NOT_USE_FOR_PROD-SignatureReaderTool", "Notary")).MapNotaryInfoToCertificateInfo());
+            Assert.Throws<XmlException>(() => container.ToXmlDocument());
+            Assert.Throws<SignatureDataXmlParseFailedException>(() => StepOverSignatureDataContainer.FromXmlString(xml.Replace("RenderingSize>", "Size>")));
+        }
+
+        [Fact]
+        public void SignotecContainerGivesTheDocumentHash()
+        {
+            string xml = "<SignotecSignatureDataContainer version=\"1.1\"><EncryptedSignatureData>0A1B</EncryptedSignatureData>"
+                + "<EncryptionCertificateIdentifier>CN=Pad (Test) (0A1B)</EncryptionCertificateIdentifier>"
+                + new SignatureDataContainer(Sample) { Binding = Pad.Binding }.ToXmlDocument().DocumentElement.OuterXml + "</SignotecSignatureDataContainer>";
+
+            var container = SignotecSignatureDataContainer.FromXmlString(xml);
+            var binding = container.EncryptedSignatureDataContainer.Decrypt(Pad.Key()).Binding;
+
+            Assert.Equal(((HashBinding)Pad.Binding).Hash, SignotecSignatureDataContainer.ExtractDocumentHash(binding).Hash);
+            Assert.Equal(((HashBinding)Pad.Binding).Hash, SignotecSignatureDataContainer.ExtractDocumentHash(new MultiBinding { Bindings = { binding } }).Hash);
+            Assert.Equal(SHA512.Create().ComputeHash(new byte[] { 0, 1, 2, 3 }), SignotecSignatureDataContainer.ExtractDocumentHash(null).Hash);
+            Assert.Equal(("CN=Pad (Test)", "0A1B"), (container.GetSubjectFromCertificateIdentifier(), container.GetSerialNumberFromCertificateIdentifier()));
+            Assert.Throws<SignatureDataXmlParseFailedException>(() => SignotecSignatureDataContainer.FromXmlString(xml.Replace("EncryptionCertificateIdentifier>", "Identifier>")));
+        }
+
+        private static byte[] Ecb(byte[] key, byte[] data)
+        {
+            using (var aes = Aes.Create())
+            {
+                aes.Mode = CipherMode.ECB; aes.Padding = PaddingMode.None; aes.Key = key;
+                return aes.CreateEncryptor().TransformFinalBlock(data, 0, data.Length);
+            }
         }
 
         [Fact]
