@@ -1,14 +1,10 @@
 using System;
 using System.Security.Cryptography;
 using System.Linq;
-using Org.BouncyCastle.Asn1.X509;
 using Org.BouncyCastle.bouncyCastleWrapper;
 using Org.BouncyCastle.Cms;
-using Org.BouncyCastle.Crypto.Operators;
 using Org.BouncyCastle.Crypto.Parameters;
-using Org.BouncyCastle.Math;
 using Org.BouncyCastle.Pkcs;
-using Org.BouncyCastle.X509;
 using Xunit;
 
 namespace quateza.Sdk.Crypto.Utilities.Tests
@@ -55,14 +51,7 @@ namespace quateza.Sdk.Crypto.Utilities.Tests
         public void CmsSignedDataIsMadeOverAGivenHash()
         {
             var keyPair = NewKeyPair();
-            var generator = new X509V3CertificateGenerator();
-            generator.SetSerialNumber(BigInteger.One);
-            generator.SetSubjectDN(new X509Name("CN=Signer"));
-            generator.SetIssuerDN(new X509Name("CN=Signer"));
-            generator.SetNotBefore(DateTime.UtcNow.AddDays(-1));
-            generator.SetNotAfter(DateTime.UtcNow.AddDays(1));
-            generator.SetPublicKey(keyPair.Public);
-            var certificate = generator.Generate(new Asn1SignatureFactory("SHA256WITHRSA", keyPair.Private));
+            var certificate = SignerTests.SelfSigned(keyPair, "SHA256WITHRSA");
 
             var data = System.Text.Encoding.ASCII.GetBytes("document");
             var cms = new CMSSignedHashGenerator { RemoveSigningTime = true };

@@ -93,7 +93,7 @@ namespace quateza.Sdk.Crypto.Utilities.Tests
             Assert.ThrowsAny<CryptoException>(() => signer.Decrypt(cipher.Take(20).ToArray()));
         }
 
-        private static X509Certificate2 NewCertificate(AsymmetricCipherKeyPair keyPair, string algorithm)
+        internal static Org.BouncyCastle.X509.X509Certificate SelfSigned(AsymmetricCipherKeyPair keyPair, string algorithm)
         {
             var generator = new X509V3CertificateGenerator();
             generator.SetSerialNumber(BigInteger.One);
@@ -102,7 +102,12 @@ namespace quateza.Sdk.Crypto.Utilities.Tests
             generator.SetNotBefore(DateTime.UtcNow.AddDays(-1));
             generator.SetNotAfter(DateTime.UtcNow.AddDays(1));
             generator.SetPublicKey(keyPair.Public);
-            var certificate = generator.Generate(new Asn1SignatureFactory(algorithm, keyPair.Private));
+            return generator.Generate(new Asn1SignatureFactory(algorithm, keyPair.Private));
+        }
+
+        private static X509Certificate2 NewCertificate(AsymmetricCipherKeyPair keyPair, string algorithm)
+        {
+            var certificate = SelfSigned(keyPair, algorithm);
             var store = new Pkcs12StoreBuilder().Build();
             store.SetKeyEntry("k", new AsymmetricKeyEntry(keyPair.Private), new[] { new X509CertificateEntry(certificate) });
             using (var pfx = new MemoryStream())
