@@ -7,6 +7,7 @@ using quateza.Sdk.Biometric.BiometricServer;
 using quateza.Sdk.Biometric.Signature.Exceptions;
 using quateza.Sdk.Biometric.Signature.Rendering.CubicSpline;
 using quateza.Sdk.Biometric.Signature.Rendering.CubicSpline.BezierSpline;
+using quateza.Sdk.Biometric.Signature.Rendering.StepOver;
 using quateza.Sdk.Biometric.Signature.Types.Binding;
 using quateza.Sdk.Biometric.Signature.Types.IsoIec19794;
 using quateza.Sdk.Biometric.Signature.Types.IsoIec19794.v2007;
@@ -153,6 +154,26 @@ namespace quateza.Sdk.Biometric.Signature.Tests
             {
                 Assert.True(Pad.Ink(only) > 500);
                 Assert.True(Pad.Ink(onTablet) > 200 && Pad.Ink(onTablet) < Pad.Ink(only));
+            }
+        }
+
+        [Fact]
+        public void StepOverRendererDrawsThePadPixelsWithThePen()
+        {
+            // a stroke from (20, 30) to (40, 30) on a 100 x 60 pad; the optimizer's canvas is a pen width larger
+            byte[] pixels = Enumerable.Range(20, 21).SelectMany(x => new byte[] { (byte)x, 0, 30, 0 }).ToArray();
+            string xml = "<StepOverSignatureDataContainer><EncryptedSignatureData /><EncryptionPublicKey /><EncryptedAESKey /><NotaryInfo />"
+                + "<RenderingSize>100,60</RenderingSize><RenderingPixels>" + Convert.ToBase64String(pixels) + "</RenderingPixels>"
+                + "<SignatureAreaLocationInPointsFromLowerLeft>0,0</SignatureAreaLocationInPointsFromLowerLeft><SignatureAreaSizeInPoints>100,60</SignatureAreaSizeInPoints>"
+                + new SignatureDataContainer(Sample) { Binding = Pad.Binding }.ToXmlDocument().DocumentElement.OuterXml + "</StepOverSignatureDataContainer>";
+
+            using (var image = new StepOverSignatureRenderer(StepOverSignatureDataContainer.FromXmlString(xml)).Render(new Size(500, 300), Color.Blue, Color.White, false))
+            {
+                // at about 500 / 105 output pixels a pad pixel: pen along the stroke, background beside and after it
+                Assert.Equal(Color.Blue.ToArgb(), image.GetPixel(100, 140).ToArgb());
+                Assert.Equal(Color.Blue.ToArgb(), image.GetPixel(190, 140).ToArgb());
+                Assert.Equal(Color.White.ToArgb(), image.GetPixel(140, 150).ToArgb());
+                Assert.Equal(Color.White.ToArgb(), image.GetPixel(210, 140).ToArgb());
             }
         }
     }
