@@ -6,7 +6,7 @@ using quateza.Sdk.WinFormControls.Tools;
 /// <summary>
 /// Scheme for rendering colors avoiding system dependencies.
 /// </summary>
-sealed class ColorToolStripRenderer : ToolStripRenderer, IColorToDefault
+sealed class QuatezaBringsWorldRenderer : ToolStripRenderer, IColorToDefault
 {
 	#region private fields
 
@@ -21,92 +21,60 @@ sealed class ColorToolStripRenderer : ToolStripRenderer, IColorToDefault
 
 	#region public accessors
 
-	public Color GetBackColor()
+	public Color ContextMenuStripBackColor
 	{
-		return _background.Color;
+		get { return _background.Color; }
+		set { _background.Color = value; }
 	}
 
-	public void SetBackColor(Color value)
+	public Color ContextMenuStripBorderColor
 	{
-		_background.Color = value;
+		get { return _borderColor.Color; }
+		set { _borderColor.Color = value; }
 	}
 
-	public Color GetBorderColor()
+	public Color ContextMenuStripImageBarColor
 	{
-		return _borderColor.Color;
+		get { return _imageBackground.Color; }
+		set { _imageBackground.Color = value; }
 	}
 
-	public void SetBorderColor(Color value)
+	public Color ContextMenuStripButtonHighlightBackColor
 	{
-		_borderColor.Color = value;
+		get { return _background2.Color; }
+		set { _background2.Color = value; }
 	}
 
-	public Color GetImageBarColor()
+	public Color ContextMenuStripButtonHighlightBorderColor
 	{
-		return _imageBackground.Color;
+		get { return _border2.Color; }
+		set { _border2.Color = value; }
 	}
 
-	public void SetImageBarColor(Color value)
+	public Color ContextMenuStripTextColorHighlight
 	{
-		_imageBackground.Color = value;
+		get { return _text.Active; }
+		set { _text.Active = value; }
 	}
 
-	public Color GetHighlightItemColor()
+	public Color ContextMenuStripTextColorEnabled
 	{
-		return _background2.Color;
+		get { return _text.Enabled; }
+		set { _text.Enabled = value; }
 	}
 
-	public void SetHighlightItemColor(Color value)
+	public Color ContextMenuStripTextColorDisabled
 	{
-		_background2.Color = value;
-	}
-
-	public Color GetHighlightItemBorderColor()
-	{
-		return _border2.Color;
-	}
-
-	public void SetHighlightItemBorderColor(Color value)
-	{
-		_border2.Color = value;
-	}
-
-	public Color GetTextActiveColor()
-	{
-		return _text.Active;
-	}
-
-	public void SetTextActiveColor(Color value)
-	{
-		_text.Active = value;
-	}
-
-	public Color GetTextEnabledColor()
-	{
-		return _text.Enabled;
-	}
-
-	public void SetTextEnabledColor(Color value)
-	{
-		_text.Enabled = value;
-	}
-
-	public Color GetTextDisabledColor()
-	{
-		return _text.Disabled;
-	}
-
-	public void SetTextDisabledColor(Color value)
-	{
-		_text.Disabled = value;
+		get { return _text.Disabled; }
+		set { _text.Disabled = value; }
 	}
 
 	#endregion
 
 	/// <summary>
-	/// Creates an instance of ColorToolStripRenderer
+	/// Creates an instance of QuatezaBringsWorldRenderer
 	/// </summary>
-	public ColorToolStripRenderer()
+	public QuatezaBringsWorldRenderer()
 	{
 		_background2 = new ColorRepresenter(ColorFactory.Get(DefaultColors.CTX_HIGHLIGHTITEMCOLOR));
 		_border2 = new ColorRepresenter(ColorFactory.Get(DefaultColors.CTX_HIGHLIGHTITEMBORDER));
@@ -160,11 +128,11 @@ sealed class ColorToolStripRenderer : ToolStripRenderer, IColorToDefault
 		{
 			// Selected or pressed items take the active text color; every other item takes the
 			// enabled color, so the disabled color is never applied here.
-			e.TextColor = GetTextActiveColor();
+			e.TextColor = ContextMenuStripTextColorHighlight;
 		}
 		else
 		{
-			e.TextColor = GetTextEnabledColor();
+			e.TextColor = ContextMenuStripTextColorEnabled;
 		}
 		base.OnRenderItemText(e);
 	}
@@ -213,7 +181,7 @@ sealed class ColorToolStripRenderer : ToolStripRenderer, IColorToDefault
 		{
 			// Only menu strips and drop-down menus get a fill; other tool strips are left
 			// unpainted here.
-			using (Brush b = new SolidBrush(GetBackColor()))
+			using (Brush b = new SolidBrush(ContextMenuStripBackColor))
 			{
 				e.Graphics.FillRectangle(b, e.AffectedBounds);
 			}

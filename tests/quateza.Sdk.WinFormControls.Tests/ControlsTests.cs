@@ -131,7 +131,7 @@ namespace quateza.Sdk.WinFormControls.Tests
             menu.ResetColorToDefault();
             context.ResetColorToDefault();
             Assert.Equal(ColorFactory.Get(DefaultColors.MEN_BAR_HIGHLIGHTITEMCOLOR), menu.BarHighlightItemBackColor);
-            Assert.Equal(ColorFactory.Get(DefaultColors.MEN_HIGHLIGHTITEMCOLOR), context.HighlightItemBackColor);
+            Assert.Equal(ColorFactory.Get(DefaultColors.CTX_HIGHLIGHTITEMCOLOR), context.HighlightItemBackColor);
             Assert.True(menu.ForceMenuStripTextBold);
         }
 

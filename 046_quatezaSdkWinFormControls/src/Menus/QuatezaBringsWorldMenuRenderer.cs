@@ -3,61 +3,6 @@ using System.Drawing;
 namespace quateza.Sdk.WinFormControls.Menus
 {
     /// <summary>
-    /// Renderer of QuatezaContextMenuStrip: the drop-down colours of ColoredRenderer under the
-    /// names the context menu uses.
-    /// </summary>
-    internal sealed class QuatezaBringsWorldRenderer : ColoredRenderer
-    {
-        public Color ContextMenuStripBackColor
-        {
-            get { return ContextMenuBackgroundColor; }
-            set { ContextMenuBackgroundColor = value; }
-        }
-
-        public Color ContextMenuStripBorderColor
-        {
-            get { return ContextMenuBorderColor; }
-            set { ContextMenuBorderColor = value; }
-        }
-
-        public Color ContextMenuStripImageBarColor
-        {
-            get { return MenuImageBarColor; }
-            set { MenuImageBarColor = value; }
-        }
-
-        public Color ContextMenuStripButtonHighlightBackColor
-        {
-            get { return MenuHighlightItemColor; }
-            set { MenuHighlightItemColor = value; }
-        }
-
-        public Color ContextMenuStripButtonHighlightBorderColor
-        {
-            get { return HighlightItemBorderColor; }
-            set { HighlightItemBorderColor = value; }
-        }
-
-        public Color ContextMenuStripTextColorHighlight
-        {
-            get { return MenuItemActiveTextColor; }
-            set { MenuItemActiveTextColor = value; }
-        }
-
-        public Color ContextMenuStripTextColorEnabled
-        {
-            get { return MenuItemEnabledTextColor; }
-            set { MenuItemEnabledTextColor = value; }
-        }
-
-        public Color ContextMenuStripTextColorDisabled
-        {
-            get { return MenuItemDisabledTextColor; }
-            set { MenuItemDisabledTextColor = value; }
-        }
-    }
-
-    /// <summary>
     /// Renderer of QuatezaMenuStrip: the bar and drop-down colours of ColoredRenderer under the
     /// names the menu strip uses (Bar* for the top-level bar, the others for the drop-downs).
     /// </summary>
