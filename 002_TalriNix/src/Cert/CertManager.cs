@@ -122,6 +122,10 @@ namespace TalriNix.Cert
                 // doubled braces produce literal braces around the app id.
                 var result = this.Execute("netsh", $"http add sslcert ipport=0.0.0.0:{port} appid={{12345678-db90-4b66-8b01-88f7af2e36bf}} certhash={cert.Thumbprint}");
                 Console.WriteLine($"Add SSL cert: Result {result.exitCode}, Output: {result.output}");
+                if (result.exitCode != 0)
+                {
+                    throw new InvalidOperationException($"Adding SSL cert binding for port {port} failed with exit code {result.exitCode}: {result.output}");
+                }
             }
         }
 
