@@ -58,7 +58,7 @@ namespace TalriNix.Tests
             foreach (string browser in new[] { "google/chrome", "microsoft/edge" })
             {
                 var allowed = Values(home, "machine/LocalMachine/software/policies/" + browser + "/urlallowlist");
-                // A second run reuses the entry; without a Policies key nothing is written (the error is swallowed).
+                // A second run reuses the entry; without a Policies key it goes under Software instead.
                 if (policiesKeyExists)
                     Assert.Equal("1=teldaBex://*", string.Join(",", allowed.Select(v => v.Attribute("name").Value + "=" + v.Value)));
                 else

@@ -164,9 +164,9 @@ namespace TalriNix.Reg
             try
             {
                 Console.WriteLine("Trying Software\\Policies");
-                // OpenSubKey returns null rather than throwing when Policies is absent, so the
-                // fallback to Software only runs on an exception.
-                path = baseKey.OpenSubKey("Policies", true); // Prefer policies for machine-based lookup
+                // OpenSubKey returns null rather than throwing when Policies is absent, so that
+                // case falls back to Software as well.
+                path = baseKey.OpenSubKey("Policies", true) ?? baseKey; // Prefer policies for machine-based lookup
             }
             catch (Exception e)
             {
