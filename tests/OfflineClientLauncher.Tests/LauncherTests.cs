@@ -80,7 +80,7 @@ namespace OfflineClientLauncher.Tests
             if (fault == "package") File.Delete(Download);
             if (fault == "taken") Directory.CreateDirectory(Path.Combine(root, "home", "Docs"));
             if (fault == "taken") File.WriteAllText(Path.Combine(root, "home", "Docs", "package.zip"), "older");
-            string args = B64(Download) + " " + B64(manifest) + (fault == "args" ? "" : " x");
+            string args = B64(Download) + (fault == "args" ? "" : " " + B64(manifest) + " x");
             Assert.Contains(expected, Run(args, expected, fault == "browser" ? root : StandIns));
             Assert.False(File.Exists(Url));
         }

@@ -41,9 +41,9 @@ namespace OfflineClientLauncher
             try
             {
                 // args[0] is the base64-encoded path of the downloaded package and args[1] is the
-                // base64-encoded path of the manifest. At least three arguments are required
+                // base64-encoded path of the manifest. At least two arguments are required
                 // before either is read.
-                if (args.Length < 3)
+                if (args.Length < 2)
                 {
                     logger.Error("missing required arguments");
                     return;
