@@ -732,11 +732,22 @@ namespace DYNAMICWEBTWAINCTRLLib {
         }
         
         /// <summary>
-        /// Runs the finalization work directly, then suppresses the finalizer so the garbage
-        /// collector does not run it a second time.
+        /// Detaches every listed sink and releases the connection point directly, then suppresses
+        /// finalization.
         /// </summary>
         public void Dispose() {
-            this.Finalize();
+            lock(this) {
+                if ((this.m_ConnectionPoint != null)) {
+                    int count = this.m_aEventSinkHelpers.Count;
+                    for (int index = 0; (index < count); index = (index + 1)) {
+                        _IDynamicWebTwainEvents_SinkHelper _IDynamicWebTwainEvents_SinkHelper_Params = ((_IDynamicWebTwainEvents_SinkHelper)(this.m_aEventSinkHelpers[index]));
+                        this.m_ConnectionPoint.Unadvise(_IDynamicWebTwainEvents_SinkHelper_Params.m_dwCookie);
+                    }
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(this.m_ConnectionPoint);
+                    this.m_ConnectionPoint = null;
+                    this.m_aEventSinkHelpers = null;
+                }
+            }
             System.GC.SuppressFinalize(this);
         }
     }
