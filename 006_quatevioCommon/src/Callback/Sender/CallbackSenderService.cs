@@ -197,6 +197,7 @@ namespace quatevio.Common.Callback.Sender
                 throw new TimeoutException("Sending request failed into timeout.");
             }
 
+            using var sentResponse = response;
             var sentRequest = response.RequestMessage;
             _log.InfoDelayed(InternalLogMessages.LogSendCallbackResultRequestMessage(sentRequest is null ? null : $"Method: {sentRequest.Method}, RequestUri: '{sentRequest.RequestUri}'"));
 
