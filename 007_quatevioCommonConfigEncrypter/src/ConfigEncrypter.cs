@@ -206,12 +206,13 @@ namespace quatevio.Common.ConfigEncrypter
             }
             catch (Exception exc)
             {
-                // Encryption failures are logged and never thrown, unlike decryption, which throws
+                // Encryption failures are logged and rethrown as is, unlike decryption, which throws
                 // DecryptException.
                 this.log?.Error(ConfigEncrypterLogMessages.SomethingUnexpectedHappenedWhileEncryptingNode(
                     e.Name.LocalName,
                     type),
                     exc);
+                throw;
             }
 
             #region Helper_Methods
