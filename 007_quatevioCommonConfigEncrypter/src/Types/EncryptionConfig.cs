@@ -43,7 +43,7 @@ namespace quatevio.Common.ConfigEncrypter.Types
                 var encryptionProviderConfig = EncryptionProviderConfig.FromXElement(encryptionProvider, xmlUtilities, elementParser);
 
                 // Validate that no encryption provider with the same ID exists.
-                if (result.EncryptionProviderConfigs.Any(e => e.Id.Equals(encryptionProviderConfig.Id)))
+                if (result.EncryptionProviderConfigs.Any(e => e.Id != null && e.Id.Equals(encryptionProviderConfig.Id)))
                 {
                     throw new Quatevio.Ssp.Common.QuatevioException.QuatevioArgumentException(
                         ConfigEncrypterLogMessages.DuplicateEncryptionProviderIdsNotAllowed);
