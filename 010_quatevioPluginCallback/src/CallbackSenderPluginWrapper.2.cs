@@ -16,8 +16,8 @@ namespace quatevio.Plugin.Callback
 		public async Task SendCallbackAsync(string uri, CancellationToken token)
 		{
 			// The returned task is awaited so failures from the loaded plugin surface to this
-			// caller; the name passed to Invoke identifies the plugin.
-			await Invoke<Task>(XmlPluginName, uri, token);
+			// caller; the name passed to Invoke identifies the plugin method.
+			await Invoke<Task>(nameof(SendCallbackAsync), uri, token);
 		}
 	}
 }
