@@ -71,7 +71,8 @@ namespace quatevio.Plugin.GenericSigning.Types.v1.Tests
             label.SetLabelForLanguage("en", "Name (en)");
 
             Assert.Equal(("Name", "Name (en)", null), (label.GetLabelForLanguage("de"), label.GetLabelForLanguage("en"), label.GetLabelForLanguage("fr")));
-            Assert.Throws<ArgumentException>(() => label.SetLabelForLanguage("de", "again"));
+            label.SetLabelForLanguage("de", "again");
+            Assert.Equal("again", label.GetLabelForLanguage("de"));
         }
     }
 }

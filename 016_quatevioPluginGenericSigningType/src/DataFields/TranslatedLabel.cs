@@ -81,9 +81,8 @@ namespace quatevio.Plugin.GenericSigning.Types.v1.Types.DataFields
         /// <param name="label">label</param>
         public void SetLabelForLanguage(string languageCode, string label)
         {
-            // Add throws if the language already has a label, so this cannot overwrite an existing
-            // label.
-            Labels.Add(languageCode, label);
+            // An existing label for the language is replaced.
+            Labels[languageCode] = label;
         }
 
         /// <inheritdoc />
