@@ -25,7 +25,7 @@ namespace quatevio.Plugin.GenericSigning.Types.v3.Types.Consent
         }
 
         /// <summary>
-        /// The link settings are read from the same root as the flag, not from a nested element.
+        /// The link settings are read from the nested ConsentPdfLinksSettings element when present.
         /// </summary>
         public ConsentSettings(XElement root)
         {
@@ -39,7 +39,7 @@ namespace quatevio.Plugin.GenericSigning.Types.v3.Types.Consent
             // apply.
             if (DownloadAndAttachPdfsLinkedInConsent)
             {
-                ConsentPdfLinksSettings = new ConsentPdfLinksSettings(root);
+                ConsentPdfLinksSettings = new ConsentPdfLinksSettings(root.Element("ConsentPdfLinksSettings") ?? root);
             }
         }
 
