@@ -432,8 +432,15 @@ namespace quatevio.Plugin.Internal
             }
 
             // GetVersion calls into the plugin here, so an exception from the plugin's own
-            // GetVersion leaves Init.
-            InternalLog.Trace(InternalLogMessages.UsingPluginInfo(GetVersion(), TypeName));
+            // GetVersion is logged here instead of leaving Init.
+            try
+            {
+                InternalLog.Trace(InternalLogMessages.UsingPluginInfo(GetVersion(), TypeName));
+            }
+            catch (Exception e)
+            {
+                InternalLog.Trace(InternalLogMessages.ErrSetupGetVersion, e);
+            }
         }
 
         private void CollectOverrideConfigIfAvailable()
