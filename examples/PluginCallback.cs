@@ -14,7 +14,7 @@ namespace Examples
         {
             string uri = $"http://127.0.0.1:{(args.Length > 0 ? args[0] : "8099")}/cb/";
             ICallbackSenderPlugin plugin = PluginInternal.Load<ICallbackSenderPlugin, CallbackSenderPluginWrapper>(
-                PluginInternal.Settings("TestPlugins.Callback.dll", "TestPlugins.CallbackPlugin", "<Token>#esc:xt0k</Token>"));
+                PluginInternal.Settings("TestPlugins.Callback.dll", "TestPlugins.CallbackPlugin", "<Token>#esc:t0k</Token>"));
             using (var server = new HttpListener { Prefixes = { uri } })
             {
                 server.Start();

@@ -42,7 +42,7 @@ namespace Examples
             log4net.Config.BasicConfigurator.Configure();
             ((Hierarchy)log4net.LogManager.GetRepository()).Root.Level = Level.All;
             string secret = Convert.ToBase64String(Encoding.UTF8.GetBytes("s3cret"));
-            string xml = Settings("TestPlugins.Callback.dll", "TestPlugins.CallbackPlugin", $"<Token>#enc:{secret}</Token><Note>#esc:xhello</Note>");
+            string xml = Settings("TestPlugins.Callback.dll", "TestPlugins.CallbackPlugin", $"<Token>#enc:{secret}</Token><Note>#esc:hello</Note>");
             Console.WriteLine("settings: " + xml);
 
             ICallbackSenderPlugin plugin = Load<ICallbackSenderPlugin, CallbackSenderPluginWrapper>(xml);

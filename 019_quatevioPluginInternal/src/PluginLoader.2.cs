@@ -87,11 +87,11 @@ namespace quatevio.Plugin.Internal
                         setting.Value = _stringDecryptor.Value.Decrypt(setting.Value.Substring(5));
                     }
                     // This check runs after decryption, so a decrypted value that itself starts
-                    // with "#esc:" is unescaped as well. Substring(6) removes one more character
-                    // than the 5-character prefix, so "#esc:xabc" becomes "abc".
+                    // with "#esc:" is unescaped as well. Substring(5) removes the 5-character
+                    // prefix, so "#esc:abc" becomes "abc".
                     if (setting.Value.StartsWith("#esc:", StringComparison.InvariantCultureIgnoreCase))
                     {
-                        setting.Value = setting.Value.Substring(6);
+                        setting.Value = setting.Value.Substring(5);
                     }
                 }
 

@@ -58,7 +58,7 @@ namespace quatevio.Plugin.Internal.Tests
         public void DecryptsAndUnescapesSettingsBeforeThePluginSeesThem()
         {
             string encrypted = Convert.ToBase64String(Encoding.UTF8.GetBytes("s3cret"));
-            PluginSettings settings = Settings("TestPlugins.Callback.dll", settings: $"<Token>#enc:{encrypted}</Token><Greeting>#esc:xhello</Greeting>");
+            PluginSettings settings = Settings("TestPlugins.Callback.dll", settings: $"<Token>#enc:{encrypted}</Token><Greeting>#esc:hello</Greeting>");
 
             Assert.NotNull(Load(settings));
 
