@@ -43,9 +43,10 @@ namespace Quatevio.Ssp.Common
 
                     if (converterMethod != null && valueLookup.ContainsKey(path))
                     {
-                        // Lowercasing lets "True" parse, since XmlConvert.ToBoolean accepts only
+                        // Lowercasing boolean values lets "True" parse, since XmlConvert.ToBoolean accepts only
                         // lowercase; a malformed value surfaces as TargetInvocationException.
-                        var value = converterMethod.Invoke(null, new object[] { valueLookup[path].ToLowerInvariant() });
+                        var raw = propertyType == typeof(bool) ? valueLookup[path].ToLowerInvariant() : valueLookup[path];
+                        var value = converterMethod.Invoke(null, new object[] { raw });
                         property.SetValue(target, value);
                     }
                 }
