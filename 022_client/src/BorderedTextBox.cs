@@ -63,6 +63,10 @@ public class BorderedTextBox : TextBox, IExecutable
     protected override void WndProc(ref Message m)
     {
         // The native control paints first, then the border is drawn on top of it.
+        if (m.Msg == WmPaint)
+        {
+            Execute();
+        }
         base.WndProc(ref m);
         if (m.Msg == WmPaint)
         {
