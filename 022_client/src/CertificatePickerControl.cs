@@ -231,7 +231,7 @@ internal sealed class CertificatePickerControl : UserControl, IExecutable
 
     /// <summary>
     /// MultiSelect is off, so only the first selected item counts. Handlers receive null when the
-    /// selection is cleared, but the stored selection keeps its previous value in that case.
+    /// selection is cleared, and the stored selection is cleared as well in that case.
     /// </summary>
     private void lv_CertList_SelectedIndexChanged(object sender, EventArgs e)
     {
@@ -247,6 +247,7 @@ internal sealed class CertificatePickerControl : UserControl, IExecutable
         }
         else
         {
+            this.SetSelectedCertificate(null);
             if (this.mSelectedCertChangedEventHandler != null)
             {
                 this.mSelectedCertChangedEventHandler(this, new ValueEventArgs<X509Certificate2>(null));
