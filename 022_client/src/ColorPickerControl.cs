@@ -496,10 +496,10 @@ internal sealed class ColorPickerControl : System.Windows.Forms.UserControl, IEx
 				e.Graphics.FillRectangle(fill, e.ClipRectangle);
 			}
 
-			using (System.Drawing.Pen border = new System.Drawing.Pen(this.borderColor, 1f)) {
-				// Shrinking by the pen width keeps the right and bottom edges inside the clip. For
-				// a 30x30 clip the frame is 29x29.
-				System.Drawing.Rectangle frame = new System.Drawing.Rectangle(e.ClipRectangle.X, e.ClipRectangle.Y, e.ClipRectangle.Width - (int)border.Width, e.ClipRectangle.Height - (int)border.Width);
+			using (System.Drawing.Pen border = new System.Drawing.Pen(this.borderColor, this.highlighted ? 3f : 1f)) {
+				// Shrinking by the pen width keeps the right and bottom edges inside the control. For
+				// a 30x30 swatch the frame of a swatch that is not highlighted is 29x29.
+				System.Drawing.Rectangle frame = new System.Drawing.Rectangle(this.ClientRectangle.X, this.ClientRectangle.Y, this.ClientRectangle.Width - (int)border.Width, this.ClientRectangle.Height - (int)border.Width);
 				e.Graphics.DrawRectangle(border, frame);
 			}
 		}
@@ -565,7 +565,7 @@ internal sealed class ColorPickerControl : System.Windows.Forms.UserControl, IEx
 
 			using (System.Drawing.Pen border = new System.Drawing.Pen(this.borderColor, 1f)) {
 				// The border outlines only the bar, not the whole panel.
-				System.Drawing.Rectangle frame = new System.Drawing.Rectangle(e.ClipRectangle.X, this.Height - barHeight, e.ClipRectangle.Width - (int)border.Width, barHeight - (int)border.Width);
+				System.Drawing.Rectangle frame = new System.Drawing.Rectangle(this.ClientRectangle.X, this.Height - barHeight, this.ClientRectangle.Width - (int)border.Width, barHeight - (int)border.Width);
 				e.Graphics.DrawRectangle(border, frame);
 			}
 		}
