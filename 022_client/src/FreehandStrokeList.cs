@@ -42,7 +42,7 @@ internal sealed class FreehandStrokeList : List<GraphicsPath>
 				List<quateza.Sdk.Utilities.Types.PointD> newPoints = new List<quateza.Sdk.Utilities.Types.PointD>();
 				foreach (PointF pt in points)
 				{
-					newPoints.Add(new quateza.Sdk.Utilities.Types.PointD() { X = pt.Y, Y = pt.X });
+					newPoints.Add(new quateza.Sdk.Utilities.Types.PointD() { X = pt.X, Y = pt.Y });
 				}
 
 				freehandAnnotationStrokes.Add(new quateza.Sdk.Pdf.PdfAnnotation.FreehandAnnotationStroke(newPoints));

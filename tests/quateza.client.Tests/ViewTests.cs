@@ -66,7 +66,7 @@ public class ViewTests : ClientTest
     // Job 022-22: the pen picker hosted in the freehand button's menu: a swatch sets the pen colour
     // (only it stays marked, the level bars take its colour), a bar the width (1, 3 or 5); the drawn
     // strokes are written by FreehandRotationCommand, which stops at the engine gate (none: nothing
-    // is written). Each stroke's points are handed on with X and Y swapped, empty paths left out.
+    // is written). Each stroke's points are handed on as drawn, empty paths left out.
     [Fact]
     public void PenPickerAndStrokesStopAtTheEngineGate()
     {
@@ -91,7 +91,7 @@ public class ViewTests : ClientTest
         strokes.Add(path);
         strokes.Add(new GraphicsPath());
         var written = strokes.BuildConfiguration(picker.GetSelectedColor(), picker.GetLevel());
-        Assert.Equal(new[] { 2.0, 1.0, 4.0, 3.0 }, written.Strokes.Single().Points.SelectMany(p => new[] { p.X, p.Y }));
+        Assert.Equal(new[] { 1.0, 2.0, 3.0, 4.0 }, written.Strokes.Single().Points.SelectMany(p => new[] { p.X, p.Y }));
 
         PdfSignController controller = DocumentTests.Opened();
         var command = new FreehandRotationCommand(controller);
