@@ -260,9 +260,9 @@ internal static class LicenseBootstrap
             LicenseSetup.EnsureUserHomeDirectory();
             LicenseSetup.Initialize(args);
 
-            // This block runs only when the setting is true. It ends every other significant.exe
+            // This block runs only when the setting is false. It ends every other significant.exe
             // process except this one and those whose command line contains "cli".
-            if (AppConfiguration.GlobalConfig.GetSettings().GetAllowMultipleTasks().Value_AsBool)
+            if (!AppConfiguration.GlobalConfig.GetSettings().GetAllowMultipleTasks().Value_AsBool)
             {
                 int myId = Process.GetCurrentProcess().Id;
                 Logger.Info("Searching other Processes...");
