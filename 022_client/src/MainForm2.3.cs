@@ -915,6 +915,7 @@ internal sealed partial class MainForm2 : BaseForm
             this.UserConfigNotice.Visible = false;
             var show = AppConfiguration.GlobalConfig.__n4040efa73718e7474261fbc0().__na674e6fb7a0fd121836be5d2().__n4b4aac5bc0d01dd9b061d408().Value_AsBool;
             this.LayoutPanel.ColumnStyles[0].Width = show ? 0 : this.CollapsedWidth;
+            this.LayoutPanel.ColumnStyles[1].Width = show ? (float)this.ExpandedWidth : 0f;
         }
         else
         {
