@@ -53,8 +53,14 @@ internal sealed class PadDeviceReader : DeviceControlBase
 
     public PadDeviceReader(bool internalDisplay) : base(internalDisplay)
     {
-        // The newest control becomes the loop target, even before signing starts.
-        that = this;
+        // The newest control becomes the loop target, unless a loop is still running for another one.
+        lock (ss)
+        {
+            if (wt == null || !wt.Working())
+            {
+                that = this;
+            }
+        }
     }
 
     public override string FriendlyName
