@@ -16,16 +16,16 @@ internal sealed class PageRotationOperation : PdfOperationBase {
             // Fields that are null or whose page is outside 1..NumberOfPages are left unchanged.
             if (sigpage != null && sigpage.GetPage() > 0 && sigpage.GetPage() <= pdfDocument.NumberOfPages()) {
 
-                // The unrotated crop box height becomes the new x range after a quarter turn.
+                // The unrotated crop box width becomes the new y range after a quarter turn.
                 quateza.Sdk.Utilities.Types.SizeD cropBoxSizeWithoutLandscape = pdfDocument.GetPageSize(sigpage.GetPage()).GetCropBoxSizeInPointsWithoutRotation();
 
                 //Rotate the sigbox parameters for a 90-clock wise rotated worksheet. The x-axis of a landscaped worksheet is defined by the height of a portrait worksheet.
                 RectangleD newEsdFieldRect = new RectangleD(
                     sigpage.GetBounds().Y,
-                    cropBoxSizeWithoutLandscape.Height - sigpage.GetBounds().X - sigpage.GetBounds().Width,
+                    cropBoxSizeWithoutLandscape.Width - sigpage.GetBounds().X - sigpage.GetBounds().Width,
                     sigpage.GetBounds().Height,
                     sigpage.GetBounds().Width);
-                // Example: page height 842, field X=100 Y=50 W=200 H=40 becomes X=50 Y=542 W=40
+                // Example: page width 595, field X=100 Y=50 W=200 H=40 becomes X=50 Y=295 W=40
                 // H=200.
                 sigpage.SetBounds(newEsdFieldRect);
             }
