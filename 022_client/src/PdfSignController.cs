@@ -890,7 +890,10 @@ internal sealed class PdfSignController
             item.SetDirty(false);
             item.SetSigned(true);
             PendingSignatures.Remove(item);
-            FileSignatures.Add(item);
+            if (!FileSignatures.Contains(item))
+            {
+                FileSignatures.Add(item);
+            }
             double elapsed = DateTime.Now.Subtract(start).TotalMilliseconds;
             Log.InfoFormat(StringResolver.GetString(-378137233), elapsed.ToString(CultureInfo.InvariantCulture));
         }
