@@ -678,6 +678,7 @@ internal sealed class PdfViewer : ImagePanel
                 // The view reference is cleared before the document is disposed. From here on,
                 // every null-checked member behaves as if no document is loaded, and OnPaint draws
                 // the hint.
+                this.annotationView.Dispose();
                 this.annotationView = null;
 
                 if (this.pdfDocument != null)
