@@ -139,16 +139,18 @@ internal sealed class PipeConnection {
         GetHandle().Close();
     }
     /// <summary>
-    /// Retries up to 10 times, pausing 100 ms between tries, but only while the error is 535
-    /// (ERROR_PIPE_CONNECTED). Any other failure throws on the first attempt.
+    /// Error 535 (ERROR_PIPE_CONNECTED) means a client is already connected and counts as
+    /// success. Any other failure throws on the first attempt.
     /// </summary>
     public void WaitForClient() {
         int attempts = 10;
         while (true) {
             if (!NativePipeMethods.ConnectNamedPipe(GetHandle(), null)) {
                 int error = System.Runtime.InteropServices.Marshal.GetLastWin32Error();
-                // The handle is closed before the retry decision, so later attempts run on a
-                // closed handle.
+                if (error == 535) {
+                    return;
+                }
+                // The handle is closed before the error is reported.
                 NativePipeMethods.CloseHandle(GetHandle());
                 attempts--;
                 if (error != 535 || !(attempts > 0)) {
