@@ -242,9 +242,9 @@ internal sealed partial class SealTemplate
         try
         {
             mSignNoteTextColor = _convertFromStringToColor(XmlAttributeHelper.GetAttribute(mTemplateRoot.SelectSingleNode("SignNoteText"), "Color"));
-            // The default here is "Px", not a number, so a missing BorderWidth on SignNoteText may
-            // fail to parse and abort init.
-            mSignNoteTextOutline = XmlAttributeHelper.GetFloatAttribute(mTemplateRoot.SelectSingleNode("SignNoteText"), "BorderWidth", "Px");
+            // The default here is "0", so a missing BorderWidth on SignNoteText means no text
+            // outline.
+            mSignNoteTextOutline = XmlAttributeHelper.GetFloatAttribute(mTemplateRoot.SelectSingleNode("SignNoteText"), "BorderWidth", "0");
         }
         catch (Exception ex)
         {
