@@ -1989,9 +1989,18 @@ internal sealed class SettingsDialog : AccentForm
     {
         private double defaultValue;
 
-        public DoubleSetting(XmlAttribute attribute, double defaultValue) : base(attribute)
+        [ThreadStatic]
+        private static double pendingDefault;
+
+        public DoubleSetting(XmlAttribute attribute, double defaultValue) : base(WithDefault(attribute, defaultValue))
         {
             this.defaultValue = defaultValue;
+        }
+
+        private static XmlAttribute WithDefault(XmlAttribute attribute, double defaultValue)
+        {
+            pendingDefault = defaultValue;
+            return attribute;
         }
 
         protected override void WriteValue(XmlNode node, double value)
@@ -2052,7 +2061,8 @@ internal sealed class SettingsDialog : AccentForm
             }
             catch
             {
-                value = this.defaultValue;
+                // ReadValue runs from the base constructor, before defaultValue is assigned.
+                value = pendingDefault;
             }
             return value;
         }
