@@ -171,7 +171,7 @@ internal static class SignHelper
         }
         else
         {
-            _log.Warn("Verify RESULT: BaseResult:" + Enum.GetName(typeof(BaseResultEnum), verifyResult.Key.errorInfo.error) + " ErrorMsg:" + verifyResult.Key.errorInfo.errorMsg);
+            _log.Warn("Verify RESULT: BaseResult:" + Enum.GetName(typeof(ErrorStatus), verifyResult.Key.errorInfo.error) + " ErrorMsg:" + verifyResult.Key.errorInfo.errorMsg);
             string verifyMsg;
             // The three profile-missing errors are the only case where the third DocumentInfo flag
             // is set to true.
