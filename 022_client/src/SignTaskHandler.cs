@@ -336,7 +336,7 @@ internal abstract partial class SignTaskHandler
 
             // Stops the other channels but keeps the radio monitor, passing this handler as the
             // exception.
-            StopAll(StringResolver.GetString(-378139479), this, true);
+            StopAll(StringResolver.GetString(-378139479), this, false);
 
             bool finish = false;
             while (!finish)
