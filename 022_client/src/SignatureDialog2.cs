@@ -554,7 +554,8 @@ internal sealed class SignatureDialog2 : BaseForm
             if (arg.signResult.GetIsLongTerm())
             {
                 _buttonRetry.Visible = !AppConfiguration.GlobalConfig.GetSettings().GetVerification().GetRetryDisabled().Value_AsBool;
-                SwitchButtonsRepeatShow();
+                if (!AppConfiguration.GlobalConfig.GetSettings().GetVerification().GetRetryDisabled().Value_AsBool)
+                    SwitchButtonsRepeatShow();
                 return 1;
             }
 
