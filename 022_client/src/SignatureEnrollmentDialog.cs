@@ -391,7 +391,7 @@ internal sealed partial class SignatureEnrollmentDialog : AccentForm {
                 if (enrollResult.baseResult == quateza.client.BioServerBiometric.BaseResultEnum.ok) {
                     if (enrollResult.okInfo.enrollResult == quateza.client.BioServerBiometric.EnrollResultEnum.EnrollCompleted) {
                         // The state changes before the profile is resumed. A failed resume is
-                        // logged and shown, but the later status text replaces it.
+                        // logged and shown in the status line.
                         SetState(DialogState.Completed);
                         quateza.client.BioServerUserProfile.ResultBase resumeResult = BioUserService.ResumeProfile(enrollResult.okInfo.infoEnrollOk.profileId);
                         if (resumeResult.baseResult == quateza.client.BioServerUserProfile.BaseResultEnum.ok) {
@@ -401,7 +401,9 @@ internal sealed partial class SignatureEnrollmentDialog : AccentForm {
                             _statusIcon.BackgroundImage = _errorImage;
                             _statusLabel.Text = Translator.Translate(StringResolver.GetString(-378130761), StringResolver.GetString(-378088071));
                         }
-                        if (_userWasInactive) {
+                        if (resumeResult.baseResult != quateza.client.BioServerUserProfile.BaseResultEnum.ok) {
+                            // The error status stays.
+                        } else if (_userWasInactive) {
                             Log.Info(StringResolver.GetString(-378088168));
                             _statusIcon.BackgroundImage = _inactiveImage;
                             _statusLabel.Text = Translator.Translate(StringResolver.GetString(-378130761), StringResolver.GetString(-378087989));
