@@ -318,6 +318,10 @@ internal sealed class SignatureSessionHandler
     {
       pipe.Close2();
     }
+    catch (Exception closeEx)
+    {
+      log.Error("Error while trying to close communication channel:", closeEx);
+    }
     finally
     {
       pipe = null;
