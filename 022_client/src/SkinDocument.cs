@@ -227,11 +227,9 @@ public sealed class SkinDocument : XmlDocument
     try
     {
       // The whole file is read into memory first, so the skin file itself is closed before the
-      // Bitmap is created. The file name is resolved against ClientConstants.DirSkin.
-      using (MemoryStream ms = new MemoryStream(File.ReadAllBytes(Path.Combine(ClientConstants.DirSkin,fileName))))
-      {
-        return new Bitmap(ms);
-      }
+      // Bitmap is created. The file name is resolved against ClientConstants.DirSkin. The bitmap
+      // reads from its memory stream for its whole life, so the stream stays open.
+      return new Bitmap(new MemoryStream(File.ReadAllBytes(Path.Combine(ClientConstants.DirSkin,fileName))));
     }
     catch (Exception ex) { throw new ApplicationException("Error reading image " + fileName + " for UI.", ex); }
   }
@@ -307,7 +305,7 @@ public sealed class SkinDocument : XmlDocument
     {
       // A square corner is drawn as two line segments in place of the arc, keeping the clockwise
       // path order.
-      graphPath.AddLine(rectangle.Left, rectangle.Top - arcSize, rectangle.Left, rectangle.Top);
+      graphPath.AddLine(rectangle.Left, rectangle.Top + arcSize, rectangle.Left, rectangle.Top);
       graphPath.AddLine(rectangle.Left, rectangle.Top, rectangle.Left + arcSize, rectangle.Top);
     }
 
@@ -321,7 +319,7 @@ public sealed class SkinDocument : XmlDocument
     else
     {
       graphPath.AddLine(rectangle.Right - arcSize, rectangle.Top, rectangle.Right, rectangle.Top);
-      graphPath.AddLine(rectangle.Right, rectangle.Top, rectangle.Right, rectangle.Top - arcSize);
+      graphPath.AddLine(rectangle.Right, rectangle.Top, rectangle.Right, rectangle.Top + arcSize);
     }
 
     if (bottomRightRound)
@@ -331,7 +329,7 @@ public sealed class SkinDocument : XmlDocument
     }
     else
     {
-      graphPath.AddLine(rectangle.Right, rectangle.Bottom + arcSize, rectangle.Right, rectangle.Bottom);
+      graphPath.AddLine(rectangle.Right, rectangle.Bottom - arcSize, rectangle.Right, rectangle.Bottom);
       graphPath.AddLine(rectangle.Right, rectangle.Bottom, rectangle.Right - arcSize, rectangle.Bottom);
     }
 
