@@ -145,6 +145,7 @@ public sealed class VerticalSlider : UserControl
       Graphics graphics = CreateGraphics();
       Brush brush = SystemBrushes.Control;
       graphics.FillRectangle(brush, Width - m_nSliderWidth, 0, m_nSliderWidth, Height);
+      graphics.Dispose();
    }
 
    public void SetWindowHandle(IntPtr pHnd)
@@ -190,6 +191,8 @@ public sealed class VerticalSlider : UserControl
       dArrow[3] = dArrow[0];
       graphicsObj.FillPolygon(bgBrush, dArrow);
       graphicsObj.DrawPolygon(whitePen, dArrow);
+      whitePen.Dispose();
+      graphicsObj.Dispose();
       // A negative value wraps round when cast to UInt32 before it is sent.
       UInt32 m = (UInt32)m_nValue;
       NativeMethods.SendMessage(m_hndScanPanel, 20560u, m, null);
@@ -211,10 +214,13 @@ public sealed class VerticalSlider : UserControl
       graph.DrawLine(whitePen, Width - m_nSliderWidth - m_nOnePixel, m_nSliderHeight,
       0, m_nSliderHeight);
       graph.DrawLine(whitePen, 0, m_nSliderHeight, 0, Height - m_nSliderHeight);
+      whitePen.Dispose();
       whitePen = new Pen(Color.White);
       graph.DrawLine(whitePen, Width - m_nSliderWidth - m_nOnePixel, m_nSliderHeight,
       Width - m_nSliderWidth, Height - m_nSliderHeight);
       graph.DrawLine(whitePen, Width - m_nSliderWidth, Height - m_nSliderHeight, 0, Height - m_nSliderHeight);
+      whitePen.Dispose();
+      graph.Dispose();
    }
 
    private void PaintColors()
@@ -225,6 +231,8 @@ public sealed class VerticalSlider : UserControl
       System.Drawing.Drawing2D.LinearGradientBrush(rect, Color.FromArgb(255, 255, 255, 255)
       , Color.FromArgb(255, 0, 0, 0), System.Drawing.Drawing2D.LinearGradientMode.Vertical);
       graphicsObj.FillRectangle(brush, 0, m_nSliderHeight, Width - m_nSliderWidth - m_nOnePixel, Height - (m_nSliderHeight * 2));
+      brush.Dispose();
+      graphicsObj.Dispose();
    }
 
    private void InitColors(Boolean pInit)
