@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.Drawing;
 using System.IO;
 using System.Reflection;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using Microsoft.Owin.Hosting;
@@ -20,6 +21,7 @@ namespace TeldaBex
 		private static readonly string DefaultTooltip = "TeldaBex";
 		private readonly string driverId;
 		private NotifyIcon notifyIcon = null;
+		private SynchronizationContext uiContext;
 		private IDisposable SignalR { get; set; }
 
 		private readonly Logger Log = LogManager.GetCurrentClassLogger();
@@ -54,6 +56,7 @@ namespace TeldaBex
 			notifyIcon.ContextMenuStrip.Items.Add(toolStripMenuItem1);
 			// The server starts off the UI thread so the tray icon shows at once, even if startup
 			// is slow.
+			uiContext = SynchronizationContext.Current;
 			Task.Run(() => { StartServer(); });
 		}
 
@@ -78,7 +81,7 @@ namespace TeldaBex
 			catch (TargetInvocationException)
 			{
 				Log.Warn("Server failed to start. A server is already running on " + serverUri);
-				ExitThread();
+				uiContext.Post(_ => ExitThread(), null);
 				return;
 			}
 
