@@ -261,6 +261,10 @@ namespace quateza.client.Classes.Pdf
                         this.mFileStream.Position = 0;
                         this.mFileStream.Read(this.mByteData, 0, this.mByteData.Length);
                         this.mFileStream.Position = 0;
+                        lock (lockObject)
+                        {
+                            mParsePdfResult = null;
+                        }
                     }
                     // Freshly loaded bytes count as unchanged, so WriteBytesToFile will not write
                     // them back.
