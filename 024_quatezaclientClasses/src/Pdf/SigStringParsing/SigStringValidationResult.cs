@@ -134,7 +134,11 @@ namespace quateza.client.Classes.Pdf.SigStringParsing
             List<SigStringValidationResultEntry> signatureFieldsWithDuplicateParameters = new List<SigStringValidationResultEntry>();
             foreach (SigStringParseResult sigStringToValidate in ParseParseResultCollection)
             {
-                // This loop does not skip null entries the way the other two checks do.
+                // Null entries are skipped here as in the other two checks.
+                if (sigStringToValidate == null)
+                {
+                    continue;
+                }
                 string[] availableParameters = sigStringToValidate.AvailableParameters(ignoreCase);
                 List<string> duplicateParameters = new List<string>();
                 foreach (string parameter in availableParameters)
@@ -187,9 +191,9 @@ namespace quateza.client.Classes.Pdf.SigStringParsing
                     List<string> unsupportedParameters = new List<string>();
                     foreach (string parameter in sigStringToValidate.AvailableParameters(ignoreCase))
                     {
-                        // When ignoreCase is false, the supported list is compared as given, but
-                        // the parameter is still trimmed and lowercased before the lookup.
-                        if (preparedSupportedParameters.IndexOf(PrepareParameterForComparison(parameter)) == -1)
+                        // When ignoreCase is false, the supported list and the parameter are
+                        // compared as given.
+                        if (preparedSupportedParameters.IndexOf(ignoreCase ? PrepareParameterForComparison(parameter) : parameter) == -1)
                         {
                             unsupportedParameters.Add(parameter);
                         }
