@@ -107,21 +107,27 @@ namespace quateza.client.Classes.Pdf.TemplateXml
             var nodeWidth = node.SelectSingleNode("width");
             // A missing width falls back to the layout default, which is already in points.
             var width = nodeWidth != null ? Conversions.StringToDouble(nodeWidth.InnerText) : defaultSize.Width;
-            if (nodeWidth != null && hasAnchorOrExistingOrCustomAttribute)
+            if (nodeWidth != null)
             {
                 // convert to pdf and overwrite SignatureField.Rectangle width
                 width = Conversions.ConvertNumberToPdfUnits(width, paramPageBreakUnits);
-                sigField.SetProperty("RECT_WIDTH", width.ToString(CultureInfo.InvariantCulture));
+                if (hasAnchorOrExistingOrCustomAttribute)
+                {
+                    sigField.SetProperty("RECT_WIDTH", width.ToString(CultureInfo.InvariantCulture));
+                }
             }
 
             // get height
             var nodeHeight = node.SelectSingleNode("height");
             var height = nodeHeight != null ? Conversions.StringToDouble(nodeHeight.InnerText) : defaultSize.Height;
-            if (nodeHeight != null && hasAnchorOrExistingOrCustomAttribute)
+            if (nodeHeight != null)
             {
                 // convert to pdf and overwrite SignatureField.Rectangle height
                 height = Conversions.ConvertNumberToPdfUnits(height, paramPageBreakUnits);
-                sigField.SetProperty("RECT_HEIGHT", height.ToString(CultureInfo.InvariantCulture));
+                if (hasAnchorOrExistingOrCustomAttribute)
+                {
+                    sigField.SetProperty("RECT_HEIGHT", height.ToString(CultureInfo.InvariantCulture));
+                }
             }
 
             // Upper right is lower left plus size. With "pu" units, xpos 100 and width 50 give an
