@@ -452,8 +452,7 @@ internal static class AppSettings
     }
 
     /// <summary>
-    /// An absent element yields false regardless of defaultValue. defaultValue is returned only
-    /// when the text fails to parse.
+    /// An absent element, or text that fails to parse, yields defaultValue.
     /// </summary>
     private static bool ReadBooleanSetting(string name, bool defaultValue)
     {
@@ -461,7 +460,7 @@ internal static class AppSettings
 
         try
         {
-            return node != null && XmlConvert.ToBoolean(node.InnerText);
+            return node == null ? defaultValue : XmlConvert.ToBoolean(node.InnerText);
         }
         catch (Exception exception)
         {
