@@ -133,15 +133,15 @@ public class BorderedDialog : Form
 
                 if (GetCornerRadius() > 0)
                 {
-                    e.Graphics.DrawPath(pen, RoundedRectangles.CreateRoundedPath(e.ClipRectangle, GetCornerRadius(), false));
+                    e.Graphics.DrawPath(pen, RoundedRectangles.CreateRoundedPath(ClientRectangle, GetCornerRadius(), false));
                 }
                 else
                 {
-                    var width = e.ClipRectangle.X;
-                    var height = e.ClipRectangle.Y;
+                    var width = ClientRectangle.X;
+                    var height = ClientRectangle.Y;
 
-                    var outerWidth = e.ClipRectangle.Width - GetBorderWidth();
-                    var outerHeight = e.ClipRectangle.Height - GetBorderWidth();
+                    var outerWidth = ClientRectangle.Width - GetBorderWidth();
+                    var outerHeight = ClientRectangle.Height - GetBorderWidth();
 
                     Rectangle outerRect = new Rectangle(width, height, outerWidth, outerHeight);
 
