@@ -115,10 +115,11 @@ internal static class CertificateTools
     public static void UninstallCertificate(LogAction log, int number, byte[] rawData, string password)
     {
         var certificate = new X509Certificate2(rawData, password,
-            X509KeyStorageFlags.MachineKeySet | X509KeyStorageFlags.PersistKeySet);
+            X509KeyStorageFlags.MachineKeySet);
         // The archive is loaded only to read its thumbprint, which the tool receives normalized
         // and lowercased.
         var result = RunProcess(StringResolver.Resolve(-135337257), string.Format(StringResolver.Resolve(-135337216), number, NormalizeThumbprint(certificate.Thumbprint).ToLower()));
+        certificate.Reset();
         log(string.Format(StringResolver.Resolve(-135337798), result.ExitCode, result.Output));
         // A nonzero exit aborts with the code and captured output.
         if (result.ExitCode != 0)
