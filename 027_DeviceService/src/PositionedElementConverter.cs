@@ -18,6 +18,8 @@ public sealed class PositionedElementConverter : JsonConverter<PositionedElement
     {
         // Loaded into a JObject so the discriminator can be read whatever its position, then
         // replayed through a new reader.
+        if (reader.TokenType == JsonToken.Null)
+            return null;
         var jo = JObject.Load(reader);
         var value = jo[StringResolver.Resolve(-135348198)]?.Value<string>();
         PositionedElement_v1 target;
