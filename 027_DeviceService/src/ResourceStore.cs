@@ -221,11 +221,8 @@ internal sealed class ResourceStore
             }
             catch (Exception ex)
             {
-                throw new CodedException(StringResolver.Resolve(-135338489), StringResolver.Resolve(-135338471) + resourceId, ex);
-            }
-            finally
-            {
                 msData.Dispose();
+                throw new CodedException(StringResolver.Resolve(-135338489), StringResolver.Resolve(-135338471) + resourceId, ex);
             }
         }
     }
