@@ -37,7 +37,7 @@ internal static class RoundedRectangles
         }
         else
         {
-            path.AddLine(rect.Left, rect.Top - (diameter), rect.Left, rect.Top);
+            path.AddLine(rect.Left, rect.Top + (diameter), rect.Left, rect.Top);
             path.AddLine(rect.Left, rect.Top, rect.Left + diameter, rect.Top);
         }
 
@@ -55,7 +55,7 @@ internal static class RoundedRectangles
                 rect.Right, rect.Top);
             path.AddLine(
                rect.Right, rect.Top,
-               rect.Right, rect.Top - diameter);
+               rect.Right, rect.Top + diameter);
         }
 
         if (bottomRight)
@@ -67,7 +67,7 @@ internal static class RoundedRectangles
         }
         else
         {
-            path.AddLine(rect.Right, rect.Bottom + diameter, rect.Right, rect.Bottom);
+            path.AddLine(rect.Right, rect.Bottom - diameter, rect.Right, rect.Bottom);
             path.AddLine(rect.Right, rect.Bottom, rect.Right - (diameter), rect.Bottom);
         }
 
