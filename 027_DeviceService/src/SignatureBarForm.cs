@@ -160,7 +160,13 @@ internal sealed class SignatureBarForm : Form
     {
         var height = GetBarHeight(definition);
 
+        var oldControls = bar.Controls.Cast<Control>().ToArray();
         bar.Controls.Clear();
+        foreach (var oldControl in oldControls)
+        {
+            oldControl.Click -= OnButtonClick;
+            oldControl.Dispose();
+        }
         bar.Visible = height > 0;
 
         if (height <= 0)
