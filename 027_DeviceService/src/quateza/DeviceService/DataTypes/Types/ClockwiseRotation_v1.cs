@@ -5,13 +5,13 @@ namespace quateza.DeviceService.DataTypes.Types
     [DataContract]
     public enum ClockwiseRotation_v1
     {
-        [DataMember]
+        [EnumMember]
         NoRotation = 0,
-        [DataMember]
+        [EnumMember]
         By90Degrees = 90,
-        [DataMember]
+        [EnumMember]
         By180Degrees = 180,
-        [DataMember]
+        [EnumMember]
         By270Degrees = 270
     }
 }
