@@ -35,7 +35,7 @@ public sealed class ComboBox_v1 : AbstractSelectionElement_v1 {
 	/// </summary>
 	protected override void DrawContent(Graphics graphics, Rectangle bounds) {
 		if (!Expanded) {
-			var selection = Items?.FirstOrDefault(item => item.IsSelected)?.Value;
+			var selection = Items?.FirstOrDefault(item => item?.IsSelected == true)?.Value;
 			if (string.IsNullOrWhiteSpace(selection))
 				return;
 			if (FontSettings.Font != null) {
