@@ -22,7 +22,7 @@ public abstract class PositionedElement_v1 : IComparable<PositionedElement_v1> {
 	private string? _backgroundColor;
 	private string? _borderColor;
 	private int _borderThickness;
-	private readonly string _type;
+	private string _type;
 
 	
 	[DataMember]
@@ -57,7 +57,10 @@ public abstract class PositionedElement_v1 : IComparable<PositionedElement_v1> {
 	/// serialized output.
 	/// </summary>
 	[DataMember(Name = "__type")]
-	public string Type => _type;
+	public string Type {
+		get => _type;
+		private set => _type = value;
+	}
 
 
 	protected PositionedElement_v1() {
