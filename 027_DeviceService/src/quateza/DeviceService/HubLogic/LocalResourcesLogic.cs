@@ -584,6 +584,8 @@ namespace quateza.DeviceService.HubLogic
             LookupRegistryParameter_v1 local_parameter = parameter;
             return Run(methodName, local_parameter, () =>
                 {
+                    EnsureIsLocked();
+
                     string value = string.Empty;
                     RegistryKey key = Registry.CurrentUser.OpenSubKey(local_parameter.Key);
                     if (key != null)
@@ -600,6 +602,8 @@ namespace quateza.DeviceService.HubLogic
             SetRegistryParameter_v1 local_parameter = parameter;
             return Run(methodName, local_parameter, () =>
                 {
+                    EnsureIsLocked();
+
                     RegistryKey key = Registry.CurrentUser.OpenSubKey(local_parameter.Key, RegistryKeyPermissionCheck.ReadWriteSubTree) ?? Registry.CurrentUser.CreateSubKey(local_parameter.Key);
 
                     if (key == null)
