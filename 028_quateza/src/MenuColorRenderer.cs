@@ -229,13 +229,17 @@ internal sealed class MenuColorRenderer : ToolStripRenderer, IColorToDefault
 	{
 		if (e.ToolStrip is MenuStrip)
 		{
-			e.TextColor = e.Item.Selected || e.Item.Pressed
+			e.TextColor = !e.Item.Enabled
+				? GetMenuBarTextDisabledColor()
+				: e.Item.Selected || e.Item.Pressed
 				? GetMenuBarTextActiveColor()
 				: GetMenuBarTextEnabledColor();
 		}
 		else
 		{
-			e.TextColor = e.Item.Selected || e.Item.Pressed
+			e.TextColor = !e.Item.Enabled
+				? GetMenuTextDisabledColor()
+				: e.Item.Selected || e.Item.Pressed
 				? GetMenuTextActiveColor()
 				: GetMenuTextEnabledColor();
 		}
