@@ -22,21 +22,25 @@ static class RemoteDataLoader
                 request.Proxy = p_HttpProxy;
             request.KeepAlive = false;
 
-            var response = (HttpWebResponse)request.GetResponse();
-            if (response.StatusCode != HttpStatusCode.OK)
-                throw new FileNotFoundException(p_URI);
+            using (var response = (HttpWebResponse)request.GetResponse())
+            {
+                if (response.StatusCode != HttpStatusCode.OK)
+                    throw new FileNotFoundException(p_URI);
 
-            var responseStream = response.GetResponseStream();
-            var buffer = new byte[4096];
-            var memoryStream = new MemoryStream();
-            int readCount;
+                using (var responseStream = response.GetResponseStream())
+                {
+                    var buffer = new byte[4096];
+                    var memoryStream = new MemoryStream();
+                    int readCount;
 
-            while ((readCount = responseStream.Read(buffer, 0, buffer.Length)) > 0)
-                memoryStream.Write(buffer, 0, readCount);
+                    while ((readCount = responseStream.Read(buffer, 0, buffer.Length)) > 0)
+                        memoryStream.Write(buffer, 0, readCount);
 
-            var outbyteArray = memoryStream.ToArray();
-            outList.Add(outbyteArray);
-            return outList;
+                    var outbyteArray = memoryStream.ToArray();
+                    outList.Add(outbyteArray);
+                    return outList;
+                }
+            }
         }
         else if (p_URI.ToLower().StartsWith("ldap://"))
         {
