@@ -273,8 +273,8 @@ internal class SignatureTimestamper
         DerInteger version = signerInfo.Version;
         SignerIdentifier id = signerInfo.SignerID;
         AlgorithmIdentifier digAlgor = signerInfo.DigestAlgorithm;
-        // Null when the signer has no signed attributes, so the GetDerEncoded call on it further
-        // down would fail.
+        // Null when the signer has no signed attributes; the field is then left out of the
+        // concatenation.
         DerTaggedObject attr = GetSignedAttr(signer);
         AlgorithmIdentifier digestEncryptionAlgorithm = signerInfo.DigestEncryptionAlgorithm;
         Asn1OctetString encryptedDigest = signerInfo.EncryptedDigest;
@@ -282,7 +282,7 @@ internal class SignatureTimestamper
         byte[] versionBytes = version.GetDerEncoded();
         byte[] idBytes = id.GetDerEncoded();
         byte[] digAlgorBytes = digAlgor.GetDerEncoded();
-        byte[] attrBytes = attr.GetDerEncoded();
+        byte[] attrBytes = attr != null ? attr.GetDerEncoded() : new byte[0];
         byte[] digestEncryptionAlgorithmBytes = digestEncryptionAlgorithm.GetDerEncoded();
         byte[] encryptedDigestBytes = encryptedDigest.GetDerEncoded();
 
