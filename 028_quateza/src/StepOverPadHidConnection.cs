@@ -261,7 +261,7 @@ internal sealed class StepOverPadHidConnection
         foreach (var item in SetupApi.FindDevicePathsForConnectedDevices(
                      //matching criteria - we're searching for "vid_05fe", but NOT for the matched hidpath itself
                      path => path.ToLowerInvariant().Contains("vid_05fe") &&
-                             (((path.ToLowerInvariant().Contains(hidRegexStringMatch) &&
+                             (((hidRegex.IsMatch(path.ToLowerInvariant()) &&
                                 path.ToLowerInvariant().Contains(pidRegexStringMatch)) &&
                                (!path.Equals(settings.HidPath))))))
         {
