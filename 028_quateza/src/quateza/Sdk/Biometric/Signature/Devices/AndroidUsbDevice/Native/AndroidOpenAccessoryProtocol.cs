@@ -47,13 +47,26 @@ namespace quateza.Sdk.Biometric.Signature.Devices.AndroidUsbDevice.Native
                 Length = 2
             };
 
+            var versionBytes = new byte[setupPacket.Length];
             uint bytesWritten = 0;
-            if (WinUsb_ControlTransfer(winUsbHandle, setupPacket, new byte[setupPacket.Length], (uint)setupPacket.Length, ref bytesWritten, IntPtr.Zero) &&
+            if (WinUsb_ControlTransfer(winUsbHandle, setupPacket, versionBytes, (uint)setupPacket.Length, ref bytesWritten, IntPtr.Zero) &&
                 bytesWritten > 0)
             {
-                return Math.Min(bytesWritten, 2) < 2 ?
-                        AndroidOpenAccessoryProtocolType.AOAv1 :
-                        AndroidOpenAccessoryProtocolType.AOAv2;
+                if (Math.Min(bytesWritten, 2) < 2)
+                {
+                    return AndroidOpenAccessoryProtocolType.AOAv1;
+                }
+
+                var version = versionBytes[0] | (versionBytes[1] << 8);
+                if (version == 1)
+                {
+                    return AndroidOpenAccessoryProtocolType.AOAv1;
+                }
+
+                if (version >= 2)
+                {
+                    return AndroidOpenAccessoryProtocolType.AOAv2;
+                }
             }
 
             return null;
