@@ -138,10 +138,13 @@ namespace quateza.Sdk.Biometric.Signature.Devices.Centerm
                     {
                         SdkLogging.Log($"GetSignData yielded: {getSignResult}", null);
 
-                        // Throws for every result except success, timeout, failed and cancel. An
-                        // ERR_MEMORY or ERR_READFILE result therefore leaves the task here, so the
-                        // switch cases below are not reached and isGettingSign keeps its value.
-                        CentermDriverException.CheckResult($"Centerm.GetSignData", getSignResult);
+                        // Throws for every result except success, timeout, failed and cancel.
+                        // ERR_MEMORY and ERR_READFILE are handled by the switch cases below, so
+                        // the check is skipped for them.
+                        if (getSignResult != CentermError.ERR_MEMORY && getSignResult != CentermError.ERR_READFILE)
+                        {
+                            CentermDriverException.CheckResult($"Centerm.GetSignData", getSignResult);
+                        }
 
                         switch (getSignResult)
                         {
