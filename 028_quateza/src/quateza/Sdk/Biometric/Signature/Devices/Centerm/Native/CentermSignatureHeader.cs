@@ -24,10 +24,9 @@ namespace quateza.Sdk.Biometric.Signature.Devices.Centerm.Native
 
             if (!string.IsNullOrEmpty(centermSignatureHeaderString))
             {
-                // Expects the form "(w,h,Pn)". The part that is dropped, first or last character,
-                // depends on the index: TryParse fails on "(w", so the default width stays, and
-                // Substring(1) strips the "P".
-                var parts = centermSignatureHeaderString.Split(new[] { ',' });
+                // Expects the form "(w,h,Pn)". The enclosing brackets are trimmed before splitting,
+                // and Substring(1) strips the "P".
+                var parts = centermSignatureHeaderString.Trim('(', ')').Split(new[] { ',' });
 
                 if (int.TryParse(parts[0], out var width))
                 {
@@ -39,8 +38,8 @@ namespace quateza.Sdk.Biometric.Signature.Devices.Centerm.Native
                     header.Height = height;
                 }
 
-                // "Pn)" becomes "n)" after Substring(1), which will not parse, so the default
-                // pressure limit stays.
+                // "Pn" becomes "n" after Substring(1); the default pressure limit stays if it
+                // does not parse.
                 if (int.TryParse(parts[2].Substring(1), out var pressureLimit))
                 {
                     header.PressureLimit = pressureLimit;
