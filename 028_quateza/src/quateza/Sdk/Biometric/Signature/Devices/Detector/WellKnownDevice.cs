@@ -112,7 +112,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices.Detector
       {
          // A device with no identifiers at all never matches; without this check it would match
          // every path.
-         if (_productId == null && _vendorId == null && _devStr == null)
+         if (string.IsNullOrEmpty(_productId) && string.IsNullOrEmpty(_vendorId) && string.IsNullOrEmpty(_devStr))
          {
             return false;
          }
