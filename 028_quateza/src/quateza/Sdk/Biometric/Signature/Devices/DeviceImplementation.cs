@@ -44,6 +44,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices
         private IBinding _binding;
         private DeviceInformation _deviceInformationAtSigningStart;
         private Size _expectedImageSize;
+        private bool _isExpectedImageSizeSwapped;
         private readonly ExpectedImageSizeSpec _expectedImageSizeSpec;
         private bool _isSigningStarted;
         private bool _isSignatureStarted;
@@ -1206,11 +1207,12 @@ namespace quateza.Sdk.Biometric.Signature.Devices
 
             // For 90 and 270 degrees, width and height trade places in the expected image size,
             // the signature area location and size, and the physical size. Example: an expected
-            // 640x480 becomes 480x640. _expectedImageSize is swapped on every open and is not
-            // swapped back here.
+            // 640x480 becomes 480x640. _expectedImageSize is swapped on every open and is
+            // swapped back in ConnectionClose.
             if (AbsoluteClockwiseRotation == ClockwiseRotation.By90Degrees || AbsoluteClockwiseRotation == ClockwiseRotation.By270Degrees)
             {
                 _expectedImageSize = new Size(_expectedImageSize.Height, _expectedImageSize.Width);
+                _isExpectedImageSizeSwapped = true;
                 _deviceInformation.SignatureArea.Location = new Point(_deviceInformation.SignatureArea.Location.Y, _deviceInformation.SignatureArea.Location.X);
                 _deviceInformation.SignatureArea.Size = new Size(_deviceInformation.SignatureArea.Size.Height, _deviceInformation.SignatureArea.Size.Width);
                 _deviceInformation.PhysicalSizeInMetricUnit = new Size(_deviceInformation.PhysicalSizeInMetricUnit.Height, _deviceInformation.PhysicalSizeInMetricUnit.Width);
@@ -1242,6 +1244,11 @@ namespace quateza.Sdk.Biometric.Signature.Devices
             }
             finally
             {
+                if (_isExpectedImageSizeSwapped)
+                {
+                    _expectedImageSize = new Size(_expectedImageSize.Height, _expectedImageSize.Width);
+                    _isExpectedImageSizeSwapped = false;
+                }
                 _deviceInformation = null;
                 State = States.Idle;
             }
@@ -1597,7 +1604,6 @@ namespace quateza.Sdk.Biometric.Signature.Devices
             catch (Exception ex)
             {
                 TraceMethod("OnNoUserInteractionTimer", ex.ToString());
-                throw;
             }
         }
 
