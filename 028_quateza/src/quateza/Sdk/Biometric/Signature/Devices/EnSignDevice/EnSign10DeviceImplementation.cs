@@ -224,7 +224,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices.EnSignDevice
             var samplingRate = 1000 / deviceInformation.Time.SamplingRatePointsPerSecond;
             var samplingBulksResolved = SignatureDataProcessing.ResolveTimerTimesBulks(packets, samplingRate);
             // The plausibility check runs only when biometric data is captured; the container is
-            // built either way from the raw packets.
+            // built either way from the resolved packets.
             if (CapturesBiometricData)
             {
                 SignatureDataProcessing.CheckSignaturePlausibility(deviceInformation, samplingBulksResolved);
@@ -233,7 +233,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices.EnSignDevice
             return new SignatureDataContainer()
             {
                 DeviceInformation = deviceInformation,
-                SignaturePackets = SignatureDataProcessing.ConvertRawSignaturePacketsToSignaturePackets(packets),
+                SignaturePackets = SignatureDataProcessing.ConvertRawSignaturePacketsToSignaturePackets(samplingBulksResolved),
                 Binding = binding
             };
         }
