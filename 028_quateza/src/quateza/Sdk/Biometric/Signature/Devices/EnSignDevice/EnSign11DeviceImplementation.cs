@@ -54,6 +54,9 @@ namespace quateza.Sdk.Biometric.Signature.Devices.EnSignDevice
                     En11Driver.Open()
                 );
 
+                try
+                {
+
                 _deviceSerial = GetInformationAsText(ENTD_TypeInfo.ENTD_INFO_SERIAL_NUM);
                 _deviceName = "EnSign (" + _deviceSerial + ")";
 
@@ -78,6 +81,12 @@ namespace quateza.Sdk.Biometric.Signature.Devices.EnSignDevice
 
                 // now the device has been successfully started
                 _deviceIsOpen = true;
+                }
+                catch
+                {
+                    En11Driver.Close();
+                    throw;
+                }
             }
         }
 
