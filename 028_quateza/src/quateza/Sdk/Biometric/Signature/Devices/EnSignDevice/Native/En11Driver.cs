@@ -216,10 +216,10 @@ namespace quateza.Sdk.Biometric.Signature.Devices.EnSignDevice.Native
     }
 
     /// <summary>
-    /// This import names ENDriver.dll, not EN11Driver.dll, so it binds to a different library from
-    /// the one the static constructor loads.
+    /// This import names EN11Driver.dll, so it binds to the same library that the static
+    /// constructor loads.
     /// </summary>
-    [DllImport("ENDriver.dll", EntryPoint = "ENTD_Logger", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+    [DllImport("EN11Driver.dll", EntryPoint = "ENTD_Logger", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
     static private extern ENTD_Retcode NativeLogger();
 
 
