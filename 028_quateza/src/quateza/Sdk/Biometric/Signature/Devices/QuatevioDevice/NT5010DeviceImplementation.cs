@@ -416,12 +416,12 @@ namespace quateza.Sdk.Biometric.Signature.Devices.QuatevioDevice
 
 				// Prepare return value
 				SdkLogging.Log("NT5010DeviceImplementation.FinalizeAndCheckSignature: Finalizing and checking signature data done.");
-				// The packets that are returned are the raw packets. processedPackets is used only
-				// for the plausibility check.
+				// The packets that are returned are the processed packets that passed the
+				// plausibility check.
 				return new SignatureDataContainer
 				{
 					DeviceInformation = deviceInformation,
-					SignaturePackets = SignatureDataProcessing.ConvertRawSignaturePacketsToSignaturePackets(packets, false),
+					SignaturePackets = SignatureDataProcessing.ConvertRawSignaturePacketsToSignaturePackets(processedPackets, false),
 					Binding = binding
 				};
 			}
