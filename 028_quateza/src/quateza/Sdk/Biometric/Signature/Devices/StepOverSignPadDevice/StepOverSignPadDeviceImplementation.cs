@@ -937,6 +937,8 @@ namespace quateza.Sdk.Biometric.Signature.Devices.StepOverSignPadDevice
 				if ((currentMode == PadModes.DocSign || currentMode == PadModes.Signature)
 					&& _stepOverSignConfirmDialogShow && _signatureBytes != null && _signatureBytes.Count > 0)
 				{
+					// Cancel stays if waiting for the user's answer fails.
+					SetLastStepOverSignConfirmDialogResult(UserClicked.Cancel);
 					SetLastStepOverSignConfirmDialogResult(
 						WaitForUserToSignHash(_agreedUponDocumentHash ?? new byte[32], out _, _stepOverSignConfirmDialogTimeoutInSeconds, false));
 				}
