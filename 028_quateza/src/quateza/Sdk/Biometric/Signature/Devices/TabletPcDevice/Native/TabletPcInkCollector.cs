@@ -38,6 +38,10 @@ namespace quateza.Sdk.Biometric.Signature.Devices.TabletPcDevice.Native
         {
             _inkCollector = new MSINKAUTLib.InkCollector();
             _tabletPcMultitouchModeEnabled = tabletPcMultitouchModeEnabled;
+            _inkCollector.NewPackets += InkCollector_MouseMove;
+            _inkCollector.NewInAirPackets += InkCollector_CursorButtonDown;
+            _inkCollector.MouseUp += InkCollector_MouseUp;
+            _inkCollector.CursorButtonUp += InkCollector_CursorButtonUp;
         }
 
         /// <summary>
