@@ -481,7 +481,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices.ViewSonicDevice
                 return new SignatureDataContainer
                 {
                     DeviceInformation = deviceInformation,
-                    SignaturePackets = SignatureDataProcessing.ConvertRawSignaturePacketsToSignaturePackets(packets, false),
+                    SignaturePackets = SignatureDataProcessing.ConvertRawSignaturePacketsToSignaturePackets(resolvedPackets, false),
                     Binding = binding
                 };
             }
