@@ -230,18 +230,24 @@ namespace quateza.Sdk.Biometric.Signature.Devices.VpSignDevice
                                 signArea.Top,
                                 signArea.Right,
                                 signArea.Bottom);
+            this.m_SignAreaLocation = signArea.Location;
             // The doc-mode rectangle covers one signing only. Clearing it here makes the next
             // signing use the full sign area unless VPadSetNextSignatureDocMode is called again.
             this.m_DocPageSignAreaUpperLeft = Rectangle.Empty;
 
             CheckVpResult(MethodBase.GetCurrentMethod().Name, VpXyApi.SetCallback(this.m_VpEventCallback, this.m_VpBufferCallback, null));
 
+            if (this.m_SignaturePacketsThread != null && this.m_SignaturePacketsThread.IsAlive)
+            {
+                this.m_SignaturePacketsThread.Abort();
+            }
+
             // m_BufferList is created in DoConnectionOpen, so the connection must be open before
             // signing starts. Clearing it drops buffers left over from an earlier signing.
             this.m_BufferList.Clear();
             // The worker polls the queue, sleeping 1 ms when it is empty, and has no exit of its
-            // own. It ends only through Abort in DoConnectionCloseDevice, or with the process,
-            // since it is a background thread.
+            // own. It ends only through Abort, before a new worker starts or in
+            // DoConnectionCloseDevice, or with the process, since it is a background thread.
             this.m_SignaturePacketsThread = new Thread(delegate()
             {
                 while (true)
@@ -513,9 +519,14 @@ namespace quateza.Sdk.Biometric.Signature.Devices.VpSignDevice
         {
             var buffer = new Byte[bufferSize];
             Marshal.Copy(bufferPointer, buffer, 0, bufferSize);
-            lock (this.m_BufferList)
+            var bufferList = this.m_BufferList;
+            if (bufferList == null)
             {
-                this.m_BufferList.Add(buffer);
+                return;
+            }
+            lock (bufferList)
+            {
+                bufferList.Add(buffer);
             }
         }
 
@@ -604,13 +615,25 @@ namespace quateza.Sdk.Biometric.Signature.Devices.VpSignDevice
                             break;
                         case VPadStat.BioDataReady:
                             // The bio data is stored under the lock and the event is set only
-                            // after it. A thread woken by the event therefore always finds
-                            // m_BioData filled.
+                            // after it. A thread woken by the event therefore finds m_BioData
+                            // filled unless reading it failed.
+                            ApplicationException bioDataError = null;
                             lock (this.m_BioDataLock)
                             {
-                                this.m_BioData = GetBioData();
+                                try
+                                {
+                                    this.m_BioData = GetBioData();
+                                }
+                                catch (ApplicationException ex)
+                                {
+                                    bioDataError = ex;
+                                }
                             }
                             this.m_BioDataReadyEventHandle.Set();
+                            if (bioDataError != null)
+                            {
+                                OnDeviceCommunicationError(bioDataError);
+                            }
                             break;
                         default:
                             OnDeviceCommunicationError(new ApplicationException(String.Format("Unknown status {0}, additional detail {1}",
