@@ -68,7 +68,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices.WinTabDevice
                 if (device.WellKnownDevice.GetWellKnownDeviceType() == WellKnownDeviceType.WinTab)
                 {
                     var preferredWinTabDevice = wellKnownDevice as WellKnownWinTabDevice;
-                    if (preferredWinTabDevice == null || preferredWinTabDevice.Equals(device.WellKnownDevice))
+                    if (wellKnownDevice == null || (preferredWinTabDevice != null && preferredWinTabDevice.Equals(device.WellKnownDevice)))
                     {
                         _isScreenDevice = false;
                         _friendlyName = device.WellKnownDevice.FriendlyName;
@@ -81,7 +81,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices.WinTabDevice
                 if (device.WellKnownDevice.GetWellKnownDeviceType() == WellKnownDeviceType.WinTabScreen)
                 {
                     var preferredWinTabScreenDevice = wellKnownDevice as WellKnownWinTabScreenDevice;
-                    if (preferredWinTabScreenDevice == null || preferredWinTabScreenDevice.Equals(device.WellKnownDevice))
+                    if (wellKnownDevice == null || (preferredWinTabScreenDevice != null && preferredWinTabScreenDevice.Equals(device.WellKnownDevice)))
                     {
                         _isScreenDevice = true;
                         _friendlyName = device.WellKnownDevice.FriendlyName;
