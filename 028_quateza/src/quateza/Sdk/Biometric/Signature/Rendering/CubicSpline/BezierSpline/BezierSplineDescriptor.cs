@@ -163,7 +163,7 @@ namespace quateza.Sdk.Biometric.Signature.Rendering.CubicSpline.BezierSpline
         {
             _dataPointListIndex = 0;
             _valT = 0f;
-            _isDataAvailable = true;
+            _isDataAvailable = _dataPointListIndex + 3 < _dataPointList.Count;
         }
 
         /// <summary>
