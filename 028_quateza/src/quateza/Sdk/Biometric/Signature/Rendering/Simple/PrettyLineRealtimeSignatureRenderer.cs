@@ -72,7 +72,7 @@ namespace quateza.Sdk.Biometric.Signature.Rendering.Simple
         if (_totalSignatureCoordinatesByPenDown <= 0)
         {
           // only one coordinate pair: draw only one point with the line thickness
-          width = supportsPressure ? System.Math.Max(0.5f, pressure * LineWidth / (float)maxPressure) : LineWidth;
+          width = supportsPressure ? System.Math.Max(0.5f, _lastPressure * LineWidth / (float)maxPressure) : LineWidth;
           using (var brush = new SolidBrush(PenColor))
           {
             RealtimeSignatureImageGraphics.FillEllipse(brush, destinationX - width / 2.0f, destinationY - width / 2.0f, width, width);
