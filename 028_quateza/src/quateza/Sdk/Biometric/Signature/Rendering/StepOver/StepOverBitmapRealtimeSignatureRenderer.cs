@@ -78,7 +78,7 @@ namespace quateza.Sdk.Biometric.Signature.Rendering.StepOver
       {
         var signaturePacket2 = signaturePacket as SignaturePacket2;
 
-        if (signaturePacket2 != null && signaturePacket2.GetIsTimerPacket())
+        if (signaturePacket2 == null || signaturePacket2.GetIsTimerPacket())
           return;
 
         if (RealtimeSignatureImage != null)
@@ -87,8 +87,8 @@ namespace quateza.Sdk.Biometric.Signature.Rendering.StepOver
           // cell is 2 pixels wide.
           var xScalingFactor = (double)ControlDimension.Width / (double)_signatureWidth;
           var yScalingFactor = (double)ControlDimension.Height / (double)_signatureHeight;
-          // This dereferences signaturePacket2, so a packet that is not a SignaturePacket2 throws
-          // NullReferenceException here.
+          // This dereferences signaturePacket2; a packet that is not a SignaturePacket2 has already
+          // returned above.
           int x = (int)Math.Ceiling(signaturePacket2.X * xScalingFactor);
           // The Z coordinate, not Y, supplies the vertical position.
           int y = (int)Math.Ceiling(signaturePacket2.GetZCoordinate() * yScalingFactor);
