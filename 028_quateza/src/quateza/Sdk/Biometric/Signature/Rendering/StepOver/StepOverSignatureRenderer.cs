@@ -107,7 +107,7 @@ namespace quateza.Sdk.Biometric.Signature.Rendering.StepOver
                                                                              penWidth: 5, // use 5 to make it look smooth
                                                                              signatureOnly: signatureOnly))
       {
-        // For a white pen this is 0, and the alpha division below becomes NaN or infinity.
+        // For a white pen this is 0, so the alpha below then uses the pixel's own darkness.
         var grayPenColor = GetGrayIntensity(penColor);
         for (var x = 0; x < optimizedBitmap.Width; x++)
         {
@@ -118,7 +118,9 @@ namespace quateza.Sdk.Biometric.Signature.Rendering.StepOver
             var grayValue = System.Math.Min(GetGrayIntensity(optimizedColor), grayPenColor);
             // Pixel darkness becomes alpha. For half-gray on a black pen, alpha is about 127 of
             // 255.
-            var alphaValue = (int)((double)penColor.A * grayValue / grayPenColor);
+            var alphaValue = grayPenColor > 0
+              ? (int)((double)penColor.A * grayValue / grayPenColor)
+              : (int)((double)penColor.A * GetGrayIntensity(optimizedColor) / 255.0);
             optimizedBitmap.SetPixel(x, y, Color.FromArgb(alphaValue, penColor));
           }
         }
