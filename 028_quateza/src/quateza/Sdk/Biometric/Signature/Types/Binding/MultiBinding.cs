@@ -84,10 +84,9 @@ namespace quateza.Sdk.Biometric.Signature.Types.Binding
             }
 
             var childBindings = new List<IBinding>();
-            // The "//" axis searches the whole owner document, not just this element, so
-            // HashBinding nodes outside root are collected too. TransactionBinding children are
-            // ignored.
-            var nodeList = root.SelectNodes("//HashBinding");
+            // The ".//" axis searches only the descendants of this element. TransactionBinding
+            // children are ignored.
+            var nodeList = root.SelectNodes(".//HashBinding");
 
             if (nodeList != null)
                 foreach (XmlNode binding in nodeList)
