@@ -58,6 +58,7 @@ namespace quateza.Sdk.Biometric.Signature.Types.IsoIec19794
             // instance built here does not share the static arrays.
             FormatIdentifier = new byte[] { 0x53, 0x44, 0x49, 0x00 };
             VersionNumber = new byte[] { 0x20, 0x31, 0x30, 0x00 };
+            Channels = new Dictionary<Channel, ChannelDescription>();
             Reserved = 0;
         }
 
@@ -148,8 +149,8 @@ namespace quateza.Sdk.Biometric.Signature.Types.IsoIec19794
                         propertyFlags |= (short)(1 << i);
                     }
                 }
-                stream.WriteByte(ByteHelper.Lo(propertyFlags));
                 stream.WriteByte(ByteHelper.Hi(propertyFlags));
+                stream.WriteByte(ByteHelper.Lo(propertyFlags));
 
                 // Descriptions are written in the same descending order in which FromBytes reads
                 // them.
