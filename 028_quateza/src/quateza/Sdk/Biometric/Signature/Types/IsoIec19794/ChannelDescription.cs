@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using quateza.Sdk.Utilities;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace quateza.Sdk.Biometric.Signature.Types.IsoIec19794
 {
@@ -143,7 +144,7 @@ namespace quateza.Sdk.Biometric.Signature.Types.IsoIec19794
             {
                 stream.WriteByte(attributeFlags);
 
-                foreach (var attribute in this.Attributes)
+                foreach (var attribute in this.Attributes.OrderByDescending(a => (int)a.Key))
                 {
                     double value = 0;
                     switch (attribute.Key)
@@ -209,8 +210,8 @@ namespace quateza.Sdk.Biometric.Signature.Types.IsoIec19794
 
                     // The cast to short keeps the low 16 bits. For example, 0x8400 still yields
                     // the bytes 0x84 and 0x00.
-                    stream.WriteByte(ByteHelper.Lo((short)value));
                     stream.WriteByte(ByteHelper.Hi((short)value));
+                    stream.WriteByte(ByteHelper.Lo((short)value));
                 }
                 return stream.ToArray();
             }
