@@ -262,8 +262,8 @@ namespace quateza.Sdk.Biometric.Signature.Types.IsoIec19794.Common
 
                         // The cast to short keeps the low 16 bits, so unsigned values above 32767
                         // still produce the right two bytes; a fractional value is truncated.
-                        stream.WriteByte(BitBuffer.HiByte((short)writtenValue));
-                        stream.WriteByte(BitBuffer.LoByte((short)writtenValue));
+                        stream.WriteByte(BitBuffer.HiByte((short)(int)writtenValue));
+                        stream.WriteByte(BitBuffer.LoByte((short)(int)writtenValue));
                     }
                 }
 
