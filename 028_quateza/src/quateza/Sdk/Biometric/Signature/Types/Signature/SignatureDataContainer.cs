@@ -272,7 +272,7 @@ namespace quateza.Sdk.Biometric.Signature.Types.Signature
             {
                 data.Channels.Add(IsoIec19794Channel.Z, new IsoIec19794ChannelDescription()
                 {
-                    Channel = IsoIec19794Channel.Y,
+                    Channel = IsoIec19794Channel.Z,
                     Attributes = new Dictionary<IsoIec19794ChannelAttribute, double>()
                 });
                 data.Channels[IsoIec19794Channel.Z].Attributes = new Dictionary<IsoIec19794ChannelAttribute, double>() {
@@ -405,7 +405,7 @@ namespace quateza.Sdk.Biometric.Signature.Types.Signature
             {
                 data.Channels.Add(IsoIec19794Channel.Z, new IsoIec19794ChannelDescription()
                 {
-                    Channel = IsoIec19794Channel.Y,
+                    Channel = IsoIec19794Channel.Z,
                     Attributes = new Dictionary<IsoIec19794ChannelAttribute, double>()
                 });
                 data.Channels[IsoIec19794Channel.Z].Attributes = new Dictionary<IsoIec19794ChannelAttribute, double>() {
@@ -786,7 +786,7 @@ namespace quateza.Sdk.Biometric.Signature.Types.Signature
                 {
 
                     //Binding:
-                    node = root.SelectSingleNode("Tablet/Binding");
+                    node = root.SelectSingleNode("Binding | Tablet/Binding");
                     if (node != null)
                     {
                         node = node.FirstChild;
