@@ -200,7 +200,11 @@ namespace quateza.Sdk.Biometric.Signature.Types.Signature
 							index,
 							rawSignaturePacket.GetTime(useDeviceTime),
 							maxgap,
-							previewsignaturepacket.GetTime(useDeviceTime)));
+							previewsignaturepacket.GetTime(useDeviceTime),
+							currentStrokeInformation.StrokeDuration,
+							currentStrokeInformation.GapTime,
+							timeDiff,
+							rawSignaturePacket.DeviceTime));
 					}
 				}
 				// The counter runs across stroke boundaries and resets on the first differing
@@ -215,7 +219,10 @@ namespace quateza.Sdk.Biometric.Signature.Types.Signature
 							strokeInformationList.Count - 1,
 							index,
 							rawSignaturePacket.GetTime(useDeviceTime),
-							identicalTimestamps));
+							identicalTimestamps,
+							maxIdenticalTimestamps,
+							previewsignaturepacket.GetTime(useDeviceTime),
+							rawSignaturePacket.Pressure));
 					}
 				}
 				else
