@@ -441,7 +441,9 @@ namespace quateza.Sdk.Biometric.Signature.Types.Signature
             if (string.IsNullOrEmpty(NotaryInfo))
                 return null;
 
-            if (NotaryInfo.Contains(nodeName))
+            // A plain thumbprint holds no markup; markup such as a CertificateThumbprint element is
+            // not a thumbprint itself.
+            if (!NotaryInfo.Contains(nodeName) && !NotaryInfo.Contains("<"))
                 return new StepOverDataEncryptionCertificateInfo()
                 {
                     Subject = "-",//unknown
