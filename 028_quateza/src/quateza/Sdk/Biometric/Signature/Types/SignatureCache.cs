@@ -123,8 +123,10 @@ namespace quateza.Sdk.Biometric.Signature.Types
             // Copies the background so the caller's bitmap is never drawn on; the copy is what
             // gets returned.
             Bitmap signatureWithBackgroundImage = new Bitmap(backgroundImageToDrawTo);
-            using (Graphics graphics = Graphics.FromImage(backgroundImageToDrawTo))
-                signatureWithBackgroundImage.SetResolution(graphics.DpiX, graphics.DpiY);
+            // Read from the image itself, since an indexed image (GIF, 8-bit PNG) gives no
+            // Graphics; an image without a resolution keeps the copy's.
+            if (backgroundImageToDrawTo.HorizontalResolution > 0 && backgroundImageToDrawTo.VerticalResolution > 0)
+                signatureWithBackgroundImage.SetResolution(backgroundImageToDrawTo.HorizontalResolution, backgroundImageToDrawTo.VerticalResolution);
 
             // Renders onto a transparent background so only the strokes cover the background
             // image. The signature is stretched to the target rectangle, so pass a rectangle from
