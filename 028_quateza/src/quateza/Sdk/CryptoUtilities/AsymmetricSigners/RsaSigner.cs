@@ -501,7 +501,7 @@ namespace quateza.Sdk.CryptoUtilities.AsymmetricSigners
 					hashDer[1] -= 2;    //fix outer length
 					hashDer[3] -= 2;    // fix inner length
 
-					for (var i = 0; i < dataHash.Length; i++)
+					for (var i = 0; i < dataHash.Length + 2; i++)
 					{
 						if (hash[innerIndex + i] != hashDer[innerIndex2 + i])
 						{
