@@ -136,7 +136,7 @@ namespace quateza.Sdk.CryptoUtilities.AsymmetricSigners
 				}
 				case Ecdsa:
 				{
-					return RsaSha1;
+					return EcdsaSha1;
 				}
 				default:
 				{
