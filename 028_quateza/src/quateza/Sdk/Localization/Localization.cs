@@ -76,9 +76,9 @@ public class Localization : IDisposable, ILocalization
             this.fileSystemWatcherForLocalizationXliff.Path = localizationFolder;
             this.fileSystemWatcherForLocalizationXliff.Filter = "translations.*.xliff";
             this.fileSystemWatcherForLocalizationXliff.IncludeSubdirectories = false;
-            // Only name and size changes raise Changed here. A save that leaves the size the same
-            // raises no Changed event for this watcher.
-            this.fileSystemWatcherForLocalizationXliff.NotifyFilter = NotifyFilters.FileName | NotifyFilters.Size;
+            // Name, size and last-write changes raise Changed here, so a save that leaves the size
+            // the same still raises a Changed event for this watcher.
+            this.fileSystemWatcherForLocalizationXliff.NotifyFilter = NotifyFilters.FileName | NotifyFilters.Size | NotifyFilters.LastWrite;
             this.fileSystemWatcherForLocalizationXliff.Changed += this.ListenerForTranslations_Changed;
             this.fileSystemWatcherForLocalizationXliff.Renamed += this.ListenerForTranslations_Renamed;
             this.fileSystemWatcherForLocalizationXliff.Created += this.ListenerForTranslations_Created;
@@ -238,10 +238,11 @@ public class Localization : IDisposable, ILocalization
         // Any name that does not give a known culture maps to "en".
         var returnValue = "en";
 
-        // The prefixes are removed from the lowercased name, so their matching is
-        // case-insensitive. The rest of the name, including anything after the culture part, goes
-        // to the culture check as it is.
+        // The prefixes and the file extensions are removed from the lowercased name, so their
+        // matching is case-insensitive. The rest of the name goes to the culture check as it is.
         var languageOfFile = filename.ToLowerInvariant()
+                                     .Replace(".json", string.Empty)
+                                     .Replace(".xliff", string.Empty)
                                      .Replace("translationsmap.", string.Empty)
                                      .Replace("translationoverrides.", string.Empty)
                                      .Replace("translations.", string.Empty);
@@ -275,6 +276,29 @@ public class Localization : IDisposable, ILocalization
                         return existingHashmap;
                     });
 
+        // Every string leaf is stored under its lowercased JSON path. Non-string values such as
+        // numbers or booleans are ignored.
+        ParseJsonTreeAppendConcurrentDictionary(JObject.Parse(File.ReadAllText(filepath)), ref translationsForLanguage);
+
+        this.MergeTranslations(languageOfFile, true);
+    }
+
+    private void LoadAndParseXliff(string filepath)
+    {
+        var languageOfFile = GetLanguageFromFilename(Path.GetFileName(filepath));
+
+        // Clearing the existing override table means keys removed from the file do not survive a
+        // reload.
+        var translationOverrideForLanguage = this.languagesAndFilenameToOverrideMap.AddOrUpdate(
+            languageOfFile,
+            _ => new ConcurrentDictionary<string, string>(),
+            (_, existingHashmap) =>
+                    {
+                        existingHashmap.Clear();
+
+                        return existingHashmap;
+                    });
+
         // Up to 10 retries, 100 ms apart, which is about one second of waiting for a file another
         // process still holds.
         var root = LoadXDocumentWithRetry(10, filepath);
@@ -299,32 +323,9 @@ public class Localization : IDisposable, ILocalization
             {
                 // The key is "<group id>.<unit id>" lowercased, the same form GetKey builds. A
                 // later duplicate key overwrites an earlier one.
-                translationsForLanguage.AddOrUpdate((unitEntry.Parent?.Attribute("id")?.Value + "." + unitEntry.Attribute("id")?.Value).ToLowerInvariant(), source, (_, __) => source);
+                translationOverrideForLanguage.AddOrUpdate((unitEntry.Parent?.Attribute("id")?.Value + "." + unitEntry.Attribute("id")?.Value).ToLowerInvariant(), source, (_, __) => source);
             }
         }
-
-        this.MergeTranslations(languageOfFile, true);
-    }
-
-    private void LoadAndParseXliff(string filepath)
-    {
-        var languageOfFile = GetLanguageFromFilename(Path.GetFileName(filepath));
-
-        // Clearing the existing override table means keys removed from the file do not survive a
-        // reload.
-        var translationOverrideForLanguage = this.languagesAndFilenameToOverrideMap.AddOrUpdate(
-            languageOfFile,
-            _ => new ConcurrentDictionary<string, string>(),
-            (_, existingHashmap) =>
-                    {
-                        existingHashmap.Clear();
-
-                        return existingHashmap;
-                    });
-
-        // Every string leaf is stored under its lowercased JSON path. Non-string values such as
-        // numbers or booleans are ignored.
-        ParseJsonTreeAppendConcurrentDictionary(JObject.Parse(File.ReadAllText(filepath)), ref translationOverrideForLanguage);
 
         this.MergeTranslations(languageOfFile, true);
     }
