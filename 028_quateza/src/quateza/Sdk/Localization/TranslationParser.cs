@@ -55,9 +55,9 @@ namespace quateza.Sdk.Localization
         /// <returns>all positions of the occurrences</returns>
         private IEnumerable<int> AllIndexesOf(string fullString, string substringToLookFor)
         {
-            // The substring is used as a regex pattern, so the callers' "{$" and "$}" are regex
-            // patterns rather than literal text.
-            foreach (Match match in Regex.Matches(fullString, substringToLookFor))
+            // The substring is escaped, so the callers' "{$" and "$}" are matched as literal
+            // text.
+            foreach (Match match in Regex.Matches(fullString, Regex.Escape(substringToLookFor)))
             {
                 yield return match.Index;
             }
@@ -82,10 +82,9 @@ namespace quateza.Sdk.Localization
                 // if the number of start-chars to go, is equal to the current position, go for it!
                 if (countStartChars - i == 1)
                 {
-                    // Points three characters past the start of the "$}" match, i.e. one past the
-                    // two-character mark, which consumes the comma or next character that follows
-                    // it.
-                    return endChars[i] + 3;
+                    // Points just past the two-character "$}" mark; the comma that may follow it is
+                    // skipped by the caller.
+                    return endChars[i] + 2;
                 }
             }
 
@@ -104,7 +103,7 @@ namespace quateza.Sdk.Localization
             }
 
             // remove first ":"
-            parameterString = parameterString.Substring(2);
+            parameterString = parameterString.Substring(1);
 
             while (!String.IsNullOrWhiteSpace(parameterString))
             {
@@ -112,7 +111,7 @@ namespace quateza.Sdk.Localization
                 string input = parameterString.Trim();
 
                 // new subtranlation
-                if (input.StartsWith("{$"))
+                if (input.StartsWith("{$") && !input.StartsWith("{$$"))
                 {
                     index = this.FindMarkerEnd(parameterString);
                     parameters.Add(this.GetTranslationMarker(parameterString.Substring(0, index)));
@@ -160,6 +159,7 @@ namespace quateza.Sdk.Localization
                             index = parameterString.Length;
                         }
                         string postfix = parameterString.Substring(0, index);
+                        parameterString = parameterString.Substring(index);
 
                         TranslationMarker translationMarker = marker as TranslationMarker;
                         if (translationMarker != null)
@@ -177,11 +177,10 @@ namespace quateza.Sdk.Localization
                     }
                 }
 
-                // Skips five characters between parameters after each one is consumed; shorter
-                // remainders are kept and parsed again.
-                if (parameterString.Length >= 5)
+                // Skips the comma between parameters after each one is consumed.
+                if (parameterString.StartsWith(",", StringComparison.Ordinal))
                 {
-                    parameterString = parameterString.Substring(5);
+                    parameterString = parameterString.Substring(1);
                 }
             }
             return parameters;
@@ -190,7 +189,7 @@ namespace quateza.Sdk.Localization
         private Marker GetTranslationMarker(string translationMarkerString)
         {
             // Split for groupIdentifier, transUnitIdentifier, parameters
-            Regex parseTransUnit = new Regex("^([^/]*)/([^/]*)(?:/(?:(:.*),)?)?");
+            Regex parseTransUnit = new Regex("^(?:\\{\\$)?([^/]*)/([^/]*)(?:/(?:(:.*),)?)?");
 
             MatchCollection matches = parseTransUnit.Matches(translationMarkerString);
 
@@ -212,7 +211,7 @@ namespace quateza.Sdk.Localization
         private Marker GetStringFormatMarker(string compStringFormatMarker)
         {
             // Split update parameters
-            Regex parseStringFormat = new Regex("^(.*?)/(?:(?::(.*),)?)?");
+            Regex parseStringFormat = new Regex("^(?:\\{\\$\\$)?(.*?)/(?:(:.*),)?");
 
             MatchCollection matches = parseStringFormat.Matches(compStringFormatMarker);
 
@@ -233,7 +232,7 @@ namespace quateza.Sdk.Localization
             string inputTrimmed = input.Trim();
 
             // new subtranslation
-            if (inputTrimmed.StartsWith("{$"))
+            if (inputTrimmed.StartsWith("{$") && !inputTrimmed.StartsWith("{$$"))
             {
                 // The untrimmed input is passed on, so leading whitespace stays in the group
                 // identifier.
