@@ -1307,7 +1307,7 @@ namespace quateza.Sdk.PdfNetUtilities
         /// </param>
         public void Flatten(bool removeAcroForm, bool flattenTextAndInkAnnotations)
         {
-            this.pdfDocument.FlattenAnnotations(false);
+            this.pdfDocument.FlattenAnnotations(true);
             if (flattenTextAndInkAnnotations)
             {
                 for (int i = 1; i <= this.pdfDocument.GetPageCount(); i++)
