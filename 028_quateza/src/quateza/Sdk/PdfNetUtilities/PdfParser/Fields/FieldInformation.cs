@@ -118,11 +118,11 @@ namespace quateza.Sdk.PdfNetUtilities.PdfParser.Fields
 			// Values of -1 or lower are treated as unset and not written.
 			if (Width > -1)
 			{
-				rootSignatureFieldNode.SetKeyValue("tmpLowerLeftY", Width);
+				rootSignatureFieldNode.SetKeyValue("Width", Width);
 			}
 			if (Height > -1)
 			{
-				rootSignatureFieldNode.SetKeyValue("tmpLowerLeftX", Height);
+				rootSignatureFieldNode.SetKeyValue("Height", Height);
 			}
 
 			if (Parameters != null)
