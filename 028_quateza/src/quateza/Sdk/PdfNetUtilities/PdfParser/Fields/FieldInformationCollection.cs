@@ -132,17 +132,17 @@ namespace quateza.Sdk.PdfNetUtilities.PdfParser.Fields
 				if (string.IsNullOrEmpty(sp) && string.IsNullOrEmpty(ep))
 					continue;
 
-				string wb = @"\b";
+				string wb = @"\s*";
 				if (sp != null)
 				{
 					var builderForStart = new StringBuilder();
 					foreach (char c in sp)
 					{
-						// Each character is escaped on its own and followed by \b. The trailing \b
-						// is removed below, so "ab" becomes a\bb.
+						// Each character is escaped on its own and followed by \s*. The trailing \s*
+						// is removed below, so "ab" becomes a\s*b.
 						builderForStart.Append(Regex.Escape(c.ToString(CultureInfo.InvariantCulture))).Append(wb);
 					}
-					// An empty pattern produced nothing, so there is no trailing \b to remove.
+					// An empty pattern produced nothing, so there is no trailing \s* to remove.
 					if (builderForStart.Length > wb.Length)
 						builderForStart.Remove(builderForStart.Length - wb.Length, wb.Length);
 					sp = builderForStart.ToString();
@@ -167,7 +167,7 @@ namespace quateza.Sdk.PdfNetUtilities.PdfParser.Fields
 				if (!string.IsNullOrEmpty(ep))
 				{
 					temp += sp;
-					temp += (@"(?=\s+[^\s]+" + ep + @"\s+" + ep + @")");
+					temp += (@"(?=:\s+[^\s]+" + ep + @"\s+" + ep + @")");
 				}
                 else if (fi.SearchEntireWordOnly)
 				{
