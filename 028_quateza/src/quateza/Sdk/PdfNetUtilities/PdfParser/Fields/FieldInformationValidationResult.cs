@@ -171,6 +171,8 @@ namespace quateza.Sdk.PdfNetUtilities.PdfParser.Fields
 			foreach (FieldInformation fi in FieldInformationCollection)
 			{
 				currentFi = fi;
+				if (currentFi == null)
+					continue;
 
 				// for all keys or each key if ignoreCase is enabled
 				string[] keys = currentFi.AvailableParameters(ignoreCase);
@@ -233,7 +235,7 @@ namespace quateza.Sdk.PdfNetUtilities.PdfParser.Fields
 				{
 					// IndexOf uses default string equality, an exact ordinal comparison against
 					// the supported list.
-					int idx = supported.IndexOf(FieldInformation.fStringToLower(key));
+					int idx = supported.IndexOf(ignoreCase ? FieldInformation.fStringToLower(key) : key);
 					if (idx == -1)
 						unsupported.Add(key);
 				}
