@@ -45,11 +45,33 @@ namespace quateza.Sdk.PdfNetUtilities.PdfParser.Internal
             {
                 return str;
             }
-            // Reverses every UTF-16 unit, so Latin text and digits in a mixed string come out
-            // backwards too, and surrogate pairs end up in swapped order.
+            // Reverses every UTF-16 unit, then puts each left-to-right run (Latin words, digits,
+            // surrogate pairs and the spaces inside such a run) back in its original order.
             for (var i = str.Length - 1; i >= 0; i--)
             {
                 flippedStr.Append(str[i]);
+            }
+            for (var i = 0; i < flippedStr.Length; i++)
+            {
+                if (IsRtlChar(flippedStr[i]) || char.IsWhiteSpace(flippedStr[i]))
+                {
+                    continue;
+                }
+                var end = i;
+                for (var j = i; j < flippedStr.Length && !IsRtlChar(flippedStr[j]); j++)
+                {
+                    if (!char.IsWhiteSpace(flippedStr[j]))
+                    {
+                        end = j;
+                    }
+                }
+                for (int a = i, b = end; a < b; a++, b--)
+                {
+                    var c = flippedStr[a];
+                    flippedStr[a] = flippedStr[b];
+                    flippedStr[b] = c;
+                }
+                i = end;
             }
             return flippedStr.ToString();
         }
