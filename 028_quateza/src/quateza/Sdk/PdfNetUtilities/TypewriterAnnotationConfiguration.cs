@@ -323,7 +323,7 @@ namespace quateza.Sdk.PdfNetUtilities
       System.Globalization.NumberFormatInfo nfi = new System.Globalization.NumberFormatInfo();
       nfi.NumberDecimalDigits = 1;
       nfi.NumberDecimalSeparator = ".";
-      StringBuilder defaultAppearanceString = new StringBuilder(this.TypewriterAnnotationFontSettings.FontSize.ToString(nfi));
+      StringBuilder defaultAppearanceString = new StringBuilder();
 
       StringBuilder annotationCustomData = new StringBuilder();
       annotationCustomData.Append(this.TypewriterAnnotationFontSettings.FontName);
