@@ -271,9 +271,10 @@ namespace quateza.Sdk.RemoteChannel
                     _messageResponseEvent.Reset();
                     _responseMessage = null;
                     Message response;
+                    var messageId = ChannelPacketList.GetNextMsgIdServerSide();
                     try
                     {
-                        _pendingMessageId = ChannelPacketList.GetNextMsgIdServerSide();
+                        _pendingMessageId = messageId;
                         SendMessage(_pendingMessageId, methodCallRequest);
                         // The timeout is in milliseconds; the result of WaitOne is ignored and
                         // only a non-null response counts as success.
@@ -288,6 +289,7 @@ namespace quateza.Sdk.RemoteChannel
                     {
                         // Cleared in every case so a response arriving after a timeout is not
                         // kept.
+                        _pendingMessageId = -1;
                         _responseMessage = null;
                     }
                     // -2 is a normal result and -3 a remote exception; any other type id fails the
@@ -322,7 +324,7 @@ namespace quateza.Sdk.RemoteChannel
                             }
                         case -3:
                             {
-                                throw RaiseException(_pendingMessageId, methodName, methodCallRequest, response);
+                                throw RaiseException(messageId, methodName, methodCallRequest, response);
                             }
                     }
                     throw new RemoteChannelProtocolException(string.Format(Messages.RemoteChannelSide_UnexpectedResponseTypeId, response.GetTypeId()));
