@@ -159,10 +159,16 @@ namespace quateza.Sdk.Signing.Adobe
                 SignatureFieldInformation asf = new SignatureFieldInformation
                 {
                     FieldName = structu.FieldName,
-                    PageNumber = structu.PageNumbers[0],
-                    Position = structu.Positions[0],
                     BiometricData = individualResult.BiometricData
                 };
+                if (structu.PageNumbers.Length > 0)
+                {
+                    asf.PageNumber = structu.PageNumbers[0];
+                }
+                if (structu.Positions.Length > 0)
+                {
+                    asf.Position = structu.Positions[0];
+                }
                 if (individualResult.AdditionalSignerInformation != null)
                 {
                     asf.DisplayName = individualResult.AdditionalSignerInformation.DisplayNameValues.Value;
@@ -267,7 +273,11 @@ namespace quateza.Sdk.Signing.Adobe
                         PdfDictionary dictionary = PdfReader.GetPdfObject(value) as PdfDictionary;
                         if (dictionary != null)
                         {
-                            list.Add(ProcessFileSpecification(dictionary));
+                            AttachmentData attachment = ProcessFileSpecification(dictionary);
+                            if (attachment != null)
+                            {
+                                list.Add(attachment);
+                            }
                         }
                     }
                 }
@@ -290,7 +300,11 @@ namespace quateza.Sdk.Signing.Adobe
                                 PdfDictionary dictionary2 = PdfReader.GetPdfObject(pdfDictionary3.Get(PdfName.FS)) as PdfDictionary;
                                 if (dictionary2 != null)
                                 {
-                                    list.Add(ProcessFileSpecification(dictionary2));
+                                    AttachmentData attachment2 = ProcessFileSpecification(dictionary2);
+                                    if (attachment2 != null)
+                                    {
+                                        list.Add(attachment2);
+                                    }
                                 }
                             }
                         }
