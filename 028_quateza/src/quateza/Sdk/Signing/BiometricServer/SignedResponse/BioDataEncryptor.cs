@@ -151,8 +151,9 @@ namespace quateza.Sdk.Signing.BiometricServer.SignedResponse
                 BioData.AsymEncryptionInfo newEncrInfo = new BioData.AsymEncryptionInfo();
                 newEncrInfo.EncryptionCertificate = encryptionCertificates[nIdx];
 
-                RSACryptoServiceProvider encryptionRsa =
-                    (RSACryptoServiceProvider) encryptionCertificates[nIdx].PublicKey.Key;
+                RSACryptoServiceProvider encryptionRsa = new RSACryptoServiceProvider();
+                encryptionRsa.ImportParameters(
+                    ((RSACryptoServiceProvider) encryptionCertificates[nIdx].PublicKey.Key).ExportParameters(false));
                 try
                 {
                     byte[] sessionKey = new byte[symmAlgoCrypto.Key.Length + symmAlgoCrypto.IV.Length];
@@ -271,7 +272,8 @@ namespace quateza.Sdk.Signing.BiometricServer.SignedResponse
             }
 
             if (string.IsNullOrEmpty(encryptedBioData.SymEncrAlgName) ||
-                encryptedBioData.SymEncrAlgName.ToLower() != "aes")
+                (encryptedBioData.SymEncrAlgName.ToLower() != "aes" &&
+                 encryptedBioData.SymEncrAlgName != "2.16.840.1.101.3.4.1.42"))
             {
                 throw new ArgumentException("Currently unsupported symetric encryption algorithm: " +
                                             encryptedBioData.SymEncrAlgName);
