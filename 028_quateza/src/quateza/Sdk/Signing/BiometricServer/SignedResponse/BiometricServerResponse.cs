@@ -59,7 +59,8 @@ namespace quateza.Sdk.Signing.BiometricServer.SignedResponse
             if (!Result.Equals(resp.Result))
                 return false;
 
-            if (!EncryptedBiometricData.Equals(resp.EncryptedBiometricData))
+            if (EncryptedBiometricData == null ? resp.EncryptedBiometricData != null
+                                               : !EncryptedBiometricData.Equals(resp.EncryptedBiometricData))
                 return false;
 
             return true;
