@@ -679,12 +679,17 @@ namespace quateza.Sdk.Signing.BiometricServer.SignedResponse.Results
             /// <returns>true if there is semantic equality, false otherwise</returns>
             public bool Equals(IdentifyMatchInfo toCompare)
             {
+                if (toCompare == null)
+                {
+                    return false;
+                }
+
                 if (score != toCompare.score)
                 {
                     return false;
                 }
 
-                if (!matchingExtUserId.ToLower().Equals(toCompare.matchingExtUserId.ToLower()))
+                if (!string.Equals(matchingExtUserId == null ? null : matchingExtUserId.ToLower(), toCompare.matchingExtUserId == null ? null : toCompare.matchingExtUserId.ToLower()))
                 {
                     return false;
                 }
