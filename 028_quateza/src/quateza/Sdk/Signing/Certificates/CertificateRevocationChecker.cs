@@ -209,7 +209,7 @@ namespace quateza.Sdk.Signing.Certificates
         throw new ApplicationException(Resources.Exceptions.Message_OcspSignatureIsNotValid);
       }
 
-      return cert_list;
+      return logicCertificateChain.ToList();
     }
 
     //==================================== OCSPs =====================================================================
@@ -269,7 +269,7 @@ namespace quateza.Sdk.Signing.Certificates
       {
         foreach (var crl in crls)
         {
-          if (certificate.IsCrlForThisCertificate(crl, root))
+          if (certificate.IsCrlForThisCertificate(crl, root) && !crl.IsRevoked(certificate.X509CertificateBc))
           {
             relevantCrls.Add(crl);
             return true;
@@ -307,6 +307,11 @@ namespace quateza.Sdk.Signing.Certificates
         try
         {
           responderCert.Verify(issuerKey);
+          var extendedKeyUsage = responderCert.GetExtendedKeyUsage();
+          if (extendedKeyUsage == null || !extendedKeyUsage.Cast<object>().Any(o => o.ToString() == KeyPurposeID.IdKPOcspSigning.Id))
+          {
+            continue;
+          }
           if (basicResp.Verify(responderCert.GetPublicKey()))
           {
             return true;
@@ -515,6 +520,11 @@ namespace quateza.Sdk.Signing.Certificates
 
     public static bool CheckOcspCertificateChain(OcspResp ocsp, List<OcspResp> ocsps, List<X509Crl> crls, List<OcspResp> relevantOcsps, List<CertificateHelper> relevantRootCertificates)
     {
+      return CheckOcspCertificateChain(ocsp, ocsps, crls, relevantOcsps, relevantRootCertificates, new HashSet<OcspResp>());
+    }
+
+    private static bool CheckOcspCertificateChain(OcspResp ocsp, List<OcspResp> ocsps, List<X509Crl> crls, List<OcspResp> relevantOcsps, List<CertificateHelper> relevantRootCertificates, HashSet<OcspResp> visited)
+    {
       List<X509Certificate2> ocspSigningCertificates = GetOcspSigningCertificateChain(ocsp);
       if (ocspSigningCertificates == null || ocspSigningCertificates.Count < 1)
       {
@@ -545,12 +555,17 @@ namespace quateza.Sdk.Signing.Certificates
       relevantRootCertificates.AddRange(certificateChain);
 
       // verify ocsp of ocsp resp certificates
+      if (!visited.Add(ocsp))
+      {
+        return false;
+      }
       foreach (OcspResp ocspRespRec in ocspResp)
       {
         validChain = validChain && (
           relevantOcsps.Contains(ocspRespRec) || // check embedded ocsps -> do not overestimate the revocation value, do not compare signature here!
-          CheckOcspCertificateChain(ocspRespRec, ocsps, crls, relevantOcsps, relevantRootCertificates));
+          CheckOcspCertificateChain(ocspRespRec, ocsps, crls, relevantOcsps, relevantRootCertificates, visited));
       }
+      visited.Remove(ocsp);
 
       return validChain;
     }
