@@ -91,10 +91,11 @@ namespace quateza.Sdk.Signing.Common.Timestamping
         {
             HttpWebRequest request = (HttpWebRequest)WebRequest.Create(_serverUri);
 
-            // Suppress certificate validation for this request only, because we expect self signed certificates
+            // Self signed certificates are expected, so for this request only a chain error is accepted;
+            // a certificate for another host, or none, is refused
             request.ServerCertificateValidationCallback = delegate (object sender, System.Security.Cryptography.X509Certificates.X509Certificate certificate, System.Security.Cryptography.X509Certificates.X509Chain chain, System.Net.Security.SslPolicyErrors sslPolicyErrors)
             {
-                return true;
+                return (sslPolicyErrors & ~System.Net.Security.SslPolicyErrors.RemoteCertificateChainErrors) == System.Net.Security.SslPolicyErrors.None;
             };
 
             request.Method = "POST";
