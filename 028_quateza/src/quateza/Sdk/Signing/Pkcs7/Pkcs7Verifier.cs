@@ -530,13 +530,13 @@ namespace quateza.Sdk.Signing.Pkcs7
                     var counterSignedOcspResponses = new List<OcspResp>();
                     var counterSignedCrls = new List<X509Crl>();
                     ParseDocumentRevocationInformation(counterSignatureResult.SigningCertificateInformation.RevocationInformationStoredInDocument, counterSignedOcspResponses, counterSignedCrls);
-                    // Each counter-signer is checked against the parent's parsed OCSP responses
+                    // Each counter-signer is checked against its own parsed OCSP responses
                     // and CRLs, with the last argument false, while the parent's own check passes
                     // true; one counter-signer failing drops the whole signature to T.
                     if (!CertificateRevocationChecker.HasRelevantRevocationInformation(
                             counterSignatureResult,
                             counterSignatureResult.SigningCertificateInformation.RootCertificateChain.Concat(
-                                counterSignatureResult.TimeTrustState.RootCertificateChain).ToList(), ocspResponses, crls, false))
+                                counterSignatureResult.TimeTrustState.RootCertificateChain).ToList(), counterSignedOcspResponses, counterSignedCrls, false))
                     {
                         return CadesLevels.CAdES_BASELINE_T;
                     }
