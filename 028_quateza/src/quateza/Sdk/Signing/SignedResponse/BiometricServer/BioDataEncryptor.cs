@@ -102,14 +102,14 @@ namespace quateza.Sdk.Signing.SignedResponse.BiometricServer
                 asymEncryptionInfo.EncryptionCertificate = encryptionCertificates[i];
 
                 //Combine symmetric key and symmetric IV as one value to be encrypted with the asymetric encryption key
-                RSACryptoServiceProvider rsaEncrKey = (RSACryptoServiceProvider)encryptionCertificates[i].PublicKey.Key;
+                RSA rsaEncrKey = encryptionCertificates[i].GetRSAPublicKey();
                 try
                 {
                     //Encrypt symmetric key and symmetric IV with the asymetric key to get the encryptedSessionKey
                     byte[] encryptionParams = new byte[symmEncrAlgorithm.Key.Length + symmEncrAlgorithm.IV.Length];
                     Buffer.BlockCopy(symmEncrAlgorithm.Key, 0, encryptionParams, 0, symmEncrAlgorithm.Key.Length);
                     Buffer.BlockCopy(symmEncrAlgorithm.IV, 0, encryptionParams, symmEncrAlgorithm.Key.Length, symmEncrAlgorithm.IV.Length);
-                    byte[] encryptedSessionKey = rsaEncrKey.Encrypt(encryptionParams, false);
+                    byte[] encryptedSessionKey = rsaEncrKey.Encrypt(encryptionParams, RSAEncryptionPadding.Pkcs1);
                     asymEncryptionInfo.AsymPaddingMode = "PKCS1";  //can't get padding mode out of certificate (only for future RSA-PSS)
                     asymEncryptionInfo.EncryptedSessionKey = encryptedSessionKey;
                 }
@@ -199,13 +199,13 @@ namespace quateza.Sdk.Signing.SignedResponse.BiometricServer
                             log.AppendLine("Thumbprint does not match the decryption certificate: " + asymEncryptionInfo.EncryptionCertificate.Thumbprint);
                         else
                         {
-                            RSACryptoServiceProvider rsaPrivateKey = (RSACryptoServiceProvider)cert.PrivateKey;
+                            RSA rsaPrivateKey = cert.GetRSAPrivateKey();
                             try
                             {
                                 log.AppendLine("IIsWPid:" + WindowsIdentity.GetCurrent().Name);
                                 try
                                 {
-                                    decryptionKey = rsaPrivateKey.Decrypt(asymEncryptionInfo.EncryptedSessionKey, false);
+                                    decryptionKey = rsaPrivateKey.Decrypt(asymEncryptionInfo.EncryptedSessionKey, RSAEncryptionPadding.Pkcs1);
                                     success = true;
                                     // leave for-loop
                                     break;
