@@ -14,7 +14,7 @@ namespace quateza.Sdk.Signing.SignedResponse
             XmlDocument xml = responseContent.ToXml();
             // In this overload the digest is fixed to SHA1 and the caller's algorithm is passed in
             // the other digest position. The key comes from the certificate.
-            XmlDSig.Sign(xml, signingCertificate, sigAlgorithm, XmlDSig.Digests.SHA1, false, null, null);
+            XmlDSig.Sign(xml, signingCertificate, XmlDSig.Digests.SHA1, sigAlgorithm, false, null, null);
             return xml;
         }
 
