@@ -27,7 +27,7 @@ namespace quateza.Sdk.Signing
         public const string SignSha256 = "http://www.w3.org/2001/04/xmldsig-more#rsa-sha256";
 
         public const string DigestSha512 = SignedXml.XmlDsigSHA512Url;
-        public const string SignSha512 = "https://www.w3.org/2001/04/xmldsig-more#rsa-sha512";
+        public const string SignSha512 = "http://www.w3.org/2001/04/xmldsig-more#rsa-sha512";
 
         #region ------------------------------------ Sign
 
@@ -202,7 +202,7 @@ namespace quateza.Sdk.Signing
                 var namespaceManager = new XmlNamespaceManager(Xml.NameTable);
                 namespaceManager.AddNamespace("ds", SignedXml.XmlDsigNamespaceUrl);
 
-                var certificateNode = SignatureNode.SelectSingleNode("//ds:X509Certificate", namespaceManager);
+                var certificateNode = SignatureNode.SelectSingleNode(".//ds:X509Certificate", namespaceManager);
                 if (certificateNode == null)
                 {
                     throw new ApplicationException("Certificate not included in signature!" + Environment.NewLine + SignatureNode.OuterXml);
