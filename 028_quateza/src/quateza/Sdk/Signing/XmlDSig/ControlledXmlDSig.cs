@@ -172,7 +172,7 @@ namespace quateza.Sdk.Signing.XmlDSig
 					XmlDocument newDocumentToInsertAt = elementInsertAtDocument;
 					
 					var newSignedXmlElementGetXml = newDocumentToInsertAt.ImportNode(signedXmlElementGetXml, true);
-					var newXmlElementToInsertAt = newDocumentToInsertAt.ImportNode(_xmlElementToInsertAt, true);
+					var newXmlElementToInsertAt = newDocumentToInsertAt.ImportNode(_xmlElementToInsertAt, false);
 					
 					foreach (XmlNode child in _xmlDocument.ChildNodes)
 					{
@@ -405,7 +405,7 @@ namespace quateza.Sdk.Signing.XmlDSig
 		/// <returns>byte[] if Data is requested or hashvalue otherwise</returns>
 		public byte[] PrepareSigning(QuatezaSignatureData signatureData, X509Certificate2 userCertificate, X509Certificate2 rootCertificate, string xPath, Oid signatureAlgorithmOid, PrepareReturnData returnData)
 		{
-			var algorithm = getSignatureAlgorithmFromOid(signatureAlgorithmOid.ToString());
+			var algorithm = getSignatureAlgorithmFromOid(signatureAlgorithmOid.Value);
 			return this.PrepareSigning(signatureData, userCertificate, rootCertificate, xPath, algorithm, returnData);
 		}
 		
@@ -468,9 +468,10 @@ namespace quateza.Sdk.Signing.XmlDSig
 				}
 				catch
 				{
-					// After such a failure, the SignedXml is still built over _xmlDocument in
-					// whatever state it was left.
+					// After such a failure, the SignedXml is built over _xmlDocument in whatever
+					// state it was left, and the exception is passed on.
 					_signedXml = new SignedXml(_xmlDocument);
+					throw;
 				}
 			}
 			else
@@ -639,10 +640,9 @@ namespace quateza.Sdk.Signing.XmlDSig
 					Stream memoryStreamTransformsC14N = new MemoryStream();
 					if (objectNamespacesTransforms.Count > 0)
 					{
-						// The first Transform element in SignedInfo, usually a Reference
-						// transform, picks the algorithm applied to the rewritten SignedInfo. Its
-						// output becomes the data to sign.
-						var transform = CryptoConfig.CreateFromName(((XmlElement) objectNamespacesTransforms[0]).Attributes["Algorithm"].Value) as Transform;
+						// The canonicalization method of SignedInfo is applied to the rewritten
+						// SignedInfo. Its output becomes the data to sign.
+						var transform = CryptoConfig.CreateFromName(_signedXml.SignedInfo.CanonicalizationMethod) as Transform;
 						transform.LoadInput(signedInfoCanonicalized);
 						memoryStreamTransformsC14N = (Stream) transform.GetOutput(typeof(System.IO.Stream));
 						memoryStreamTransformsC14N.Position = 0;
@@ -700,7 +700,7 @@ namespace quateza.Sdk.Signing.XmlDSig
 			// The expression text becomes the content of an XPath element. The Algorithm set next
 			// is what gets written for this transform.
 			xpathTransform.LoadInnerXml(xmlApplyElement.SelectNodes("."));
-			xpathTransform.Algorithm = TransformationAlgorithmIdentifier.ExclusiveXmlDsigC14N;
+			xpathTransform.Algorithm = SignedXml.XmlDsigXPathTransformUrl;
 			return xpathTransform;
 		}
 		
