@@ -14,7 +14,7 @@ namespace quateza.Sdk.Signing.XmlDSig
             System.Text.UTF8Encoding utf8 = new System.Text.UTF8Encoding();
             System.Text.UnicodeEncoding uniCoding = new System.Text.UnicodeEncoding();
 
-            this.Uri = utf8.GetString(uniCoding.GetBytes(uri));
+            this.Uri = utf8.GetString(utf8.GetBytes(uri));
         }
     }
 }
