@@ -15,6 +15,10 @@ namespace quateza.Sdk.Signing.XmlDSig
 	{
 		private X509Certificate2 eccCertificate;
 
+		private AsymmetricAlgorithm signingKey;
+
+		private bool resolverDisabled;
+
 		protected bool isEccSignature;
 
 		protected XmlElement _context;
@@ -52,17 +56,34 @@ namespace quateza.Sdk.Signing.XmlDSig
 			Signature.SignedInfo = new SignedInfo();
 		}
 
+		public new XmlResolver Resolver
+		{
+			set
+			{
+				base.Resolver = value;
+				resolverDisabled = value == null;
+			}
+		}
+
 		public void LoadXml(XmlElement value)
 		{
 			base.LoadXml(value);
 			_context = value;
+			if (_ownerDocument == null)
+			{
+				_ownerDocument = value.OwnerDocument;
+				_nsm = new XmlNamespaceManager(_ownerDocument.NameTable);
+				AddNamespaceDeclarations(_context.SelectNodes("//*[namespace-uri()!='']"), ref _nsm);
+			}
 			m_signature.LoadXml(value);
 		}
 
 		public bool VerifySignature(out AsymmetricAlgorithm algo)
 		{
 			algo = null;
-			return CheckSignatureAndReferences();
+			bool result = CheckSignatureAndReferences();
+			algo = signingKey;
+			return result;
 		}
 
 		protected override AsymmetricAlgorithm GetPublicKey()
@@ -227,15 +248,17 @@ namespace quateza.Sdk.Signing.XmlDSig
 
 		private string ReplaceXPointerScheme(string expression, string scheme)
 		{
-			while (expression.Contains("xpointer("))
+			int start = 0;
+			int num;
+			while ((num = expression.IndexOf("xpointer(", start, StringComparison.Ordinal)) > -1)
 			{
 				string text = expression;
-				int num = text.IndexOf("xpointer(", StringComparison.Ordinal);
-				int num2 = text.IndexOf(")", StringComparison.Ordinal);
-				string text2 = text.Substring(num + 3, num2 - num - 3);
+				int num2 = text.IndexOf(")", num, StringComparison.Ordinal);
+				string text2 = text.Substring(num + 9, num2 - num - 9);
 				string value = text2.Replace("start-point", string.Empty).Replace("string-range", string.Empty);
-				text = scheme + "(" + value + ")";
-				expression = expression.Replace("xpointer(" + text2 + ")", text);
+				text = string.Format(scheme, value);
+				expression = expression.Substring(0, num) + text + expression.Substring(num2 + 1);
+				start = num + text.Length;
 			}
 			return expression;
 		}
@@ -425,6 +448,10 @@ namespace quateza.Sdk.Signing.XmlDSig
 			}
 			else
 			{
+				if (resolverDisabled)
+				{
+					throw new CryptographicException("External references are not resolved without a resolver.");
+				}
 				Uri uri2 = new Uri(reference.Uri, UriKind.RelativeOrAbsolute);
 				if (!uri2.IsAbsoluteUri)
 				{
@@ -638,6 +665,7 @@ namespace quateza.Sdk.Signing.XmlDSig
 			{
 				throw new ArgumentException("You must specify a Key to check the signature.");
 			}
+			signingKey = publicKey;
 			Transform transform = null;
 			transform = (CryptoConfig.CreateFromName(SignedInfo.CanonicalizationMethod) as Transform);
 			if (transform == null)
