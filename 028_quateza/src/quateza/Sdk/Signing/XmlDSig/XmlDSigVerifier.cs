@@ -171,7 +171,7 @@ namespace quateza.Sdk.Signing.XmlDSig
                                                              ,bool validateExternalRessources
                                                              )
         {
-            if (doc.DocumentElement.NamespaceURI.Contains("http://www.w3.org/2000/02/"))
+            if (doc.DocumentElement.NamespaceURI.Contains("http://www.w3.org/2000/02/") && doc.DocumentElement.SelectNodes("*").Count == 1)
             {
                 //alle Funktionen funktionieren bis hierhin (Dotnet Standard funkt nicht...)
                 //dadurch dass Namespace in DokumentElement, vereiteln die getElementsbyName alle denkbaren Knoten..
@@ -185,7 +185,7 @@ namespace quateza.Sdk.Signing.XmlDSig
                     nodesN.Add(rootNode.ChildNodes[i]);
                 }
                 //reset Document!
-                doc.RemoveAll();
+                doc = new XmlDocument { PreserveWhitespace = doc.PreserveWhitespace };
                 //readd all nodes! => important is the importNode, otherwise you get different 
                 //upcoming exception
                 //“Impossibel Daten aus einem anderen Dokument in das aktuelle Dokument einzufügen”
@@ -216,7 +216,7 @@ namespace quateza.Sdk.Signing.XmlDSig
                     signatureVerificationData.SignatureData = QuatezaSignatureData.FromXml(doc2);
 
                     XmlElement rootNode = (XmlElement)( signatureNodes[i]);
-                    XmlNodeList TSNList = rootNode.GetElementsByTagName("xadesv141:SignatureTimeStamp",SignedXml.XmlDsigNamespaceUrl);
+                    XmlNodeList TSNList = rootNode.GetElementsByTagName("SignatureTimeStamp", "*");
                     if (TSNList != null && TSNList.Count > 0)
                     {
                         foreach (XmlNode iNode in TSNList)
@@ -372,7 +372,11 @@ namespace quateza.Sdk.Signing.XmlDSig
                                                                ,bool validateExternalRessources
                                                                )
         {
-            return VerifyDSigDocument(null, signatureNodes, validateExternalRessources);
+            if (signatureNodes.Count == 0)
+            {
+                return new GeneralVerificationResult[] {};
+            }
+            return VerifyDSigDocument(((XmlNode)signatureNodes[0]).OwnerDocument, signatureNodes, validateExternalRessources);
         }
 		#endregion
 
