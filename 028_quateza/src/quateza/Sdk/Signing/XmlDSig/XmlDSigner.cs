@@ -246,7 +246,9 @@ namespace quateza.Sdk.Signing.XmlDSig {
             X509Certificate2Collection certs = store.Certificates;
 
             foreach (X509Certificate2 x509cert in certs) {
-                signingCert = x509cert;
+                if (string.Equals(x509cert.Thumbprint, certificateThumbHex, StringComparison.OrdinalIgnoreCase)) {
+                    signingCert = x509cert;
+                }
             }
 
             ControlledXmlDSig _xmlSigner;
@@ -257,9 +259,9 @@ namespace quateza.Sdk.Signing.XmlDSig {
             }
 
             // prepare signature
-            byte[] hash = _xmlSigner.PrepareSigning(signingCert, null, signatureAlgorithm, PrepareReturnData.Hash);
+            byte[] hash = _xmlSigner.PrepareSigning(signingCert, null, signatureAlgorithm, PrepareReturnData.Data);
             // create signature
-            byte[] signedHash = SignXmlHash(hash, signingCert);
+            byte[] signedHash = SignXmlSignature(hash, signingCert, signatureAlgorithm);
             // finalize
             return _xmlSigner.FinalizeSigning(signedHash, insertAtFirst);
         }
@@ -308,7 +310,7 @@ namespace quateza.Sdk.Signing.XmlDSig {
                     throw new NotSupportedException("Private key algorithm '" + cert.GetKeyAlgorithm() + "' not implemented for signing xml signature");
                 }
             } catch {
-                signedHash = null;
+                throw;
             }
             return signedHash;
         }
@@ -327,7 +329,7 @@ namespace quateza.Sdk.Signing.XmlDSig {
                 XSigner.SetHashAlgorithm(CryptoUtilities.AsymmetricSigners.SignatureAlgorithmIdentifier.AlgorithmIdentfier_Sha1);
                 signedHash = XSigner.CreateSignature(hash);
             } catch {
-                signedHash = null;
+                throw;
             }
             return signedHash;
         }
