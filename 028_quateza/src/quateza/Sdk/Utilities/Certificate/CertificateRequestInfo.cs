@@ -401,6 +401,7 @@ namespace quateza.Sdk.Utilities.Certificate
             ret = ret.Replace("<", "%3C");
             ret = ret.Replace(">", "%3E");
             ret = ret.Replace("=", "%3D");
+            ret = ret.Replace(",", "%2C");
 
             return ret;
         }
