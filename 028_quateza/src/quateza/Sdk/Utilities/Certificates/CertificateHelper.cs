@@ -240,13 +240,13 @@ namespace quateza.Sdk.Certificate
 			var result = new List<CertificateHelper> { this };
 			var currentCertificate = this;
 
-			// Ends at a self-signed certificate or when no issuer can be found. There is no cycle
-			// guard, so a loop among the candidates keeps this from ending.
+			// Ends at a self-signed certificate or when no issuer can be found. An issuer already
+			// in the chain also ends the walk, so a loop among the candidates stops.
 			while (!currentCertificate.IsSelfSigned())
 			{
 				var root = currentCertificate.FindRootCertificate(possibleRootCerts);
 
-				if (root == null)
+				if (root == null || result.Any(c => c.X509Certificate.Equals(root)))
 				{
 					isComplete = false;
 					return result;
