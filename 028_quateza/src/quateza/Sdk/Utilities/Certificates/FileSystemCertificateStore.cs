@@ -51,6 +51,12 @@ namespace quateza.Sdk.Certificate
                 SdkLogging.Log($"FileSystemCertificateStore for {directory.Name}: '{b.FullPath}' deleted ({deletedCert?.Thumbprint}).");
                 certs.TryRemove(b.FullPath, out var removedCert);
             };
+            watcher.Renamed += (a, b) =>
+            {
+                SdkLogging.Log($"FileSystemCertificateStore for {directory.Name}: '{b.OldFullPath}' renamed to '{b.FullPath}'.");
+                certs.TryRemove(b.OldFullPath, out var renamedCert);
+                LoadCertificate(b.FullPath);
+            };
             watcher.Error += (s, e) => SdkLogging.Log($"Watcher obtained an error.", e.GetException());
             watcher.EnableRaisingEvents = true;
 
