@@ -14,8 +14,9 @@ namespace quateza.Sdk.Utilities.Compression
         {
             // The buffer starts at position 0 whatever the stream's current position is.
             byte[] bytes = new byte[input.Length];
-            input.Read(bytes, 0, bytes.Length);
-            output.Write(bytes, 0, bytes.Length);
+            int read;
+            while ((read = input.Read(bytes, 0, bytes.Length)) > 0)
+                output.Write(bytes, 0, read);
             output.Flush();
         }
 
