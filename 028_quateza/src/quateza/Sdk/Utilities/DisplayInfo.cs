@@ -181,9 +181,9 @@ namespace quateza.Sdk.Utilities
 
 							// 20141120 Determine associated monitor's EDID
 							var monitorInfos = SystemInfo.GetMonitorInfo();
-							// This dereferences EnumDisplayDevicesResult, which is null when no
-							// adapter matched above.
-							foreach (var info in allScreens)
+							// Displays whose EnumDisplayDevicesResult is null, because no adapter
+							// matched above, are skipped.
+							foreach (var info in allScreens.Where(s => s.EnumDisplayDevicesResult != null))
 								foreach (var enumInfo in info.EnumDisplayDevicesResult.Monitors)
 								{
 									// Device IDs use '#' where instance names use '\', so both are
@@ -294,16 +294,16 @@ namespace quateza.Sdk.Utilities
 			if (string.IsNullOrWhiteSpace(indexString))
 				throw new ArgumentException("The index string must not be empty for this overload.");
 			if (indexString.Equals("first", StringComparison.CurrentCultureIgnoreCase))
-				return displays.Last();
-			if (indexString.Equals("last", StringComparison.CurrentCultureIgnoreCase))
 				return displays.FirstOrDefault(d => d.Primary) ?? displays.First();
+			if (indexString.Equals("last", StringComparison.CurrentCultureIgnoreCase))
+				return displays.Last();
 			if (indexString.Equals("secondary", StringComparison.CurrentCultureIgnoreCase))
 				return displays.LastOrDefault(d => !d.Primary) ?? displays.Last();
 
 			// check if a DeviceID is specified
 			if (indexString.StartsWith("DeviceID:", StringComparison.InvariantCultureIgnoreCase))
 			{
-				var deviceIdString = indexString.Substring(16);
+				var deviceIdString = indexString.Substring(9);
 				foreach (var displayInfo in displays)
 				{
 					var monitors = displayInfo.EnumDisplayDevicesResult?.Monitors;
@@ -320,7 +320,7 @@ namespace quateza.Sdk.Utilities
 			{
 				// Expects four semicolon-separated integers in the order X, Y, width and height;
 				// fewer than four throws IndexOutOfRangeException, not ArgumentException.
-				var coordinateStrings = indexString.Substring(12).Split(new[] { ";" }, StringSplitOptions.None);
+				var coordinateStrings = indexString.Substring(10).Split(new[] { ";" }, StringSplitOptions.None);
 				var rectangle = new Rectangle(XmlConvert.ToInt32(coordinateStrings[0]), XmlConvert.ToInt32(coordinateStrings[1]), XmlConvert.ToInt32(coordinateStrings[2]), XmlConvert.ToInt32(coordinateStrings[3]));
 				// Builds a detached display that is not in AllScreens and has scaling 1.
 				return new DisplayInfo { Bounds = rectangle, DpiNormalizedSize = rectangle.Size, EnumDisplayDevicesResult = null, Name = indexString, Primary = false };
