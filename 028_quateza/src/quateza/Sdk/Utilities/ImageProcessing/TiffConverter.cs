@@ -176,6 +176,10 @@ namespace quateza.Sdk.Utilities.ImageProcessing
                             }
                         }
 
+                        // Close the multi-frame file so every page is written to the stream
+                        imPageEncoderParameters.Param[arrayNo] = new EncoderParameter(Encoder.SaveFlag, (long)EncoderValue.Flush);
+                        firstimage.SaveAdd(imPageEncoderParameters);
+
                         // The caller's list is replaced through ref, so afterwards it holds
                         // exactly one entry, the combined file.
                         imageStreams = new List<byte[]>();
