@@ -236,6 +236,10 @@ namespace quateza.Sdk.Utilities.SignificantTransportProtocol.Channel
                 offset += sendBlockSize;
                 ret.Add(tosend);
             }
+            if ( ret.Count == 0 )
+            {
+                ret.Add(new byte[0]);
+            }
             return ret;
         }
 
