@@ -171,14 +171,14 @@ namespace quateza.Sdk.Utilities.Xml.ConfigWrapper.Generator
 			return propertyEntryClassDeclaration;
 		}
 		/// <summary>
-		/// The list class derives from a type named by the entry class plus "Generic", which the
+		/// The list class derives from the generic list type closed over the entry class, which the
 		/// generated code must resolve through its imports.
 		/// </summary>
 		private static CodeTypeDeclaration GenerateListEntryClass(CodeTypeDeclaration codeTypeDeclaration, CodeTypeDeclaration propertyEntryClassDeclaration, string propertyName, CodeConstructor codeConstructorm)
 		{
 			CodeTypeDeclaration propertyListClassDeclaration = new CodeTypeDeclaration("ConfigWrapperList" + propertyName);
 			propertyListClassDeclaration.IsClass = true;
-			propertyListClassDeclaration.BaseTypes.Add(new CodeTypeReference("ConfigWrapperList" + propertyEntryClassDeclaration.Name + "Generic"));
+			propertyListClassDeclaration.BaseTypes.Add(new CodeTypeReference("ConfigWrapperListGeneric", new CodeTypeReference(propertyEntryClassDeclaration.Name)));
 			codeTypeDeclaration.Members.Add(propertyListClassDeclaration);
 
 			CodeMemberField field = new CodeMemberField("ConfigWrapperList" + propertyName, _backFieldPrefix + propertyName);
