@@ -118,10 +118,10 @@ namespace quateza.Sdk.WinFormControls.Buttons
                     imageXPos = (size.Width - imageWidth - textWidth) / 2;
                     if (RightToLeft == RightToLeft.Yes)
                     {
-                        // In right-to-left layout this doubles the centred offset, so the icon
-                        // starts further right and the caption, placed at imageXPos - textWidth,
-                        // ends where the icon starts.
-                        imageXPos += imageXPos;
+                        // In right-to-left layout the icon moves right by the text width, so the
+                        // caption, placed at imageXPos - textWidth, starts at the centred offset
+                        // and ends where the icon starts.
+                        imageXPos += textWidth;
                     }
                 }
                 else
@@ -244,7 +244,11 @@ namespace quateza.Sdk.WinFormControls.Buttons
 
             // The state image is stretched over the whole control, then icon and caption are drawn
             // on top.
-            e.Graphics.DrawImage(this.Image, 0, 0, this.Width, this.Height);
+            Image stateImage = this.Image;
+            if (stateImage != null)
+            {
+                e.Graphics.DrawImage(stateImage, 0, 0, this.Width, this.Height);
+            }
             DrawIconText(Icon, Text, e.Graphics, new Rectangle(0, 0, Size.Width, Size.Height));
         }
 
