@@ -373,7 +373,7 @@ namespace quateza.Sdk.WinFormControls.Buttons
                     imgX = startXDlt;
                     var offsetX = startXDlt;
                     if (RightToLeft == RightToLeft.Yes)
-                        imgX = imgX + offsetX;
+                        imgX = imgX + textW;
                 }
                 else
                 {
@@ -493,6 +493,7 @@ namespace quateza.Sdk.WinFormControls.Buttons
             // The region is a fixed shape built from the size, so it must be rebuilt on every
             // resize or the clip would keep the old dimensions.
             InitRegion();
+            base.OnResize(e);
         }
 
         /// <summary>
