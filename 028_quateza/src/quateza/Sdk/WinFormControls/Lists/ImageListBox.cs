@@ -209,7 +209,7 @@ namespace quateza.Sdk.WinFormControls.Lists
 
 					if (obj != null && obj is Image)
 					{
-						Bitmap img = new Bitmap((Image)obj);
+						using (Bitmap img = new Bitmap((Image)obj))
 						if (imgLayout == ImageLayout.stretch){
 							gdi.DrawImage(img, rectangle);
 						}
