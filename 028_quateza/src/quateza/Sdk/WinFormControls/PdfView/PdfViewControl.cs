@@ -81,8 +81,8 @@ namespace quateza.Sdk.WinFormControls.PdfView
                         PdfPageCanvas canvasToDisplay = pdfCanvasses[value - 1];
                         // AutoScrollPosition reads back negative offsets but is set with positive
                         // ones, hence the negation.
-                        this.AutoScrollPosition = new Point(-this.AutoScrollPosition.X + canvasToDisplay.Location.X,
-                                                            -this.AutoScrollPosition.Y + canvasToDisplay.Location.Y);
+                        this.AutoScrollPosition = new Point(canvasToDisplay.Location.X,
+                                                            canvasToDisplay.Location.Y);
                     }
                 }
             }
@@ -591,8 +591,8 @@ namespace quateza.Sdk.WinFormControls.PdfView
                     // number yields Empty.
                     ValidatePageNumberOrThrow(pageNumber);
                     PdfPageCanvas canvas = pdfCanvasses[pageNumber - 1];
-                    Point pointInPdfPage = new Point(pointInPixelsFromTopLeft.X - canvas.Location.X,
-                                                     pointInPixelsFromTopLeft.Y - canvas.Location.Y);
+                    Point pointInPdfPage = new Point(pointInPixelsFromTopLeft.X - canvas.Location.X - this.AutoScrollPosition.X,
+                                                     pointInPixelsFromTopLeft.Y - canvas.Location.Y - this.AutoScrollPosition.Y);
                     return canvas.GetPdfPageCoordinatesInPointsFromLowerLeftForLocation(pointInPdfPage);
                 }
                 return PointD.Empty;
@@ -620,7 +620,8 @@ namespace quateza.Sdk.WinFormControls.PdfView
                     PdfPageCanvas canvas = pdfCanvasses[pageNumber - 1];
                     Point canvasLocation = canvas.GetPixelCoordinatesFromTopLeftForPdfLocation(pageNumber,
                                                                                                pointInPointsFromLowerLeft);
-                    return new Point(canvasLocation.X + canvas.Location.X, canvasLocation.Y + canvas.Location.Y);
+                    return new Point(canvasLocation.X + canvas.Location.X + this.AutoScrollPosition.X,
+                                     canvasLocation.Y + canvas.Location.Y + this.AutoScrollPosition.Y);
                 }
                 return Point.Empty;
             }
