@@ -157,9 +157,12 @@ namespace quateza.Sdk.WinFormControls.XmlEditor.ValuesEditor
                 sourceCode.Add(string.Format(@"	sealed class {0} : {1}", uiEditorClassName, UIEditorType.Name));
                 sourceCode.Add(@"	{");
                 sourceCode.Add(string.Format(@"		public {0}() : base({1})", uiEditorClassName, GeneratorCode_EditorCtorParams(varName, attribute, node)));
+                sourceCode.Add(@"		{");
                 sourceCode.Add(Snippet_XmlEditorControlProperty());
                 sourceCode.Add(Snippet_XmlEditorControlDataProperty());
+                sourceCode.Add(@"		}");
                 sourceCode.Add(@"	}");
+                sourceCode.Add(@"#endregion");
             }
             if (this.HasTypeConverter)
             {
@@ -167,9 +170,12 @@ namespace quateza.Sdk.WinFormControls.XmlEditor.ValuesEditor
                 sourceCode.Add(string.Format(@"	sealed class {0} : {1}", typeConverterClassName, TypeConverterType.Name));
                 sourceCode.Add(@"	{");
                 sourceCode.Add(string.Format(@"		public {0}() : base({1})", typeConverterClassName, GeneratorCode_TypeConverterCtorParams(varName, attribute, node)));
+                sourceCode.Add(@"		{");
                 sourceCode.Add(Snippet_XmlEditorControlProperty());
                 sourceCode.Add(Snippet_XmlEditorControlDataProperty());
+                sourceCode.Add(@"		}");
                 sourceCode.Add(@"	}");
+                sourceCode.Add(@"#endregion");
             }
             if (this.HasUIEditor)
             {
