@@ -168,7 +168,7 @@ namespace quateza.Sdk.WinFormControls.XmlEditor
                         state.GetCode().AppendLine(StringResourceCache.GetCachedString(-1440470083));
                         state.GetCode().AppendLine(StringResourceCache.GetCachedString(-1440470139));
                         string helpText = GetHelpTextFor(state, child);
-                        state.GetCode().AppendLine(StringResourceCache.GetCachedString(-1440238102) + string.Format(StringResourceCache.GetCachedString(-1440470034) + helpText + StringResourceCache.GetCachedString(-1440470030), helpText) + StringResourceCache.GetCachedString(-1440238110));
+                        state.GetCode().AppendLine(StringResourceCache.GetCachedString(-1440238102) + string.Format(StringResourceCache.GetCachedString(-1440470034) + helpText.Replace("{", "{{").Replace("}", "}}") + StringResourceCache.GetCachedString(-1440470030), helpText) + StringResourceCache.GetCachedString(-1440238110));
                         state.GetCode().AppendLine(StringResourceCache.GetCachedString(-1440238102) + string.Format(StringResourceCache.GetCachedString(-1440470071) + multiCollectionName + StringResourceCache.GetCachedString(-1440470030), multiCollectionName) + StringResourceCache.GetCachedString(-1440238110));
                         state.GetCode().AppendLine(StringResourceCache.GetCachedString(-1440238102) + string.Format(StringResourceCache.GetCachedString(-1440470051) + parentNodeName + StringResourceCache.GetCachedString(-1440470030), parentNodeName) + StringResourceCache.GetCachedString(-1440238110));
                         state.GetCode().AppendLine(StringResourceCache.GetCachedString(-1440470228));
@@ -206,8 +206,8 @@ namespace quateza.Sdk.WinFormControls.XmlEditor
                     {
                         string propertyCode;
 
-                        propertyCode = lstMembersForMultis[i-1].InnerText;
-                        propertyCode = propertyCode.Replace("\r", "\" + Environment.NewLine + \"");
+                        propertyCode = lstMembersForMultis[i-1].InnerText.Replace("\\", "\\\\").Replace("\"", "\\\"");
+                        propertyCode = propertyCode.Replace("\r\n", "\n").Replace("\r", "\" + Environment.NewLine + \"").Replace("\n", "\" + Environment.NewLine + \"");
 
                         if (bIsMulti)
                         {
@@ -278,8 +278,8 @@ namespace quateza.Sdk.WinFormControls.XmlEditor
                         state.GetCode().AppendLine(StringResourceCache.GetCachedString(-1440238102) + string.Format(StringResourceCache.GetCachedString(-1440470071) + childOutputName + StringResourceCache.GetCachedString(-1440470030), childOutputName) + StringResourceCache.GetCachedString(-1440238110));
                         state.GetCode().AppendLine(StringResourceCache.GetCachedString(-1440238102) + string.Format(StringResourceCache.GetCachedString(-1440470051) + parentNodeName + StringResourceCache.GetCachedString(-1440470030), parentNodeName) + StringResourceCache.GetCachedString(-1440238110));
                         string helpText = GetHelpTextFor(state, child);
-                        state.GetCode().AppendLine(StringResourceCache.GetCachedString(-1440238102) + string.Format(StringResourceCache.GetCachedString(-1440470034) + helpText + StringResourceCache.GetCachedString(-1440470030), helpText) + StringResourceCache.GetCachedString(-1440238110));
-                        state.GetCode().AppendLine(StringResourceCache.GetCachedString(-1440238102) + string.Format(StringResourceCache.GetCachedString(-1440471563) + propertyCode + StringResourceCache.GetCachedString(-1440470030), propertyCode) + StringResourceCache.GetCachedString(-1440238110));
+                        state.GetCode().AppendLine(StringResourceCache.GetCachedString(-1440238102) + string.Format(StringResourceCache.GetCachedString(-1440470034) + helpText.Replace("{", "{{").Replace("}", "}}") + StringResourceCache.GetCachedString(-1440470030), helpText) + StringResourceCache.GetCachedString(-1440238110));
+                        state.GetCode().AppendLine(StringResourceCache.GetCachedString(-1440238102) + string.Format(StringResourceCache.GetCachedString(-1440471563) + propertyCode.Replace("{", "{{").Replace("}", "}}") + StringResourceCache.GetCachedString(-1440470030), propertyCode) + StringResourceCache.GetCachedString(-1440238110));
                         state.GetCode().AppendLine(StringResourceCache.GetCachedString(-1440471585) + childOutputName);
                         state.GetCode().AppendLine("{");
                         state.GetCode().AppendLine(StringResourceCache.GetCachedString(-1440470193) + childOutputName + StringResourceCache.GetCachedString(-1440471774));
@@ -445,7 +445,7 @@ namespace quateza.Sdk.WinFormControls.XmlEditor
         // Routine to escape strings
         public static string EscapeString(string inString)
         {
-            return inString.Replace("\"", "\\\"").Replace("\r", "\\r").Replace(Environment.NewLine, "\\r\\n").Replace("\n", "\\n");
+            return inString.Replace("\\", "\\\\").Replace("\"", "\\\"").Replace("\r", "\\r").Replace(Environment.NewLine, "\\r\\n").Replace("\n", "\\n");
         }
         private bool CheckForChildElements(XmlNode xmlNode)
         {
