@@ -338,10 +338,9 @@ namespace quateza.Sdk.Biometric.Signature.Devices
                 // marked as not loaded; the constructor never throws for it.
                 NativeDllManager.LoadExternalDll(dllName, out fileVersionInfo, DynamicDeviceLibraryLoader.Instance.GetCustomLocation(GetDynamicDeviceLibraryType()));
                 IsNativeLibraryLoaded = true;
-                // A file without version information reports 0.0.0.0. A version string that
-                // Version cannot parse, such as a build with text in it, lands in the catch and
-                // marks the library as not loaded even though it was loaded.
-                DllVersionInfo = string.IsNullOrEmpty(fileVersionInfo.FileVersion) ? new Version(0, 0, 0, 0) : new Version(fileVersionInfo.FileVersion);
+                // A file without version information reports 0.0.0.0. Otherwise the version is
+                // built from the numeric file version parts, so the text form is not parsed.
+                DllVersionInfo = string.IsNullOrEmpty(fileVersionInfo.FileVersion) ? new Version(0, 0, 0, 0) : new Version(fileVersionInfo.FileMajorPart, fileVersionInfo.FileMinorPart, fileVersionInfo.FileBuildPart, fileVersionInfo.FilePrivatePart);
             }
             catch (Exception e)
             {
