@@ -65,12 +65,21 @@ namespace quateza.Sdk.Biometric.Signature.Devices.AndroidUsbDevice.Native
             };
 
             uint transferred = 0;
-            if (WinUsb.WinUsb_ControlTransfer(winUsbHandle, winUsb, new byte[winUsb.Length], winUsb.Length,
+            var response = new byte[winUsb.Length];
+            if (WinUsb.WinUsb_ControlTransfer(winUsbHandle, winUsb, response, winUsb.Length,
                 ref transferred, IntPtr.Zero) && (transferred > 0))
             {
-                // The control transfer must succeed and return at least one byte. Two or more
-                // bytes are taken as AOAv2, exactly one byte as AOAv1.
-                return (transferred >= 2) ? AndroidOpenAccessoryProtocolType.AOAv2 : AndroidOpenAccessoryProtocolType.AOAv1;
+                // The control transfer must succeed and return at least one byte. The response is
+                // the little-endian protocol version: 2 or higher is AOAv2, 1 is AOAv1, 0 means unsupported.
+                var version = response[0] | (response[1] << 8);
+                if (version >= 2)
+                {
+                    return AndroidOpenAccessoryProtocolType.AOAv2;
+                }
+                if (version == 1)
+                {
+                    return AndroidOpenAccessoryProtocolType.AOAv1;
+                }
             }
 
             return null;
