@@ -72,16 +72,17 @@ private CentermA10Driver()
                 return CentermError.ERR_FAILED;
             }
 
-            // nMaxLen bytes of unmanaged memory are allocated on each call and released in the
-            // finally block, even when the native call throws.
-            var pSingData = Marshal.AllocHGlobal(nMaxLen);
+            // nMaxLen bytes (or the driver's default of 10000 when nMaxLen is 0) of unmanaged memory
+            // are allocated on each call and released in the finally block, even when the native call throws.
+            int bufferLen = nMaxLen == 0 ? 10000 : nMaxLen;
+            var pSingData = Marshal.AllocHGlobal(bufferLen);
 
             try
             {
                 CentermError ret = GWQ_GetSignData(nTimeOut, pSingData, nMaxLen);
                 if (ret == CentermError.ERR_SUCCESS)
                 {
-                    byte[] bSingData = new byte[nMaxLen];
+                    byte[] bSingData = new byte[bufferLen];
                     // The whole buffer is copied and decoded, not just the filled part. Any bytes
                     // the driver did not write end up in the decoded string as well.
                     Marshal.Copy(pSingData, bSingData, 0, bSingData.Length);
