@@ -12,7 +12,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices.Centerm.Native
     {
         /// <summary>
         /// Finds the header fields that follow "PE,"; FromSignatureString reads the first three
-        /// comma-separated parts of the matched text.
+        /// comma-separated parts of the matched text after the "PE" marker.
         /// </summary>
         internal static readonly Regex _richInformationRegex = new Regex(@"PE,.*,.*");
         internal static readonly Regex _richInformationSignatureStrokeRegex = new Regex(@"(\[(GN|EN),.*?,\.\])");
@@ -50,10 +50,10 @@ namespace quateza.Sdk.Biometric.Signature.Devices.Centerm.Native
                     var resultCentermSignature = new CentermSignature
                     {
                         Header = CentermSignatureHeader.FromSignatureString(
-                            _richInformationRegex.Match(centermSignatureString).Value)
+                            string.Join(",", _richInformationRegex.Match(centermSignatureString).Value.Split(',').Skip(1)))
                     };
 
-                    var strokeMatches = _richInformationSignatureRegex.Matches(centermSignatureString);
+                    var strokeMatches = _richInformationSignatureStrokeRegex.Matches(centermSignatureString);
                     // Strokes that parse to null or to no packets are dropped, so the list holds
                     // only non-empty strokes.
                     resultCentermSignature.AddRange(
