@@ -153,7 +153,6 @@ namespace quateza.Sdk.Biometric.Signature.Devices {
 				}
 				catch (Exception ex) {
 					this.TraceMethod(SDK_METHOD, ex.ToString());
-					throw;
 				}
 			});
 
@@ -1089,10 +1088,11 @@ namespace quateza.Sdk.Biometric.Signature.Devices {
 
 			// For 90 and 270 degrees, the expected size, the signature area and the physical size
 			// swap width and height on every open. Later size checks and area mapping see the
-			// swapped values.
+			// swapped values. The expected size is swapped back on close.
 			if ((AbsoluteClockwiseRotation == ClockwiseRotation.Rotate90Degrees) ||
 				(AbsoluteClockwiseRotation == ClockwiseRotation.Rotate270Degrees)) {
 				this.ExpectedImageSize = new Size(this.ExpectedImageSize.Height, this.ExpectedImageSize.Width);
+				this._expectedImageSizeSwapped = true;
 				this._deviceInformation.SignatureArea.Location = new Point(this._deviceInformation.SignatureArea.Location.Y, this._deviceInformation.SignatureArea.Location.X);
 				this._deviceInformation.SignatureArea.Size = new Size(this._deviceInformation.SignatureArea.Size.Height, this._deviceInformation.SignatureArea.Size.Width);
 				this._deviceInformation.PhysicalSizeInMetricUnit = new Size(this._deviceInformation.PhysicalSizeInMetricUnit.Height, this._deviceInformation.PhysicalSizeInMetricUnit.Width);
@@ -1125,6 +1125,10 @@ namespace quateza.Sdk.Biometric.Signature.Devices {
 			finally {
 				this._deviceInformation = null;
 				this.State = States.Idle;
+				if (this._expectedImageSizeSwapped) {
+					this._expectedImageSizeSwapped = false;
+					this.ExpectedImageSize = new Size(this.ExpectedImageSize.Height, this.ExpectedImageSize.Width);
+				}
 			}
 			this.OnAfterConnectionClose();
 		}
@@ -1306,11 +1310,15 @@ namespace quateza.Sdk.Biometric.Signature.Devices {
 						this._signatureFinishedTimeoutTimer.Change(this._signatureAbortTimeout, -1);
 					}
 				}
-				// Only X is used after the rotation transform for the hit test against mapped
-				// areas. Y is compared in its raw device form, so changes to
-				// AbsoluteTransformation affect X hits but not Y hits.
+				// For 0 and 180 degrees, X is used after the rotation transform for the hit test
+				// against mapped areas and Y is compared in its raw device form. For 90 and 270
+				// degrees Y is the transformed Y measured down from the top of the area.
 				int untransformedY = packet.Y;
 				AbsoluteTransformation(packet, this.AbsoluteClockwiseRotation);
+				if ((this.AbsoluteClockwiseRotation == ClockwiseRotation.Rotate90Degrees) ||
+					(this.AbsoluteClockwiseRotation == ClockwiseRotation.Rotate270Degrees)) {
+					untransformedY = this._deviceInformation.SignatureArea.Top - packet.Y;
+				}
 
 				// check if in clickable area
 				bool workedWithNoClickableArea = false;
@@ -1395,7 +1403,6 @@ namespace quateza.Sdk.Biometric.Signature.Devices {
 			}
 			catch (Exception ex) {
 				this.TraceMethod(SDK_METHOD, ex.ToString());
-				throw;
 			}
 		}
 
@@ -1655,6 +1662,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices {
 		readonly bool _cancelOnIdle;
 		bool _signatureAlreadyStartedForNotify;
 		bool _touchAlreadyOccured;
+		bool _expectedImageSizeSwapped;
 
 		// stuff for signature cache
 		SignatureCache _signatureCache;
