@@ -150,6 +150,8 @@ namespace quateza.Sdk.Biometric.Signature.Devices.EnSignDevice.Native
         /// process lifetime. A collected delegate would crash the driver on callback.
         /// </summary>
         private static EnDriverEventCallbackL enDriverEventCallbackLegacy;
+        private static EnDriverTouchCallbackL touchCallbackLegacy;
+        private static EnDriverDigitCallbackL digitCallbackLegacy;
         /// <summary>
         /// Written by EnDriverErrorCallback on the driver's thread and read by GetLastError without
         /// locking.
@@ -199,9 +201,10 @@ namespace quateza.Sdk.Biometric.Signature.Devices.EnSignDevice.Native
                 if (IsLegacyLibrary())
                 {
                     // The legacy callback has no second event, no gesture value or timestamp, so
-                    // evt1 is repeated and -1 is passed as the value. The lambda is not stored
-                    // anywhere, so it can be collected while native code still holds it.
-                    return ENTD_SetTouchCallback((id, x1, y1, evt1, x2, y2, gesture) => { tCb?.Invoke(id, x1, y1, evt1, x2, y2, evt1, gesture, -1); });
+                    // evt1 is repeated and -1 is passed as the value. The lambda is kept in a
+                    // static field so it stays reachable while native code holds it.
+                    touchCallbackLegacy = (id, x1, y1, evt1, x2, y2, gesture) => { tCb?.Invoke(id, x1, y1, evt1, x2, y2, evt1, gesture, -1); };
+                    return ENTD_SetTouchCallback(touchCallbackLegacy);
                 }
                 else
                 {
@@ -218,8 +221,9 @@ namespace quateza.Sdk.Biometric.Signature.Devices.EnSignDevice.Native
                 if (IsLegacyLibrary())
                 {
                     // The legacy driver gives no timestamp, so 0 is passed. This lambda is also
-                    // unrooted once the call returns.
-                    return ENTD_SetDigitCallback((id, x, y, status, pressure) => { dCb?.Invoke(id, x, y, status, pressure, 0); });
+                    // kept in a static field so it stays reachable.
+                    digitCallbackLegacy = (id, x, y, status, pressure) => { dCb?.Invoke(id, x, y, status, pressure, 0); };
+                    return ENTD_SetDigitCallback(digitCallbackLegacy);
                 }
                 else
                 {
