@@ -135,12 +135,11 @@ namespace quateza.Sdk.Biometric.Signature.Devices.TabletPcDevice
         double physx = di.MonitorInfo.MaxHorizontalImageSizeInCm * ((double)_captureControl.Width / di.Bounds.Width);
         double physy = di.MonitorInfo.MaxVerticalImageSizeInCm * ((double)_captureControl.Height / di.Bounds.Height);
 
-        // The unit is set to centimeters while the values are converted from millimeters through
-        // ToPdfUnits.
-        deviceInformation.PhysicalSizeMetricUnit = MetricUnits.Centimeters;
+        // The size is stored in millimeters to keep a finer integer resolution than centimeters.
+        deviceInformation.PhysicalSizeMetricUnit = MetricUnits.Millimeters;
         deviceInformation.PhysicalSizeInMetricUnit = new Size(
-            (int)MetricConversion.ToPdfUnits(physx * 10.0, MetricUnits.Millimeters),
-            (int)MetricConversion.ToPdfUnits(physy * 10.0, MetricUnits.Millimeters));
+            (int)(physx * 10.0),
+            (int)(physy * 10.0));
       }
     }
 
