@@ -459,7 +459,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices.ViewSonicDevice
                 var packetsResolved = SignatureDataProcessing.ResolveTimerTimesBulks(packets, expectedTimeDeviationInMs);
 
                 // The plausibility check runs only when biometric data is captured. It checks the
-                // resolved packets, while the container is built from the original packets.
+                // resolved packets, and the container is built from the resolved packets too.
                 if (CapturesBiometricData)
                 {
                     SignatureDataProcessing.CheckSignaturePlausibility(deviceInformation, packetsResolved, false);
@@ -470,7 +470,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices.ViewSonicDevice
                 return new SignatureDataContainer
                 {
                     DeviceInformation = deviceInformation,
-                    SignaturePackets = SignatureDataProcessing.ConvertRawSignaturePacketsToSignaturePackets(packets, false),
+                    SignaturePackets = SignatureDataProcessing.ConvertRawSignaturePacketsToSignaturePackets(packetsResolved, false),
                     Binding = binding
                 };
             }
