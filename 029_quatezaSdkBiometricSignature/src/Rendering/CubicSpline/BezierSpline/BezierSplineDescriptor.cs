@@ -36,7 +36,7 @@ namespace quateza.Sdk.Biometric.Signature.Rendering.CubicSpline.BezierSpline
         /// </summary>
         private bool _intervalChanged = true;
         private float _coordinate;
-        private bool _nextPointAvailable = true;
+        private bool _nextPointAvailable = false;
 
         /// <summary>
         /// Creates a new <see cref="BezierSplineDescriptor"/> object.
@@ -168,7 +168,7 @@ namespace quateza.Sdk.Biometric.Signature.Rendering.CubicSpline.BezierSpline
             // the first segment.
             _currentSegment = 0;
             _coordinate = 0.0f;
-            _nextPointAvailable = true;
+            _nextPointAvailable = _currentSegment + 3 < _threeDimensionalCoordinates.Count;
         }
 
         /// <summary>
