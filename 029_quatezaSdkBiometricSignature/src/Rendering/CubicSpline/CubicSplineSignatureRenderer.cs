@@ -328,8 +328,8 @@ namespace quateza.Sdk.Biometric.Signature.Rendering.CubicSpline
         /// Builds the packet list the renderers walk. Pen-down packets that repeat the previous
         /// kept position are dropped, pen-up packets are always kept, and packets after the last
         /// pressured one are cut off. Where the first or last pair of pen-down packets is more than
-        /// 20 units apart, their midpoint is inserted. Indexes 1 and endIndx - 1 are read, so this
-        /// needs at least two packets and a pressured packet after the first.
+        /// 20 units apart, their midpoint is inserted. Indexes 1 and endIndx - 1 are read only
+        /// when they exist.
         /// </summary>
         private SignaturePacket[] _normalizeSignatureData()
         {
@@ -338,7 +338,7 @@ namespace quateza.Sdk.Biometric.Signature.Rendering.CubicSpline
 
             // The midpoint between packets 0 and 1 becomes lastPacket, so packet 1 is compared
             // against it rather than against packet 0.
-            if (_computeDistance(_signatureData.SignaturePackets[0], _signatureData.SignaturePackets[1]) > 20f)
+            if (_signatureData.SignaturePackets.Length > 1 && _computeDistance(_signatureData.SignaturePackets[0], _signatureData.SignaturePackets[1]) > 20f)
             {
                 lastPacket = _computeMiddleSignaturePacket(_signatureData.SignaturePackets[0], _signatureData.SignaturePackets[1]);
                 outPackets.Add(lastPacket);
@@ -356,7 +356,7 @@ namespace quateza.Sdk.Biometric.Signature.Rendering.CubicSpline
                 }
             }
 
-            if (_computeDistance(_signatureData.SignaturePackets[endIndx - 1], _signatureData.SignaturePackets[endIndx]) > 20f)
+            if (endIndx > 0 && _computeDistance(_signatureData.SignaturePackets[endIndx - 1], _signatureData.SignaturePackets[endIndx]) > 20f)
             {
                 outPackets.Add(_computeMiddleSignaturePacket(_signatureData.SignaturePackets[endIndx - 1], _signatureData.SignaturePackets[endIndx]));
             }
