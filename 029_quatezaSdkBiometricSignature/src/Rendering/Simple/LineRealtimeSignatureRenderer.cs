@@ -47,6 +47,11 @@ namespace quateza.Sdk.Biometric.Signature.Rendering.Simple
                     return;
                 }
 
+                if (RealtimeSignatureImage == null)
+                {
+                    return;
+                }
+
                 var area = deviceInformation.SignatureArea;
                 // Integer arithmetic truncates; e.g. x=500, left=0, width 1000 on a 400 px bitmap
                 // gives 200.
