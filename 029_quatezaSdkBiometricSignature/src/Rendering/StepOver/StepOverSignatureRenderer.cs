@@ -108,8 +108,10 @@ namespace quateza.Sdk.Biometric.Signature.Rendering.StepOver
                         Color pix = optimized.GetPixel(i, j);
                         var curIntens = Math.Min(getIntensity(pix), intensity);
                         // Alpha follows darkness relative to the pen's own darkness. A pure white
-                        // pen has intensity 0, so this divides by zero.
-                        var newAlpha = (int)(penColor.A * curIntens / intensity);
+                        // pen has intensity 0, so its alpha follows darkness relative to full black.
+                        var newAlpha = intensity > 0
+                            ? (int)(penColor.A * curIntens / intensity)
+                            : (int)(penColor.A * getIntensity(pix) / 255);
                         optimized.SetPixel(i, j, Color.FromArgb(newAlpha, penColor));
                     }
                 }
