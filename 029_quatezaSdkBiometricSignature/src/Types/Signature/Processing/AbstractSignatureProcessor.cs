@@ -56,7 +56,10 @@ namespace quateza.Sdk.Biometric.Signature.Types.Signature.Processing
         public static AbstractSignatureProcessor GetProcessorFromInfoString(string processorInfo)
         {
             var info = processorInfo.Split('#');
-            foreach (var assemblyName in Assembly.GetEntryAssembly().GetReferencedAssemblies())
+            var entryAssembly = Assembly.GetEntryAssembly();
+            if (entryAssembly == null)
+                return null;
+            foreach (var assemblyName in entryAssembly.GetReferencedAssemblies())
             {
                 var type = Assembly.Load(assemblyName).GetType(info[0]);
                 if (type != null)
