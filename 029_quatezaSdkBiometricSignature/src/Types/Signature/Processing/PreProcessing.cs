@@ -23,11 +23,25 @@ namespace quateza.Sdk.Biometric.Signature.Types.Signature.Processing
             {
                 foreach (var assemblyName in Assembly.GetEntryAssembly().GetReferencedAssemblies())
                 {
-                    foreach (var type in Assembly.Load(assemblyName).GetTypes())
+                    Type[] types;
+                    try
+                    {
+                        types = Assembly.Load(assemblyName).GetTypes();
+                    }
+                    catch (ReflectionTypeLoadException e)
+                    {
+                        types = e.Types;
+                    }
+                    catch (Exception)
+                    {
+                        continue;
+                    }
+
+                    foreach (var type in types)
                     {
                         // Contains prevents duplicates when several referenced assemblies resolve
                         // to the same types.
-                        if (type.IsSubclassOf(typeof (AbstractSignatureProcessor)) && !availableProcessors.Contains(type.FullName))
+                        if (type != null && type.IsSubclassOf(typeof (AbstractSignatureProcessor)) && !availableProcessors.Contains(type.FullName))
                         {
                             availableProcessors.Add(type.FullName);
                         }
