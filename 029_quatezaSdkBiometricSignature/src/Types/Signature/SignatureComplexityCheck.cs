@@ -79,7 +79,12 @@ namespace quateza.Sdk.Biometric.Signature.Types.Signature
         /// </returns>
         public int GetComplexity()
         {
+            var times = Array.ConvertAll(signaturePackets, p => p.Time);
             SetLastCalculatedComplexityObject(GetComplexity(signaturePackets));
+            for (var i = 0; i < times.Length; i++)
+            {
+                signaturePackets[i].Time = times[i];
+            }
             bool complex = true;
 
             // Weighted score: a Time of 1274 and a Length of 15856 each add 5, and an AngleDif of
@@ -98,7 +103,8 @@ namespace quateza.Sdk.Biometric.Signature.Types.Signature
             // leaves complex true, so the result is the highest level passed. Levels 2 and 3 only
             // clear complex when the band is too low, so a pass can carry over from the level
             // below. Levels 4 and 5 start from false and depend only on their own tests. If no
-            // level passes, ComplexityLevel is left as it was.
+            // level passes, ComplexityLevel is 1.
+            SetComplexityLevel(1);
             for (var t = 2; t <= 5; t++)
             {
                 switch (t)
