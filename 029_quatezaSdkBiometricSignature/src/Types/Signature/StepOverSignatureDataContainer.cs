@@ -283,7 +283,7 @@ namespace quateza.Sdk.Biometric.Signature.Types.Signature
 
             SignatureRealSize signatureRealSize = new SignatureRealSize
             {
-                MetricUnit = MetricUnits.Inches,
+                MetricUnit = MetricUnits.Points,
                 PhysicalPosition = new PointF(targetRect.X * factorX, (RenderingSize.Height - targetRect.Height - targetRect.Y) * factorY),
                 PhysicalSize = new SizeF(targetRect.Width * factorX, targetRect.Height * factorY),
                 DevicePhysicalSize = new SizeF(SignatureAreaSizeInPoints.Width, (float)SignatureAreaSizeInPoints.Height)
