@@ -131,7 +131,7 @@ namespace quateza.Sdk.Biometric.BiometricServer
             {
                 var encryptionInfo = new BiometricServerResponse.BioData.AsymEncryptionInfo();
                 encryptionInfo.EncryptionCertificate = encryptionCertificates[i]; // the enc cert
-                using (var rsa = encryptionCertificates[i].PublicKey.Key as RSA)
+                using (var rsa = encryptionCertificates[i].GetRSAPublicKey())
                 {
                     // The layout is key bytes then IV bytes, 32 + 16 = 48 bytes for AES-256. This
                     // fits within PKCS#1 v1.5 limits for common RSA key sizes.
@@ -192,7 +192,7 @@ namespace quateza.Sdk.Biometric.BiometricServer
                         continue;
                     }
 
-                    using (var rsa = cert.PrivateKey as RSA)
+                    using (var rsa = cert.GetRSAPrivateKey())
                     {
                         try
                         {
