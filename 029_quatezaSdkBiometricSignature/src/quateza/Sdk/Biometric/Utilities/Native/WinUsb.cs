@@ -49,10 +49,11 @@ namespace quateza.Sdk.Biometric.Utilities.Native
                 }
                 if (func.Contains("VID_") || func.Contains("VID_1D98&PID_1003"))
                 {
+                    using var dependent = new ManagementObject(func);
                     deviceList.Add(new USBDeviceInfo(
-                        (string)device.GetPropertyValue("DeviceID"),
-                        (string)device.GetPropertyValue("PNPDeviceID"),
-                        (string)device.GetPropertyValue("Description")
+                        (string)dependent.GetPropertyValue("DeviceID"),
+                        (string)dependent.GetPropertyValue("PNPDeviceID"),
+                        (string)dependent.GetPropertyValue("Description")
                     ));
                 }
             }
