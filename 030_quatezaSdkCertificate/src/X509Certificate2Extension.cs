@@ -109,6 +109,15 @@ namespace quateza.Sdk.Certificate
 						return true;
 					}
 
+					if (!privateKeyIsRsa && cert.GetECDsaPublicKey() is ECDsa ecdsaPublicKey)
+					{
+						using (ecdsaPublicKey)
+						{
+							ecdsaPublicKey.VerifyData(new byte[0], new byte[0], hashAlgorithm);
+						}
+						return true;
+					}
+
 					// The dummy signature is sized to the modulus, so a 2048-bit key gives 2048 /
 					// 8 = 256 bytes.
 					var signatureLength = RSACertificateExtensions.GetRSAPublicKey(cert).KeySize / 8;
