@@ -127,6 +127,12 @@ namespace quateza.Sdk.Utilities.Compression
                 }
             }
 
+            if (dataToEncode.Length == 1)
+            {
+                encodedData.Add(1);
+                encodedData.Add(lastValue);
+            }
+
             return encodedData.ToArray();
         }
     }
