@@ -255,10 +255,8 @@ namespace quateza.Sdk.Kiosk
                 }, true);
             // Bitmap data is read from the reply's first value, which must be a byte array holding
             // an image format GDI+ can read.
-            using (var ms = new MemoryStream(((byte[])udt[0].GetValue())))
-            {
-                return new Bitmap(ms);
-            }
+            // The bitmap reads from its stream for its whole life, so the stream stays open.
+            return new Bitmap(new MemoryStream(((byte[])udt[0].GetValue())));
         }
         public List<KioskInputData> GetForwardedInputs()
         {
