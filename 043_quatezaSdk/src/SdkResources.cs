@@ -199,12 +199,8 @@ namespace quateza.Sdk
 
         public static Bitmap GetImage(string name)
         {
-            using (Stream stream = Get(name))
-            {
-                // The stream is disposed right after construction, so the bitmap must not depend
-                // on the stream staying open.
-                return new Bitmap(stream);
-            }
+            // The bitmap reads from its stream for its whole life, so the stream stays open.
+            return new Bitmap(Get(name));
         }
 
         public static X509Certificate2 GetCertificate(string name)
