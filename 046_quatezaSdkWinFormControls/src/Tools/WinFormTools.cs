@@ -119,8 +119,8 @@ namespace quateza.Sdk.WinFormControls.Tools
             else
             {
                 // For a square corner, two lines meet at the corner point. The first starts one
-                // diameter outside the frame, above the top edge.
-                path.AddLine(frame.Left, frame.Top - diameter, frame.Left, frame.Top);
+                // diameter below it, on the left edge.
+                path.AddLine(frame.Left, frame.Top + diameter, frame.Left, frame.Top);
                 path.AddLine(frame.Left, frame.Top, frame.Left + diameter, frame.Top);
             }
 
@@ -134,7 +134,7 @@ namespace quateza.Sdk.WinFormControls.Tools
             else
             {
                 path.AddLine(frame.Right - diameter, frame.Top, frame.Right, frame.Top);
-                path.AddLine(frame.Right, frame.Top, frame.Right, frame.Top - diameter);
+                path.AddLine(frame.Right, frame.Top, frame.Right, frame.Top + diameter);
             }
 
             // Moves the arc box down, to the bottom-right corner. Its X is still the right edge
@@ -147,7 +147,7 @@ namespace quateza.Sdk.WinFormControls.Tools
             }
             else
             {
-                path.AddLine(frame.Right, frame.Bottom + diameter, frame.Right, frame.Bottom);
+                path.AddLine(frame.Right, frame.Bottom - diameter, frame.Right, frame.Bottom);
                 path.AddLine(frame.Right, frame.Bottom, frame.Right - diameter, frame.Bottom);
             }
 
