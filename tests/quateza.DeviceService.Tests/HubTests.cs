@@ -66,6 +66,16 @@ namespace quateza.DeviceService.Tests
         }
 
         [Fact]
+        public async Task NullDocViewElementsReachTheTokenCheck()
+        {
+            using (_service.Connect(out _, out var device, out _, out _))
+            {
+                var result = await device.Invoke<BaseResult_v1>("StartDocView_v2", new { AccessToken = "", Elements = new object[] { null } });
+                Assert.Equal("E009", result.Error.Code);
+            }
+        }
+
+        [Fact]
         public async Task PrintStopsAtThePdfLicenceGate()
         {
             using (_service.Connect(out _, out _, out _, out var pdf))
