@@ -188,6 +188,13 @@ namespace quateza.Sdk.WinFormControls.Tests
         }
 
         [Fact]
+        public void SquareCornersStayInsideTheFrame()
+        {
+            using (var path = new Rectangle(0, 0, 100, 50).RoundedRect(10, false, false, false, false))
+                Assert.Equal(new RectangleF(0, 0, 100, 50), path.GetBounds());
+        }
+
+        [Fact]
         public void RoundedPathsAndTextFlagsFollowTheLayout()
         {
             using (var path = new Rectangle(0, 0, 100, 50).RoundedRect(10))
