@@ -143,10 +143,13 @@ namespace quateza.Sdk.Biometric.Signature.Devices.Centerm
                     lock (padlock)
                     {
                         SdkLogging.Log(string.Format("GWQ_GetSignData({0})", rsltGetData), null);
-                        // Throws for any result other than success, timeout, failed or cancel. The
-                        // throw happens on the background task, so isSigning is not reset
-                        // afterwards and later starts return early.
-                        CentermDriverException.CheckResult("In the middle of getting the sign data.", rsltGetData);
+                        // Throws for any result other than success, timeout, failed or cancel. Memory
+                        // and read-file errors are handled by the switch below, so isSigning is
+                        // reset after them.
+                        if (rsltGetData != CentermError.ERR_MEMORY && rsltGetData != CentermError.ERR_READFILE)
+                        {
+                            CentermDriverException.CheckResult("In the middle of getting the sign data.", rsltGetData);
+                        }
 
                         switch (rsltGetData)
                         {
