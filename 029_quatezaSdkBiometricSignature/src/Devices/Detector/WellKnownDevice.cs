@@ -108,9 +108,9 @@ namespace quateza.Sdk.Biometric.Signature.Devices.Detector
         /// <param name="devicePath">The hid path.</param>
         public bool IsMatchingHidPath(string devicePath)
         {
-            // A device with no PID, VID or devstr would match every path, so it matches none
-            // instead.
-            if (_pid == null && _vid == null && _devstr == null) { return false; }
+            // A device with no PID, VID or devstr (null or empty) would match every path, so it
+            // matches none instead.
+            if (string.IsNullOrEmpty(_pid) && string.IsNullOrEmpty(_vid) && string.IsNullOrEmpty(_devstr)) { return false; }
 
             bool retVal = true;
             // Each criterion that is set must appear in the path and empty ones are ignored, so
