@@ -215,14 +215,14 @@ namespace quateza.Sdk.Biometric.Signature.Devices.EnSignDevice
             IList<RawSignaturePacket> resolvedPackets = SignatureDataProcessing.ResolveTimerTimesBulks( packets, averageTimerDelay );
 
             // The plausibility check runs on the resolved packets only when biometric data is
-            // captured, but the container gets the unresolved packets.
+            // captured; the container gets the resolved packets either way.
             if ( this.CapturesBiometricData )
                 SignatureDataProcessing.CheckSignaturePlausibility( deviceInformation, resolvedPackets, false );
 
             return new SignatureDataContainer
             {
                 DeviceInformation = deviceInformation,
-                SignaturePackets = SignatureDataProcessing.ConvertRawSignaturePacketsToSignaturePackets( packets, false ),
+                SignaturePackets = SignatureDataProcessing.ConvertRawSignaturePacketsToSignaturePackets( resolvedPackets, false ),
                 Binding = binding
             };
         }

@@ -215,14 +215,14 @@ namespace quateza.Sdk.Biometric.Signature.Devices.EnSignDevice
             if (CapturesBiometricData)
             {
                 // Plausibility is checked only when biometric data is captured; the packets handed
-                // back are converted from the raw list, not from the bulks.
+                // back are converted from the resolved bulks.
                 SignatureDataProcessing.CheckSignaturePlausibility(deviceInformation, bulkPackets, false);
             }
 
             return new SignatureDataContainer
                        {
                            DeviceInformation = deviceInformation,
-                           SignaturePackets = SignatureDataProcessing.ConvertRawSignaturePacketsToSignaturePackets(packets, false),
+                           SignaturePackets = SignatureDataProcessing.ConvertRawSignaturePacketsToSignaturePackets(bulkPackets, false),
                            Binding = binding
                        };
         }
