@@ -211,7 +211,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices.EnSignDevice
             return new SignatureDataContainer()
             {
                 DeviceInformation = deviceInformation,
-                SignaturePackets = SignatureDataProcessing.ConvertRawSignaturePacketsToSignaturePackets(packets),
+                SignaturePackets = SignatureDataProcessing.ConvertRawSignaturePacketsToSignaturePackets(samplingBulksResolved),
                 Binding = binding
             };
         }

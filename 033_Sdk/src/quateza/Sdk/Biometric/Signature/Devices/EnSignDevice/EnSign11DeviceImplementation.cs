@@ -217,7 +217,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices.EnSignDevice
             return new SignatureDataContainer
                        {
                            DeviceInformation = deviceInformation,
-                           SignaturePackets = SignatureDataProcessing.ConvertRawSignaturePacketsToSignaturePackets(packets, false),
+                           SignaturePackets = SignatureDataProcessing.ConvertRawSignaturePacketsToSignaturePackets(bulkPackets, false),
                            Binding = binding
                        };
         }
