@@ -480,7 +480,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices.ViewSonicDevice
                 return new SignatureDataContainer
                 {
                     DeviceInformation = deviceInformation,
-                    SignaturePackets = SignatureDataProcessing.ConvertRawSignaturePacketsToSignaturePackets(packets, false),
+                    SignaturePackets = SignatureDataProcessing.ConvertRawSignaturePacketsToSignaturePackets(processedPackets, false),
                     Binding = binding
                 };
             }
