@@ -94,6 +94,8 @@ namespace quateza.Sdk.Biometric.Signature.Devices.EnSignDevice
                 // already have a handler.
                 En11DriverException.CheckResult( "SetDigitCallback()", En11Driver.Instance.SetDigitCallback( this.m_EnDriverDigitCallback ) );
                 En11DriverException.CheckResult( "Open()", En11Driver.Instance.Open() );
+                try
+                {
                 this._deviceSerial = En11Driver.Instance.GetSerialNumber();
                 this._deviceName = String.Format( "EnSign {0} - {1}", En11Driver.Instance.GetDeviceType(), this._deviceSerial );
                 String deviceVersion1, deviceVersion2;
@@ -112,6 +114,13 @@ namespace quateza.Sdk.Biometric.Signature.Devices.EnSignDevice
                 En11DriverException.CheckResult( "StartDigitzer()", En11Driver.Instance.StartDigitzer() );
                 // Set only after encryption and the digitizer have started successfully.
                 this._deviceIsOpen = true;
+                }
+                catch
+                {
+                    // A failed step closes the driver again, so a later open starts afresh.
+                    En11Driver.Instance.Close();
+                    throw;
+                }
             }
         }
 

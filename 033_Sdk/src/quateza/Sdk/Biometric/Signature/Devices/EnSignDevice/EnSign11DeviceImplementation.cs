@@ -70,6 +70,8 @@ namespace quateza.Sdk.Biometric.Signature.Devices.EnSignDevice
                     SdkLogging.Log("Unable to change Operating system mode => normal work");
                 }
 
+                try
+                {
                 _deviceSerial = En11Driver.Instance.GetSerialNumber();
 
                 _deviceName = $"{En11Driver.Instance.GetDeviceType()}  SN:{_deviceSerial}";
@@ -99,6 +101,12 @@ namespace quateza.Sdk.Biometric.Signature.Devices.EnSignDevice
                 // Set only after the digitizer starts, so a failure anywhere above leaves the pad
                 // closed and a later open retries everything.
                 _deviceIsOpen = true;
+                }
+                catch
+                {
+                    En11Driver.Instance.Close();
+                    throw;
+                }
             }
         }
 
