@@ -1020,6 +1020,8 @@ namespace quateza.Sdk.Biometric.Signature.Devices.StepOverSignPadDevice
 						// 32-byte array is sent.
 						if (this.rEncryptedSignatureData != null && this.rEncryptedSignatureData.Count > 0)
 						{
+							// Cancel stays if waiting for the user's answer fails.
+							this.SetStepOverSignConfirmDialogResult(UserClicked.Cancel);
 							byte[] ignored;
 							this.SetStepOverSignConfirmDialogResult(this.WaitForUserConfirmation(this.rReceivedDocHash ?? new byte[32], out ignored,
 								this.rStepOverDocTimeoutInSeconds, false));
