@@ -72,7 +72,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices.WinTabDevice
 				if (detectedDevice.WellKnownDevice.GetWellKnownDeviceType() == WellKnownDeviceType.WinTab)
 				{
 					WellKnownWinTabDevice wellKnownWinTabDevice = wellKnownDevice as WellKnownWinTabDevice;
-					if (wellKnownWinTabDevice == null || wellKnownWinTabDevice.Equals(detectedDevice.WellKnownDevice))
+					if (wellKnownDevice == null || (wellKnownWinTabDevice != null && wellKnownWinTabDevice.Equals(detectedDevice.WellKnownDevice)))
 					{
 						isScreen        = false;
 						friendlyName    = detectedDevice.WellKnownDevice.FriendlyName;
@@ -88,8 +88,8 @@ namespace quateza.Sdk.Biometric.Signature.Devices.WinTabDevice
 				{
 					WellKnownWinTabScreenDevice wellKnownWinTabScreenDevice =
 						wellKnownDevice as WellKnownWinTabScreenDevice;
-					if (wellKnownWinTabScreenDevice == null ||
-						wellKnownWinTabScreenDevice.Equals(detectedDevice.WellKnownDevice))
+					if (wellKnownDevice == null ||
+						(wellKnownWinTabScreenDevice != null && wellKnownWinTabScreenDevice.Equals(detectedDevice.WellKnownDevice)))
 					{
 						isScreen = true;
 						friendlyName = detectedDevice.WellKnownDevice.FriendlyName;

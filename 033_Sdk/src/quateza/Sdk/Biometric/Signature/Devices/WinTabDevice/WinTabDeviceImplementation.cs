@@ -93,8 +93,8 @@ namespace quateza.Sdk.Biometric.Signature.Devices.WinTabDevice
 				if (device.WellKnownDevice.GetWellKnownDeviceType() == WellKnownDeviceType.WinTab)
 				{
 					var wellKnownWinTabDevice = wellKnownDevice as WellKnownWinTabDevice;
-					if (wellKnownWinTabDevice == null 
-						|| wellKnownWinTabDevice.Equals(device.WellKnownDevice))
+					if (wellKnownDevice == null 
+						|| (wellKnownWinTabDevice != null && wellKnownWinTabDevice.Equals(device.WellKnownDevice)))
 					{
 						_isScreen = false;
 						_deviceName = device.WellKnownDevice.FriendlyName;
@@ -110,8 +110,8 @@ namespace quateza.Sdk.Biometric.Signature.Devices.WinTabDevice
 				if (device.WellKnownDevice.GetWellKnownDeviceType() == WellKnownDeviceType.WinTabScreen)
 				{
 					var wellKnownWinTabScreenDevice = wellKnownDevice as WellKnownWinTabScreenDevice;
-					if (wellKnownWinTabScreenDevice == null
-						|| wellKnownWinTabScreenDevice.Equals(device.WellKnownDevice))
+					if (wellKnownDevice == null
+						|| (wellKnownWinTabScreenDevice != null && wellKnownWinTabScreenDevice.Equals(device.WellKnownDevice)))
 					{
 						_isScreen = true;
 						_deviceName = device.WellKnownDevice.FriendlyName;
