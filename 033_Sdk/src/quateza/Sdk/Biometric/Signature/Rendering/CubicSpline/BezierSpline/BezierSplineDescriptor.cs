@@ -115,7 +115,7 @@ namespace quateza.Sdk.Biometric.Signature.Rendering.CubicSpline.BezierSpline
         {
             _bezierSplinePointIndex = 0;
             _t = 0.0f;
-            _nextPoints = true;
+            _nextPoints = _bezierSplinePointIndex + 3 < _bezierSplinePoints.Count;
         }
 
         /// <summary>
