@@ -83,11 +83,11 @@ namespace quateza.Sdk.Biometric.Signature.Rendering.Simple
             else if (penPressure <= 0 && lastPressure > 0)
             {
                 // Only a stroke with no drawn segment gets the dot. Pressure here is zero or less,
-                // so with pressure supported the dot is 0.5 wide.
+                // so the dot takes its width from the last pressed packet.
                 if (packetCount <= 0)
                 {
                     var currentPenWidth = pressureSupported ? 
-                        Math.Max(0.5f, penPressure * LineWidth / (float)pressureMaximum) : 
+                        Math.Max(0.5f, lastPressure * LineWidth / (float)pressureMaximum) : 
                         LineWidth;
                     
                     using (var renderingBrush = new SolidBrush(PenColor))

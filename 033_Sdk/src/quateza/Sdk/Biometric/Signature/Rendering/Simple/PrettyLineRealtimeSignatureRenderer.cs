@@ -72,9 +72,9 @@ namespace quateza.Sdk.Biometric.Signature.Rendering.Simple
                 // draw pixel since one step only needed
                 if (mNumberPacketsAfterPressureChanged <= 0)
                 {
-                    // Pressure is at most zero here, so with pressure support this always gives
-                    // the 0.5 minimum.
-                    var currentPointWidth = supportsPressure ? Math.Max(0.5f, pressure * LineWidth / (float)maxPressure) : LineWidth;
+                    // Pressure is at most zero here, so the width comes from the last pressed
+                    // packet.
+                    var currentPointWidth = supportsPressure ? Math.Max(0.5f, mLastPressure * LineWidth / (float)maxPressure) : LineWidth;
                     using (var realtimeSignatureImageBrush = new SolidBrush(PenColor))
                     {
                         RealtimeSignatureImageGraphics.FillEllipse(
