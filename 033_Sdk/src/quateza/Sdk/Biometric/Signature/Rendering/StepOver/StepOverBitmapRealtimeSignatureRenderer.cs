@@ -64,8 +64,8 @@ namespace quateza.Sdk.Biometric.Signature.Rendering.StepOver
             using (var realtimeSignatureImageGraphics = Graphics.FromImage(RealtimeSignatureImage))
             {
                 var stepOverSignaturePacket = signaturePacket as StepOverSignaturePacket;
-                // Dummy packets carry no pixel and are skipped.
-                if (stepOverSignaturePacket != null && stepOverSignaturePacket.IsDummy)
+                // Dummy packets and packets of other devices carry no pixel and are skipped.
+                if (stepOverSignaturePacket == null || stepOverSignaturePacket.IsDummy)
                     return;
 
                 #region code to draw pixels directly on the image
