@@ -101,8 +101,8 @@ namespace quateza.Sdk.Biometric.Signature.Rendering.StepOver
                 signatureOnly);
             try
             {
-                // A pen colour of pure white gives zero here and makes the alpha division divide
-                // by zero.
+                // A pen colour of pure white gives zero here; the alpha then follows the pixel's
+                // own darkness.
                 var colorAlpha = getAlpha(penColor);
                 for (var i = 0; i < prettyImage.Width; i++)
                 {
@@ -113,7 +113,9 @@ namespace quateza.Sdk.Biometric.Signature.Rendering.StepOver
                         // reaches the pen's full alpha; e.g. pen darkness 100, pixel darkness 50
                         // gives half of penColor.A.
                         var pixelAlpha = Math.Min(getAlpha(colorAtixel), colorAlpha);
-                        var alpha = (int)(penColor.A * pixelAlpha / colorAlpha);
+                        var alpha = colorAlpha > 0
+                            ? (int)(penColor.A * pixelAlpha / colorAlpha)
+                            : (int)(penColor.A * getAlpha(colorAtixel) / 255.0);
                         prettyImage.SetPixel(i, j,
                                               Color.FromArgb(alpha, penColor));
                     }
