@@ -208,10 +208,10 @@ namespace quateza.Sdk.Biometric.Signature.Types.IsoIec19794
                             throw new IsoIec19794Exception(string.Format("Invalid channel attribute {0}.", attribute));
                     }
 
-                    // The cast to short keeps the low 16 bits. For example, 0x8400 still yields
+                    // The cast through int keeps the low 16 bits. For example, 0x8400 still yields
                     // the bytes 0x84 and 0x00.
-                    stream.WriteByte(ByteHelper.Hi((short)value));
-                    stream.WriteByte(ByteHelper.Lo((short)value));
+                    stream.WriteByte(ByteHelper.Hi((short)(int)value));
+                    stream.WriteByte(ByteHelper.Lo((short)(int)value));
                 }
                 return stream.ToArray();
             }
