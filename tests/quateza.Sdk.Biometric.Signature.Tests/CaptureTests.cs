@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Drawing.Imaging;
 using System.Linq;
 using quateza.Sdk.Biometric.Signature.Devices.MouseDevice;
 using quateza.Sdk.Biometric.Signature.Devices.TestDevice;
@@ -40,6 +41,10 @@ namespace quateza.Sdk.Biometric.Signature.Tests
                 using (var only = cache.RenderCapturedSignatureOnly(0, new Size(400, 200), 3, PressureMode.None, RenderQuality.High, Color.Blue, Color.White))
                 using (var drawn = cache.RenderCapturedSignatureAsDrawnOnTheTablet(0, new Size(400, 200), 3, PressureMode.None, RenderQuality.High, Color.Blue, Color.White))
                     Assert.True(only.Size == new Size(400, 200) && Pad.Ink(only) > 500 && Pad.Ink(drawn) > 500);
+                // a palette background, as GIFs load, gives no Graphics of its own
+                using (var palette = new Bitmap(400, 200, PixelFormat.Format8bppIndexed))
+                using (var onPalette = cache.RenderCapturedSignatureOnBackgroundImage(0, palette, new Rectangle(0, 0, 400, 200), 3, PressureMode.None, RenderQuality.High, Color.Blue))
+                    Assert.True(Pad.Ink(onPalette) > 500);
 
                 var other = new TestDeviceControl(true);
                 other.SetCapturedSignatures(cache);
