@@ -28,6 +28,13 @@ namespace quateza.Sdk.Biometric.Signature.Tests
         }
 
         [Fact]
+        public void DeviceWithEmptyIdentifiersMatchesNoPath()
+        {
+            // empty ids, as an empty attribute or USB id gives them, are no ids
+            Assert.False(new WellKnownAndroidUsbDevice("Pad", "", "").IsMatchingHidPath(@"\\?\hid#vid_0000&pid_0000#1#{4d1e55b2-f16f-11cf-88cb-001111000030}"));
+        }
+
+        [Fact]
         public void VendorLibrariesAreNotAvailable()
         {
             DynamicDeviceLibraryLoader.Instance.InitCustomLocations(new Dictionary<DynamicDeviceLibraryType, string> { { DynamicDeviceLibraryType.Signotec, AppDomain.CurrentDomain.BaseDirectory } });
