@@ -69,7 +69,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices.Detector
         {
             // With no pid, vid or device string configured there is nothing to compare, so such a
             // type never matches any path instead of matching every path.
-            if (pid == null && vid == null && devString == null) { return false; }
+            if (string.IsNullOrEmpty(pid) && string.IsNullOrEmpty(vid) && string.IsNullOrEmpty(devString)) { return false; }
             bool result = true;
             // Each configured part narrows the match; parts left null or empty are skipped, so a
             // type with only a vid matches any path containing "&vid_" plus that vid.
