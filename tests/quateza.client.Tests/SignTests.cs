@@ -185,6 +185,14 @@ public class SignTests : ClientTest, IDisposable
         dialog.Shown += (s, e) => { picker.SelectCertificateByThumbprint(null); DocumentTests.Field<Button>(dialog, "okButton").PerformClick(); };
         Assert.Equal(DialogResult.OK, dialog.ShowDialog());
         Assert.Equal(cert.Thumbprint, dialog.GetSelectedCertificate().Thumbprint);
+
+        // the row chosen and then unselected again: OK returns no certificate
+        dialog = new CertificateSelectionDialog(new PendingRequest());
+        dialog.SetCertificates(new X509Certificate2Collection(cert));
+        picker = DocumentTests.Field<CertificatePickerControl>(dialog, "picker");
+        dialog.Shown += (s, e) => { picker.SelectCertificateByThumbprint(null); DocumentTests.Field<ListView>(picker, "lv_CertList").Items[0].Selected = false; DocumentTests.Field<Button>(dialog, "okButton").PerformClick(); };
+        Assert.Equal(DialogResult.OK, dialog.ShowDialog());
+        Assert.Null(dialog.GetSelectedCertificate());
     }
 
     // Job 022-31: "reset user settings" (UserConfigNotice → OnResetSettingClicked) stops at its
