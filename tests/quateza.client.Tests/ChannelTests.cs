@@ -152,6 +152,25 @@ public class ChannelTests : ClientTest
         Assert.Throws<ApplicationException>(() => new TransportClient().Ping());
     }
 
+    // A control made while the pad signs (another window's) leaves the polling with the signing control, whose
+    // cancel area the pad's cancel clicks.
+    [Fact]
+    public void RemotePadKeepsPollingForTheSigningControl()
+    {
+        var canceled = new ManualResetEvent(false);
+        var reader = new PadDeviceReader(true) { Size = new Size(40, 20) };
+        using (var peer = new Peer())
+        {
+            var start = Task.Run(() => reader.PerformStartSigning(null, new[] { Area(-378122650, new ManualResetEvent(false)), Area(-378122639, canceled) }, null));
+            peer.Answer();
+            Assert.True(start.Wait(5000));
+            new PadDeviceReader(true);
+            Assert.True(Task.Run(() => peer.Answer(new BoolDataType(true))).Wait(5000));
+            peer.Answer();
+        }
+        Assert.True(canceled.WaitOne(5000));
+    }
+
     // The reply rules of the pad's transport: a reply of type -2 is the result, -3 carries the peer's one error
     // text, anything else breaks the protocol.
     [Theory]
