@@ -36,6 +36,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices
         private readonly ExpectedImageSizeSpec _expectedImageSizeSpec;
         private bool _userInteractionStarted;
         private bool _signatureStartedTriggered;
+        private bool _expectedImageSizeSwapped;
         private ClickableArea _lastClickableArea;
         private long _lastTimeStampForRefresh;
         private volatile bool _invokeRefreshIsPending;
@@ -172,7 +173,6 @@ namespace quateza.Sdk.Biometric.Signature.Devices
                 catch (Exception ex)
                 {
                     TraceMethod(MethodBase.GetCurrentMethod().Name, ex.ToString());
-                    throw;
                 }
             });
             _rawSignaturePackets = new List<RawSignaturePacket>();
@@ -1256,10 +1256,12 @@ namespace quateza.Sdk.Biometric.Signature.Devices
                         _deviceInformation.PhysicalSizeInMetricUnit.Height));
 
             // For 90 and 270 degrees the expected image size, the signature area and the physical
-            // size swap width and height, so later checks work in the rotated orientation.
+            // size swap width and height, so later checks work in the rotated orientation. The
+            // expected image size is swapped back on close.
             if (AbsoluteClockwiseRotation == ClockwiseRotation.By90Degrees || AbsoluteClockwiseRotation == ClockwiseRotation.By270Degrees)
             {
                 ExpectedImageSize = new Size(ExpectedImageSize.Height, ExpectedImageSize.Width);
+                _expectedImageSizeSwapped = true;
                 _deviceInformation.SignatureArea.Location = new Point(_deviceInformation.SignatureArea.Location.Y, _deviceInformation.SignatureArea.Location.X);
                 _deviceInformation.SignatureArea.Size = new Size(_deviceInformation.SignatureArea.Size.Height, _deviceInformation.SignatureArea.Size.Width);
                 _deviceInformation.PhysicalSizeInMetricUnit = new Size(_deviceInformation.PhysicalSizeInMetricUnit.Height, _deviceInformation.PhysicalSizeInMetricUnit.Width);
@@ -1292,6 +1294,11 @@ namespace quateza.Sdk.Biometric.Signature.Devices
                 // device information. AfterConnectionClose is raised only when closing succeeded.
                 _deviceInformation = null;
                 State = States.Idle;
+                if (_expectedImageSizeSwapped)
+                {
+                    _expectedImageSizeSwapped = false;
+                    ExpectedImageSize = new Size(ExpectedImageSize.Height, ExpectedImageSize.Width);
+                }
             }
 
             OnAfterConnectionClose();
@@ -1523,13 +1530,19 @@ namespace quateza.Sdk.Biometric.Signature.Devices
                 var deviceY = packet.Y;
 
                 ComputeAbsoluteCoordinateFromRawPacket(packet, AbsoluteClockwiseRotation);
+                // For 90 and 270 degrees raw Y gave the converted X, so Y is the converted Y
+                // measured down from the top of the area.
+                if (AbsoluteClockwiseRotation == ClockwiseRotation.By90Degrees || AbsoluteClockwiseRotation == ClockwiseRotation.By270Degrees)
+                {
+                    deviceY = _deviceInformation.SignatureArea.Top - packet.Y;
+                }
 
                 var wasClicked = false;
                 var addThisPacket = true;
 
                 foreach (var clickableArea in ClickableAreas)
                 {
-                    // X is tested after conversion but Y before it, since MappedArea holds device
+                    // X is tested after conversion and Y as set above, since MappedArea holds device
                     // Y values. Both edges count as inside.
                     var isInside =
                         packet.X >= clickableArea.MappedArea.X && packet.X <= clickableArea.MappedArea.X + clickableArea.MappedArea.Width &&
@@ -1645,7 +1658,6 @@ namespace quateza.Sdk.Biometric.Signature.Devices
             catch (Exception ex)
             {
                 TraceMethod(MethodBase.GetCurrentMethod().Name, ex.ToString());
-                throw;
             }
         }
 
