@@ -48,8 +48,17 @@ namespace quateza.Sdk.Biometric.Signature.Devices.AndroidUsbDevice.Native
 
             if (success && bytesTransferred > 0)
             {
-                // Fewer than two bytes counts as version 1; the returned value itself is not read.
-                return (bytesTransferred < 2 ? AndroidOpenAccessoryProtocolType.AOAv1 : AndroidOpenAccessoryProtocolType.AOAv2);
+                // The returned value is the little-endian protocol version: 1 is AOAv1, 2 or
+                // higher AOAv2, 0 means accessory mode is not supported.
+                var version = data[0] | (data[1] << 8);
+                if (version >= 2)
+                {
+                    return AndroidOpenAccessoryProtocolType.AOAv2;
+                }
+                if (version == 1)
+                {
+                    return AndroidOpenAccessoryProtocolType.AOAv1;
+                }
             }
             return null;
         }
