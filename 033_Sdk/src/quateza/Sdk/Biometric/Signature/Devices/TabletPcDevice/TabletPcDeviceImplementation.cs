@@ -136,11 +136,10 @@ namespace quateza.Sdk.Biometric.Signature.Devices.TabletPcDevice
                     // multiplied by 10 below.
                     double horizontalMm = displayInfo.MonitorInfo.MaxHorizontalImageSizeInCm * (_captureControl.Width / (displayInfo.Bounds.Width * 1.0));
                     double verticalMm = displayInfo.MonitorInfo.MaxVerticalImageSizeInCm * (_captureControl.Height / (displayInfo.Bounds.Height * 1.0));
-                    deviceInformation.PhysicalSizeMetricUnit = MetricUnits.Centimeters;
-                    // Size is stored in PDF units, truncated to whole numbers, even though the
-                    // unit field says centimeters.
-                    deviceInformation.PhysicalSizeInMetricUnit = new Size((int)MetricConversion.ToPdfUnits(horizontalMm * 10, MetricUnits.Millimeters),
-                        (int)MetricConversion.ToPdfUnits(verticalMm * 10, MetricUnits.Millimeters));
+                    deviceInformation.PhysicalSizeMetricUnit = MetricUnits.Millimeters;
+                    // Size is stored in millimeters, truncated to whole numbers.
+                    deviceInformation.PhysicalSizeInMetricUnit = new Size((int)(horizontalMm * 10),
+                        (int)(verticalMm * 10));
                 }
             }
         }
