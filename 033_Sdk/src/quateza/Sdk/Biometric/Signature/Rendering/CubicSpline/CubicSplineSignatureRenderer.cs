@@ -333,8 +333,8 @@ namespace quateza.Sdk.Biometric.Signature.Rendering.CubicSpline
         /// Builds the packet sequence to draw. It starts with the first packet. A midpoint follows
         /// when the first segment is longer than 20 device units, e.g. (0,0) and (0,30) give
         /// (0,15). Then come the inner packets, a midpoint before the end under the same rule, and
-        /// the last packet with pressure. Pen-up packets after that one are dropped. Packets [0]
-        /// and [1] are read, so the container is expected to hold at least two packets.
+        /// the last packet with pressure. Pen-up packets after that one are dropped. Packets [1]
+        /// and [maxIdx - 1] are read only when they exist.
         /// </summary>
         private SignaturePacket[] GetCleanSigBuffer()
         {
@@ -343,7 +343,7 @@ namespace quateza.Sdk.Biometric.Signature.Rendering.CubicSpline
 
             SignaturePacket prevPacket = result[0];
             //add one average packet at start
-            if (Distance(_originalSignatureDataContainer.SignaturePackets[0], _originalSignatureDataContainer.SignaturePackets[1]) > 20)
+            if (_originalSignatureDataContainer.SignaturePackets.Length > 1 && Distance(_originalSignatureDataContainer.SignaturePackets[0], _originalSignatureDataContainer.SignaturePackets[1]) > 20)
             {
                 prevPacket = AveragedPacket(_originalSignatureDataContainer.SignaturePackets[0], _originalSignatureDataContainer.SignaturePackets[1]);
                 result.Add(prevPacket);
@@ -367,7 +367,7 @@ namespace quateza.Sdk.Biometric.Signature.Rendering.CubicSpline
             }
 
             //add one average packet at end
-            if (Distance(_originalSignatureDataContainer.SignaturePackets[maxIdx - 1], _originalSignatureDataContainer.SignaturePackets[maxIdx]) > 20)
+            if (maxIdx > 0 && Distance(_originalSignatureDataContainer.SignaturePackets[maxIdx - 1], _originalSignatureDataContainer.SignaturePackets[maxIdx]) > 20)
                 result.Add(AveragedPacket(_originalSignatureDataContainer.SignaturePackets[maxIdx - 1],
                                           _originalSignatureDataContainer.SignaturePackets[maxIdx]));
 
