@@ -57,6 +57,10 @@ namespace quateza.Sdk.Biometric.Signature.Rendering.CubicSpline.BezierSpline
             if (deviceInformation.SignatureArea.Width <= 0 || deviceInformation.SignatureArea.Height <= 0)
                 return;
 
+            // No canvas exists while the control has zero size.
+            if (RealtimeSignatureImage == null)
+                return;
+
             // create x and y coordinates for control image
             var x = pixelX*ControlDimension.Width/deviceInformation.SignatureArea.Width;
             var y = pixelY*ControlDimension.Height/deviceInformation.SignatureArea.Height;
