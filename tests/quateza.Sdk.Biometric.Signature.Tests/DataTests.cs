@@ -146,6 +146,19 @@ namespace quateza.Sdk.Biometric.Signature.Tests
         }
 
         [Fact]
+        public void DotIsOfTheLowestComplexityAndDrawn()
+        {
+            var dot = Pad.Sample();
+            dot.SignaturePackets = dot.SignaturePackets.Where(p => p.Pressure > 0).Take(1).ToArray();
+
+            var check = new SignatureComplexityCheck(dot);
+            Assert.Equal(1, check.GetComplexity());
+            Assert.True(check.IsComplex(1));
+            using (var image = new BezierSplineSignatureRenderer(dot).RenderSignatureOnly(300, 150, Color.Black, Color.White, 3, PressureMode.None))
+                Assert.Equal(new Size(300, 150), image.Size);
+        }
+
+        [Fact]
         public void BezierSplineRendererDrawsTheStrokes()
         {
             var renderer = new BezierSplineSignatureRenderer(Sample) { RenderQuality = RenderQuality.High };
