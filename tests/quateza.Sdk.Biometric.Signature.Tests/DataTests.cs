@@ -188,6 +188,12 @@ namespace quateza.Sdk.Biometric.Signature.Tests
                 Assert.Equal(Color.White.ToArgb(), image.GetPixel(140, 150).ToArgb());
                 Assert.Equal(Color.White.ToArgb(), image.GetPixel(210, 140).ToArgb());
             }
+            // a white pen on a dark background
+            using (var image = new StepOverSignatureRenderer(StepOverSignatureDataContainer.FromXmlString(xml)).Render(new Size(500, 300), Color.White, Color.Black, false))
+            {
+                Assert.Equal(Color.White.ToArgb(), image.GetPixel(100, 140).ToArgb());
+                Assert.Equal(Color.Black.ToArgb(), image.GetPixel(140, 150).ToArgb());
+            }
         }
     }
 }
