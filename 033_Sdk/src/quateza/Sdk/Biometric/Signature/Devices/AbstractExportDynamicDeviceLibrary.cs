@@ -28,7 +28,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices
 
                 Version version = string.IsNullOrEmpty(exportedDllInfo.FileVersion)
                     ? new Version(0, 0, 0, 0)
-                    : new Version(exportedDllInfo.FileVersion);
+                    : new Version(exportedDllInfo.FileMajorPart, exportedDllInfo.FileMinorPart, exportedDllInfo.FileBuildPart, exportedDllInfo.FilePrivatePart);
                 this.DllVersionInfo = version;
             }
             catch (Exception ex)
