@@ -198,11 +198,14 @@ namespace quateza.Sdk.WinFormControls
 
 		protected override void OnRenderItemText(ToolStripItemTextRenderEventArgs e)
 		{
-			// Bar items and drop-down items take their text colours from separate sets; the
-			// disabled colours are not consulted here.
+			// Bar items and drop-down items take their text colours from separate sets.
 			if (e.ToolStrip is MenuStrip)
 			{
-				if (e.Item.Selected || e.Item.Pressed)
+				if (!e.Item.Enabled)
+				{
+					e.TextColor = MenuBarItemDisabledTextColor;
+				}
+				else if (e.Item.Selected || e.Item.Pressed)
 				{
 					e.TextColor = MenuBarItemActiveTextColor;
 				}
@@ -210,6 +213,10 @@ namespace quateza.Sdk.WinFormControls
 				{
 					e.TextColor = MenuBarItemEnabledTextColor;
 				}
+			}
+			else if (!e.Item.Enabled)
+			{
+				e.TextColor = MenuItemDisabledTextColor;
 			}
 			else if (e.Item.Selected || e.Item.Pressed)
 			{
