@@ -124,10 +124,12 @@ sealed class QuatezaBringsWorldRenderer : ToolStripRenderer, IColorToDefault
 	protected override void OnRenderItemText(ToolStripItemTextRenderEventArgs e)
 	{
 		// Set text colors.
-		if (e.Item.Selected || e.Item.Pressed)
+		if (!e.Item.Enabled)
 		{
-			// Selected or pressed items take the active text color; every other item takes the
-			// enabled color, so the disabled color is never applied here.
+			e.TextColor = ContextMenuStripTextColorDisabled;
+		}
+		else if (e.Item.Selected || e.Item.Pressed)
+		{
 			e.TextColor = ContextMenuStripTextColorHighlight;
 		}
 		else
