@@ -26,29 +26,29 @@ internal static class CertificateFetcher
             }
             request.KeepAlive = false;
 
-            HttpWebResponse response = (HttpWebResponse)request.GetResponse();
-            if (response.StatusCode != HttpStatusCode.OK)
+            using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
             {
-                // Any non-OK status is reported as FileNotFoundException naming the URL.
-                throw new FileNotFoundException(url);
-            }
-
-            // The response stream is not disposed here, so the connection is released only when it
-            // is collected.
-            Stream responseStream = response.GetResponseStream();
-            using (MemoryStream memoryStream = new MemoryStream())
-            {
-                byte[] buffer = new byte[4096];
-                while (true)
+                if (response.StatusCode != HttpStatusCode.OK)
                 {
-                    int read = responseStream.Read(buffer, 0, buffer.Length);
-                    if (read <= 0)
-                    {
-                        break;
-                    }
-                    memoryStream.Write(buffer, 0, read);
+                    // Any non-OK status is reported as FileNotFoundException naming the URL.
+                    throw new FileNotFoundException(url);
                 }
-                results.Add(memoryStream.ToArray());
+
+                using (Stream responseStream = response.GetResponseStream())
+                using (MemoryStream memoryStream = new MemoryStream())
+                {
+                    byte[] buffer = new byte[4096];
+                    while (true)
+                    {
+                        int read = responseStream.Read(buffer, 0, buffer.Length);
+                        if (read <= 0)
+                        {
+                            break;
+                        }
+                        memoryStream.Write(buffer, 0, read);
+                    }
+                    results.Add(memoryStream.ToArray());
+                }
             }
             return results;
         }
