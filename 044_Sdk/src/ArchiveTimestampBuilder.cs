@@ -338,9 +338,8 @@ internal class ArchiveTimestampBuilder
         byte[] encodedVersion = version.GetDerEncoded();
         byte[] encodedSignerId = signerId.GetDerEncoded();
         byte[] encodedDigestAlgorithm = digestAlgorithm.GetDerEncoded();
-        // Throws if the signer has no signed attributes, since GetTaggedSignedAttributes then
-        // returns null.
-        byte[] encodedSignedAttributes = signedAttributes.GetDerEncoded();
+        // Left out when the signer has no signed attributes (GetTaggedSignedAttributes returns null).
+        byte[] encodedSignedAttributes = signedAttributes != null ? signedAttributes.GetDerEncoded() : new byte[0];
         byte[] encodedEncryptionAlgorithm = encryptionAlgorithm.GetDerEncoded();
         byte[] encodedEncryptedDigest = encryptedDigest.GetDerEncoded();
 
