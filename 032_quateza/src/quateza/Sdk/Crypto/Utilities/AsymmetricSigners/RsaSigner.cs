@@ -303,7 +303,7 @@ namespace quateza.Sdk.Crypto.Utilities.AsymmetricSigners
                     check[1] -= 2;
                     check[3] -= 2;
 
-                    for (int i = 0; i < dataHash.Length; i++)
+                    for (int i = 0; i < dataHash.Length + 2; i++)
                     {
                         if (decSignature[sigOffset + i] != check[offset + i])
                         {
