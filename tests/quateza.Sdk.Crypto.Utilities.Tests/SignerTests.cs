@@ -42,6 +42,24 @@ namespace quateza.Sdk.Crypto.Utilities.Tests
             Assert.False(signer.VerifyDataByHash(SHA256.Create().ComputeHash(Tampered), signature, Algorithm.RsaWithSha256));
         }
 
+        [Fact] // 032-01: a signature whose DigestInfo has no NULL parameter verifies over its hash only, up to the last byte
+        public void RsaSignerChecksWholeHashWithoutNullParameter()
+        {
+            var generator = new RsaKeyPairGenerator();
+            generator.Init(new KeyGenerationParameters(new SecureRandom(), 1024));
+            AsymmetricCipherKeyPair keyPair = generator.GenerateKeyPair();
+            var signer = new RsaSigner(NewCertificate(keyPair, "SHA256WITHRSA"));
+            var encoding = new Org.BouncyCastle.Crypto.Encodings.Pkcs1Encoding(new Org.BouncyCastle.Crypto.Engines.RsaBlindedEngine());
+            encoding.Init(true, keyPair.Private);
+            byte[] hash = SHA256.Create().ComputeHash(Data), other = (byte[])hash.Clone();
+            other[other.Length - 1] ^= 1;
+            byte[] digestInfo = new Org.BouncyCastle.Asn1.X509.DigestInfo(new AlgorithmIdentifier(Org.BouncyCastle.Asn1.Nist.NistObjectIdentifiers.IdSha256), hash).GetDerEncoded();
+            byte[] signature = encoding.ProcessBlock(digestInfo, 0, digestInfo.Length);
+
+            Assert.True(signer.VerifyDataByHash(hash, signature, Algorithm.RsaWithSha256));
+            Assert.False(signer.VerifyDataByHash(other, signature, Algorithm.RsaWithSha256));
+        }
+
         [Fact] // 032-02: an ECDSA signature verifies over the data and its hash, given as r and s or as r then s; over other data it does not
         public void EcdsaSignerVerifies()
         {
