@@ -100,9 +100,9 @@ namespace quateza.Sdk.Localization
                 this._xliffFileSystemWatcher.Path = localizationFolder;
                 this._xliffFileSystemWatcher.Filter = LandingSettings.LanguageFileSuffix;
                 this._xliffFileSystemWatcher.IncludeSubdirectories = false;
-                // This watcher reacts only to name and size changes. A rewrite that keeps the same
-                // size raises no Changed event for it.
-                this._xliffFileSystemWatcher.NotifyFilter = NotifyFilters.FileName | NotifyFilters.Size;
+                // This watcher reacts to name, size and last-write changes, so a rewrite that keeps
+                // the same size still raises a Changed event for it.
+                this._xliffFileSystemWatcher.NotifyFilter = NotifyFilters.FileName | NotifyFilters.Size | NotifyFilters.LastWrite;
                 this._xliffFileSystemWatcher.Changed += this.OnLanguageFileChanged;
                 this._xliffFileSystemWatcher.Renamed += this.OnLanguageFileRenamed;
                 this._xliffFileSystemWatcher.Created += this.OnLanguageFileCreated;
