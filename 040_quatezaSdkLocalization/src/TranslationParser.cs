@@ -140,6 +140,7 @@ namespace quateza.Sdk.Localization
                             indexOfNextStartingMarker = unparsed.Length;
                         }
                         string postfix = unparsed.Substring(0, indexOfNextStartingMarker);
+                        unparsed = unparsed.Substring(indexOfNextStartingMarker);
                         if (translationMarker is TranslationMarker m)
                         {
                             m.Prefix = prefix;
@@ -157,9 +158,9 @@ namespace quateza.Sdk.Localization
                     }
                 }
 
-                // get rid of the current closing marker
-                if (unparsed.Length >= 5)
-                    unparsed = unparsed.Substring(5);
+                // get rid of the separator between parameters
+                if (unparsed.StartsWith("|", StringComparison.Ordinal))
+                    unparsed = unparsed.Substring(1);
             }
 
             return result;
