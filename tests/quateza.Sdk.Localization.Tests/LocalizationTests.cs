@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Xunit;
 
 namespace quateza.Sdk.Localization.Tests
@@ -61,6 +62,13 @@ namespace quateza.Sdk.Localization.Tests
             {
                 Directory.Delete(dir, true);
             }
+        }
+
+        [Fact]
+        public void AMarkerWithTwoParametersParsesBoth()
+        {
+            var marker = Assert.IsType<TranslationMarker>(new TranslationParser().ParseTranslationItem("[jet-tx[Dialog|Title|||a|b|]tj]"));
+            Assert.Equal(new[] { "a", "b" }, marker.Parameters.Select(p => Assert.IsType<SimpleMarker>(p).Value));
         }
 
         [Fact]
