@@ -35,7 +35,8 @@ namespace quateza.Sdk.Pdf.PdfParser.Internal
 
 		/// <summary>
 		/// Returns the input unchanged unless it holds a right-to-left character. If it does, the
-		/// whole string is reversed, left-to-right parts included.
+		/// string is reversed and each left-to-right run (Latin words, digits, surrogate pairs and
+		/// the spaces inside such a run) is put back in its original order.
 		/// </summary>
 		public static string FlipRtlCharacterSequences(string str)
 		{
@@ -58,6 +59,32 @@ namespace quateza.Sdk.Pdf.PdfParser.Internal
 			for (var i = str.Length - 1; i >= 0; i--)
 			{
 				sb.Append(str[i]);
+			}
+
+			for (var i = 0; i < sb.Length; i++)
+			{
+				if (IsRtlChar(sb[i]) || char.IsWhiteSpace(sb[i]))
+				{
+					continue;
+				}
+
+				var end = i;
+				for (var j = i; j < sb.Length && !IsRtlChar(sb[j]); j++)
+				{
+					if (!char.IsWhiteSpace(sb[j]))
+					{
+						end = j;
+					}
+				}
+
+				for (int a = i, b = end; a < b; a++, b--)
+				{
+					var c = sb[a];
+					sb[a] = sb[b];
+					sb[b] = c;
+				}
+
+				i = end;
 			}
 
 			return sb.ToString();
