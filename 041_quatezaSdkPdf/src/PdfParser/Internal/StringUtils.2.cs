@@ -47,8 +47,9 @@ namespace quateza.Sdk.Pdf.PdfParser.Internal
         /// </summary>
         public static string FlipRtlCharacterSequences(string str)
         {
-            // Once any RTL char is found, the whole string is reversed one UTF-16 unit at a time,
-            // including Latin letters and digits.
+            // Once any RTL char is found, the string is reversed one UTF-16 unit at a time, and
+            // each left-to-right run (Latin words, digits, surrogate pairs and the spaces inside
+            // such a run) is then put back in its original order.
             var retVal = new StringBuilder();
 
             //first find out if the string contains any RTL-character
@@ -74,6 +75,32 @@ namespace quateza.Sdk.Pdf.PdfParser.Internal
             for (int i = str.Length - 1; i >= 0; i--)
             {
                 retVal.Append(str[i]);
+            }
+
+            for (int i = 0; i < retVal.Length; i++)
+            {
+                if (IsRtlChar(retVal[i]) || char.IsWhiteSpace(retVal[i]))
+                {
+                    continue;
+                }
+
+                int end = i;
+                for (int j = i; j < retVal.Length && !IsRtlChar(retVal[j]); j++)
+                {
+                    if (!char.IsWhiteSpace(retVal[j]))
+                    {
+                        end = j;
+                    }
+                }
+
+                for (int a = i, b = end; a < b; a++, b--)
+                {
+                    char c = retVal[a];
+                    retVal[a] = retVal[b];
+                    retVal[b] = c;
+                }
+
+                i = end;
             }
 
             return retVal.ToString();
