@@ -247,6 +247,12 @@ namespace quateza.Sdk.Pdf.Tests
             }
         }
 
+        [Fact] // 041-18: a flipped right-to-left value keeps its digits in reading order
+        public void FlippedRightToLeftValueKeepsItsDigits()
+        {
+            Assert.Equal("\u05E9\u05DC\u05D5\u05DD 12", quateza.Sdk.Pdf.PdfParser.Internal.StringUtils.FlipRtlCharacterSequences("12 \u05DD\u05D5\u05DC\u05E9"));
+        }
+
         [Fact] // 041-19: writer elements on a page
         public void WriterElementsAreDrawn()
         {
