@@ -162,8 +162,9 @@ namespace quateza.Sdk.RemoteChannel {
 					responseReceived.Reset();
 					responseMessage = null;
 					quateza.Sdk.Utilities.SignificantTransportProtocol.Content.Message response;
+					int callMsgId = quateza.Sdk.RemoteChannel.Utilities.SignificantTransportProtocol.Channel.ChannelPacketList.GetNextMsgIdServerSide();
 					try {
-						pendingMsgId = quateza.Sdk.RemoteChannel.Utilities.SignificantTransportProtocol.Channel.ChannelPacketList.GetNextMsgIdServerSide();
+						pendingMsgId = callMsgId;
 						SendMessage(pendingMsgId, request);
 						// The wait result is ignored; a timeout is detected by the slot still
 						// being null.
@@ -176,12 +177,13 @@ namespace quateza.Sdk.RemoteChannel {
 					finally {
 						// Cleared on every path so a reply arriving after a timeout is not taken
 						// for the next call's answer.
+						pendingMsgId = 0;
 						responseMessage = null;
 					}
 					short typeId = response.GetTypeId();
 					// Type -3 marks an error reply, -2 a result; anything else is rejected below.
 					if (typeId == -3) {
-						throw RaiseException(pendingMsgId, methodName, request, response);
+						throw RaiseException(callMsgId, methodName, request, response);
 					}
 					if (typeId == -2) {
 						// The reply must carry exactly as many values as the caller expects;
