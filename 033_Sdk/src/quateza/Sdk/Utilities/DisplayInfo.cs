@@ -343,7 +343,7 @@ namespace quateza.Sdk.Utilities
             }
             else if (indexString.StartsWith("adapterdeviceidmatch:", StringComparison.InvariantCultureIgnoreCase))
             {
-                string toMatch = indexString.Substring(16);
+                string toMatch = indexString.Substring(21);
                 foreach (DisplayInfo display in displays)
                 {
                     if (display.EnumDisplayDevicesResult?.Monitors != null)
@@ -362,7 +362,7 @@ namespace quateza.Sdk.Utilities
             }
             else if(indexString.StartsWith("bounds|", StringComparison.CurrentCultureIgnoreCase))
             {
-                string[] BoundaryParts = indexString.Substring(12).Split(new[] { ":" }, StringSplitOptions.None);
+                string[] BoundaryParts = indexString.Substring(7).Split(new[] { ":" }, StringSplitOptions.None);
                 // XmlConvert parses culture-independently and throws FormatException on bad
                 // numbers. Too few parts throws IndexOutOfRangeException.
                 Rectangle bounds = new Rectangle(
