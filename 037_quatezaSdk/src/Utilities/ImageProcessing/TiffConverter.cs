@@ -114,8 +114,10 @@ namespace quateza.Sdk.Utilities.ImageProcessing
                             }
                         }
 
-                        // The merged file is read from streamOut only after all pages have been
-                        // added. No Flush save flag is passed here.
+                        // The Flush save flag closes the multi-frame file, so every page is in
+                        // streamOut before it is read.
+                        encoderParameters.Param[indexOfImageFormat] = new EncoderParameter(encoder, (long)EncoderValue.Flush);
+                        outputImage.SaveAdd(encoderParameters);
                         singleTiffs = new List<byte[]> { streamOut.ToArray() };
                     }
                 }
