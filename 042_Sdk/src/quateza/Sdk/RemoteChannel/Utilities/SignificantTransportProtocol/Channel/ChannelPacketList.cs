@@ -189,6 +189,11 @@ namespace quateza.Sdk.RemoteChannel.Utilities.SignificantTransportProtocol.Chann
             dataTrunks.Add(trunk);
          }
 
+         if (dataTrunks.Count == 0)
+         {
+            dataTrunks.Add(new byte[0]);
+         }
+
          return dataTrunks;
       }
 
