@@ -378,6 +378,10 @@ namespace quateza.Sdk.Kiosk.Stp.Channel
 				num += num2;
 				list.Add(array);
 			}
+			if (list.Count == 0)
+			{
+				list.Add(new byte[0]);
+			}
 			return list;
 		}
 
