@@ -99,10 +99,10 @@ namespace quateza.Sdk.WinFormControls.Buttons
                     Double spaceImageLeft = imageX =
                         (Size.Width - imageWidthX - textWidthX) / 2;
 
-                    // In right-to-left layout the image moves right by the same gap, so it sits
+                    // In right-to-left layout the image moves right by the text width, so it sits
                     // after the text. For example, with a width of 100, an image 20 wide and text
-                    // 40 wide, the gap is 20 and the image starts at 40 instead of 20.
-                    if (RightToLeft == RightToLeft.Yes) { imageX += spaceImageLeft; }
+                    // 40 wide, the gap is 20 and the image starts at 60 instead of 20.
+                    if (RightToLeft == RightToLeft.Yes) { imageX += textWidthX; }
                 }
                 else if (ImageScalingWhenNoText == ImageScaleBehaviour.fitToHeight)
                 {
@@ -236,7 +236,10 @@ namespace quateza.Sdk.WinFormControls.Buttons
                 }
             }
             // The background image is stretched to the full control size.
-            e.Graphics.DrawImage(Image, 0, 0, Width, Height);
+            if (Image != null)
+            {
+                e.Graphics.DrawImage(Image, 0, 0, Width, Height);
+            }
             DrawIconText(Icon, Text, e.Graphics, iconRect);
         }
 
