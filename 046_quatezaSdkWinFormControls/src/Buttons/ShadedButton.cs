@@ -316,7 +316,7 @@ namespace quateza.Sdk.WinFormControls.Buttons
                     x = (Size.Width - w - h)/2;
                     double left = x;
                     if (RightToLeft == RightToLeft.Yes)
-                        x = x + left; // swap positions
+                        x = x + h; // swap positions
                 }
                 else
                 {
@@ -434,6 +434,7 @@ namespace quateza.Sdk.WinFormControls.Buttons
         protected override void OnResize(System.EventArgs e)
         {
             InitButton();
+            base.OnResize(e);
         }
 
         public override void ResetColorToDefault()
