@@ -270,6 +270,7 @@ namespace quateza.Sdk.WinFormControls.Lists
                         if (this.ImgLayout == ImageLayout.stretch) // one to one
                         {
                             g.DrawImage(image, rectText);
+                            image.Dispose();
                             return;
                         }
 
@@ -294,6 +295,7 @@ namespace quateza.Sdk.WinFormControls.Lists
                         float imageY = (rectText.Height - imageHeight) / 2;
 
                         g.DrawImage(image, rectText.X + imageX, rectText.Y + imageY, imageWidth, imageHeight);
+                        image.Dispose();
                     }
                     else
                     { // draw a string
