@@ -88,6 +88,30 @@ namespace quateza.Sdk.Certificate.Tests
             Assert.Throws<System.Security.Cryptography.CryptographicException>(() => CertificateHelper.ParseCertificate(new byte[] { 1, 2, 3 }));
         }
 
+        // Two certificates that name each other as issuer, each signed by the other's key.
+        [Fact]
+        public void ChainWalkEndsAtCrossSignedCertificates()
+        {
+            X509Certificate2 Cross(string subject, string issuer, AsymmetricCipherKeyPair own, AsymmetricCipherKeyPair signer)
+            {
+                var generator = new X509V3CertificateGenerator();
+                generator.SetSerialNumber(BigInteger.ValueOf(DateTime.Now.Ticks));
+                generator.SetSubjectDN(new X509Name(subject));
+                generator.SetIssuerDN(new X509Name(issuer));
+                generator.SetNotBefore(DateTime.UtcNow.AddDays(-1));
+                generator.SetNotAfter(DateTime.UtcNow.AddDays(10));
+                generator.SetPublicKey(own.Public);
+                return new X509Certificate2(generator.Generate(new Asn1SignatureFactory("SHA256WITHRSA", signer.Private)).GetEncoded());
+            }
+            var a = Cross("CN=A", "CN=B", Key, RootKey);
+            var b = Cross("CN=B", "CN=A", RootKey, Key);
+            bool complete = true;
+            var walk = System.Threading.Tasks.Task.Run(() => new CertificateHelper(a).GetCompleteCertificateChain(new List<X509Certificate2> { a, b }, out complete));
+            Assert.True(walk.Wait(TimeSpan.FromSeconds(30)));
+            Assert.Equal(new[] { a, b }, walk.Result.Select(c => c.X509Certificate).ToArray());
+            Assert.False(complete);
+        }
+
         [Theory]
         [InlineData(" AB CD\u200E", "abcd")]
         [InlineData("\u200Eab", "ab")]
