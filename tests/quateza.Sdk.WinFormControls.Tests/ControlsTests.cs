@@ -69,6 +69,14 @@ namespace quateza.Sdk.WinFormControls.Tests
         }
 
         [Fact]
+        public void IconButtonPaintsWithoutAnImageForItsState()
+        {
+            var button = new IconButton { Size = new Size(40, 20), DisabledImage = null, Enabled = false };
+            using (var drawn = Draw(button))
+                Assert.Equal(button.Size, drawn.Size);
+        }
+
+        [Fact]
         public void DialogButtonsPaintTheColoursOfTheirState()
         {
             var button = new ButtonBase.ConfirmButton { Size = new Size(80, 30) };
