@@ -38,6 +38,12 @@ namespace quateza.Sdk.Utilities.Tests
         }
 
         [Fact]
+        public void OneByteIsEncodedAsALiteral()
+        {
+            Assert.Equal(new byte[] { 1, 7 }, RunLengthEncoding.Encode(new byte[] { 7 }));
+        }
+
+        [Fact]
         public void StpValuesAndMessagesRoundTrip()
         {
             var int32 = new SignedInt32DataType(42).ToBytes();
