@@ -77,8 +77,8 @@ namespace quateza.Sdk.Pdf.PdfView
             currentPdfPage = value;
 
             PdfPageItem pdfView = pdfViews[value - 1];
-            AutoScrollPosition = new Point(-AutoScrollPosition.X + pdfView.Offset.X,
-                                           -AutoScrollPosition.Y + pdfView.Offset.Y);
+            AutoScrollPosition = new Point(pdfView.Offset.X,
+                                           pdfView.Offset.Y);
           }
         }
       }
@@ -576,8 +576,8 @@ namespace quateza.Sdk.Pdf.PdfView
           CheckPdfPageNumber(pageNumber);
 
           PdfPageItem pdfView = pdfViews[pageNumber - 1];
-          Point pointInPixelsFromPageTopLeftPoint = new Point(pointInPixelsFromTopLeft.X - pdfView.Offset.X,
-                                                              pointInPixelsFromTopLeft.Y - pdfView.Offset.Y);
+          Point pointInPixelsFromPageTopLeftPoint = new Point(pointInPixelsFromTopLeft.X - pdfView.Offset.X - AutoScrollPosition.X,
+                                                              pointInPixelsFromTopLeft.Y - pdfView.Offset.Y - AutoScrollPosition.Y);
 
          PointD pageCoordinates = pdfView.GetPdfPageCoordinatesInPointsFromLowerLeftForLocation(pointInPixelsFromPageTopLeftPoint);
           return pageCoordinates;
@@ -601,10 +601,9 @@ namespace quateza.Sdk.Pdf.PdfView
           Point pointInPixelsFromPageTopLeftPoint =
             pdfView.GetPixelCoordinatesFromTopLeftForPdfLocation(pageNumber,
                                                                  pointInPointsFromLowerLeft);
-          // Offset is added without AutoScrollPosition, so the result is relative to the
-          // scrollable content, not the visible client area.
-          return new Point(pointInPixelsFromPageTopLeftPoint.X + pdfView.Offset.X,
-                           pointInPixelsFromPageTopLeftPoint.Y + pdfView.Offset.Y);
+          // Offset plus AutoScrollPosition (zero or negative) gives client coordinates.
+          return new Point(pointInPixelsFromPageTopLeftPoint.X + pdfView.Offset.X + AutoScrollPosition.X,
+                           pointInPixelsFromPageTopLeftPoint.Y + pdfView.Offset.Y + AutoScrollPosition.Y);
         }
 
         return Point.Empty;
