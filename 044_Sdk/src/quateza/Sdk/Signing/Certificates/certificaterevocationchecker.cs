@@ -425,9 +425,13 @@ namespace quateza.Sdk.Signing.Certificates
         /// <summary>
         /// Checks the revocation status of the certificates that signed an OCSP response, recursing
         /// into the OCSP responses used for them. Responses already in relevantOcsps are not
-        /// checked again, which stops the loop when responders vouch for each other.
+        /// checked again; a response met again on the way down fails, which stops the loop when
+        /// responders vouch for each other.
         /// </summary>
         public static bool CheckOcspCertificateChain(OcspResp ocsp, List<OcspResp> ocsps, List<X509Crl> crls, List<OcspResp> relevantOcsps, List<X509Crl> relevantCrls, List<CertificateHelper> relevantRootCertificates, List<X509Certificate2> possibleRootCertificates)
+            => CheckOcspCertificateChain(ocsp, ocsps, crls, relevantOcsps, relevantCrls, relevantRootCertificates, possibleRootCertificates, new HashSet<OcspResp>());
+
+        private static bool CheckOcspCertificateChain(OcspResp ocsp, List<OcspResp> ocsps, List<X509Crl> crls, List<OcspResp> relevantOcsps, List<X509Crl> relevantCrls, List<CertificateHelper> relevantRootCertificates, List<X509Certificate2> possibleRootCertificates, HashSet<OcspResp> visited)
         {
             List<X509Certificate2> certificateChain = GetOcspSigningCertificateChain(ocsp);
             if (certificateChain == null || certificateChain.Count < 1)
@@ -455,8 +459,11 @@ namespace quateza.Sdk.Signing.Certificates
             if (!hasRevocationInfo || (certOcsps.Count == 0 && certCrls.Count == 0))
                 return false;
             relevantRootCertificates.AddRange(completeCertificateChain);
+            if (!visited.Add(ocsp))
+                return false;
             foreach (var eachOcsp in certOcsps)
-                hasRevocationInfo = hasRevocationInfo && (relevantOcsps.Contains(eachOcsp) || CheckOcspCertificateChain(eachOcsp, ocsps, crls, relevantOcsps, relevantCrls, relevantRootCertificates, possibleRootCertificates));
+                hasRevocationInfo = hasRevocationInfo && (relevantOcsps.Contains(eachOcsp) || CheckOcspCertificateChain(eachOcsp, ocsps, crls, relevantOcsps, relevantCrls, relevantRootCertificates, possibleRootCertificates, visited));
+            visited.Remove(ocsp);
             foreach(var crl in certCrls)
             {
                 if (!relevantCrls.Contains(crl))
