@@ -265,7 +265,7 @@ namespace quateza.Sdk.Signing {
             public X509Certificate2 ReadCertificateFromSignatureNode() {
                 var nsmgr = new XmlNamespaceManager(Xml.NameTable);
                 nsmgr.AddNamespace("ds", "http://www.w3.org/2000/09/xmldsig#");
-                var cert = SignatureNode.SelectSingleNode("//ds:KeyInfo/ds:X509Data/ds:X509Certificate", nsmgr);
+                var cert = SignatureNode.SelectSingleNode(".//ds:KeyInfo/ds:X509Data/ds:X509Certificate", nsmgr);
                 if (cert == null)
                     throw new ApplicationException("No embedded certificate found according to some standards " +
                                                    Environment.NewLine +
@@ -278,7 +278,7 @@ namespace quateza.Sdk.Signing {
                 get {
                     var nsmgr = new XmlNamespaceManager(Xml.NameTable);
                     nsmgr.AddNamespace("ds", "http://www.w3.org/2000/09/xmldsig#");
-                    return SignatureNode.SelectSingleNode("//ds:SignedInfo/ds:SignatureMethod/@Algorithm", nsmgr)?.Value;
+                    return SignatureNode.SelectSingleNode(".//ds:SignedInfo/ds:SignatureMethod/@Algorithm", nsmgr)?.Value;
                 }
             }
 
@@ -288,7 +288,7 @@ namespace quateza.Sdk.Signing {
                     nsmgr.AddNamespace("ds", "http://www.w3.org/2000/09/xmldsig#");
                     var lst = new List<string>();
                     var nl = SignatureNode.SelectNodes(
-                        "//ds:SignedInfo/ds:Reference/ds:DigestMethod/@Algorithm", nsmgr);
+                        ".//ds:SignedInfo/ds:Reference/ds:DigestMethod/@Algorithm", nsmgr);
                     if (nl != null)
                         foreach (XmlAttribute node in nl)
                             lst.Add(node.Value);
@@ -302,7 +302,7 @@ namespace quateza.Sdk.Signing {
                     var nsmgr = new XmlNamespaceManager(Xml.NameTable);
                     nsmgr.AddNamespace("ds", "http://www.w3.org/2000/09/xmldsig#");
                     var lst = new List<string>();
-                    var nl = SignatureNode.SelectNodes("//ds:SignedInfo/ds:Reference/@URI", nsmgr);
+                    var nl = SignatureNode.SelectNodes(".//ds:SignedInfo/ds:Reference/@URI", nsmgr);
                     if (nl != null)
                         foreach (XmlAttribute node in nl)
                             lst.Add(node.Value);
