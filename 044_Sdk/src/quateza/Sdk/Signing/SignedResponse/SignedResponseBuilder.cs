@@ -11,7 +11,7 @@ namespace quateza.Sdk.Signing.SignedResponse {
         public static XmlDocument CreateFromContent(T responseContent, X509Certificate2 signingCertificate,
                                                     XmlDSig.Digests sigAlgorithm) {
             var doc = responseContent.ToXml();
-            XmlDSig.Sign(doc, signingCertificate, sigAlgorithm, XmlDSig.Digests.Sha1);
+            XmlDSig.Sign(doc, signingCertificate, XmlDSig.Digests.Sha1, sigAlgorithm);
             return doc;
         }
 
