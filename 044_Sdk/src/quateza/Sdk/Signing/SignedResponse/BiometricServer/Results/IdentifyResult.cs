@@ -348,12 +348,13 @@ namespace quateza.Sdk.Signing.SignedResponse.BiometricServer.Results
             /// <returns>Returns if the objects are equal.</returns>
             public bool Equals(IdentifyMatchInfo toCompare)
             {
-                // Does not accept null, unlike the outer Equals.
+                if (toCompare == null)
+                    return false;
                 if (score != toCompare.score)
                     return false;
                 // Strings are compared case-insensitively via ToLower, which uses the current
                 // culture. "ABC" and "abc" are equal, while the score must match exactly.
-                if (!matchingExtUserId.ToLower().Equals(toCompare.matchingExtUserId.ToLower()))
+                if (!string.Equals(matchingExtUserId?.ToLower(), toCompare.matchingExtUserId?.ToLower()))
                     return false;
                 if (!matchingProfileId.ToLower().Equals(toCompare.matchingProfileId.ToLower()))
                     return false;
