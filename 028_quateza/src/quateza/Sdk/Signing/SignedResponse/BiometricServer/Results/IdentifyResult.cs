@@ -225,10 +225,10 @@ namespace quateza.Sdk.Signing.SignedResponse.BiometricServer.Results
             /// <returns>true if equal</returns>
             public bool Equals(IdentifyMatchInfo toCompare)
             {
+                if (toCompare == null) return false;
                 if (this.score != toCompare.score) return false;
-                // Comparison ignores case and uses the current culture's ToLower. It throws if
-                // either side's field is null, or if toCompare itself is null.
-                if (!this.matchingExtUserId.ToLower().Equals(toCompare.matchingExtUserId.ToLower())) return false;
+                // Comparison ignores case and uses the current culture's ToLower.
+                if (!string.Equals(this.matchingExtUserId?.ToLower(), toCompare.matchingExtUserId?.ToLower())) return false;
                 if (!this.matchingProfileId.ToLower().Equals(toCompare.matchingProfileId.ToLower())) return false;
                 if (!this.matchingProfileName.ToLower().Equals(toCompare.matchingProfileName.ToLower())) return false;
 
