@@ -38,6 +38,22 @@ namespace quateza.Sdk.Signing.Tests
         }
 
         [Fact]
+        public void EachSignatureOfADocumentReadsItsOwnCertificate()
+        {
+            var xml = XmlDSig.LoadXmlFromString("<order><item>1</item></order>");
+            XmlDSig.Sign(xml, Pki.Signer, XmlDSig.Digests.Sha256, XmlDSig.Digests.Sha256);
+            var second = XmlDSig.LoadXmlFromString("<item>2</item>");
+            XmlDSig.Sign(second, Pki.SecondSigner, XmlDSig.Digests.Sha1, XmlDSig.Digests.Sha1);
+            xml.DocumentElement.AppendChild(xml.ImportNode(second.DocumentElement.LastChild, true));
+
+            var signatures = XmlDSig.VerifyPrepare(xml).Signatures;
+
+            Assert.Equal(Pki.Signer, signatures[0].ReadCertificateFromSignatureNode());
+            Assert.Equal(Pki.SecondSigner, signatures[1].ReadCertificateFromSignatureNode());
+            Assert.Equal(XmlDSig.SignSha1, signatures[1].SignatureMethod);
+        }
+
+        [Fact]
         public void BiometricServerResponsesAreSignedParsedAndVerified()
         {
             var response = new BiometricServerResponse("bioserver", new DateTime(2024, 1, 2, 3, 4, 5, DateTimeKind.Utc), "audit-1",
@@ -62,6 +78,7 @@ namespace quateza.Sdk.Signing.Tests
             Assert.True(response.Result.Equals(verified.Key.Result));
             Assert.True(response.EncryptedBiometricDataV1.Equals(verified.Key.EncryptedBiometricDataV1));
             Assert.Equal(Pki.Signer, verified.Value.ReadCertificateFromSignatureNode());
+            Assert.Equal(XmlDSig.SignSha256, verified.Value.SignatureMethod);
 
             signed.DocumentElement["AuditLogRequestID"].InnerText = "audit-2";
             Assert.Throws<System.Security.VerificationException>(() => SignedResponseBuilder<BiometricServerResponse>.Verify(signed));
