@@ -90,7 +90,7 @@ namespace quatevio.Plugin.Internal
                                 // with the plain marker is stripped too.
                                 if ( currentElement.Value.StartsWith( ConfigXmlConstants.PlainValuePrefix, StringComparison.InvariantCultureIgnoreCase ) )
                                 {
-                                    currentElement.Value = currentElement.Value.Substring( 6 );
+                                    currentElement.Value = currentElement.Value.Substring( ConfigXmlConstants.PlainValuePrefix.Length );
                                 }
                             }
 
