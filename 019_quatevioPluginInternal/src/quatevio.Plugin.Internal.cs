@@ -533,7 +533,15 @@ namespace quatevio.Plugin.Internal
 				_getVersionDelegate = () => "unkown";
 			}
 
-			InternalLog.Trace(InternalLogMessages.UsingPluginInfo(GetVersion(), TypeName));
+			// A plugin's own GetVersion that throws is only logged, so Init goes on.
+			try
+			{
+				InternalLog.Trace(InternalLogMessages.UsingPluginInfo(GetVersion(), TypeName));
+			}
+			catch (System.Exception ex)
+			{
+				InternalLog.Trace(InternalLogMessages.ErrSetupGetVersion, ex);
+			}
 		}
 		
 		private void _setupOverrideConfig()
