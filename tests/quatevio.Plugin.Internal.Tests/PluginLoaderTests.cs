@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
 using System.Xml.Linq;
 using log4net.Appender;
 using log4net.Core;
@@ -20,6 +22,15 @@ namespace quatevio.Plugin.Internal.Tests
         private class Base64Decryptor : IStringDecryptor
         {
             public string Decrypt(string encryptedString) => Encoding.UTF8.GetString(Convert.FromBase64String(encryptedString));
+        }
+
+        // A plugin whose own GetVersion fails.
+        public class VersionFailingPlugin
+        {
+            public static string Token;
+            public string GetVersion() => throw new NotSupportedException();
+            public void OverrideConfig(XElement settings) => Token = settings.Element("Token")?.Value;
+            public Task SendCallbackAsync(string uri, CancellationToken token) => Task.CompletedTask;
         }
 
         private static readonly MemoryAppender Log = new MemoryAppender();
@@ -67,6 +78,13 @@ namespace quatevio.Plugin.Internal.Tests
             string logged = Logged();
             Assert.Contains("#enc:" + encrypted, logged);
             Assert.DoesNotContain("s3cret", logged);
+        }
+
+        [Fact] // 019-01: a failing GetVersion is only logged; the plugin is still loaded and configured
+        public void PluginWhoseGetVersionFailsIsStillLoaded()
+        {
+            Assert.NotNull(Load(Settings("quatevio.Plugin.Internal.Tests.dll", typeof(VersionFailingPlugin).FullName, settings: "<Token>t0k</Token>")));
+            Assert.Equal("t0k", VersionFailingPlugin.Token);
         }
 
         [Theory] // 019-01 error paths: null and a log line, no exception
