@@ -26,8 +26,8 @@ namespace quatevio.Plugin.GenericSigning.Types.v3.Types.DataFields
 
         public void SetLabelForLanguage(string languageCode, string label)
         {
-            // Adding a language that is already present throws instead of replacing the label.
-            Labels.Add(languageCode, label);
+            // An existing label for the language is replaced.
+            Labels[languageCode] = label;
         }
 
         public TranslatedLabel()
