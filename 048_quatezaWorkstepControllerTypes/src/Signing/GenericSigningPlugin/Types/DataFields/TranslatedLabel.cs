@@ -53,11 +53,11 @@ namespace quateza.WorkstepController.Types.Signing.GenericSigningPlugin.Types.Da
         }
 
         /// <summary>
-        /// Adding a language that is already present throws; it is never overwritten.
+        /// An existing label for the language is replaced.
         /// </summary>
         public void SetLabelForLanguage(string languageCode, string label)
         {
-            Labels.Add(languageCode, label);
+            Labels[languageCode] = label;
         }
 
         public override void AppendToXmlWriter(XmlWriter writer)
