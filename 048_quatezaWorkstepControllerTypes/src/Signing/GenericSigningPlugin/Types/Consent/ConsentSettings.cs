@@ -18,7 +18,7 @@ namespace quateza.WorkstepController.Types.Signing.GenericSigningPlugin.Types.Co
                 return;
             }
 
-            // Linked-PDF settings are read from this same root, not from a child element.
+            // Linked-PDF settings are read from the ConsentPdfLinksSettings child when present.
             DownloadAndAttachPdfsLinkedInConsent =
                 XmlUtils.GetBoolValue(root, "DownloadAndAttachPdfsLinkedInConsent", false);
 
@@ -26,7 +26,7 @@ namespace quateza.WorkstepController.Types.Signing.GenericSigningPlugin.Types.Co
             {
                 // When the flag is false, ConsentPdfLinksSettings stays null and is then left out
                 // on writing.
-                ConsentPdfLinksSettings = new ConsentPdfLinksSettings(root);
+                ConsentPdfLinksSettings = new ConsentPdfLinksSettings(root.Element("ConsentPdfLinksSettings") ?? root);
             }
         }
 
@@ -49,8 +49,7 @@ namespace quateza.WorkstepController.Types.Signing.GenericSigningPlugin.Types.Co
             writer.WriteStartElement(elementName);
             XmlUtils.WriteElement(writer, "DownloadAndAttachPdfsLinkedInConsent", DownloadAndAttachPdfsLinkedInConsent);
 
-            // Written as a child element, while reading takes its fields from this root, so a
-            // write followed by a read does not restore these settings.
+            // Written as a child element, which reading takes its fields from.
             ConsentPdfLinksSettings?.AppendToXmlWriter(writer, "ConsentPdfLinksSettings");
 
             writer.WriteEndElement();
