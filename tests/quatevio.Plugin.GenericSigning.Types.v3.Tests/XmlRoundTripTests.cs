@@ -27,6 +27,7 @@ namespace quatevio.Plugin.GenericSigning.Types.v3.Tests
         [InlineData(typeof(DataFieldsForPluginConfiguration), "<DataFieldsForPluginConfiguration><ConfigurationDataField key=\"ApiKey\" type=\"password\"><TranslatedLabel><en>API key</en></TranslatedLabel></ConfigurationDataField></DataFieldsForPluginConfiguration>")]
         [InlineData(typeof(MetaInformation), "<MetaInformation><Version>3.0</Version><AllowUserSigning>true</AllowUserSigning><AllowBatchUserSigning>false</AllowBatchUserSigning><AllowAutomaticSigning>false</AllowAutomaticSigning><SupportedHashAlgorithms><SupportedHashAlgorithm>Sha256</SupportedHashAlgorithm></SupportedHashAlgorithms><ConsentSettings><DownloadAndAttachPdfsLinkedInConsent>false</DownloadAndAttachPdfsLinkedInConsent></ConsentSettings></MetaInformation>")]
         [InlineData(typeof(ValidationResult), "<ValidationResult><Status>Ok</Status></ValidationResult>")]
+        [InlineData(typeof(ConsentSettings), "<ConsentSettings><DownloadAndAttachPdfsLinkedInConsent>true</DownloadAndAttachPdfsLinkedInConsent><ConsentPdfLinksSettings><AllowUnreachableLinks>true</AllowUnreachableLinks><DownloadCacheExpirationInHours>5</DownloadCacheExpirationInHours><DownloadTimeoutInMilliSeconds>500</DownloadTimeoutInMilliSeconds></ConsentPdfLinksSettings></ConsentSettings>")]
         public void RoundTripsItsXml(Type type, string xml)
         {
             Assert.Equal(xml, Write((XmlElement)Activator.CreateInstance(type, XElement.Parse(xml))));
