@@ -51,6 +51,15 @@ namespace quateza.client.Classes.Tests
             Assert.Equal(160, field.PositionUpperRight.X, 3);
         }
 
+        // 024-04: a placed field's own width and height are in the template's units, like its position.
+        [Fact]
+        public void TemplateFieldSizeIsConvertedLikeItsPosition()
+        {
+            var field = Parse("template", "in", "<signatureField><xpos>1</xpos><ypos>2</ypos><page>1</page><width>2</width><height>1</height></signatureField>").SignatureFields[0];
+            Assert.Equal(216, field.PositionUpperRight.X, 3);
+            Assert.Equal(216, field.PositionUpperRight.Y, 3);
+        }
+
         [Theory]
         [InlineData("other", "pu", "<signatureField><xpos>1</xpos><ypos>1</ypos><page>1</page></signatureField>")]
         [InlineData("template", "cm", "<signatureField><xpos>1</xpos><ypos>1</ypos><page>1</page></signatureField>")]
