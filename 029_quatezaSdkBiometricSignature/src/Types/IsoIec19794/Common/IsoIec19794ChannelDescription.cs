@@ -222,10 +222,10 @@ namespace quateza.Sdk.Biometric.Signature.Types.IsoIec19794.Common
                                 throw new IsoIec19794Exception(string.Format(EmbeddedStrings.GetString(1456680677), attribute));
                         }
 
-                        // The cast to short keeps only the low 16 bits, so values from 32768 to
+                        // The cast through int keeps only the low 16 bits, so values from 32768 to
                         // 65535 still write the same two bytes.
-                        stream.WriteByte(BitBuffer.HiByte((short)encoded));
-                        stream.WriteByte(BitBuffer.LoByte((short)encoded));
+                        stream.WriteByte(BitBuffer.HiByte((short)(int)encoded));
+                        stream.WriteByte(BitBuffer.LoByte((short)(int)encoded));
                     }
                 }
 
