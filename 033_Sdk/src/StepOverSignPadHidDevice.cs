@@ -189,15 +189,13 @@ internal sealed class StepOverSignPadHidDevice
    // paths with vendor 04d8 and the same VID_0…/PID_… text as the given path, excluding that path
    // itself. The given path stays first, so handles[0] and streams[0] are always the primary
    // interface.
-   Regex regex1 = new Regex("VID_0[A-Fa-f0-9]*");
-   Regex regex2 = new Regex("PID_[A-Fa-f0-9]*");
+   Regex regex1 = new Regex("VID_0[A-Fa-f0-9]*", RegexOptions.IgnoreCase);
+   Regex regex2 = new Regex("PID_[A-Fa-f0-9]*", RegexOptions.IgnoreCase);
    if (!regex1.IsMatch(settings.HidPath) || !regex2.IsMatch(settings.HidPath))
      return hidConnectionSettingsList.ToArray();
-   string vendorPathFilter = regex1.Match(settings.HidPath).ToString();
-   string productPathFilter = regex2.Match(settings.HidPath).ToString();
-   // The lowercased path is searched for the regex match text, so the match text must already be
-   // lowercase to be found. Uppercase hex in the original path makes the filter reject every
-   // sibling.
+   string vendorPathFilter = regex1.Match(settings.HidPath).ToString().ToLowerInvariant();
+   string productPathFilter = regex2.Match(settings.HidPath).ToString().ToLowerInvariant();
+   // The lowercased path is searched for the lowercased match text.
    Predicate<string> pathPredicate = new Predicate<string>(path => path.ToLowerInvariant().Contains("vid_04d8") && !path.Equals(settings.HidPath) && path.ToLowerInvariant().Contains(vendorPathFilter) && path.ToLowerInvariant().Contains(productPathFilter));
    foreach (HidConnectionSettings connectedDevice in SetupApi.FindDevicePathsForConnectedDevices(pathPredicate))
      hidConnectionSettingsList.Add(connectedDevice);
