@@ -146,6 +146,19 @@ namespace quateza.Sdk.Biometric.Signature.Tests
         }
 
         [Fact]
+        public void DotIsOfTheLowestComplexityAndDrawn()
+        {
+            var dot = Pad.Sample();
+            dot.SignaturePackets = dot.SignaturePackets.Where(p => p.Pressure > 0).Take(1).ToArray();
+
+            var check = new SignatureComplexityCheck(dot);
+            Assert.Equal(1, check.GetComplexity());
+            Assert.True(check.IsComplex(1));
+            using (var image = new BezierSplineSignatureRenderer(dot).RenderSignatureOnly(300, 150, Color.Black, Color.White, 3, PressureMode.None))
+                Assert.Equal(new Size(300, 150), image.Size);
+        }
+
+        [Fact]
         public void BezierSplineRendererDrawsTheStrokes()
         {
             var renderer = new BezierSplineSignatureRenderer(Sample) { RenderQuality = RenderQuality.High };
@@ -174,6 +187,12 @@ namespace quateza.Sdk.Biometric.Signature.Tests
                 Assert.Equal(Color.Blue.ToArgb(), image.GetPixel(190, 140).ToArgb());
                 Assert.Equal(Color.White.ToArgb(), image.GetPixel(140, 150).ToArgb());
                 Assert.Equal(Color.White.ToArgb(), image.GetPixel(210, 140).ToArgb());
+            }
+            // a white pen on a dark background
+            using (var image = new StepOverSignatureRenderer(StepOverSignatureDataContainer.FromXmlString(xml)).Render(new Size(500, 300), Color.White, Color.Black, false))
+            {
+                Assert.Equal(Color.White.ToArgb(), image.GetPixel(100, 140).ToArgb());
+                Assert.Equal(Color.Black.ToArgb(), image.GetPixel(140, 150).ToArgb());
             }
         }
     }

@@ -69,6 +69,14 @@ namespace quateza.Sdk.WinFormControls.Tests
         }
 
         [Fact]
+        public void IconButtonPaintsWithoutAnImageForItsState()
+        {
+            var button = new IconButton { Size = new Size(40, 20), DisabledImage = null, Enabled = false };
+            using (var drawn = Draw(button))
+                Assert.Equal(button.Size, drawn.Size);
+        }
+
+        [Fact]
         public void DialogButtonsPaintTheColoursOfTheirState()
         {
             var button = new ButtonBase.ConfirmButton { Size = new Size(80, 30) };
@@ -185,6 +193,13 @@ namespace quateza.Sdk.WinFormControls.Tests
             Rectangle shrunk = kind == "KeepOrigin" ? rect.ShrinkedRectKeepOrigin(10) : kind == "ZeroOrigin" ? rect.ShrinkedRectZeroOrigin(10)
                 : kind == "CenterOrigin" ? rect.ShrinkedRectCenterOrigin(10) : rect.ShrinkedRectCenterZeroOrigin(10);
             Assert.Equal(new Rectangle(x, y, width, height), shrunk);
+        }
+
+        [Fact]
+        public void SquareCornersStayInsideTheFrame()
+        {
+            using (var path = new Rectangle(0, 0, 100, 50).RoundedRect(10, false, false, false, false))
+                Assert.Equal(new RectangleF(0, 0, 100, 50), path.GetBounds());
         }
 
         [Fact]
