@@ -143,23 +143,14 @@ internal sealed class PipeConnection {
     /// success. Any other failure throws on the first attempt.
     /// </summary>
     public void WaitForClient() {
-        int attempts = 10;
-        while (true) {
-            if (!NativePipeMethods.ConnectNamedPipe(GetHandle(), null)) {
-                int error = System.Runtime.InteropServices.Marshal.GetLastWin32Error();
-                if (error == 535) {
-                    return;
-                }
-                // The handle is closed before the error is reported.
-                NativePipeMethods.CloseHandle(GetHandle());
-                attempts--;
-                if (error != 535 || !(attempts > 0)) {
-                    throw new System.ApplicationException(string.Format(StringResolver.GetString(-378097694), GetPath(), error));
-                }
-                System.Threading.Thread.Sleep(100);
-            } else {
+        if (!NativePipeMethods.ConnectNamedPipe(GetHandle(), null)) {
+            int error = System.Runtime.InteropServices.Marshal.GetLastWin32Error();
+            if (error == 535) {
                 return;
             }
+            // The handle is closed before the error is reported.
+            NativePipeMethods.CloseHandle(GetHandle());
+            throw new System.ApplicationException(string.Format(StringResolver.GetString(-378097694), GetPath(), error));
         }
     }
     private byte[] ReadBytes(int timeout, int count) {

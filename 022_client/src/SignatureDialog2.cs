@@ -553,8 +553,9 @@ internal sealed class SignatureDialog2 : BaseForm
                 return 2;
             if (arg.signResult.GetIsLongTerm())
             {
-                _buttonRetry.Visible = !AppConfiguration.GlobalConfig.GetSettings().GetVerification().GetRetryDisabled().Value_AsBool;
-                if (!AppConfiguration.GlobalConfig.GetSettings().GetVerification().GetRetryDisabled().Value_AsBool)
+                if (AppConfiguration.GlobalConfig.GetSettings().GetVerification().GetRetryDisabled().Value_AsBool)
+                    _buttonRetry.Visible = false;
+                else
                     SwitchButtonsRepeatShow();
                 return 1;
             }

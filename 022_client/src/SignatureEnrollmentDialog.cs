@@ -396,20 +396,18 @@ internal sealed partial class SignatureEnrollmentDialog : AccentForm {
                         quateza.client.BioServerUserProfile.ResultBase resumeResult = BioUserService.ResumeProfile(enrollResult.okInfo.infoEnrollOk.profileId);
                         if (resumeResult.baseResult == quateza.client.BioServerUserProfile.BaseResultEnum.ok) {
                             Log.Info(StringResolver.GetString(-378131726) + enrollResult.okInfo.infoEnrollOk.profileId + StringResolver.GetString(-378131810));
+                            if (_userWasInactive) {
+                                Log.Info(StringResolver.GetString(-378088168));
+                                _statusIcon.BackgroundImage = _inactiveImage;
+                                _statusLabel.Text = Translator.Translate(StringResolver.GetString(-378130761), StringResolver.GetString(-378087989));
+                            } else {
+                                _statusIcon.BackgroundImage = _successImage;
+                                _statusLabel.Text = Translator.Translate(StringResolver.GetString(-378130761), StringResolver.GetString(-378087954), new string[]{_userNameTextBox.Text});
+                            }
                         } else {
                             Log.Error(StringResolver.GetString(-378131726) + enrollResult.okInfo.infoEnrollOk.profileId + StringResolver.GetString(-378131780) + _userNameTextBox.Text + StringResolver.GetString(-378088114) + System.Enum.GetName(typeof(quateza.client.BioServerUserProfile.BaseResultEnum), resumeResult.errorInfo.error) + StringResolver.GetString(-378088096) + resumeResult.errorInfo.errorMsg);
                             _statusIcon.BackgroundImage = _errorImage;
                             _statusLabel.Text = Translator.Translate(StringResolver.GetString(-378130761), StringResolver.GetString(-378088071));
-                        }
-                        if (resumeResult.baseResult != quateza.client.BioServerUserProfile.BaseResultEnum.ok) {
-                            // The error status stays.
-                        } else if (_userWasInactive) {
-                            Log.Info(StringResolver.GetString(-378088168));
-                            _statusIcon.BackgroundImage = _inactiveImage;
-                            _statusLabel.Text = Translator.Translate(StringResolver.GetString(-378130761), StringResolver.GetString(-378087989));
-                        } else {
-                            _statusIcon.BackgroundImage = _successImage;
-                            _statusLabel.Text = Translator.Translate(StringResolver.GetString(-378130761), StringResolver.GetString(-378087954), new string[]{_userNameTextBox.Text});
                         }
                         ResetSignatures();
                         ((System.Windows.Forms.Control)_signPad.GetDeviceControl()).Visible = false;

@@ -19,6 +19,10 @@ namespace quateza.Sdk.Utilities.Compression
         /// </summary>
         public static byte[] Encode(byte[] dataToEncode)
         {
+            // A single byte becomes a literal block of one: {7} encodes to {1, 7}.
+            if (dataToEncode.Length == 1)
+                return new byte[] { 1, dataToEncode[0] };
+
             var encodedData = new List<byte>();
             var lastValue = dataToEncode[0];
             var encodingStartIndex = 0;
@@ -125,12 +129,6 @@ namespace quateza.Sdk.Utilities.Compression
                         }
                     }
                 }
-            }
-
-            if (dataToEncode.Length == 1)
-            {
-                encodedData.Add(1);
-                encodedData.Add(lastValue);
             }
 
             return encodedData.ToArray();
