@@ -25,15 +25,23 @@ namespace quateza.Sdk.Utilities.Font
 
                     // A private collection is used only to read the family names stored in each
                     // file; a file with several families yields one entry per family.
-                    using (var pfc = new PrivateFontCollection())
+                    try
                     {
-                        pfc.AddFontFile(path);
-                        for (var j = 0; j < pfc.Families.Length; j++)
+                        using (var pfc = new PrivateFontCollection())
                         {
-                            var font = InstalledFont.FromPath(pfc.Families[j].Name, path);
-                            if (font != null)
-                                installedFonts.Add(font);
+                            pfc.AddFontFile(path);
+                            for (var j = 0; j < pfc.Families.Length; j++)
+                            {
+                                var font = InstalledFont.FromPath(pfc.Families[j].Name, path);
+                                if (font != null)
+                                    installedFonts.Add(font);
+                            }
                         }
+                    }
+                    catch (Exception fileEx)
+                    {
+                        // An unreadable file is skipped so the remaining fonts are still read.
+                        SdkLogging.Log("Failed to read font file " + path, fileEx);
                     }
                 }
             }
