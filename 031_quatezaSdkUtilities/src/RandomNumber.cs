@@ -29,12 +29,14 @@ namespace quateza.Sdk.Utilities
             // Draws at or above limit are rejected and retried, so the modulo below does not
             // favour low values within the accepted span.
             long limit = 4294967296L - 4294967296L % range;
-            int next;
+            long next;
+            byte[] buffer = new byte[4];
             do {
-                next = RandomNumber.GetNext();
+                RandomNumber.GetBytes(buffer);
+                next = BitConverter.ToUInt32(buffer, 0);
             }
             while (next >= limit);
-            return (int)((long)minValue + (long)next % range);
+            return (int)((long)minValue + next % range);
         }
 
         /// <summary>
