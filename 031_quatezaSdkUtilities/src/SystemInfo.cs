@@ -16,16 +16,29 @@ namespace quateza.Sdk.Utilities
           return
               new ModelInfo()
               {
-                Caption = queryObj["Caption"].ToString(),
-                Description = queryObj["Description"].ToString(),
-                Manufacturer = queryObj["Manufacturer"].ToString(),
-                Model = queryObj["Model"].ToString(),
-                Sku = queryObj["SystemSKUNumber"].ToString()
+                Caption = GetPropertyString(queryObj, "Caption"),
+                Description = GetPropertyString(queryObj, "Description"),
+                Manufacturer = GetPropertyString(queryObj, "Manufacturer"),
+                Model = GetPropertyString(queryObj, "Model"),
+                Sku = GetPropertyString(queryObj, "SystemSKUNumber")
               };
         }
       }
 
       return null;
+    }
+
+    private static string GetPropertyString(ManagementBaseObject obj, string name)
+    {
+      try
+      {
+        var value = obj[name];
+        return value == null ? null : value.ToString();
+      }
+      catch (ManagementException)
+      {
+        return null;
+      }
     }
 
     public static List<MonitorInfo> GetMonitorInfo()
