@@ -175,8 +175,8 @@ namespace quateza.Sdk.Utilities
 				m_cancelRequestedFromOutside = true;
 
 				int currentVersuch = 0;
-				// Stop keeps the lock while it waits, so Start and other locked calls block until
-				// the worker finishes.
+				// Stop releases the lock while it sleeps between checks, so locked calls from the
+				// worker are not blocked until it finishes.
 				while (Working())
 				{
 					// check for timeout
@@ -186,7 +186,7 @@ namespace quateza.Sdk.Utilities
 					}
 
 					// wait some times
-					Thread.Sleep(10);
+					Monitor.Wait(this, 10);
 					currentVersuch += 10;
 				}
 			}
