@@ -9,9 +9,9 @@ namespace quateza.Sdk.Utilities.Xml.ConfigWrapper.Converters
 				throw new System.ArgumentNullException();
 			}
 
-			// Parsing uses the current culture, so the decimal separator depends on the machine's
+			// Parsing uses the invariant culture, so the decimal separator does not depend on the machine's
 			// settings.
-			return double.Parse(value);
+			return double.Parse(value, System.Globalization.CultureInfo.InvariantCulture);
 		}
 	}
 }
