@@ -176,7 +176,7 @@ namespace quateza.Sdk.Utilities.Xml.ConfigWrapper.Generator
 
     private static CodeTypeDeclaration AddConfigFileType(CodeTypeDeclaration inBase, string name)
     {
-      CodeTypeDeclaration configContainerClass = new CodeTypeDeclaration("Config" + name);
+      CodeTypeDeclaration configContainerClass = new CodeTypeDeclaration("Config" + name + "Base");
       configContainerClass.IsClass = true;
       configContainerClass.BaseTypes.Add(typeof(ConfigBase));
       inBase.Members.Add(configContainerClass);
@@ -185,8 +185,8 @@ namespace quateza.Sdk.Utilities.Xml.ConfigWrapper.Generator
     }
 
     /// <summary>
-    /// Emits a property class that derives from a class named "Config" + toAddTo.Name + "Base";
-    /// that base name is only referenced here, so a type with that exact name has to exist when the
+    /// Emits a property class that derives from the type declared by toAddTo;
+    /// that base type is only referenced here by name, so it has to be declared when the
     /// generated code compiles.
     /// </summary>
     private static CodeTypeDeclaration AddConfigFileContainer(CodeTypeDeclaration inBase, CodeTypeDeclaration toAddTo,
@@ -194,7 +194,7 @@ namespace quateza.Sdk.Utilities.Xml.ConfigWrapper.Generator
     {
       CodeTypeDeclaration configContainerClass = new CodeTypeDeclaration("Config" + name);
       configContainerClass.IsClass = true;
-      configContainerClass.BaseTypes.Add(new CodeTypeReference("Config" + toAddTo.Name + "Base"));
+      configContainerClass.BaseTypes.Add(new CodeTypeReference(toAddTo.Name));
       inBase.Members.Add(configContainerClass);
 
 
@@ -358,7 +358,7 @@ namespace quateza.Sdk.Utilities.Xml.ConfigWrapper.Generator
       CodeMemberProperty workingXmlSourceDocumentProperty = new CodeMemberProperty();
       workingXmlSourceDocumentProperty.Attributes = MemberAttributes.Family | MemberAttributes.Override;
       workingXmlSourceDocumentProperty.Name = "XmlSourceDocument";
-      workingXmlSourceDocumentProperty.Type = new CodeTypeReference(typeof(ConfigBase));
+      workingXmlSourceDocumentProperty.Type = new CodeTypeReference(typeof(XmlDocument));
       workingXmlSourceDocumentProperty.GetStatements.Add(new CodeMethodReturnStatement(
         new CodeFieldReferenceExpression(new CodeThisReferenceExpression(), "m_xmlSource")));
 
