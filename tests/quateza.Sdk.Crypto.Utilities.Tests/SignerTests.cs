@@ -73,7 +73,7 @@ namespace quateza.Sdk.Crypto.Utilities.Tests
             byte[] hash = SHA256.Create().ComputeHash(Data);
             byte[][] rs = ecdsa.GenerateSignature(hash).Select(v => Org.BouncyCastle.Utilities.BigIntegers.AsUnsignedByteArray(32, v)).ToArray();
 
-            Assert.Equal(512, signer.GetSignatureSize());
+            Assert.Equal(64, signer.GetSignatureSize());
             Assert.True(signer.VerifyData(Data, new EcdsaSignatureValues(rs[0], rs[1]), Algorithm.EcdsaWithSha256));
             Assert.True(signer.VerifyHash(hash, new EcdsaSignatureValues(rs[0].Concat(rs[1]).ToArray())));
             Assert.False(signer.VerifyData(Tampered, new EcdsaSignatureValues(rs[0], rs[1]), Algorithm.EcdsaWithSha256));

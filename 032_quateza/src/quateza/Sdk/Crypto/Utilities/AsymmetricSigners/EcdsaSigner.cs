@@ -91,9 +91,9 @@ namespace quateza.Sdk.Crypto.Utilities.AsymmetricSigners
         /// <returns>The calculated size in bytes.</returns>
         public override int GetSignatureSize()
         {
-            // The result is the curve's FieldSize times two, as reported by BouncyCastle, covering
-            // one field-sized r and one field-sized s.
-            return ((ECPublicKeyParameters)Certificate.GetPublicKey()).Parameters.Curve.FieldSize * 2;
+            // The curve's FieldSize is in bits; rounded up to bytes and doubled, it covers one
+            // field-sized r and one field-sized s.
+            return (((ECPublicKeyParameters)Certificate.GetPublicKey()).Parameters.Curve.FieldSize + 7) / 8 * 2;
         }
 
         /// <summary>
@@ -150,10 +150,10 @@ namespace quateza.Sdk.Crypto.Utilities.AsymmetricSigners
             // create signer instance and sign
             ECDsaSigner signer = new ECDsaSigner();
             signer.Init(true, keyPair.Private);
-            // GenerateSignature returns r then s. Each is turned into big-endian two's-complement
-            // bytes, so a value with its top bit set gains a leading zero byte and the two parts
-            // need not be the same length.
-            System.Collections.Generic.List<byte[]> list = signer.GenerateSignature(dataToSign).Select(x => x.ToByteArray()).ToList();
+            // GenerateSignature returns r then s. Each is turned into unsigned big-endian bytes,
+            // left-padded with zeros to the field byte size, so both parts have the same length.
+            int partLen = (((ECPrivateKeyParameters)keyPair.Private).Parameters.Curve.FieldSize + 7) / 8;
+            System.Collections.Generic.List<byte[]> list = signer.GenerateSignature(dataToSign).Select(x => PadUnsigned(x, partLen)).ToList();
 
             // write to memory stream
             using (MemoryStream ms = new MemoryStream(list.Sum(x => x.Length)))
@@ -167,6 +167,14 @@ namespace quateza.Sdk.Crypto.Utilities.AsymmetricSigners
 
                 return ms.ToArray();
             }
+        }
+
+        private static byte[] PadUnsigned(BigInteger value, int length)
+        {
+            byte[] raw = value.ToByteArrayUnsigned();
+            byte[] padded = new byte[length];
+            System.Array.Copy(raw, 0, padded, length - raw.Length, raw.Length);
+            return padded;
         }
 
         #region Signature Verification
