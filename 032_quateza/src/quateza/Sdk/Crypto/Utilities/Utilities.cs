@@ -132,14 +132,20 @@ namespace quateza.Sdk.Crypto.Utilities
 
         public static AsymmetricKeyParameter GetECDsaPrivateKey(ECParameters ep)
         {
-            var dp = new ECDomainParameters(ECNamedCurveTable.GetByName(ep.Curve.Oid.FriendlyName));
+            var dp = new ECDomainParameters(GetNamedCurve(ep.Curve.Oid));
             return new ECPrivateKeyParameters(new BigInteger(1, ep.D), dp);
         }
 
         public static AsymmetricKeyParameter GetECDsaPublicKey(ECParameters ep)
         {
-            var dp = new ECDomainParameters(ECNamedCurveTable.GetByName(ep.Curve.Oid.FriendlyName));
+            var dp = new ECDomainParameters(GetNamedCurve(ep.Curve.Oid));
             return new ECPublicKeyParameters(dp.Curve.CreatePoint(new BigInteger(1, ep.Q.X), new BigInteger(1, ep.Q.Y)), dp);
+        }
+
+        private static X9ECParameters GetNamedCurve(Oid oid)
+        {
+            X9ECParameters x9 = oid.Value != null ? ECNamedCurveTable.GetByOid(new DerObjectIdentifier(oid.Value)) : null;
+            return x9 ?? ECNamedCurveTable.GetByName(oid.FriendlyName);
         }
     }
 }
