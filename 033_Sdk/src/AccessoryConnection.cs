@@ -263,7 +263,11 @@ internal sealed partial class AccessoryConnection
           for (var interfaceNumber = 0; interfaceNumber < deviceDescriptor.bNumInterfaces; interfaceNumber++)
           {
             if (interfaceNumber > 0)
-              WinUsb.WinUsb_GetAssociatedInterface(usbDeviceHandle, 0, out usbDeviceHandle);
+            {
+              if (usbDeviceHandle != _deviceHandleControl)
+                WinUsb.WinUsb_Free(usbDeviceHandle);
+              WinUsb.WinUsb_GetAssociatedInterface(_deviceHandleControl, (byte)(interfaceNumber - 1), out usbDeviceHandle);
+            }
 
             WinUsb.WinUsb_QueryInterfaceSettings(usbDeviceHandle, 0, out usbInterfaceDescriptor);
 
@@ -374,6 +378,7 @@ internal sealed partial class AccessoryConnection
 
       _pipeInformationAccessoryOut = null;
       _pipeInformationAccessoryIn = null;
+      _unfinishedReadData = null;
     }
   }
 
@@ -440,25 +445,38 @@ internal sealed partial class AccessoryConnection
   /// </summary>
   public async Task<TAccessoryReadData> SendAndReceiveAsync<TAccessoryReadData, TAccessorySendData>(TAccessorySendData accessoryData, CancellationToken? token) where TAccessoryReadData : AbstractAccessoryData where TAccessorySendData : AbstractAccessoryData
   {
-    if (SendAccessoryData(accessoryData, out var dataQueueId))
+    var taskCompletionSource = new TaskCompletionSource<TAccessoryReadData>();
+    var timeOutCancellationToken = new CancellationTokenSource(5000);
+    var registeredCancellationToken = token ?? timeOutCancellationToken.Token;
+    int? dataQueueId = null;
+
+    registeredCancellationToken.Register(() => taskCompletionSource.TrySetCanceled(), false);
+    timeOutCancellationToken.Token.Register(() => taskCompletionSource.TrySetCanceled(), false);
+
+    EventHandler<KeyValuePair<int, AbstractAccessoryData>> eventHandler = (sender, valuePair) =>
     {
-      var taskCompletionSource = new TaskCompletionSource<TAccessoryReadData>();
-      var timeOutCancellationToken = new CancellationTokenSource(5000);
-      var registeredCancellationToken = token ?? timeOutCancellationToken.Token;
+      if (timeOutCancellationToken.Token.IsCancellationRequested || (token != null && token.Value.IsCancellationRequested))
+        taskCompletionSource.TrySetCanceled();
 
-      registeredCancellationToken.Register(() => taskCompletionSource.TrySetCanceled(), false);
+      if (null == dataQueueId || valuePair.Key == dataQueueId)
+        if (valuePair.Value is TAccessoryReadData readAccessorySimpleData)
+          taskCompletionSource.TrySetResult(readAccessorySimpleData);
+    };
+    AddDataReceived(eventHandler);
 
-      EventHandler<KeyValuePair<int, AbstractAccessoryData>> eventHandler = (sender, valuePair) =>
-      {
-        if (timeOutCancellationToken.Token.IsCancellationRequested || (token != null && token.Value.IsCancellationRequested))
-          taskCompletionSource.TrySetCanceled();
+    bool sent;
+    try
+    {
+      sent = SendAccessoryData(accessoryData, out dataQueueId);
+    }
+    catch
+    {
+      RemoveDataReceived(eventHandler);
+      throw;
+    }
 
-        if (null == dataQueueId || valuePair.Key == dataQueueId)
-          if (valuePair.Value is TAccessoryReadData readAccessorySimpleData)
-            taskCompletionSource.TrySetResult(readAccessorySimpleData);
-      };
-      AddDataReceived(eventHandler);
-
+    if (sent)
+    {
       return await taskCompletionSource.Task.ContinueWith(t =>
       {
         RemoveDataReceived(eventHandler);
@@ -472,6 +490,7 @@ internal sealed partial class AccessoryConnection
         return t.Result;
       }).ConfigureAwait(false);
     }
+    RemoveDataReceived(eventHandler);
     return null;
   }
 
