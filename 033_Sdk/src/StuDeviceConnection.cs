@@ -252,9 +252,9 @@ internal sealed class StuDeviceConnection
 
                 string winUsbDevId;
 
-                // Both buffers are MAX_DEVICE_ID_LEN (256) bytes and are freed straight after the
-                // string is copied out.
-                IntPtr buffer = Marshal.AllocHGlobal((int)MAX_DEVICE_ID_LEN);
+                // Both buffers hold MAX_DEVICE_ID_LEN (256) wide characters and are freed straight
+                // after the string is copied out.
+                IntPtr buffer = Marshal.AllocHGlobal((int)MAX_DEVICE_ID_LEN * sizeof(char));
                 try
                 {
                     CfgMgr32.CM_Get_Device_ID(siblingDevInst, buffer, MAX_DEVICE_ID_LEN, 0u);
@@ -266,7 +266,7 @@ internal sealed class StuDeviceConnection
                 }
 
                 string winUsbPath;
-                buffer = Marshal.AllocHGlobal((int)MAX_DEVICE_ID_LEN);
+                buffer = Marshal.AllocHGlobal((int)MAX_DEVICE_ID_LEN * sizeof(char));
                 try
                 {
                     CfgMgr32.CM_Get_Device_Interface_List(ref HidGuid, winUsbDevId, buffer, MAX_DEVICE_ID_LEN, 0u);
@@ -482,9 +482,9 @@ internal sealed class StuDeviceConnection
                 // three reports of 253, 253 and 94 bytes.
                 int chunkSize = ((data.Length - offset) < (DataWithInkMaximumSize)) ? (data.Length - offset) : (DataWithInkMaximumSize);
 
-                // The buffer is 256 bytes: two length bytes plus 253 payload bytes fill 255, and
+                // The buffer is 255 bytes: two length bytes plus 253 payload bytes fill 255, and
                 // the command byte added by SendFeatureReport brings the report to 256.
-                byte[] report = new byte[0x100];
+                byte[] report = new byte[0xFF];
 
                 // The chunk length is stored low byte first in the first two bytes, ahead of the
                 // payload.
