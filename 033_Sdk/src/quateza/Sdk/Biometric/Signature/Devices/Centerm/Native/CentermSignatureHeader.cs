@@ -83,8 +83,8 @@ namespace quateza.Sdk.Biometric.Signature.Devices.Centerm.Native
         }
 
         int pressureLimit;
-        // The first character of the third field is skipped before parsing, so "x1024" gives 1024.
-        if (int.TryParse(centermSignatureHeaderParts[2].Substring(1), out pressureLimit))
+        // The third field is parsed whole, so "1024" gives 1024.
+        if (int.TryParse(centermSignatureHeaderParts[2], out pressureLimit))
         {
           header.SetPressureLimit(pressureLimit);
         }
