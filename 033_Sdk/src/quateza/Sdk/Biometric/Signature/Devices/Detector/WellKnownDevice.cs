@@ -72,9 +72,9 @@ namespace quateza.Sdk.Biometric.Signature.Devices.Detector
             if (string.IsNullOrEmpty(pid) && string.IsNullOrEmpty(vid) && string.IsNullOrEmpty(devString)) { return false; }
             bool result = true;
             // Each configured part narrows the match; parts left null or empty are skipped, so a
-            // type with only a vid matches any path containing "&vid_" plus that vid.
+            // type with only a vid matches any path containing "vid_" plus that vid.
             if (!string.IsNullOrEmpty(pid)) { result = devicePath.ToLowerInvariant().Contains(@"&pid_" + pid); }
-            if (!string.IsNullOrEmpty(vid)) { result = result && devicePath.ToLowerInvariant().Contains(@"&vid_" + vid); }
+            if (!string.IsNullOrEmpty(vid)) { result = result && devicePath.ToLowerInvariant().Contains(@"vid_" + vid); }
             // The device string is matched as a plain substring of the lower-cased path, with no
             // prefix added.
             if (!string.IsNullOrEmpty(devString)) { result = result && devicePath.ToLowerInvariant().Contains(devString); }
