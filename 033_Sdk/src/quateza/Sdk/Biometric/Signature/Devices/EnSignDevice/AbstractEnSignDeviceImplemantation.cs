@@ -133,8 +133,8 @@ namespace quateza.Sdk.Biometric.Signature.Devices.EnSignDevice
                 int xOffset = (int)Math.Ceiling((((double)ContextSignatureArea.Width / ScreenRectangle.Width)) * (signingRect.X - ScreenRectangle.X));
                 int yOffset = (int)Math.Ceiling((((double)ContextSignatureArea.Height / ScreenRectangle.Height)) * (signingRect.Y - ScreenRectangle.Y));
 
-                packet.X = xt - xOffset;
-                packet.Y = yt - yOffset;
+                packet.X = x - xOffset;
+                packet.Y = y - yOffset;
 
                 if (signingRect.Contains(xt, yt))
                 {
