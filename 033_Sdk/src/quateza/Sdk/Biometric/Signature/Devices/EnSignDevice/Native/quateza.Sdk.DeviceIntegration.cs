@@ -128,6 +128,8 @@ namespace quateza.Sdk.Biometric.Signature.Devices.EnSignDevice.Native
         private static volatile NativeEventCallback sEventCB;
         private static NativeTouchCallback sLegacyTouchCB;
         private static NativeDigitCallback sLegacyDigitCB;
+        private static EnDriverTouchCallback sTouchCB;
+        private static EnDriverDigitCallback sDigitCB;
         private static ENTD_EventCode sLastErrorCode = ENTD_EventCode.ENTD_ERR_NONE;
         private static String sLastErrorString = null;
         private static readonly Object syncObj = new Object();
@@ -257,17 +259,17 @@ namespace quateza.Sdk.Biometric.Signature.Devices.EnSignDevice.Native
             {
                 if (IsLegacyLibrary())
                 {
-                    // Only the legacy path stores its delegate in a static field, which keeps it
+                    // The legacy path stores its delegate in a static field, which keeps it
                     // alive for as long as the native driver may call it. The relay is a fresh
                     // local on every call, so a later registration replaces this one and lets the
                     // earlier relay be collected.
                     sLegacyTouchCB = relay.Forward;
                     return ENTD_SetTouchCallback(sLegacyTouchCB);
                 }
-                // The new-API delegate is passed straight through and this class keeps no
-                // reference to it. The caller must keep tCb reachable for as long as the driver
-                // may invoke it, or the native side can call into a collected delegate.
-                return NativeSetTouchCallback(relay.Callback) ? ENTD_Retcode.ENTD_RET_OK : ENTD_Retcode.ENTD_RET_KO;
+                // The new-API delegate is kept in a static field so it stays reachable for as
+                // long as the driver may invoke it.
+                sTouchCB = relay.Callback;
+                return NativeSetTouchCallback(sTouchCB) ? ENTD_Retcode.ENTD_RET_OK : ENTD_Retcode.ENTD_RET_KO;
             }
             return ENTD_Retcode.ENTD_RET_KO;
         }
@@ -285,9 +287,10 @@ namespace quateza.Sdk.Biometric.Signature.Devices.EnSignDevice.Native
                     sLegacyDigitCB = relay.Forward;
                     return ENTD_SetDigitCallback(sLegacyDigitCB);
                 }
-                // No reference to dCb is kept here, so the caller owns its lifetime for as long as
-                // callbacks may arrive.
-                return NativeSetDigitCallback(relay.Callback) ? ENTD_Retcode.ENTD_RET_OK : ENTD_Retcode.ENTD_RET_KO;
+                // dCb is kept in a static field so it stays reachable for as long as callbacks may
+                // arrive.
+                sDigitCB = relay.Callback;
+                return NativeSetDigitCallback(sDigitCB) ? ENTD_Retcode.ENTD_RET_OK : ENTD_Retcode.ENTD_RET_KO;
             }
             return ENTD_Retcode.ENTD_RET_KO;
         }
