@@ -113,13 +113,13 @@ namespace quateza.Sdk.Biometric.Signature.Rendering
 
         /// <summary>
         /// Disposes the graphics before its bitmap, then rebuilds both at the control's current
-        /// size; a no-op if no image was ever created.
+        /// size; a no-op if no image was ever created or the control has no area.
         /// </summary>
         public void ClearRealtimeImage()
         {
             lock (RealtimeSignatureRendererPaintLock)
             {
-                if (RealtimeSignatureImage == null)
+                if (RealtimeSignatureImage == null || RealtimeRenderingControl.Width <= 0 || RealtimeRenderingControl.Height <= 0)
                     return;
 
                 RealtimeSignatureImageGraphics.Dispose();
