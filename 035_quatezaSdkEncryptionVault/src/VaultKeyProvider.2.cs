@@ -30,7 +30,7 @@ namespace quateza.Sdk.Encryption.Vault
             // e.g. "3@orders"; the value must be Base64 or conversion throws.
             return secret.Data.Keys.Select((kvp) => new KeyDescriptor()
             {
-                Algorithm = EncryptionAlgorithms.AES256,
+                Algorithm = EncryptionAlgorithms.Aes256,
                 Identifier = kvp.Key + "@" + secret.Data.Name,
                 Key = Convert.FromBase64String(kvp.Value.ToString())
             }).ToArray();
