@@ -487,6 +487,8 @@ namespace quateza.Sdk.Fcx
                 // The PIN cache is keyed by thumbprint when one is given, otherwise by name. An
                 // empty, non-null thumbprint still wins over the name and becomes the key.
                 PinCacheKey = certificateThumbprint ?? certificateName;
+                CanceledByUser = false;
+                WrongPinWasEnteredBefore = false;
 
                 // Signing by name is used only when the caller allows it, the name is non-empty,
                 // and every character is below 256. Any other name falls through to the thumbprint
