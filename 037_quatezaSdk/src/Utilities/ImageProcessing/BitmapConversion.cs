@@ -154,7 +154,12 @@ namespace quateza.Sdk.Utilities.ImageProcessing
                 // The key packs bytes 0 to 2 as byte0 + byte1 * 256 + byte2 * 65536, e.g. bytes 1,
                 // 2, 3 give 197121; for 4 byte pixels the fourth byte is not part of the key.
                 rgb = colors[0] + colors[1] * 256 + colors[2] * 256 * 256;
-                if (_RgbColors.ContainsKey(rgb) == false)
+                if (rgb565 && wasReversed)
+                {
+                    // Premultiplied colours depend on the fourth byte, so they bypass the shared key.
+                    dst[i] = ClosestDistance(palette, colors, palLength, rgb565, wasReversed);
+                }
+                else if (_RgbColors.ContainsKey(rgb) == false)
                 {
                     dst[i] = ClosestDistance(palette, colors, palLength, rgb565, wasReversed);
                     // TryAdd tolerates a concurrent thread having stored the same key first.
@@ -202,19 +207,24 @@ namespace quateza.Sdk.Utilities.ImageProcessing
         /// </summary>
         private static byte CompareColor(byte[] src, Color dst, bool rgb565, bool wasReversed)
         {
-            // For 32 bit ARGB sources the channel reads start at byte 1 instead of byte 0.
-            int i = src.Length == 3 || !rgb565 ? 0 : 1;
+            // Channel reads start at byte 0 for every source format; byte 3 of 32 bit sources is alpha.
+            int i = 0;
             byte diff;
-            int tmp = rgb565 && wasReversed ? src[i] * 65535 / src[0] : src[i];
+            int tmp = rgb565 && wasReversed ? Unpremultiply(src[i], src[3]) : src[i];
             byte diffb = tmp > dst.B ? (byte)(tmp - dst.B) : (byte)(dst.B - tmp);
-            int tmp2 = rgb565 && wasReversed ? src[++i] * 65535 / src[0] : src[++i];
+            int tmp2 = rgb565 && wasReversed ? Unpremultiply(src[++i], src[3]) : src[++i];
             byte diffg = tmp2 > dst.G ? (byte)(tmp2 - dst.G) : (byte)(dst.G - tmp2);
-            tmp = rgb565 && wasReversed ? src[++i] * 65535 / src[0] : src[++i];
+            tmp = rgb565 && wasReversed ? Unpremultiply(src[++i], src[3]) : src[++i];
             byte diffr = tmp > dst.R ? (byte)(tmp - dst.R) : (byte)(dst.R - tmp);
 
             diff = diffb > diffg ? diffb : diffg;
             diff = diff > diffr ? diff : diffr;
             return diff;
+        }
+
+        private static int Unpremultiply(byte value, byte alpha)
+        {
+            return alpha == 0 ? 0 : Math.Min(255, value * 255 / alpha);
         }
     }
 }
