@@ -176,7 +176,7 @@ namespace quateza.Sdk.Utilities.ImageProcessing.CompositeImageEngine.ComponentRe
 
     /// <summary>
     /// An auto row takes the height of its tallest cell. Each cell is measured at the resolved
-    /// width of its own column and the height still left.
+    /// width of the columns it spans and the height still left.
     /// </summary>
     private float CalculateHeightForAutoRow(TableComponent component, int rowIndex, float remainingTotalHeightInPoints, CellDimension[] colWidths)
     {
@@ -187,7 +187,7 @@ namespace quateza.Sdk.Utilities.ImageProcessing.CompositeImageEngine.ComponentRe
         var cellData = component.GetCellDataFor(rowIndex, col);
         if (cellData != null)
         {
-          var usageInPixels = cellData.Data.GetRenderer(this.Dpi, this.Graphics).MeasureInPixels(cellData.Data, new RectangleF(0, 0, MetricConversion.PointsToPixels(colWidths[col].SizeInPercentOrPoints, this.Dpi), MetricConversion.PointsToPixels(remainingTotalHeightInPoints, this.Dpi)));
+          var usageInPixels = cellData.Data.GetRenderer(this.Dpi, this.Graphics).MeasureInPixels(cellData.Data, new RectangleF(0, 0, MetricConversion.PointsToPixels(this.GetWidthOfColSpan(colWidths, col, cellData.ColSpan, component.ColumnGapInPoints), this.Dpi), MetricConversion.PointsToPixels(remainingTotalHeightInPoints, this.Dpi)));
           maxRowHeight = Math.Max(maxRowHeight, MetricConversion.PixelsToPoints(usageInPixels.Size.Height, this.Dpi));
         }
       }
