@@ -133,7 +133,7 @@ namespace quateza.Sdk.Utilities.ImageProcessing
 
                     // A ushort counter with a length of 0xffff would wrap at i++ before it could
                     // exceed length, so the loop would never end.
-                    for (ushort i = 1; i <= length; i++)
+                    for (int i = 1; i <= length; i++)
                     {
                         rleValues.Add(value);
                     }
