@@ -22,7 +22,7 @@ namespace quateza.Sdk.Kiosk.NamedPipe
         {
             name = @"\\.\pipe\" + name;
 
-            // allow all clients to read/write from this pipe
+            // restrict access to this pipe to the default DACL of the creating process token
             SECURITY_ATTRIBUTES sa = new SECURITY_ATTRIBUTES();
             SECURITY_DESCRIPTOR sd;
 
@@ -35,8 +35,8 @@ namespace quateza.Sdk.Kiosk.NamedPipe
                 throw new ApplicationException(string.Format("Failed to initialise security descriptor error={0:x}", Marshal.GetLastWin32Error()));
             }
 
-            // mark the DACL as present on this object; pDACL = null is NULL DACL meaning allow all
-            ok = NativeMethods.SetSecurityDescriptorDacl(ref sd, true, IntPtr.Zero, false);
+            // mark the DACL as absent on this object so the default DACL of the creator's token is applied
+            ok = NativeMethods.SetSecurityDescriptorDacl(ref sd, false, IntPtr.Zero, false);
             if (!ok)
             {
                 throw new ApplicationException(string.Format("Failed to initialise security descriptor error={0:x}", Marshal.GetLastWin32Error()));
