@@ -23,7 +23,7 @@ internal static partial class AssemblyResolver
 
   internal static void Register()
   {
-    AppDomain.CurrentDomain.ResourceResolve += new ResolveEventHandler(AssemblyResolver.OnResolve);
+    AppDomain.CurrentDomain.AssemblyResolve += new ResolveEventHandler(AssemblyResolver.OnResolve);
   }
 
   [MethodImpl(MethodImplOptions.NoInlining)]
@@ -31,7 +31,7 @@ internal static partial class AssemblyResolver
   {
     if (e.RequestingAssembly != AssemblyResolver.PdfAssembly)
       return null;
-    return AssemblyResolver.IsResolving ? null : AssemblyResolver.ResolveAndCache(e.Name);
+    return AssemblyResolver.IsResolving ? null : AssemblyResolver.ResolveAndCache(new AssemblyName(e.Name).Name);
   }
 
   [MethodImpl(MethodImplOptions.NoInlining)]
