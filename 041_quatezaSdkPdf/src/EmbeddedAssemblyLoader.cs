@@ -89,7 +89,7 @@ internal static class EmbeddedAssemblyLoader
       foreach(var entry in EmbeddedResources.EnumerateManifest(null))
       {
         if(!entry.GetName().StartsWith("__AssemblyResolver_", StringComparison.Ordinal)) continue;
-        var full = new AssemblyNameInfo(entry.GetName().Substring(5));
+        var full = new AssemblyNameInfo(entry.GetName().Substring("__AssemblyResolver_".Length));
         if(full.Name != requested.Name) continue;
         if(full.Culture != requested.Culture) continue;
         if(requested.HasPublicKeyToken && full.PublicKeyToken != requested.PublicKeyToken) continue;
