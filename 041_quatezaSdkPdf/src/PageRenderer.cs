@@ -222,7 +222,7 @@ sealed class PageRenderer
 
         Trace.WriteLine("PagePrepender::Start : thread finished");
 
-        // Clearing m_thread here is what ends the polling loop in Stop.
+        // Clearing m_thread here lets Start launch a new thread.
         lock(m_pageStateLock)
         {
           m_thread = null;
@@ -272,26 +272,28 @@ sealed class PageRenderer
   {
     Trace.WriteLine("PagePrepender::Stop");
 
-    // m_operationLock is held for the whole wait, so Start cannot launch a new thread until the
-    // old one has exited.
+    // m_operationLock is released while waiting, so a page-rendered listener can still call SetZoom
+    // or ClearPage; Stop waits only for the thread that was running when it was called.
     lock(m_operationLock)
     {
+      Thread thread;
       lock(m_pageStateLock)
       {
         m_shouldStopRendering = true;
+        thread = m_thread;
       }
       while(true)
       {
-        Thread.Sleep(100);
+        Monitor.Wait(m_operationLock, 100);
         bool goBreak;
         lock(m_pageStateLock)
         {
-          goBreak = m_thread == null || m_thread.IsAlive == false;
+          goBreak = thread == null || thread.IsAlive == false;
         }
         if(goBreak) break;
       }
 
-      m_thread = null;
+      if(m_thread == thread) m_thread = null;
     }
   }
 }
