@@ -178,7 +178,7 @@ namespace quateza.Sdk.Pdf.PdfAnnotation
 					var appearanceString = new StringBuilder("/")
 						.Append(TypewriterAnnotationFontSettings.FontName);
 
-					defaultAppearanceString.Append(TypewriterAnnotationFontSettings.FontName);
+					defaultAppearanceString.Append(" ").Append(TypewriterAnnotationFontSettings.FontName);
 					appearanceString.Append(" ");
 					defaultAppearanceString.Append(" ");
 					appearanceString.Append(TypewriterAnnotationFontSettings.FontSize.ToString(numberFormat));
@@ -198,7 +198,7 @@ namespace quateza.Sdk.Pdf.PdfAnnotation
 					defaultAppearanceString.Append(" " + TypewriterAnnotationFontSettings.TextColor.R.ToString(colorFormat) + TypewriterAnnotationFontSettings.TextColor.G.ToString(colorFormat) + TypewriterAnnotationFontSettings.TextColor.B.ToString(colorFormat));
 					defaultAppearanceString.Append(" rg");
 					defaultAppearanceString.Append(" /Q ").Append(TextAlign.ToString().ToLowerInvariant()).Append(" BMC");
-					defaultAppearanceString.Append(Text);
+					defaultAppearanceString.Append(" ").Append(Text);
 					defaultAppearanceString.Append(" EMC");
 
 					using (var freeText = FreeText.Create(document, freeTextRect))
