@@ -163,7 +163,7 @@ namespace quateza.Sdk.Pdf.PdfAnnotation
             var nfi = new System.Globalization.NumberFormatInfo() { NumberDecimalDigits = 1, NumberDecimalSeparator = "." };
 
             // DS and DA are built side by side. Both get the font name, size, style letters and
-            // RGB hex. Only DS gets the alignment, and only DA gets the rich-text body. Red 255,
+            // RGB hex. Only DS gets the alignment, and the rich-text body goes to RC. Red 255,
             // green 0, blue 128 is written as "FF0080". Alpha is left out here and goes to opacity
             // instead.
             StringBuilder fontStyleSetting = new StringBuilder("//Helv 10 Tf 0 g 0 0 l 0 0 l");
@@ -201,9 +201,10 @@ namespace quateza.Sdk.Pdf.PdfAnnotation
 
             defaultAppearance.Append(" -1 Tj ");
 
-            defaultAppearance.Append("<?xml version=\"1.0\"?><body xfa:APIVersion=\"Acrobat:18.8.0\" xfa:spec=\"2.0.1\" xmlns:xfa=\"http://www.xfa.org/schema/xfa-data/1.0/\"><p style=\"text-align:").Append(this.TextAlign.ToString().ToLowerInvariant()).Append(";\"><span>");
-            defaultAppearance.Append(this.Text);
-            defaultAppearance.Append("</span></p></body>");
+            StringBuilder richContents = new StringBuilder();
+            richContents.Append("<?xml version=\"1.0\"?><body xfa:APIVersion=\"Acrobat:18.8.0\" xfa:spec=\"2.0.1\" xmlns:xfa=\"http://www.xfa.org/schema/xfa-data/1.0/\"><p style=\"text-align:").Append(this.TextAlign.ToString().ToLowerInvariant()).Append(";\"><span>");
+            richContents.Append(this.Text);
+            richContents.Append("</span></p></body>");
 
             var fontStyleSettingText = fontStyleSetting.ToString();
 
@@ -215,7 +216,7 @@ namespace quateza.Sdk.Pdf.PdfAnnotation
               trobj.PutString("DA", defaultAppearance.ToString());
               // A null or empty Name falls back to a new GUID.
               trobj.PutString(Resources.PDF_ANNOTATION_FIELD_NM, string.IsNullOrEmpty(this.Name) ? Guid.NewGuid().ToString() : this.Name);
-              trobj.Erase("RC");
+              trobj.PutString("RC", richContents.ToString());
 
               // A null Text is stored as empty contents.
               newFreeText.SetContents(this.Text ?? string.Empty);
@@ -234,10 +235,13 @@ namespace quateza.Sdk.Pdf.PdfAnnotation
               // matches it.
               var t = newFreeText.GetRect();
 
+              frmObj.PutName("Type", "XObject");
+              frmObj.PutName("Subtype", "Form");
               frmObj.PutName("e_st", "N");
               frmObj.PutNumber("e_cs", 1.0);
               frmObj.PutName("e_dk", "Helv");
               frmObj.PutRect("Rect", t.x1, t.y1, t.x2, t.y2);
+              frmObj.PutRect("BBox", t.x1, t.y1, t.x2, t.y2);
               newFreeText.SetAppearance(frmObj);
               newFreeText.SetFlag(Annot.Flag.e_read_only, true);
 
