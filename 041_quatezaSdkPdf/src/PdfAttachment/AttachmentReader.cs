@@ -121,8 +121,8 @@ namespace quateza.Sdk.Pdf.PdfAttachment
             //Get the underlying SDFObject from the file spec and set all the required values on it
             var fileSpecSDF = attachment.GetSDFObj();
 
-            // The name is stored as Latin-1 bytes, the same encoding used for F.
-            fileSpecSDF.PutString("UF", SignatureFieldBase.Latin1Encoding.GetBytes(name));
+            // The name is stored as a PDF text string, so it keeps characters outside Latin-1.
+            fileSpecSDF.PutText("UF", name);
 
             //Set the normal file name
             var actualName = Path.Combine(info.DirectoryName, name);
