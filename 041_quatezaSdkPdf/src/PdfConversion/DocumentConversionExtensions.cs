@@ -88,6 +88,11 @@ namespace quateza.Sdk.Pdf.PdfConversion
                         }
                     } while (conversionResult == DocumentConversionResult.e_Incomplete);
                 }
+                catch (OperationCanceledException)
+                {
+                    conversion.CancelConversion();
+                    completionSource.TrySetCanceled();
+                }
                 catch (Exception x)
                 {
                     completionSource.TrySetException(x);
