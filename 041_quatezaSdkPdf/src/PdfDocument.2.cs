@@ -449,18 +449,24 @@ namespace quateza.Sdk.Pdf
 		/// <returns>whether the document is signed with STU or not</returns>
 		public bool IsSignedWithSeal()
 		{
-			var sigDict = this.pdfDoc.GetTrailer().Get("SigDict").Value();
+			var sigDictIt = this.pdfDoc.GetTrailer().Find("SigDict");
+			if (!sigDictIt.HasNext())
+				return false;
+			var sigDict = sigDictIt.Value();
 			DictIterator stuSig;
 			try
 			{
-				// Only the STU_1 lookup is guarded. A failure there counts as not sealed, and so
-				// does an STU_1 entry of size 0.
+				// The STU_1 lookup is guarded. A failure there counts as not sealed, and so
+				// does a missing STU_1 entry or one of size 0.
 				stuSig = sigDict.Get("STU_1");
 			}
 			catch
 			{
 				return false;
 			}
+
+			if (!stuSig.HasNext())
+				return false;
 
 			return stuSig.Value().Size() > 0;
 		}
