@@ -1083,6 +1083,7 @@ namespace quateza.Sdk.Pdf
                 if (fields.Contains(fieldObj.GetAsPDFText()))
                 {
                     fieldsObject.EraseAt(i);
+                    i--;
                 }
             }
         }
