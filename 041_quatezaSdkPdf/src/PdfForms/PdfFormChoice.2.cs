@@ -31,21 +31,21 @@ namespace quateza.Sdk.Pdf.PdfForms
             {
                 throw new AddPdfFormsConfigurationException(ResourceStrings.GetString(-469346240) + Id + ResourceStrings.GetString(-469344478));
             }
-            if (!IsMultiselectAllowed() && Items.Count((PdfFormChoiceItem item) => item.IsSelected) > 1)
+            if (!IsMultiselectAllowed() && Items != null && Items.Count((PdfFormChoiceItem item) => item.IsSelected) > 1)
             {
                 throw new AddPdfFormsConfigurationException(ResourceStrings.GetString(-469346240) + Id + ResourceStrings.GetString(-469344363));
             }
             // Grouping by Key and skipping each group's first item leaves only the repeats. For
             // keys A, B, A, A this gives [A, A], and the message names A. Keys compare ordinally
             // and case-sensitively.
-            IEnumerable<IGrouping<string, PdfFormChoiceItem>> groups = Items.GroupBy((PdfFormChoiceItem item) => item.Key);
+            IEnumerable<IGrouping<string, PdfFormChoiceItem>> groups = (Items ?? new List<PdfFormChoiceItem>()).GroupBy((PdfFormChoiceItem item) => item.Key);
             Func<IGrouping<string, PdfFormChoiceItem>, IEnumerable<PdfFormChoiceItem>> skipFirst = (IGrouping<string, PdfFormChoiceItem> group) => group.Skip(1);
             List<PdfFormChoiceItem> list = groups.SelectMany(skipFirst).ToList();
             if (list.Count > 0)
             {
                 throw new AddPdfFormsConfigurationException(ResourceStrings.GetString(-469346240) + Id + ResourceStrings.GetString(-469344270) + list.First().Key + ResourceStrings.GetString(-469348065));
             }
-            if (Items.Count((PdfFormChoiceItem item) => string.IsNullOrEmpty(item.Key)) > 0)
+            if (Items != null && Items.Count((PdfFormChoiceItem item) => string.IsNullOrEmpty(item.Key)) > 0)
             {
                 throw new AddPdfFormsConfigurationException(ResourceStrings.GetString(-469346240) + Id + ResourceStrings.GetString(-469344727));
             }
