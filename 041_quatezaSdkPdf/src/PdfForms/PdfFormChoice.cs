@@ -75,6 +75,10 @@ namespace quateza.Sdk.Pdf.PdfForms
 
 			// Check value and flag overflow on fields that do not allow multiple selections
 
+			if (Items == null)
+				throw new AddPdfFormsConfigurationException("Form field " + Id +
+				                                            " has no items configured.");
+
 			if (!IsMultiselectAllowed())
 			{
 				// Fields without multiselect accept zero or one item with IsSelected; two or more
