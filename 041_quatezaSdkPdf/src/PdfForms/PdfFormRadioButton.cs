@@ -124,7 +124,7 @@ namespace quateza.Sdk.Pdf.PdfForms
 		{
 			var exportValue = ExportValue;
 			if (!string.IsNullOrEmpty(exportValue))
-				widget.SetActiveAppearanceState(exportValue);
+				widget.SetActiveAppearanceState(IsChecked ? exportValue : "Off");
 
 			// Builds normal and down streams for the export value state and for "Off"; that name
 			// is why "Off" cannot be an export value.
