@@ -100,7 +100,7 @@ namespace quateza.Sdk.Pdf.PdfForms
                     // of colour components.
                     if (fieldContent.FillColor.A>0)
                     {
-                        using (var annotation = new pdftron.PDF.Annots.Widget(pdfField.GetSDFObj()))
+                        using (var annotation = new pdftron.PDF.Annots.Widget(widgetAnnotation.GetSDFObj()))
                         using (var convertedColor = PdfNetUtils.ToColorPt(fieldContent.FillColor))
                         {
                             annotation.SetBackgroundColor(convertedColor, 3);
