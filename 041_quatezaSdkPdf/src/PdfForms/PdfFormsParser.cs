@@ -347,7 +347,7 @@ namespace quateza.Sdk.Pdf.PdfForms
         }
 
         /// <summary>
-        /// Returns the first key other than Keys.k_Off in the N dictionary under Keys.k_AS. If
+        /// Returns the first key other than Keys.k_Off in the N dictionary under the AP entry. If
         /// every key is Keys.k_Off, the last key read is returned. Returns null when the dictionary
         /// is missing or empty.
         /// </summary>
@@ -355,7 +355,7 @@ namespace quateza.Sdk.Pdf.PdfForms
         {
             string value = null;
 
-            Obj appearanceState = field.FindInheritedAttribute(Keys.k_AS);
+            Obj appearanceState = field.FindInheritedAttribute("AP");
 
             Obj appearanceObject = appearanceState?.FindObj(Keys.k_N);
 
