@@ -136,8 +136,8 @@ namespace quateza.Sdk.Pdf.PdfNavigation
         }
 
         /// <summary>
-        /// Returns 0, not null, when the entry is missing, is not a number, or reading it throws
-        /// (which is logged). This means absent XYZ values are read as 0.
+        /// Returns null when the entry is missing, is not a number, or reading it throws
+        /// (which is logged). This means absent or null XYZ values keep the current value.
         /// </summary>
         private static float? GetPdfDestNumber(Obj destObj, int index)
         {
@@ -165,7 +165,7 @@ namespace quateza.Sdk.Pdf.PdfNavigation
                                e);
             }
 
-            return 0.0f;
+            return null;
         }
     }
 }
