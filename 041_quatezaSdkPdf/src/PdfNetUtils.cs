@@ -316,15 +316,15 @@ namespace quateza.Sdk.Pdf
                            switch (rotation)
                            {
                               case Page.Rotate.e_90:
-                                 baseTransformation.Translate(width * scaleX, 0);
+                                 transformation = transformation.Translate(width * scaleX, 0);
                                  transformation = transformation * Matrix2D.RotationMatrix(-1.57079632675);
                                  break;
                               case Page.Rotate.e_180:
-                                 baseTransformation.Translate(width * scaleX, height * scaleY);
+                                 transformation = transformation.Translate(width * scaleX, height * scaleY);
                                  transformation = transformation * Matrix2D.RotationMatrix(-3.1415926535);
                                  break;
                               case Page.Rotate.e_270:
-                                 baseTransformation.Translate(0, height * scaleY);
+                                 transformation = transformation.Translate(0, height * scaleY);
                                  transformation = transformation * Matrix2D.RotationMatrix(-4.71238898025);
                                  break;
                               case Page.Rotate.e_0:
