@@ -201,7 +201,9 @@ namespace quateza.Sdk.Pdf.PdfParser
                 else if (TokenComaOrCloseBracket(buffer, ix))
                 {
                     var ceNew = ix;
-                    var val = buffer.Substring(ce, ceNew - ce).Trim();
+                    var rawVal = buffer.Substring(ce, ceNew - ce);
+                    var val = rawVal.Trim();
+                    var lead = rawVal.Length - rawVal.TrimStart().Length;
 
                     if (val.Length > 0)
                     {
@@ -212,7 +214,7 @@ namespace quateza.Sdk.Pdf.PdfParser
                             // Each removal shifts later characters left by one, hence diff. For
                             // x(t=a\"b) the value starts at 4 and the backslash sits at 5, so
                             // offset 1 is removed, giving a"b.
-                            val = val.Remove((pos - ce) - diff, 1);
+                            val = val.Remove((pos - ce - lead) - diff, 1);
                             diff++;
                         }
                         m_escapeCharPositions.Clear();
