@@ -175,7 +175,9 @@ public class FieldMarkupStringParseResult : ParseResult
             if (this.IsClosingBrace(value, pos))
             {
                 var valueStop = pos;
-                var currValue = value.Substring(valueStart, valueStop - valueStart).Trim();
+                var rawValue = value.Substring(valueStart, valueStop - valueStart);
+                var currValue = rawValue.Trim();
+                var leading = rawValue.Length - rawValue.TrimStart().Length;
 
                 // unescape the value
                 if (currValue.Length > 0)
@@ -186,7 +188,7 @@ public class FieldMarkupStringParseResult : ParseResult
                     var diff = 0;
                     foreach (var charPos in this.escapedChars)
                     {
-                        currValue = currValue.Remove(charPos - valueStart - diff, 1);
+                        currValue = currValue.Remove(charPos - valueStart - leading - diff, 1);
                         diff++;
                     }
                     this.escapedChars.Clear();
