@@ -79,9 +79,9 @@ namespace quateza.Sdk.Pdf.PdfParser
                         // still restores the flag.
                         ParseResultCollection<ParseResult> tmpParseResults =
                             tmpFieldParser.ParsePatterns(localSigStringParsePatterns, null);
-                        // Restored before SigStringParseResult parses its parameters, because that
+                        // Kept off while SigStringParseResult parses its parameters, because that
                         // parsing applies the flip setting.
-                        FieldParser.FlipSigStringRtlOrder = reverseTextOriginalValue;
+                        FieldParser.FlipSigStringRtlOrder = false;
 
                         //dummy-ParseResult to apply flipping logic
                         var tmpSigStrParseResult = new SigStringParseResult(tmpParseResults[0]);
