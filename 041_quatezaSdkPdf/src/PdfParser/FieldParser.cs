@@ -68,16 +68,17 @@ namespace quateza.Sdk.Pdf.PdfParser
 					};
 					var helloWorldParseResult = fp.ParseDocument(parsePatterns);
 
-					// Restored before the result is built so the caller's setting applies from
-					// here on; the finally block covers the paths that throw.
-					FlipSigStringRtlOrder = origFlipSigStringRtlOrder;
-
 					// Relies on the template producing at least one match. An empty result throws
 					// here, and finally still restores the flag.
 					var sigStringParseResult = new SigStringParseResult(helloWorldParseResult[0]);
 					sigStringParseResult.ParseParameters(null);
+					var needsFlip = sigStringParseResult.Parameters["text"][0] != "ﺑﻮﺗﺎ";
 
-					return sigStringParseResult.Parameters["text"][0] != "ﺑﻮﺗﺎ";
+					// Restored after the result is built so the caller's setting applies from
+					// here on; the finally block covers the paths that throw.
+					FlipSigStringRtlOrder = origFlipSigStringRtlOrder;
+
+					return needsFlip;
 				}
 			}
 			finally
