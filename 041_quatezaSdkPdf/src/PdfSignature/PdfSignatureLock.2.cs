@@ -194,7 +194,9 @@ namespace quateza.Sdk.Pdf.PdfSignature
           "TransformParams");
         transformParamsDict.PutName(
           "Action",
-          "Modified");
+          Enum.GetName(
+            typeof(LockActions),
+            signatureLock.LockAction));
 
         // The Fields array is written only when the list is non-empty.
         if (signatureLock.Fields.Any())
@@ -233,8 +235,11 @@ namespace quateza.Sdk.Pdf.PdfSignature
 
         var referenceDictionary = referenceArray.InsertDict(0);
         referenceDictionary.Put(
-          "DigestMethod",
+          "Data",
           doc.GetRoot());
+        referenceDictionary.PutName(
+          "DigestMethod",
+          "SHA256");
         referenceDictionary.PutName(
           "DigestLocation",
           "/Perms");
