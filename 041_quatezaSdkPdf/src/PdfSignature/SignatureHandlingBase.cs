@@ -92,7 +92,7 @@ namespace quateza.Sdk.Pdf.PdfSignature {
             // the signature gets attached not to the field but to the annotation (widget)
             var destObject = annotation.GetSDFObj();
             destObject.PutName(PdfKeys.Filter, PdfKeys.AdobePpkLite);
-            destObject.PutName(PdfKeys.Subtype, PdfKeys.AdbePkcs7Sha1);
+            destObject.PutName(PdfKeys.SubFilter, PdfKeys.AdbePkcs7Sha1);
             // The signature dictionary is an indirect object that the V entry points to.
             var sigDict = document.CreateIndirectDict();
 
@@ -106,8 +106,7 @@ namespace quateza.Sdk.Pdf.PdfSignature {
                 }
             destObject.Put(PdfKeys.V, sigDict);
             sigDict.PutName(PdfKeys.Filter, filter);
-            sigDict.PutName(PdfKeys.SubFilter, PdfKeys.AdbePkcs7Detached);
-            sigDict.PutName(pdftron.SDF.Keys.Name, subFilter);
+            sigDict.PutName(PdfKeys.SubFilter, subFilter);
             return sigDict;
         }
 
