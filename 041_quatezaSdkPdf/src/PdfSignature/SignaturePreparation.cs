@@ -77,7 +77,7 @@ namespace quateza.Sdk.Pdf.PdfSignature
 						SigningCertificate = cred.SigningCertificate,
 						Detached = true,
 						AdobeSignature = true,
-						LocalTime = currentConfiguration.PadesPart4CompliantSignature ? null : currentConfiguration.SignatureInformation.LocalTimeInUtc,
+						LocalTime = currentConfiguration.PadesPart4CompliantSignature ? null : currentConfiguration.SignatureInformation?.LocalTimeInUtc,
 						RootCertificateChain = cred.CertificateChain,
 						OcspResponses = cred.CertificateChainOcspResponses,
 						CrlData = cred.CertificateChainCrls
