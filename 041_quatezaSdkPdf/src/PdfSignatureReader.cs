@@ -662,9 +662,13 @@ internal sealed partial class PdfSignatureReader
 		}
 		else
 		{
-			// Integrity is decided by comparing the SHA-256 of the signed bytes with the content
+			// Integrity is decided by comparing the SHA-1 of the signed bytes with the content
 			// embedded in the signature.
-			bool hashMatches = Arrays.AreEqual(new Digest(Digest.DigestAlgorithms.SHA256).ComputeHash(signedData), pkcs7VerificationResult.OriginalData);
+			bool hashMatches;
+			using (System.Security.Cryptography.SHA1 sha1 = System.Security.Cryptography.SHA1.Create())
+			{
+				hashMatches = Arrays.AreEqual(sha1.ComputeHash(signedData), pkcs7VerificationResult.OriginalData);
+			}
 			pkcs7SignatureVerificationResult.Integrity = (hashMatches ? SignatureIntegrity.VALID : SignatureIntegrity.INVALID);
 		}
 		return new PdfVerificationResult(subFilter, parsedSignatureField, pkcs7VerificationResult[0], signedData.Length);
