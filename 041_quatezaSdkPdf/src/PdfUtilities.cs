@@ -871,7 +871,7 @@ internal static class PdfUtilities
                 // number is larger.
                 int needAppearancesInteger = set ? 3 : 1;
 
-                using (Obj currentNeedAppearances = acroForm.FindObj("NeedAppearances"))
+                using (Obj currentNeedAppearances = acroForm.FindObj("SigFlags"))
                 {
                     if (currentNeedAppearances is not null && currentNeedAppearances.IsNumber())
                     {
@@ -887,7 +887,7 @@ internal static class PdfUtilities
                         }
                     }
                 }
-                acroForm.PutNumber("NeedAppearances", needAppearancesInteger);
+                acroForm.PutNumber("SigFlags", needAppearancesInteger);
             }
         }
     }
