@@ -620,6 +620,7 @@ namespace quateza.Sdk.Pdf.PdfWriter.Elements
             }
 
             // Shortening, stripping and proportional fonts go through the measured layout instead.
+            DetermineFont();
             if (ShortenWord || StripWord || !_font.IsFixedWidth())
             {
                 return CalculateElementSize(doc, page, elementWriter, elementBuilder);
@@ -633,7 +634,7 @@ namespace quateza.Sdk.Pdf.PdfWriter.Elements
             var charLength = GetTextLength(doc, fontChars, _overrideTextUnicode, elementBuilder);
             // Every character is taken to be as wide as the first. MaxLineWidth 100 and a
             // character width of 6 give 16 characters per line and a line width of 96.
-            var charsPerLine = (int)(MaxLineWidth / charLength);
+            var charsPerLine = Math.Max(1, (int)(MaxLineWidth / charLength));
             var calculatedString = SplitTextIntoChunksOfCertainLineWidth(workingText, charsPerLine);
             double calculateString = ((float)charsPerLine) * charLength;
             foreach (string element in calculatedString)
