@@ -110,8 +110,10 @@ namespace quateza.Sdk.Pdf.PdfWriter
 					}
 				}
 				// Blank keys and keys with no stored candidate fall back to the default language
-				// entry.
-				return _cultureFonts[ResourceStrings.GetString(-469336728)];
+				// entry, or to the default font name when that entry is not stored.
+				return _cultureFonts.TryGetValue(ResourceStrings.GetString(-469336728), out var defaultFont)
+					? defaultFont
+					: ResourceStrings.GetString(-469336720);
 			}
 			// Setting goes through Add, so a font name that fails validation is ignored rather
 			// than stored.
