@@ -159,6 +159,8 @@ namespace quateza.Sdk.Pdf
                                     Print.StartPrintJob(parameter.pdf.GetPdfDoc(), string.Empty, parameter.pdf.GetPdfDoc().GetFileName(),
                                                         string.Empty, pageSet, printerMode, null);
                                 }
+                                parameter.CleanUp();
+                                parameter.Notify(PrintActionEnum.Done, null, null);
                             }
                         }
                         catch (Exception ex)
