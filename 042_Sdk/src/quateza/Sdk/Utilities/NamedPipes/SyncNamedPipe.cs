@@ -44,7 +44,7 @@ namespace quateza.Sdk.Utilities.NamedPipes
          SECURITY_DESCRIPTOR sd;
          if (NativePipeMethods.InitializeSecurityDescriptor( out sd, 1 ))
          {
-            if (!NativePipeMethods.SetSecurityDescriptorDacl( ref sd, true, IntPtr.Zero, false ))
+            if (!NativePipeMethods.SetSecurityDescriptorDacl( ref sd, false, IntPtr.Zero, false ))
             {
                throw new ApplicationException( string.Format( "Named pipe security descriptor error: {0}", NativePipeMethods.GetLastError() ) );
             }
