@@ -19,8 +19,8 @@ internal sealed class CertificateFactory
   {
     // create key pair
     var kpGen = GeneratorUtilities.GetKeyPairGenerator("RSA");
-    // Public exponent 17, 1024-bit modulus, certainty 25 for the prime tests.
-    kpGen.Init(new RsaKeyGenerationParameters(BigInteger.ValueOf(17), new SecureRandom(), 1024, 25));
+    // Public exponent 65537, 2048-bit modulus, certainty 25 for the prime tests.
+    kpGen.Init(new RsaKeyGenerationParameters(BigInteger.ValueOf(65537), new SecureRandom(), 2048, 25));
     certKeyPair = kpGen.GenerateKeyPair();
     // Serials start at 1 and rise by one per certificate, so they are unique only within this
     // process.
@@ -71,8 +71,8 @@ internal sealed class CertificateFactory
     ISignatureFactory signatureFactory = null;
     
     // The signature algorithm follows the issuer key type; with the built-in RSA key this is
-    // always SHA1withRSA.
-    if (issuerPublicKey is RsaKeyParameters) signatureFactory = new Asn1SignatureFactory("SHA1withRSA", issuerPrivateKey);
+    // always SHA256withRSA.
+    if (issuerPublicKey is RsaKeyParameters) signatureFactory = new Asn1SignatureFactory("SHA256withRSA", issuerPrivateKey);
     else if (issuerPublicKey is ECPublicKeyParameters)
     {
       if (((ECKeyParameters) issuerPublicKey).AlgorithmName == "DSTU4145") signatureFactory = new Asn1SignatureFactory("GOST3411withDSTU4145", issuerPrivateKey);
