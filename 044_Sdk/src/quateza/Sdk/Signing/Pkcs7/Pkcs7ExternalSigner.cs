@@ -307,7 +307,8 @@ namespace quateza.Sdk.Signing.Pkcs7
                     },
                 SignatureAlgorithm = IPkcs7Signer.MapSignatureAlgorithms(preparationResult.HashAlgorithm),
                 Prepared = true,
-                HashToSign = preparationResult.Hash
+                HashToSign = preparationResult.Hash,
+                IsEcdsaSig = preparationResult.SigningCertificate?.PublicKey.Oid.Value == "1.2.840.10045.2.1"
             };
 
             var signedCms = signer.FinalizeDocument(signature, timestampConfiguration);
