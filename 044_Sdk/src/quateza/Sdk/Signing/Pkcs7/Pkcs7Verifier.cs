@@ -517,6 +517,10 @@ namespace quateza.Sdk.Signing.Pkcs7
                                                                                     PkcsObjectIdentifiers.Pkcs9AtMessageDigest,
                                                                                     PkcsObjectIdentifiers.Pkcs9AtSigningTime,
                                                                                 });
+                if (signerAsSignatureInformation.SignedAttributes == null)
+                {
+                    return false;
+                }
                 foreach (DerObjectIdentifier attribute in expectedSignedAttributes)
                 {
                     if (signerAsSignatureInformation.SignedAttributes[attribute] == null)
