@@ -230,7 +230,7 @@ namespace quateza.Sdk.Web.Utilities
                 return true;
             }
 
-            var regex = new Regex(@"^[a-zA-Z0-9]+([a-zA-Z0-9-]*[a-zA-Z0-9])*$");
+            var regex = new Regex(@"^[a-zA-Z0-9]([a-zA-Z0-9-]*[a-zA-Z0-9])?$");
             if (regex.IsMatch(hostAddress))
             {
                 return true;
