@@ -67,7 +67,7 @@ namespace quateza.Sdk.WinFormControls.Dialogs
 
     public System.Windows.Forms.DialogResult ShowDialog(System.Windows.Forms.IWin32Window owner, string text, string caption, System.Windows.Forms.MessageBoxButtons buttons, System.Windows.Forms.MessageBoxIcon icon)
     {
-      if (RTL)
+      if (EnableRtl)
       {
         // RtlReading lays the text out right to left. The default button is Button1 in both
         // branches.
@@ -83,7 +83,7 @@ namespace quateza.Sdk.WinFormControls.Dialogs
       // dialog.
       var messageBoxCheck = new MessageBoxCheck();
       DialogResult result;
-      if (RTL)
+      if (EnableRtl)
       {
         result = messageBoxCheck.Show(owner, checkText, text, caption, buttons, icon, defaultButton, MessageBoxOptions.RtlReading);
       }
