@@ -119,9 +119,9 @@ namespace quateza.Sdk.WinFormControls.XmlEditor.MultiEditor
                     // x path returns a node list, always selecting now the first item of the list
                     XmlNode node = GetEditor().Document.SelectSingleNode(relatedXPath);
                     
-                    int nbElements = node.ParentNode.SelectNodes("*[name()='" + node.Name).Count;
+                    int nbElements = node != null && node.ParentNode != null ? node.ParentNode.SelectNodes("*[name()='" + node.Name + "']").Count : 0;
 
-                    if (node.ParentNode != null)
+                    if (node != null && node.ParentNode != null)
                     {
                         if (form.Action == MultiEditorForm.ActionEnum.Add)
                         {
