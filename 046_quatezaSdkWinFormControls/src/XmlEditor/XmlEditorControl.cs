@@ -525,9 +525,10 @@ namespace quateza.Sdk.WinFormControls.XmlEditor
                 }
             }
 
-            // The event is raised even when the path matched nothing, and then xmlNode.ParentNode
-            // dereferences null.
-            this.FireChangedEvent(new XmlEditorNodeChangedEventArgs(path, xmlNode, xmlNode.ParentNode, xmlNode.ParentNode, oldValue, newValue, System.Xml.XmlNodeChangedAction.Change));
+            // The event is raised even when the path matched nothing, and then the node and its
+            // parent are passed as null.
+            XmlNode parentNode = (xmlNode != null) ? xmlNode.ParentNode : null;
+            this.FireChangedEvent(new XmlEditorNodeChangedEventArgs(path, xmlNode, parentNode, parentNode, oldValue, newValue, System.Xml.XmlNodeChangedAction.Change));
         }
 
         #endregion
