@@ -540,9 +540,9 @@ namespace quateza.Sdk.WinFormControls.XmlEditor
         public static string EscapeString(string inString)
         {
             // Backslashes are escaped first; otherwise the backslashes added for quotes would be
-            // doubled again. Only Environment.NewLine pairs become \r\n, while lone line feeds
-            // stay as they are.
-            string result = inString.Replace("\\", "\\\\").Replace("\"", "\\\"").Replace(Environment.NewLine, "\\r\\n").Replace("'", "\\'");
+            // doubled again. \r\n pairs and Environment.NewLine become \r\n, and remaining line
+            // breaks are escaped as well.
+            string result = inString.Replace("\\", "\\\\").Replace("\"", "\\\"").Replace("\r\n", "\\r\\n").Replace(Environment.NewLine, "\\r\\n").Replace("\n", "\\n").Replace("\r", "\\r").Replace("'", "\\'");
             
             return result;
         }
