@@ -14,8 +14,8 @@ namespace quateza.Sdk.WinFormControls.XmlEditor
         #region private fields
 
         /// <summary>
-        /// These are the starting colours of the scheme. The empty constructor never applies them,
-        /// so the grid shows the base colours until a setter or ResetColorToDefault runs.
+        /// These are the starting colours of the scheme. The empty constructor applies them
+        /// to the base grid.
         /// </summary>
         private readonly ColorRepresenter crBackColorField =
             new ColorRepresenter(ColorFactory.DIRTY_WHITE);
@@ -59,6 +59,7 @@ namespace quateza.Sdk.WinFormControls.XmlEditor
 
         public XmlEditorPropertyGrid()
         {
+            _setColorToDefault();
         }
 
         #endregion constructors
