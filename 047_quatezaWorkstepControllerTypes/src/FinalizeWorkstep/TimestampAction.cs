@@ -29,7 +29,7 @@ namespace quateza.WorkstepController.Types.FinalizeWorkstep
         public TimestampAction() : base(nameof(TimestampAction))
         {
             // The parameterless constructor starts with no document numbers. The XML constructor
-            // never sets the event type, so it stays null there.
+            // sets the same event type.
             AuditTrailEventType = "FinalizeActionTimeStamp";
         }
 
@@ -37,6 +37,7 @@ namespace quateza.WorkstepController.Types.FinalizeWorkstep
         public TimestampAction(XElement root)
             : base(root, nameof(TimestampAction))
         {
+            AuditTrailEventType = "FinalizeActionTimeStamp";
             var docRefAttribute = root.Attribute("DocRefNumbers");
             if (docRefAttribute == null)
             {
