@@ -145,13 +145,13 @@ namespace quateza.WorkstepController.Types.FormFilling
             // Midnight-passing example: format "HH:mm", from "22:00", to "06:00". "23:00" and
             // "05:00" pass, while "10:00" is below the start and above the end, so it is rejected
             // here against the start bound.
-            if (_rangeFrom.HasValue && parsedInput.Value < _rangeFrom.Value)
+            if (_rangeFrom.HasValue && parsedInput.Value.TimeOfDay < _rangeFrom.Value.TimeOfDay)
             {
                 // A value earlier than the start is only accepted when the range wraps past
                 // midnight and the value lies at or before the end bound.
                 if (!_rangeFromIsLater
                     || !_rangeTo.HasValue
-                    || (parsedInput.Value > _rangeTo.Value))
+                    || (parsedInput.Value.TimeOfDay > _rangeTo.Value.TimeOfDay))
                 {
                     throw WorkstepConfigurationParser.Exceptions.InputDoesNotMatchRangeFromAttribute(input, RangeFromAsString);
                 }
@@ -159,11 +159,11 @@ namespace quateza.WorkstepController.Types.FormFilling
 
             // In a wrapping range a value later than the end is the part of the window before
             // midnight. It has already been compared with the start bound above.
-            if (_rangeTo.HasValue && parsedInput.Value > _rangeTo.Value)
+            if (_rangeTo.HasValue && parsedInput.Value.TimeOfDay > _rangeTo.Value.TimeOfDay)
             {
                 if (!_rangeFromIsLater
                     || !_rangeFrom.HasValue
-                    || (parsedInput.Value < _rangeTo.Value))
+                    || (parsedInput.Value.TimeOfDay < _rangeTo.Value.TimeOfDay))
                 {
                     throw WorkstepConfigurationParser.Exceptions.InputDoesNotMatchRangeToAttribute(input, RangeToAsString);
                 }
@@ -674,7 +674,7 @@ namespace quateza.WorkstepController.Types.FormFilling
                                     ((RadioButton)elem).IsChecked.Value)
                     ) {
                         var radioGroupName = ((RadioButton)radioButton).GroupName;
-                        if (radioGroupName != null)
+                        if (!string.IsNullOrEmpty(radioGroupName))
                         {
                             var sameRadioGroupRadioButtons = group.FormsElements.Where(elem =>
                                 elem is RadioButton &&
