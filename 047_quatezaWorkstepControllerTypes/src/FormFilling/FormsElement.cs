@@ -148,7 +148,7 @@ namespace quateza.WorkstepController.Types.FormFilling
       this.Validator = other.Validator;
       this.GeneratedId = other.GeneratedId;
       this.Description = other.Description;
-      // SynchronizationTarget is not copied here and stays null on the copy.
+      this.SynchronizationTarget = other.SynchronizationTarget;
       this.KeepExistingValue = other.KeepExistingValue;
     }
 
