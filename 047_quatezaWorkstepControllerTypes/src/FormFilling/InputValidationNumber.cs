@@ -69,8 +69,7 @@ namespace quateza.WorkstepController.Types.FormFilling
         public const string XmlAttrSymbolLocation = "symbolLocation";
 
         /// <summary>
-        /// Built in the constructor and not carried over by the copy constructor, so a copied
-        /// instance has a null pattern and its ParseNumber always returns null.
+        /// Built in the constructor and carried over by the copy constructor.
         /// </summary>
         private readonly string _numberRegex;
 
@@ -334,13 +333,19 @@ namespace quateza.WorkstepController.Types.FormFilling
         /// <param name="other">The other input validation number for copying</param>
         protected internal InputValidationNumber(InputValidationNumber other)  
         {
-            // Only base settings and range are copied; separators, symbol, decimal places and the
-            // built regex are not.
+            // Base settings, range, separators, symbol, decimal places and the built regex are copied.
             if (other != null)
             {
                 base.CopyAttributes(other);
                 _rangeFrom = other._rangeFrom;
                 _rangeTo = other._rangeTo;
+                _numberRegex = other._numberRegex;
+                _thousandsSeparator = other._thousandsSeparator;
+                DecimalPlaces = other.DecimalPlaces;
+                DecimalSeparator = other.DecimalSeparator;
+                ThousandsSeparator = other.ThousandsSeparator;
+                Symbol = other.Symbol;
+                SymbolLocation = other.SymbolLocation;
             }
         }
 
@@ -407,9 +412,11 @@ namespace quateza.WorkstepController.Types.FormFilling
 
                 //Fix the formatting to a parseable string
                 result = result.Replace(" ", "").Replace("+", "");
+                if (DecimalSeparator.HasValue)
+                    result = result.Replace(DecimalSeparator.Value.GetCharacter(), ".");
 
-                // After stripping, the decimal separator is still the configured one; parsing uses
-                // the invariant culture, so a comma decimal like "12,50" becomes 1250, not 12.5.
+                // After stripping, the decimal separator is replaced by a point, since parsing uses
+                // the invariant culture.
                 return decimal
                     .Parse(result, NumberStyles.Any, CultureInfo.InvariantCulture);
             }
