@@ -270,8 +270,8 @@ namespace quateza.WorkstepController.Types.FormFilling
                     return false;
                 }
 
-                // This returns false when the validations are equal.
-                if (InputValidation.Equals(((TextBox)duplicate).InputValidation))
+                // This returns false when the validations differ.
+                if (!InputValidation.Equals(((TextBox)duplicate).InputValidation))
                 {
                     return false;
                 }
