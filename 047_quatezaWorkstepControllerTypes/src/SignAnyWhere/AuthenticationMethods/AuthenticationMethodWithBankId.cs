@@ -24,15 +24,15 @@ namespace quateza.WorkstepController.Types.SignAnywhere.AuthenticationMethods
         public override bool NeedsToPrepare => true;
         public override bool CanRequestPrepareAuthenticationInformation => false;
         /// <summary>
-        /// A new list is returned on each access, so the Add calls in AppendToDocument never change
-        /// what later code sees.
+        /// The same list is returned on each access, so the Add calls in AppendToDocument are kept
+        /// for later code.
         /// </summary>
-        public override List<string> NecessaryPrepareData => new List<string>() { XmlEndUserIp };
+        public override List<string> NecessaryPrepareData { get; } = new List<string>() { XmlEndUserIp };
 
         public override void AppendToDocument(XmlWriter writer, OutputDefinition outputDefinition)
         {
-            // These checks only add to a temporary list, so the base writer still lists just
-            // endUserIp.
+            // These checks add missing required items to the prepare data list used by the
+            // base writer.
             if (string.IsNullOrWhiteSpace(PersonalNumber) &&
                 !AllowAnyPersonalNumber &&
                 !NecessaryPrepareData.Contains(XmlPersonalNumber))
