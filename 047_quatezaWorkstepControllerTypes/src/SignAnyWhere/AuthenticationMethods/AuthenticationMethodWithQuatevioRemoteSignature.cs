@@ -116,8 +116,8 @@ namespace quateza.WorkstepController.Types.SignAnywhere.AuthenticationMethods
                 }
 
                 writer.WriteStartElement(XmlHash);
-                // A null algorithm is written as an empty attribute, which Enum.Parse would reject
-                // when read back.
+                // A null algorithm is written as an empty attribute, which is read back as no
+                // algorithm.
                 writer.WriteAttributeString(XmlHashAlgorithmAttribute, HashAlgorithm.ToString());
                 writer.WriteString(Hash);
                 writer.WriteEndElement();
@@ -141,8 +141,9 @@ namespace quateza.WorkstepController.Types.SignAnywhere.AuthenticationMethods
             if (!string.IsNullOrWhiteSpace(obj.Token))
             {
                 obj.Hash = WorkstepConfigurationParser.GetValue(root, XmlHash, false);
-                // Parsing ignores case; an unknown or missing algorithm name makes reading throw.
-                obj.HashAlgorithm = (Enums.HashAlgorithms)System.Enum.Parse(typeof(Enums.HashAlgorithms), WorkstepConfigurationParser.GetAttributeValue(root.Element(XmlHash), XmlHashAlgorithmAttribute), true);
+                // Parsing ignores case; an unknown algorithm name makes reading throw, an empty one leaves it unset.
+                var hashAlgorithm = WorkstepConfigurationParser.GetAttributeValue(root.Element(XmlHash), XmlHashAlgorithmAttribute);
+                obj.HashAlgorithm = string.IsNullOrEmpty(hashAlgorithm) ? (Enums.HashAlgorithms?)null : (Enums.HashAlgorithms)System.Enum.Parse(typeof(Enums.HashAlgorithms), hashAlgorithm, true);
                 obj.ExpectedCertificateBase64 = WorkstepConfigurationParser.GetValue(root, XmlExpectedCertificateBase64, false);
                 obj.ExpectedDeviceId = WorkstepConfigurationParser.GetValue(root, XmlExpectedDeviceId, false);
                 obj.ExpectedUserId = WorkstepConfigurationParser.GetValue(root, XmlExpectedUserId, false);
