@@ -12,7 +12,7 @@ namespace quateza.WorkstepController.Types.SignAnywhere.AuthenticationMethods
     {
         private const string XmlUserId = "UserId";
 
-        public AuthenticationMethodWithUserId()
+        public AuthenticationMethodWithUserId() : this(new string[0])
         {
         }
 
