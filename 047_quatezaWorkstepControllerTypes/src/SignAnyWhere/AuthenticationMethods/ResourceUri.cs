@@ -99,7 +99,7 @@ namespace quateza.WorkstepController.Types.SignAnywhere.AuthenticationMethods
             return new ResourceUri
             {
                 Uri = uriNode.Value,
-                AccessToken = WorkstepConfigurationParser.GetValue(root, "accessTokenParamName", "oauth_token"),
+                AccessToken = WorkstepConfigurationParser.GetAttributeValue(uriNode, "accessTokenParamName", "oauth_token"),
                 Fields =
                     (fieldNode != null ? fieldNode.Select(AuthenticationField.FromXElement).ToList() : null) ?? new List<AuthenticationField>()
             };
