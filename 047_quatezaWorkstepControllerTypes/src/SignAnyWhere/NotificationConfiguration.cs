@@ -72,8 +72,8 @@ namespace quateza.WorkstepController.Types.SignAnywhere
                 writer.WriteEndElement();
             }
 
-            // The language code is written here but FromXElement never reads it, so it is lost
-            // after a round trip.
+            // The language code is written here and read back by FromXElement, so it survives
+            // a round trip.
             if (!string.IsNullOrWhiteSpace(NotificationUrl) && outputDefinition.IsManagerOrCreator)
             {
                 if (outputDefinition.AddXmlComments)
@@ -113,6 +113,7 @@ namespace quateza.WorkstepController.Types.SignAnywhere
             var info = new NotificationConfiguration
             {
                 NotificationUrl = WorkstepConfigurationParser.GetValue(root, XmlNotificationUrl, string.Empty),
+                DescriptionLanguageCode = WorkstepConfigurationParser.GetValue(root, XmlDescriptionLanguageCode, (string)null),
             };
 
             PrepareNotificationTypeWhiteList(info, root);
