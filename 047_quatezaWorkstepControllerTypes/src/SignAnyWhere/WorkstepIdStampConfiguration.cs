@@ -109,6 +109,10 @@ namespace quateza.WorkstepController.Types.SignAnywhere
                         WorkstepConfigurationParser.GetAttributeFloatValue(locationNode, XmlAttrWidth, 130),
                         WorkstepConfigurationParser.GetAttributeFloatValue(locationNode, XmlAttrHeight, 10)));
             }
+            else
+            {
+                Position = new RectangleF(3, 3, 200, 20);
+            }
         }
     }
 
