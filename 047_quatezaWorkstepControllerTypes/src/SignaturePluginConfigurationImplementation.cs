@@ -37,7 +37,7 @@ namespace quateza.WorkstepController.Types
             this.PAdESPart4Compliant = false;
             this.IncludeSigningCertificateChain = false;
             this.SigningCertificateRevocationInformationIncludeMode = Enums.RevocationInformationIncludeMode.DoNotInclude;
-            this.SignatureHashAlgorithm = Enums.HashAlgorithms.Sha1;
+            this.SignatureHashAlgorithm = Enums.HashAlgorithms.Sha256;
             this.TimestampConfigurations = new List<TimestampConfiguration>();
             this.SigningCertificateDescriptors = new List<SigningCertificateDescriptor>()
             {
