@@ -209,7 +209,7 @@ namespace quateza.WorkstepController.Types.FormFilling
                     col.BorderWidth = XmlUtils.GetDoubleValue(root, "frameWidth");
                 }
 
-                foreach (XElement pdfFormsGroupDef in root.Element("formsElementIds").Elements("formsElementId"))
+                foreach (XElement pdfFormsGroupDef in root.Elements("formsElementIds").Elements("formsElementId"))
                 {
                     if (pdfFormsGroupDef != null)
                     {
