@@ -168,11 +168,14 @@ namespace quateza.WorkstepController.Types
 			XmlUtils.WriteElement(writer, "B", this.ColorB);
 			writer.WriteEndElement();
 
-			// Strokes must not be null here. Objects built by the parameterless constructor have
-			// no list until one is assigned.
-			foreach (Stroke stroke in this.Strokes)
+			// Strokes may be null here. Objects built by the parameterless constructor have
+			// no list until one is assigned, and then no strokes are written.
+			if (this.Strokes != null)
 			{
-				stroke.AppendToDocument(writer, outputDefinition);
+				foreach (Stroke stroke in this.Strokes)
+				{
+					stroke.AppendToDocument(writer, outputDefinition);
+				}
 			}
 
 			// The time element is written only when a value is set, which mirrors how reading
