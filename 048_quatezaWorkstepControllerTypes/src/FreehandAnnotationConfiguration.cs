@@ -21,7 +21,7 @@ namespace quateza.WorkstepController.Types
 			if (root != null)
 			{
 				// The list is created only when a root element is given. Otherwise it stays null
-				// until assigned, and AppendToDocument needs it to be non-null.
+				// until assigned, and AppendToDocument then writes an empty wrapper element.
 				this.FreehandAnnotations = new List<FreehandAnnotation>();
 				foreach(XElement faElement in root.Elements(FreehandAnnotation.XmlRoot))
 				{
@@ -55,7 +55,7 @@ namespace quateza.WorkstepController.Types
             // "freeHandAnnotation".
             writer.WriteStartElement("FreeHandAnnotations");
 
-            foreach (FreehandAnnotation annotation in this.FreehandAnnotations)
+            foreach (FreehandAnnotation annotation in this.FreehandAnnotations ?? new List<FreehandAnnotation>())
 			{
 				annotation.AppendToDocument(writer, outputDefinition);
 			}
