@@ -76,7 +76,7 @@ namespace quateza.WorkstepController.Types
                           Latitude = XmlConvert.ToDouble(XmlUtils.GetAttributeValue(root, "latitude")),
                           Longitude = XmlConvert.ToDouble(XmlUtils.GetAttributeValue(root, "longitude")),
                           Accuracy = XmlUtils.GetAttributeValue(root, "accuracy", String.Empty),
-                          TimeStamp = XmlConvert.ToDateTime(XmlUtils.GetAttributeValue(root, "timeStamp", String.Empty), XmlDateTimeSerializationMode.Utc),
+                          TimeStamp = String.IsNullOrEmpty(XmlUtils.GetAttributeValue(root, "timeStamp", String.Empty)) ? default(DateTime) : XmlConvert.ToDateTime(XmlUtils.GetAttributeValue(root, "timeStamp", String.Empty), XmlDateTimeSerializationMode.Utc),
                       };
         }
 
