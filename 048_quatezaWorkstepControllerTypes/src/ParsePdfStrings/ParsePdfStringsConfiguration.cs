@@ -21,7 +21,7 @@ namespace quateza.WorkstepController.Types.ParsePdfStrings
 			:base (root)
 		{
 			// Each node found under "entries" becomes one entry.
-			Entries = XmlUtils.GetNodes(root, "entries").Select(item => new ParsePdfStringsEntry(item)).ToList();
+			Entries = XmlUtils.GetNodes(root, "entries").Elements().Select(item => new ParsePdfStringsEntry(item)).ToList();
 		}
 
 		public List<ParsePdfStringsEntry> Entries { get; set; }
@@ -34,10 +34,12 @@ namespace quateza.WorkstepController.Types.ParsePdfStrings
 			// A null Entries list writes an empty element.
 			if (Entries != null)
 			{
+				writer.WriteStartElement("entries");
 				foreach (var e in Entries)
 				{
 					e.AppendToDocument(writer, outputDefinition);
 				}
+				writer.WriteEndElement();
 			}
 			writer.WriteEndElement();
 		}
