@@ -7,6 +7,7 @@ namespace quateza.WorkstepController.Types.RenderingConfiguration
 	/// <summary>
 	/// Rendering configuration for Workstep Controller used for specific picture on paper renderings.
 	/// </summary>
+	[DataContract]
 	public class Draw2SignImageRenderConfig : PictureSignatureImageRenderConfig
 	{
 		/// <summary>
