@@ -19,7 +19,7 @@ namespace quateza.WorkstepController.Types.SignAnywhere
 		private string dateTimeFormat = "dd.MM.yyyy HH:mm:ss";
 		private TimeZoneInfo dateTimeTimeZone = TimeZoneInfo.Utc;
 		private bool returnFileIdOnly;
-		private int auditTrailFileTtlInMinutes;
+		private int auditTrailFileTtlInMinutes = 5;
 
 		#endregion
 
