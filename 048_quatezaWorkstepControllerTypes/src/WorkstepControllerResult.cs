@@ -70,7 +70,7 @@ namespace quateza.WorkstepController.Types
 
 			var result = new WorkstepControllerResult
 			{
-				Result = (BaseResult)XmlUtils.EnumParse(typeof(BaseResult), XmlUtils.GetValue(root, "Result", false), true)
+				Result = ParseBaseResult(XmlUtils.GetValue(root, "Result", false))
 			};
 
 			if (result.Result == BaseResult.Ok)
@@ -169,6 +169,15 @@ namespace quateza.WorkstepController.Types
 		public static string GetOkResult(string okInfo)
 		{
 			return OkResult_1 + okInfo + OkResult_2;
+		}
+
+		private static BaseResult ParseBaseResult(string value)
+		{
+			if (bool.TryParse(value, out bool ok))
+			{
+				return ok ? BaseResult.Ok : BaseResult.Failed;
+			}
+			return (BaseResult)XmlUtils.EnumParse(typeof(BaseResult), value, true);
 		}
 	}
 }
