@@ -329,9 +329,9 @@ namespace quateza.Sdk.Pdf.PdfVerification
         /// </summary>
         private static AsymmetricCipherKeyPair getKeyPair(ECParameters dp)
         {
-            // The curve is resolved from its friendly name, so the key has to use a named curve
-            // that BouncyCastle's table knows.
-            var domainParams = new ECDomainParameters(ECNamedCurveTable.GetByName(dp.Curve.Oid.FriendlyName));
+            // The curve is resolved from its OID, else from its friendly name, so the key has to
+            // use a named curve that BouncyCastle's table knows.
+            var domainParams = new ECDomainParameters((dp.Curve.Oid.Value != null ? ECNamedCurveTable.GetByOid(new Org.BouncyCastle.Asn1.DerObjectIdentifier(dp.Curve.Oid.Value)) : null) ?? ECNamedCurveTable.GetByName(dp.Curve.Oid.FriendlyName));
             var q = domainParams.Curve.CreatePoint(new BigInteger(1, dp.Q.X), new BigInteger(1, dp.Q.Y));
             var pub = new ECPublicKeyParameters(q, domainParams);
             var priv = new ECPrivateKeyParameters(new BigInteger(1, dp.D), domainParams);
