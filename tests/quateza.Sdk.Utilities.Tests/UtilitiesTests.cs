@@ -26,6 +26,16 @@ namespace quateza.Sdk.Utilities.Tests
         }
 
         [Fact]
+        public void StopEndsAWorkerThatAsksWhetherToStop()
+        {
+            var worker = new WorkerThread();
+            worker.LoopMethod = (out bool cancel) => { System.Threading.Thread.Sleep(1); cancel = worker.IsCancelFromOutsideRequested(); };
+            worker.Start(System.Threading.ThreadPriority.Normal, true);
+            worker.Stop(2000);
+            Assert.False(worker.Working());
+        }
+
+        [Fact]
         public void DataSurvivesZlibCompressionAndRunsAreEncoded()
         {
             var data = System.Text.Encoding.ASCII.GetBytes(new string('a', 300) + "bcd" + new string('e', 70));
