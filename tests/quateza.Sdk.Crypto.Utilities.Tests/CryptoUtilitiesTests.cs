@@ -48,6 +48,19 @@ namespace quateza.Sdk.Crypto.Utilities.Tests
         }
     
         [Fact]
+        public void EcKeyOfANamedCurveIsConverted()
+        {
+            var generator = new Org.BouncyCastle.Crypto.Generators.ECKeyPairGenerator();
+            generator.Init(new ECKeyGenerationParameters(Org.BouncyCastle.Asn1.Sec.SecObjectIdentifiers.SecP256r1, new Org.BouncyCastle.Security.SecureRandom()));
+            var keyPair = generator.GenerateKeyPair();
+            var q = ((ECPublicKeyParameters)keyPair.Public).Q;
+            var d = ((ECPrivateKeyParameters)keyPair.Private).D;
+            var converted = Utilities.GetECDsaKeyPair(new ECParameters { Curve = ECCurve.NamedCurves.nistP256, D = d.ToByteArrayUnsigned(), Q = new ECPoint { X = q.AffineXCoord.GetEncoded(), Y = q.AffineYCoord.GetEncoded() } });
+            Assert.Equal(q, ((ECPublicKeyParameters)converted.Public).Q);
+            Assert.Equal(d, ((ECPrivateKeyParameters)converted.Private).D);
+        }
+
+        [Fact]
         public void CmsSignedDataIsMadeOverAGivenHash()
         {
             var keyPair = NewKeyPair();
