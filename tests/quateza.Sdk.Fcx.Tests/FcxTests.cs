@@ -102,6 +102,7 @@ namespace quateza.Sdk.Fcx.Tests
         {
             _fcx.CustomPinHandling = (bool wrongBefore, out bool cancel) => { cancel = wrongBefore; return "0000"; };
             Assert.True(Assert.Throws<QuatevioFcxSmartCardUserCanceledPinInputException>(() => Sign("Signer", pin: null)).PinWasEnteredIncorrectlyBefore);
+            Assert.IsType<QuatevioFcxSmartCardTerminalSlotNoCardInsertedException>(Record.Exception(() => Sign("Signer", reader: _cards.Empty)));
             Sign("Signer");
         }
 
