@@ -111,7 +111,7 @@ namespace quateza.Sdk
         /// Stores or overwrites the bytes for a name; a later call with the same name wins. This
         /// path does no caller check and accepts null data.
         /// </summary>
-        public static void ReplaceInternal(string name, byte[] replacement)
+        private static void ReplaceInternal(string name, byte[] replacement)
         {
             if (!customResources.ContainsKey(name))
             {
