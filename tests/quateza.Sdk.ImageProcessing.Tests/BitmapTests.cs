@@ -11,13 +11,13 @@ namespace quateza.Sdk.ImageProcessing.Tests
 {
     public class BitmapTests
     {
-        // left half white, right half dark blue
-        private static Bitmap TwoColors(int width = 8, int height = 4)
+        // left half white, right half dark blue (or the given dark RGB)
+        private static Bitmap TwoColors(int width = 8, int height = 4, PixelFormat format = PixelFormat.Format24bppRgb, int dark = 0x000080)
         {
-            var bitmap = new Bitmap(width, height, PixelFormat.Format24bppRgb);
+            var bitmap = new Bitmap(width, height, format);
             for (int y = 0; y < height; y++)
                 for (int x = 0; x < width; x++)
-                    bitmap.SetPixel(x, y, x < width / 2 ? Color.White : Color.FromArgb(0, 0, 128));
+                    bitmap.SetPixel(x, y, x < width / 2 ? Color.White : Color.FromArgb(255, Color.FromArgb(dark)));
             return bitmap;
         }
 
@@ -27,9 +27,12 @@ namespace quateza.Sdk.ImageProcessing.Tests
         [InlineData(ColorDepths.Grayscale16, PixelFormat.Format4bppIndexed)]
         [InlineData(ColorDepths.Grayscale256, PixelFormat.Format8bppIndexed)]
         [InlineData(ColorDepths.Color256, PixelFormat.Format8bppIndexed)]
-        public void ConversionKeepsLightAndDarkHalves(ColorDepths depth, PixelFormat format)
+        // 32 bit sources: byte 3 is alpha; a premultiplied black pixel has blue 0
+        [InlineData(ColorDepths.Color256, PixelFormat.Format8bppIndexed, PixelFormat.Format32bppArgb, 0x006400)]
+        [InlineData(ColorDepths.Color256, PixelFormat.Format8bppIndexed, PixelFormat.Format32bppPArgb, 0)]
+        public void ConversionKeepsLightAndDarkHalves(ColorDepths depth, PixelFormat format, PixelFormat sourceFormat = PixelFormat.Format24bppRgb, int darkRgb = 0x000080)
         {
-            using (var source = TwoColors())
+            using (var source = TwoColors(8, 4, sourceFormat, darkRgb))
             using (var result = BitmapConversion.CopyAndConvertImage(source, depth))
             {
                 Assert.Equal(format, result.PixelFormat);
