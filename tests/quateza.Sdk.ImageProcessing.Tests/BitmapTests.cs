@@ -113,6 +113,10 @@ namespace quateza.Sdk.ImageProcessing.Tests
                     Assert.Equal(Color.FromArgb(0, 0, 128).ToArgb(), parsed.GetPixel(299, 0).ToArgb());
                 }
             }
+            // one colour: a run of 0xFFFF pixels
+            using (var uniform = new Bitmap(256, 256))
+            using (var parsed = StepOverImage.ParseStepOverImage(StepOverImage.CopyToStepOverImage(uniform)))
+                Assert.Equal(uniform.Size, parsed.Size);
         }
 
         [Theory]
