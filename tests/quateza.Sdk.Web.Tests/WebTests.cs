@@ -40,6 +40,7 @@ namespace quateza.Sdk.Web.Tests
         [InlineData("web-01", true)]
         [InlineData("-web", false)]
         [InlineData("web 01", false)]
+        [InlineData("aaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaa!", false)]
         [InlineData("", false)]
         public void ForwardedForHostIsAnAddressLocalhostOrASimpleName(string host, bool valid)
         {
