@@ -487,7 +487,11 @@ namespace quateza.Sdk.Pdf
         {
             // Reads the trailer's ID entry; whether the document is sealed depends on the Quateza
             // entry beneath it.
-            Obj trailerId = this._pdfDoc.GetTrailer().Get(SdkPdfNaming.Id).Value();
+            Obj trailerId = this._pdfDoc.GetTrailer().FindObj(SdkPdfNaming.Id);
+            if (trailerId == null)
+            {
+                return false;
+            }
             DictIterator quatezaDictIterator;
 
             try
