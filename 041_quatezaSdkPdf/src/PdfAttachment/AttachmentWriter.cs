@@ -271,7 +271,7 @@ namespace quateza.Sdk.Pdf.PdfAttachment
 
             Obj specObject = fileSpec.GetSDFObj();
             // GetFileName reads UF first and falls back to F, so both are set to the same name.
-            specObject.PutString("UF", PdfSignature.SignatureHandlingBase.Encoding.GetBytes(fileName));
+            specObject.PutText("UF", fileName);
 
             // F gets the temp directory joined with the name, e.g. /tmp and "report.xml" give
             // "/tmp/report.xml".
