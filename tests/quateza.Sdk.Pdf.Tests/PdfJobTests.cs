@@ -80,6 +80,7 @@ namespace quateza.Sdk.Pdf.Tests
             List<PdfForm> parsed = PdfFormsParser.ParsePdfDocument(doc);
             Assert.Contains(parsed, f => f is PdfFormTextField t && t.Id == "name" && t.Value == "Jane Doe");
             Assert.Equal(2, parsed.OfType<PdfFormRadioButton>().Count());
+            Assert.Equal(new[] { "red", "blue" }, parsed.OfType<PdfFormRadioButton>().Select(r => r.ExportValue));
 
             filler.ClearFields(new List<string> { "name" });
             filler.SetAllFieldsReadonly();
