@@ -196,6 +196,10 @@ namespace quateza.Sdk.Pdf.Tests
             PdfAttachmentInformation attachment = AttachmentWriter.GetAttachmentInformation(TestPdf.Open(TestPdf.Bytes(doc))).Single();
             Assert.Equal("notes.txt", attachment.Name);
             Assert.Equal(new byte[] { 1, 2, 3 }, attachment.Data);
+
+            PDFDoc cyrillic = TestPdf.New();
+            AttachmentWriter.AddAttachment(cyrillic, "\u0444\u0430\u0439\u043b.txt", null, new byte[] { 4 });
+            Assert.Equal("\u0444\u0430\u0439\u043b.txt", AttachmentWriter.GetAttachmentInformation(TestPdf.Open(TestPdf.Bytes(cyrillic))).Single().Name);
         }
 
         [Fact] // 041-17: hyperlink annotation
