@@ -178,6 +178,16 @@ namespace quateza.Sdk.Pdf.Tests
             Assert.Equal(Annot.Type.e_Ink, doc.GetPage(1).GetAnnot(0).GetType());
         }
 
+        [Fact] // 041-15: typewriter annotation; its rich text is kept in RC
+        public void TypewriterAnnotationIsAdded()
+        {
+            PDFDoc doc = TestPdf.New();
+            var font = new TypewriterAnnotationFont(Color.Black, PdfNetUtils.StandardFontHelvetica, 10, false, false);
+            new TypewriterAnnotationConfiguration(1, new PointD(100, 100), null, "Hello", HorizontalAlignment.Left, font, "t").AddAnnotationToPdf(doc);
+
+            Assert.Contains("<span>Hello</span>", doc.GetPage(1).GetAnnot(0).GetSDFObj().FindObj("RC")?.GetAsPDFText());
+        }
+
         [Theory] // error paths of 041-15
         [InlineData(false, typeof(FreehandAnnotationMissingStrokesException))]
         [InlineData(true, typeof(PdfPageDoesNotExistException))]
