@@ -98,7 +98,7 @@ namespace quateza.Sdk.Pdf.PdfView
       set
       {
         // Zero and negative values are rejected before locking; values above minimumZoom are
-        // capped, not rejected.
+        // capped once a document is loaded (LoadPdf caps a value set before), not rejected.
         if (value <= 0)
         {
           throw new ArgumentOutOfRangeException(nameof(PdfZoom),
@@ -109,7 +109,7 @@ namespace quateza.Sdk.Pdf.PdfView
         lock (lockObject)
         {
           pdfZoom = value;
-          if (pdfZoom > minimumZoom)
+          if (PdfLoaded && pdfZoom > minimumZoom)
           {
             pdfZoom = minimumZoom;
           }
@@ -884,6 +884,18 @@ namespace quateza.Sdk.Pdf.PdfView
     #region [protected] void Dispose(bool disposing) : <Control>
     protected override void Dispose(bool disposing)
     {
+      if (disposing)
+      {
+        lock (lockObject)
+        {
+          if (pdfRenderer != null)
+          {
+            pdfRenderer.RemovePageRendered(OnPdfPageRenderComplete);
+            pdfRenderer.Stop();
+          }
+        }
+      }
+
       if (disposing && components != null)
       {
         components.Dispose();
