@@ -104,8 +104,8 @@ namespace quateza.Sdk.Pdf.PdfNavigation
             }
         }
         /// <summary>
-        /// Returns 0, not null, when the index is out of range, the entry is not a number, or
-        /// reading throws.
+        /// Returns null, so the current value is kept, when the index is out of range, the entry
+        /// is not a number, or reading throws.
         /// </summary>
         private static float? GetTargetLocationValue(pdftron.SDF.Obj obj, int index)
         {
@@ -120,10 +120,10 @@ namespace quateza.Sdk.Pdf.PdfNavigation
             }
             catch (Exception ex)
             {
-                // The exception is logged and swallowed, and the value falls back to 0.
+                // The exception is logged and swallowed, and the value is null.
                 SdkLogging.Log("OBJECT DICTIONARY WITHOUT TARGET LOCATION", ex);
             }
-            return 0f;
+            return null;
         }
     }
 
