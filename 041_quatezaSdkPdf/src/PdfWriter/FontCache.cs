@@ -173,8 +173,8 @@ namespace quateza.Sdk.Pdf.PdfWriter
 
             l10nMapping = new Dictionary<string, string>();
             // Registered before the predefined locales. Like every Add, it is skipped if the font
-            // is not installed, and then a lookup that matches no locale throws
-            // KeyNotFoundException.
+            // is not installed, and then a lookup that matches no locale gets this font name
+            // directly.
             Add(NoLocaleKey, global::l.cn(97600167));
 
             // Each locale gets the first listed font that is installed. For example, the Russian
@@ -246,7 +246,7 @@ namespace quateza.Sdk.Pdf.PdfWriter
                         }
                     }
                 }
-                return l10nMapping[NoLocaleKey];
+                return l10nMapping.TryGetValue(NoLocaleKey, out var defaultFont) ? defaultFont : global::l.cn(97600167);
             }
             set
             {
