@@ -218,10 +218,22 @@ namespace quateza.Sdk.Pdf.Tests
             PDFDoc doc = TestPdf.New();
             var link = pdftron.PDF.Annots.Link.Create(doc, new Rect(72, 700, 200, 720), pdftron.PDF.Action.CreateURI(doc, "https://example.org"));
             doc.GetPage(1).AnnotPushBack(link);
+            Obj goTo = doc.CreateIndirectDict(); // an XYZ destination that gives only left: top and zoom stay as they are
+            goTo.PutName("S", "GoTo");
+            Obj dest = goTo.PutArray("D");
+            dest.PushBack(doc.GetPage(1).GetSDFObj());
+            dest.PushBackName("XYZ");
+            dest.PushBackNumber(72);
+            doc.GetPage(1).AnnotPushBack(pdftron.PDF.Annots.Link.Create(doc, new Rect(72, 650, 200, 670), new pdftron.PDF.Action(goTo)));
 
-            PdfLink parsed = LinkParser.ParseLinks(doc, true, true).Single();
+            List<PdfLink> links = LinkParser.ParseLinks(doc, true, true);
+            PdfLink parsed = links.Single(l => l.LinkTarget is LinkTargetHyperlink);
             Assert.Equal("https://example.org", ((LinkTargetHyperlink)parsed.LinkTarget).Uri);
             Assert.Equal(1, parsed.LinkOrigin.PageNumber);
+            TargetPosition position = ((LinkTargetLocation)links.Single(l => l.LinkTarget is LinkTargetLocation).LinkTarget).TargetPosition;
+            Assert.Equal(72f, position.Left);
+            Assert.Null(position.Top);
+            Assert.Null(position.Zoom);
         }
 
         [Fact] // 041-18: sig strings found in the text, their parameters read, and the strings removed
