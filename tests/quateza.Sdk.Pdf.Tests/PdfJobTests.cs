@@ -117,6 +117,7 @@ namespace quateza.Sdk.Pdf.Tests
 
             PdfVerificationResult result = PdfVerifier.VerifySignatures(signed, null).Single();
             Assert.Equal(quateza.Sdk.Signing.Common.Verification.SignatureIntegrity.Ok, result.Integrity);
+            Assert.Equal("Widget", TestPdf.Open(signed).GetField("Approval").GetSDFObj().FindObj("Subtype").GetName());
 
             string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".pdf");
             File.WriteAllBytes(file, signed);
