@@ -278,11 +278,11 @@ namespace quateza.Sdk.Signing.Certificates
             bool hasRevocationInfoTimeTrust = HasValidRevocationInformation(timeTrustCertificateChain, ocsps, crls, relevantOcsp, additionalCrls);         /* CrlOrOcspForThisCertificate */
 
             bool hasRevocationInfoForOcspResps = true;
-            // relevantOcsp can grow while CheckOcspCertificateChain runs. It adds only responses
-            // already checked or found inside the recursion, yet changing the list during this
-            // foreach would throw.
-            foreach (OcspResp eachOcsp in relevantOcsp)
+            // relevantOcsp grows while CheckOcspCertificateChain runs: it adds the responses found
+            // inside the recursion, and the index loop also visits and stores them.
+            for (int ocspIndex = 0; ocspIndex < relevantOcsp.Count; ocspIndex++)
             {
+                OcspResp eachOcsp = relevantOcsp[ocspIndex];
                 List<CertificateHelper> relevantRootCertificatesOcsp = new List<CertificateHelper>();
                 hasRevocationInfoForOcspResps = hasRevocationInfoForOcspResps && CheckOcspCertificateChain(eachOcsp, ocsps, crls, relevantOcsp, additionalCrls, relevantRootCertificatesOcsp, certificateList);
                 if (updateVerifyResult)
@@ -424,9 +424,9 @@ namespace quateza.Sdk.Signing.Certificates
         }
         /// <summary>
         /// Checks the revocation status of the certificates that signed an OCSP response, recursing
-        /// into the OCSP responses used for them. Responses already in relevantOcsps are not
-        /// checked again; a response met again on the way down fails, which stops the loop when
-        /// responders vouch for each other.
+        /// into the OCSP responses used for them, which it adds to relevantOcsps. Responses already
+        /// in relevantOcsps are not checked again; a response met again on the way down fails,
+        /// which stops the loop when responders vouch for each other.
         /// </summary>
         public static bool CheckOcspCertificateChain(OcspResp ocsp, List<OcspResp> ocsps, List<X509Crl> crls, List<OcspResp> relevantOcsps, List<X509Crl> relevantCrls, List<CertificateHelper> relevantRootCertificates, List<X509Certificate2> possibleRootCertificates)
             => CheckOcspCertificateChain(ocsp, ocsps, crls, relevantOcsps, relevantCrls, relevantRootCertificates, possibleRootCertificates, new HashSet<OcspResp>());
@@ -464,6 +464,11 @@ namespace quateza.Sdk.Signing.Certificates
             foreach (var eachOcsp in certOcsps)
                 hasRevocationInfo = hasRevocationInfo && (relevantOcsps.Contains(eachOcsp) || CheckOcspCertificateChain(eachOcsp, ocsps, crls, relevantOcsps, relevantCrls, relevantRootCertificates, possibleRootCertificates, visited));
             visited.Remove(ocsp);
+            foreach (var eachOcsp in certOcsps)
+            {
+                if (!relevantOcsps.Contains(eachOcsp))
+                    relevantOcsps.Add(eachOcsp);
+            }
             foreach(var crl in certCrls)
             {
                 if (!relevantCrls.Contains(crl))
