@@ -19,7 +19,7 @@ namespace quateza.Sdk.WinFormControls.Tools
         private static Icon _sUacIcon;
 
         [DllImport("user32.dll")]
-        private static extern IntPtr LoadIcon(IntPtr intPtr, String intPtrStr);
+        private static extern IntPtr LoadIcon(IntPtr intPtr, IntPtr resourceId);
 
         [DllImport("user32")]
         public static extern UInt32 SendMessage(IntPtr hWnd, UInt32 msg, UInt32 wParam, UInt32 lParam);
@@ -57,7 +57,7 @@ namespace quateza.Sdk.WinFormControls.Tools
                     try
                     {
                         // Attempt to get the resource id
-                        icon = LoadIcon(IntPtr.Zero, (((-32) * 100) + 2).ToString());
+                        icon = LoadIcon(IntPtr.Zero, new IntPtr(32518));
                         // A zero handle means the load failed; the property then returns null
                         // instead of wrapping an invalid handle.
                         if (icon != IntPtr.Zero)
