@@ -1,6 +1,11 @@
 using System.Linq;
 using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
 using System.Text;
+using Org.BouncyCastle.Cms;
+using Org.BouncyCastle.Crypto.Operators;
+using Org.BouncyCastle.Security;
+using Org.BouncyCastle.Utilities.Collections;
 using quateza.Sdk.Common.Exceptions;
 using quateza.Sdk.Signing.Common.Verification;
 using quateza.Sdk.Signing.Pkcs7;
@@ -43,6 +48,15 @@ namespace quateza.Sdk.Signing.Tests
             Assert.All(result, r => Assert.Equal(SignatureIntegrity.Valid, r.Integrity));
             Assert.Equal(Data, result.OriginalData);
             Assert.Equal(Pkcs7Verifier.CadesLevels.CAdES_BASELINE_B, Pkcs7Verifier.GetCadesLevelOfLastSignature(cms));
+
+            // A signer without signed attributes, which CMS allows, has no level.
+            var signer = DotNetUtilities.FromX509Certificate(Pki.Signer);
+            var generator = new CmsSignedDataGenerator();
+            generator.AddSignerInfoGenerator(new SignerInfoGeneratorBuilder().SetDirectSignature(true)
+                .Build(new Asn1SignatureFactory("SHA256WithRSA", DotNetUtilities.GetRsaKeyPair(Pki.Signer.GetRSAPrivateKey()).Private), signer));
+            generator.AddCertificates(CollectionUtilities.CreateStore(new[] { signer }));
+            byte[] plain = generator.Generate(new CmsProcessableByteArray(Data), true).GetEncoded();
+            Assert.Equal(Pkcs7Verifier.CadesLevels.None, Pkcs7Verifier.GetCadesLevelOfLastSignature(plain));
         }
 
         [Fact]
