@@ -11,9 +11,9 @@ namespace quateza.WorkstepController.Types.Pades
 	{
 		public AddDocumentTimestampConfiguration()
 		{
-			// A new instance uses SHA1. An instance read from XML uses the value of
+			// A new instance uses SHA256. An instance read from XML uses the value of
 			// signatureHashAlgorithm instead.
-			this.SignatureHashAlgorithm = Enums.HashAlgorithms.Sha1;
+			this.SignatureHashAlgorithm = Enums.HashAlgorithms.Sha256;
 		}
 
 		public AddDocumentTimestampConfiguration(XElement root)
