@@ -119,6 +119,7 @@ namespace quateza.WorkstepController.Types.Tests
         [InlineData("<type>email</type>", "no-mail", false)]
         [InlineData("<type>number</type><format decimalPlaces=\"2\" decimalSeparator=\"point\" />", "12.50", true)]
         [InlineData("<type>number</type><format decimalPlaces=\"2\" decimalSeparator=\"point\" /><range from=\"0.00\" to=\"10.00\" />", "12.50", false)]
+        [InlineData("<type>number</type><format decimalPlaces=\"2\" decimalSeparator=\"apostrophe\" />", "12'50", true)]
         [InlineData("<type>date</type><format>dd.MM.yyyy</format>", "31.12.2024", true)]
         [InlineData("<type>date</type><format>dd.MM.yyyy</format>", "2024-12-31", false)]
         [InlineData("<type>phone</type><format type=\"internationalLeadingPlus\" />", "+4930123", true)]
