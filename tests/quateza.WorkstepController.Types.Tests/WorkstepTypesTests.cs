@@ -132,6 +132,7 @@ namespace quateza.WorkstepController.Types.Tests
             Exception error = Record.Exception(() => textBox.InputValidation.ValidateInput(input));
 
             Assert.Equal(valid, error == null);
+            Assert.Equal(valid, Record.Exception(() => InputValidationBase.FromOtherElementFactory(textBox.InputValidation).ValidateInput(input)) == null);
             Assert.Contains("<inputValidation>", textBox.ToXml(true));
         }
 
