@@ -6,6 +6,7 @@ using System.Xml.Linq;
 using quateza.WorkstepController.Types;
 using quateza.WorkstepController.Types.FinalizeWorkstep;
 using quateza.WorkstepController.Types.FormFilling;
+using quateza.WorkstepController.Types.ParsePdfStrings;
 using quateza.WorkstepController.Types.RenderingConfiguration;
 using quateza.WorkstepController.Types.SignAnywhere;
 using quateza.WorkstepController.Types.SignAnywhere.AuthenticationMethods;
@@ -62,6 +63,7 @@ namespace quateza.WorkstepController.Types.Tests
         [InlineData(typeof(PrepareSendTransactionCodeConfiguration), "<PrepareSendTransactionCodeConfiguration><AdditionalInformation><Information key=\"k\">v</Information></AdditionalInformation><Provider>Sms</Provider></PrepareSendTransactionCodeConfiguration>")]
         [InlineData(typeof(SignatureInformation), "<SignatureInformation><SigFieldId>s1</SigFieldId><UserHostAddress>10.0.0.1</UserHostAddress><SignedDateTime>2030-01-02T03:04:05Z</SignedDateTime><SignatureImage>AAEC</SignatureImage><AdditionalInformations><AdditionalInformation key=\"k\">v</AdditionalInformation></AdditionalInformations></SignatureInformation>")]
         [InlineData(typeof(GeoLocation), "<geoLocation latitude=\"47.07\" longitude=\"15.44\" accuracy=\"10\" timeStamp=\"2030-01-02T03:04:05Z\" />")]
+        [InlineData(typeof(ParsePdfStringsConfiguration), "<ParsePdfStringsConfiguration><entries><StringForParsing><StartPattern>[sig</StartPattern><EndPattern>]</EndPattern><ClearString>1</ClearString><SearchEntireWord>0</SearchEntireWord><ParameterFormat>SigString</ParameterFormat></StringForParsing></entries></ParsePdfStringsConfiguration>")]
         [InlineData(typeof(SigString), "<SigStringsForParsing><StartPattern>[sig</StartPattern><EndPattern>]</EndPattern><ClearSigString>1</ClearSigString><SearchEntireWordOnly>0</SearchEntireWordOnly></SigStringsForParsing>")]
         [InlineData(typeof(PrepareGenericSigningPluginSignatureConfiguration), "<PrepareGenericSigningPluginSignatureConfiguration><PluginId>p1</PluginId><TransactionId>t1</TransactionId><DataFieldValues><Phone>123</Phone></DataFieldValues></PrepareGenericSigningPluginSignatureConfiguration>")]
         [InlineData(typeof(SignGenericSigningPluginSignatureResult), "<SignGenericSigningPluginSignatureResult><SignStatus>Finished</SignStatus><PrepareGenericSigningPluginSignatureResult><TransactionId>t1</TransactionId><NextAction>CallPluginSign</NextAction><LocalizedPrimaryButtonText>Sign</LocalizedPrimaryButtonText><LocalizedTitle /><LocalizedSubtitle /><TransactionExpiration>2030-01-02T03:04:05Z</TransactionExpiration><SignatureImage /><ClientPollingIntervalInSeconds>5</ClientPollingIntervalInSeconds></PrepareGenericSigningPluginSignatureResult></SignGenericSigningPluginSignatureResult>")]
