@@ -75,7 +75,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices.AndroidUsbDevice.Native
                 // Capped at 256 bytes including the terminator. Example: 300 UTF-8 bytes are cut
                 // to 255 followed by a zero.
                 byte[] identifierValueNullTerminated = new byte[System.Math.Min(256, identifierValueBytes.Length + 1)];
-                identifierValueBytes.CopyTo(identifierValueNullTerminated, 0);
+                System.Array.Copy(identifierValueBytes, identifierValueNullTerminated, System.Math.Min(identifierValueBytes.Length, identifierValueNullTerminated.Length));
                 // Writes the terminator, overwriting the last byte when the string was truncated.
                 identifierValueNullTerminated[identifierValueNullTerminated.Length - 1] = 0; // null terminated
 
