@@ -1110,6 +1110,7 @@ namespace quateza.Sdk.Biometric.Signature.Rendering.CubicSpline
             {
                 graph.DrawImage(signatureAlpha, zoomRect, cropRect, GraphicsUnit.Pixel);
             }
+            signatureAlpha.Dispose();
 
             return signatureAlpha2;
         }
