@@ -79,8 +79,8 @@ namespace quateza.Sdk.Biometric.Signature.Rendering
             lock (RealtimeSignatureRendererPaintLock)
             {
                 // Nothing to clear before InitRealtimeRenderingForControl has built a canvas, or
-                // while the control had zero size.
-                if (RealtimeSignatureImage == null) return;
+                // while the control has zero size (the canvas could not be rebuilt, so it is kept).
+                if (RealtimeSignatureImage == null || RealtimeRenderingControl.Width <= 0 || RealtimeRenderingControl.Height <= 0) return;
                 
                 RealtimeSignatureImageGraphics.Dispose();
                 RealtimeSignatureImageGraphics = null;
