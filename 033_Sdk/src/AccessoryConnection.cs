@@ -335,8 +335,9 @@ internal sealed partial class AccessoryConnection
           throw new AccessoryException(Strings.Exception_UsbDeviceRequestAccessoryInformation, ex);
         }
 
+      var deviceInformationTask = ReadDeviceInformationAsync();
       SendAccessoryData(new ExchangeEncryptionPublicKeyAccessoryData(_usbEncryption?.GetPublicKey().Q.AffineXCoord.GetEncoded(), _usbEncryption?.GetPublicKey().Q.AffineYCoord.GetEncoded()), out _);
-      deviceInformation = ReadDeviceInformationAsync().ConfigureAwait(false).GetAwaiter().GetResult();
+      deviceInformation = deviceInformationTask.ConfigureAwait(false).GetAwaiter().GetResult();
     }
   }
 
