@@ -152,6 +152,8 @@ namespace quateza.Sdk.Biometric.Signature.Devices.EnSignDevice.Native
         private static EnDriverEventCallbackL enDriverEventCallbackLegacy;
         private static EnDriverTouchCallbackL touchCallbackLegacy;
         private static EnDriverDigitCallbackL digitCallbackLegacy;
+        private static EnDriverTouchCallback touchCallback;
+        private static EnDriverDigitCallback digitCallback;
         /// <summary>
         /// Written by EnDriverErrorCallback on the driver's thread and read by GetLastError without
         /// locking.
@@ -208,7 +210,8 @@ namespace quateza.Sdk.Biometric.Signature.Devices.EnSignDevice.Native
                 }
                 else
                 {
-                    return NativeSetTouchCallback(tCb) ? ENTD_Retcode.ENTD_RET_OK : ENTD_Retcode.ENTD_RET_KO;
+                    touchCallback = tCb;
+                    return NativeSetTouchCallback(touchCallback) ? ENTD_Retcode.ENTD_RET_OK : ENTD_Retcode.ENTD_RET_KO;
                 }
             }
             return ENTD_Retcode.ENTD_RET_KO;
@@ -227,9 +230,10 @@ namespace quateza.Sdk.Biometric.Signature.Devices.EnSignDevice.Native
                 }
                 else
                 {
-                    // The caller's delegate goes straight to native code, so the caller must keep
-                    // it alive for as long as capture runs.
-                    return NativeSetDigitCallback(dCb) ? ENTD_Retcode.ENTD_RET_OK : ENTD_Retcode.ENTD_RET_KO;
+                    // The caller's delegate is kept in a static field too, so it stays reachable
+                    // for as long as capture runs.
+                    digitCallback = dCb;
+                    return NativeSetDigitCallback(digitCallback) ? ENTD_Retcode.ENTD_RET_OK : ENTD_Retcode.ENTD_RET_KO;
                 }
             }
             return ENTD_Retcode.ENTD_RET_KO;
