@@ -80,6 +80,7 @@ namespace quateza.Sdk.Pdf.Tests
             List<PdfForm> parsed = PdfFormsParser.ParsePdfDocument(doc);
             Assert.Contains(parsed, f => f is PdfFormTextField t && t.Id == "name" && t.Value == "Jane Doe");
             Assert.Equal(2, parsed.OfType<PdfFormRadioButton>().Count());
+            Assert.Equal(new[] { "red", "blue" }, parsed.OfType<PdfFormRadioButton>().Select(r => r.ExportValue));
 
             filler.ClearFields(new List<string> { "name" });
             filler.SetAllFieldsReadonly();
@@ -116,6 +117,7 @@ namespace quateza.Sdk.Pdf.Tests
 
             PdfVerificationResult result = PdfVerifier.VerifySignatures(signed, null).Single();
             Assert.Equal(quateza.Sdk.Signing.Common.Verification.SignatureIntegrity.Ok, result.Integrity);
+            Assert.Equal("Widget", TestPdf.Open(signed).GetField("Approval").GetSDFObj().FindObj("Subtype").GetName());
 
             string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".pdf");
             File.WriteAllBytes(file, signed);
@@ -177,6 +179,16 @@ namespace quateza.Sdk.Pdf.Tests
             Assert.Equal(Annot.Type.e_Ink, doc.GetPage(1).GetAnnot(0).GetType());
         }
 
+        [Fact] // 041-15: typewriter annotation; its rich text is kept in RC
+        public void TypewriterAnnotationIsAdded()
+        {
+            PDFDoc doc = TestPdf.New();
+            var font = new TypewriterAnnotationFont(Color.Black, PdfNetUtils.StandardFontHelvetica, 10, false, false);
+            new TypewriterAnnotationConfiguration(1, new PointD(100, 100), null, "Hello", HorizontalAlignment.Left, font, "t").AddAnnotationToPdf(doc);
+
+            Assert.Contains("<span>Hello</span>", doc.GetPage(1).GetAnnot(0).GetSDFObj().FindObj("RC")?.GetAsPDFText());
+        }
+
         [Theory] // error paths of 041-15
         [InlineData(false, typeof(FreehandAnnotationMissingStrokesException))]
         [InlineData(true, typeof(PdfPageDoesNotExistException))]
@@ -195,6 +207,10 @@ namespace quateza.Sdk.Pdf.Tests
             PdfAttachmentInformation attachment = AttachmentWriter.GetAttachmentInformation(TestPdf.Open(TestPdf.Bytes(doc))).Single();
             Assert.Equal("notes.txt", attachment.Name);
             Assert.Equal(new byte[] { 1, 2, 3 }, attachment.Data);
+
+            PDFDoc cyrillic = TestPdf.New();
+            AttachmentWriter.AddAttachment(cyrillic, "\u0444\u0430\u0439\u043b.txt", null, new byte[] { 4 });
+            Assert.Equal("\u0444\u0430\u0439\u043b.txt", AttachmentWriter.GetAttachmentInformation(TestPdf.Open(TestPdf.Bytes(cyrillic))).Single().Name);
         }
 
         [Fact] // 041-17: hyperlink annotation
@@ -203,10 +219,22 @@ namespace quateza.Sdk.Pdf.Tests
             PDFDoc doc = TestPdf.New();
             var link = pdftron.PDF.Annots.Link.Create(doc, new Rect(72, 700, 200, 720), pdftron.PDF.Action.CreateURI(doc, "https://example.org"));
             doc.GetPage(1).AnnotPushBack(link);
+            Obj goTo = doc.CreateIndirectDict(); // an XYZ destination that gives only left: top and zoom stay as they are
+            goTo.PutName("S", "GoTo");
+            Obj dest = goTo.PutArray("D");
+            dest.PushBack(doc.GetPage(1).GetSDFObj());
+            dest.PushBackName("XYZ");
+            dest.PushBackNumber(72);
+            doc.GetPage(1).AnnotPushBack(pdftron.PDF.Annots.Link.Create(doc, new Rect(72, 650, 200, 670), new pdftron.PDF.Action(goTo)));
 
-            PdfLink parsed = LinkParser.ParseLinks(doc, true, true).Single();
+            List<PdfLink> links = LinkParser.ParseLinks(doc, true, true);
+            PdfLink parsed = links.Single(l => l.LinkTarget is LinkTargetHyperlink);
             Assert.Equal("https://example.org", ((LinkTargetHyperlink)parsed.LinkTarget).Uri);
             Assert.Equal(1, parsed.LinkOrigin.PageNumber);
+            TargetPosition position = ((LinkTargetLocation)links.Single(l => l.LinkTarget is LinkTargetLocation).LinkTarget).TargetPosition;
+            Assert.Equal(72f, position.Left);
+            Assert.Null(position.Top);
+            Assert.Null(position.Zoom);
         }
 
         [Fact] // 041-18: sig strings found in the text, their parameters read, and the strings removed

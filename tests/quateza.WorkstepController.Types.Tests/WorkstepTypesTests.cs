@@ -6,6 +6,7 @@ using System.Xml.Linq;
 using quateza.WorkstepController.Types;
 using quateza.WorkstepController.Types.FinalizeWorkstep;
 using quateza.WorkstepController.Types.FormFilling;
+using quateza.WorkstepController.Types.ParsePdfStrings;
 using quateza.WorkstepController.Types.RenderingConfiguration;
 using quateza.WorkstepController.Types.SignAnywhere;
 using quateza.WorkstepController.Types.SignAnywhere.AuthenticationMethods;
@@ -47,6 +48,7 @@ namespace quateza.WorkstepController.Types.Tests
         [InlineData(typeof(ReceiverInformation), "<receiverInformation><userInformation><firstName>A</firstName><lastName>B</lastName><eMail>a@b.c</eMail></userInformation><showQuatevioDisposableDisclaimer>0</showQuatevioDisposableDisclaimer></receiverInformation>")]
         [InlineData(typeof(Agreements), "<Agreements><english><Text>I agree</Text><Header>H</Header></english></Agreements>")]
         [InlineData(typeof(AuthenticationMethodCollection), "<AuthenticationMethods><AuthenticationMethod provider=\"Pin\" /><AuthenticationMethod code=\"\" codeGenerationTime=\"\" phonenumber=\"\" transactionId=\"\" provider=\"Sms\" /></AuthenticationMethods>")]
+        [InlineData(typeof(AuthenticationMethodWithQuatevioRemoteSignature), "<AuthenticationMethod provider=\"QuatevioRemoteSignature\"><deviceId>d1</deviceId><userId>u1</userId><token>t1</token><expectedCertificateBase64>AAEC</expectedCertificateBase64><expectedDeviceId>d1</expectedDeviceId><expectedUserId>u1</expectedUserId><expectedOtpId>-1</expectedOtpId><hash hashAlgorithm=\"\">h1</hash></AuthenticationMethod>")]
         [InlineData(typeof(FillPdfFormsConfiguration), "<fillPdfFormsConfiguration><textBox id=\"name\" generatedId=\"\" docRefNumber=\"1\"><Value>Jane</Value></textBox><checkBox id=\"ok\" generatedId=\"\" docRefNumber=\"1\"><IsChecked>1</IsChecked></checkBox></fillPdfFormsConfiguration>")]
         [InlineData(typeof(Pdf2ImageConfiguration), "<Pdf2ImageConfiguration><dpi>150</dpi><imageFormat>png</imageFormat><compressionLevel>50</compressionLevel><colorDepth>Color16M</colorDepth><pages><Page docRefNumber=\"1\" number=\"2\" /></pages><clearForms>0</clearForms><enforceReRender>0</enforceReRender><docRefNumber>1</docRefNumber></Pdf2ImageConfiguration>")]
         [InlineData(typeof(WorkstepStatus), "<workstepStatus><appliedSignatures>2</appliedSignatures><appliedAttachments>1</appliedAttachments><appendedDocuments>0</appendedDocuments><appliedPictureAnnotations>0</appliedPictureAnnotations><appliedFreeHandAnnotations>0</appliedFreeHandAnnotations><appliedTextAnnotations>0</appliedTextAnnotations><filledFormGroups>3</filledFormGroups><unsignedFields>1</unsignedFields><finished>0</finished><rejected rejectType=\"Delegation\">1</rejected><rejectAdditionalInformation>late</rejectAdditionalInformation><rejectMessage>No</rejectMessage><errorOnRedirection /><totalNumberOfSignature>3</totalNumberOfSignature><WorkstepModifications /><agreementAccepted>Accepted</agreementAccepted><agreementDeclinedMessage /><policyAndValidityChecksDisabled>0</policyAndValidityChecksDisabled><audittrailEnabled>1</audittrailEnabled><documentIds><documentId>d1</documentId></documentIds><IncludeRevocationInformationFailedRoot><IncludeRevocationInformationRoot>d1</IncludeRevocationInformationRoot></IncludeRevocationInformationFailedRoot><SignaturesWithNegativeVerificationResultRoot /><SignaturesNotVerifiedRoot /></workstepStatus>")]
@@ -61,6 +63,8 @@ namespace quateza.WorkstepController.Types.Tests
         [InlineData(typeof(PrepareSendTransactionCodeConfiguration), "<PrepareSendTransactionCodeConfiguration><AdditionalInformation><Information key=\"k\">v</Information></AdditionalInformation><Provider>Sms</Provider></PrepareSendTransactionCodeConfiguration>")]
         [InlineData(typeof(SignatureInformation), "<SignatureInformation><SigFieldId>s1</SigFieldId><UserHostAddress>10.0.0.1</UserHostAddress><SignedDateTime>2030-01-02T03:04:05Z</SignedDateTime><SignatureImage>AAEC</SignatureImage><AdditionalInformations><AdditionalInformation key=\"k\">v</AdditionalInformation></AdditionalInformations></SignatureInformation>")]
         [InlineData(typeof(GeoLocation), "<geoLocation latitude=\"47.07\" longitude=\"15.44\" accuracy=\"10\" timeStamp=\"2030-01-02T03:04:05Z\" />")]
+        [InlineData(typeof(WorkstepControllerResult), "<WorkstepControllerResult version=\"0.0.0.0\"><Result>true</Result></WorkstepControllerResult>")]
+        [InlineData(typeof(ParsePdfStringsConfiguration), "<ParsePdfStringsConfiguration><entries><StringForParsing><StartPattern>[sig</StartPattern><EndPattern>]</EndPattern><ClearString>1</ClearString><SearchEntireWord>0</SearchEntireWord><ParameterFormat>SigString</ParameterFormat></StringForParsing></entries></ParsePdfStringsConfiguration>")]
         [InlineData(typeof(SigString), "<SigStringsForParsing><StartPattern>[sig</StartPattern><EndPattern>]</EndPattern><ClearSigString>1</ClearSigString><SearchEntireWordOnly>0</SearchEntireWordOnly></SigStringsForParsing>")]
         [InlineData(typeof(PrepareGenericSigningPluginSignatureConfiguration), "<PrepareGenericSigningPluginSignatureConfiguration><PluginId>p1</PluginId><TransactionId>t1</TransactionId><DataFieldValues><Phone>123</Phone></DataFieldValues></PrepareGenericSigningPluginSignatureConfiguration>")]
         [InlineData(typeof(SignGenericSigningPluginSignatureResult), "<SignGenericSigningPluginSignatureResult><SignStatus>Finished</SignStatus><PrepareGenericSigningPluginSignatureResult><TransactionId>t1</TransactionId><NextAction>CallPluginSign</NextAction><LocalizedPrimaryButtonText>Sign</LocalizedPrimaryButtonText><LocalizedTitle /><LocalizedSubtitle /><TransactionExpiration>2030-01-02T03:04:05Z</TransactionExpiration><SignatureImage /><ClientPollingIntervalInSeconds>5</ClientPollingIntervalInSeconds></PrepareGenericSigningPluginSignatureResult></SignGenericSigningPluginSignatureResult>")]
@@ -119,6 +123,7 @@ namespace quateza.WorkstepController.Types.Tests
         [InlineData("<type>email</type>", "no-mail", false)]
         [InlineData("<type>number</type><format decimalPlaces=\"2\" decimalSeparator=\"point\" />", "12.50", true)]
         [InlineData("<type>number</type><format decimalPlaces=\"2\" decimalSeparator=\"point\" /><range from=\"0.00\" to=\"10.00\" />", "12.50", false)]
+        [InlineData("<type>number</type><format decimalPlaces=\"2\" decimalSeparator=\"apostrophe\" />", "12'50", true)]
         [InlineData("<type>date</type><format>dd.MM.yyyy</format>", "31.12.2024", true)]
         [InlineData("<type>date</type><format>dd.MM.yyyy</format>", "2024-12-31", false)]
         [InlineData("<type>phone</type><format type=\"internationalLeadingPlus\" />", "+4930123", true)]
@@ -131,6 +136,7 @@ namespace quateza.WorkstepController.Types.Tests
             Exception error = Record.Exception(() => textBox.InputValidation.ValidateInput(input));
 
             Assert.Equal(valid, error == null);
+            Assert.Equal(valid, Record.Exception(() => InputValidationBase.FromOtherElementFactory(textBox.InputValidation).ValidateInput(input)) == null);
             Assert.Contains("<inputValidation>", textBox.ToXml(true));
         }
 
