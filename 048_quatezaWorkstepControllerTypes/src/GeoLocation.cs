@@ -71,12 +71,13 @@ namespace quateza.WorkstepController.Types
             {
                 return null;
             }
+            var timeStamp = XmlUtils.GetAttributeValue(root, "timeStamp", String.Empty);
             return new GeoLocation
                       {
                           Latitude = XmlConvert.ToDouble(XmlUtils.GetAttributeValue(root, "latitude")),
                           Longitude = XmlConvert.ToDouble(XmlUtils.GetAttributeValue(root, "longitude")),
                           Accuracy = XmlUtils.GetAttributeValue(root, "accuracy", String.Empty),
-                          TimeStamp = String.IsNullOrEmpty(XmlUtils.GetAttributeValue(root, "timeStamp", String.Empty)) ? default(DateTime) : XmlConvert.ToDateTime(XmlUtils.GetAttributeValue(root, "timeStamp", String.Empty), XmlDateTimeSerializationMode.Utc),
+                          TimeStamp = String.IsNullOrEmpty(timeStamp) ? default(DateTime) : XmlConvert.ToDateTime(timeStamp, XmlDateTimeSerializationMode.Utc),
                       };
         }
 

@@ -331,12 +331,7 @@ namespace quateza.Sdk.Pdf.PdfVerification
         {
             // The curve is resolved from its OID, else from its friendly name, so the key has to
             // use a named curve that BouncyCastle's table knows.
-            var domainParams = new ECDomainParameters((dp.Curve.Oid.Value != null ? ECNamedCurveTable.GetByOid(new Org.BouncyCastle.Asn1.DerObjectIdentifier(dp.Curve.Oid.Value)) : null) ?? ECNamedCurveTable.GetByName(dp.Curve.Oid.FriendlyName));
-            var q = domainParams.Curve.CreatePoint(new BigInteger(1, dp.Q.X), new BigInteger(1, dp.Q.Y));
-            var pub = new ECPublicKeyParameters(q, domainParams);
-            var priv = new ECPrivateKeyParameters(new BigInteger(1, dp.D), domainParams);
-
-            return new AsymmetricCipherKeyPair(pub, priv);
+            return global::quateza.Sdk.Crypto.Utilities.Utilities.GetECDsaKeyPair(dp);
         }
     }
 

@@ -153,7 +153,7 @@ namespace quateza.Sdk.Crypto.Utilities.AsymmetricSigners
             // GenerateSignature returns r then s. Each is turned into unsigned big-endian bytes,
             // left-padded with zeros to the field byte size, so both parts have the same length.
             int partLen = (((ECPrivateKeyParameters)keyPair.Private).Parameters.Curve.FieldSize + 7) / 8;
-            System.Collections.Generic.List<byte[]> list = signer.GenerateSignature(dataToSign).Select(x => PadUnsigned(x, partLen)).ToList();
+            System.Collections.Generic.List<byte[]> list = signer.GenerateSignature(dataToSign).Select(x => Org.BouncyCastle.Utilities.BigIntegers.AsUnsignedByteArray(partLen, x)).ToList();
 
             // write to memory stream
             using (MemoryStream ms = new MemoryStream(list.Sum(x => x.Length)))
@@ -167,14 +167,6 @@ namespace quateza.Sdk.Crypto.Utilities.AsymmetricSigners
 
                 return ms.ToArray();
             }
-        }
-
-        private static byte[] PadUnsigned(BigInteger value, int length)
-        {
-            byte[] raw = value.ToByteArrayUnsigned();
-            byte[] padded = new byte[length];
-            System.Array.Copy(raw, 0, padded, length - raw.Length, raw.Length);
-            return padded;
         }
 
         #region Signature Verification
