@@ -2,9 +2,9 @@
 /// Resolver of the assembly's hidden strings. Its resource is not in the repository: each string
 /// is its id as text.
 /// </summary>
-internal static class n
+internal static class EncodedStrings
 {
-    internal static string di(int id)
+    internal static string GetString(int id)
     {
         return id.ToString();
     }
