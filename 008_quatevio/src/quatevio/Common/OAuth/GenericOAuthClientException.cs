@@ -30,13 +30,13 @@ namespace quatevio.Common.OAuth
 
         #region public Properties
 
-        public ErrorCode ErrorCode { get => op; set => op = value; }
+        public ErrorCode ErrorCode { get => _errorCode; set => _errorCode = value; }
 
         #endregion public Properties
 
         #region private Fields
 
-        ErrorCode op;
+        ErrorCode _errorCode;
 
         #endregion private Fields
 
