@@ -67,15 +67,15 @@ namespace quatevio.Common.OAuth
             try
             {
                 var jObject = JObject.Parse(this.Response.Content);
-                this.ErrorField = (jObject as JToken)?.SelectToken(EncodedStrings.GetString(-1886069918))?.ToString();
+                this.ErrorField = jObject?.SelectToken(EncodedStrings.GetString(-1886069918))?.ToString();
                 // Only names that match an AccessTokenErrorCode member set ErrorCode; an unknown
                 // value stays only in ErrorField.
                 if (Enum.TryParse(this.ErrorField, out AccessTokenErrorCode errorCode))
                 {
                     this.ErrorCode = errorCode;
                 }
-                this.ErrorDescription = (jObject as JToken)?.SelectToken(EncodedStrings.GetString(-1886071872))?.ToString();
-                this.ErrorUri = (jObject as JToken)?.SelectToken(EncodedStrings.GetString(-1886072792))?.ToString();
+                this.ErrorDescription = jObject?.SelectToken(EncodedStrings.GetString(-1886071872))?.ToString();
+                this.ErrorUri = jObject?.SelectToken(EncodedStrings.GetString(-1886072792))?.ToString();
             }
             catch (Exception )
             {
