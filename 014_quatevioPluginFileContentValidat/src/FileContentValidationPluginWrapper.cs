@@ -31,7 +31,7 @@ namespace quatevio.Plugin.FileContentValidation
         {
             // The returned task is awaited so a failure inside the plugin surfaces to the caller
             // of this method. If the call yields a null task, the await throws.
-            await Invoke<Task>("ValidateAsync", fileName, fileContent, (object)isPartialFile);
+            await Invoke<Task>("ValidateAsync", fileName, fileContent, isPartialFile);
         }
 
         /// <summary>
