@@ -419,7 +419,7 @@ namespace quatevio.Common.OAuth
             GenericOAuthAuthenticationConfiguration.ResourceUri resourceUri,
             string accessTokenParamName,
             bool useBearerHeader,
-            bool useAccessTokenParameter
+            bool omitAccessTokenParameter
         )
         {
             // Attempts run in this order: the token as a query/body parameter, plus a Bearer
@@ -454,9 +454,9 @@ namespace quatevio.Common.OAuth
                 useBearerHeader = true;
             }
 
-            // The flag is inverted in meaning: false adds the access token parameter and true
-            // omits it.
-            if (!useAccessTokenParameter)
+            // The access token parameter is sent on every stage except the last, which leaves it
+            // out and relies on the Bearer header alone.
+            if (!omitAccessTokenParameter)
             {
                 restRequest.AddParameter(accessTokenParamName, AccessToken);
             }
@@ -478,7 +478,7 @@ namespace quatevio.Common.OAuth
                     );
                     restResponse = PrepareRequest(resourceUri, accessTokenParamName, true, false);
                 }
-                else if (!useAccessTokenParameter)
+                else if (!omitAccessTokenParameter)
                 {
                     log?.Warn(
                         OAuthLogMessages.UnauthorizedResourceCallWithBearerAndAccessParamTryFallback(
