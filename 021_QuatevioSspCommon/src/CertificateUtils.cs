@@ -73,9 +73,9 @@ namespace Quatevio.Ssp.Common
 
             try
             {
-                // Certificates matched by NullifyTestCertificates are skipped, so they stay in the
+                // Certificates matched by IsTestCertificate are skipped, so they stay in the
                 // store even when listed for removal.
-                foreach (var certificateToRemove in certificates.Where(p => !NullifyTestCertificates(p.Thumbprint)))
+                foreach (var certificateToRemove in certificates.Where(p => !IsTestCertificate(p.Thumbprint)))
                     store.Remove(certificateToRemove);
             }
             finally
@@ -140,7 +140,7 @@ namespace Quatevio.Ssp.Common
         /// automated procedures, as they are manually installed for testing.
         /// </summary>
         /// <param name="thumbprint">The thumbprint to validate.</param>
-        private static bool NullifyTestCertificates(string thumbprint)
+        private static bool IsTestCertificate(string thumbprint)
             => CertificateHelper.NormalizeThumbprint(thumbprint).ToLowerInvariant().Equals(
                    "cbe332104e4931a0e1de0fe78989c52e12dbc2f3", System.StringComparison.CurrentCultureIgnoreCase) ||
                CertificateHelper.NormalizeThumbprint(thumbprint).ToLowerInvariant().Equals(
