@@ -3,7 +3,7 @@
 /// </summary>
 internal static class MethodNameLookup
 {
-	internal static string ce(int id)
+	internal static string GetString(int id)
 	{
 		return id.ToString();
 	}

@@ -14,7 +14,7 @@ namespace quatevio.Plugin.GenericSigning
 {
     /// <summary>
     /// Wraps a plugin type loaded by assembly and type name and forwards each interface call to it
-    /// through InvokeAsync, using the method name returned by MethodNameLookup.ce for the given
+    /// through InvokeAsync, using the method name returned by MethodNameLookup.GetString for the given
     /// number. Each number has to stay paired with its own method, because a mismatch would send
     /// the call to a different plugin member.
     /// </summary>
@@ -33,31 +33,31 @@ namespace quatevio.Plugin.GenericSigning
         {
             // The init parameters are passed to the plugin unchanged, and the plugin's
             // ValidationResult is returned as it comes back.
-            return await InvokeAsync<ValidationResult>(MethodNameLookup.ce(371928788), initParameters)
+            return await InvokeAsync<ValidationResult>(MethodNameLookup.GetString(371928788), initParameters)
                 .ConfigureAwait(false);
         }
 
         public async Task<MetaInformation> GetMetaInformationAsync()
         {
-            return await InvokeAsync<MetaInformation>(MethodNameLookup.ce(371928886))
+            return await InvokeAsync<MetaInformation>(MethodNameLookup.GetString(371928886))
                 .ConfigureAwait(false);
         }
 
         public async Task<DataFieldsForPluginConfiguration> GetDataFieldsForPluginConfigurationAsync()
         {
-            return await InvokeAsync<DataFieldsForPluginConfiguration>(MethodNameLookup.ce(371929002))
+            return await InvokeAsync<DataFieldsForPluginConfiguration>(MethodNameLookup.GetString(371929002))
                 .ConfigureAwait(false);
         }
 
         public async Task<DataFieldsForSender> GetDataFieldsForSenderAsync()
         {
-            return await InvokeAsync<DataFieldsForSender>(MethodNameLookup.ce(371928955))
+            return await InvokeAsync<DataFieldsForSender>(MethodNameLookup.GetString(371928955))
                 .ConfigureAwait(false);
         }
 
         public async Task<ValidationResult> ValidateSenderDataFieldValuesAsync(Dictionary<string, string> dataFieldValues)
         {
-            return await InvokeAsync<ValidationResult>(MethodNameLookup.ce(371928628), dataFieldValues)
+            return await InvokeAsync<ValidationResult>(MethodNameLookup.GetString(371928628), dataFieldValues)
                 .ConfigureAwait(false);
         }
 
@@ -67,13 +67,13 @@ namespace quatevio.Plugin.GenericSigning
         /// </summary>
         public async Task<TranslatedErrorMessage> GetErrorMessageAsync(string errorCode, Exception exception, string languageCode, string fallbackLanguageCode)
         {
-            return await InvokeAsync<TranslatedErrorMessage>(MethodNameLookup.ce(371928861), errorCode, exception, languageCode, fallbackLanguageCode)
+            return await InvokeAsync<TranslatedErrorMessage>(MethodNameLookup.GetString(371928861), errorCode, exception, languageCode, fallbackLanguageCode)
                 .ConfigureAwait(false);
         }
 
         public async Task<BasePrepareResult> PrepareAsync(PrepareInformation prepareInformation)
         {
-            return await InvokeAsync<BasePrepareResult>(MethodNameLookup.ce(371928802), prepareInformation)
+            return await InvokeAsync<BasePrepareResult>(MethodNameLookup.GetString(371928802), prepareInformation)
                 .ConfigureAwait(false);
         }
 
@@ -83,13 +83,13 @@ namespace quatevio.Plugin.GenericSigning
         /// </summary>
         public async Task<AuthenticationStatusResult> GetAuthenticationStatus(PrepareInformation prepareInformation)
         {
-            return await InvokeAsync<AuthenticationStatusResult>(MethodNameLookup.ce(371929074), prepareInformation)
+            return await InvokeAsync<AuthenticationStatusResult>(MethodNameLookup.GetString(371929074), prepareInformation)
                 .ConfigureAwait(false);
         }
 
         public async Task<SignResult> SignAsync(SignInformation signInformation)
         {
-            return await InvokeAsync<SignResult>(MethodNameLookup.ce(371928755), signInformation)
+            return await InvokeAsync<SignResult>(MethodNameLookup.GetString(371928755), signInformation)
                 .ConfigureAwait(false);
         }
 
@@ -97,7 +97,7 @@ namespace quatevio.Plugin.GenericSigning
         {
             // The session key returned here is the string later passed to SignInSessionAsync and
             // CloseSigningSessionAsync.
-            return await InvokeAsync<string>(MethodNameLookup.ce(371928772), additionalPluginInformation)
+            return await InvokeAsync<string>(MethodNameLookup.GetString(371928772), additionalPluginInformation)
                 .ConfigureAwait(false);
         }
 
@@ -105,7 +105,7 @@ namespace quatevio.Plugin.GenericSigning
         {
             // The signing information comes before the session key, in the same order as the
             // parameters, and both are passed along.
-            return await InvokeAsync<SignResult>(MethodNameLookup.ce(371928666), signInformation, sessionKey)
+            return await InvokeAsync<SignResult>(MethodNameLookup.GetString(371928666), signInformation, sessionKey)
                 .ConfigureAwait(false);
         }
 
@@ -113,31 +113,31 @@ namespace quatevio.Plugin.GenericSigning
         {
             // Only this method requests Invoke<Task> and returns no value. The awaited Task
             // is discarded, so the session-closing call yields no result to the caller.
-            await Invoke<Task>(MethodNameLookup.ce(371929045), sessionKey, additionalPluginInformation)
+            await Invoke<Task>(MethodNameLookup.GetString(371929045), sessionKey, additionalPluginInformation)
                 .ConfigureAwait(false);
         }
 
         public async Task<DataFieldsForAutomaticESealingConfiguration> GetDataFieldsForAutomaticESealingConfigurationAsync()
         {
-            return await InvokeAsync<DataFieldsForAutomaticESealingConfiguration>(MethodNameLookup.ce(371928976))
+            return await InvokeAsync<DataFieldsForAutomaticESealingConfiguration>(MethodNameLookup.GetString(371928976))
                 .ConfigureAwait(false);
         }
 
         public async Task<ValidationResult> ValidateAutomaticESealingConfigurationDataFieldValuesAsync(Dictionary<string, string> dataFieldValues)
         {
-            return await InvokeAsync<ValidationResult>(MethodNameLookup.ce(371928693), dataFieldValues)
+            return await InvokeAsync<ValidationResult>(MethodNameLookup.GetString(371928693), dataFieldValues)
                 .ConfigureAwait(false);
         }
 
         public async Task<BaseAutomaticPrepareResult> PrepareAutomaticAsync(PrepareInformation prepareInformation)
         {
-            return await InvokeAsync<BaseAutomaticPrepareResult>(MethodNameLookup.ce(371928727), prepareInformation)
+            return await InvokeAsync<BaseAutomaticPrepareResult>(MethodNameLookup.GetString(371928727), prepareInformation)
                 .ConfigureAwait(false);
         }
 
         public async Task<AutomaticSignResult> SignAutomaticAsync(SignInformation signInformation)
         {
-            return await InvokeAsync<AutomaticSignResult>(MethodNameLookup.ce(371928739), signInformation)
+            return await InvokeAsync<AutomaticSignResult>(MethodNameLookup.GetString(371928739), signInformation)
                 .ConfigureAwait(false);
         }
     }
