@@ -120,14 +120,14 @@ namespace quateza.Client.Office.Common
                     return string.Empty;
                 // ClientExe2 is preferred when it exists; otherwise ClientExe1's path is returned
                 // even if that file is missing, so callers must check existence.
-                var str = Path.Combine(ClientInstallDirectory, ClientExe1);
+                var path1 = Path.Combine(ClientInstallDirectory, ClientExe1);
 
-                var str2 = Path.Combine(ClientInstallDirectory, ClientExe2);
-                if (File.Exists(str2))
+                var path2 = Path.Combine(ClientInstallDirectory, ClientExe2);
+                if (File.Exists(path2))
                 {
-                    return str2;
+                    return path2;
                 }
-                return str;
+                return path1;
             }
         }
 
