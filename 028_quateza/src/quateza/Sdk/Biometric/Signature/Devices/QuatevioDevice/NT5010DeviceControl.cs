@@ -17,7 +17,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices.QuatevioDevice
     /// </summary>
     public NT5010DeviceControl() : base(true)
     {
-      this.SetImplementation((IDeviceImplementation)new NT5010DeviceImplementation((DeviceControl)this));
+      this.SetImplementation(new NT5010DeviceImplementation(this));
     }
 
     /// <summary>
@@ -26,22 +26,22 @@ namespace quateza.Sdk.Biometric.Signature.Devices.QuatevioDevice
     /// </summary>
     public void QuatevioPadOpenConnection(IntPtr? hwnd = null, int? nPort = null, int? deviceId = null, uint? deviceUid = null)
     {
-      ((NT5010DeviceImplementation)(object)this.DeviceImplementation).QuatevioPadOpenConnection(hwnd, nPort, deviceId, deviceUid);
+      ((NT5010DeviceImplementation)this.DeviceImplementation).QuatevioPadOpenConnection(hwnd, nPort, deviceId, deviceUid);
     }
 
     public bool QuatevioPadConnectionIsOpen()
     {
-      return ((NT5010DeviceImplementation)(object)this.DeviceImplementation).QuatevioPadConnectionIsOpen();
+      return ((NT5010DeviceImplementation)this.DeviceImplementation).QuatevioPadConnectionIsOpen();
     }
 
     public void QuatevioPadCloseConnection()
     {
-      ((NT5010DeviceImplementation)(object)this.DeviceImplementation).QuatevioPadCloseConnection();
+      ((NT5010DeviceImplementation)this.DeviceImplementation).QuatevioPadCloseConnection();
     }
 
     public uint GetPenWidth()
     {
-      return ((NT5010DeviceImplementation)(object)this.DeviceImplementation).GetPenWidth();
+      return ((NT5010DeviceImplementation)this.DeviceImplementation).GetPenWidth();
     }
 
     /// <summary>
@@ -50,22 +50,22 @@ namespace quateza.Sdk.Biometric.Signature.Devices.QuatevioDevice
     /// </summary>
     public uint GetPenColorAsRGB565()
     {
-      return ((NT5010DeviceImplementation)(object)this.DeviceImplementation).GetPenColorAsRGB565();
+      return ((NT5010DeviceImplementation)this.DeviceImplementation).GetPenColorAsRGB565();
     }
 
     public bool SetPenWidth(uint penWidth)
     {
-      return ((NT5010DeviceImplementation)(object)this.DeviceImplementation).SetPenWidth(penWidth);
+      return ((NT5010DeviceImplementation)this.DeviceImplementation).SetPenWidth(penWidth);
     }
 
     public bool SetPenColor(uint rgb565)
     {
-      return ((NT5010DeviceImplementation)(object)this.DeviceImplementation).SetPenColor(rgb565);
+      return ((NT5010DeviceImplementation)this.DeviceImplementation).SetPenColor(rgb565);
     }
 
     public bool SetImage(Image image)
     {
-      return ((NT5010DeviceImplementation)(object)this.DeviceImplementation).SetImage(image);
+      return ((NT5010DeviceImplementation)this.DeviceImplementation).SetImage(image);
     }
 
     /// <summary>
@@ -74,32 +74,32 @@ namespace quateza.Sdk.Biometric.Signature.Devices.QuatevioDevice
     /// </summary>
     public bool VideoLoad(byte[] data, NativeType.VSProgressCallBack progressCallBack)
     {
-      return ((NT5010DeviceImplementation)(object)this.DeviceImplementation).VideoLoad(data, progressCallBack);
+      return ((NT5010DeviceImplementation)this.DeviceImplementation).VideoLoad(data, progressCallBack);
     }
 
     public bool VideoPlay()
     {
-      return ((NT5010DeviceImplementation)(object)this.DeviceImplementation).VideoPlay();
+      return ((NT5010DeviceImplementation)this.DeviceImplementation).VideoPlay();
     }
 
     public bool VideoPause()
     {
-      return ((NT5010DeviceImplementation)(object)this.DeviceImplementation).VideoPause();
+      return ((NT5010DeviceImplementation)this.DeviceImplementation).VideoPause();
     }
 
     public bool VideoStop()
     {
-      return ((NT5010DeviceImplementation)(object)this.DeviceImplementation).VideoStop();
+      return ((NT5010DeviceImplementation)this.DeviceImplementation).VideoStop();
     }
 
     public bool VideoClear()
     {
-      return ((NT5010DeviceImplementation)(object)this.DeviceImplementation).VideoClear();
+      return ((NT5010DeviceImplementation)this.DeviceImplementation).VideoClear();
     }
 
     public bool IsVideoPlaying()
     {
-      return ((NT5010DeviceImplementation)(object)this.DeviceImplementation).IsVideoPlaying();
+      return ((NT5010DeviceImplementation)this.DeviceImplementation).IsVideoPlaying();
     }
   }
 }
