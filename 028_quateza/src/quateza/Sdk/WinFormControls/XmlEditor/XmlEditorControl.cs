@@ -492,39 +492,39 @@ namespace quateza.Sdk.WinFormControls.XmlEditor
         {
             List<string> list = new List<string>();
             GridItem changedItem = e.ChangedItem;
-            string text;
-            int num;
+            string label;
+            int index;
             do
             {
-                text = changedItem.Label;
-                string text2 = "";
-                for (num = text.Length - 1; num >= 0; num--)
+                label = changedItem.Label;
+                string number = "";
+                for (index = label.Length - 1; index >= 0; index--)
                 {
                     // The "__" must have at least one character after it. "Port__" keeps its whole
                     // label, while "Port__x" and "Port__-1" also keep the label because the parse
                     // fails or the number is negative. Only the last valid "__N" suffix is
                     // stripped.
-                    if (text[num] == '_' && num < text.Length - 2 && text[num + 1] == '_')
+                    if (label[index] == '_' && index < label.Length - 2 && label[index + 1] == '_')
                     {
-                        string text3 = text.Substring(num + 2);
-                        bool flag;
+                        string suffix = label.Substring(index + 2);
+                        bool isNumber;
                         try
                         {
-                            flag = (int.Parse(text3) >= 0);
+                            isNumber = (int.Parse(suffix) >= 0);
                         }
                         catch
                         {
-                            flag = false;
+                            isNumber = false;
                         }
-                        if (flag)
+                        if (isNumber)
                         {
-                            text2 = text3;
-                            text = text.Substring(0, num);
+                            number = suffix;
+                            label = label.Substring(0, index);
                             break;
                         }
                     }
                 }
-                list.Add((text2.Length <= 0) ? text : (text + "[@number=" + text2 + "]"));
+                list.Add((number.Length <= 0) ? label : (label + "[@number=" + number + "]"));
                 changedItem = changedItem.Parent;
             }
             while (changedItem.Parent == null || changedItem.Parent.Parent != null);
