@@ -18,18 +18,18 @@ internal sealed class DeviceInfo
     public override string ToString()
     {
         string[] parts = new string[11];
-        parts[0] = StringLookup.kj(-1542801639);
+        parts[0] = StringLookup.GetString(-1542801639);
         parts[1] = Name ?? string.Empty;
-        parts[2] = StringLookup.kj(-1542801561);
+        parts[2] = StringLookup.GetString(-1542801561);
         parts[3] = Location ?? string.Empty;
-        parts[4] = StringLookup.kj(-1542801545);
+        parts[4] = StringLookup.GetString(-1542801545);
         parts[5] = Label ?? string.Empty;
-        parts[6] = StringLookup.kj(-1542801596);
+        parts[6] = StringLookup.GetString(-1542801596);
         parts[7] = Description ?? string.Empty;
-        parts[8] = StringLookup.kj(-1542801573);
+        parts[8] = StringLookup.GetString(-1542801573);
         // Revision and Sequence appear only for an active device.
-        parts[9] = IsActive ? string.Format(StringLookup.kj(-1542801735), Revision, Sequence) : StringLookup.kj(-1542801748);
-        parts[10] = StringLookup.kj(-1542801785);
+        parts[9] = IsActive ? string.Format(StringLookup.GetString(-1542801735), Revision, Sequence) : StringLookup.GetString(-1542801748);
+        parts[10] = StringLookup.GetString(-1542801785);
         return string.Concat(parts);
     }
 

@@ -33,7 +33,7 @@ internal sealed class SignPadSession : IBufferProcessor
         
         if (resp[1] != 0)
         {
-            throw new WacomSTUxException(String.Format(StringLookup.kj(-1542796232), resp[1]));
+            throw new WacomSTUxException(String.Format(StringLookup.GetString(-1542796232), resp[1]));
         }
         
         var pBuff = _connection.ReadFeatureReport(Command.DhPrime, 16);

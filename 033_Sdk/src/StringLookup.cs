@@ -4,7 +4,7 @@
 /// </summary>
 internal static class StringLookup
 {
-    public static string kj(int id)
+    public static string GetString(int id)
     {
         return id.ToString();
     }

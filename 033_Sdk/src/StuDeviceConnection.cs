@@ -578,7 +578,7 @@ internal sealed class StuDeviceConnection
         if (data == null)
             throw new ArgumentNullException("data");
         if (data.Length == 0)
-            throw new ArgumentException("Internal error: Cannot send empty data, specify atleast one byte within array..", StringLookup.kj(-1542796004));
+            throw new ArgumentException("Internal error: Cannot send empty data, specify atleast one byte within array..", StringLookup.GetString(-1542796004));
         // Data is only passed on after StartSession has seen status 2.
         if (!IsConnected() || _unitDepedencies == null)
             throw new WacomSTUxException("Internal error: Cannot send data, not connected.");

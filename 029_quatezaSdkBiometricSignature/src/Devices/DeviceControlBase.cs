@@ -959,7 +959,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices
       return IsScreenDevice &&
              !string.IsNullOrEmpty(monitorFriendlyName) &&
              (monitorFriendlyName.Equals(display?.MonitorFriendlyName, StringComparison.InvariantCultureIgnoreCase) ||
-              monitorFriendlyName.Replace(global::az.mx(623811146), string.Empty).Equals(display?.MonitorFriendlyName,
+              monitorFriendlyName.Replace(global::StringResolver.GetString(623811146), string.Empty).Equals(display?.MonitorFriendlyName,
                                                                 StringComparison.InvariantCultureIgnoreCase));
     }
 

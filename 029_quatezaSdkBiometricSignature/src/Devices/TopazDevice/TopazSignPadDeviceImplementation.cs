@@ -47,7 +47,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices.TopazDevice
                 // Opening stops here, before the hotspot list, windows and event handlers are set
                 // up, so a mismatched pad leaves nothing subscribed.
                 throw new ApplicationException(
-                    string.Format(az.mx(623822789), modelNumber, serialNumber, _topazDeviceSpecs.DeviceType));
+                    string.Format(StringResolver.GetString(623822789), modelNumber, serialNumber, _topazDeviceSpecs.DeviceType));
             }
 
             // Clear the hotspot key list that will be used to keyed LCD screen returns
@@ -137,7 +137,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices.TopazDevice
                                 // as a device communication error because the connection is
                                 // already closed.
                                 SdkLogging.Log(
-                                    string.Format(az.mx(623812708), GetType().FullName, e),
+                                    string.Format(StringResolver.GetString(623812708), GetType().FullName, e),
                                     null);
                             }
                             break;
@@ -166,7 +166,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices.TopazDevice
         {
             if (SigPlusNetLib.Instance.NumberOfTabletPoints() == 0)
             {
-                throw new ApplicationException(az.mx(623822617));
+                throw new ApplicationException(StringResolver.GetString(623822617));
             }
 
             // Extract signature to RawSignaturePackets
@@ -319,7 +319,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices.TopazDevice
             }
             catch (Exception exception)
             {
-                SdkLogging.Log(az.mx(623822829), exception);
+                SdkLogging.Log(StringResolver.GetString(623822829), exception);
             }
         }
 

@@ -143,12 +143,12 @@ namespace quateza.Sdk.Biometric.Signature.Devices.WinTabDevice.Native
             // larger range throws instead of being truncated.
             if (axis.Min > short.MaxValue || axis.Min < short.MinValue)
             {
-                throw new ApplicationException(string.Format(global::az.mx(623824202), axis.Min,
+                throw new ApplicationException(string.Format(global::StringResolver.GetString(623824202), axis.Min,
                     short.MinValue, short.MaxValue));
             }
             if (axis.Max > short.MaxValue || axis.Max < short.MinValue)
             {
-                throw new ApplicationException(string.Format(global::az.mx(623824202), axis.Max,
+                throw new ApplicationException(string.Format(global::StringResolver.GetString(623824202), axis.Max,
                     short.MinValue, short.MaxValue));
             }
             var pressure = new PressureInformation
@@ -288,7 +288,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices.WinTabDevice.Native
 
                 case WinTabWrapper.PhysicalUnits.TU_NONE:
                 case WinTabWrapper.PhysicalUnits.TU_CIRCLE:
-                    throw new NotSupportedException(global::az.mx(623823496));
+                    throw new NotSupportedException(global::StringResolver.GetString(623823496));
             }
 
             // Any unit not listed in the switch yields zero.
@@ -317,7 +317,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices.WinTabDevice.Native
 
                 case WinTabWrapper.PhysicalUnits.TU_NONE:
                 case WinTabWrapper.PhysicalUnits.TU_CIRCLE:
-                    throw new NotSupportedException(global::az.mx(623823565));
+                    throw new NotSupportedException(global::StringResolver.GetString(623823565));
             }
 
             return secondarySpan;

@@ -28,7 +28,7 @@ public sealed class WinUsb
                 {
                     // Matches on a substring of the PnP device ID, so any hub whose ID contains
                     // either vendor marker anywhere is included.
-                    if (pnpEntity.Contains(@"VID_5E73") || pnpEntity.Contains(StringLookup.kj(-1542799312)))
+                    if (pnpEntity.Contains(@"VID_5E73") || pnpEntity.Contains(StringLookup.GetString(-1542799312)))
                     {
                         // The properties are re-read and cast to string. A missing Description
                         // yields null rather than an exception.

@@ -92,11 +92,11 @@ namespace quateza.Sdk.Biometric.Signature.Devices.Detector
                         // Lowered once so every lookup string is compared case-insensitively
                         // against the path.
                         var pathLower = e.ToLowerInvariant();
-                        if (pathLower.Contains(StringLookup.kj(-1542814606)) || Regex.IsMatch(pathLower, StringLookup.kj(-1542814596)))
+                        if (pathLower.Contains(StringLookup.GetString(-1542814606)) || Regex.IsMatch(pathLower, StringLookup.GetString(-1542814596)))
                         {
-                            if (!pathLower.Contains(StringLookup.kj(-1542814643)))
+                            if (!pathLower.Contains(StringLookup.GetString(-1542814643)))
                             {
-                                return pathLower.Contains(StringLookup.kj(-1542814631));
+                                return pathLower.Contains(StringLookup.GetString(-1542814631));
                             }
                         }
                         return true;
@@ -408,7 +408,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices.Detector
                             result.Add(
                                 new DetectedDevice(
                                     hidConnectionSettings,
-                                    new WellKnownAndroidUsbDevice(manufacturerString + ";" + productString + StringLookup.kj(-1542807804), productId, vendorId),
+                                    new WellKnownAndroidUsbDevice(manufacturerString + ";" + productString + StringLookup.GetString(-1542807804), productId, vendorId),
                                     DetectedDeviceOrigin.WinUsb)
                                 );
                         }

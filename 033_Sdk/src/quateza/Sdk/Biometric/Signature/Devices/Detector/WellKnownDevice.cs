@@ -92,7 +92,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices.Detector
         {
             // Controls without a constructor taking the bool fall back to their parameterless
             // constructor, so the flag is then ignored and only logged.
-            try { return (DeviceControl)Activator.CreateInstance(ControlType, capturesBiometricData); } catch (MissingMethodException x) { SdkLogging.Log(string.Format(global::StringLookup.kj(-1542808019), capturesBiometricData), x); return (DeviceControl)Activator.CreateInstance(ControlType); }
+            try { return (DeviceControl)Activator.CreateInstance(ControlType, capturesBiometricData); } catch (MissingMethodException x) { SdkLogging.Log(string.Format(global::StringLookup.GetString(-1542808019), capturesBiometricData), x); return (DeviceControl)Activator.CreateInstance(ControlType); }
         }
 
         /// <summary>Returns TRUE if this device is permitted to be detected by the device detection for incoming USB connections.</summary>

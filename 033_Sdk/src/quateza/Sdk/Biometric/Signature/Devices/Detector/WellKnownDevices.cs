@@ -103,15 +103,15 @@ namespace quateza.Sdk.Biometric.Signature.Devices.Detector
             // Each node below must carry every attribute read by the register methods; a missing
             // or malformed one throws ApplicationException, which fails the type initialiser and
             // makes the whole class unusable.
-            var classesNode = knownDevicesXml.SelectNodes(StringLookup.kj(-1542809609));
+            var classesNode = knownDevicesXml.SelectNodes(StringLookup.GetString(-1542809609));
             if (classesNode != null)
                 foreach (XmlElement knownDevice in classesNode)
                     RegisterWinTabScreenDeviceType(knownDevice);
-            classesNode = knownDevicesXml.SelectNodes(StringLookup.kj(-1542809649));
+            classesNode = knownDevicesXml.SelectNodes(StringLookup.GetString(-1542809649));
             if (classesNode != null)
                 foreach (XmlElement knownDevice in classesNode)
                     RegisterWinTabDeviceType(knownDevice);
-            classesNode = knownDevicesXml.SelectNodes(StringLookup.kj(-1542809822));
+            classesNode = knownDevicesXml.SelectNodes(StringLookup.GetString(-1542809822));
             if (classesNode != null)
                 foreach (XmlElement knownDevice in classesNode)
                     RegisterTabletPcDeviceType(knownDevice);
@@ -178,15 +178,15 @@ namespace quateza.Sdk.Biometric.Signature.Devices.Detector
         }
 
         /// <summary>TabletPC's "friendly name" (reported as the generic TabletPC device type's "human readable" type name), e.g. "Dell Inc. Latitude 7490", or a generic name in case it could not be obtained.</summary>
-        public static string TabletPcFriendlyName => string.IsNullOrEmpty(ComputerModelName) ? StringLookup.kj(-1542809766) : ComputerModelName ?? string.Empty;
+        public static string TabletPcFriendlyName => string.IsNullOrEmpty(ComputerModelName) ? StringLookup.GetString(-1542809766) : ComputerModelName ?? string.Empty;
 
         private static string TryGetXmlAttribute(XmlNode xmlNode, string attributeName)
         {
             // Both a node without attributes and a missing attribute throw the same message,
             // naming the attribute and the element's XML.
-            if (xmlNode.Attributes == null) throw new ApplicationException(StringLookup.kj(-1542809942) + attributeName + StringLookup.kj(-1542809980) + xmlNode.OuterXml + StringLookup.kj(-1542811703));
+            if (xmlNode.Attributes == null) throw new ApplicationException(StringLookup.GetString(-1542809942) + attributeName + StringLookup.GetString(-1542809980) + xmlNode.OuterXml + StringLookup.GetString(-1542811703));
             XmlAttribute xmlAttribute = xmlNode.Attributes[attributeName];
-            if (xmlAttribute == null) throw new ApplicationException(StringLookup.kj(-1542809942) + attributeName + StringLookup.kj(-1542809980) + xmlNode.OuterXml + StringLookup.kj(-1542811703));
+            if (xmlAttribute == null) throw new ApplicationException(StringLookup.GetString(-1542809942) + attributeName + StringLookup.GetString(-1542809980) + xmlNode.OuterXml + StringLookup.GetString(-1542811703));
             return xmlAttribute.Value;
         }
 
@@ -202,24 +202,24 @@ namespace quateza.Sdk.Biometric.Signature.Devices.Detector
             {
                 // Any parse failure is wrapped so the message names the attribute and element,
                 // with the original exception as inner exception.
-                throw new ApplicationException(StringLookup.kj(-1542809957) + attributeName + StringLookup.kj(-1542809980) + xmlNode.OuterXml + StringLookup.kj(-1542809875), x);
+                throw new ApplicationException(StringLookup.GetString(-1542809957) + attributeName + StringLookup.GetString(-1542809980) + xmlNode.OuterXml + StringLookup.GetString(-1542809875), x);
             }
         }
 
         private static System.Drawing.Size? TryGetPhysicalSize(XmlElement xmlElement)
         {
-            XmlNode physicalSizeNode = xmlElement.SelectSingleNode(StringLookup.kj(-1542809915));
+            XmlNode physicalSizeNode = xmlElement.SelectSingleNode(StringLookup.GetString(-1542809915));
             // A missing size element is allowed and yields null; a present but malformed one
             // throws.
             if (physicalSizeNode == null)
                 return null;
             try
             {
-                return new System.Drawing.Size(TryGetIntAttributeValue(physicalSizeNode, StringLookup.kj(-1542809896)), TryGetIntAttributeValue(physicalSizeNode, StringLookup.kj(-1542810076)));
+                return new System.Drawing.Size(TryGetIntAttributeValue(physicalSizeNode, StringLookup.GetString(-1542809896)), TryGetIntAttributeValue(physicalSizeNode, StringLookup.GetString(-1542810076)));
             }
             catch (Exception x)
             {
-                throw new ApplicationException(StringLookup.kj(-1542810061) + xmlElement.OuterXml + StringLookup.kj(-1542811703), x);
+                throw new ApplicationException(StringLookup.GetString(-1542810061) + xmlElement.OuterXml + StringLookup.GetString(-1542811703), x);
             }
         }
 
@@ -227,7 +227,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices.Detector
         {
             // The returned device is not used by the caller; creating it is enough because the
             // base constructor adds it to List.
-            return new WellKnownWinTabScreenDevice(TryGetXmlAttribute(xmlElement, StringLookup.kj(-1542810014)), TryGetXmlAttribute(xmlElement, StringLookup.kj(-1542810004)), TryGetXmlAttribute(xmlElement, StringLookup.kj(-1542809994)), TryGetXmlAttribute(xmlElement, StringLookup.kj(-1542809755)))
+            return new WellKnownWinTabScreenDevice(TryGetXmlAttribute(xmlElement, StringLookup.GetString(-1542810014)), TryGetXmlAttribute(xmlElement, StringLookup.GetString(-1542810004)), TryGetXmlAttribute(xmlElement, StringLookup.GetString(-1542809994)), TryGetXmlAttribute(xmlElement, StringLookup.GetString(-1542809755)))
             {
                 // The object initialiser sets the size after the base constructor has already
                 // added the device to List.
@@ -237,14 +237,14 @@ namespace quateza.Sdk.Biometric.Signature.Devices.Detector
 
         private static WellKnownDevice RegisterWinTabDeviceType(XmlElement xmlElement)
         {
-            return new WellKnownWinTabDevice(TryGetXmlAttribute(xmlElement, StringLookup.kj(-1542810014)), TryGetXmlAttribute(xmlElement, StringLookup.kj(-1542810004)), TryGetXmlAttribute(xmlElement, StringLookup.kj(-1542809994)), TryGetXmlAttribute(xmlElement, StringLookup.kj(-1542809755)));
+            return new WellKnownWinTabDevice(TryGetXmlAttribute(xmlElement, StringLookup.GetString(-1542810014)), TryGetXmlAttribute(xmlElement, StringLookup.GetString(-1542810004)), TryGetXmlAttribute(xmlElement, StringLookup.GetString(-1542809994)), TryGetXmlAttribute(xmlElement, StringLookup.GetString(-1542809755)));
         }
 
         private static WellKnownDevice RegisterTabletPcDeviceType(XmlElement xmlElement)
         {
             // A placeholder in the friendly name is replaced with this computer's model name,
             // which runs the model lookup during static initialisation.
-            return new WellKnownTabletPcDevice(TryGetXmlAttribute(xmlElement, StringLookup.kj(-1542810014)), TryGetXmlAttribute(xmlElement, StringLookup.kj(-1542810004)), TryGetXmlAttribute(xmlElement, StringLookup.kj(-1542809994)), TryGetXmlAttribute(xmlElement, StringLookup.kj(-1542809755)).Replace(StringLookup.kj(-1542810043), TabletPcFriendlyName));
+            return new WellKnownTabletPcDevice(TryGetXmlAttribute(xmlElement, StringLookup.GetString(-1542810014)), TryGetXmlAttribute(xmlElement, StringLookup.GetString(-1542810004)), TryGetXmlAttribute(xmlElement, StringLookup.GetString(-1542809994)), TryGetXmlAttribute(xmlElement, StringLookup.GetString(-1542809755)).Replace(StringLookup.GetString(-1542810043), TabletPcFriendlyName));
         }
 
 

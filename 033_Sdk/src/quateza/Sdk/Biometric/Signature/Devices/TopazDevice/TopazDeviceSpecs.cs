@@ -96,8 +96,8 @@ namespace quateza.Sdk.Biometric.Signature.Devices.TopazDevice
                         PixelSize = new Size(640, 480),
                         PhysicalSizeInPoints = new Size(325, 240),
                         MaxPressure = 1,
-                        FriendlyName = StringLookup.kj(-1542802491),
-                        UniqueDeviceTypeIdentifier = StringLookup.kj(-1542802656),
+                        FriendlyName = StringLookup.GetString(-1542802491),
+                        UniqueDeviceTypeIdentifier = StringLookup.GetString(-1542802656),
                         ExpectedModelNumber = new[] {57},
                         ExpectedSerialNumber = -1,
                         DeviceType = deviceType,
@@ -110,8 +110,8 @@ namespace quateza.Sdk.Biometric.Signature.Devices.TopazDevice
                         PixelSize = new Size(320, 240),
                         PhysicalSizeInPoints = new Size(325, 240),
                         MaxPressure = 1,
-                        FriendlyName = StringLookup.kj(-1542802630),
-                        UniqueDeviceTypeIdentifier = StringLookup.kj(-1542802664),
+                        FriendlyName = StringLookup.GetString(-1542802630),
+                        UniqueDeviceTypeIdentifier = StringLookup.GetString(-1542802664),
                         ExpectedModelNumber = new[] {58},
                         ExpectedSerialNumber = 550,
                         DeviceType = deviceType,
@@ -125,8 +125,8 @@ namespace quateza.Sdk.Biometric.Signature.Devices.TopazDevice
                         PixelSize = new Size(240, 64),
                         PhysicalSizeInPoints = new Size(325, 80),
                         MaxPressure = 1,
-                        FriendlyName = StringLookup.kj(-1542802573),
-                        UniqueDeviceTypeIdentifier = StringLookup.kj(-1542802612),
+                        FriendlyName = StringLookup.GetString(-1542802573),
+                        UniqueDeviceTypeIdentifier = StringLookup.GetString(-1542802612),
                         ExpectedModelNumber = new[] { 11, 12 },
                         ExpectedSerialNumber = -1,
                         DeviceType = deviceType,
@@ -134,7 +134,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices.TopazDevice
                         PixelDepth = 1,
                     };
             }
-            throw new ApplicationException(string.Format(StringLookup.kj(-1542806720), deviceType));
+            throw new ApplicationException(string.Format(StringLookup.GetString(-1542806720), deviceType));
         }
     }
 }

@@ -161,12 +161,12 @@ namespace quateza.Sdk.Biometric.Signature.Devices.WinTabDevice.Native
             // here instead of being truncated.
             if (pressure.Min > short.MaxValue || pressure.Min < short.MinValue)
             {
-                throw new ApplicationException(string.Format(StringLookup.kj(-1542797303), pressure.Min, short.MinValue, short.MaxValue));
+                throw new ApplicationException(string.Format(StringLookup.GetString(-1542797303), pressure.Min, short.MinValue, short.MaxValue));
             }
 
             if (pressure.Max > short.MaxValue || pressure.Max < short.MinValue)
             {
-                throw new ApplicationException(string.Format(StringLookup.kj(-1542797303), pressure.Max, short.MinValue, short.MaxValue));
+                throw new ApplicationException(string.Format(StringLookup.GetString(-1542797303), pressure.Max, short.MinValue, short.MaxValue));
             }
 
             // Pressure counts as supported only when the range spans more than one step; e.g. 0..1
@@ -351,7 +351,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices.WinTabDevice.Native
                 case WinTabWrapper.PhysicalUnits.TU_NONE:
                 case WinTabWrapper.PhysicalUnits.TU_CIRCLE:
                     {
-                        throw new NotSupportedException(StringLookup.kj(-1542797241));
+                        throw new NotSupportedException(StringLookup.GetString(-1542797241));
                     }
             }
 
@@ -389,7 +389,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices.WinTabDevice.Native
                 case WinTabWrapper.PhysicalUnits.TU_NONE:
                 case WinTabWrapper.PhysicalUnits.TU_CIRCLE:
                     {
-                        throw new NotSupportedException(StringLookup.kj(-1542797438));
+                        throw new NotSupportedException(StringLookup.GetString(-1542797438));
                     }
             }
 
