@@ -141,14 +141,14 @@ internal sealed class StepOverSignPadHidDevice
    {
      Monitor.Enter((object) syncRoot, ref flag);
      this.EnsureInitialized();
-     int num1 = 0;
+     int pollCount = 0;
      // Status byte 12 is compared against the requested mode. The loop polls every 200 ms and
      // gives up after 60 polls, about 12 seconds, throwing with the last mode seen.
      while ((int) this.GetStatusByte((byte) 12) != (int) (byte) mode)
      {
        Thread.Sleep(200);
-       ++num1;
-       if (num1 == 60)
+       ++pollCount;
+       if (pollCount == 60)
          throw new StepOverSignPadModeSwitchException(mode, (PadModes) this.GetStatusByte((byte) 12));
      }
      // One extra 200 ms pause follows even after the mode already matches.
@@ -297,7 +297,7 @@ internal sealed class StepOverSignPadHidDevice
      try
      {
        // The first four bytes are zero, followed by the 32-bit address in little-endian order.
-       List<byte> numList1 = new List<byte>((IEnumerable<byte>) new byte[8]
+       List<byte> commandData = new List<byte>((IEnumerable<byte>) new byte[8]
        {
          (byte) 0,
          (byte) 0,
@@ -309,14 +309,14 @@ internal sealed class StepOverSignPadHidDevice
          (byte) (address >> 24)
        });
        string elementName = this.GetElementName(element);
-       foreach (byte num2 in elementName)
-         numList1.Add(num2);
+       foreach (byte nameByte in elementName)
+         commandData.Add(nameByte);
        // The element name is zero-padded to 20 bytes. A name longer than 20 gets no padding and
        // pushes the trailing 1 later. All names from GetElementName are shorter.
        for (int index = 0; index < 20 - elementName.Length; ++index)
-         numList1.Add((byte) 0);
-       numList1.Add((byte) 1);
-       this.SendCommand(PadCommand.ReloadBitmapFromBuffer, numList1.ToArray(), 0);
+         commandData.Add((byte) 0);
+       commandData.Add((byte) 1);
+       this.SendCommand(PadCommand.ReloadBitmapFromBuffer, commandData.ToArray(), 0);
        this.CheckResponse(PadCommand.ReloadBitmapFromBuffer, 0);
        this.LogMessage("CreateBitmapReloadBuffer", "end");
      }
@@ -481,29 +481,29 @@ internal sealed class StepOverSignPadHidDevice
        // These are indexes into streams: stream 1 is skipped, so the pad must have opened at least
        // five interfaces, or streams[4] throws. Blocks of 59 bytes are dealt round-robin across
        // the four streams. For example, 500 bytes gives ceil(500/59) = 9 blocks, split 3, 2, 2, 2.
-       int[] numArray1 = new int[4]{ 0, 2, 3, 4 };
-       int[] numArray2 = new int[numArray1.Length];
-       int num1 = (int) Math.Ceiling((double) data.Length / 59.0);
-       for (int index = 0; index < num1; ++index)
-         ++numArray2[index % numArray2.Length];
+       int[] streamIndexes = new int[4]{ 0, 2, 3, 4 };
+       int[] blockCounts = new int[streamIndexes.Length];
+       int blockCount = (int) Math.Ceiling((double) data.Length / 59.0);
+       for (int index = 0; index < blockCount; ++index)
+         ++blockCounts[index % blockCounts.Length];
        List<Thread> threadList = new List<Thread>();
-       int num2 = 0;
-       for (int index1 = 0; index1 < numArray1.Length; ++index1)
+       int startBlock = 0;
+       for (int index1 = 0; index1 < streamIndexes.Length; ++index1)
        {
-         if (numArray2[index1] > 0)
+         if (blockCounts[index1] > 0)
          {
            FirmwareUploader uploader = new FirmwareUploader();
-           uploader.SetStartBlock(num2);
+           uploader.SetStartBlock(startBlock);
            uploader.SetReporter(this);
            uploader.SetData(data);
-           uploader.SetStream(this.streams[numArray1[index1]]);
-           uploader.SetBlockCount(numArray2[index1]);
+           uploader.SetStream(this.streams[streamIndexes[index1]]);
+           uploader.SetBlockCount(blockCounts[index1]);
            uploader.SetBaseAddress(address);
            // Each uploader gets a contiguous run of blocks starting where the previous one ended.
            // So block numbering is continuous across streams even though the per-stream counts
            // came from round-robin counting.
-           num2 += uploader.GetBlockCount();
-           this.LogMessage("WriteFlash", string.Format("SegmentLength: {0}, NumOfPackets: {1}, DeviceId: {2}", (object) uploader.GetBlockCount(), (object) uploader.GetStartBlock(), (object) numArray1[index1]));
+           startBlock += uploader.GetBlockCount();
+           this.LogMessage("WriteFlash", string.Format("SegmentLength: {0}, NumOfPackets: {1}, DeviceId: {2}", (object) uploader.GetBlockCount(), (object) uploader.GetStartBlock(), (object) streamIndexes[index1]));
            Thread thread = new Thread(new ThreadStart(uploader.Upload));
            thread.Start();
            threadList.Add(thread);
@@ -514,16 +514,16 @@ internal sealed class StepOverSignPadHidDevice
        // shows up as an early exit.
        do
        {
-         bool flag1 = false;
+         bool anyAlive = false;
          foreach (Thread thread in threadList)
          {
            if (thread.IsAlive)
            {
-             flag1 = true;
+             anyAlive = true;
              break;
            }
          }
-         if (flag1)
+         if (anyAlive)
            Thread.Sleep(1);
          else
            break;
@@ -1034,10 +1034,10 @@ internal sealed class StepOverSignPadHidDevice
        byte[] numArray = this.ReadResponse(command, 0);
        // Bytes 5 to 20 are four little-endian 32-bit values: two build numbers and two hash words.
        // Bytes 21 to 23 are a tag of up to three characters that stops at the first zero.
-       int num1 = (int) numArray[8] << 24 | (int) numArray[7] << 16 | (int) numArray[6] << 8 | (int) numArray[5];
-       int num2 = (int) numArray[12] << 24 | (int) numArray[11] << 16 | (int) numArray[10] << 8 | (int) numArray[9];
-       int num3 = (int) numArray[16] << 24 | (int) numArray[15] << 16 | (int) numArray[14] << 8 | (int) numArray[13];
-       int num4 = (int) numArray[20] << 24 | (int) numArray[19] << 16 | (int) numArray[18] << 8 | (int) numArray[17];
+       int firstBuild = (int) numArray[8] << 24 | (int) numArray[7] << 16 | (int) numArray[6] << 8 | (int) numArray[5];
+       int secondBuild = (int) numArray[12] << 24 | (int) numArray[11] << 16 | (int) numArray[10] << 8 | (int) numArray[9];
+       int firstHash = (int) numArray[16] << 24 | (int) numArray[15] << 16 | (int) numArray[14] << 8 | (int) numArray[13];
+       int secondHash = (int) numArray[20] << 24 | (int) numArray[19] << 16 | (int) numArray[18] << 8 | (int) numArray[17];
        char[] chArray = new char[3]
        {
          (char) numArray[21],
@@ -1054,7 +1054,7 @@ internal sealed class StepOverSignPadHidDevice
            break;
        }
        this.LogMessage(nameof (GetVersionInfo), "end");
-       return string.Format("Build: {0}, {1}, {2}, Hash: 0x{3:X8}, 0x{4:X8}", (object) num1, (object) num2, (object) stringBuilder, (object) num3, (object) num4);
+       return string.Format("Build: {0}, {1}, {2}, Hash: 0x{3:X8}, 0x{4:X8}", (object) firstBuild, (object) secondBuild, (object) stringBuilder, (object) firstHash, (object) secondHash);
      }
      catch (Exception ex)
      {

@@ -81,105 +81,105 @@ public static class SignatureDataProcessing
 		{
 			throw new ArgumentNullException("rawSignaturePackets");
 		}
-		RawSignaturePacket rawSignaturePacket = null;
-		// num is the index of the current packet, used in error messages and as the stroke start
+		RawSignaturePacket previousPacket = null;
+		// packetIndex is the index of the current packet, used in error messages and as the stroke start
 		// passed to CalculateStrokeLength.
-		int num = 0;
-		List<StrokeTimeSegment> list = new List<StrokeTimeSegment>();
-		int num2 = 0;
-		StrokeTimeSegment packetLossCalculationHelper = null;
-		long num3 = 0L;
-		foreach (RawSignaturePacket rawSignaturePacket2 in rawSignaturePackets)
+		int packetIndex = 0;
+		List<StrokeTimeSegment> strokeSegments = new List<StrokeTimeSegment>();
+		int identicalTimestampCount = 0;
+		StrokeTimeSegment currentStroke = null;
+		long maxGap = 0L;
+		foreach (RawSignaturePacket packet in rawSignaturePackets)
 		{
 			// A stroke begins at the first packet, or right after a pen-up, when the current
 			// packet is pen-down; its duration is computed ahead of time so the allowed gap can
 			// scale with it.
-			if (rawSignaturePacket == null || rawSignaturePacket.Pressure <= 0)
+			if (previousPacket == null || previousPacket.Pressure <= 0)
 			{
-				if (rawSignaturePacket2.Pressure > 0)
+				if (packet.Pressure > 0)
 				{
-					StrokeTimeSegment packetLossCalculationHelper2 = new StrokeTimeSegment();
-					packetLossCalculationHelper2.StrokeDuration = CalculateStrokeLength(rawSignaturePackets, num, useDeviceTime);
-					packetLossCalculationHelper2.LostTime = 0L;
-					packetLossCalculationHelper = packetLossCalculationHelper2;
-					list.Add(packetLossCalculationHelper);
-					num3 = packetLoss.GetMaxGap(packetLossCalculationHelper.StrokeDuration);
+					StrokeTimeSegment newStroke = new StrokeTimeSegment();
+					newStroke.StrokeDuration = CalculateStrokeLength(rawSignaturePackets, packetIndex, useDeviceTime);
+					newStroke.LostTime = 0L;
+					currentStroke = newStroke;
+					strokeSegments.Add(currentStroke);
+					maxGap = packetLoss.GetMaxGap(currentStroke.StrokeDuration);
 				}
 			}
-			if (rawSignaturePacket != null)
+			if (previousPacket != null)
 			{
-				if (!useDeviceTime && rawSignaturePacket.TimerTime > rawSignaturePacket2.TimerTime)
+				if (!useDeviceTime && previousPacket.TimerTime > packet.TimerTime)
 				{
-					throw new SignaturePlausibilityException(SignaturePlausibilityException.SignaturePlausibilityErrorCodes.ErrorTimeDescending, string.Format("The Timer time descends from {0} to {1} in packet {2}!", rawSignaturePacket.TimerTime, rawSignaturePacket2.TimerTime, num));
+					throw new SignaturePlausibilityException(SignaturePlausibilityException.SignaturePlausibilityErrorCodes.ErrorTimeDescending, string.Format("The Timer time descends from {0} to {1} in packet {2}!", previousPacket.TimerTime, packet.TimerTime, packetIndex));
 				}
-				if (useDeviceTime && rawSignaturePacket.DeviceTime > rawSignaturePacket2.DeviceTime)
+				if (useDeviceTime && previousPacket.DeviceTime > packet.DeviceTime)
 				{
-					throw new SignaturePlausibilityException(SignaturePlausibilityException.SignaturePlausibilityErrorCodes.ErrorTimeDescending, $"The Device time descends from {rawSignaturePacket.DeviceTime} to {rawSignaturePacket2.DeviceTime} in packet {num}!");
+					throw new SignaturePlausibilityException(SignaturePlausibilityException.SignaturePlausibilityErrorCodes.ErrorTimeDescending, $"The Device time descends from {previousPacket.DeviceTime} to {packet.DeviceTime} in packet {packetIndex}!");
 				}
 			}
-			if (rawSignaturePacket2.X < deviceInformation.SignatureArea.Left || rawSignaturePacket2.X > deviceInformation.SignatureArea.Right || rawSignaturePacket2.Y < deviceInformation.SignatureArea.Bottom || rawSignaturePacket2.Y > deviceInformation.SignatureArea.Top)
+			if (packet.X < deviceInformation.SignatureArea.Left || packet.X > deviceInformation.SignatureArea.Right || packet.Y < deviceInformation.SignatureArea.Bottom || packet.Y > deviceInformation.SignatureArea.Top)
 			{
-				throw new SignaturePlausibilityException(SignaturePlausibilityException.SignaturePlausibilityErrorCodes.ErrorLocationOutOfBounds, $"Location is out of bounds (Signature Area: Left={deviceInformation.SignatureArea.Left} Right={deviceInformation.SignatureArea.Right} Bottom={deviceInformation.SignatureArea.Bottom} Top={deviceInformation.SignatureArea.Top} ; Actual Location: X={rawSignaturePacket2.X} Y={rawSignaturePacket2.Y}) in packet {num}!");
+				throw new SignaturePlausibilityException(SignaturePlausibilityException.SignaturePlausibilityErrorCodes.ErrorLocationOutOfBounds, $"Location is out of bounds (Signature Area: Left={deviceInformation.SignatureArea.Left} Right={deviceInformation.SignatureArea.Right} Bottom={deviceInformation.SignatureArea.Bottom} Top={deviceInformation.SignatureArea.Top} ; Actual Location: X={packet.X} Y={packet.Y}) in packet {packetIndex}!");
 			}
-			if ((float)rawSignaturePacket2.Pressure < deviceInformation.Pressure.Minimum || (float)rawSignaturePacket2.Pressure > deviceInformation.Pressure.Maximum)
+			if ((float)packet.Pressure < deviceInformation.Pressure.Minimum || (float)packet.Pressure > deviceInformation.Pressure.Maximum)
 			{
-				throw new SignaturePlausibilityException(SignaturePlausibilityException.SignaturePlausibilityErrorCodes.ErrorPressureOutOfBounds, $"Pressure is out of bounds (Pressure Area: Min={deviceInformation.Pressure.Minimum} Max={deviceInformation.Pressure.Maximum} ; Actual Pressure: P={rawSignaturePacket2.Pressure}) in packet {num}!");
+				throw new SignaturePlausibilityException(SignaturePlausibilityException.SignaturePlausibilityErrorCodes.ErrorPressureOutOfBounds, $"Pressure is out of bounds (Pressure Area: Min={deviceInformation.Pressure.Minimum} Max={deviceInformation.Pressure.Maximum} ; Actual Pressure: P={packet.Pressure}) in packet {packetIndex}!");
 			}
 			// The first packet has no predecessor, so the gap and repeated-time checks are skipped
 			// for it.
-			if (rawSignaturePacket == null)
+			if (previousPacket == null)
 			{
-				num++;
-				rawSignaturePacket = rawSignaturePacket2;
+				packetIndex++;
+				previousPacket = packet;
 				continue;
 			}
 			// Gaps are measured only between two pen-down packets of a stroke at least
 			// MinimumStrokeLength long; shorter strokes are never checked for gaps or charged lost
 			// time.
-			if (rawSignaturePacket.Pressure > 0 && rawSignaturePacket2.Pressure > 0 && packetLossCalculationHelper != null && packetLossCalculationHelper.StrokeDuration >= packetLoss.MinimumStrokeLength)
+			if (previousPacket.Pressure > 0 && packet.Pressure > 0 && currentStroke != null && currentStroke.StrokeDuration >= packetLoss.MinimumStrokeLength)
 			{
-				long num4 = rawSignaturePacket2.GetTime(useDeviceTime) - rawSignaturePacket.GetTime(useDeviceTime);
+				long gap = packet.GetTime(useDeviceTime) - previousPacket.GetTime(useDeviceTime);
 				// A gap at or above GapThreshold is charged in full as lost time; for example,
 				// with a threshold of 20, gaps of 30 and 25 add 55.
-				if (num4 >= packetLoss.GapThreshold)
+				if (gap >= packetLoss.GapThreshold)
 				{
-					packetLossCalculationHelper.LostTime += num4;
+					currentStroke.LostTime += gap;
 				}
-				if (num4 > num3)
+				if (gap > maxGap)
 				{
-					throw new SignaturePlausibilityException(SignaturePlausibilityException.SignaturePlausibilityErrorCodes.ErrorGapDetected, $"stroke {list.Count - 1}, packet {num}, time {rawSignaturePacket2.GetTime(useDeviceTime)} , maxgap {num3}, last packet time {rawSignaturePacket.GetTime(useDeviceTime)}");
+					throw new SignaturePlausibilityException(SignaturePlausibilityException.SignaturePlausibilityErrorCodes.ErrorGapDetected, $"stroke {strokeSegments.Count - 1}, packet {packetIndex}, time {packet.GetTime(useDeviceTime)} , maxgap {maxGap}, last packet time {previousPacket.GetTime(useDeviceTime)}");
 				}
 			}
-			// num2 counts repeats, not packets: with a limit of 9, the tenth repeat after the
+			// identicalTimestampCount counts repeats, not packets: with a limit of 9, the tenth repeat after the
 			// first occurrence throws.
-			if (rawSignaturePacket2.GetTime(useDeviceTime) == rawSignaturePacket.GetTime(useDeviceTime))
+			if (packet.GetTime(useDeviceTime) == previousPacket.GetTime(useDeviceTime))
 			{
-				num2++;
-				if (num2 > maxIdenticalTimestamps)
+				identicalTimestampCount++;
+				if (identicalTimestampCount > maxIdenticalTimestamps)
 				{
-					throw new SignaturePlausibilityException(SignaturePlausibilityException.SignaturePlausibilityErrorCodes.ErrorBulkDetected, $"stroke {list.Count - 1}, packet {num}, time {rawSignaturePacket2.GetTime(useDeviceTime)}, multiples {num2}");
+					throw new SignaturePlausibilityException(SignaturePlausibilityException.SignaturePlausibilityErrorCodes.ErrorBulkDetected, $"stroke {strokeSegments.Count - 1}, packet {packetIndex}, time {packet.GetTime(useDeviceTime)}, multiples {identicalTimestampCount}");
 				}
 			}
 			else
 			{
-				num2 = 0;
+				identicalTimestampCount = 0;
 			}
-			num++;
-			rawSignaturePacket = rawSignaturePacket2;
+			packetIndex++;
+			previousPacket = packet;
 		}
 		// Strokes that were never gap-checked keep LostTime 0, but a stroke with duration 0 gives
 		// 0/0 = NaN, and NaN never compares greater, so such a stroke passes this check.
-		for (int i = 0; i < list.Count; i++)
+		for (int i = 0; i < strokeSegments.Count; i++)
 		{
-			if (list[i].GetLossRatio() > packetLoss.MaxStrokeRelativeTimeLoss)
+			if (strokeSegments[i].GetLossRatio() > packetLoss.MaxStrokeRelativeTimeLoss)
 			{
-				throw new SignaturePlausibilityException(SignaturePlausibilityException.SignaturePlausibilityErrorCodes.ErrorStrokePacketLoss, $"Best stroke has a too big packet loss ({(100f * list[i].GetLossRatio()).ToString("F")} % of time is lost - maximum allowed in best stroke is {(100f * packetLoss.MaxStrokeRelativeTimeLoss).ToString("F")} %)!");
+				throw new SignaturePlausibilityException(SignaturePlausibilityException.SignaturePlausibilityErrorCodes.ErrorStrokePacketLoss, $"Best stroke has a too big packet loss ({(100f * strokeSegments[i].GetLossRatio()).ToString("F")} % of time is lost - maximum allowed in best stroke is {(100f * packetLoss.MaxStrokeRelativeTimeLoss).ToString("F")} %)!");
 			}
 		}
-		StrokeTimeSegment packetLossCalculationHelper3 = StrokeTimeSegment.Combine(list);
-		if (packetLossCalculationHelper3.GetLossRatio() > packetLoss.MaxTotalRelativeTimeLoss)
+		StrokeTimeSegment total = StrokeTimeSegment.Combine(strokeSegments);
+		if (total.GetLossRatio() > packetLoss.MaxTotalRelativeTimeLoss)
 		{
-			throw new SignaturePlausibilityException(SignaturePlausibilityException.SignaturePlausibilityErrorCodes.ErrorTotalPacketLoss, $"Overall packet loss is too big ({(100f * packetLossCalculationHelper3.GetLossRatio()).ToString("F")} % of time is lost - maximum is {(100f * packetLoss.MaxTotalRelativeTimeLoss).ToString("F")} %)!");
+			throw new SignaturePlausibilityException(SignaturePlausibilityException.SignaturePlausibilityErrorCodes.ErrorTotalPacketLoss, $"Overall packet loss is too big ({(100f * total.GetLossRatio()).ToString("F")} % of time is lost - maximum is {(100f * packetLoss.MaxTotalRelativeTimeLoss).ToString("F")} %)!");
 		}
 	}
 
@@ -190,11 +190,11 @@ public static class SignatureDataProcessing
 	private static long GetTimerTimeOfLastDifferentTimerTime(IList<RawSignaturePacket> rawSignaturePackets, int findedId)
 	{
 		long timerTime = rawSignaturePackets[findedId].TimerTime;
-		for (int num = findedId; num >= 0; num--)
+		for (int index = findedId; index >= 0; index--)
 		{
-			if (rawSignaturePackets[num].TimerTime != timerTime)
+			if (rawSignaturePackets[index].TimerTime != timerTime)
 			{
-				return rawSignaturePackets[num].TimerTime;
+				return rawSignaturePackets[index].TimerTime;
 			}
 		}
 		return 0L;
@@ -219,22 +219,22 @@ public static class SignatureDataProcessing
 		IList<RawSignaturePacket> list = Clone(rawSignaturePackets);
 		// Starts one step past the last time so the last packet never matches and always begins a
 		// new run.
-		long num = list[list.Count - 1].TimerTime + expectedTimeDifferenceInMilliseconds;
-		long num2 = 0L;
-		int num3 = expectedTimeDifferenceInMilliseconds;
-		for (int num4 = list.Count - 1; num4 >= 0; num4--)
+		long runTime = list[list.Count - 1].TimerTime + expectedTimeDifferenceInMilliseconds;
+		long previousDistinctTime = 0L;
+		int offset = expectedTimeDifferenceInMilliseconds;
+		for (int index = list.Count - 1; index >= 0; index--)
 		{
-			RawSignaturePacket rawSignaturePacket = list[num4];
-			if (rawSignaturePacket.TimerTime == num)
+			RawSignaturePacket rawSignaturePacket = list[index];
+			if (rawSignaturePacket.TimerTime == runTime)
 			{
-				// num3 grows by one step for each further packet back in the run.
-				rawSignaturePacket.TimerTime = Math.Max(num2, rawSignaturePacket.TimerTime - num3);
-				num3 += expectedTimeDifferenceInMilliseconds;
+				// offset grows by one step for each further packet back in the run.
+				rawSignaturePacket.TimerTime = Math.Max(previousDistinctTime, rawSignaturePacket.TimerTime - offset);
+				offset += expectedTimeDifferenceInMilliseconds;
 				continue;
 			}
-			num = rawSignaturePacket.TimerTime;
-			num3 = expectedTimeDifferenceInMilliseconds;
-			num2 = GetTimerTimeOfLastDifferentTimerTime(list, num4);
+			runTime = rawSignaturePacket.TimerTime;
+			offset = expectedTimeDifferenceInMilliseconds;
+			previousDistinctTime = GetTimerTimeOfLastDifferentTimerTime(list, index);
 		}
 		return list;
 	}
@@ -256,18 +256,18 @@ public static class SignatureDataProcessing
 		}
 		IList<RawSignaturePacket> list = Clone(rawSignaturePackets);
 		// Reads the spans from the original list; the clones hold the same values.
-		long num = rawSignaturePackets[0].DeviceTime;
-		long num2 = rawSignaturePackets[rawSignaturePackets.Count - 1].TimerTime - rawSignaturePackets[0].TimerTime;
-		long num3 = rawSignaturePackets[rawSignaturePackets.Count - 1].DeviceTime - rawSignaturePackets[0].DeviceTime;
-		if (num2 <= 0 || num3 <= 0)
+		long firstDeviceTime = rawSignaturePackets[0].DeviceTime;
+		long timerSpan = rawSignaturePackets[rawSignaturePackets.Count - 1].TimerTime - rawSignaturePackets[0].TimerTime;
+		long deviceSpan = rawSignaturePackets[rawSignaturePackets.Count - 1].DeviceTime - rawSignaturePackets[0].DeviceTime;
+		if (timerSpan <= 0 || deviceSpan <= 0)
 		{
 			return list;
 		}
-		double num4 = (double)num2 / (double)num3;
+		double ratio = (double)timerSpan / (double)deviceSpan;
 		foreach (RawSignaturePacket item in list)
 		{
 			// Adding 0.5 and taking Floor rounds halves upward.
-			item.DeviceTime = (int)Math.Floor(num4 * (double)(item.DeviceTime - num) + 0.5);
+			item.DeviceTime = (int)Math.Floor(ratio * (double)(item.DeviceTime - firstDeviceTime) + 0.5);
 		}
 		return list;
 	}
@@ -304,25 +304,25 @@ public static class SignatureDataProcessing
 		{
 			return new List<List<SignaturePacket>>();
 		}
-		List<List<SignaturePacket>> list = new List<List<SignaturePacket>>();
-		List<SignaturePacket> list2 = new List<SignaturePacket>();
+		List<List<SignaturePacket>> strokes = new List<List<SignaturePacket>>();
+		List<SignaturePacket> stroke = new List<SignaturePacket>();
 		foreach (SignaturePacket signaturePacket in signaturePackets)
 		{
-			if (signaturePacket.Pressure <= 0 && list2.Count > 0)
+			if (signaturePacket.Pressure <= 0 && stroke.Count > 0)
 			{
-				list.Add(list2);
-				list2 = new List<SignaturePacket>();
+				strokes.Add(stroke);
+				stroke = new List<SignaturePacket>();
 			}
 			if (signaturePacket.Pressure > 0)
 			{
-				list2.Add(signaturePacket);
+				stroke.Add(signaturePacket);
 			}
 		}
-		if (list2.Count > 0)
+		if (stroke.Count > 0)
 		{
-			list.Add(list2);
+			strokes.Add(stroke);
 		}
-		return list;
+		return strokes;
 	}
 
 	public static IList<List<RawSignaturePacket>> ConvertRawSignaturePacketsToStrokes(IList<RawSignaturePacket> rawSignaturePackets)
@@ -335,25 +335,25 @@ public static class SignatureDataProcessing
 		{
 			return new List<List<RawSignaturePacket>>();
 		}
-		List<List<RawSignaturePacket>> list = new List<List<RawSignaturePacket>>();
-		List<RawSignaturePacket> list2 = new List<RawSignaturePacket>();
+		List<List<RawSignaturePacket>> strokes = new List<List<RawSignaturePacket>>();
+		List<RawSignaturePacket> stroke = new List<RawSignaturePacket>();
 		foreach (RawSignaturePacket rawSignaturePacket in rawSignaturePackets)
 		{
-			if (rawSignaturePacket.Pressure <= 0 && list2.Count > 0)
+			if (rawSignaturePacket.Pressure <= 0 && stroke.Count > 0)
 			{
-				list.Add(list2);
-				list2 = new List<RawSignaturePacket>();
+				strokes.Add(stroke);
+				stroke = new List<RawSignaturePacket>();
 			}
 			if (rawSignaturePacket.Pressure > 0)
 			{
-				list2.Add(rawSignaturePacket);
+				stroke.Add(rawSignaturePacket);
 			}
 		}
-		if (list2.Count > 0)
+		if (stroke.Count > 0)
 		{
-			list.Add(list2);
+			strokes.Add(stroke);
 		}
-		return list;
+		return strokes;
 	}
 
 	/// <summary>

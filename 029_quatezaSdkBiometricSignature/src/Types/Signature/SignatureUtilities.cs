@@ -19,34 +19,34 @@ public static class SignatureUtilities
 		}
 		BitBuffer bitBuffer = new BitBuffer();
 		bitBuffer.Init(signatureString.Length / 2);
-		int num = 0;
-		while (num < signatureString.Length)
+		int index = 0;
+		while (index < signatureString.Length)
 		{
-			int num2 = byte.MaxValue & (signatureString[num] - 65);
-			int num3 = byte.MaxValue & (signatureString[num + 1] - 65 << 3);
-			bitBuffer.AddVal((byte.MaxValue & (num2 | num3 | 0x80)) & 0xFF);
-			num += 2;
+			int lowBits = byte.MaxValue & (signatureString[index] - 65);
+			int highBits = byte.MaxValue & (signatureString[index + 1] - 65 << 3);
+			bitBuffer.AddVal((byte.MaxValue & (lowBits | highBits | 0x80)) & 0xFF);
+			index += 2;
 		}
 		bitBuffer.ResetIndex();
-		int num4 = byte.MaxValue & bitBuffer.GetNextLetter();
-		int num5 = byte.MaxValue & bitBuffer.GetNextLetter();
+		int countHighByte = byte.MaxValue & bitBuffer.GetNextLetter();
+		int lowByte = byte.MaxValue & bitBuffer.GetNextLetter();
 		// A big-endian 16-bit count comes first; each sample then takes 7 letters: X and Y as
 		// 16-bit values, one for pressure and two for time.
-		int num6 = (num4 << 8) | num5;
-		SignaturePacket[] array = new SignaturePacket[num6];
-		for (int i = 0; i < num6; i++)
+		int packetCount = (countHighByte << 8) | lowByte;
+		SignaturePacket[] packets = new SignaturePacket[packetCount];
+		for (int i = 0; i < packetCount; i++)
 		{
-			int num7 = bitBuffer.GetNextLetter();
-			num5 = bitBuffer.GetNextLetter();
-			int x = (num7 << 8) | num5;
-			int num8 = bitBuffer.GetNextLetter();
-			num5 = bitBuffer.GetNextLetter();
-			int y = (num8 << 8) | num5;
+			int xHighByte = bitBuffer.GetNextLetter();
+			lowByte = bitBuffer.GetNextLetter();
+			int x = (xHighByte << 8) | lowByte;
+			int yHighByte = bitBuffer.GetNextLetter();
+			lowByte = bitBuffer.GetNextLetter();
+			int y = (yHighByte << 8) | lowByte;
 			short pressure = (short)bitBuffer.GetNextLetter();
-			int num9 = bitBuffer.GetNextLetter();
-			num5 = bitBuffer.GetNextLetter();
-			int time = (num9 << 8) | num5;
-			array[i] = new SignaturePacket
+			int timeHighByte = bitBuffer.GetNextLetter();
+			lowByte = bitBuffer.GetNextLetter();
+			int time = (timeHighByte << 8) | lowByte;
+			packets[i] = new SignaturePacket
 			{
 				X = x,
 				Y = y,
@@ -54,6 +54,6 @@ public static class SignatureUtilities
 				Time = time
 			};
 		}
-		return array;
+		return packets;
 	}
 }
