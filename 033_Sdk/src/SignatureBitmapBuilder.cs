@@ -179,11 +179,11 @@ internal sealed class SignatureBitmapBuilder
     /// </summary>
     private bool IsBackground(Color color)
     {
-      bool flag = true;
+      bool isBackground = true;
       Color background = this.GetBackColor();
       if ((int) background.R != (int) color.R || (int) background.G != (int) color.G || (int) background.B != (int) color.B)
-        flag = false;
-      return flag;
+        isBackground = false;
+      return isBackground;
     }
 
     private double GetLuminance(Color color)

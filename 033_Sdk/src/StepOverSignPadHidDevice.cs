@@ -87,10 +87,10 @@ internal sealed class StepOverSignPadHidDevice
    // Every public call locks this instance. The Monitor is re-entrant, so nested helpers such as
    // SendCommand inside SetMode take the same lock again without deadlock.
    StepOverSignPadHidDevice syncRoot = this;
-   bool flag = false;
+   bool lockTaken = false;
    try
    {
-     Monitor.Enter((object) syncRoot, ref flag);
+     Monitor.Enter((object) syncRoot, ref lockTaken);
      this.EnsureInitialized();
      // Queues are flushed first. Then up to NumInputBuffers reports are read until one returns 0
      // bytes or fewer. Read errors are swallowed because the data is being discarded anyway.
@@ -110,7 +110,7 @@ internal sealed class StepOverSignPadHidDevice
    }
    finally
    {
-     if (flag)
+     if (lockTaken)
        Monitor.Exit((object) syncRoot);
    }
  }
@@ -136,10 +136,10 @@ internal sealed class StepOverSignPadHidDevice
  private void WaitForMode(PadModes mode)
  {
    StepOverSignPadHidDevice syncRoot = this;
-   bool flag = false;
+   bool lockTaken = false;
    try
    {
-     Monitor.Enter((object) syncRoot, ref flag);
+     Monitor.Enter((object) syncRoot, ref lockTaken);
      this.EnsureInitialized();
      int pollCount = 0;
      // Status byte 12 is compared against the requested mode. The loop polls every 200 ms and
@@ -156,24 +156,24 @@ internal sealed class StepOverSignPadHidDevice
    }
    finally
    {
-     if (flag)
+     if (lockTaken)
        Monitor.Exit((object) syncRoot);
    }
  }
  public int ReadPacket(byte[] buffer)
  {
    StepOverSignPadHidDevice syncRoot = this;
-   bool flag = false;
+   bool lockTaken = false;
    try
    {
-     Monitor.Enter((object) syncRoot, ref flag);
+     Monitor.Enter((object) syncRoot, ref lockTaken);
      this.EnsureInitialized();
      // Packets are always read from the primary interface.
      return Hid.GetPacketReport(this.streams[0], buffer);
    }
    finally
    {
-     if (flag)
+     if (lockTaken)
        Monitor.Exit((object) syncRoot);
    }
  }
@@ -207,10 +207,10 @@ internal sealed class StepOverSignPadHidDevice
    SafeFileHandle deviceAccess;
    HidConnectionSettings[] connectionSettingsArray;
    StepOverSignPadHidDevice syncRoot = this;
-   bool flag = false;
+   bool lockTaken = false;
    try
    {
-     Monitor.Enter((object) syncRoot, ref flag);
+     Monitor.Enter((object) syncRoot, ref lockTaken);
      this.LogMessage("Connect", "begin");
      try
      {
@@ -262,17 +262,17 @@ internal sealed class StepOverSignPadHidDevice
    }
    finally
    {
-     if (flag)
+     if (lockTaken)
        Monitor.Exit((object) syncRoot);
    }
  }
  public int GetNumInputBuffers()
  {
    StepOverSignPadHidDevice syncRoot = this;
-   bool flag = false;
+   bool lockTaken = false;
    try
    {
-     Monitor.Enter((object) syncRoot, ref flag);
+     Monitor.Enter((object) syncRoot, ref lockTaken);
      this.EnsureInitialized();
      int BuffersCount = 0;
      if (Hid.HidD_GetNumInputBuffers(this.handles[0], ref BuffersCount))
@@ -281,17 +281,17 @@ internal sealed class StepOverSignPadHidDevice
    }
    finally
    {
-     if (flag)
+     if (lockTaken)
        Monitor.Exit((object) syncRoot);
    }
  }
  public void SendElementBitmap(DisplayElement element, uint address)
  {
    StepOverSignPadHidDevice syncRoot = this;
-   bool flag = false;
+   bool lockTaken = false;
    try
    {
-     Monitor.Enter((object) syncRoot, ref flag);
+     Monitor.Enter((object) syncRoot, ref lockTaken);
      this.EnsureInitialized();
      this.LogMessage("CreateBitmapReloadBuffer", "begin");
      try
@@ -328,7 +328,7 @@ internal sealed class StepOverSignPadHidDevice
    }
    finally
    {
-     if (flag)
+     if (lockTaken)
        Monitor.Exit((object) syncRoot);
    }
  }
@@ -336,10 +336,10 @@ internal sealed class StepOverSignPadHidDevice
  public void CopyRamToBufferAt(uint address)
  {
    StepOverSignPadHidDevice syncRoot = this;
-   bool flag = false;
+   bool lockTaken = false;
    try
    {
-     Monitor.Enter((object) syncRoot, ref flag);
+     Monitor.Enter((object) syncRoot, ref lockTaken);
      this.EnsureInitialized();
      this.SendCommand(PadCommand.CopyRamToBuffer, new byte[5]
      {
@@ -353,17 +353,17 @@ internal sealed class StepOverSignPadHidDevice
    }
    finally
    {
-     if (flag)
+     if (lockTaken)
        Monitor.Exit((object) syncRoot);
    }
  }
  public void Unlock(string code)
  {
    StepOverSignPadHidDevice syncRoot = this;
-   bool flag = false;
+   bool lockTaken = false;
    try
    {
-     Monitor.Enter((object) syncRoot, ref flag);
+     Monitor.Enter((object) syncRoot, ref lockTaken);
      this.EnsureInitialized();
      List<byte> byteList = new List<byte>()
      {
@@ -382,34 +382,34 @@ internal sealed class StepOverSignPadHidDevice
    }
    finally
    {
-     if (flag)
+     if (lockTaken)
        Monitor.Exit((object) syncRoot);
    }
  }
  public void EraseFlash(byte sector)
  {
    StepOverSignPadHidDevice syncRoot = this;
-   bool flag = false;
+   bool lockTaken = false;
    try
    {
-     Monitor.Enter((object) syncRoot, ref flag);
+     Monitor.Enter((object) syncRoot, ref lockTaken);
      this.EnsureInitialized();
      this.SendCommand(PadCommand.EraseFlash, new byte[1]{ sector }, 0);
      this.CheckResponse(PadCommand.EraseFlash, 0);
    }
    finally
    {
-     if (flag)
+     if (lockTaken)
        Monitor.Exit((object) syncRoot);
    }
  }
  public void WriteTransferRamChunked(byte[] data)
  {
    StepOverSignPadHidDevice syncRoot = this;
-   bool flag = false;
+   bool lockTaken = false;
    try
    {
-     Monitor.Enter((object) syncRoot, ref flag);
+     Monitor.Enter((object) syncRoot, ref lockTaken);
      this.EnsureInitialized();
      // Writes go out in 58-byte chunks. Each header holds a 16-bit start offset and a 16-bit
      // length, so offsets wrap for data longer than 65535 bytes. Each chunk must be acknowledged
@@ -435,17 +435,17 @@ internal sealed class StepOverSignPadHidDevice
    }
    finally
    {
-     if (flag)
+     if (lockTaken)
        Monitor.Exit((object) syncRoot);
    }
  }
  public void CopyTransferRamToFlash(byte sector, int offset, int length)
  {
    StepOverSignPadHidDevice syncRoot = this;
-   bool flag = false;
+   bool lockTaken = false;
    try
    {
-     Monitor.Enter((object) syncRoot, ref flag);
+     Monitor.Enter((object) syncRoot, ref lockTaken);
      this.EnsureInitialized();
      this.SendCommand(PadCommand.CopyTransferRamtoFlash, new byte[9]
      {
@@ -463,17 +463,17 @@ internal sealed class StepOverSignPadHidDevice
    }
    finally
    {
-     if (flag)
+     if (lockTaken)
        Monitor.Exit((object) syncRoot);
    }
  }
  public void SendDataParallel(byte[] data, int address)
  {
    StepOverSignPadHidDevice syncRoot = this;
-   bool flag = false;
+   bool lockTaken = false;
    try
    {
-     Monitor.Enter((object) syncRoot, ref flag);
+     Monitor.Enter((object) syncRoot, ref lockTaken);
      this.EnsureInitialized();
      this.LogMessage("WriteFlash", string.Format("DataLength: {0}, Address: {1}", (object) data.Length, (object) address));
      try
@@ -539,17 +539,17 @@ internal sealed class StepOverSignPadHidDevice
    }
    finally
    {
-     if (flag)
+     if (lockTaken)
        Monitor.Exit((object) syncRoot);
    }
  }
  public void SetPageNumber(string pageNumber)
  {
    StepOverSignPadHidDevice syncRoot = this;
-   bool flag = false;
+   bool lockTaken = false;
    try
    {
-     Monitor.Enter((object) syncRoot, ref flag);
+     Monitor.Enter((object) syncRoot, ref lockTaken);
      this.EnsureInitialized();
      this.LogMessage("SetPageNumberString", "begin");
      try
@@ -574,17 +574,17 @@ internal sealed class StepOverSignPadHidDevice
    }
    finally
    {
-     if (flag)
+     if (lockTaken)
        Monitor.Exit((object) syncRoot);
    }
  }
  public void SetTransferRamValidBytes(ushort validBytes)
  {
    StepOverSignPadHidDevice syncRoot = this;
-   bool flag = false;
+   bool lockTaken = false;
    try
    {
-     Monitor.Enter((object) syncRoot, ref flag);
+     Monitor.Enter((object) syncRoot, ref lockTaken);
      this.EnsureInitialized();
      this.SendCommand(PadCommand.TransferRamSetValidBytes, new byte[3]
      {
@@ -596,28 +596,28 @@ internal sealed class StepOverSignPadHidDevice
    }
    finally
    {
-     if (flag)
+     if (lockTaken)
        Monitor.Exit((object) syncRoot);
    }
  }
  public uint GetRamFreeSpace()
  {
    StepOverSignPadHidDevice syncRoot = this;
-   bool flag = false;
+   bool lockTaken = false;
    try
    {
-     Monitor.Enter((object) syncRoot, ref flag);
+     Monitor.Enter((object) syncRoot, ref lockTaken);
      this.EnsureInitialized();
      this.LogMessage("GetFreeBytesInRam", "begin");
      try
      {
        this.SendCommand(PadCommand.RamFreeSpace, new byte[0], 0);
        this.CheckResponse(PadCommand.RamFreeSpace, 0);
-       byte[] numArray = this.ReadResponse(PadCommand.RamFreeSpace, 0);
+       byte[] response = this.ReadResponse(PadCommand.RamFreeSpace, 0);
        this.LogMessage("GetFreeBytesInRam", "end");
        // Free space is a little-endian 32-bit value in reply bytes 3 to 6. This reply is fetched
        // separately, after CheckResponse has consumed one reply.
-       return (uint) numArray[6] << 24 | (uint) numArray[5] << 16 | (uint) numArray[4] << 8 | (uint) numArray[3];
+       return (uint) response[6] << 24 | (uint) response[5] << 16 | (uint) response[4] << 8 | (uint) response[3];
      }
      catch (Exception ex)
      {
@@ -627,17 +627,17 @@ internal sealed class StepOverSignPadHidDevice
    }
    finally
    {
-     if (flag)
+     if (lockTaken)
        Monitor.Exit((object) syncRoot);
    }
  }
  public void SetButtonEnabled(StepOverButtons button, bool enabled)
  {
    StepOverSignPadHidDevice syncRoot = this;
-   bool flag = false;
+   bool lockTaken = false;
    try
    {
-     Monitor.Enter((object) syncRoot, ref flag);
+     Monitor.Enter((object) syncRoot, ref lockTaken);
      this.EnsureInitialized();
      this.SendCommand(PadCommand.SetButtonEnabledState, new byte[2]
      {
@@ -648,17 +648,17 @@ internal sealed class StepOverSignPadHidDevice
    }
    finally
    {
-     if (flag)
+     if (lockTaken)
        Monitor.Exit((object) syncRoot);
    }
  }
  public void SetSignatureRectangle(Rectangle rectangle)
  {
    StepOverSignPadHidDevice syncRoot = this;
-   bool flag = false;
+   bool lockTaken = false;
    try
    {
-     Monitor.Enter((object) syncRoot, ref flag);
+     Monitor.Enter((object) syncRoot, ref lockTaken);
      this.EnsureInitialized();
      // Each coordinate is sent as 16 bits little-endian. Values outside 0 to 65535 lose their high
      // bits.
@@ -677,17 +677,17 @@ internal sealed class StepOverSignPadHidDevice
    }
    finally
    {
-     if (flag)
+     if (lockTaken)
        Monitor.Exit((object) syncRoot);
    }
  }
  public int ReadFromDevice(byte[] buffer)
  {
    StepOverSignPadHidDevice syncRoot = this;
-   bool flag = false;
+   bool lockTaken = false;
    try
    {
-     Monitor.Enter((object) syncRoot, ref flag);
+     Monitor.Enter((object) syncRoot, ref lockTaken);
      this.EnsureInitialized();
      // Blocks on the primary stream while the lock is held, so other callers wait until a report
      // arrives.
@@ -695,17 +695,17 @@ internal sealed class StepOverSignPadHidDevice
    }
    finally
    {
-     if (flag)
+     if (lockTaken)
        Monitor.Exit((object) syncRoot);
    }
  }
  public UserClicked GetUserInput()
  {
    StepOverSignPadHidDevice syncRoot = this;
-   bool flag = false;
+   bool lockTaken = false;
    try
    {
-     Monitor.Enter((object) syncRoot, ref flag);
+     Monitor.Enter((object) syncRoot, ref lockTaken);
      this.EnsureInitialized();
      this.SendCommand(PadCommand.GetUserInput, new byte[0], 0);
      // The clicked button is reply byte 3. No error byte is checked before it is read.
@@ -713,7 +713,7 @@ internal sealed class StepOverSignPadHidDevice
    }
    finally
    {
-     if (flag)
+     if (lockTaken)
        Monitor.Exit((object) syncRoot);
    }
  }
@@ -721,10 +721,10 @@ internal sealed class StepOverSignPadHidDevice
  public byte GetStatusByte(byte index)
  {
    StepOverSignPadHidDevice syncRoot = this;
-   bool flag = false;
+   bool lockTaken = false;
    try
    {
-     Monitor.Enter((object) syncRoot, ref flag);
+     Monitor.Enter((object) syncRoot, ref lockTaken);
      this.EnsureInitialized();
      this.SendCommand(PadCommand.GetStatus, new byte[0], 0);
      // One GetStatus round trip is made for every byte asked for. The index must be smaller than
@@ -733,17 +733,17 @@ internal sealed class StepOverSignPadHidDevice
    }
    finally
    {
-     if (flag)
+     if (lockTaken)
        Monitor.Exit((object) syncRoot);
    }
  }
  public void SetPreliminaryDocumentHash(byte[] hash)
  {
    StepOverSignPadHidDevice syncRoot = this;
-   bool flag = false;
+   bool lockTaken = false;
    try
    {
-     Monitor.Enter((object) syncRoot, ref flag);
+     Monitor.Enter((object) syncRoot, ref lockTaken);
      this.EnsureInitialized();
      this.LogMessage("SetDocumentHash", "begin");
      try
@@ -763,17 +763,17 @@ internal sealed class StepOverSignPadHidDevice
    }
    finally
    {
-     if (flag)
+     if (lockTaken)
        Monitor.Exit((object) syncRoot);
    }
  }
  public void SetFinalDocumentHash(byte[] hash)
  {
    StepOverSignPadHidDevice syncRoot = this;
-   bool flag = false;
+   bool lockTaken = false;
    try
    {
-     Monitor.Enter((object) syncRoot, ref flag);
+     Monitor.Enter((object) syncRoot, ref lockTaken);
      this.EnsureInitialized();
      this.LogMessage("SetFinalDocumentHash", "begin");
      try
@@ -791,26 +791,26 @@ internal sealed class StepOverSignPadHidDevice
    }
    finally
    {
-     if (flag)
+     if (lockTaken)
        Monitor.Exit((object) syncRoot);
    }
  }
  public Size GetBitmapSize()
  {
    StepOverSignPadHidDevice syncRoot = this;
-   bool flag = false;
+   bool lockTaken = false;
    try
    {
-     Monitor.Enter((object) syncRoot, ref flag);
+     Monitor.Enter((object) syncRoot, ref lockTaken);
      this.EnsureInitialized();
      this.LogMessage("ReadBitmapParameter", "begin");
      try
      {
        this.SendCommand(PadCommand.ReadBitmapParameter, new byte[0], 0);
-       byte[] numArray = this.ReadResponse(PadCommand.ReadBitmapParameter, 0);
+       byte[] response = this.ReadResponse(PadCommand.ReadBitmapParameter, 0);
        this.LogMessage("ReadBitmapParameter", "end");
        // Width is a little-endian 16-bit value in bytes 3 and 4, and height is in bytes 5 and 6.
-       return new Size((int) numArray[4] << 8 | (int) numArray[3], (int) numArray[6] << 8 | (int) numArray[5]);
+       return new Size((int) response[4] << 8 | (int) response[3], (int) response[6] << 8 | (int) response[5]);
      }
      catch (Exception ex)
      {
@@ -820,17 +820,17 @@ internal sealed class StepOverSignPadHidDevice
    }
    finally
    {
-     if (flag)
+     if (lockTaken)
        Monitor.Exit((object) syncRoot);
    }
  }
  private void SendMode(PadModes mode, byte parameter)
  {
    StepOverSignPadHidDevice syncRoot = this;
-   bool flag = false;
+   bool lockTaken = false;
    try
    {
-     Monitor.Enter((object) syncRoot, ref flag);
+     Monitor.Enter((object) syncRoot, ref lockTaken);
      this.EnsureInitialized();
      this.SendCommand(PadCommand.Mode, new byte[2]
      {
@@ -841,34 +841,34 @@ internal sealed class StepOverSignPadHidDevice
    }
    finally
    {
-     if (flag)
+     if (lockTaken)
        Monitor.Exit((object) syncRoot);
    }
  }
  private void SendMode(PadModes mode)
  {
    StepOverSignPadHidDevice syncRoot = this;
-   bool flag = false;
+   bool lockTaken = false;
    try
    {
-     Monitor.Enter((object) syncRoot, ref flag);
+     Monitor.Enter((object) syncRoot, ref lockTaken);
      this.EnsureInitialized();
      this.SendCommand(PadCommand.Mode, new byte[1]{ (byte) mode }, 0);
      this.CheckResponse(PadCommand.Mode, 0);
    }
    finally
    {
-     if (flag)
+     if (lockTaken)
        Monitor.Exit((object) syncRoot);
    }
  }
  public void SetMode(PadModes mode)
  {
    StepOverSignPadHidDevice syncRoot = this;
-   bool flag = false;
+   bool lockTaken = false;
    try
    {
-     Monitor.Enter((object) syncRoot, ref flag);
+     Monitor.Enter((object) syncRoot, ref lockTaken);
      // SendMode acknowledges the command, and WaitForMode then polls until the pad reports the
      // mode.
      this.SendMode(mode);
@@ -876,33 +876,33 @@ internal sealed class StepOverSignPadHidDevice
    }
    finally
    {
-     if (flag)
+     if (lockTaken)
        Monitor.Exit((object) syncRoot);
    }
  }
  public void SetModeWithParameter(PadModes mode, byte parameter)
  {
    StepOverSignPadHidDevice syncRoot = this;
-   bool flag = false;
+   bool lockTaken = false;
    try
    {
-     Monitor.Enter((object) syncRoot, ref flag);
+     Monitor.Enter((object) syncRoot, ref lockTaken);
      this.SendMode(mode, parameter);
      this.WaitForMode(mode);
    }
    finally
    {
-     if (flag)
+     if (lockTaken)
        Monitor.Exit((object) syncRoot);
    }
  }
  private void RequestTransferRamRead(ushort offset)
  {
    StepOverSignPadHidDevice syncRoot = this;
-   bool flag = false;
+   bool lockTaken = false;
    try
    {
-     Monitor.Enter((object) syncRoot, ref flag);
+     Monitor.Enter((object) syncRoot, ref lockTaken);
      this.EnsureInitialized();
      this.SendCommand(PadCommand.ReadTransferRam, new byte[3]
      {
@@ -913,33 +913,33 @@ internal sealed class StepOverSignPadHidDevice
    }
    finally
    {
-     if (flag)
+     if (lockTaken)
        Monitor.Exit((object) syncRoot);
    }
  }
  public void ClearTransferRam()
  {
    StepOverSignPadHidDevice syncRoot = this;
-   bool flag = false;
+   bool lockTaken = false;
    try
    {
-     Monitor.Enter((object) syncRoot, ref flag);
+     Monitor.Enter((object) syncRoot, ref lockTaken);
      this.EnsureInitialized();
      this.SendCommand(PadCommand.ClearTransferRam, new byte[0], 0);
    }
    finally
    {
-     if (flag)
+     if (lockTaken)
        Monitor.Exit((object) syncRoot);
    }
  }
  public void CopyDataToTransferRam(TransferSource source)
  {
    StepOverSignPadHidDevice syncRoot = this;
-   bool flag = false;
+   bool lockTaken = false;
    try
    {
-     Monitor.Enter((object) syncRoot, ref flag);
+     Monitor.Enter((object) syncRoot, ref lockTaken);
      this.EnsureInitialized();
      this.SendCommand(PadCommand.CopyDataToTransferRam, new byte[1]
      {
@@ -948,30 +948,30 @@ internal sealed class StepOverSignPadHidDevice
    }
    finally
    {
-     if (flag)
+     if (lockTaken)
        Monitor.Exit((object) syncRoot);
    }
  }
  public string ReadUsbSerialNumber()
  {
    StepOverSignPadHidDevice syncRoot = this;
-   bool flag = false;
+   bool lockTaken = false;
    try
    {
-     Monitor.Enter((object) syncRoot, ref flag);
+     Monitor.Enter((object) syncRoot, ref lockTaken);
      this.EnsureInitialized();
      this.LogMessage("GetUsbSerialNumber", "begin");
      try
      {
        this.SendCommand(PadCommand.ReadUsbSerialNumber, new byte[0], 0);
        this.CheckResponse(PadCommand.ReadUsbSerialNumber, 0);
-       byte[] numArray = this.ReadResponse(PadCommand.ReadUsbSerialNumber, 0);
+       byte[] response = this.ReadResponse(PadCommand.ReadUsbSerialNumber, 0);
        // The serial length is 16-bit little-endian at bytes 5 and 6, and the characters start at
        // byte 7. A length above what the reply holds makes the loop index past its end and throw.
-       ushort num = (ushort) ((uint) numArray[6] << 8 | (uint) numArray[5]);
+       ushort serialLength = (ushort) ((uint) response[6] << 8 | (uint) response[5]);
        StringBuilder stringBuilder = new StringBuilder();
-       for (int index = 0; (int) index < (int) num; ++index)
-         stringBuilder.Append((char) numArray[7 + index]);
+       for (int index = 0; (int) index < (int) serialLength; ++index)
+         stringBuilder.Append((char) response[7 + index]);
        this.LogMessage("GetUsbSerialNumber", "end");
        return stringBuilder.ToString();
      }
@@ -983,17 +983,17 @@ internal sealed class StepOverSignPadHidDevice
    }
    finally
    {
-     if (flag)
+     if (lockTaken)
        Monitor.Exit((object) syncRoot);
    }
  }
  public byte[] ReadTransferRam()
  {
    StepOverSignPadHidDevice syncRoot = this;
-   bool flag = false;
+   bool lockTaken = false;
    try
    {
-     Monitor.Enter((object) syncRoot, ref flag);
+     Monitor.Enter((object) syncRoot, ref lockTaken);
      this.EnsureInitialized();
      this.RequestTransferRamRead((ushort) 0);
      List<byte> byteList = new List<byte>();
@@ -1002,28 +1002,28 @@ internal sealed class StepOverSignPadHidDevice
      // bound, so a pad that never reports 0 keeps it running.
      while (true)
      {
-       byte[] numArray = this.ReadResponse(PadCommand.ReadTransferRam, 0);
-       ushort num = (ushort) ((uint) numArray[6] << 8 | (uint) numArray[5]);
-       if (num == (ushort) 0)
+       byte[] response = this.ReadResponse(PadCommand.ReadTransferRam, 0);
+       ushort byteCount = (ushort) ((uint) response[6] << 8 | (uint) response[5]);
+       if (byteCount == (ushort) 0)
          break;
-       for (int index = 0; (int) index < (int) num; ++index)
-         byteList.Add(numArray[7 + index]);
+       for (int index = 0; (int) index < (int) byteCount; ++index)
+         byteList.Add(response[7 + index]);
      }
      return byteList.ToArray();
    }
    finally
    {
-     if (flag)
+     if (lockTaken)
        Monitor.Exit((object) syncRoot);
    }
  }
  public string GetVersionInfo()
  {
    StepOverSignPadHidDevice syncRoot = this;
-   bool flag = false;
+   bool lockTaken = false;
    try
    {
-     Monitor.Enter((object) syncRoot, ref flag);
+     Monitor.Enter((object) syncRoot, ref lockTaken);
      this.EnsureInitialized();
      this.LogMessage(nameof (GetVersionInfo), "begin");
      try
@@ -1031,18 +1031,18 @@ internal sealed class StepOverSignPadHidDevice
        PadCommand command = PadCommand.ReadVersion;
        this.SendCommand(command, new byte[0], 0);
        this.CheckResponse(command, 0);
-       byte[] numArray = this.ReadResponse(command, 0);
+       byte[] response = this.ReadResponse(command, 0);
        // Bytes 5 to 20 are four little-endian 32-bit values: two build numbers and two hash words.
        // Bytes 21 to 23 are a tag of up to three characters that stops at the first zero.
-       int firstBuild = (int) numArray[8] << 24 | (int) numArray[7] << 16 | (int) numArray[6] << 8 | (int) numArray[5];
-       int secondBuild = (int) numArray[12] << 24 | (int) numArray[11] << 16 | (int) numArray[10] << 8 | (int) numArray[9];
-       int firstHash = (int) numArray[16] << 24 | (int) numArray[15] << 16 | (int) numArray[14] << 8 | (int) numArray[13];
-       int secondHash = (int) numArray[20] << 24 | (int) numArray[19] << 16 | (int) numArray[18] << 8 | (int) numArray[17];
+       int firstBuild = (int) response[8] << 24 | (int) response[7] << 16 | (int) response[6] << 8 | (int) response[5];
+       int secondBuild = (int) response[12] << 24 | (int) response[11] << 16 | (int) response[10] << 8 | (int) response[9];
+       int firstHash = (int) response[16] << 24 | (int) response[15] << 16 | (int) response[14] << 8 | (int) response[13];
+       int secondHash = (int) response[20] << 24 | (int) response[19] << 16 | (int) response[18] << 8 | (int) response[17];
        char[] chArray = new char[3]
        {
-         (char) numArray[21],
-         (char) numArray[22],
-         (char) numArray[23]
+         (char) response[21],
+         (char) response[22],
+         (char) response[23]
        };
        StringBuilder stringBuilder = new StringBuilder();
        for (int index = 0; index < chArray.Length; ++index)
@@ -1064,17 +1064,17 @@ internal sealed class StepOverSignPadHidDevice
    }
    finally
    {
-     if (flag)
+     if (lockTaken)
        Monitor.Exit((object) syncRoot);
    }
  }
  private void CheckResponse(PadCommand command, int deviceIndex)
  {
    StepOverSignPadHidDevice syncRoot = this;
-   bool flag = false;
+   bool lockTaken = false;
    try
    {
-     Monitor.Enter((object) syncRoot, ref flag);
+     Monitor.Enter((object) syncRoot, ref lockTaken);
      this.EnsureInitialized();
      // Each call fetches a fresh feature report for the command, so a later ReadResponse for the
      // same command is a separate round trip, not a re-read of this one.
@@ -1088,17 +1088,17 @@ internal sealed class StepOverSignPadHidDevice
    }
    finally
    {
-     if (flag)
+     if (lockTaken)
        Monitor.Exit((object) syncRoot);
    }
  }
  public void SetOrientation(bool orientation)
  {
    StepOverSignPadHidDevice syncRoot = this;
-   bool flag = false;
+   bool lockTaken = false;
    try
    {
-     Monitor.Enter((object) syncRoot, ref flag);
+     Monitor.Enter((object) syncRoot, ref lockTaken);
      byte value = orientation ? (byte) 1 : (byte) 0;
      // Status byte 13 holds the current orientation. The command is sent only when it differs, and
      // no response is checked. The 50 ms sleep runs whether or not anything was sent.
@@ -1108,7 +1108,7 @@ internal sealed class StepOverSignPadHidDevice
    }
    finally
    {
-     if (flag)
+     if (lockTaken)
        Monitor.Exit((object) syncRoot);
    }
  }
@@ -1127,10 +1127,10 @@ internal sealed class StepOverSignPadHidDevice
  public void CloseConnections()
  {
    StepOverSignPadHidDevice syncRoot = this;
-   bool flag = false;
+   bool lockTaken = false;
    try
    {
-     Monitor.Enter((object) syncRoot, ref flag);
+     Monitor.Enter((object) syncRoot, ref lockTaken);
      // Streams are disposed before their handles, and both lists are cleared so that
      // EnsureInitialized fails afterwards.
      foreach (IDisposable disposable in this.streams)
@@ -1142,7 +1142,7 @@ internal sealed class StepOverSignPadHidDevice
    }
    finally
    {
-     if (flag)
+     if (lockTaken)
        Monitor.Exit((object) syncRoot);
    }
  }
@@ -1153,10 +1153,10 @@ internal sealed class StepOverSignPadHidDevice
  public byte[] ReadResponse(PadCommand command, int deviceIndex)
  {
    StepOverSignPadHidDevice syncRoot = this;
-   bool flag = false;
+   bool lockTaken = false;
    try
    {
-     Monitor.Enter((object) syncRoot, ref flag);
+     Monitor.Enter((object) syncRoot, ref lockTaken);
      this.EnsureInitialized();
      this.LogMessage(string.Format("Request {0:X}/{0}, deviceId {1}", (object) command, (object) deviceIndex), "begin");
      try
@@ -1182,17 +1182,17 @@ internal sealed class StepOverSignPadHidDevice
    }
    finally
    {
-     if (flag)
+     if (lockTaken)
        Monitor.Exit((object) syncRoot);
    }
  }
  public void SendCommand(PadCommand command, byte[] data, int deviceIndex)
  {
    StepOverSignPadHidDevice syncRoot = this;
-   bool flag = false;
+   bool lockTaken = false;
    try
    {
-     Monitor.Enter((object) syncRoot, ref flag);
+     Monitor.Enter((object) syncRoot, ref lockTaken);
      this.EnsureInitialized();
      this.LogMessage(string.Format("Send report {0:X}/{0}, deviceId {1}, length {2}", (object) command, (object) deviceIndex, (object) data.Length), "begin");
      try
@@ -1216,7 +1216,7 @@ internal sealed class StepOverSignPadHidDevice
    }
    finally
    {
-     if (flag)
+     if (lockTaken)
        Monitor.Exit((object) syncRoot);
    }
  }

@@ -610,8 +610,8 @@ internal sealed class StuDeviceConnection
     {
         // Polls for up to about 10000 tries at 1 ms each, returning true as soon as the status
         // byte reads 0.
-        int num = 10000;
-        while (num-- > 0)
+        int triesLeft = 10000;
+        while (triesLeft-- > 0)
         {
             byte[] bytes = ReadFeatureReport(Command.GetStatus, 4);
 

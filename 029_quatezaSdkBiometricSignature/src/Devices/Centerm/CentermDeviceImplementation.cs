@@ -68,12 +68,12 @@ namespace quateza.Sdk.Biometric.Signature.Devices.Centerm
             dv.Pressure.Supported = dv.Pressure.Maximum > dv.Pressure.Minimum;
 
             // Fill signature area
-            Size size1 = new Size(csh.Width, csh.Height);
-            Size size2 = new Size(csh.Width, csh.Height);
+            Size areaSize = new Size(csh.Width, csh.Height);
+            Size physicalSize = new Size(csh.Width, csh.Height);
             dv.SignatureArea.Location = new Point(0, 0);
-            dv.SignatureArea.Size = size1.IsEmpty ? new Size(1248, 573) : size1;
+            dv.SignatureArea.Size = areaSize.IsEmpty ? new Size(1248, 573) : areaSize;
             dv.PhysicalSizeMetricUnit = MetricUnits.Millimeters;
-            dv.PhysicalSizeInMetricUnit = size2.IsEmpty ? new Size(1248, 573) : size2;
+            dv.PhysicalSizeInMetricUnit = physicalSize.IsEmpty ? new Size(1248, 573) : physicalSize;
         }
 
         protected override void DoConnectionOpen(ref DeviceInformation deviceInformation)
