@@ -417,8 +417,8 @@ internal sealed class StepOverSignPadHidDevice
      for (int startIndex = 0; startIndex < data.Length; startIndex += 58)
      {
        int length = Math.Min(data.Length - startIndex, 58);
-       List<byte> numList = new List<byte>();
-       numList.AddRange((IEnumerable<byte>) new byte[5]
+       List<byte> commandData = new List<byte>();
+       commandData.AddRange((IEnumerable<byte>) new byte[5]
        {
          (byte) 0,
          (byte) startIndex,
@@ -428,8 +428,8 @@ internal sealed class StepOverSignPadHidDevice
        });
        byte[] destinationArray = new byte[length];
        Array.Copy((Array) data, startIndex, (Array) destinationArray, 0, destinationArray.Length);
-       numList.AddRange((IEnumerable<byte>) destinationArray);
-       this.SendCommand(PadCommand.WriteTransferRam, numList.ToArray(), 0);
+       commandData.AddRange((IEnumerable<byte>) destinationArray);
+       this.SendCommand(PadCommand.WriteTransferRam, commandData.ToArray(), 0);
        this.CheckResponse(PadCommand.WriteTransferRam, 0);
      }
    }
@@ -558,11 +558,11 @@ internal sealed class StepOverSignPadHidDevice
        // byte, so characters above 0xFF lose their high bits.
        if (pageNumber.Length > 17)
          pageNumber = pageNumber.Substring(0, 17);
-       List<byte> numList = new List<byte>();
+       List<byte> commandData = new List<byte>();
        foreach (char ch in pageNumber)
-         numList.Add((byte) ch);
-       numList.Add((byte) 0);
-       this.SendCommand(PadCommand.SetPageNumberString, numList.ToArray(), 0);
+         commandData.Add((byte) ch);
+       commandData.Add((byte) 0);
+       this.SendCommand(PadCommand.SetPageNumberString, commandData.ToArray(), 0);
        this.CheckResponse(PadCommand.SetPageNumberString, 0);
        this.LogMessage("SetPageNumberString", "end");
      }
@@ -1166,11 +1166,11 @@ internal sealed class StepOverSignPadHidDevice
        // The request carries only the command byte, zero-padded to 65 bytes. The reply always
        // comes from the first handle, whatever deviceIndex is passed; deviceIndex is used only in
        // the log text.
-       List<byte> numList = new List<byte>() { (byte) 0, (byte) command };
-       int count = numList.Count;
+       List<byte> report = new List<byte>() { (byte) 0, (byte) command };
+       int count = report.Count;
        for (int index = 0; index < 65 - count; ++index)
-         numList.Add((byte) 0);
-       byte[] featureReport = Hid.GetFeatureReport(this.handles[0], numList.ToArray());
+         report.Add((byte) 0);
+       byte[] featureReport = Hid.GetFeatureReport(this.handles[0], report.ToArray());
        this.LogMessage(string.Format("Request {0:X}/{0}, deviceId {1}, length {2}", (object) command, (object) deviceIndex, (object) featureReport.Length), "end");
        return featureReport;
      }
@@ -1197,15 +1197,15 @@ internal sealed class StepOverSignPadHidDevice
      this.LogMessage(string.Format("Send report {0:X}/{0}, deviceId {1}, length {2}", (object) command, (object) deviceIndex, (object) data.Length), "begin");
      try
      {
-       List<byte> numList = new List<byte>() { (byte) 0, (byte) command };
-       numList.AddRange((IEnumerable<byte>) data);
-       int count = numList.Count;
+       List<byte> report = new List<byte>() { (byte) 0, (byte) command };
+       report.AddRange((IEnumerable<byte>) data);
+       int count = report.Count;
        for (int index = 0; index < 65 - count; ++index)
-         numList.Add((byte) 0);
+         report.Add((byte) 0);
        // Every feature report is padded to 65 bytes: a leading 0 (report ID slot), the command
        // byte, the payload, then zeros. A payload longer than 63 bytes is not truncated, so the
        // report grows past 65 and the HID call is given that longer length.
-       Hid.HidD_SetFeature(this.handles[deviceIndex], numList.ToArray(), numList.Count);
+       Hid.HidD_SetFeature(this.handles[deviceIndex], report.ToArray(), report.Count);
        this.LogMessage(string.Format("Send report {0:X}/{0}, deviceId {1}", (object) command, (object) deviceIndex), "end");
      }
      catch (Exception ex)
