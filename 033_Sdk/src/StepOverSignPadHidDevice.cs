@@ -90,7 +90,7 @@ internal sealed class StepOverSignPadHidDevice
    bool lockTaken = false;
    try
    {
-     Monitor.Enter((object) syncRoot, ref lockTaken);
+     Monitor.Enter(syncRoot, ref lockTaken);
      this.EnsureInitialized();
      // Queues are flushed first. Then up to NumInputBuffers reports are read until one returns 0
      // bytes or fewer. Read errors are swallowed because the data is being discarded anyway.
@@ -111,7 +111,7 @@ internal sealed class StepOverSignPadHidDevice
    finally
    {
      if (lockTaken)
-       Monitor.Exit((object) syncRoot);
+       Monitor.Exit(syncRoot);
    }
  }
  public string GetElementName(DisplayElement element)
@@ -139,7 +139,7 @@ internal sealed class StepOverSignPadHidDevice
    bool lockTaken = false;
    try
    {
-     Monitor.Enter((object) syncRoot, ref lockTaken);
+     Monitor.Enter(syncRoot, ref lockTaken);
      this.EnsureInitialized();
      int pollCount = 0;
      // Status byte 12 is compared against the requested mode. The loop polls every 200 ms and
@@ -157,7 +157,7 @@ internal sealed class StepOverSignPadHidDevice
    finally
    {
      if (lockTaken)
-       Monitor.Exit((object) syncRoot);
+       Monitor.Exit(syncRoot);
    }
  }
  public int ReadPacket(byte[] buffer)
@@ -166,7 +166,7 @@ internal sealed class StepOverSignPadHidDevice
    bool lockTaken = false;
    try
    {
-     Monitor.Enter((object) syncRoot, ref lockTaken);
+     Monitor.Enter(syncRoot, ref lockTaken);
      this.EnsureInitialized();
      // Packets are always read from the primary interface.
      return Hid.GetPacketReport(this.streams[0], buffer);
@@ -174,7 +174,7 @@ internal sealed class StepOverSignPadHidDevice
    finally
    {
      if (lockTaken)
-       Monitor.Exit((object) syncRoot);
+       Monitor.Exit(syncRoot);
    }
  }
  private HidConnectionSettings[] GetConnectionSettings(HidConnectionSettings settings)
@@ -210,7 +210,7 @@ internal sealed class StepOverSignPadHidDevice
    bool lockTaken = false;
    try
    {
-     Monitor.Enter((object) syncRoot, ref lockTaken);
+     Monitor.Enter(syncRoot, ref lockTaken);
      this.LogMessage("Connect", "begin");
      try
      {
@@ -263,7 +263,7 @@ internal sealed class StepOverSignPadHidDevice
    finally
    {
      if (lockTaken)
-       Monitor.Exit((object) syncRoot);
+       Monitor.Exit(syncRoot);
    }
  }
  public int GetNumInputBuffers()
@@ -272,7 +272,7 @@ internal sealed class StepOverSignPadHidDevice
    bool lockTaken = false;
    try
    {
-     Monitor.Enter((object) syncRoot, ref lockTaken);
+     Monitor.Enter(syncRoot, ref lockTaken);
      this.EnsureInitialized();
      int BuffersCount = 0;
      if (Hid.HidD_GetNumInputBuffers(this.handles[0], ref BuffersCount))
@@ -282,7 +282,7 @@ internal sealed class StepOverSignPadHidDevice
    finally
    {
      if (lockTaken)
-       Monitor.Exit((object) syncRoot);
+       Monitor.Exit(syncRoot);
    }
  }
  public void SendElementBitmap(DisplayElement element, uint address)
@@ -291,13 +291,13 @@ internal sealed class StepOverSignPadHidDevice
    bool lockTaken = false;
    try
    {
-     Monitor.Enter((object) syncRoot, ref lockTaken);
+     Monitor.Enter(syncRoot, ref lockTaken);
      this.EnsureInitialized();
      this.LogMessage("CreateBitmapReloadBuffer", "begin");
      try
      {
        // The first four bytes are zero, followed by the 32-bit address in little-endian order.
-       List<byte> commandData = new List<byte>((IEnumerable<byte>) new byte[8]
+       List<byte> commandData = new List<byte>(new byte[8]
        {
          (byte) 0,
          (byte) 0,
@@ -329,7 +329,7 @@ internal sealed class StepOverSignPadHidDevice
    finally
    {
      if (lockTaken)
-       Monitor.Exit((object) syncRoot);
+       Monitor.Exit(syncRoot);
    }
  }
  internal void LogMessage(string operation, string message) => SdkLogging.Log(operation + ": " + message, (Exception) null);
@@ -339,7 +339,7 @@ internal sealed class StepOverSignPadHidDevice
    bool lockTaken = false;
    try
    {
-     Monitor.Enter((object) syncRoot, ref lockTaken);
+     Monitor.Enter(syncRoot, ref lockTaken);
      this.EnsureInitialized();
      this.SendCommand(PadCommand.CopyRamToBuffer, new byte[5]
      {
@@ -354,7 +354,7 @@ internal sealed class StepOverSignPadHidDevice
    finally
    {
      if (lockTaken)
-       Monitor.Exit((object) syncRoot);
+       Monitor.Exit(syncRoot);
    }
  }
  public void Unlock(string code)
@@ -363,7 +363,7 @@ internal sealed class StepOverSignPadHidDevice
    bool lockTaken = false;
    try
    {
-     Monitor.Enter((object) syncRoot, ref lockTaken);
+     Monitor.Enter(syncRoot, ref lockTaken);
      this.EnsureInitialized();
      List<byte> byteList = new List<byte>()
      {
@@ -376,14 +376,14 @@ internal sealed class StepOverSignPadHidDevice
      char[] chArray = code.ToCharArray();
      // Each code character is cast to one byte after five zero bytes. Non-ASCII characters are
      // truncated, and a code longer than 58 characters overflows the 65-byte report.
-     byteList.AddRange((IEnumerable<byte>) Array.ConvertAll<char, byte>(chArray, c => (byte) c));
+     byteList.AddRange(Array.ConvertAll<char, byte>(chArray, c => (byte) c));
      this.SendCommand(PadCommand.Unlock, byteList.ToArray(), 0);
      this.CheckResponse(PadCommand.Unlock, 0);
    }
    finally
    {
      if (lockTaken)
-       Monitor.Exit((object) syncRoot);
+       Monitor.Exit(syncRoot);
    }
  }
  public void EraseFlash(byte sector)
@@ -392,7 +392,7 @@ internal sealed class StepOverSignPadHidDevice
    bool lockTaken = false;
    try
    {
-     Monitor.Enter((object) syncRoot, ref lockTaken);
+     Monitor.Enter(syncRoot, ref lockTaken);
      this.EnsureInitialized();
      this.SendCommand(PadCommand.EraseFlash, new byte[1]{ sector }, 0);
      this.CheckResponse(PadCommand.EraseFlash, 0);
@@ -400,7 +400,7 @@ internal sealed class StepOverSignPadHidDevice
    finally
    {
      if (lockTaken)
-       Monitor.Exit((object) syncRoot);
+       Monitor.Exit(syncRoot);
    }
  }
  public void WriteTransferRamChunked(byte[] data)
@@ -409,7 +409,7 @@ internal sealed class StepOverSignPadHidDevice
    bool lockTaken = false;
    try
    {
-     Monitor.Enter((object) syncRoot, ref lockTaken);
+     Monitor.Enter(syncRoot, ref lockTaken);
      this.EnsureInitialized();
      // Writes go out in 58-byte chunks. Each header holds a 16-bit start offset and a 16-bit
      // length, so offsets wrap for data longer than 65535 bytes. Each chunk must be acknowledged
@@ -418,7 +418,7 @@ internal sealed class StepOverSignPadHidDevice
      {
        int length = Math.Min(data.Length - startIndex, 58);
        List<byte> commandData = new List<byte>();
-       commandData.AddRange((IEnumerable<byte>) new byte[5]
+       commandData.AddRange(new byte[5]
        {
          (byte) 0,
          (byte) startIndex,
@@ -427,8 +427,8 @@ internal sealed class StepOverSignPadHidDevice
          (byte) (length >> 8)
        });
        byte[] destinationArray = new byte[length];
-       Array.Copy((Array) data, startIndex, (Array) destinationArray, 0, destinationArray.Length);
-       commandData.AddRange((IEnumerable<byte>) destinationArray);
+       Array.Copy(data, startIndex, destinationArray, 0, destinationArray.Length);
+       commandData.AddRange(destinationArray);
        this.SendCommand(PadCommand.WriteTransferRam, commandData.ToArray(), 0);
        this.CheckResponse(PadCommand.WriteTransferRam, 0);
      }
@@ -436,7 +436,7 @@ internal sealed class StepOverSignPadHidDevice
    finally
    {
      if (lockTaken)
-       Monitor.Exit((object) syncRoot);
+       Monitor.Exit(syncRoot);
    }
  }
  public void CopyTransferRamToFlash(byte sector, int offset, int length)
@@ -445,7 +445,7 @@ internal sealed class StepOverSignPadHidDevice
    bool lockTaken = false;
    try
    {
-     Monitor.Enter((object) syncRoot, ref lockTaken);
+     Monitor.Enter(syncRoot, ref lockTaken);
      this.EnsureInitialized();
      this.SendCommand(PadCommand.CopyTransferRamtoFlash, new byte[9]
      {
@@ -464,7 +464,7 @@ internal sealed class StepOverSignPadHidDevice
    finally
    {
      if (lockTaken)
-       Monitor.Exit((object) syncRoot);
+       Monitor.Exit(syncRoot);
    }
  }
  public void SendDataParallel(byte[] data, int address)
@@ -473,9 +473,9 @@ internal sealed class StepOverSignPadHidDevice
    bool lockTaken = false;
    try
    {
-     Monitor.Enter((object) syncRoot, ref lockTaken);
+     Monitor.Enter(syncRoot, ref lockTaken);
      this.EnsureInitialized();
-     this.LogMessage("WriteFlash", string.Format("DataLength: {0}, Address: {1}", (object) data.Length, (object) address));
+     this.LogMessage("WriteFlash", string.Format("DataLength: {0}, Address: {1}", data.Length, address));
      try
      {
        // These are indexes into streams: stream 1 is skipped, so the pad must have opened at least
@@ -503,7 +503,7 @@ internal sealed class StepOverSignPadHidDevice
            // So block numbering is continuous across streams even though the per-stream counts
            // came from round-robin counting.
            startBlock += uploader.GetBlockCount();
-           this.LogMessage("WriteFlash", string.Format("SegmentLength: {0}, NumOfPackets: {1}, DeviceId: {2}", (object) uploader.GetBlockCount(), (object) uploader.GetStartBlock(), (object) streamIndexes[index1]));
+           this.LogMessage("WriteFlash", string.Format("SegmentLength: {0}, NumOfPackets: {1}, DeviceId: {2}", uploader.GetBlockCount(), uploader.GetStartBlock(), streamIndexes[index1]));
            Thread thread = new Thread(new ThreadStart(uploader.Upload));
            thread.Start();
            threadList.Add(thread);
@@ -540,7 +540,7 @@ internal sealed class StepOverSignPadHidDevice
    finally
    {
      if (lockTaken)
-       Monitor.Exit((object) syncRoot);
+       Monitor.Exit(syncRoot);
    }
  }
  public void SetPageNumber(string pageNumber)
@@ -549,7 +549,7 @@ internal sealed class StepOverSignPadHidDevice
    bool lockTaken = false;
    try
    {
-     Monitor.Enter((object) syncRoot, ref lockTaken);
+     Monitor.Enter(syncRoot, ref lockTaken);
      this.EnsureInitialized();
      this.LogMessage("SetPageNumberString", "begin");
      try
@@ -575,7 +575,7 @@ internal sealed class StepOverSignPadHidDevice
    finally
    {
      if (lockTaken)
-       Monitor.Exit((object) syncRoot);
+       Monitor.Exit(syncRoot);
    }
  }
  public void SetTransferRamValidBytes(ushort validBytes)
@@ -584,7 +584,7 @@ internal sealed class StepOverSignPadHidDevice
    bool lockTaken = false;
    try
    {
-     Monitor.Enter((object) syncRoot, ref lockTaken);
+     Monitor.Enter(syncRoot, ref lockTaken);
      this.EnsureInitialized();
      this.SendCommand(PadCommand.TransferRamSetValidBytes, new byte[3]
      {
@@ -597,7 +597,7 @@ internal sealed class StepOverSignPadHidDevice
    finally
    {
      if (lockTaken)
-       Monitor.Exit((object) syncRoot);
+       Monitor.Exit(syncRoot);
    }
  }
  public uint GetRamFreeSpace()
@@ -606,7 +606,7 @@ internal sealed class StepOverSignPadHidDevice
    bool lockTaken = false;
    try
    {
-     Monitor.Enter((object) syncRoot, ref lockTaken);
+     Monitor.Enter(syncRoot, ref lockTaken);
      this.EnsureInitialized();
      this.LogMessage("GetFreeBytesInRam", "begin");
      try
@@ -628,7 +628,7 @@ internal sealed class StepOverSignPadHidDevice
    finally
    {
      if (lockTaken)
-       Monitor.Exit((object) syncRoot);
+       Monitor.Exit(syncRoot);
    }
  }
  public void SetButtonEnabled(StepOverButtons button, bool enabled)
@@ -637,7 +637,7 @@ internal sealed class StepOverSignPadHidDevice
    bool lockTaken = false;
    try
    {
-     Monitor.Enter((object) syncRoot, ref lockTaken);
+     Monitor.Enter(syncRoot, ref lockTaken);
      this.EnsureInitialized();
      this.SendCommand(PadCommand.SetButtonEnabledState, new byte[2]
      {
@@ -649,7 +649,7 @@ internal sealed class StepOverSignPadHidDevice
    finally
    {
      if (lockTaken)
-       Monitor.Exit((object) syncRoot);
+       Monitor.Exit(syncRoot);
    }
  }
  public void SetSignatureRectangle(Rectangle rectangle)
@@ -658,7 +658,7 @@ internal sealed class StepOverSignPadHidDevice
    bool lockTaken = false;
    try
    {
-     Monitor.Enter((object) syncRoot, ref lockTaken);
+     Monitor.Enter(syncRoot, ref lockTaken);
      this.EnsureInitialized();
      // Each coordinate is sent as 16 bits little-endian. Values outside 0 to 65535 lose their high
      // bits.
@@ -678,7 +678,7 @@ internal sealed class StepOverSignPadHidDevice
    finally
    {
      if (lockTaken)
-       Monitor.Exit((object) syncRoot);
+       Monitor.Exit(syncRoot);
    }
  }
  public int ReadFromDevice(byte[] buffer)
@@ -687,7 +687,7 @@ internal sealed class StepOverSignPadHidDevice
    bool lockTaken = false;
    try
    {
-     Monitor.Enter((object) syncRoot, ref lockTaken);
+     Monitor.Enter(syncRoot, ref lockTaken);
      this.EnsureInitialized();
      // Blocks on the primary stream while the lock is held, so other callers wait until a report
      // arrives.
@@ -696,7 +696,7 @@ internal sealed class StepOverSignPadHidDevice
    finally
    {
      if (lockTaken)
-       Monitor.Exit((object) syncRoot);
+       Monitor.Exit(syncRoot);
    }
  }
  public UserClicked GetUserInput()
@@ -705,7 +705,7 @@ internal sealed class StepOverSignPadHidDevice
    bool lockTaken = false;
    try
    {
-     Monitor.Enter((object) syncRoot, ref lockTaken);
+     Monitor.Enter(syncRoot, ref lockTaken);
      this.EnsureInitialized();
      this.SendCommand(PadCommand.GetUserInput, new byte[0], 0);
      // The clicked button is reply byte 3. No error byte is checked before it is read.
@@ -714,7 +714,7 @@ internal sealed class StepOverSignPadHidDevice
    finally
    {
      if (lockTaken)
-       Monitor.Exit((object) syncRoot);
+       Monitor.Exit(syncRoot);
    }
  }
  public byte GetStatus(StatusQuery query) => this.GetStatusByte((byte) query);
@@ -724,7 +724,7 @@ internal sealed class StepOverSignPadHidDevice
    bool lockTaken = false;
    try
    {
-     Monitor.Enter((object) syncRoot, ref lockTaken);
+     Monitor.Enter(syncRoot, ref lockTaken);
      this.EnsureInitialized();
      this.SendCommand(PadCommand.GetStatus, new byte[0], 0);
      // One GetStatus round trip is made for every byte asked for. The index must be smaller than
@@ -734,7 +734,7 @@ internal sealed class StepOverSignPadHidDevice
    finally
    {
      if (lockTaken)
-       Monitor.Exit((object) syncRoot);
+       Monitor.Exit(syncRoot);
    }
  }
  public void SetPreliminaryDocumentHash(byte[] hash)
@@ -743,15 +743,15 @@ internal sealed class StepOverSignPadHidDevice
    bool lockTaken = false;
    try
    {
-     Monitor.Enter((object) syncRoot, ref lockTaken);
+     Monitor.Enter(syncRoot, ref lockTaken);
      this.EnsureInitialized();
      this.LogMessage("SetDocumentHash", "begin");
      try
      {
        // Five zero bytes come before the hash. No response is checked for either document hash
        // command.
-       List<byte> byteList = new List<byte>((IEnumerable<byte>) new byte[5]);
-       byteList.AddRange((IEnumerable<byte>) hash);
+       List<byte> byteList = new List<byte>(new byte[5]);
+       byteList.AddRange(hash);
        this.SendCommand(PadCommand.SetPreliminaryDocumentHash, byteList.ToArray(), 0);
        this.LogMessage("SetDocumentHash", "end");
      }
@@ -764,7 +764,7 @@ internal sealed class StepOverSignPadHidDevice
    finally
    {
      if (lockTaken)
-       Monitor.Exit((object) syncRoot);
+       Monitor.Exit(syncRoot);
    }
  }
  public void SetFinalDocumentHash(byte[] hash)
@@ -773,13 +773,13 @@ internal sealed class StepOverSignPadHidDevice
    bool lockTaken = false;
    try
    {
-     Monitor.Enter((object) syncRoot, ref lockTaken);
+     Monitor.Enter(syncRoot, ref lockTaken);
      this.EnsureInitialized();
      this.LogMessage("SetFinalDocumentHash", "begin");
      try
      {
-       List<byte> byteList = new List<byte>((IEnumerable<byte>) new byte[5]);
-       byteList.AddRange((IEnumerable<byte>) hash);
+       List<byte> byteList = new List<byte>(new byte[5]);
+       byteList.AddRange(hash);
        this.SendCommand(PadCommand.SetFinalDocumentHash, byteList.ToArray(), 0);
        this.LogMessage("SetFinalDocumentHash", "end");
      }
@@ -792,7 +792,7 @@ internal sealed class StepOverSignPadHidDevice
    finally
    {
      if (lockTaken)
-       Monitor.Exit((object) syncRoot);
+       Monitor.Exit(syncRoot);
    }
  }
  public Size GetBitmapSize()
@@ -801,7 +801,7 @@ internal sealed class StepOverSignPadHidDevice
    bool lockTaken = false;
    try
    {
-     Monitor.Enter((object) syncRoot, ref lockTaken);
+     Monitor.Enter(syncRoot, ref lockTaken);
      this.EnsureInitialized();
      this.LogMessage("ReadBitmapParameter", "begin");
      try
@@ -821,7 +821,7 @@ internal sealed class StepOverSignPadHidDevice
    finally
    {
      if (lockTaken)
-       Monitor.Exit((object) syncRoot);
+       Monitor.Exit(syncRoot);
    }
  }
  private void SendMode(PadModes mode, byte parameter)
@@ -830,7 +830,7 @@ internal sealed class StepOverSignPadHidDevice
    bool lockTaken = false;
    try
    {
-     Monitor.Enter((object) syncRoot, ref lockTaken);
+     Monitor.Enter(syncRoot, ref lockTaken);
      this.EnsureInitialized();
      this.SendCommand(PadCommand.Mode, new byte[2]
      {
@@ -842,7 +842,7 @@ internal sealed class StepOverSignPadHidDevice
    finally
    {
      if (lockTaken)
-       Monitor.Exit((object) syncRoot);
+       Monitor.Exit(syncRoot);
    }
  }
  private void SendMode(PadModes mode)
@@ -851,7 +851,7 @@ internal sealed class StepOverSignPadHidDevice
    bool lockTaken = false;
    try
    {
-     Monitor.Enter((object) syncRoot, ref lockTaken);
+     Monitor.Enter(syncRoot, ref lockTaken);
      this.EnsureInitialized();
      this.SendCommand(PadCommand.Mode, new byte[1]{ (byte) mode }, 0);
      this.CheckResponse(PadCommand.Mode, 0);
@@ -859,7 +859,7 @@ internal sealed class StepOverSignPadHidDevice
    finally
    {
      if (lockTaken)
-       Monitor.Exit((object) syncRoot);
+       Monitor.Exit(syncRoot);
    }
  }
  public void SetMode(PadModes mode)
@@ -868,7 +868,7 @@ internal sealed class StepOverSignPadHidDevice
    bool lockTaken = false;
    try
    {
-     Monitor.Enter((object) syncRoot, ref lockTaken);
+     Monitor.Enter(syncRoot, ref lockTaken);
      // SendMode acknowledges the command, and WaitForMode then polls until the pad reports the
      // mode.
      this.SendMode(mode);
@@ -877,7 +877,7 @@ internal sealed class StepOverSignPadHidDevice
    finally
    {
      if (lockTaken)
-       Monitor.Exit((object) syncRoot);
+       Monitor.Exit(syncRoot);
    }
  }
  public void SetModeWithParameter(PadModes mode, byte parameter)
@@ -886,14 +886,14 @@ internal sealed class StepOverSignPadHidDevice
    bool lockTaken = false;
    try
    {
-     Monitor.Enter((object) syncRoot, ref lockTaken);
+     Monitor.Enter(syncRoot, ref lockTaken);
      this.SendMode(mode, parameter);
      this.WaitForMode(mode);
    }
    finally
    {
      if (lockTaken)
-       Monitor.Exit((object) syncRoot);
+       Monitor.Exit(syncRoot);
    }
  }
  private void RequestTransferRamRead(ushort offset)
@@ -902,7 +902,7 @@ internal sealed class StepOverSignPadHidDevice
    bool lockTaken = false;
    try
    {
-     Monitor.Enter((object) syncRoot, ref lockTaken);
+     Monitor.Enter(syncRoot, ref lockTaken);
      this.EnsureInitialized();
      this.SendCommand(PadCommand.ReadTransferRam, new byte[3]
      {
@@ -914,7 +914,7 @@ internal sealed class StepOverSignPadHidDevice
    finally
    {
      if (lockTaken)
-       Monitor.Exit((object) syncRoot);
+       Monitor.Exit(syncRoot);
    }
  }
  public void ClearTransferRam()
@@ -923,14 +923,14 @@ internal sealed class StepOverSignPadHidDevice
    bool lockTaken = false;
    try
    {
-     Monitor.Enter((object) syncRoot, ref lockTaken);
+     Monitor.Enter(syncRoot, ref lockTaken);
      this.EnsureInitialized();
      this.SendCommand(PadCommand.ClearTransferRam, new byte[0], 0);
    }
    finally
    {
      if (lockTaken)
-       Monitor.Exit((object) syncRoot);
+       Monitor.Exit(syncRoot);
    }
  }
  public void CopyDataToTransferRam(TransferSource source)
@@ -939,7 +939,7 @@ internal sealed class StepOverSignPadHidDevice
    bool lockTaken = false;
    try
    {
-     Monitor.Enter((object) syncRoot, ref lockTaken);
+     Monitor.Enter(syncRoot, ref lockTaken);
      this.EnsureInitialized();
      this.SendCommand(PadCommand.CopyDataToTransferRam, new byte[1]
      {
@@ -949,7 +949,7 @@ internal sealed class StepOverSignPadHidDevice
    finally
    {
      if (lockTaken)
-       Monitor.Exit((object) syncRoot);
+       Monitor.Exit(syncRoot);
    }
  }
  public string ReadUsbSerialNumber()
@@ -958,7 +958,7 @@ internal sealed class StepOverSignPadHidDevice
    bool lockTaken = false;
    try
    {
-     Monitor.Enter((object) syncRoot, ref lockTaken);
+     Monitor.Enter(syncRoot, ref lockTaken);
      this.EnsureInitialized();
      this.LogMessage("GetUsbSerialNumber", "begin");
      try
@@ -984,7 +984,7 @@ internal sealed class StepOverSignPadHidDevice
    finally
    {
      if (lockTaken)
-       Monitor.Exit((object) syncRoot);
+       Monitor.Exit(syncRoot);
    }
  }
  public byte[] ReadTransferRam()
@@ -993,7 +993,7 @@ internal sealed class StepOverSignPadHidDevice
    bool lockTaken = false;
    try
    {
-     Monitor.Enter((object) syncRoot, ref lockTaken);
+     Monitor.Enter(syncRoot, ref lockTaken);
      this.EnsureInitialized();
      this.RequestTransferRamRead((ushort) 0);
      List<byte> byteList = new List<byte>();
@@ -1014,7 +1014,7 @@ internal sealed class StepOverSignPadHidDevice
    finally
    {
      if (lockTaken)
-       Monitor.Exit((object) syncRoot);
+       Monitor.Exit(syncRoot);
    }
  }
  public string GetVersionInfo()
@@ -1023,7 +1023,7 @@ internal sealed class StepOverSignPadHidDevice
    bool lockTaken = false;
    try
    {
-     Monitor.Enter((object) syncRoot, ref lockTaken);
+     Monitor.Enter(syncRoot, ref lockTaken);
      this.EnsureInitialized();
      this.LogMessage(nameof (GetVersionInfo), "begin");
      try
@@ -1054,7 +1054,7 @@ internal sealed class StepOverSignPadHidDevice
            break;
        }
        this.LogMessage(nameof (GetVersionInfo), "end");
-       return string.Format("Build: {0}, {1}, {2}, Hash: 0x{3:X8}, 0x{4:X8}", (object) firstBuild, (object) secondBuild, (object) stringBuilder, (object) firstHash, (object) secondHash);
+       return string.Format("Build: {0}, {1}, {2}, Hash: 0x{3:X8}, 0x{4:X8}", firstBuild, secondBuild, stringBuilder, firstHash, secondHash);
      }
      catch (Exception ex)
      {
@@ -1065,7 +1065,7 @@ internal sealed class StepOverSignPadHidDevice
    finally
    {
      if (lockTaken)
-       Monitor.Exit((object) syncRoot);
+       Monitor.Exit(syncRoot);
    }
  }
  private void CheckResponse(PadCommand command, int deviceIndex)
@@ -1074,7 +1074,7 @@ internal sealed class StepOverSignPadHidDevice
    bool lockTaken = false;
    try
    {
-     Monitor.Enter((object) syncRoot, ref lockTaken);
+     Monitor.Enter(syncRoot, ref lockTaken);
      this.EnsureInitialized();
      // Each call fetches a fresh feature report for the command, so a later ReadResponse for the
      // same command is a separate round trip, not a re-read of this one.
@@ -1089,7 +1089,7 @@ internal sealed class StepOverSignPadHidDevice
    finally
    {
      if (lockTaken)
-       Monitor.Exit((object) syncRoot);
+       Monitor.Exit(syncRoot);
    }
  }
  public void SetOrientation(bool orientation)
@@ -1098,7 +1098,7 @@ internal sealed class StepOverSignPadHidDevice
    bool lockTaken = false;
    try
    {
-     Monitor.Enter((object) syncRoot, ref lockTaken);
+     Monitor.Enter(syncRoot, ref lockTaken);
      byte value = orientation ? (byte) 1 : (byte) 0;
      // Status byte 13 holds the current orientation. The command is sent only when it differs, and
      // no response is checked. The 50 ms sleep runs whether or not anything was sent.
@@ -1109,7 +1109,7 @@ internal sealed class StepOverSignPadHidDevice
    finally
    {
      if (lockTaken)
-       Monitor.Exit((object) syncRoot);
+       Monitor.Exit(syncRoot);
    }
  }
  /// <summary>
@@ -1130,7 +1130,7 @@ internal sealed class StepOverSignPadHidDevice
    bool lockTaken = false;
    try
    {
-     Monitor.Enter((object) syncRoot, ref lockTaken);
+     Monitor.Enter(syncRoot, ref lockTaken);
      // Streams are disposed before their handles, and both lists are cleared so that
      // EnsureInitialized fails afterwards.
      foreach (IDisposable disposable in this.streams)
@@ -1143,7 +1143,7 @@ internal sealed class StepOverSignPadHidDevice
    finally
    {
      if (lockTaken)
-       Monitor.Exit((object) syncRoot);
+       Monitor.Exit(syncRoot);
    }
  }
  public StepOverSignPadDeviceType GetDeviceType()
@@ -1156,9 +1156,9 @@ internal sealed class StepOverSignPadHidDevice
    bool lockTaken = false;
    try
    {
-     Monitor.Enter((object) syncRoot, ref lockTaken);
+     Monitor.Enter(syncRoot, ref lockTaken);
      this.EnsureInitialized();
-     this.LogMessage(string.Format("Request {0:X}/{0}, deviceId {1}", (object) command, (object) deviceIndex), "begin");
+     this.LogMessage(string.Format("Request {0:X}/{0}, deviceId {1}", command, deviceIndex), "begin");
      try
      {
        if (this.handles.Count <= 0 || this.handles[0].IsClosed)
@@ -1171,19 +1171,19 @@ internal sealed class StepOverSignPadHidDevice
        for (int index = 0; index < 65 - count; ++index)
          report.Add((byte) 0);
        byte[] featureReport = Hid.GetFeatureReport(this.handles[0], report.ToArray());
-       this.LogMessage(string.Format("Request {0:X}/{0}, deviceId {1}, length {2}", (object) command, (object) deviceIndex, (object) featureReport.Length), "end");
+       this.LogMessage(string.Format("Request {0:X}/{0}, deviceId {1}, length {2}", command, deviceIndex, featureReport.Length), "end");
        return featureReport;
      }
      catch (Exception ex)
      {
-       this.LogMessage(string.Format("Request {0:X}/{0}, deviceId {1}", (object) command, (object) deviceIndex), ex.ToString());
+       this.LogMessage(string.Format("Request {0:X}/{0}, deviceId {1}", command, deviceIndex), ex.ToString());
        throw;
      }
    }
    finally
    {
      if (lockTaken)
-       Monitor.Exit((object) syncRoot);
+       Monitor.Exit(syncRoot);
    }
  }
  public void SendCommand(PadCommand command, byte[] data, int deviceIndex)
@@ -1192,13 +1192,13 @@ internal sealed class StepOverSignPadHidDevice
    bool lockTaken = false;
    try
    {
-     Monitor.Enter((object) syncRoot, ref lockTaken);
+     Monitor.Enter(syncRoot, ref lockTaken);
      this.EnsureInitialized();
-     this.LogMessage(string.Format("Send report {0:X}/{0}, deviceId {1}, length {2}", (object) command, (object) deviceIndex, (object) data.Length), "begin");
+     this.LogMessage(string.Format("Send report {0:X}/{0}, deviceId {1}, length {2}", command, deviceIndex, data.Length), "begin");
      try
      {
        List<byte> report = new List<byte>() { (byte) 0, (byte) command };
-       report.AddRange((IEnumerable<byte>) data);
+       report.AddRange(data);
        int count = report.Count;
        for (int index = 0; index < 65 - count; ++index)
          report.Add((byte) 0);
@@ -1206,18 +1206,18 @@ internal sealed class StepOverSignPadHidDevice
        // byte, the payload, then zeros. A payload longer than 63 bytes is not truncated, so the
        // report grows past 65 and the HID call is given that longer length.
        Hid.HidD_SetFeature(this.handles[deviceIndex], report.ToArray(), report.Count);
-       this.LogMessage(string.Format("Send report {0:X}/{0}, deviceId {1}", (object) command, (object) deviceIndex), "end");
+       this.LogMessage(string.Format("Send report {0:X}/{0}, deviceId {1}", command, deviceIndex), "end");
      }
      catch (Exception ex)
      {
-       this.LogMessage(string.Format("Send report {0:X}/{0}, deviceId {1}", (object) command, (object) deviceIndex), ex.ToString());
+       this.LogMessage(string.Format("Send report {0:X}/{0}, deviceId {1}", command, deviceIndex), ex.ToString());
        throw;
      }
    }
    finally
    {
      if (lockTaken)
-       Monitor.Exit((object) syncRoot);
+       Monitor.Exit(syncRoot);
    }
  }
 }
