@@ -898,20 +898,20 @@ namespace quateza.Sdk.Biometric.Signature.Devices.StepOverSignPadDevice
 									// may be 0 height (only signature area)
 									h = signingBackgroundImage.Height - this.rDeviceDescriptor.DeviceTypeSignInputHeight;
 
-									using (Bitmap bitmap2 = bitmap.Clone(new Rectangle(0, 0, signingBackgroundImage.Width, h),
+									using (Bitmap infoPart = bitmap.Clone(new Rectangle(0, 0, signingBackgroundImage.Width, h),
 											bitmap.PixelFormat))
 									{
-										this.SendAndSaveToBackground(DisplayElement.SignInfoBg, bitmap2);
+										this.SendAndSaveToBackground(DisplayElement.SignInfoBg, infoPart);
 									}
 								}
 
 								// sign area
 								if (this.rDeviceDescriptor.DeviceTypeSupportsSignInput)
 								{
-									using (Bitmap bitmap2 = bitmap.Clone(new Rectangle(0, h, signingBackgroundImage.Width,
+									using (Bitmap inputPart = bitmap.Clone(new Rectangle(0, h, signingBackgroundImage.Width,
 										this.rDeviceDescriptor.DeviceTypeSignInputHeight), bitmap.PixelFormat))
 									{
-										this.SendAndSaveToBackground(DisplayElement.SignInput, bitmap2);
+										this.SendAndSaveToBackground(DisplayElement.SignInput, inputPart);
 									}
 								}
 							}
