@@ -179,7 +179,7 @@ internal sealed class StepOverSignPadHidDevice
  }
  private HidConnectionSettings[] GetConnectionSettings(HidConnectionSettings settings)
  {
-   List<HidConnectionSettings> hidConnectionSettingsList = new List<HidConnectionSettings>((IEnumerable<HidConnectionSettings>) new HidConnectionSettings[1]
+   List<HidConnectionSettings> hidConnectionSettingsList = new List<HidConnectionSettings>(new HidConnectionSettings[1]
    {
      settings
    });
