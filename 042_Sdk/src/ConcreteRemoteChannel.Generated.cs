@@ -20,27 +20,27 @@ internal sealed partial class RemoteChannelCommands
 	public static object[] ExchangeVersionInfo(AbstractRemoteChannel channel)
 	{
 		Utf8StringDataType versionArgument = new Utf8StringDataType(Assembly.GetExecutingAssembly().GetName().Version.ToString());
-		return channel.CallMethod(MethodNameTable.en(1365137646), new DataType[]{versionArgument, new Utf8StringDataType(MethodNameTable.en(1365138183)), new Utf8StringDataType(MethodNameTable.en(1365138184)), new Utf8StringDataType(MethodNameTable.en(1365138201))}, new Type[]{typeof(SignedInt32DataType), typeof(Utf8StringDataType), typeof(Utf8StringDataType)});
+		return channel.CallMethod(MethodNameTable.GetName(1365137646), new DataType[]{versionArgument, new Utf8StringDataType(MethodNameTable.GetName(1365138183)), new Utf8StringDataType(MethodNameTable.GetName(1365138184)), new Utf8StringDataType(MethodNameTable.GetName(1365138201))}, new Type[]{typeof(SignedInt32DataType), typeof(Utf8StringDataType), typeof(Utf8StringDataType)});
 	}
 
 	public static bool QueryWithFlag(AbstractRemoteChannel channel, bool flag)
 	{
-		return (bool)channel.CallMethod(MethodNameTable.en(1365138022), new DataType[]{new BoolDataType(flag)}, typeof(BoolDataType));
+		return (bool)channel.CallMethod(MethodNameTable.GetName(1365138022), new DataType[]{new BoolDataType(flag)}, typeof(BoolDataType));
 	}
 
 	public static void ActivateDevice(AbstractRemoteChannel channel)
 	{
-		channel.CallMethod(MethodNameTable.en(1365138044), null, typeof(VoidDataType));
+		channel.CallMethod(MethodNameTable.GetName(1365138044), null, typeof(VoidDataType));
 	}
 
 	public static void ConfigureDevice(AbstractRemoteChannel channel, bool enable, int interval, int timeOut)
 	{
-		channel.CallMethod(MethodNameTable.en(1365138063), new DataType[]{new BoolDataType(enable), new SignedInt32DataType(interval), new SignedInt32DataType(timeOut)}, typeof(VoidDataType));
+		channel.CallMethod(MethodNameTable.GetName(1365138063), new DataType[]{new BoolDataType(enable), new SignedInt32DataType(interval), new SignedInt32DataType(timeOut)}, typeof(VoidDataType));
 	}
 
 	public static int ReadSignedInt(AbstractRemoteChannel channel)
 	{
-		return (int)channel.CallMethod(MethodNameTable.en(1365138085), null, typeof(SignedInt32DataType));
+		return (int)channel.CallMethod(MethodNameTable.GetName(1365138085), null, typeof(SignedInt32DataType));
 	}
 
 	/// <summary>
@@ -49,7 +49,7 @@ internal sealed partial class RemoteChannelCommands
 	/// </summary>
 	public static string[] GetLicenseChallenge(AbstractRemoteChannel channel)
 	{
-		object[] returnDataTypes = channel.CallMethod(MethodNameTable.en(1365138097), null, new Type[]{typeof(Utf8StringDataType), typeof(Utf8StringDataType), typeof(Utf8StringDataType), typeof(Utf8StringDataType), typeof(Utf8StringDataType)});
+		object[] returnDataTypes = channel.CallMethod(MethodNameTable.GetName(1365138097), null, new Type[]{typeof(Utf8StringDataType), typeof(Utf8StringDataType), typeof(Utf8StringDataType), typeof(Utf8StringDataType), typeof(Utf8StringDataType)});
 
 		// The casts assume every reply element is already a string; with fewer than four elements
 		// the challenge step would index past the end.
@@ -72,17 +72,17 @@ internal sealed partial class RemoteChannelCommands
 
 	public static string QueryStringByIndex(AbstractRemoteChannel channel, int index)
 	{
-		return (string)channel.CallMethod(MethodNameTable.en(1365138123), new DataType[]{new SignedInt32DataType(index)}, typeof(Utf8StringDataType));
+		return (string)channel.CallMethod(MethodNameTable.GetName(1365138123), new DataType[]{new SignedInt32DataType(index)}, typeof(Utf8StringDataType));
 	}
 
 	public static string ReadString(AbstractRemoteChannel channel)
 	{
-		return (string)channel.CallMethod(MethodNameTable.en(1365138136), null, typeof(Utf8StringDataType));
+		return (string)channel.CallMethod(MethodNameTable.GetName(1365138136), null, typeof(Utf8StringDataType));
 	}
 
 	public static void UploadSignatureData(AbstractRemoteChannel channel, byte[] signatureData, int firstValue, int secondValue, string text, bool flag, int thirdValue, int fourthValue)
 	{
-		channel.CallMethod(MethodNameTable.en(1365138173), new DataType[]{
+		channel.CallMethod(MethodNameTable.GetName(1365138173), new DataType[]{
 			new ByteArrayDataType(signatureData),
 			new SignedInt32DataType(firstValue),
 			new SignedInt32DataType(secondValue),
@@ -96,7 +96,7 @@ internal sealed partial class RemoteChannelCommands
 	{
 		// Colors go out as four separate integers each, alpha first, then red, green, blue; each
 		// channel is 0 to 255, for example opaque white is 255, 255, 255, 255.
-		object returnDataType = channel.CallMethod(MethodNameTable.en(1365138698), new DataType[]{
+		object returnDataType = channel.CallMethod(MethodNameTable.GetName(1365138698), new DataType[]{
 			new SignedInt32DataType(chunkMaxSize), 
 			new BoolDataType(drawPenTips), 
 			new SignedInt32DataType(imageSize.Width), 
@@ -125,7 +125,7 @@ internal sealed partial class RemoteChannelCommands
 	{
 		// The reply is a unit code followed by four doubles: position x, position y, width,
 		// height.
-		object[] returnDataTypes = channel.CallMethod(MethodNameTable.en(1365138724), new DataType[]{new SignedInt32DataType(size)}, new Type[]{typeof(SignedInt32DataType), typeof(SignedFloat64DataType), typeof(SignedFloat64DataType), typeof(SignedFloat64DataType), typeof(SignedFloat64DataType)});
+		object[] returnDataTypes = channel.CallMethod(MethodNameTable.GetName(1365138724), new DataType[]{new SignedInt32DataType(size)}, new Type[]{typeof(SignedInt32DataType), typeof(SignedFloat64DataType), typeof(SignedFloat64DataType), typeof(SignedFloat64DataType), typeof(SignedFloat64DataType)});
 
 		SignatureRealSize ret = new SignatureRealSize()
 		{	

@@ -4,11 +4,6 @@
 /// </summary>
 internal static class MethodNameTable
 {
-    public static string en(int id)
-    {
-        return id.ToString();
-    }
-
     public static string GetName(int id)
     {
         return id.ToString();

@@ -64,7 +64,7 @@ internal sealed class OverlayCommands
         }
         //----------------------------------------------------------------------------------
 
-        remoteChannel.CallMethod(MethodNameTable.en(1365138764), new DataType[] { remoteChannelImageDataParameter,
+        remoteChannel.CallMethod(MethodNameTable.GetName(1365138764), new DataType[] { remoteChannelImageDataParameter,
                                                                                                 remoteChannelImageWidthParameter,
                                                                                                 remoteChannelImageHeightParameter,
                                                                                                 remoteChannelTextParameter,

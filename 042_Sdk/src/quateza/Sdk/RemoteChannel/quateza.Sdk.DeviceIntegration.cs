@@ -16,7 +16,7 @@ namespace quateza.Sdk.RemoteChannel {
 		protected abstract bool PerformHandshake();
 		protected abstract global::System.Exception RaiseException(int methodId, string methodName, quateza.Sdk.Utilities.SignificantTransportProtocol.Content.Message sentMessge, quateza.Sdk.Utilities.SignificantTransportProtocol.Content.Message exceptionMessage);
 		private static void Log(string message, global::System.Exception exception) {
-			SdkLogging.Log(global::MethodNameTable.en(1365131885) + message, exception);
+			SdkLogging.Log(global::MethodNameTable.GetName(1365131885) + message, exception);
 		}
 		public void SetRemoteChannelEventListeners(RemoteChannelServerSide.ReceivedEventMessageFromClientEventHandler receivedEventMessageFromClient, RemoteChannelServerSide.OnWorkerThreadEndedWithExceptionEventHandler onWorkerThreadEndedWithException) {
 			// Both listeners are replaced together under one lock, and raising holds the same
@@ -91,7 +91,7 @@ namespace quateza.Sdk.RemoteChannel {
 					wasOpenedBefore = true;
 				}
 				catch (global::System.Exception exception) {
-					Log(string.Format(global::MethodNameTable.en(1365131917), typeof(quateza.Sdk.Biometric.Signature.Devices.RemoteChannelDevice.RemoteChannel.Channel.AbstractRemoteChannel).FullName, exception), null);
+					Log(string.Format(global::MethodNameTable.GetName(1365131917), typeof(quateza.Sdk.Biometric.Signature.Devices.RemoteChannelDevice.RemoteChannel.Channel.AbstractRemoteChannel).FullName, exception), null);
 					maxSendLength = -1;
 					maxReceiveLength = -1;
 					try {
@@ -129,29 +129,29 @@ namespace quateza.Sdk.RemoteChannel {
 		}
 		private void SendMessage(int msgId, quateza.Sdk.Utilities.SignificantTransportProtocol.Content.Message message) {
 			if (maxSendLength == -1) {
-				throw new global::quateza.Sdk.RemoteChannel.RemoteChannelProtocolException(global::MethodNameTable.en(1365137726));
+				throw new global::quateza.Sdk.RemoteChannel.RemoteChannelProtocolException(global::MethodNameTable.GetName(1365137726));
 			}
 			// The message is split into packets no larger than the channel's send length, all
 			// sharing one message id.
 			quateza.Sdk.RemoteChannel.Utilities.SignificantTransportProtocol.Channel.ChannelPacketList packets = new quateza.Sdk.RemoteChannel.Utilities.SignificantTransportProtocol.Channel.ChannelPacketList(maxSendLength);
 			packets.AddMessage(message, msgId);
-			Log(string.Format(global::MethodNameTable.en(1365131951), msgId, packets[0].Type, packets.Count), null);
+			Log(string.Format(global::MethodNameTable.GetName(1365131951), msgId, packets[0].Type, packets.Count), null);
 			foreach (quateza.Sdk.RemoteChannel.Utilities.SignificantTransportProtocol.Channel.ChannelPacket packet in packets) {
 				channel.NativeWriteData(packet.ToByte());
 			}
 		}
 		public object[] CallMethod(string methodName, quateza.Sdk.Utilities.SignificantTransportProtocol.Content.DataType[] parameters, global::System.Type[] resultValueTypes, int responseTimeout) {
-			Log(global::MethodNameTable.en(1365132002) + methodName + global::MethodNameTable.en(1365132024), null);
+			Log(global::MethodNameTable.GetName(1365132002) + methodName + global::MethodNameTable.GetName(1365132024), null);
 			// Holding LockObject serialises calls, so only one request waits for a reply at a time
 			// and pendingMsgId names a single outstanding call.
 			lock (LockObject) {
-				Log(global::MethodNameTable.en(1365132002) + methodName + global::MethodNameTable.en(1365132567), null);
+				Log(global::MethodNameTable.GetName(1365132002) + methodName + global::MethodNameTable.GetName(1365132567), null);
 				try {
 					if (maxSendLength == -1) {
-						throw new global::quateza.Sdk.RemoteChannel.RemoteChannelProtocolException(global::MethodNameTable.en(1365137726));
+						throw new global::quateza.Sdk.RemoteChannel.RemoteChannelProtocolException(global::MethodNameTable.GetName(1365137726));
 					}
 					quateza.Sdk.Utilities.SignificantTransportProtocol.Content.DataType[] content = new quateza.Sdk.Utilities.SignificantTransportProtocol.Content.DataType[1 + (parameters != null ? parameters.Length : 0)];
-					Log(string.Format(global::MethodNameTable.en(1365132568), methodName, responseTimeout), null);
+					Log(string.Format(global::MethodNameTable.GetName(1365132568), methodName, responseTimeout), null);
 					content[0] = new quateza.Sdk.Utilities.SignificantTransportProtocol.Content.Utf8StringDataType(methodName);
 					if (parameters != null) {
 						global::System.Array.Copy(parameters, 0, content, 1, parameters.Length);
@@ -170,7 +170,7 @@ namespace quateza.Sdk.RemoteChannel {
 						// being null.
 						responseReceived.WaitOne(responseTimeout, false);
 						if ((object)responseMessage == null) {
-							throw new global::quateza.Sdk.RemoteChannel.RemoteChannelProtocolException(string.Format(global::MethodNameTable.en(1365132633), pendingMsgId, responseTimeout));
+							throw new global::quateza.Sdk.RemoteChannel.RemoteChannelProtocolException(string.Format(global::MethodNameTable.GetName(1365132633), pendingMsgId, responseTimeout));
 						}
 						response = responseMessage;
 					}
@@ -189,7 +189,7 @@ namespace quateza.Sdk.RemoteChannel {
 						// The reply must carry exactly as many values as the caller expects;
 						// resultValueTypes must not be null for a result reply.
 						if (response.Content.Count != resultValueTypes.Length) {
-							throw new global::quateza.Sdk.RemoteChannel.RemoteChannelProtocolException(string.Format(global::MethodNameTable.en(1365132704), methodName, response.Content.Count));
+							throw new global::quateza.Sdk.RemoteChannel.RemoteChannelProtocolException(string.Format(global::MethodNameTable.GetName(1365132704), methodName, response.Content.Count));
 						}
 						object[] results = new object[resultValueTypes.Length];
 						for (int i = 0; i < results.Length; i++) {
@@ -197,21 +197,21 @@ namespace quateza.Sdk.RemoteChannel {
 							// otherwise the element's runtime type must match exactly, not just
 							// derive from it.
 							if (resultValueTypes[i] != typeof(quateza.Sdk.Utilities.SignificantTransportProtocol.Content.DataType) && response.Content[i].GetType() != resultValueTypes[i]) {
-								throw new global::quateza.Sdk.RemoteChannel.RemoteChannelProtocolException(string.Format(global::MethodNameTable.en(1365132774), new object[]
+								throw new global::quateza.Sdk.RemoteChannel.RemoteChannelProtocolException(string.Format(global::MethodNameTable.GetName(1365132774), new object[]
 								{methodName, i, response.Content[i].GetType().Name, resultValueTypes[i]}));
 							}
 							results[i] = response.Content[i].GetValue();
 						}
 						return results;
 					}
-					throw new global::quateza.Sdk.RemoteChannel.RemoteChannelProtocolException(string.Format(global::MethodNameTable.en(1365132340), response.GetTypeId()));
+					throw new global::quateza.Sdk.RemoteChannel.RemoteChannelProtocolException(string.Format(global::MethodNameTable.GetName(1365132340), response.GetTypeId()));
 				}
 				catch (global::System.Exception exception) {
-					Log(global::MethodNameTable.en(1365132002) + methodName + global::MethodNameTable.en(1365132399), exception);
+					Log(global::MethodNameTable.GetName(1365132002) + methodName + global::MethodNameTable.GetName(1365132399), exception);
 					throw;
 				}
 				finally {
-					Log(global::MethodNameTable.en(1365132002) + methodName + global::MethodNameTable.en(1365132415), null);
+					Log(global::MethodNameTable.GetName(1365132002) + methodName + global::MethodNameTable.GetName(1365132415), null);
 				}
 			}
 		}
@@ -219,16 +219,16 @@ namespace quateza.Sdk.RemoteChannel {
 			quateza.Sdk.RemoteChannel.Utilities.SignificantTransportProtocol.Channel.ChannelPacket packet = ReadPacket();
 			if (packet != null) {
 				emptyReadCount = 0L;
-				Log(string.Format(global::MethodNameTable.en(1365132418), new object[]
+				Log(string.Format(global::MethodNameTable.GetName(1365132418), new object[]
 				{packet.MsgId, packet.Type, packet.PacketSequenceNr, packet.Size, packet.GetRawHeaderB64(), packet.GetDataHash(sha1)}), null);
 				if (receivedPackets.AddPacketIfNotContained(packet)) {
 					quateza.Sdk.RemoteChannel.Utilities.SignificantTransportProtocol.Channel.ChannelPacketList sequence = receivedPackets.FindFirstCompleteSequence();
 					if (sequence != null) {
 						short packetType = sequence[0].Type;
 						int msgId = sequence[0].MsgId;
-						Log(string.Format(global::MethodNameTable.en(1365132539), msgId), null);
+						Log(string.Format(global::MethodNameTable.GetName(1365132539), msgId), null);
 						if (handshakeSucceeded) {
-							Log(string.Format(global::MethodNameTable.en(1365133111), msgId), null);
+							Log(string.Format(global::MethodNameTable.GetName(1365133111), msgId), null);
 							// Every complete message is acknowledged after a successful handshake,
 							// including a duplicate, so a client that resends after a lost
 							// acknowledgement still gets one; the acknowledgement carries true and
@@ -251,9 +251,9 @@ namespace quateza.Sdk.RemoteChannel {
 								msgIdHistory.RecordMsgId(msgId);
 							}
 							dispatch.ReceivedMessage = new quateza.Sdk.Utilities.SignificantTransportProtocol.Content.Message(sequence.GetData(), 0, sequence[0].Type);
-							Log(string.Format(global::MethodNameTable.en(1365133154), dispatch.ReceivedMessage.GetTypeId()), null);
+							Log(string.Format(global::MethodNameTable.GetName(1365133154), dispatch.ReceivedMessage.GetTypeId()), null);
 							if (packetType == -2 || packetType == -3) {
-								Log(global::MethodNameTable.en(1365133197), null);
+								Log(global::MethodNameTable.GetName(1365133197), null);
 								// Only a reply whose id matches the call currently waiting is
 								// handed over; a late reply to a call that already timed out is
 								// logged and dropped, because pendingMsgId has moved on or the
@@ -263,15 +263,15 @@ namespace quateza.Sdk.RemoteChannel {
 									// waiting caller sees the reply as soon as it wakes.
 									responseMessage = dispatch.ReceivedMessage;
 									if (!responseReceived.Set()) {
-										throw new global::quateza.Sdk.RemoteChannel.RemoteChannelProtocolException(global::MethodNameTable.en(1365133285));
+										throw new global::quateza.Sdk.RemoteChannel.RemoteChannelProtocolException(global::MethodNameTable.GetName(1365133285));
 									}
 								}
 								else {
-									Log(string.Format(global::MethodNameTable.en(1365132831), sequence[0].MsgId), null);
+									Log(string.Format(global::MethodNameTable.GetName(1365132831), sequence[0].MsgId), null);
 								}
 							}
 							else if (packetType == -4) {
-								Log(global::MethodNameTable.en(1365132893), null);
+								Log(global::MethodNameTable.GetName(1365132893), null);
 								// Event messages run on their own background thread so a slow
 								// listener cannot stall packet reading, and a reply that arrives
 								// while a listener calls back into CallMethod can still be
@@ -279,19 +279,19 @@ namespace quateza.Sdk.RemoteChannel {
 								new global::System.Threading.Thread(new global::System.Threading.ThreadStart(dispatch.DispatchMessage)){IsBackground = true}.Start();
 							}
 							else {
-								Log(global::MethodNameTable.en(1365132938), null);
+								Log(global::MethodNameTable.GetName(1365132938), null);
 								// Any other packet type ends the worker loop with an exception,
 								// which closes the channel and reports to the exception listener.
-								throw new global::quateza.Sdk.RemoteChannel.RemoteChannelProtocolException(string.Format(global::MethodNameTable.en(1365133001), packetType));
+								throw new global::quateza.Sdk.RemoteChannel.RemoteChannelProtocolException(string.Format(global::MethodNameTable.GetName(1365133001), packetType));
 							}
 						}
 						else {
-							Log(string.Format(global::MethodNameTable.en(1365133046), msgId), null);
+							Log(string.Format(global::MethodNameTable.GetName(1365133046), msgId), null);
 						}
 					}
 				}
 				else {
-					Log(global::MethodNameTable.en(1365145896), null);
+					Log(global::MethodNameTable.GetName(1365145896), null);
 				}
 			}
 			else {
@@ -300,7 +300,7 @@ namespace quateza.Sdk.RemoteChannel {
 				emptyReadCount++;
 				if (emptyReadCount >= 500L) {
 					emptyReadCount = 0L;
-					Log(string.Format(global::MethodNameTable.en(1365145963), 500), null);
+					Log(string.Format(global::MethodNameTable.GetName(1365145963), 500), null);
 				}
 			}
 			// The pause keeps the loop from spinning on an idle channel; the loop never cancels
@@ -346,10 +346,10 @@ namespace quateza.Sdk.RemoteChannel {
 					// ContainsMsgId returned false.
 					knownMsgIds.Add(msgId, 0);
 					if (knownMsgIds.Count > 1000) {
-						RemoteChannelServerSide.Log(global::MethodNameTable.en(1365131801), null);
+						RemoteChannelServerSide.Log(global::MethodNameTable.GetName(1365131801), null);
 						knownMsgIds.Clear();
 						foreach (int recentMsgId in recentMsgIds) {
-							RemoteChannelServerSide.Log(string.Format(global::MethodNameTable.en(1365131832), recentMsgId), null);
+							RemoteChannelServerSide.Log(string.Format(global::MethodNameTable.GetName(1365131832), recentMsgId), null);
 							knownMsgIds.Add(recentMsgId, 0);
 						}
 					}
@@ -409,7 +409,7 @@ namespace quateza.Sdk.RemoteChannel.Utilities.Native {
 		[DllImport("quateza.Sdk.Citrix.VirtualDriver.ServerSide.dll", EntryPoint = "ClearOutBuffer", SetLastError = true)]
 		public static extern int ClearOutBuffer(int hVc);
 		static CitrixVirtualDriverServerSide() {
-			global::quateza.Sdk.Utilities.Native.NativeDllManager.LoadEmbeddedResourceDll(global::MethodNameTable.en(1365146019));
+			global::quateza.Sdk.Utilities.Native.NativeDllManager.LoadEmbeddedResourceDll(global::MethodNameTable.GetName(1365146019));
 		}
 	}
 	public class VdpRdpVcBridgeServerSide {
@@ -424,7 +424,7 @@ namespace quateza.Sdk.RemoteChannel.Utilities.Native {
 		[DllImport("vdp_rdpvcbridge.dll", EntryPoint = "VDP_VirtualChannelOpenEx", SetLastError = true)]
 		public static extern int VDP_VirtualChannelOpenEx(int sessionId, byte[] pVirtualName, int flags);
 		static VdpRdpVcBridgeServerSide() {
-			global::quateza.Sdk.Utilities.Native.NativeDllManager.LoadEmbeddedResourceDll(global::MethodNameTable.en(1365146079));
+			global::quateza.Sdk.Utilities.Native.NativeDllManager.LoadEmbeddedResourceDll(global::MethodNameTable.GetName(1365146079));
 		}
 	}
 }

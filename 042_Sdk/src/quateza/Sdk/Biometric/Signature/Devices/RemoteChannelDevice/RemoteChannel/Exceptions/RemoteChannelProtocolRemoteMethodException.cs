@@ -9,7 +9,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices.RemoteChannelDevice.RemoteChan
         /// The remote error text goes only into the base exception text as argument 2, after the
         /// method name and message id; it is not kept in a property.
         /// </summary>
-        public RemoteChannelProtocolRemoteMethodException(string methodName, int messageId, Message message, string exceptionString) : base(string.Format(global::MethodNameTable.en(1365137595), methodName, messageId, exceptionString))
+        public RemoteChannelProtocolRemoteMethodException(string methodName, int messageId, Message message, string exceptionString) : base(string.Format(global::MethodNameTable.GetName(1365137595), methodName, messageId, exceptionString))
         {
             MethodName = methodName;
             MessageId = messageId;
