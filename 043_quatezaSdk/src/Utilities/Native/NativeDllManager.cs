@@ -172,12 +172,11 @@ namespace quateza.Sdk.Utilities.Native
                                                     dje_4_LB_WVUCB67F__N4_dje.dje_zXQY9QZP8CCNT67TD_dje);
                 }
 
-                var dllName_ = dllName;
                 // read all the bytes into one large array
                 byte[] b = File.ReadAllBytes(Path.Combine(dllRootPath, nativeSubfoldername));
 
                 // Load resource from dll
-                LoadNativeLibrary(dllName_, b, out dllVersionInfo);
+                LoadNativeLibrary(dllName, b, out dllVersionInfo);
             }
             catch (Exception ex)
             {
