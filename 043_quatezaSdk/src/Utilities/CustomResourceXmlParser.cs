@@ -68,13 +68,13 @@ namespace quateza.Sdk.Utilities
             {
                 string nameFromResourceNode = GetNameFromResourceNode(node, dje_ZDD11CRRI4Q7KIIN_dje.dje_zTDDKSIW9910RGN2R_ejd);
                 byte[] dataFromResource = GetDataFromResource(node, dje_ZDD11CRRI4Q7KIIN_dje.dje_zCC2U6TDT5BOYKGG5_ejd);
-                byte[] dataFromResource2 = GetDataFromResource(node, dje_ZDD11CRRI4Q7KIIN_dje.dje_zMDVG_V_VJ7ZN5BFO_ejd);
+                byte[] signatureFromResource = GetDataFromResource(node, dje_ZDD11CRRI4Q7KIIN_dje.dje_zMDVG_V_VJ7ZN5BFO_ejd);
                 Pkcs7VerificationResult pkcs7VerificationResult = null;
                 try
                 {
                     // The second argument is the signed data; the first is the signature. Verifier
                     // errors become signature exceptions.
-                    pkcs7VerificationResult = Pkcs7Verifier.VerifyDetachedData(dataFromResource2, dataFromResource);
+                    pkcs7VerificationResult = Pkcs7Verifier.VerifyDetachedData(signatureFromResource, dataFromResource);
                 }
                 catch (Exception ex)
                 {
