@@ -184,7 +184,7 @@ namespace quateza.Sdk.Crypto.Utilities.AsymmetricSigners
                 case SignatureAlgorithm.RsaWithSha512:
                     return HashAlgorithmName.SHA512;
                 default:
-                    throw new ArgumentOutOfRangeException("cdigestAlgorithm", (object) digestAlgorithm, "Not supported");
+                    throw new ArgumentOutOfRangeException("cdigestAlgorithm", digestAlgorithm, "Not supported");
             }
         }
     }
