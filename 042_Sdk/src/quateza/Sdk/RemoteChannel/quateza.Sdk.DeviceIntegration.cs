@@ -169,7 +169,7 @@ namespace quateza.Sdk.RemoteChannel {
 						// The wait result is ignored; a timeout is detected by the slot still
 						// being null.
 						responseReceived.WaitOne(responseTimeout, false);
-						if ((object)responseMessage == null) {
+						if (responseMessage == null) {
 							throw new global::quateza.Sdk.RemoteChannel.RemoteChannelProtocolException(string.Format(global::MethodNameTable.GetName(1365132633), pendingMsgId, responseTimeout));
 						}
 						response = responseMessage;
