@@ -167,11 +167,11 @@ internal sealed partial class RemoteChannelCommands3
     public static void SendImage( AbstractRemoteChannel channel, Image image )
     {
         // A null image is sent as an empty byte array.
-        byte[] array = ImageToPngBytes(channel, image);
+        byte[] pngBytes = ImageToPngBytes(channel, image);
         channel.CallMethod(
             MethodNameTable.GetName(1365138540),
             new DataType[] {
-                new ByteArrayDataType(array) },
+                new ByteArrayDataType(pngBytes) },
             typeof(VoidDataType));
     }
 
@@ -331,25 +331,25 @@ internal sealed partial class RemoteChannelCommands3
     {
         // The PNG bytes are hashed and also uploaded, so the hash always matches exactly the bytes
         // that are sent.
-        byte[] array = ImageToPngBytes(channel, image);
-        byte[] array2 = (byte[])channel.CallMethod(
+        byte[] pngBytes = ImageToPngBytes(channel, image);
+        byte[] remoteHash = (byte[])channel.CallMethod(
             MethodNameTable.GetName(1365138596),
             new DataType[] {
                 new Utf8StringDataType(fileName) },
             typeof(ByteArrayDataType));
         // An empty reply means the device has no copy under this name, so the image is uploaded
         // without any comparison.
-        bool upload = array2.Length == 0;
+        bool upload = remoteHash.Length == 0;
         if (!upload) {
             using (SHA1Managed sha1 = new SHA1Managed()) {
-                byte[] hash = sha1.ComputeHash(array);
+                byte[] hash = sha1.ComputeHash(pngBytes);
                 // The SHA-1 digest is 20 bytes; a reply of any other length counts as different
                 // and forces an upload.
-                upload = !hash.Length.Equals(array2.Length);
+                upload = !hash.Length.Equals(remoteHash.Length);
                 if (!upload) {
                     // The lengths are equal here, so indexing hash by j stays within bounds.
-                    for (int j = 0; j < array2.Length; j++) {
-                        if (!array2[j].Equals(hash[j])) {
+                    for (int j = 0; j < remoteHash.Length; j++) {
+                        if (!remoteHash[j].Equals(hash[j])) {
                             upload = true;
                             break;
                         }
@@ -364,7 +364,7 @@ internal sealed partial class RemoteChannelCommands3
                 MethodNameTable.GetName(1365138619),
                 new DataType[] {
                     new Utf8StringDataType(fileName),
-                    new ByteArrayDataType(array) },
+                    new ByteArrayDataType(pngBytes) },
                 typeof(VoidDataType));
         }
     }
