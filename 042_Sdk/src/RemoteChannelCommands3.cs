@@ -134,8 +134,7 @@ internal sealed partial class RemoteChannelCommands3
             // The image is always encoded as PNG, whatever its source format, so the same picture
             // gives the same bytes for hashing.
             image.Save(buffer, ImageFormat.Png);
-            byte[] array = buffer.ToArray();
-            result = array;
+            result = buffer.ToArray();
         }
         return result;
     }
