@@ -23,9 +23,9 @@ namespace quateza.Sdk.Crypto.Utilities.Digests
 
         public Digest(DigestAlgorithms algorithm)
         {
-            if (DigestComputer2.IsSupported(algorithm))
+            if (DotNetDigestComputer.IsSupported(algorithm))
             {
-                _internalDigestImplementation = new DigestComputer2(algorithm);
+                _internalDigestImplementation = new DotNetDigestComputer(algorithm);
             }
             else
             {

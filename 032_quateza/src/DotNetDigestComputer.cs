@@ -5,11 +5,11 @@ using quateza.Sdk.Crypto.Utilities.Digests;
 
 
 
-internal sealed class DigestComputer2 : IByteBuffer {
+internal sealed class DotNetDigestComputer : IByteBuffer {
    private byte[] buffer = null;
    private HashAlgorithm digest;
 
-   public DigestComputer2(Digest.DigestAlgorithms pDigestAlgorithm) {
+   public DotNetDigestComputer(Digest.DigestAlgorithms pDigestAlgorithm) {
       this.digest = GetDigest(pDigestAlgorithm);
    }
 
