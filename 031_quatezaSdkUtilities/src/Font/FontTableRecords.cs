@@ -1,14 +1,14 @@
 namespace quateza.Sdk.Utilities.Font
 {
     /// <summary>
-    /// A table record of a TrueType file: four tag bytes, checksum, offset (Salt) and length (Flags).
+    /// A table record of a TrueType file: four tag bytes, checksum, offset and length.
     /// </summary>
     internal struct DataBlock
     {
         public byte[] Data;
         public uint Checksum;
-        public uint Salt;
-        public uint Flags;
+        public uint Offset;
+        public uint Length;
 
         public void InitializeData()
         {
@@ -21,9 +21,9 @@ namespace quateza.Sdk.Utilities.Font
     /// </summary>
     internal struct WordTriple
     {
-        public ushort Part1;
-        public ushort Part2;
-        public ushort Part3;
+        public ushort Format;
+        public ushort Count;
+        public ushort StorageOffset;
     }
 
     /// <summary>
@@ -31,12 +31,12 @@ namespace quateza.Sdk.Utilities.Font
     /// </summary>
     internal struct WordSextetOne
     {
-        public ushort Part1;
-        public ushort Part2;
-        public ushort Part3;
-        public ushort Part4;
-        public ushort Part5;
-        public ushort Part6;
+        public ushort MajorVersion;
+        public ushort MinorVersion;
+        public ushort NumTables;
+        public ushort SearchRange;
+        public ushort EntrySelector;
+        public ushort RangeShift;
     }
 
     /// <summary>
@@ -44,11 +44,11 @@ namespace quateza.Sdk.Utilities.Font
     /// </summary>
     internal struct WordSextetTwo
     {
-        public ushort Part1;
-        public ushort Part2;
-        public ushort Part3;
-        public ushort Part4;
-        public ushort Part5;
-        public ushort Part6;
+        public ushort PlatformId;
+        public ushort EncodingId;
+        public ushort LanguageId;
+        public ushort NameId;
+        public ushort StringLength;
+        public ushort StringOffset;
     }
 }

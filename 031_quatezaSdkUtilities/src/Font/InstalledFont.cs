@@ -85,16 +85,16 @@ namespace quateza.Sdk.Utilities.Font
                 //read offset table and make sure its a ttf
                 var ftCollection = new WordSextetOne
                 {
-                    Part1 = ReadUshort(fs),
-                    Part2 = ReadUshort(fs),
-                    Part3 = ReadUshort(fs),
-                    Part4 = ReadUshort(fs),
-                    Part5 = ReadUshort(fs),
-                    Part6 = ReadUshort(fs)
+                    MajorVersion = ReadUshort(fs),
+                    MinorVersion = ReadUshort(fs),
+                    NumTables = ReadUshort(fs),
+                    SearchRange = ReadUshort(fs),
+                    EntrySelector = ReadUshort(fs),
+                    RangeShift = ReadUshort(fs)
                 };
 
                 //Font Collection Not Supported
-                if (ftCollection.Part1 != 1 || ftCollection.Part2 != 0)
+                if (ftCollection.MajorVersion != 1 || ftCollection.MinorVersion != 0)
                 {
                     SdkLogging.Log("Font not ttf file - " + fontPath + " - Font not supported, cannot determine style");
                     font.DetermineFont();
@@ -105,17 +105,17 @@ namespace quateza.Sdk.Utilities.Font
                 var tag = default(DataBlock);
                 var hasEnglish = false;
 
-                // Each table record is four tag bytes followed by three uint fields; Salt holds
+                // Each table record is four tag bytes followed by three uint fields; Offset holds
                 // the table's offset from the file start, used by the seek below.
-                for (var i = 0; i <= ftCollection.Part3; i++)
+                for (var i = 0; i <= ftCollection.NumTables; i++)
                 {
                     tag = default(DataBlock);
                     tag.InitializeData();
                     //Read offset table
                     fs.Read(tag.Data, 0, tag.Data.Length);
                     tag.Checksum = ReadUint(fs);
-                    tag.Salt = ReadUint(fs);
-                    tag.Flags = ReadUint(fs);
+                    tag.Offset = ReadUint(fs);
+                    tag.Length = ReadUint(fs);
 
                     //Get name data
                     if (Encoding.UTF8.GetString(tag.Data).CompareTo("name") == 0)
@@ -134,30 +134,30 @@ namespace quateza.Sdk.Utilities.Font
                 }
 
                 // Jumps to the start of the name table found in the loop above.
-                fs.Seek(tag.Salt, SeekOrigin.Begin);
+                fs.Seek(tag.Offset, SeekOrigin.Begin);
 
                 var staticData = new WordTriple
                 {
-                    Part1 = ReadUshort(fs),
-                    Part2 = ReadUshort(fs),
-                    Part3 = ReadUshort(fs)
+                    Format = ReadUshort(fs),
+                    Count = ReadUshort(fs),
+                    StorageOffset = ReadUshort(fs)
                 };
 
 
-                for (var i = 0; i <= staticData.Part2; i++)
+                for (var i = 0; i <= staticData.Count; i++)
                 {
                     var record = new WordSextetTwo
                     {
-                        Part1 = ReadUshort(fs),
-                        Part2 = ReadUshort(fs),
-                        Part3 = ReadUshort(fs),
-                        Part4 = ReadUshort(fs),
-                        Part5 = ReadUshort(fs),
-                        Part6 = ReadUshort(fs)
+                        PlatformId = ReadUshort(fs),
+                        EncodingId = ReadUshort(fs),
+                        LanguageId = ReadUshort(fs),
+                        NameId = ReadUshort(fs),
+                        StringLength = ReadUshort(fs),
+                        StringOffset = ReadUshort(fs)
                     };
-                    // Records are assumed ordered by Part4; once it exceeds 2, no later full name
+                    // Records are assumed ordered by NameId; once it exceeds 2, no later full name
                     // or sub-family record is expected.
-                    if (record.Part4 > 2)
+                    if (record.NameId > 2)
                         break;
                     // Remember the record position so the next record is read after jumping out to
                     // the string data.
@@ -165,20 +165,20 @@ namespace quateza.Sdk.Utilities.Font
 
                     // String data lives at table offset plus storage offset plus the record's own
                     // offset.
-                    fs.Seek(tag.Salt + record.Part6 + staticData.Part3, SeekOrigin.Begin);
-                    var fontName = new byte[record.Part5];
-                    fs.Read(fontName, 0, record.Part5);
+                    fs.Seek(tag.Offset + record.StringOffset + staticData.StorageOffset, SeekOrigin.Begin);
+                    var fontName = new byte[record.StringLength];
+                    fs.Read(fontName, 0, record.StringLength);
                     
                     Encoding code;
-                    // Platform values 1 and 3 are decoded as UTF-16 big-endian, everything else as
+                    // Encoding ids 1 and 3 are decoded as UTF-16 big-endian, everything else as
                     // UTF-8.
-                    if (record.Part2 == 3 || record.Part2 == 1)
+                    if (record.EncodingId == 3 || record.EncodingId == 1)
                         code = Encoding.BigEndianUnicode;
                     else
                         code = Encoding.UTF8;
                     var fName = code.GetString(fontName);
 
-                    switch (record.Part4)
+                    switch (record.NameId)
                     {
                         case 1:
                             font.FontName = fName;
