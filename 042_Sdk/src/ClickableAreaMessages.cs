@@ -75,21 +75,20 @@ internal sealed class ClickableAreaMessages
         list.Add(new SignedInt32DataType(count));
         // Each area adds six values after the count; for example, 2 areas produce 1 + 12 = 13
         // arguments.
-        List<DataType> Area = list;
         if (areas != null) {
             foreach (ClickableArea item in areas) {
-                Area.Add(new SignedInt32DataType(item.Area.X));
-                Area.Add(new SignedInt32DataType(item.Area.Y));
-                Area.Add(new SignedInt32DataType(item.Area.Width));
-                Area.Add(new SignedInt32DataType(item.Area.Height));
-                Area.Add(new Utf8StringDataType(item.Name));
-                Area.Add(new BoolDataType(item.NeedsSignatureData));
+                list.Add(new SignedInt32DataType(item.Area.X));
+                list.Add(new SignedInt32DataType(item.Area.Y));
+                list.Add(new SignedInt32DataType(item.Area.Width));
+                list.Add(new SignedInt32DataType(item.Area.Height));
+                list.Add(new Utf8StringDataType(item.Name));
+                list.Add(new BoolDataType(item.NeedsSignatureData));
             }
         }
         // The remote side reads the leading count to know how many six-value groups follow.
         channel.CallMethod(
             MethodNameTable.GetName(1365136304),
-            Area.ToArray(),
+            list.ToArray(),
             new Type[] {
                 typeof(VoidDataType) });
     }
