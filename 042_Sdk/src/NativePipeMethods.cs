@@ -13,17 +13,17 @@ public static class NativePipeMethods
     #region NamedPipes
     [DllImport( "kernel32.dll", SetLastError = true )]
     public static extern SafeFileHandle CreateNamedPipe(
-       String p0,
-       UInt32 p1,
-       UInt32 p2,
-       UInt32 p3,
-       UInt32 p4,
-       UInt32 p5,
-       UInt32 p6,
-       IntPtr p7 );
+       String lpName,
+       UInt32 dwOpenMode,
+       UInt32 dwPipeMode,
+       UInt32 nMaxInstances,
+       UInt32 nOutBufferSize,
+       UInt32 nInBufferSize,
+       UInt32 nDefaultTimeOut,
+       IntPtr lpSecurityAttributes );
 
     [DllImport( "kernel32.dll", SetLastError = true )]
-    public static extern bool ConnectNamedPipe( SafeFileHandle p0, Overlapped p1 );
+    public static extern bool ConnectNamedPipe( SafeFileHandle hNamedPipe, Overlapped lpOverlapped );
 
     [DllImport( "kernel32.dll", SetLastError = true )]
     public static extern bool CallNamedPipe(
@@ -36,45 +36,45 @@ public static class NativePipeMethods
        int timeout );
 
     [DllImport( "kernel32.dll", SetLastError = true )]
-    public static extern SafeFileHandle CreateFile( String p0, UInt32 p1, UInt32 p2, SecurityAttributes p3, UInt32 p4, UInt32 p5, UInt32 p6 );
+    public static extern SafeFileHandle CreateFile( String lpFileName, UInt32 dwDesiredAccess, UInt32 dwShareMode, SecurityAttributes lpSecurityAttributes, UInt32 dwCreationDisposition, UInt32 dwFlagsAndAttributes, UInt32 hTemplateFile );
 
     [DllImport( "kernel32.dll", SetLastError = true )]
-    public static extern Boolean ReadFile( IntPtr p0, Byte[] p1, UInt32 p2, Byte[] p3, UInt32 p4 );
+    public static extern Boolean ReadFile( IntPtr hFile, Byte[] lpBuffer, UInt32 nNumberOfBytesToRead, Byte[] lpNumberOfBytesRead, UInt32 lpOverlapped );
 
     [DllImport( "kernel32.dll", SetLastError = true )]
-    public static extern Boolean WriteFile( IntPtr p0, Byte[] p1, UInt32 p2, Byte[] p3, UInt32 p4 );
+    public static extern Boolean WriteFile( IntPtr hFile, Byte[] lpBuffer, UInt32 nNumberOfBytesToWrite, Byte[] lpNumberOfBytesWritten, UInt32 lpOverlapped );
 
     [DllImport( "kernel32.dll", SetLastError = true )]
-    public static extern Boolean GetNamedPipeHandleState( IntPtr p0, IntPtr p1, ref UInt32 p2, IntPtr p3, IntPtr p4, IntPtr p5, IntPtr p6 );
+    public static extern Boolean GetNamedPipeHandleState( IntPtr hNamedPipe, IntPtr lpState, ref UInt32 lpCurInstances, IntPtr lpMaxCollectionCount, IntPtr lpCollectDataTimeout, IntPtr lpUserName, IntPtr nMaxUserNameSize );
 
     [DllImport( "kernel32.dll", SetLastError = true )]
-    public static extern bool CancelIo( IntPtr p0 );
+    public static extern bool CancelIo( IntPtr hFile );
 
     [DllImport( "kernel32.dll", SetLastError = true )]
-    public static extern bool WaitNamedPipe( string p0, int p1 );
+    public static extern bool WaitNamedPipe( string lpNamedPipeName, int nTimeOut );
 
     [DllImport( "kernel32.dll", SetLastError = true )]
     public static extern UInt32 GetLastError();
 
     [DllImport( "kernel32.dll", SetLastError = true )]
-    public static extern bool FlushFileBuffers( SafeFileHandle p0 );
+    public static extern bool FlushFileBuffers( SafeFileHandle hFile );
 
     [DllImport( "kernel32.dll", SetLastError = true )]
-    public static extern bool DisconnectNamedPipe( SafeFileHandle p0 );
+    public static extern bool DisconnectNamedPipe( SafeFileHandle hNamedPipe );
 
     [DllImport( "kernel32.dll", SetLastError = true )]
-    public static extern bool SetNamedPipeHandleState( IntPtr p0, ref UInt32 p1, IntPtr p2, IntPtr p3 );
+    public static extern bool SetNamedPipeHandleState( IntPtr hNamedPipe, ref UInt32 lpMode, IntPtr lpMaxCollectionCount, IntPtr lpCollectDataTimeout );
 
     [DllImport( "kernel32.dll", SetLastError = true )]
-    public static extern Boolean CloseHandle( SafeFileHandle p0 );
+    public static extern Boolean CloseHandle( SafeFileHandle hObject );
     #endregion
 
     #region SecurityDescriptor
 
     [DllImport( "Advapi32.dll", SetLastError = true )]
-    public static extern bool SetSecurityDescriptorDacl( ref SECURITY_DESCRIPTOR p0, bool p1, IntPtr p2, bool p3 );
+    public static extern bool SetSecurityDescriptorDacl( ref SECURITY_DESCRIPTOR pSecurityDescriptor, bool bDaclPresent, IntPtr pDacl, bool bDaclDefaulted );
 
     [DllImport( "Advapi32.dll", SetLastError = true )]
-    public static extern bool InitializeSecurityDescriptor( out SECURITY_DESCRIPTOR p0, int p1 );
+    public static extern bool InitializeSecurityDescriptor( out SECURITY_DESCRIPTOR pSecurityDescriptor, int dwRevision );
     #endregion
 }
