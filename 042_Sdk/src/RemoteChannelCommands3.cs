@@ -239,13 +239,13 @@ internal sealed partial class RemoteChannelCommands3
     {
         // The remote side gets the number first and the PNG bytes second; an empty array stands
         // for no image.
-        SignedInt32DataType numberArgument_0 = new SignedInt32DataType(number);
+        SignedInt32DataType numberArgument = new SignedInt32DataType(number);
         byte[] imageBytes = new byte[0];
         if (image != null)
             imageBytes = ImageToPngBytes(channel, image);
         channel.CallMethod(
             MethodNameTable.GetName(1365138572),
-            new DataType[] { numberArgument_0, new ByteArrayDataType(imageBytes) },
+            new DataType[] { numberArgument, new ByteArrayDataType(imageBytes) },
             typeof(VoidDataType));
     }
 
