@@ -57,13 +57,13 @@ namespace quateza.Sdk.Utilities.Xml.ConfigWrapper.BaseTypes
 				}
 				else
 				{
-					string myPath = Parent.XPath;
-					string path2;
-					path2 = (m_XPath ?? string.Empty);
+					string parentPath = Parent.XPath;
+					string childPath;
+					childPath = (m_XPath ?? string.Empty);
 					// Child paths are joined with a slash unless they already start with one. For
 					// example, "/cfg" plus "item" gives "/cfg/item", and "/cfg" plus "/item" also
 					// gives "/cfg/item".
-					path = (!path2.StartsWith("/")) ? $"{myPath}/{path2}" : $"{myPath}{path2}";
+					path = (!childPath.StartsWith("/")) ? $"{parentPath}/{childPath}" : $"{parentPath}{childPath}";
 				}
 
 				// Only one trailing slash is removed.

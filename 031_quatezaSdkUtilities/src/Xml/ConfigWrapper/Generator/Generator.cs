@@ -429,10 +429,10 @@ namespace quateza.Sdk.Utilities.Xml.ConfigWrapper.Generator
       StringBuilder output = new StringBuilder();
 
       //generating the CS files
-      TextWriter output2 = new StringWriter(output);
+      TextWriter outputWriter = new StringWriter(output);
       System.CodeDom.Compiler.CodeGeneratorOptions options = new System.CodeDom.Compiler.CodeGeneratorOptions();
       options.IndentString = "  ";
-      p.GenerateCodeFromCompileUnit(GeneratedCode, output2, options);
+      p.GenerateCodeFromCompileUnit(GeneratedCode, outputWriter, options);
       return output.ToString();
     }
   }
