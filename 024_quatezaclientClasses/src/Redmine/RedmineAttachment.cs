@@ -52,8 +52,8 @@ namespace quateza.client.Classes.Redmine {
             // Uploading happens lazily while the issue XML is written, so serializing the issue
             // performs network calls for every attachment not yet uploaded.
             if (!IsUploaded) {
-                var loc = settings.Post(settings.AttachmentUri, e.ai(-746575833), Attachment);
-                Token = loc.SelectSingleNode(e.ai(-746575866)).InnerText;
+                var loc = settings.Post(settings.AttachmentUri, StringResolver.GetString(-746575833), Attachment);
+                Token = loc.SelectSingleNode(StringResolver.GetString(-746575866)).InnerText;
                 // Set only after the token was read; if the post or lookup throws, the flag stays
                 // false and the next serialization uploads again.
                 IsUploaded = true;
@@ -62,15 +62,15 @@ namespace quateza.client.Classes.Redmine {
             // An empty token leaves the attachment out of the issue XML altogether, even though it
             // counts as uploaded and will not be posted again.
             if (IsUploaded && !string.IsNullOrEmpty(Token)) {
-                writer.WriteStartElement(e.ai(-746575638));
-                writer.WriteElementString(e.ai(-746575641), Token);
-                writer.WriteElementString(e.ai(-746575661), Name);
+                writer.WriteStartElement(StringResolver.GetString(-746575638));
+                writer.WriteElementString(StringResolver.GetString(-746575641), Token);
+                writer.WriteElementString(StringResolver.GetString(-746575661), Name);
                 // The description element is omitted when empty rather than written blank.
                 if (!string.IsNullOrEmpty(Description)) {
-                    writer.WriteElementString(e.ai(-746575678), Description);
+                    writer.WriteElementString(StringResolver.GetString(-746575678), Description);
                 }
 
-                writer.WriteElementString(e.ai(-746575692), e.ai(-746575833));
+                writer.WriteElementString(StringResolver.GetString(-746575692), StringResolver.GetString(-746575833));
                 writer.WriteEndElement();
             }
         }

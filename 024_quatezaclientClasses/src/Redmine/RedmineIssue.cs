@@ -75,7 +75,7 @@ namespace quateza.client.Classes.Redmine {
             // An empty subject is rejected as well as null, both reported as
             // ArgumentNullException.
             if (string.IsNullOrEmpty(subject)) {
-                throw new ArgumentNullException(e.ai(-746575705));
+                throw new ArgumentNullException(StringResolver.GetString(-746575705));
             }
 
             // Defaults give a new feedback issue of normal priority unless the caller changes
@@ -96,7 +96,7 @@ namespace quateza.client.Classes.Redmine {
             // Building the XML already uploads any pending attachments, so a failure here can
             // leave uploaded files with no issue referencing them.
             var xml = ToXmlAsync(settings);
-            return settings.Post(settings.ReportUri, e.ai(-746575726), Encoding.UTF8.GetBytes(xml));
+            return settings.Post(settings.ReportUri, StringResolver.GetString(-746575726), Encoding.UTF8.GetBytes(xml));
         }
 
         /// <summary>
@@ -110,20 +110,20 @@ namespace quateza.client.Classes.Redmine {
                 // string and the bytes posted start directly with the XML.
                 var xws = new XmlWriterSettings { Encoding = new UTF8Encoding(false) };
                 using (var writer = XmlWriter.Create(ms, xws)) {
-                    writer.WriteStartElement(e.ai(-746574984));
-                    writer.WriteElementString(e.ai(-746574988), XmlConvert.ToString(settings.ProjectId));
-                    writer.WriteElementString(e.ai(-746575003), Subject);
+                    writer.WriteStartElement(StringResolver.GetString(-746574984));
+                    writer.WriteElementString(StringResolver.GetString(-746574988), XmlConvert.ToString(settings.ProjectId));
+                    writer.WriteElementString(StringResolver.GetString(-746575003), Subject);
                     // Written even when Description is null; XmlWriter then emits an empty
                     // element.
-                    writer.WriteElementString(e.ai(-746575678), Description);
-                    writer.WriteElementString(e.ai(-746575021), XmlConvert.ToString((int)Priority));
-                    writer.WriteElementString(e.ai(-746575035), XmlConvert.ToString((int)Tracker));
-                    writer.WriteElementString(e.ai(-746575050), XmlConvert.ToString((int)Status));
+                    writer.WriteElementString(StringResolver.GetString(-746575678), Description);
+                    writer.WriteElementString(StringResolver.GetString(-746575021), XmlConvert.ToString((int)Priority));
+                    writer.WriteElementString(StringResolver.GetString(-746575035), XmlConvert.ToString((int)Tracker));
+                    writer.WriteElementString(StringResolver.GetString(-746575050), XmlConvert.ToString((int)Status));
 
                     // A null or empty list writes no attachment element at all.
                     if (Attachments != null && Attachments.Count > 0) {
-                        writer.WriteStartElement(e.ai(-746575066));
-                        writer.WriteAttributeString(e.ai(-746575084), e.ai(-746575089));
+                        writer.WriteStartElement(StringResolver.GetString(-746575066));
+                        writer.WriteAttributeString(StringResolver.GetString(-746575084), StringResolver.GetString(-746575089));
                         foreach (var item in Attachments) {
                             item.AppendToXml(writer, settings);
                         }

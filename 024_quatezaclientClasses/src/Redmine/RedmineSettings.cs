@@ -18,9 +18,9 @@ namespace quateza.client.Classes.Redmine {
             // Sent as the project id in every issue, so it must name the target project in the
             // tracker.
             instance.ProjectId = 2;
-            instance.Apikey = e.ai(-746574853);
-            instance.ReportUri = new Uri(e.ai(-746574902));
-            instance.AttachmentUri = new Uri(e.ai(-746574975));
+            instance.Apikey = StringResolver.GetString(-746574853);
+            instance.ReportUri = new Uri(StringResolver.GetString(-746574902));
+            instance.AttachmentUri = new Uri(StringResolver.GetString(-746574975));
             RedmineSettings.Client = instance;
         }
 
@@ -63,8 +63,8 @@ namespace quateza.client.Classes.Redmine {
             // Each call makes a fresh request carrying the API key header, so uploads and issue
             // posts authenticate independently.
             WebRequest request = WebRequest.Create(uri);
-            request.Headers.Add(e.ai(-746575267), Apikey);
-            request.Method = e.ai(-746575291);
+            request.Headers.Add(StringResolver.GetString(-746575267), Apikey);
+            request.Method = StringResolver.GetString(-746575291);
             request.ContentType = contentType;
             // The length must equal the bytes written below, or the request fails when the stream
             // is closed.
