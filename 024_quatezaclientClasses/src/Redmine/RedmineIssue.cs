@@ -95,7 +95,7 @@ namespace quateza.client.Classes.Redmine {
         public XmlDocument Post(RedmineSettings settings) {
             // Building the XML already uploads any pending attachments, so a failure here can
             // leave uploaded files with no issue referencing them.
-            var xml = ToXmlAsync(settings);
+            var xml = ToXml(settings);
             return settings.Post(settings.ReportUri, StringResolver.GetString(-746575726), Encoding.UTF8.GetBytes(xml));
         }
 
@@ -104,7 +104,7 @@ namespace quateza.client.Classes.Redmine {
         /// </summary>
         /// <param name="settings">The <see cref="RedmineSettings"/> instance containing all necessary settings and credentials..</param>
         /// <returns>The instance as XML string representation.</returns>
-        public string ToXmlAsync(RedmineSettings settings) {
+        public string ToXml(RedmineSettings settings) {
             using (var ms = new MemoryStream()) {
                 // UTF8Encoding(false) keeps a byte order mark out of the buffer, so the decoded
                 // string and the bytes posted start directly with the XML.
