@@ -176,30 +176,30 @@ namespace quateza.client.Classes.Utils
             {
                 X509Certificate2Collection collection = GetCertificatesFromStore(StoreName.My, StoreLocation.CurrentUser);
                 // With validOnly false, only the validity period is checked, not the chain.
-                X509Certificate2Collection collection2 = collection.Find(X509FindType.FindByTimeValid, DateTime.Now, false);
-                // This loop only logs exclusions. The filtering itself comes from collection2.
+                X509Certificate2Collection validCertificates = collection.Find(X509FindType.FindByTimeValid, DateTime.Now, false);
+                // This loop only logs exclusions. The filtering itself comes from validCertificates.
                 var collectionEnumerator = collection.GetEnumerator();
                 while (collectionEnumerator.MoveNext())
                 {
-                    X509Certificate2 Current = collectionEnumerator.Current;
-                    if (!collection2.Contains(Current))
+                    X509Certificate2 certificate = collectionEnumerator.Current;
+                    if (!validCertificates.Contains(certificate))
                     {
-                        m_Log.Warn("Excluding invalid certificate: " + Current.GetNameInfo(X509NameType.SimpleName, false) + " Thumbprint: " + Current.Thumbprint);
+                        m_Log.Warn("Excluding invalid certificate: " + certificate.GetNameInfo(X509NameType.SimpleName, false) + " Thumbprint: " + certificate.Thumbprint);
                     }
                 }
 
                 X509Certificate2Collection result = new X509Certificate2Collection();
-                var collection2Enumerator = collection2.GetEnumerator();
-                while (collection2Enumerator.MoveNext())
+                var validCertificatesEnumerator = validCertificates.GetEnumerator();
+                while (validCertificatesEnumerator.MoveNext())
                 {
-                    X509Certificate2 Current = collection2Enumerator.Current;
-                    if (Current.HasPrivateKey)
+                    X509Certificate2 certificate = validCertificatesEnumerator.Current;
+                    if (certificate.HasPrivateKey)
                     {
-                        result.Add(Current);
+                        result.Add(certificate);
                     }
                     else
                     {
-                        m_Log.Warn("Excluding certificate with unavailable private key: " + Current.GetNameInfo(X509NameType.SimpleName, false) + " Thumbprint: " + Current.Thumbprint);
+                        m_Log.Warn("Excluding certificate with unavailable private key: " + certificate.GetNameInfo(X509NameType.SimpleName, false) + " Thumbprint: " + certificate.Thumbprint);
                     }
                 }
 
