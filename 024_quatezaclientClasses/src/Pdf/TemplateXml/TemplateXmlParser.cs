@@ -136,16 +136,16 @@ namespace quateza.client.Classes.Pdf.TemplateXml
 
             // Every non-empty property is copied under its upper-cased key, LAYOUT included. Any
             // key already set throws, including RECT_WIDTH/RECT_HEIGHT set above.
-            foreach (XmlNode node2 in node.SelectNodes("customProperties/property"))
+            foreach (XmlNode propertyNode in node.SelectNodes("customProperties/property"))
             {
-                if (node2.Attributes["key"] != null && !string.IsNullOrEmpty(node2.Attributes["key"].Value) && !string.IsNullOrEmpty(node2.InnerText))
+                if (propertyNode.Attributes["key"] != null && !string.IsNullOrEmpty(propertyNode.Attributes["key"].Value) && !string.IsNullOrEmpty(propertyNode.InnerText))
                 {
-                    var key = node2.Attributes["key"].Value.ToUpper();
+                    var key = propertyNode.Attributes["key"].Value.ToUpper();
                     if (sigField.HasProperty(key))
                     {
                         throw new TemplateXmlException(@"Error parsing ""signatureFields"". ""customProperties"" already has property """ + key + @"""");
                     }
-                    sigField.SetProperty(key, node2.InnerText);
+                    sigField.SetProperty(key, propertyNode.InnerText);
                 }
             }
             return sigField;
