@@ -48,12 +48,12 @@ namespace TeldaBex
 				Text = tooltipText,
 				Visible = true
 			};
-			var toolStripMenuItem = new ToolStripMenuItem("&Log");
-			toolStripMenuItem.Click += logItem_Click;
-			notifyIcon.ContextMenuStrip.Items.Add(toolStripMenuItem);
-			var toolStripMenuItem1 = new ToolStripMenuItem("&Exit");
-			toolStripMenuItem1.Click += exitItem_Click;
-			notifyIcon.ContextMenuStrip.Items.Add(toolStripMenuItem1);
+			var logItem = new ToolStripMenuItem("&Log");
+			logItem.Click += logItem_Click;
+			notifyIcon.ContextMenuStrip.Items.Add(logItem);
+			var exitItem = new ToolStripMenuItem("&Exit");
+			exitItem.Click += exitItem_Click;
+			notifyIcon.ContextMenuStrip.Items.Add(exitItem);
 			// The server starts off the UI thread so the tray icon shows at once, even if startup
 			// is slow.
 			uiContext = SynchronizationContext.Current;
