@@ -8,11 +8,11 @@ internal static class RoundedRectangles
     /// A negative radius is clamped to 0, and any positive radius rounds all four corners. The last
     /// flag is passed on as stripBorder.
     /// </summary>
-    public static GraphicsPath CreateRoundedPath(Rectangle rect, float cornerRadius, bool round)
+    public static GraphicsPath CreateRoundedPath(Rectangle rect, float cornerRadius, bool stripBorder)
     {
         cornerRadius = Math.Max(0, cornerRadius);
-        var round2 = cornerRadius > 0;
-        return CreateRoundedPath(rect, cornerRadius, round2, round2, round2, round2, round);
+        var roundCorners = cornerRadius > 0;
+        return CreateRoundedPath(rect, cornerRadius, roundCorners, roundCorners, roundCorners, roundCorners, stripBorder);
     }
 
     public static GraphicsPath CreateRoundedPath(Rectangle rect, float cornerRadius,
