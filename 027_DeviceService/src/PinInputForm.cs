@@ -294,7 +294,7 @@ public sealed class PinInputForm : BorderedDialog
   {
     // Clips the window to the rounded outline so the corners neither draw nor take clicks. The
     // region is in pixels, so it is rebuilt whenever size or position changes.
-    this.Region = new Region(RoundedRectangles.CreateRoundedPath(new Rectangle(0, 0, this.Width, this.Height), (float)GetCornerRadius(), true));
+    this.Region = new Region(RoundedRectangles.CreateRoundedPath(new Rectangle(0, 0, this.Width, this.Height), GetCornerRadius(), true));
   }
 
   protected override void OnResize(EventArgs e)
