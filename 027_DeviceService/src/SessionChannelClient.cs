@@ -88,13 +88,13 @@ internal sealed class SessionChannelClient : RemoteChannelClientSide
 
 	protected override void ProcessIncommingMethod(Message aMessage, int connectionId)
 	{
-		string text = (string)aMessage.Content[0].GetValue();
-		SessionChannelClient.log.InfoFormat("Processing Method '{0}'.", text);
+		string methodName = (string)aMessage.Content[0].GetValue();
+		SessionChannelClient.log.InfoFormat("Processing Method '{0}'.", methodName);
 		try
 		{
 			// A connect first clears any existing session without checking the connection id, so
 			// every handshake starts from a clean session.
-			if (text.Equals(SDKIntegration.ConnectRemoteMethod))
+			if (methodName.Equals(SDKIntegration.ConnectRemoteMethod))
 			{
 				DeviceLogic deviceLogic = new DeviceLogic("process end");
 				deviceLogic.CleanupSession_v1(StringResolver.Resolve(-135346060), new CleanupSessionParameter_v1
@@ -104,19 +104,19 @@ internal sealed class SessionChannelClient : RemoteChannelClientSide
 				});
 				// Content positions 1 to 5 are required, and position 6 is read only when present,
 				// otherwise "Unknown" is logged.
-				int intValue = (int)aMessage.Content[1].GetValue();
-				string text2 = (string)aMessage.Content[2].GetValue();
+				int protocolVersion = (int)aMessage.Content[1].GetValue();
+				string siteId = (string)aMessage.Content[2].GetValue();
 				string appVersion = (string)aMessage.Content[3].GetValue();
 				string deviceName = (string)aMessage.Content[4].GetValue();
 				string deviceType = (string)aMessage.Content[5].GetValue();
-				string text3 = (aMessage.Content.Count >= 7) ? ((string)aMessage.Content[6].GetValue()) : 
+				string operatingSystem = (aMessage.Content.Count >= 7) ? ((string)aMessage.Content[6].GetValue()) : 
 					"Unknown";
 				SessionChannelClient.log.Info(string.Format("Connect Remote Method was called. SiteId: {0}, OS: {1}, AppVersion: {2}, ProtocolVersion: {3}, DeviceName: {4}, DeviceType: {5}.", new object[]
 				{
-					text2,
-					text3,
+					siteId,
+					operatingSystem,
 					appVersion,
-					intValue,
+					protocolVersion,
 					deviceName,
 					deviceType
 				}));
@@ -137,13 +137,13 @@ internal sealed class SessionChannelClient : RemoteChannelClientSide
 				// Method names take the form "Group_Method", split at the first underscore, so
 				// "Device_Open" gives "Device" and "Open". A name without "_" makes Substring
 				// throw and ends in the -3 reply.
-				int num = text.IndexOf("_", StringComparison.InvariantCultureIgnoreCase);
-				string text4 = text.Substring(0, num);
-				text = text.Substring(num + 1);
+				int separatorIndex = methodName.IndexOf("_", StringComparison.InvariantCultureIgnoreCase);
+				string hubLogicName = methodName.Substring(0, separatorIndex);
+				methodName = methodName.Substring(separatorIndex + 1);
 				string dataTypeName = (string)aMessage.Content[1].GetValue();
 				DataType parameter = aMessage.Content[2];
 				Utf8StringDataType utf8StringDataType = (Utf8StringDataType)LogicInvoker.Invoke
-					(dataTypeName, text4, text, parameter, false);
+					(dataTypeName, hubLogicName, methodName, parameter, false);
 				base.AddMessageToOutPacketList(new RemoteChannelClientSide.OutgoingMessage(connectionId, new DataType[]
 				{
 					utf8StringDataType
@@ -152,7 +152,7 @@ internal sealed class SessionChannelClient : RemoteChannelClientSide
 		}
 		catch (Exception ex)
 		{
-			SessionChannelClient.log.Error("Exception while executing method '" + text + "'.", ex);
+			SessionChannelClient.log.Error("Exception while executing method '" + methodName + "'.", ex);
 			// A failure replies as type -3 to the same connection, carrying the method name and
 			// the full exception text.
 			base.AddMessageToOutPacketList(new RemoteChannelClientSide.OutgoingMessage(connectionId, new DataType[]
@@ -160,7 +160,7 @@ internal sealed class SessionChannelClient : RemoteChannelClientSide
 				new Utf8StringDataType(string.Concat(new object[]
 				{
 					"Exception while executing method '",
-					text,
+					methodName,
 					"'. Check logs for more information.",
 					Environment.NewLine,
 					ex
@@ -169,7 +169,7 @@ internal sealed class SessionChannelClient : RemoteChannelClientSide
 		}
 		finally
 		{
-			SessionChannelClient.log.InfoFormat("Processing Method '{0}' is done.", text);
+			SessionChannelClient.log.InfoFormat("Processing Method '{0}' is done.", methodName);
 		}
 	}
 
