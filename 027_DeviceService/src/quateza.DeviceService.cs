@@ -688,45 +688,45 @@ internal static class SignatureDeviceManager
         // opens the pad connection again if it is closed. The capability checks are tried in this
         // order and only the first matching kind is handled. A control of none of these kinds is
         // returned with no connection step.
-        var device2 = Devices[device.LookupId];
+        var registeredControl = Devices[device.LookupId];
 
         //close the connections of other devices of the same kind, then open this one
-        if (DeviceCapabilities.IsSignotecDeviceControl(device2, out SignotecDevices.IDeviceImplementationSignotecExtension signotecDeviceControl))
+        if (DeviceCapabilities.IsSignotecDeviceControl(registeredControl, out SignotecDevices.IDeviceImplementationSignotecExtension signotecDeviceControl))
         {
             // Other Signotec connections are closed only when this pad is not yet open. If it is
             // already open, the other pads are left as they are.
             if (signotecDeviceControl.SignotecPadConnectionIsOpen() == false)
             {
-                CloseOtherSignotecConnections(device2);
+                CloseOtherSignotecConnections(registeredControl);
                 signotecDeviceControl.SignotecPadOpenConnection();
             }
         }
-        else if (DeviceCapabilities.IsEnSignDeviceControl(device2, out IDeviceImplementationEnSignExtension enSignDeviceControl))
+        else if (DeviceCapabilities.IsEnSignDeviceControl(registeredControl, out IDeviceImplementationEnSignExtension enSignDeviceControl))
         {
             // EnSign closes the others on every call, before taking the lock, because
             // CloseOtherEnSignConnections takes the same lock for each device itself. The open
             // check and the open then run under that lock, so they cannot interleave with the
             // close calls made in this class.
-            CloseOtherEnSignConnections(device2);
+            CloseOtherEnSignConnections(registeredControl);
             lock (m_enSignDriverLockObject)
             {
                 if (enSignDeviceControl.EnSignPadConnectionIsOpen() == false)
                     enSignDeviceControl.EnSignPadOpenConnection();
             }
         }
-        else if (DeviceCapabilities.IsViewSonicDeviceControl(device2, out IDeviceImplementationViewSonicPadExtension viewSonicCaptureServiceDeviceControl))
+        else if (DeviceCapabilities.IsViewSonicDeviceControl(registeredControl, out IDeviceImplementationViewSonicPadExtension viewSonicCaptureServiceDeviceControl))
         {
-            CloseOtherViewSonicConnections(device2);
+            CloseOtherViewSonicConnections(registeredControl);
             viewSonicCaptureServiceDeviceControl.ViewSonicPadOpenConnection(default, default, default, default);
         }
-        else if (DeviceCapabilities.IsAxiomDeviceControl(device2, out IDeviceImplementationAxiomExtension axiomSTU1019V1CaptureServiceDeviceControl))
+        else if (DeviceCapabilities.IsAxiomDeviceControl(registeredControl, out IDeviceImplementationAxiomExtension axiomSTU1019V1CaptureServiceDeviceControl))
         {
-            CloseOtherAxiomConnections(device2);
+            CloseOtherAxiomConnections(registeredControl);
             axiomSTU1019V1CaptureServiceDeviceControl.AxiomPadOpenConnection();
         }
-        else if (DeviceCapabilities.IsAndroidUsbDeviceControl(device2, out IDeviceImplementationAndroidUsbExtension androidUsbCaptureServiceDevicecontrol))
+        else if (DeviceCapabilities.IsAndroidUsbDeviceControl(registeredControl, out IDeviceImplementationAndroidUsbExtension androidUsbCaptureServiceDevicecontrol))
         {
-            CloseOtherAndroidConnections(device2);
+            CloseOtherAndroidConnections(registeredControl);
             try
             {
                 // Any failure here is rethrown as the coded permission error, with the original as
@@ -741,7 +741,7 @@ internal static class SignatureDeviceManager
             }
 
         }
-        return device2;
+        return registeredControl;
     }
 
     /// <summary>
