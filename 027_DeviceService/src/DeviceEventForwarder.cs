@@ -19,33 +19,33 @@ internal sealed class DeviceEventForwarder : IDeviceView
     /// <inheritdoc />
     public void AddStateHandler(DeviceStateHandler value)
     {
-        var array = _stateHandler;
+        var handler = _stateHandler;
         DeviceStateHandler copy;
         
         // Lock-free update: Combine builds a new delegate, and the exchange only succeeds if no
         // other thread replaced the field since it was read, otherwise the loop retries.
         do
         {
-            copy = array;
+            copy = handler;
             var newValue = (DeviceStateHandler)System.Delegate.Combine(copy, value);
-            array = System.Threading.Interlocked.CompareExchange(ref _stateHandler, newValue, copy);
+            handler = System.Threading.Interlocked.CompareExchange(ref _stateHandler, newValue, copy);
 
-        } while ((object)array != (object)copy);
+        } while ((object)handler != (object)copy);
     }
     
     /// <inheritdoc />
     public void RemoveStateHandler(DeviceStateHandler value)
     {
-        var array = _stateHandler;
+        var handler = _stateHandler;
         DeviceStateHandler copy;
         
         do
         {
-            copy = array;
+            copy = handler;
             var newValue = (DeviceStateHandler)System.Delegate.Remove(copy, value);
-            array = System.Threading.Interlocked.CompareExchange(ref _stateHandler, newValue, copy);
+            handler = System.Threading.Interlocked.CompareExchange(ref _stateHandler, newValue, copy);
 
-        } while ((object)array != (object)copy);
+        } while ((object)handler != (object)copy);
     }
     
     /// <inheritdoc />
@@ -111,7 +111,7 @@ internal sealed class DeviceEventForwarder : IDeviceView
     {
         // Read once into a local so a concurrent removal cannot clear the field between the null
         // check and the call.
-        var array = _stateHandler;
-        array?.Invoke(deviceControl, isAit);
+        var handler = _stateHandler;
+        handler?.Invoke(deviceControl, isAit);
     }
 }
