@@ -13,7 +13,7 @@ public sealed class NonScreenDevice : SignatureDeviceBase
     /// <summary>
     /// The virtual canvas is fixed at 800 by 480.
     /// </summary>
-    public NonScreenDevice(string deviceID, bool flag, DeviceControl deviceControl) : base(deviceID, flag, deviceControl, new Size(800, 480), true) { }
+    public NonScreenDevice(string deviceName, bool throwOnInconsistent, DeviceControl deviceControl) : base(deviceName, throwOnInconsistent, deviceControl, new Size(800, 480), true) { }
 
     #region Properties
 

@@ -13,8 +13,8 @@ internal sealed class NonScreenDevice2 : SignatureDeviceBase
     /// <summary>
     /// The expected image size is fixed at 800x480, whatever the connected hardware reports.
     /// </summary>
-    public NonScreenDevice2(string identifier, bool doesZoom, DeviceControl deviceControl)
-        : base(identifier, doesZoom, deviceControl, new Size(800, 480), true)
+    public NonScreenDevice2(string deviceName, bool throwOnInconsistent, DeviceControl deviceControl)
+        : base(deviceName, throwOnInconsistent, deviceControl, new Size(800, 480), true)
     {
     }
 

@@ -671,8 +671,8 @@ internal static partial class Program
 /// </summary>
 public sealed class ScreenDevice : SignatureDeviceBase
 {
-    public ScreenDevice(string key, bool internalDebug, DeviceControl deviceControl, bool useTransparent)
-        : base(key, internalDebug, deviceControl, new Size(800, 480), true)
+    public ScreenDevice(string deviceName, bool throwOnInconsistent, DeviceControl deviceControl, bool useTransparent)
+        : base(deviceName, throwOnInconsistent, deviceControl, new Size(800, 480), true)
     {
     }
 
