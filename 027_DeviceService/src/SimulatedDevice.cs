@@ -11,7 +11,7 @@ internal sealed class SimulatedDevice : SignatureDeviceBase
 {
     private readonly bool _StopLoop;
 
-    public SimulatedDevice(string devicename, bool commandconnparam, DeviceControl control, bool stopLoop) : base(devicename, commandconnparam, control, new Size(800, 480), true)
+    public SimulatedDevice(string deviceName, bool throwOnInconsistent, DeviceControl control, bool stopLoop) : base(deviceName, throwOnInconsistent, control, new Size(800, 480), true)
     {
         _StopLoop = stopLoop;
     }
