@@ -49,15 +49,15 @@ internal static class LogicInvoker
     {
         // Names are matched with case-sensitive Equals, and an unknown name throws. A null name
         // throws NullReferenceException before any match.
-        if (hubLogicName.Equals(SignatureLog.PrimaryKey))
+        if (hubLogicName.Equals(SignatureLog.DeviceLogicName))
             return new DeviceLogic(connectionId);
-        else if (hubLogicName.Equals(SignatureLog.SecondaryKey))
+        else if (hubLogicName.Equals(SignatureLog.LifecycleLogicName))
             return new LifecycleLogic(connectionId);
-        else if (hubLogicName.Equals(SignatureLog.TertiaryKey))
+        else if (hubLogicName.Equals(SignatureLog.LocalResourcesLogicName))
             return new LocalResourcesLogic(connectionId);
-        else if (hubLogicName.Equals(SignatureLog.QuaternaryKey))
+        else if (hubLogicName.Equals(SignatureLog.SmartCardLogicName))
             return new SmartCardLogic(connectionId);
-        else if (hubLogicName.Equals(SignatureLog.FallbackKey))
+        else if (hubLogicName.Equals(SignatureLog.PdfLogicName))
             return new PdfLogic(connectionId);
 
         throw new ApplicationException(StringResolver.Resolve(-135343873) + hubLogicName + StringResolver.Resolve(-135337146));

@@ -40,21 +40,21 @@ internal sealed class EventForwarder : TrayHostForm
 
     private void OnSmartCardEvent(BaseEventParameter_v1 parameter)
     {
-        channelClient.PublishEvent(SignatureLog.QuaternaryKey, parameter);
+        channelClient.PublishEvent(SignatureLog.SmartCardLogicName, parameter);
     }
 
     private void OnTertiaryEvent(BaseEventParameter_v1 parameter)
     {
-        channelClient.PublishEvent(SignatureLog.TertiaryKey, parameter);
+        channelClient.PublishEvent(SignatureLog.LocalResourcesLogicName, parameter);
     }
 
     private void OnSecondaryEvent(BaseEventParameter_v1 parameter)
     {
-        channelClient.PublishEvent(SignatureLog.SecondaryKey, parameter);
+        channelClient.PublishEvent(SignatureLog.LifecycleLogicName, parameter);
     }
 
     private void OnDeviceEvent(DeviceEventParameter_v1 parameter)
     {
-        channelClient.PublishEvent(SignatureLog.PrimaryKey, parameter);
+        channelClient.PublishEvent(SignatureLog.DeviceLogicName, parameter);
     }
 }

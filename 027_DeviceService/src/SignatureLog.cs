@@ -7,11 +7,11 @@ internal static class SignatureLog
     /// These keys are resolved once, when the class is first used, and are not read anywhere in
     /// this class.
     /// </summary>
-    public static string PrimaryKey = StringResolver.Resolve(-135342920);
-    public static string SecondaryKey = StringResolver.Resolve(-135342968);
-    public static string TertiaryKey = StringResolver.Resolve(-135342953);
-    public static string QuaternaryKey = StringResolver.Resolve(-135342977);
-    public static string FallbackKey = StringResolver.Resolve(-135343030);
+    public static string DeviceLogicName = StringResolver.Resolve(-135342920);
+    public static string LifecycleLogicName = StringResolver.Resolve(-135342968);
+    public static string LocalResourcesLogicName = StringResolver.Resolve(-135342953);
+    public static string SmartCardLogicName = StringResolver.Resolve(-135342977);
+    public static string PdfLogicName = StringResolver.Resolve(-135343030);
 
     private static readonly ILog _log = LogManager.GetLogger(StringResolver.Resolve(-135343009));
 

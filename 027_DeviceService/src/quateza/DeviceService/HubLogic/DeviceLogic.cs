@@ -197,7 +197,7 @@ namespace quateza.DeviceService.HubLogic
         #endregion
         
         public DeviceLogic(string connectionId)
-            : base(SignatureLog.PrimaryKey, connectionId)
+            : base(SignatureLog.DeviceLogicName, connectionId)
         {
         }
 

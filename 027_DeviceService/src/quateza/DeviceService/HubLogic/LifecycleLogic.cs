@@ -8,7 +8,7 @@ namespace quateza.DeviceService.HubLogic
 {
     public class LifecycleLogic : BaseLogic<BaseEventParameter_v1>
     {
-        public LifecycleLogic(string connectionId) : base(SignatureLog.SecondaryKey, connectionId) {}
+        public LifecycleLogic(string connectionId) : base(SignatureLog.LifecycleLogicName, connectionId) {}
 
         public ClientInformationResult_v1 GetInformation_v1(string methodName, GetInformationParameter_v1 parameter)
         {

@@ -34,7 +34,7 @@ namespace quateza.DeviceService.HubLogic
 
         internal static string LastFcxCertificateSigningSession;
 
-        public LocalResourcesLogic(string connectionId) : base(SignatureLog.TertiaryKey, connectionId)
+        public LocalResourcesLogic(string connectionId) : base(SignatureLog.LocalResourcesLogicName, connectionId)
         {
             _store = new WindowsCertificateStore(StoreName.My, StoreLocation.CurrentUser);
         }

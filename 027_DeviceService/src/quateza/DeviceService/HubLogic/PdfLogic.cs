@@ -17,7 +17,7 @@ namespace quateza.DeviceService.HubLogic
         }
 
         public PdfLogic(string connectionId)
-            : base(SignatureLog.FallbackKey, connectionId)
+            : base(SignatureLog.PdfLogicName, connectionId)
         {
         }
 

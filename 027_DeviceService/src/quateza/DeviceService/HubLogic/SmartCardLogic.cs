@@ -17,7 +17,7 @@ namespace quateza.DeviceService.HubLogic
     public class SmartCardLogic : BaseLogic<SmartCardEventParameter_v1>
     {
         public SmartCardLogic(string connectionId)
-            : base(SignatureLog.QuaternaryKey, connectionId)
+            : base(SignatureLog.SmartCardLogicName, connectionId)
         {
         }
 

@@ -20,7 +20,7 @@ namespace quateza.DeviceService.Hubs
         private static bool _ctorRunOnce;
 
         public DeviceHub()
-            : base(SignatureLog.PrimaryKey)
+            : base(SignatureLog.DeviceLogicName)
         {
             if (_ctorRunOnce) return;
             _ctorRunOnce = true;

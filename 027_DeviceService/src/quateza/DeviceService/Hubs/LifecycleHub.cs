@@ -15,7 +15,7 @@ namespace quateza.DeviceService.Hubs
         /// its handler exactly once.
         /// </summary>
         public LifecycleHub()
-            : base(SignatureLog.SecondaryKey)
+            : base(SignatureLog.LifecycleLogicName)
         {
             if (_ctorRunOnce) return;
             _ctorRunOnce = true;

@@ -14,7 +14,7 @@ namespace quateza.DeviceService.Hubs
     {
         private static bool _ctorRunOnce = false;
         public LocalResourcesHub()
-            : base(SignatureLog.TertiaryKey)
+            : base(SignatureLog.LocalResourcesLogicName)
         {
             if (_ctorRunOnce)
             {

@@ -12,7 +12,7 @@ namespace quateza.DeviceService.Hubs
     {
         private static bool _ctorRunOnce = false;
         public PdfHub()
-            : base(SignatureLog.FallbackKey)
+            : base(SignatureLog.PdfLogicName)
         {
             if (_ctorRunOnce)
             {

@@ -15,7 +15,7 @@ namespace quateza.DeviceService.Hubs
     {
         private static bool _ctorRunOnce = false;
         public SmartCardHub()
-            : base(SignatureLog.QuaternaryKey)
+            : base(SignatureLog.SmartCardLogicName)
         {
             if (_ctorRunOnce)
             {
