@@ -16,46 +16,46 @@ internal static class SignatureLog
     private static readonly ILog _log = LogManager.GetLogger(StringResolver.Resolve(-135343009));
 
     /// <summary>
-    /// The three level methods share one format and pass arguments in the order overlayName, value,
-    /// messageFormat, so placeholder order decides where each appears.
+    /// The three level methods share one format and pass arguments in the order hubLogicName,
+    /// connectionId, message, so placeholder order decides where each appears.
     /// </summary>
-    public static void DebugLog(string overlayName, string messageFormat, string value)
+    public static void DebugLog(string hubLogicName, string message, string connectionId)
     {
         _log.DebugFormat(
             StringResolver.Resolve(-135346631),
-            overlayName,
-            value,
-            messageFormat);
+            hubLogicName,
+            connectionId,
+            message);
     }
-    public static void InfoLog(string overlayName, string messageFormat, string value)
+    public static void InfoLog(string hubLogicName, string message, string connectionId)
     {
         _log.InfoFormat(
             StringResolver.Resolve(-135346631),
-            overlayName,
-            value,
-            messageFormat);
+            hubLogicName,
+            connectionId,
+            message);
     }
-    public static void WarnLog(string overlayName, string messageFormat, string value)
+    public static void WarnLog(string hubLogicName, string message, string connectionId)
     {
         _log.WarnFormat(
             StringResolver.Resolve(-135346631),
-            overlayName,
-            value,
-            messageFormat);
+            hubLogicName,
+            connectionId,
+            message);
     }
 
     public static void ErrorLog(
-        string settingName,
-        string categoryName,
-        string valueToFormat,
+        string hubLogicName,
+        string message,
+        string connectionId,
         Exception exc)
     {
         // The exception goes as a separate argument so log4net records it with its stack trace,
         // not only in the message text.
         _log.Error(
-            StringResolver.Resolve(-135339704) + settingName +
-            StringResolver.Resolve(-135337900) + valueToFormat +
-            StringResolver.Resolve(-135346686) + categoryName,
+            StringResolver.Resolve(-135339704) + hubLogicName +
+            StringResolver.Resolve(-135337900) + connectionId +
+            StringResolver.Resolve(-135346686) + message,
             exc);
     }
 }
