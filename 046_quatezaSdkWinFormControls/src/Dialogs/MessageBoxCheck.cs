@@ -64,9 +64,9 @@ namespace quateza.Sdk.WinFormControls.Dialogs
     public MessageBoxCheck()
     {
       hook = new MessageBoxHook();
-      hook.eq(new MessageBoxHook.HookHandler(OnDialogCreated));
-      hook.es(new MessageBoxHook.HookHandler(OnDialogClosing));
-      hook.eo(new MessageBoxHook.HookHandler(OnDialogInitialize));
+      hook.AddCreatedHandler(new MessageBoxHook.HookHandler(OnDialogCreated));
+      hook.AddDestroyedHandler(new MessageBoxHook.HookHandler(OnDialogClosing));
+      hook.AddInitializedHandler(new MessageBoxHook.HookHandler(OnDialogInitialize));
     }
 
     /// <summary>
@@ -101,9 +101,9 @@ namespace quateza.Sdk.WinFormControls.Dialogs
       // Must be set before showing, because the initialize handler reads it while MessageBox.Show
       // blocks.
       checkText = strCheck;
-      hook.dz();
+      hook.Install();
       DialogResult dlgReturn = MessageBox.Show(owner, strText, strTitle, buttons, icon, defaultButton, options);
-      hook.ed();
+      hook.Uninstall();
       return dlgReturn;
     }
 
@@ -127,9 +127,9 @@ namespace quateza.Sdk.WinFormControls.Dialogs
         MessageBoxDefaultButton defaultButton)
     {
       checkText = strCheck;
-      hook.dz();
+      hook.Install();
       DialogResult dlgReturn = MessageBox.Show(owner, strText, strTitle, buttons, icon, defaultButton);
-      hook.ed();
+      hook.Uninstall();
       return dlgReturn;
     }
 
@@ -151,9 +151,9 @@ namespace quateza.Sdk.WinFormControls.Dialogs
         MessageBoxIcon icon)
     {
       checkText = strCheck;
-      hook.dz();
+      hook.Install();
       DialogResult dlgReturn = MessageBox.Show(owner, strText, strTitle, buttons, icon);
-      hook.ed();
+      hook.Uninstall();
       return dlgReturn;
     }
 
@@ -164,12 +164,12 @@ namespace quateza.Sdk.WinFormControls.Dialogs
     /// <param name="e">The hook data.</param>
     private void OnDialogCreated(object sender, MessageBoxHook.HookEventArgs e)
     {
-      if (e.fe)
+      if (e.IsDialog)
       {
         // A new dialog starts with sizeChanged false, so the initialize handler enlarges it
         // exactly once.
         sizeChanged = false;
-        dialogHandle = e.fd;
+        dialogHandle = e.Handle;
       }
     }
 
@@ -181,7 +181,7 @@ namespace quateza.Sdk.WinFormControls.Dialogs
     private void OnDialogClosing(object sender, MessageBoxHook.HookEventArgs e)
     {
       // Determine that it is MessageBox closing
-      if (e.fd == dialogHandle)
+      if (e.Handle == dialogHandle)
       {
         // Clearing the handle stops later hook events from matching this closed dialog.
         sizeChanged = false;
@@ -202,7 +202,7 @@ namespace quateza.Sdk.WinFormControls.Dialogs
     {
       // Both guards keep enlarging and checkbox creation to once per dialog. Without sizeChanged,
       // a repeated event would grow the window again and add a second checkbox.
-      if (dialogHandle != e.fd) return;
+      if (dialogHandle != e.Handle) return;
       if (true == sizeChanged) return;
       sizeChanged = true;
 

@@ -6,7 +6,7 @@ namespace quateza.Sdk.WinFormControls.Dialogs
 {
   /// <summary>
   /// Window-procedure hook on the calling thread that reports when a dialog window is created,
-  /// initialised and destroyed. The short member names are the ones MessageBoxCheck calls.
+  /// initialised and destroyed.
   /// </summary>
   internal class MessageBoxHook
   {
@@ -17,12 +17,12 @@ namespace quateza.Sdk.WinFormControls.Dialogs
       /// <summary>
       /// Handle of the window the message went to.
       /// </summary>
-      public IntPtr fd;
+      public IntPtr Handle;
 
       /// <summary>
       /// True when that window is a dialog box (window class "#32770").
       /// </summary>
-      public bool fe;
+      public bool IsDialog;
     }
 
     private delegate IntPtr HookProc(int code, IntPtr wParam, IntPtr lParam);
@@ -69,7 +69,7 @@ namespace quateza.Sdk.WinFormControls.Dialogs
     /// <summary>
     /// Adds a handler for the creation of a window.
     /// </summary>
-    public void eq(HookHandler handler)
+    public void AddCreatedHandler(HookHandler handler)
     {
       created += handler;
     }
@@ -77,7 +77,7 @@ namespace quateza.Sdk.WinFormControls.Dialogs
     /// <summary>
     /// Adds a handler for the destruction of a window.
     /// </summary>
-    public void es(HookHandler handler)
+    public void AddDestroyedHandler(HookHandler handler)
     {
       destroyed += handler;
     }
@@ -85,7 +85,7 @@ namespace quateza.Sdk.WinFormControls.Dialogs
     /// <summary>
     /// Adds a handler for the initialisation of a dialog.
     /// </summary>
-    public void eo(HookHandler handler)
+    public void AddInitializedHandler(HookHandler handler)
     {
       initialized += handler;
     }
@@ -93,7 +93,7 @@ namespace quateza.Sdk.WinFormControls.Dialogs
     /// <summary>
     /// Installs the hook on the calling thread.
     /// </summary>
-    public void dz()
+    public void Install()
     {
       if (hookHandle == IntPtr.Zero)
         hookHandle = SetWindowsHookEx(WH_CALLWNDPROCRET, hookProc, IntPtr.Zero, AppDomain.GetCurrentThreadId());
@@ -102,7 +102,7 @@ namespace quateza.Sdk.WinFormControls.Dialogs
     /// <summary>
     /// Removes the hook.
     /// </summary>
-    public void ed()
+    public void Uninstall()
     {
       if (hookHandle != IntPtr.Zero)
       {
@@ -128,7 +128,7 @@ namespace quateza.Sdk.WinFormControls.Dialogs
         {
           StringBuilder className = new StringBuilder(16);
           GetClassName(msg.hwnd, className, className.Capacity);
-          handler(this, new HookEventArgs { fd = msg.hwnd, fe = className.ToString() == "#32770" });
+          handler(this, new HookEventArgs { Handle = msg.hwnd, IsDialog = className.ToString() == "#32770" });
         }
       }
       return CallNextHookEx(hookHandle, code, wParam, lParam);
