@@ -4,7 +4,7 @@
 /// </summary>
 internal static class ResourceStrings
 {
-    internal static string hh(int id)
+    internal static string GetString(int id)
     {
         return id.ToString();
     }

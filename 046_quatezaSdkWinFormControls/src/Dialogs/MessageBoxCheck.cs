@@ -255,7 +255,7 @@ namespace quateza.Sdk.WinFormControls.Dialogs
       // The width runs from DECX to the right edge of the window rectangle, not the client
       // rectangle.
       checkBoxHandle = CreateWindowEx(0,
-          ResourceStrings.hh(-2146573802),
+          ResourceStrings.GetString(-2146573802),
           checkText,
           0x50010003,
 

@@ -43,14 +43,14 @@ namespace quateza.Sdk.WinFormControls.DropDowns
           AnchorStyles.Bottom |
           AnchorStyles.Left |
           AnchorStyles.Right;
-      textLabel.Name = ResourceStrings.hh(-2146573819);
+      textLabel.Name = ResourceStrings.GetString(-2146573819);
       textLabel.TabIndex = 0;
       textLabel.Text = string.Empty;
       textLabel.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
       textLabel.Margin = new Padding(0);
       textLabel.Padding = new Padding(0);
       Controls.Add(textLabel);
-      Name = ResourceStrings.hh(-2146573813);
+      Name = ResourceStrings.GetString(-2146573813);
 
       DropDownItems = new System.Collections.Generic.List<string>();
 
@@ -166,7 +166,7 @@ namespace quateza.Sdk.WinFormControls.DropDowns
         item.Width = this.Width;
         // AutoSize is off, so sizes are set by hand: 1.5 times a fixed sample text's height,
         // rounded up (15 px gives 23). The menu height is their sum plus 4.
-        item.Height = (int)Math.Ceiling(System.Windows.Forms.TextRenderer.MeasureText(ResourceStrings.hh(-2146573785), this.Font).Height * 1.5);
+        item.Height = (int)Math.Ceiling(System.Windows.Forms.TextRenderer.MeasureText(ResourceStrings.GetString(-2146573785), this.Font).Height * 1.5);
         item.Click += new EventHandler(OnMenuItemClick);
         contextMenu.Items.Add(item);
         contextMenu.Height += item.Height;
