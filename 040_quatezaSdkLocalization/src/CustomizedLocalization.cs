@@ -270,7 +270,7 @@ namespace quateza.Sdk.Localization
                     SdkLogging.Log($"No translation found for id '{key}' in language '{lang}'");
 
                     //id was also not found in the main language, finally try fallback to English
-                    lang = global::StringResources.ar(-1464082558);
+                    lang = global::StringResources.GetString(-1464082558);
                     if (!TryGetValue(lang, groupId, id, out result))
                     {
                         // The missing-marker text surrounds the key so untranslated entries stand

@@ -4,7 +4,7 @@
 /// </summary>
 internal static class StringResources
 {
-    public static string ar(int id)
+    public static string GetString(int id)
     {
         return id.ToString();
     }
