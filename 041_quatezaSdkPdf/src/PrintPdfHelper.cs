@@ -174,7 +174,7 @@ namespace quateza.Sdk.Pdf
                     catch (Exception ex)
                     {
                         parameter.CleanUp();
-                        parameter.Notify(PrintActionEnum.Error, global::l.cn(97612430), ex);
+                        parameter.Notify(PrintActionEnum.Error, global::StringResolver.GetString(97612430), ex);
                     }
                 })
                 { IsBackground = true }.Start(printData);

@@ -175,36 +175,36 @@ namespace quateza.Sdk.Pdf.PdfWriter
             // Registered before the predefined locales. Like every Add, it is skipped if the font
             // is not installed, and then a lookup that matches no locale gets this font name
             // directly.
-            Add(NoLocaleKey, global::l.cn(97600167));
+            Add(NoLocaleKey, global::StringResolver.GetString(97600167));
 
             // Each locale gets the first listed font that is installed. For example, the Russian
             // entries take Microsoft Sans Serif, else Tahoma, else no entry at all.
             if (includePredefinedFonts)
             {
-                this.Add(global::l.cn(97612909)/*"ja-jp"*/, global::l.cn(97612890)/*"MS Gothic"*/);
-                this.Add(global::l.cn(97612871)/*"jp"*/, global::l.cn(97612890)/*"MS Gothic"*/);
-                this.Add(global::l.cn(97612979)/*"zh-cn"*/, global::l.cn(97612890)/*"MS Gothic"*/);
-                this.Add(global::l.cn(97612989)/*"zh-sg"*/, global::l.cn(97612890)/*"MS Gothic"*/);
-                this.Add(global::l.cn(97612971)/*"zh"*/, global::l.cn(97612890)/*"MS Gothic"*/);
-                this.Add(global::l.cn(97612948)/*"cn"*/, global::l.cn(97612890)/*"MS Gothic"*/);
-                this.Add(global::l.cn(97612935)/*"zh-hk"*/, global::l.cn(97613041)/*"MingLiU"*/);
-                this.Add(global::l.cn(97613038)/*"zh-tw"*/, global::l.cn(97613041)/*"MingLiU"*/);
-                this.Add(global::l.cn(97613017)/*"hk"*/, global::l.cn(97612999)/*"MingLiU_HKSCS"*/);
-                this.Add(global::l.cn(97613116)/*"ko-kr"*/, global::l.cn(97613093)/*"Malgun Gothic"*/);
-                this.Add(global::l.cn(97613077)/*"kp"*/, global::l.cn(97613058)/*"Batang"*/);
-                this.Add(global::l.cn(97613174)/*"ko"*/, global::l.cn(97613058)/*"Batang"*/);
-                this.Add(global::l.cn(97613180)/*"kr"*/, global::l.cn(97613058)/*"Batang"*/);
-                this.Add(global::l.cn(97613162)/*"ru-ru"*/, global::l.cn(97613139)/*"Microsoft Sans Serif"*/, global::l.cn(97613120)/*"Tahoma"*/);
-                this.Add(global::l.cn(97613236)/*"ru"*/, global::l.cn(97613139)/*"Microsoft Sans Serif"*/, global::l.cn(97613120)/*"Tahoma"*/);
-                this.Add(global::l.cn(97613245)/*"th-th"*/, global::l.cn(97613226)/*"Tahoma"*/);
-                this.Add(global::l.cn(97613214)/*"th"*/, global::l.cn(97613191)/*"Microsoft Sans Serif"*/);
-                this.Add(global::l.cn(97613297)/*"my"*/, global::l.cn(97613310)/*"Microsoft Sans Serif"*/);
-                this.Add(global::l.cn(97613293)/*"mz"*/, global::l.cn(97613274)/*"Tahoma"*/);
-                this.Add(global::l.cn(97613259)/*"ar-ly"*/, global::l.cn(97613274)/*"Tahoma"*/);
-                this.Add(global::l.cn(97612337)/*"ar"*/, global::l.cn(97613274)/*"Tahoma"*/);
-                this.Add(global::l.cn(97612350)/*"ca-es"*/, global::l.cn(97612324)/*"Arial"*/);
-                this.Add(global::l.cn(97612305)/*"cs-cz"*/, global::l.cn(97612318)/*"Microsoft Sans Serif"*/);
-                this.Add(global::l.cn(97612298)/*"cs"*/, global::l.cn(97612318)/*"Microsoft Sans Serif"*/);
+                this.Add(global::StringResolver.GetString(97612909)/*"ja-jp"*/, global::StringResolver.GetString(97612890)/*"MS Gothic"*/);
+                this.Add(global::StringResolver.GetString(97612871)/*"jp"*/, global::StringResolver.GetString(97612890)/*"MS Gothic"*/);
+                this.Add(global::StringResolver.GetString(97612979)/*"zh-cn"*/, global::StringResolver.GetString(97612890)/*"MS Gothic"*/);
+                this.Add(global::StringResolver.GetString(97612989)/*"zh-sg"*/, global::StringResolver.GetString(97612890)/*"MS Gothic"*/);
+                this.Add(global::StringResolver.GetString(97612971)/*"zh"*/, global::StringResolver.GetString(97612890)/*"MS Gothic"*/);
+                this.Add(global::StringResolver.GetString(97612948)/*"cn"*/, global::StringResolver.GetString(97612890)/*"MS Gothic"*/);
+                this.Add(global::StringResolver.GetString(97612935)/*"zh-hk"*/, global::StringResolver.GetString(97613041)/*"MingLiU"*/);
+                this.Add(global::StringResolver.GetString(97613038)/*"zh-tw"*/, global::StringResolver.GetString(97613041)/*"MingLiU"*/);
+                this.Add(global::StringResolver.GetString(97613017)/*"hk"*/, global::StringResolver.GetString(97612999)/*"MingLiU_HKSCS"*/);
+                this.Add(global::StringResolver.GetString(97613116)/*"ko-kr"*/, global::StringResolver.GetString(97613093)/*"Malgun Gothic"*/);
+                this.Add(global::StringResolver.GetString(97613077)/*"kp"*/, global::StringResolver.GetString(97613058)/*"Batang"*/);
+                this.Add(global::StringResolver.GetString(97613174)/*"ko"*/, global::StringResolver.GetString(97613058)/*"Batang"*/);
+                this.Add(global::StringResolver.GetString(97613180)/*"kr"*/, global::StringResolver.GetString(97613058)/*"Batang"*/);
+                this.Add(global::StringResolver.GetString(97613162)/*"ru-ru"*/, global::StringResolver.GetString(97613139)/*"Microsoft Sans Serif"*/, global::StringResolver.GetString(97613120)/*"Tahoma"*/);
+                this.Add(global::StringResolver.GetString(97613236)/*"ru"*/, global::StringResolver.GetString(97613139)/*"Microsoft Sans Serif"*/, global::StringResolver.GetString(97613120)/*"Tahoma"*/);
+                this.Add(global::StringResolver.GetString(97613245)/*"th-th"*/, global::StringResolver.GetString(97613226)/*"Tahoma"*/);
+                this.Add(global::StringResolver.GetString(97613214)/*"th"*/, global::StringResolver.GetString(97613191)/*"Microsoft Sans Serif"*/);
+                this.Add(global::StringResolver.GetString(97613297)/*"my"*/, global::StringResolver.GetString(97613310)/*"Microsoft Sans Serif"*/);
+                this.Add(global::StringResolver.GetString(97613293)/*"mz"*/, global::StringResolver.GetString(97613274)/*"Tahoma"*/);
+                this.Add(global::StringResolver.GetString(97613259)/*"ar-ly"*/, global::StringResolver.GetString(97613274)/*"Tahoma"*/);
+                this.Add(global::StringResolver.GetString(97612337)/*"ar"*/, global::StringResolver.GetString(97613274)/*"Tahoma"*/);
+                this.Add(global::StringResolver.GetString(97612350)/*"ca-es"*/, global::StringResolver.GetString(97612324)/*"Arial"*/);
+                this.Add(global::StringResolver.GetString(97612305)/*"cs-cz"*/, global::StringResolver.GetString(97612318)/*"Microsoft Sans Serif"*/);
+                this.Add(global::StringResolver.GetString(97612298)/*"cs"*/, global::StringResolver.GetString(97612318)/*"Microsoft Sans Serif"*/);
             }// if (includePredefinedFonts)
         }
 
@@ -246,7 +246,7 @@ namespace quateza.Sdk.Pdf.PdfWriter
                         }
                     }
                 }
-                return l10nMapping.TryGetValue(NoLocaleKey, out var defaultFont) ? defaultFont : global::l.cn(97600167);
+                return l10nMapping.TryGetValue(NoLocaleKey, out var defaultFont) ? defaultFont : global::StringResolver.GetString(97600167);
             }
             set
             {
@@ -426,17 +426,17 @@ namespace quateza.Sdk.Pdf.PdfWriter
         {
             // Expects the parent element of the settings node. A null element or a missing child
             // yields the default settings, with the predefined fonts included.
-            var settingsElement = element?.Element(global::l.cn(97612403)/*"FontCacheLocaleSettings"*/);
+            var settingsElement = element?.Element(global::StringResolver.GetString(97612403)/*"FontCacheLocaleSettings"*/);
             if (settingsElement != null)
             {
-                var includePredefinedFontsAttribute = settingsElement.Attribute(global::l.cn(97612390)/*"include"*/);
+                var includePredefinedFontsAttribute = settingsElement.Attribute(global::StringResolver.GetString(97612390)/*"include"*/);
                 // The predefined fonts are included unless the attribute is present and its
                 // trimmed value equals the exclude marker exactly.
                 var settings = new FontCacheLocaleSettings(includePredefinedFontsAttribute == null
-                                                           || !includePredefinedFontsAttribute.Value.Trim().Equals(global::l.cn(97612363)/*"exclude"*/));
-                foreach (var localeElement in settingsElement.Elements(global::l.cn(97612467)/*"Locale"*/))
+                                                           || !includePredefinedFontsAttribute.Value.Trim().Equals(global::StringResolver.GetString(97612363)/*"exclude"*/));
+                foreach (var localeElement in settingsElement.Elements(global::StringResolver.GetString(97612467)/*"Locale"*/))
                 {
-                    var localeAttribute = localeElement.Attribute(global::l.cn(97612449)/*"Id"*/);
+                    var localeAttribute = localeElement.Attribute(global::StringResolver.GetString(97612449)/*"Id"*/);
                     if (localeAttribute != null
                         && !string.IsNullOrEmpty(localeAttribute.Value)
                         && !string.IsNullOrEmpty(localeElement.Value))

@@ -68,7 +68,7 @@ namespace quateza.Sdk.Pdf.PdfWriter.Elements
             // Each call embeds the data again, encrypted, and stamps it with the current UTC time.
             // Drawing twice therefore adds two attachments.
             AttachmentWriter.AddAttachmentWithVisualElement(doc, page.GetIndex(), null,
-                global::l.cn(97599708)/*"---"*/, imgLeftTop, imgRightBottom, attachmentReference,
+                global::StringResolver.GetString(97599708)/*"---"*/, imgLeftTop, imgRightBottom, attachmentReference,
                 description, data, true, DateTime.UtcNow);
 
 
