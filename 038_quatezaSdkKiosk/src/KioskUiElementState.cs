@@ -120,14 +120,14 @@ namespace quateza.Sdk.Kiosk
             this.ButtonActionParameter = (string)dataTypeList[startIdx + 3].GetValue();
             this.Content = (string)dataTypeList[startIdx + 4].GetValue();
             this.AbsoluteLocationInPixelsFromUpperLeft = new KioskPoint();
-            int startIdx1 = this.AbsoluteLocationInPixelsFromUpperLeft.DeserializeFrom(dataTypeList, startIdx + 5);
+            int sizeIdx = this.AbsoluteLocationInPixelsFromUpperLeft.DeserializeFrom(dataTypeList, startIdx + 5);
             this.AbsoluteSizeInPixels = new KioskSize();
-            int startIdx2 = this.AbsoluteSizeInPixels.DeserializeFrom(dataTypeList, startIdx1);
-            this.IsPanArea = (bool)dataTypeList[startIdx2].GetValue();
-            this.IsPanChild = (bool)dataTypeList[startIdx2 + 1].GetValue();
-            this.IsButton = (bool)dataTypeList[startIdx2 + 2].GetValue();
-            this.IsButtonEnabled = (bool)dataTypeList[startIdx2 + 3].GetValue();
-            DeserializationResult<List<KioskUiElementState>> deserializationResult = SerializableKioskObject.DeserializeCollectionFrom<KioskUiElementState>(dataTypeList, startIdx2 + 4);
+            int flagsIdx = this.AbsoluteSizeInPixels.DeserializeFrom(dataTypeList, sizeIdx);
+            this.IsPanArea = (bool)dataTypeList[flagsIdx].GetValue();
+            this.IsPanChild = (bool)dataTypeList[flagsIdx + 1].GetValue();
+            this.IsButton = (bool)dataTypeList[flagsIdx + 2].GetValue();
+            this.IsButtonEnabled = (bool)dataTypeList[flagsIdx + 3].GetValue();
+            DeserializationResult<List<KioskUiElementState>> deserializationResult = SerializableKioskObject.DeserializeCollectionFrom<KioskUiElementState>(dataTypeList, flagsIdx + 4);
             this.Children = deserializationResult.Result;
             return deserializationResult.NextIndex;
         }

@@ -34,20 +34,20 @@ namespace quateza.Sdk.Kiosk
 
         public override int DeserializeFrom(List<DataType> dataTypeList, int startIdx)
         {
-            bool flag1 = (bool)dataTypeList[startIdx].GetValue();
-            bool flag2 = (bool)dataTypeList[startIdx + 1].GetValue();
-            int startIdx1 = startIdx + 2;
-            if (flag1)
+            bool hasScreen = (bool)dataTypeList[startIdx].GetValue();
+            bool hasDialog = (bool)dataTypeList[startIdx + 1].GetValue();
+            int currentIdx = startIdx + 2;
+            if (hasScreen)
             {
                 this.Screen = new KioskUiElementState();
-                startIdx1 = this.Screen.DeserializeFrom(dataTypeList, startIdx1);
+                currentIdx = this.Screen.DeserializeFrom(dataTypeList, currentIdx);
             }
-            if (flag2)
+            if (hasDialog)
             {
                 this.Dialog = new KioskUiElementState();
-                startIdx1 = this.Dialog.DeserializeFrom(dataTypeList, startIdx1);
+                currentIdx = this.Dialog.DeserializeFrom(dataTypeList, currentIdx);
             }
-            return startIdx1;
+            return currentIdx;
         }
     }
 }

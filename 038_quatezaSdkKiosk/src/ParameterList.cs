@@ -36,15 +36,15 @@ namespace quateza.Sdk.Kiosk
 
         public override int DeserializeFrom(List<DataType> dataTypeList, int startIdx)
         {
-            int num1 = (int)dataTypeList[startIdx].GetValue();
-            int num2 = startIdx + 1;
+            int nEntries = (int)dataTypeList[startIdx].GetValue();
+            int currentIdx = startIdx + 1;
             this.Entries = (IDictionary<string, string>)new Dictionary<string, string>();
-            for (int index = 0; index < num1; ++index)
+            for (int index = 0; index < nEntries; ++index)
             {
-                this.Entries.Add((string)dataTypeList[num2].GetValue(), (string)dataTypeList[num2 + 1].GetValue());
-                num2 += 2;
+                this.Entries.Add((string)dataTypeList[currentIdx].GetValue(), (string)dataTypeList[currentIdx + 1].GetValue());
+                currentIdx += 2;
             }
-            return num2;
+            return currentIdx;
         }
 
         /// <summary>

@@ -277,37 +277,37 @@ namespace quateza.Sdk.Kiosk.Stp.Channel
 		public byte[] GetData()
 		{
 			this.SortBySequenceIdx();
-			int num = 0;
-			foreach (ChannelPacket current in this)
+			int totalLength = 0;
+			foreach (ChannelPacket packet in this)
 			{
-				if (current.Data != null)
+				if (packet.Data != null)
 				{
-					num += current.Data.Length;
+					totalLength += packet.Data.Length;
 				}
 			}
-			byte[] array = new byte[num];
-			int num2 = 0;
-			foreach (ChannelPacket current2 in this)
+			byte[] data = new byte[totalLength];
+			int offset = 0;
+			foreach (ChannelPacket packet in this)
 			{
-				if (current2.Data != null)
+				if (packet.Data != null)
 				{
-					Array.Copy(current2.Data, 0, array, num2, current2.Data.Length);
-					num2 += current2.Data.Length;
+					Array.Copy(packet.Data, 0, data, offset, packet.Data.Length);
+					offset += packet.Data.Length;
 				}
 			}
-			return array;
+			return data;
 		}
 
 		public void SortBySequenceIdx()
 		{
 			base.Sort(delegate(ChannelPacket l, ChannelPacket r)
 			{
-				int num = l.MsgId.CompareTo(r.MsgId);
-				if (num == 0)
+				int order = l.MsgId.CompareTo(r.MsgId);
+				if (order == 0)
 				{
 					return l.PacketSequenceNr.CompareTo(r.PacketSequenceNr);
 				}
-				return num;
+				return order;
 			});
 		}
 
@@ -326,35 +326,35 @@ namespace quateza.Sdk.Kiosk.Stp.Channel
 
 		private bool IsSequenceComplete(int msgId)
 		{
-			int num = -1;
-			bool[] array = null;
+			int nrOfPackets = -1;
+			bool[] received = null;
 			foreach (ChannelPacket current in this)
 			{
 				if (current.MsgId == msgId)
 				{
-					if (num == -1)
+					if (nrOfPackets == -1)
 					{
-						num = current.NrOfPackets;
-						if (num <= 0 || num > this.Count)
+						nrOfPackets = current.NrOfPackets;
+						if (nrOfPackets <= 0 || nrOfPackets > this.Count)
 						{
 							return false;
 						}
-						array = new bool[num];
+						received = new bool[nrOfPackets];
 					}
-					if (current.PacketSequenceNr < 0 || current.PacketSequenceNr >= num)
+					if (current.PacketSequenceNr < 0 || current.PacketSequenceNr >= nrOfPackets)
 					{
 						return false;
 					}
-					array[current.PacketSequenceNr] = true;
+					received[current.PacketSequenceNr] = true;
 				}
 			}
-			if (array == null)
+			if (received == null)
 			{
 				return false;
 			}
-			for (int i = 0; i < array.Length; i++)
+			for (int i = 0; i < received.Length; i++)
 			{
-				if (!array[i])
+				if (!received[i])
 				{
 					return false;
 				}
@@ -365,18 +365,18 @@ namespace quateza.Sdk.Kiosk.Stp.Channel
 		private static List<byte[]> SplitIntoChunks(byte[] input, int maxDataSize)
 		{
 			List<byte[]> list = new List<byte[]>();
-			int num = 0;
-			while (num < input.Length)
+			int offset = 0;
+			while (offset < input.Length)
 			{
-				int num2 = maxDataSize;
-				if (input.Length - num < num2)
+				int chunkSize = maxDataSize;
+				if (input.Length - offset < chunkSize)
 				{
-					num2 = input.Length - num;
+					chunkSize = input.Length - offset;
 				}
-				byte[] array = new byte[num2];
-				Array.Copy(input, num, array, 0, num2);
-				num += num2;
-				list.Add(array);
+				byte[] chunk = new byte[chunkSize];
+				Array.Copy(input, offset, chunk, 0, chunkSize);
+				offset += chunkSize;
+				list.Add(chunk);
 			}
 			if (list.Count == 0)
 			{
@@ -476,17 +476,17 @@ namespace quateza.Sdk.Kiosk.Stp.Content
 
 		protected override int InitWithBytes(byte[] data, int startIdx)
 		{
-			int num = BitConverter.ToInt32(data, startIdx + 2);
-			this.Value = new byte[num];
+			int length = BitConverter.ToInt32(data, startIdx + 2);
+			this.Value = new byte[length];
 			try
 			{
-				Array.Copy(data, startIdx + 6, (byte[])this.Value, 0, num);
+				Array.Copy(data, startIdx + 6, (byte[])this.Value, 0, length);
 			}
 			catch (Exception ex)
 			{
-				throw new Stp.Exceptions.SignificantTransportProtocolException(string.Format("Invalid stream size '{0}' after index '{1}' for header value '{2}'.", data.Length, startIdx, num), ex);
+				throw new Stp.Exceptions.SignificantTransportProtocolException(string.Format("Invalid stream size '{0}' after index '{1}' for header value '{2}'.", data.Length, startIdx, length), ex);
 			}
-			return 6 + num;
+			return 6 + length;
 		}
 
 		public ByteArrayDataType(byte[] data, int startIdx) : base(data, startIdx, 3)
@@ -605,35 +605,35 @@ namespace quateza.Sdk.Kiosk.Stp.Content
 
 		protected override int InitWithBytes(byte[] data, int startIdx)
 		{
-			int num = 2;
+			int offset = 2;
 			Dictionary<TK, TV> dictionary = new Dictionary<TK, TV>();
-			int num2 = BitConverter.ToInt32(data, startIdx + num);
-			num += 4;
+			int count = BitConverter.ToInt32(data, startIdx + offset);
+			offset += 4;
 			try
 			{
-				for (int i = 0; i < num2; i++)
+				for (int i = 0; i < count; i++)
 				{
-					int num3 = BitConverter.ToInt32(data, startIdx + num);
-					num += 4;
-					byte[] keyBytes = new byte[num3];
-					Array.Copy(data, startIdx + num, keyBytes, 0, num3);
+					int keyLength = BitConverter.ToInt32(data, startIdx + offset);
+					offset += 4;
+					byte[] keyBytes = new byte[keyLength];
+					Array.Copy(data, startIdx + offset, keyBytes, 0, keyLength);
 					TK key = (TK)((object)DataType.FromBytes(keyBytes, 0));
-					num += num3;
-					int num4 = BitConverter.ToInt32(data, startIdx + num);
-					num += 4;
-					byte[] valueBytes = new byte[num4];
-					Array.Copy(data, startIdx + num, valueBytes, 0, num4);
+					offset += keyLength;
+					int valueLength = BitConverter.ToInt32(data, startIdx + offset);
+					offset += 4;
+					byte[] valueBytes = new byte[valueLength];
+					Array.Copy(data, startIdx + offset, valueBytes, 0, valueLength);
 					TV value = (TV)((object)DataType.FromBytes(valueBytes, 0));
-					num += num4;
+					offset += valueLength;
 					dictionary.Add(key, value);
 				}
 			}
 			catch (Exception ex)
 			{
-				throw new Stp.Exceptions.SignificantTransportProtocolException(string.Format("Invalid stream size '{0}' after index '{1}' for header value '{2}'.", data.Length, startIdx, num), ex);
+				throw new Stp.Exceptions.SignificantTransportProtocolException(string.Format("Invalid stream size '{0}' after index '{1}' for header value '{2}'.", data.Length, startIdx, offset), ex);
 			}
 			this.Value = dictionary;
-			return num;
+			return offset;
 		}
 
 		public override byte[] ToBytes()
@@ -648,12 +648,12 @@ namespace quateza.Sdk.Kiosk.Stp.Content
 				{
 					foreach (KeyValuePair<TK, TV> current in dictionary)
 					{
-						byte[] bytes = current.Key.ToBytes();
-						binaryWriter.Write(bytes.Length);
-						binaryWriter.Write(bytes);
-						byte[] bytes2 = current.Value.ToBytes();
-						binaryWriter.Write(bytes2.Length);
-						binaryWriter.Write(bytes2);
+						byte[] keyBytes = current.Key.ToBytes();
+						binaryWriter.Write(keyBytes.Length);
+						binaryWriter.Write(keyBytes);
+						byte[] valueBytes = current.Value.ToBytes();
+						binaryWriter.Write(valueBytes.Length);
+						binaryWriter.Write(valueBytes);
 					}
 				}
 				return memoryStream.ToArray();
@@ -697,30 +697,30 @@ namespace quateza.Sdk.Kiosk.Stp.Content
 			int result;
 			try
 			{
-				int num = BitConverter.ToInt32(input, startIdx + 2);
-				int num2 = startIdx + 6;
-				for (int i = 0; i < num; i++)
+				int count = BitConverter.ToInt32(input, startIdx + 2);
+				int idx = startIdx + 6;
+				for (int i = 0; i < count; i++)
 				{
 					DataType dataType;
 					try
 					{
-						dataType = DataType.FromBytes(input, num2);
+						dataType = DataType.FromBytes(input, idx);
 					}
 					catch (Exception ex)
 					{
 						throw new Stp.Exceptions.SignificantTransportProtocolMessageParseException(string.Format("Error parsing data structure element {0}. Idx: {1}, Size: {2}, startIdx: {3}, typeElementCount: {4}.", new object[]
 						{
 							this.content.Count + 1,
-							num2,
+							idx,
 							input.Length,
 							startIdx,
-							num
+							count
 						}), ex);
 					}
-					num2 += dataType.OriginalLength;
+					idx += dataType.OriginalLength;
 					this.content.Add(dataType);
 				}
-				result = num2 - startIdx;
+				result = idx - startIdx;
 			}
 			catch (Exception ex)
 			{
@@ -742,9 +742,9 @@ namespace quateza.Sdk.Kiosk.Stp.Content
 			{
 				binaryWriter.Write(this.typeId);
 				binaryWriter.Write(this.content.Count);
-				foreach (byte[] current2 in list)
+				foreach (byte[] bytes in list)
 				{
-					binaryWriter.Write(current2);
+					binaryWriter.Write(bytes);
 				}
 				return memoryStream.ToArray();
 			}
@@ -785,10 +785,10 @@ namespace quateza.Sdk.Kiosk.Stp.Content
 
 		protected SerializableObject(byte[] data, int startIdx, short expectedTypeId)
 		{
-			short num = BitConverter.ToInt16(data, startIdx);
-			if ((int)num != (int)expectedTypeId)
+			short typeId = BitConverter.ToInt16(data, startIdx);
+			if ((int)typeId != (int)expectedTypeId)
 			{
-				throw new ArgumentException(string.Format("Unexcepted type '{0}' expected '{1}'.", num, expectedTypeId));
+				throw new ArgumentException(string.Format("Unexcepted type '{0}' expected '{1}'.", typeId, expectedTypeId));
 			}
 			this.SetOriginalLength(this.InitWithBytes(data, startIdx));
 		}
@@ -799,12 +799,12 @@ namespace quateza.Sdk.Kiosk.Stp.Content
 
 		public int GetByteLength()
 		{
-			long num = (long)this.ToBytes().Length;
-			if (num > 2147483647L)
+			long length = (long)this.ToBytes().Length;
+			if (length > 2147483647L)
 			{
-				throw new Stp.Exceptions.SignificantTransportProtocolException(string.Format("Value size '{0}' too big, max allowed '{1}'.", num, 2147483647));
+				throw new Stp.Exceptions.SignificantTransportProtocolException(string.Format("Value size '{0}' too big, max allowed '{1}'.", length, 2147483647));
 			}
-			return (int)num;
+			return (int)length;
 		}
 	}
 
@@ -906,9 +906,9 @@ namespace quateza.Sdk.Kiosk.Stp.Content
 
 		protected override int InitWithBytes(byte[] data, int startIdx)
 		{
-			int num = BitConverter.ToInt32(data, startIdx + 2);
-			this.Value = Encoding.UTF8.GetString(data, startIdx + 6, num);
-			return 6 + num;
+			int length = BitConverter.ToInt32(data, startIdx + 2);
+			this.Value = Encoding.UTF8.GetString(data, startIdx + 6, length);
+			return 6 + length;
 		}
 
 		public static Utf8StringDataType FromList(List<string> value)
@@ -1010,7 +1010,7 @@ namespace quateza.Sdk.Kiosk
 		{
 			if (TraceLog.EnableTraceLog || TraceLog.EnableConsoleLog)
 			{
-				string text = string.Concat(new string[]
+				string line = string.Concat(new string[]
 				{
 					"[Kiosk ",
 					component ?? string.Empty,
@@ -1021,15 +1021,15 @@ namespace quateza.Sdk.Kiosk
 				});
 				if (ex != null)
 				{
-					text = string.Format("{0}{1}{2}", text, Environment.NewLine, ex);
+					line = string.Format("{0}{1}{2}", line, Environment.NewLine, ex);
 				}
 				if (TraceLog.EnableTraceLog)
 				{
-					Trace.WriteLine(text);
+					Trace.WriteLine(line);
 				}
 				if (TraceLog.EnableConsoleLog)
 				{
-					Console.WriteLine(text);
+					Console.WriteLine(line);
 				}
 			}
 		}
