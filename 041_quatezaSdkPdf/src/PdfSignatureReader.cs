@@ -39,30 +39,30 @@ internal sealed partial class PdfSignatureReader
 			return string.Empty;
 		}
 		byte[] buffer = val.GetBuffer();
-		int num = buffer.Length;
-		if (num == 0)
+		int length = buffer.Length;
+		if (length == 0)
 		{
 			return string.Empty;
 		}
-		if (num > 2)
+		if (length > 2)
 		{
 			if (buffer[0] == 254 && buffer[1] == 255)
 			{
-				byte[] array = new byte[num - 2];
-				Array.Copy(buffer, 2, array, 0, num - 2);
-				return System.Text.Encoding.BigEndianUnicode.GetString(array);
+				byte[] textBytes = new byte[length - 2];
+				Array.Copy(buffer, 2, textBytes, 0, length - 2);
+				return System.Text.Encoding.BigEndianUnicode.GetString(textBytes);
 			}
 			if (buffer[0] == 255 && buffer[1] == 254 && buffer[2] != 0)
 			{
-				byte[] array2 = new byte[num - 2];
-				Array.Copy(buffer, 2, array2, 0, num - 2);
-				return System.Text.Encoding.Unicode.GetString(array2);
+				byte[] textBytes = new byte[length - 2];
+				Array.Copy(buffer, 2, textBytes, 0, length - 2);
+				return System.Text.Encoding.Unicode.GetString(textBytes);
 			}
-			if (num > 4 && buffer[0] == 255 && buffer[1] == 254 && buffer[2] == 0 && buffer[3] == 0)
+			if (length > 4 && buffer[0] == 255 && buffer[1] == 254 && buffer[2] == 0 && buffer[3] == 0)
 			{
-				byte[] array3 = new byte[num - 4];
-				Array.Copy(buffer, 4, array3, 0, num - 4);
-				return System.Text.Encoding.UTF32.GetString(array3);
+				byte[] textBytes = new byte[length - 4];
+				Array.Copy(buffer, 4, textBytes, 0, length - 4);
+				return System.Text.Encoding.UTF32.GetString(textBytes);
 			}
 		}
 		return System.Text.Encoding.UTF8.GetString(buffer);
@@ -236,18 +236,18 @@ internal sealed partial class PdfSignatureReader
 				if (key.IsName())
 				{
 					string name = key.GetName();
-					Obj obj2 = fieldIterator.Value();
-					if (obj2.IsContainer() && name.Equals(ResourceStrings.GetString(-469345545)))
+					Obj entryValue = fieldIterator.Value();
+					if (entryValue.IsContainer() && name.Equals(ResourceStrings.GetString(-469345545)))
 					{
 						parsedSignatureField.Signed = true;
 						if (parseSignatureImage)
 						{
 							parsedSignatureField.SignatureImage = PdfUtilities.RenderAnnotToBitmap(doc, annot);
 						}
-						DictIterator dictIterator = obj2.Find(ResourceStrings.GetString(-469349182));
+						DictIterator dictIterator = entryValue.Find(ResourceStrings.GetString(-469349182));
 						if (dictIterator.HasNext() && dictIterator.Value().IsDict())
 						{
-							BiometricData bioData = PdfSignatureReader.GetBioData(obj2);
+							BiometricData bioData = PdfSignatureReader.GetBioData(entryValue);
 							if (bioData.EncryptedPenSignature != null)
 							{
 								// Reverses the encoding chosen in GetBioData: UTF-32 bytes back to
@@ -264,25 +264,25 @@ internal sealed partial class PdfSignatureReader
 							}
 						}
 					}
-					else if (obj2.IsArray() && name.Equals(ResourceStrings.GetString(-469337188)))
+					else if (entryValue.IsArray() && name.Equals(ResourceStrings.GetString(-469337188)))
 					{
 						// Min and max order the corners, so corners stored in any order still give
 						// lower-left and upper-right. The rectangle is then passed through
 						// ToUnrotatedRect for its page.
-						using (Rect rect = new Rect(Math.Min(obj2.GetAt(0).GetNumber(), obj2.GetAt(2).GetNumber()), Math.Min(obj2.GetAt(1).GetNumber(), obj2.GetAt(3).GetNumber()), Math.Max(obj2.GetAt(0).GetNumber(), obj2.GetAt(2).GetNumber()), Math.Max(obj2.GetAt(1).GetNumber(), obj2.GetAt(3).GetNumber())))
+						using (Rect rect = new Rect(Math.Min(entryValue.GetAt(0).GetNumber(), entryValue.GetAt(2).GetNumber()), Math.Min(entryValue.GetAt(1).GetNumber(), entryValue.GetAt(3).GetNumber()), Math.Max(entryValue.GetAt(0).GetNumber(), entryValue.GetAt(2).GetNumber()), Math.Max(entryValue.GetAt(1).GetNumber(), entryValue.GetAt(3).GetNumber())))
 						{
-							using (Rect rect2 = PdfUtilities.ToUnrotatedRect(rect, page))
+							using (Rect unrotatedRect = PdfUtilities.ToUnrotatedRect(rect, page))
 							{
-								parsedSignatureField.PositionLowerLeft = new PointD(rect2.x1, rect2.y1);
-								parsedSignatureField.PositionUpperRight = new PointD(rect2.x2, rect2.y2);
+								parsedSignatureField.PositionLowerLeft = new PointD(unrotatedRect.x1, unrotatedRect.y1);
+								parsedSignatureField.PositionUpperRight = new PointD(unrotatedRect.x2, unrotatedRect.y2);
 							}
 						}
 					}
-					else if (obj2.IsString() && !quateza.Sdk.Pdf.SignatureField.IsDefaultProperty(name) && !parsedSignatureField.HasProperty(name))
+					else if (entryValue.IsString() && !quateza.Sdk.Pdf.SignatureField.IsDefaultProperty(name) && !parsedSignatureField.HasProperty(name))
 					{
 						// Other string entries become properties unless they are default ones or
 						// already set, so the first value for a name wins.
-						parsedSignatureField.SetProperty(name, PdfSignatureReader.GetStringValue(obj2));
+						parsedSignatureField.SetProperty(name, PdfSignatureReader.GetStringValue(entryValue));
 					}
 				}
 				fieldIterator.Next();

@@ -82,12 +82,12 @@ namespace quateza.Sdk.Pdf.PdfAnnotation
 			}
 			elementReader.End();
 			Obj obj = elementWriter.End();
-			Obj obj2 = appearance.FindObj(ResourceStrings.GetString(-469347650));
+			Obj oldRectArray = appearance.FindObj(ResourceStrings.GetString(-469347650));
 			// The old appearance's rectangle wins when it is an array of at least four numbers.
 			// Otherwise the rect argument is used.
-			if (obj2 != null && obj2.IsArray() && obj2.Size() >= 4)
+			if (oldRectArray != null && oldRectArray.IsArray() && oldRectArray.Size() >= 4)
 			{
-				rect = new Rect(obj2.GetAt(0).GetNumber(), obj2.GetAt(1).GetNumber(), obj2.GetAt(2).GetNumber(), obj2.GetAt(3).GetNumber());
+				rect = new Rect(oldRectArray.GetAt(0).GetNumber(), oldRectArray.GetAt(1).GetNumber(), oldRectArray.GetAt(2).GetNumber(), oldRectArray.GetAt(3).GetNumber());
 			}
 			obj.PutRect(ResourceStrings.GetString(-469347650), rect.x1, rect.y1, rect.x2, rect.y2);
 			obj.PutName(ResourceStrings.GetString(-469347637), ResourceStrings.GetString(-469347623));

@@ -89,15 +89,15 @@ namespace quateza.Sdk.Pdf.PdfAnnotation
             pdftron.SDF.Obj obj = textAnnotation.GetSDFObj();
             // Corners are written in the order upper-left, upper-right, lower-left, lower-right.
             // Reordering them changes how the quadrilateral is read.
-            pdftron.SDF.Obj obj2 = obj.PutArray("QuadPoints");
-            obj2.PushBackNumber(PositionOfMarkup.UpperLeft.X);
-            obj2.PushBackNumber(PositionOfMarkup.UpperLeft.Y);
-            obj2.PushBackNumber(PositionOfMarkup.UpperRight.X);
-            obj2.PushBackNumber(PositionOfMarkup.UpperRight.Y);
-            obj2.PushBackNumber(PositionOfMarkup.LowerLeft.X);
-            obj2.PushBackNumber(PositionOfMarkup.LowerLeft.Y);
-            obj2.PushBackNumber(PositionOfMarkup.LowerRight.X);
-            obj2.PushBackNumber(PositionOfMarkup.LowerRight.Y);
+            pdftron.SDF.Obj quadPoints = obj.PutArray("QuadPoints");
+            quadPoints.PushBackNumber(PositionOfMarkup.UpperLeft.X);
+            quadPoints.PushBackNumber(PositionOfMarkup.UpperLeft.Y);
+            quadPoints.PushBackNumber(PositionOfMarkup.UpperRight.X);
+            quadPoints.PushBackNumber(PositionOfMarkup.UpperRight.Y);
+            quadPoints.PushBackNumber(PositionOfMarkup.LowerLeft.X);
+            quadPoints.PushBackNumber(PositionOfMarkup.LowerLeft.Y);
+            quadPoints.PushBackNumber(PositionOfMarkup.LowerRight.X);
+            quadPoints.PushBackNumber(PositionOfMarkup.LowerRight.Y);
             // A new GUID per apply keeps annotation names unique.
             obj.PutString("NM", Guid.NewGuid().ToString());
             using (Rect popupPosition = new Rect(0, 0, 0, 0))

@@ -68,13 +68,13 @@ namespace quateza.Sdk.Pdf.PdfForms
         internal static Obj GetFieldDictionary(Field field)
         {
             Obj obj = field.GetSDFObj();
-            Obj obj3;
+            Obj next;
             while (obj.FindObj(ResourceStrings.GetString(-469346355)) == null)
             {
-                obj3 = obj.Get(ResourceStrings.GetString(-469346274)).Value();
-                if (obj3 != null)
+                next = obj.Get(ResourceStrings.GetString(-469346274)).Value();
+                if (next != null)
                 {
-                    obj = obj3;
+                    obj = next;
                     continue;
                 }
                 return obj;

@@ -57,25 +57,25 @@ namespace quateza.Sdk.Pdf.PdfForms
             Obj obj = PdfForm.GetFieldDictionary(field);
             // An item without an ExportValue is stored as plain text. Otherwise it is stored as a
             // pair, [ExportValue, Key], with the export value first.
-            Obj obj2 = obj.PutArray(ResourceStrings.GetString(-469344643));
-            List<string> list2 = new List<string>();
+            Obj itemsArray = obj.PutArray(ResourceStrings.GetString(-469344643));
+            List<string> selectedKeys = new List<string>();
             if (Items != null)
             {
                 foreach (PdfFormChoiceItem item in Items)
                 {
                     if (string.IsNullOrEmpty(item.ExportValue))
                     {
-                        obj2.PushBackText(item.Key);
+                        itemsArray.PushBackText(item.Key);
                     }
                     else
                     {
-                        Obj obj3 = obj2.PushBackArray();
-                        obj3.PushBackText(item.ExportValue);
-                        obj3.PushBackText(item.Key);
+                        Obj itemPair = itemsArray.PushBackArray();
+                        itemPair.PushBackText(item.ExportValue);
+                        itemPair.PushBackText(item.Key);
                     }
                     if (item.IsSelected)
                     {
-                        list2.Add(item.Key);
+                        selectedKeys.Add(item.Key);
                     }
                 }
             }
@@ -85,22 +85,22 @@ namespace quateza.Sdk.Pdf.PdfForms
             string value = GetValue();
             if (!string.IsNullOrEmpty(value))
             {
-                if (list2.Count > 0)
+                if (selectedKeys.Count > 0)
                 {
                     throw new AddPdfFormsConfigurationException(ResourceStrings.GetString(-469346240) + Id + ResourceStrings.GetString(-469344633));
                 }
                 field.SetValue(value);
             }
-            else if (list2.Count == 1)
+            else if (selectedKeys.Count == 1)
             {
-                field.SetValue(list2[0]);
+                field.SetValue(selectedKeys[0]);
             }
-            else if (list2.Count > 1)
+            else if (selectedKeys.Count > 1)
             {
-                Obj obj4 = obj.PutArray(ResourceStrings.GetString(-469345545));
-                foreach (string item2 in list2)
+                Obj selectedArray = obj.PutArray(ResourceStrings.GetString(-469345545));
+                foreach (string selectedKey in selectedKeys)
                 {
-                    obj4.PushBackText(item2);
+                    selectedArray.PushBackText(selectedKey);
                 }
             }
             // Flags are applied after the options and value have been written.
