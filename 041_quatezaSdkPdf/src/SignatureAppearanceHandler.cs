@@ -23,8 +23,7 @@ internal sealed class SignatureAppearanceHandler : SignatureFieldBase
 			{
 				widget.SetAppearance(obj);
 			}
-			Obj obj2 = CreateSignatureDict(widget, document, ResourceStrings.GetString(-469350140), ResourceStrings.GetString(-469350119));
-			signatureDict = obj2;
+			signatureDict = CreateSignatureDict(widget, document, ResourceStrings.GetString(-469350140), ResourceStrings.GetString(-469350119));
 			return ComputeByteRange(document, signatureDict);
 		}
 	}
