@@ -218,7 +218,7 @@ namespace quateza.Sdk.Kiosk.Stp.Channel
 	{
 		private int maxSize;
 
-		private static int nextMsgId = 2147483647;
+		private static int nextMsgId = int.MaxValue;
 
 		private static readonly object msgIdLock = new object();
 
@@ -249,7 +249,7 @@ namespace quateza.Sdk.Kiosk.Stp.Channel
 				ChannelPacketList.nextMsgId--;
 				if (ChannelPacketList.nextMsgId <= 0)
 				{
-					ChannelPacketList.nextMsgId = 2147483647;
+					ChannelPacketList.nextMsgId = int.MaxValue;
 				}
 				result = id;
 			}
@@ -450,7 +450,7 @@ namespace quateza.Sdk.Kiosk.Stp.Content
 			return BoolDataType.TypeLength;
 		}
 
-		public BoolDataType(byte[] data, int startIdx) : base(data, startIdx, 4)
+		public BoolDataType(byte[] data, int startIdx) : base(data, startIdx, TypeBool)
 		{
 		}
 
@@ -463,7 +463,7 @@ namespace quateza.Sdk.Kiosk.Stp.Content
 			MemoryStream memoryStream = new MemoryStream();
 			using (BinaryWriter binaryWriter = new BinaryWriter(memoryStream))
 			{
-				binaryWriter.Write((short)4);
+				binaryWriter.Write((short)TypeBool);
 				binaryWriter.Write((short)(((bool)this.Value) ? 1 : 0));
 				return memoryStream.ToArray();
 			}
@@ -480,16 +480,16 @@ namespace quateza.Sdk.Kiosk.Stp.Content
 			this.Value = new byte[length];
 			try
 			{
-				Array.Copy(data, startIdx + 6, (byte[])this.Value, 0, length);
+				Array.Copy(data, startIdx + TypeHeaderLength, (byte[])this.Value, 0, length);
 			}
 			catch (Exception ex)
 			{
 				throw new Stp.Exceptions.SignificantTransportProtocolException(string.Format("Invalid stream size '{0}' after index '{1}' for header value '{2}'.", data.Length, startIdx, length), ex);
 			}
-			return 6 + length;
+			return TypeHeaderLength + length;
 		}
 
-		public ByteArrayDataType(byte[] data, int startIdx) : base(data, startIdx, 3)
+		public ByteArrayDataType(byte[] data, int startIdx) : base(data, startIdx, TypeByteArray)
 		{
 		}
 
@@ -502,7 +502,7 @@ namespace quateza.Sdk.Kiosk.Stp.Content
 			MemoryStream memoryStream = new MemoryStream();
 			using (BinaryWriter binaryWriter = new BinaryWriter(memoryStream))
 			{
-				binaryWriter.Write((short)3);
+				binaryWriter.Write((short)TypeByteArray);
 				binaryWriter.Write(((byte[])this.Value).Length);
 				binaryWriter.Write((byte[])this.Value);
 				return memoryStream.ToArray();
@@ -538,30 +538,30 @@ namespace quateza.Sdk.Kiosk.Stp.Content
 			DataType result;
 			switch (b)
 			{
-				case 0:
+				case TypeVoid:
 					result = new VoidDataType(data, startIdx);
 					return result;
-				case 1:
+				case TypeSignedInt32:
 					result = new SignedInt32DataType(data, startIdx);
 					return result;
-				case 2:
+				case TypeUtf8String:
 					result = new Utf8StringDataType(data, startIdx);
 					return result;
-				case 3:
+				case TypeByteArray:
 					result = new ByteArrayDataType(data, startIdx);
 					return result;
-				case 4:
+				case TypeBool:
 					result = new BoolDataType(data, startIdx);
 					return result;
-				case 5:
+				case TypeSignedFloat64:
 					result = new SignedFloat64DataType(data, startIdx);
 					return result;
-				case 6:
+				case TypeZlibCompressedByteArray:
 					throw new Stp.Exceptions.SignificantTransportProtocolException("FromBytes() doesn't support zlib compression.");
-				case 7:
+				case TypeSignedInt8:
 					result = new SignedInt8DataType(data, startIdx);
 					return result;
-				case 8:
+				case TypeDictionary:
 					result = new DictionaryDataType<DataType, DataType>(data, startIdx);
 					return result;
 			}
@@ -599,7 +599,7 @@ namespace quateza.Sdk.Kiosk.Stp.Content
 		{
 		}
 
-		public DictionaryDataType(byte[] data, int startIdx) : base(data, startIdx, 8)
+		public DictionaryDataType(byte[] data, int startIdx) : base(data, startIdx, TypeDictionary)
 		{
 		}
 
@@ -642,7 +642,7 @@ namespace quateza.Sdk.Kiosk.Stp.Content
 			using (BinaryWriter binaryWriter = new BinaryWriter(memoryStream))
 			{
 				IDictionary<TK, TV> dictionary = this.Value as IDictionary<TK, TV>;
-				binaryWriter.Write((short)8);
+				binaryWriter.Write((short)TypeDictionary);
 				binaryWriter.Write((dictionary != null) ? dictionary.Count : 0);
 				if (dictionary != null && dictionary.Count > 0)
 				{
@@ -698,7 +698,7 @@ namespace quateza.Sdk.Kiosk.Stp.Content
 			try
 			{
 				int count = BitConverter.ToInt32(input, startIdx + 2);
-				int idx = startIdx + 6;
+				int idx = startIdx + TypeHeaderLength;
 				for (int i = 0; i < count; i++)
 				{
 					DataType dataType;
@@ -800,9 +800,9 @@ namespace quateza.Sdk.Kiosk.Stp.Content
 		public int GetByteLength()
 		{
 			long length = (long)this.ToBytes().Length;
-			if (length > 2147483647L)
+			if (length > int.MaxValue)
 			{
-				throw new Stp.Exceptions.SignificantTransportProtocolException(string.Format("Value size '{0}' too big, max allowed '{1}'.", length, 2147483647));
+				throw new Stp.Exceptions.SignificantTransportProtocolException(string.Format("Value size '{0}' too big, max allowed '{1}'.", length, int.MaxValue));
 			}
 			return (int)length;
 		}
@@ -818,7 +818,7 @@ namespace quateza.Sdk.Kiosk.Stp.Content
 			return SignedFloat64DataType.TypeLength;
 		}
 
-		public SignedFloat64DataType(byte[] data, int startIdx) : base(data, startIdx, 5)
+		public SignedFloat64DataType(byte[] data, int startIdx) : base(data, startIdx, TypeSignedFloat64)
 		{
 		}
 
@@ -831,7 +831,7 @@ namespace quateza.Sdk.Kiosk.Stp.Content
 			MemoryStream memoryStream = new MemoryStream();
 			using (BinaryWriter binaryWriter = new BinaryWriter(memoryStream))
 			{
-				binaryWriter.Write((short)5);
+				binaryWriter.Write((short)TypeSignedFloat64);
 				binaryWriter.Write(BitConverter.GetBytes((double)this.Value));
 				return memoryStream.ToArray();
 			}
@@ -848,7 +848,7 @@ namespace quateza.Sdk.Kiosk.Stp.Content
 			return SignedInt32DataType.TypeLength;
 		}
 
-		public SignedInt32DataType(byte[] data, int startIdx) : base(data, startIdx, 1)
+		public SignedInt32DataType(byte[] data, int startIdx) : base(data, startIdx, TypeSignedInt32)
 		{
 		}
 
@@ -861,7 +861,7 @@ namespace quateza.Sdk.Kiosk.Stp.Content
 			MemoryStream memoryStream = new MemoryStream();
 			using (BinaryWriter binaryWriter = new BinaryWriter(memoryStream))
 			{
-				binaryWriter.Write((short)1);
+				binaryWriter.Write((short)TypeSignedInt32);
 				binaryWriter.Write(BitConverter.GetBytes((int)this.Value));
 				return memoryStream.ToArray();
 			}
@@ -878,7 +878,7 @@ namespace quateza.Sdk.Kiosk.Stp.Content
 			return SignedInt8DataType.TypeLength;
 		}
 
-		public SignedInt8DataType(byte[] data, int startIdx) : base(data, startIdx, 7)
+		public SignedInt8DataType(byte[] data, int startIdx) : base(data, startIdx, TypeSignedInt8)
 		{
 		}
 
@@ -891,7 +891,7 @@ namespace quateza.Sdk.Kiosk.Stp.Content
 			MemoryStream memoryStream = new MemoryStream();
 			using (BinaryWriter binaryWriter = new BinaryWriter(memoryStream))
 			{
-				binaryWriter.Write((short)7);
+				binaryWriter.Write((short)TypeSignedInt8);
 				binaryWriter.Write((sbyte)this.Value);
 				return memoryStream.ToArray();
 			}
@@ -907,8 +907,8 @@ namespace quateza.Sdk.Kiosk.Stp.Content
 		protected override int InitWithBytes(byte[] data, int startIdx)
 		{
 			int length = BitConverter.ToInt32(data, startIdx + 2);
-			this.Value = Encoding.UTF8.GetString(data, startIdx + 6, length);
-			return 6 + length;
+			this.Value = Encoding.UTF8.GetString(data, startIdx + TypeHeaderLength, length);
+			return TypeHeaderLength + length;
 		}
 
 		public static Utf8StringDataType FromList(List<string> value)
@@ -941,7 +941,7 @@ namespace quateza.Sdk.Kiosk.Stp.Content
 			}, StringSplitOptions.None).ToList<string>();
 		}
 
-		public Utf8StringDataType(byte[] data, int startIdx) : base(data, startIdx, 2)
+		public Utf8StringDataType(byte[] data, int startIdx) : base(data, startIdx, TypeUtf8String)
 		{
 		}
 
@@ -955,7 +955,7 @@ namespace quateza.Sdk.Kiosk.Stp.Content
 			MemoryStream memoryStream = new MemoryStream();
 			using (BinaryWriter binaryWriter = new BinaryWriter(memoryStream))
 			{
-				binaryWriter.Write((short)2);
+				binaryWriter.Write((short)TypeUtf8String);
 				binaryWriter.Write(bytes.Length);
 				binaryWriter.Write(bytes);
 				return memoryStream.ToArray();
@@ -976,7 +976,7 @@ namespace quateza.Sdk.Kiosk.Stp.Content
 		{
 		}
 
-		public VoidDataType(byte[] data, int startIdx) : base(data, startIdx, 0)
+		public VoidDataType(byte[] data, int startIdx) : base(data, startIdx, TypeVoid)
 		{
 		}
 
@@ -985,7 +985,7 @@ namespace quateza.Sdk.Kiosk.Stp.Content
 			MemoryStream memoryStream = new MemoryStream();
 			using (BinaryWriter binaryWriter = new BinaryWriter(memoryStream))
 			{
-				binaryWriter.Write((short)0);
+				binaryWriter.Write((short)TypeVoid);
 				return memoryStream.ToArray();
 			}
 		}
