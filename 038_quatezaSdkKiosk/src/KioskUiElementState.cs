@@ -96,17 +96,17 @@ namespace quateza.Sdk.Kiosk
         }
         public override void SerializeTo(List<DataType> dataTypeList)
         {
-            dataTypeList.Add((DataType)new Utf8StringDataType(Id ?? string.Empty));
-            dataTypeList.Add((DataType)new Utf8StringDataType(Name ?? string.Empty));
-            dataTypeList.Add((DataType)new Utf8StringDataType(ButtonActionType ?? string.Empty));
-            dataTypeList.Add((DataType)new Utf8StringDataType(ButtonActionParameter ?? string.Empty));
-            dataTypeList.Add((DataType)new Utf8StringDataType(Content ?? string.Empty));
+            dataTypeList.Add(new Utf8StringDataType(Id ?? string.Empty));
+            dataTypeList.Add(new Utf8StringDataType(Name ?? string.Empty));
+            dataTypeList.Add(new Utf8StringDataType(ButtonActionType ?? string.Empty));
+            dataTypeList.Add(new Utf8StringDataType(ButtonActionParameter ?? string.Empty));
+            dataTypeList.Add(new Utf8StringDataType(Content ?? string.Empty));
             AbsoluteLocationInPixelsFromUpperLeft.SerializeTo(dataTypeList);
             AbsoluteSizeInPixels.SerializeTo(dataTypeList);
-            dataTypeList.Add((DataType)new BoolDataType(IsPanArea));
-            dataTypeList.Add((DataType)new BoolDataType(IsPanChild));
-            dataTypeList.Add((DataType)new BoolDataType(IsButton));
-            dataTypeList.Add((DataType)new BoolDataType(IsButtonEnabled));
+            dataTypeList.Add(new BoolDataType(IsPanArea));
+            dataTypeList.Add(new BoolDataType(IsPanChild));
+            dataTypeList.Add(new BoolDataType(IsButton));
+            dataTypeList.Add(new BoolDataType(IsButtonEnabled));
             if (Children == null)
                 Children = new List<KioskUiElementState>();
             SerializableKioskObject.SerializeCollectionTo<KioskUiElementState>(dataTypeList, Children);

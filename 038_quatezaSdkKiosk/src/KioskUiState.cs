@@ -26,8 +26,8 @@ namespace quateza.Sdk.Kiosk
         }
         public override void SerializeTo(List<DataType> dataTypeList)
         {
-            dataTypeList.Add((DataType)new BoolDataType(this.Screen != null));
-            dataTypeList.Add((DataType)new BoolDataType(this.Dialog != null));
+            dataTypeList.Add(new BoolDataType(this.Screen != null));
+            dataTypeList.Add(new BoolDataType(this.Dialog != null));
             this.Screen?.SerializeTo(dataTypeList);
             this.Dialog?.SerializeTo(dataTypeList);
         }

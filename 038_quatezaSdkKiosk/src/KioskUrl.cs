@@ -39,10 +39,10 @@ namespace quateza.Sdk.Kiosk
         }
         public override void SerializeTo(List<DataType> dataTypeList)
         {
-            dataTypeList.Add((DataType)new Utf8StringDataType(this.Url ?? string.Empty));
-            dataTypeList.Add((DataType)new Utf8StringDataType(this.User ?? string.Empty));
-            dataTypeList.Add((DataType)new Utf8StringDataType(this.Domain ?? string.Empty));
-            dataTypeList.Add((DataType)new Utf8StringDataType(this.Password ?? string.Empty));
+            dataTypeList.Add(new Utf8StringDataType(this.Url ?? string.Empty));
+            dataTypeList.Add(new Utf8StringDataType(this.User ?? string.Empty));
+            dataTypeList.Add(new Utf8StringDataType(this.Domain ?? string.Empty));
+            dataTypeList.Add(new Utf8StringDataType(this.Password ?? string.Empty));
         }
 
         public override int DeserializeFrom(List<DataType> dataTypeList, int startIdx)

@@ -26,11 +26,11 @@ namespace quateza.Sdk.Kiosk
             {
                 this.Entries = new Dictionary<string, string>();
             }
-            dataTypeList.Add((DataType)new SignedInt32DataType(this.Entries.Count));
-            foreach (KeyValuePair<string, string> entry in (IEnumerable<KeyValuePair<string, string>>)this.Entries)
+            dataTypeList.Add(new SignedInt32DataType(this.Entries.Count));
+            foreach (KeyValuePair<string, string> entry in this.Entries)
             {
-                dataTypeList.Add((DataType)new Utf8StringDataType(entry.Key));
-                dataTypeList.Add((DataType)new Utf8StringDataType(entry.Value ?? string.Empty));
+                dataTypeList.Add(new Utf8StringDataType(entry.Key));
+                dataTypeList.Add(new Utf8StringDataType(entry.Value ?? string.Empty));
             }
         }
 
@@ -38,7 +38,7 @@ namespace quateza.Sdk.Kiosk
         {
             int nEntries = (int)dataTypeList[startIdx].GetValue();
             int currentIdx = startIdx + 1;
-            this.Entries = (IDictionary<string, string>)new Dictionary<string, string>();
+            this.Entries = new Dictionary<string, string>();
             for (int index = 0; index < nEntries; ++index)
             {
                 this.Entries.Add((string)dataTypeList[currentIdx].GetValue(), (string)dataTypeList[currentIdx + 1].GetValue());

@@ -13,7 +13,7 @@ namespace quateza.Sdk.Kiosk.Serialization.SdkCommandParameters
 
         public override void SerializeTo (List<DataType> dataTypeList)
         {
-            dataTypeList.Add ((DataType)new BoolDataType (this.Value));
+            dataTypeList.Add (new BoolDataType (this.Value));
         }
 
         public override int DeserializeFrom (List<DataType> dataTypeList, int startIdx)

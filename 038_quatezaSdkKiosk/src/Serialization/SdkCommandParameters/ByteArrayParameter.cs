@@ -13,7 +13,7 @@ namespace quateza.Sdk.Kiosk.Serialization.SdkCommandParameters
 
         public override void SerializeTo (List<DataType> dataTypeList)
         {
-            dataTypeList.Add((DataType)new ByteArrayDataType(this.Value ?? new byte[0]));
+            dataTypeList.Add(new ByteArrayDataType(this.Value ?? new byte[0]));
         }
 
         public override int DeserializeFrom (List<DataType> dataTypeList, int startIdx)

@@ -18,17 +18,17 @@ namespace quateza.Sdk.Kiosk.Serialization.SdkCommandParameters
 
         public override void SerializeTo (List<DataType> dataTypeList)
         {
-            dataTypeList.Add((DataType)new Utf8StringDataType(this.ScreenXml ?? string.Empty));
-            dataTypeList.Add((DataType)new Utf8StringDataType(this.PageName ?? string.Empty));
-            dataTypeList.Add((DataType)new SignedInt32DataType(this.PageWidth));
+            dataTypeList.Add(new Utf8StringDataType(this.ScreenXml ?? string.Empty));
+            dataTypeList.Add(new Utf8StringDataType(this.PageName ?? string.Empty));
+            dataTypeList.Add(new SignedInt32DataType(this.PageWidth));
             SerializableKioskObject.SerializeCollectionTo<KioskCustomDocViewSignatureField>(dataTypeList, Fields);
             if (this.ScrollTarget == null)
             {
-                dataTypeList.Add((DataType)new BoolDataType(false));
+                dataTypeList.Add(new BoolDataType(false));
             }
             else
             {
-                dataTypeList.Add((DataType)new BoolDataType(true));
+                dataTypeList.Add(new BoolDataType(true));
                 this.ScrollTarget.SerializeTo(dataTypeList);
             }
         }

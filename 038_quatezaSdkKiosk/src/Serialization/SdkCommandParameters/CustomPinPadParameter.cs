@@ -17,11 +17,11 @@ namespace quateza.Sdk.Kiosk.Serialization.SdkCommandParameters
 
         public override void SerializeTo (List<DataType> dataTypeList)
         {
-            dataTypeList.Add((DataType)new BoolDataType(this.ShowInput));
-            dataTypeList.Add((DataType)new SignedInt32DataType(this.PinMinLength));
-            dataTypeList.Add((DataType)new SignedInt32DataType(this.PinMaxLength));
-            dataTypeList.Add((DataType)new SignedInt32DataType(this.HideInputDelay));
-            dataTypeList.Add((DataType)new BoolDataType(this.ShowPlus));
+            dataTypeList.Add(new BoolDataType(this.ShowInput));
+            dataTypeList.Add(new SignedInt32DataType(this.PinMinLength));
+            dataTypeList.Add(new SignedInt32DataType(this.PinMaxLength));
+            dataTypeList.Add(new SignedInt32DataType(this.HideInputDelay));
+            dataTypeList.Add(new BoolDataType(this.ShowPlus));
         }
 
         public override int DeserializeFrom (List<DataType> dataTypeList, int startIdx)
