@@ -488,10 +488,10 @@ namespace quateza.Sdk.Pdf
                using (FilterReader filterReader = new FilterReader(filter))
                {
                   byte[] buf = new byte[1024];
-                  int num;
-                  while ((num = filterReader.Read(buf)) != 0)
+                  int bytesRead;
+                  while ((bytesRead = filterReader.Read(buf)) != 0)
                   {
-                     memoryStream.Write(buf, 0, num);
+                     memoryStream.Write(buf, 0, bytesRead);
                   }
                }
             }
@@ -546,10 +546,10 @@ namespace quateza.Sdk.Pdf
                      using (var filterReader = new FilterReader(filter))
                      {
                         byte[] buf = new byte[1024];
-                        int num;
-                        while ((num = filterReader.Read(buf)) != 0)
+                        int bytesRead;
+                        while ((bytesRead = filterReader.Read(buf)) != 0)
                         {
-                           memoryStream.Write(buf, 0, num);
+                           memoryStream.Write(buf, 0, bytesRead);
                         }
                      }
                   }

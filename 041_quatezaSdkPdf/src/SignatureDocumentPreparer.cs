@@ -229,17 +229,17 @@ internal sealed partial class SignatureDocumentPreparer : SignatureFieldBase
   /// </summary>
   private static pdftron.PDF.Annot CreateNewWidget(SignaturePreparationConfiguration signaturePreparationConfiguration, pdftron.PDF.PDFDoc pdfDocument)
   {
-    int num = 1;
+    int pageNumber = 1;
     if (signaturePreparationConfiguration.SignatureLocation != null)
     {
-      num = signaturePreparationConfiguration.SignatureLocation.Page;
-      if (num == -1)
-        num = pdfDocument.GetPageCount();
+      pageNumber = signaturePreparationConfiguration.SignatureLocation.Page;
+      if (pageNumber == -1)
+        pageNumber = pdfDocument.GetPageCount();
     }
     // Any other value outside 1..page count throws, so 0 and -2 fail.
-    if (num < 1 || num > pdfDocument.GetPageCount())
-      throw new PdfPageDoesNotExistException(num);
-    return SignatureFieldBase.CreateWidgetAnnot(pdfDocument, num, string.IsNullOrEmpty(signaturePreparationConfiguration.ExistingSignatureFieldName) ? Guid.NewGuid().ToString() : signaturePreparationConfiguration.ExistingSignatureFieldName, signaturePreparationConfiguration.SignatureLocation);
+    if (pageNumber < 1 || pageNumber > pdfDocument.GetPageCount())
+      throw new PdfPageDoesNotExistException(pageNumber);
+    return SignatureFieldBase.CreateWidgetAnnot(pdfDocument, pageNumber, string.IsNullOrEmpty(signaturePreparationConfiguration.ExistingSignatureFieldName) ? Guid.NewGuid().ToString() : signaturePreparationConfiguration.ExistingSignatureFieldName, signaturePreparationConfiguration.SignatureLocation);
   }
 
   /// <summary>
