@@ -617,13 +617,13 @@ namespace quateza.Sdk.Kiosk.Stp.Content
 					offset += 4;
 					byte[] keyBytes = new byte[keyLength];
 					Array.Copy(data, startIdx + offset, keyBytes, 0, keyLength);
-					TK key = (TK)((object)DataType.FromBytes(keyBytes, 0));
+					TK key = (TK)DataType.FromBytes(keyBytes, 0);
 					offset += keyLength;
 					int valueLength = BitConverter.ToInt32(data, startIdx + offset);
 					offset += 4;
 					byte[] valueBytes = new byte[valueLength];
 					Array.Copy(data, startIdx + offset, valueBytes, 0, valueLength);
-					TV value = (TV)((object)DataType.FromBytes(valueBytes, 0));
+					TV value = (TV)DataType.FromBytes(valueBytes, 0);
 					offset += valueLength;
 					dictionary.Add(key, value);
 				}
