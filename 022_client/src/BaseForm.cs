@@ -44,7 +44,6 @@ internal class BaseForm : Form, IExecutable
 
     public PendingRequest GetPendingRequest() => pendingRequest;
     // the names the forms call it by
-    public PendingRequest cfo() => pendingRequest;
     public PendingRequest GetCurrentSession() => pendingRequest;
     public PendingRequest GetSession() => pendingRequest;
     private void SetPendingRequest(PendingRequest pApplicationInfo) => pendingRequest = pApplicationInfo;

@@ -33,7 +33,7 @@ internal sealed partial class MainForm2 : BaseForm
     {
         try
         {
-            FileHandler pdfFile = this.cfo().ccq().PdfFile;
+            FileHandler pdfFile = this.GetCurrentSession().GetPdf().PdfFile;
 
             Directory.CreateDirectory(ClientConstants.DirUserPrintCache);
             // A new GUID per call gives every print job its own cache file, so jobs started back
@@ -60,27 +60,27 @@ internal sealed partial class MainForm2 : BaseForm
     /// </summary>
     private void RecoverFileAccess()
     {
-        if (this.cfo().ccq() == null || this.cfo().ccq().PdfFile == null)
+        if (this.GetCurrentSession().GetPdf() == null || this.GetCurrentSession().GetPdf().PdfFile == null)
         {
             return;
         }
 
         try
         {
-            this.cfo().ccq().PdfFile.UnlockFile();
+            this.GetCurrentSession().GetPdf().PdfFile.UnlockFile();
 
             try
             {
                 // The first attempt clears the local profiles. The system-level call below runs
                 // only if this one throws.
-                FileLocker.cus(string.Empty, string.Empty, string.Empty, new[] { this.cfo().ccq().PdfFile.FileName });
+                FileLocker.cus(string.Empty, string.Empty, string.Empty, new[] { this.GetCurrentSession().GetPdf().PdfFile.FileName });
             }
             catch (Exception x)
             {
                 log.Error("Unable to clear local notification profiles.", x);
                 try
                 {
-                    FileLocker.cur(string.Empty, this.cfo().ccq().PdfFile.FileName);
+                    FileLocker.cur(string.Empty, this.GetCurrentSession().GetPdf().PdfFile.FileName);
                 }
                 catch (Exception x2)
                 {
@@ -93,12 +93,12 @@ internal sealed partial class MainForm2 : BaseForm
 
             // Re-locking runs whether or not the profiles were cleared, so the file ends up locked
             // again unless this call itself throws.
-            this.cfo().ccq().PdfFile.LockFile();
+            this.GetCurrentSession().GetPdf().PdfFile.LockFile();
 
         }
         catch (Exception x)
         {
-            log.Error("Unable to lock temp file: " + this.cfo().ccq().PdfFile.FileName, x);
+            log.Error("Unable to lock temp file: " + this.GetCurrentSession().GetPdf().PdfFile.FileName, x);
             this.ShowError(x.Message);
         }
     }
@@ -111,9 +111,9 @@ internal sealed partial class MainForm2 : BaseForm
     {
         // A working file that vanished from disk is reported before anything else. Nothing is
         // written in that case.
-        if (this.cfo().ccq() != null && !File.Exists(this.cfo().ccq().PdfFile.FileName))
+        if (this.GetCurrentSession().GetPdf() != null && !File.Exists(this.GetCurrentSession().GetPdf().PdfFile.FileName))
         {
-            MainForm2.log.Error("File '" + this.cfo().ccq().PdfFile.FileName + "' does not exist anylonger.");
+            MainForm2.log.Error("File '" + this.GetCurrentSession().GetPdf().PdfFile.FileName + "' does not exist anylonger.");
             this.ShowError(Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378084821)));
             return;
         }
@@ -146,11 +146,11 @@ internal sealed partial class MainForm2 : BaseForm
                 {
                     continue;
                 }
-                this.cfo().ccq().RemoveItem(item);
+                this.GetCurrentSession().GetPdf().RemoveItem(item);
                 log.Debug("Removed '" + item.GetName());
             }
 
-            this.cfo().ccq().PdfFile.WriteBytesToFile();
+            this.GetCurrentSession().GetPdf().PdfFile.WriteBytesToFile();
         }
         catch (FileNotFoundException x)
         {
@@ -185,9 +185,9 @@ internal sealed partial class MainForm2 : BaseForm
     /// </summary>
     private void SaveSignature(SignatureFieldModel signature, bool confirm)
     {
-        if (this.cfo().ccq() != null && !File.Exists(this.cfo().ccq().PdfFile.FileName))
+        if (this.GetCurrentSession().GetPdf() != null && !File.Exists(this.GetCurrentSession().GetPdf().PdfFile.FileName))
         {
-            MainForm2.log.Error("File '" + this.cfo().ccq().PdfFile.FileName + "' does not exist anylonger.");
+            MainForm2.log.Error("File '" + this.GetCurrentSession().GetPdf().PdfFile.FileName + "' does not exist anylonger.");
             this.ShowError(Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378084821)));
             return;
         }
@@ -208,8 +208,8 @@ internal sealed partial class MainForm2 : BaseForm
             // The state is saved before removal so ResetDocument can undo it. The file is written
             // before the debug log, so the log line appears only after the write succeeded.
             this.PersistDocumentState();
-            this.cfo().ccq().RemoveItem(signature);
-            this.cfo().ccq().PdfFile.WriteBytesToFile();
+            this.GetCurrentSession().GetPdf().RemoveItem(signature);
+            this.GetCurrentSession().GetPdf().PdfFile.WriteBytesToFile();
             log.Debug("Removed '" + signature.GetName());
         }
         catch (FileNotFoundException x)
@@ -254,7 +254,7 @@ internal sealed partial class MainForm2 : BaseForm
 
         // This check runs after the state object is built, and reads the controller without a null
         // check, so a controller must be loaded.
-        if (string.IsNullOrEmpty(this.cfo().ccq().PdfFile.FileName) || taskState.sourcePath.Length == 0)
+        if (string.IsNullOrEmpty(this.GetCurrentSession().GetPdf().PdfFile.FileName) || taskState.sourcePath.Length == 0)
         {
             return;
         }
@@ -285,7 +285,7 @@ internal sealed partial class MainForm2 : BaseForm
 
     private void ShowSettingsDialog()
     {
-        SettingsDialog settingsDialog = new SettingsDialog(this.cfo());
+        SettingsDialog settingsDialog = new SettingsDialog(this.GetCurrentSession());
 
         // cgk shows the dialog modally with this form as owner.
         DialogResult result = settingsDialog.ShowWithOverlay(this);
@@ -301,11 +301,11 @@ internal sealed partial class MainForm2 : BaseForm
                     // The restart launches a new instance and passes the current file path, if one
                     // is set, so that instance reopens the document. This instance then closes.
                     ProcessStartInfo x = new ProcessStartInfo(Application.ExecutablePath);
-                    if (this.cfo().ccq() != null && this.cfo().ccq().PdfFile != null && this.cfo().ccq().PdfFile.FileName != null)
+                    if (this.GetCurrentSession().GetPdf() != null && this.GetCurrentSession().GetPdf().PdfFile != null && this.GetCurrentSession().GetPdf().PdfFile.FileName != null)
                     {
-                        if (this.cfo().ccq().PdfFile.FileName.Length > 0)
+                        if (this.GetCurrentSession().GetPdf().PdfFile.FileName.Length > 0)
                         {
-                            x.Arguments = "\"" + this.cfo().ccq().PdfFile.FileName + "\"";
+                            x.Arguments = "\"" + this.GetCurrentSession().GetPdf().PdfFile.FileName + "\"";
                         }
                     }
 
@@ -356,7 +356,7 @@ internal sealed partial class MainForm2 : BaseForm
                     return;
                 }
 
-                SignatureEnrollmentDialog enrollmentDialog = new SignatureEnrollmentDialog(this.cfo());
+                SignatureEnrollmentDialog enrollmentDialog = new SignatureEnrollmentDialog(this.GetCurrentSession());
                 enrollmentDialog.ShowWithOverlay(this);
             }
         }
@@ -376,9 +376,9 @@ internal sealed partial class MainForm2 : BaseForm
 
         // After enrollment, a StepOver pad with an open document goes back into PDF signing. Every
         // other device has any pending signing cancelled.
-        if (SignaturePadManager.IsStepOverSignPad() && this.cfo().ccq() != null && this.cfo().ccq().PdfFile != null)
+        if (SignaturePadManager.IsStepOverSignPad() && this.GetCurrentSession().GetPdf() != null && this.GetCurrentSession().GetPdf().PdfFile != null)
         {
-            SignaturePadManager.StartPdfSigning(StringResolver.GetString(-378102771), 1, SignaturePadManager.GetActiveInstance().GetDeviceControl() as StepOverSignPadDeviceControl, cfo().ccq().PdfFile);
+            SignaturePadManager.StartPdfSigning(StringResolver.GetString(-378102771), 1, SignaturePadManager.GetActiveInstance().GetDeviceControl() as StepOverSignPadDeviceControl, GetCurrentSession().GetPdf().PdfFile);
         }
         else
         {
@@ -532,7 +532,7 @@ internal sealed partial class MainForm2 : BaseForm
                         signControl = SignaturePadManager.StartSession("Auto");
                         break;
                     }
-                    SignOptionsDialog optionsDialog = new SignOptionsDialog(this.cfo());
+                    SignOptionsDialog optionsDialog = new SignOptionsDialog(this.GetCurrentSession());
                     if (optionsDialog.ShowWithOverlay(this) != DialogResult.OK)
                     {
                         break;
@@ -738,13 +738,13 @@ internal sealed partial class MainForm2 : BaseForm
         this.SessionManager.DisableOpenAndScan();
 
         this.Text = MainForm2.BaseTitle + " - " + Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378102065)) + StringResolver.GetString(-378137893) + filePath;
-        this.cfo().SetPayload(new PdfSignController());
-        this.DocumentView.SetDocumentFile(this.cfo().ccq());
-        this.SignatureTree.SetDocument(this.cfo().ccq());
+        this.GetCurrentSession().SetPayload(new PdfSignController());
+        this.DocumentView.SetDocumentFile(this.GetCurrentSession().GetPdf());
+        this.SignatureTree.SetDocument(this.GetCurrentSession().GetPdf());
 
-        this.cfo().ccq().UndoHistory.AddSigned(this.OnTreeNodeActivated);
-        this.cfo().ccq().Session.AddChangeHandler(this.OnOperationStatusChanged);
-        this.cfo().ccq().AddStatusChangedHandler(this.OnZoomModeChanged);
+        this.GetCurrentSession().GetPdf().UndoHistory.AddSigned(this.OnTreeNodeActivated);
+        this.GetCurrentSession().GetPdf().Session.AddChangeHandler(this.OnOperationStatusChanged);
+        this.GetCurrentSession().GetPdf().AddStatusChangedHandler(this.OnZoomModeChanged);
 
         MainForm2.OpenWorkState workState = new MainForm2.OpenWorkState();
         workState.SetName(filePath);
@@ -758,9 +758,9 @@ internal sealed partial class MainForm2 : BaseForm
 
     private void ResetDocument()
     {
-        if (this.cfo().ccq() != null && !File.Exists(this.cfo().ccq().PdfFile.FileName))
+        if (this.GetCurrentSession().GetPdf() != null && !File.Exists(this.GetCurrentSession().GetPdf().PdfFile.FileName))
         {
-            MainForm2.log.Error("File '" + this.cfo().ccq().PdfFile.FileName + "' does not exist anylonger.");
+            MainForm2.log.Error("File '" + this.GetCurrentSession().GetPdf().PdfFile.FileName + "' does not exist anylonger.");
             this.ShowError(Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378084821)));
             return;
         }
@@ -769,14 +769,14 @@ internal sealed partial class MainForm2 : BaseForm
         {
             // Restoring is offered only when a loaded document has saved states from
             // PersistDocumentState.
-            if (this.cfo().ccq() != null && this.SessionManager.IsDocumentLoaded() && this.cfo().ccq().HasSavedStates())
+            if (this.GetCurrentSession().GetPdf() != null && this.SessionManager.IsDocumentLoaded() && this.GetCurrentSession().GetPdf().HasSavedStates())
             {
                 if (MessageBoxes.Show(this, Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378102118)), Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378102106)), MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
                 {
                     this.ResetView();
                     // The saved state is restored in memory, written to disk, then reloaded.
-                    this.cfo().ccq().RestoreState();
-                    this.cfo().ccq().PdfFile.WriteBytesToFile();
+                    this.GetCurrentSession().GetPdf().RestoreState();
+                    this.GetCurrentSession().GetPdf().PdfFile.WriteBytesToFile();
                     this.QueueSave(null);
                 }
             }
@@ -787,14 +787,14 @@ internal sealed partial class MainForm2 : BaseForm
             this.ShowError(Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378081648)));
             // After a failure, pending signatures are dropped and the view cleared, so nothing
             // half-applied stays visible.
-            this.cfo().ccq().PendingSignatures.Clear();
+            this.GetCurrentSession().GetPdf().PendingSignatures.Clear();
             this.ResetView();
         }
         catch (Exception x)
         {
             MainForm2.log.Error("Cannot remove signature!", x);
             this.ShowError(StringResolver.GetString(-378103548));
-            this.cfo().ccq().PendingSignatures.Clear();
+            this.GetCurrentSession().GetPdf().PendingSignatures.Clear();
             this.ResetView();
         }
     }
@@ -1023,9 +1023,9 @@ internal sealed partial class MainForm2 : BaseForm
     private bool ConfirmDiscardChanges(string question)
     {
         bool proceed = true;
-        if (this.cfo().ccq() != null)
+        if (this.GetCurrentSession().GetPdf() != null)
         {
-            if (this.cfo().ccq().Session.GetIsDirty())
+            if (this.GetCurrentSession().GetPdf().Session.GetIsDirty())
             {
                 DialogResult x = MessageBoxes.Show(this, Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378103315)), Translator.Translate(StringResolver.GetString(-378086450)), MessageBoxButtons.OKCancel, MessageBoxIcon.Exclamation);
                 // Choosing OK on this dialog sets proceed to false, and only Cancel lets the flow
@@ -1036,7 +1036,7 @@ internal sealed partial class MainForm2 : BaseForm
             if (proceed)
             {
                 bool hasViewChanges = this.DocumentView != null && this.DocumentView.HasChanges();
-                bool hasPendingSignatures = this.cfo().ccq().PendingSignatures.Count > 0;
+                bool hasPendingSignatures = this.GetCurrentSession().GetPdf().PendingSignatures.Count > 0;
                 // Unsaved view changes or pending signatures prompt only while the user setting is
                 // enabled.
                 if ((hasViewChanges || hasPendingSignatures) && AppConfiguration.UserConfig.__n4040efa73718e7474261fbc0().__n73c1e4fb6615f9f6acf6de6c().Value_AsBool)
@@ -1127,8 +1127,8 @@ internal sealed partial class MainForm2 : BaseForm
             {
                 if (DocumentView != null)
                     DocumentView.UnloadDocument();
-                if (cfo().ccq() != null)
-                    cfo().ccq().Close3();
+                if (GetCurrentSession().GetPdf() != null)
+                    GetCurrentSession().GetPdf().Close3();
             }
             catch (Exception ex)
             {

@@ -79,16 +79,16 @@ sealed partial class MainForm2 : BaseForm
 
         // When a session document is open but its backing file is gone from disk, the dialog is
         // never opened, because an attachment could not be written into the file.
-        if (cfo().ccq() != null && !System.IO.File.Exists(cfo().ccq().PdfFile.FileName))
+        if (GetCurrentSession().GetPdf() != null && !System.IO.File.Exists(GetCurrentSession().GetPdf().PdfFile.FileName))
         {
-            log.Error(StringResolver.GetString(-378103631) + cfo().ccq().PdfFile.FileName + StringResolver.GetString(-378084835));
+            log.Error(StringResolver.GetString(-378103631) + GetCurrentSession().GetPdf().PdfFile.FileName + StringResolver.GetString(-378084835));
             ShowError(Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378084821)));
             return;
         }
 
         try
         {
-            FilePickerDialog filedlg = new FilePickerDialog(cfo(), SessionManager.IsControlEnabled(ControlEnablementManager.ControlType.AddAttachment));
+            FilePickerDialog filedlg = new FilePickerDialog(GetCurrentSession(), SessionManager.IsControlEnabled(ControlEnablementManager.ControlType.AddAttachment));
             DialogResult ok = filedlg.ShowWithOverlay(this);
             if (ok == DialogResult.OK)
             {
@@ -100,10 +100,10 @@ sealed partial class MainForm2 : BaseForm
                     if (ConfirmDiscardChanges(Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378105532))))
                     {
                         ResetView();
-                        if (cfo().ccq() != null)
+                        if (GetCurrentSession().GetPdf() != null)
                         {
-                            cfo().ccq().ClearSavedStates();
-                            cfo().ccq().PendingSignatures.Clear();
+                            GetCurrentSession().GetPdf().ClearSavedStates();
+                            GetCurrentSession().GetPdf().PendingSignatures.Clear();
                         }
 
                         OpenDocument(filedlg.GetFilePath(), null);
@@ -127,7 +127,7 @@ sealed partial class MainForm2 : BaseForm
                         allowSameName = false;
                     }
 
-                    cfo().ccq().Session.AddFile(filedlg.GetFilePath(), filename, allowSameName);
+                    GetCurrentSession().GetPdf().Session.AddFile(filedlg.GetFilePath(), filename, allowSameName);
 
                     ResetView();
 
@@ -153,7 +153,7 @@ sealed partial class MainForm2 : BaseForm
     {
         var i = 0;
 
-        foreach (quateza.Sdk.Pdf.PdfAttachment.PdfAttachmentInformation pdfAttachment in cfo().ccq().Session.GetAttachments())
+        foreach (quateza.Sdk.Pdf.PdfAttachment.PdfAttachmentInformation pdfAttachment in GetCurrentSession().GetPdf().Session.GetAttachments())
         {
             var highestAtIndex = -1;
 
@@ -268,7 +268,7 @@ sealed partial class MainForm2 : BaseForm
     /// </summary>
     private void ApplyTypewriterAnnotations(bool a)
     {
-        if (DocumentView == null || cfo().ccq() == null)
+        if (DocumentView == null || GetCurrentSession().GetPdf() == null)
         {
             return;
         }
@@ -283,10 +283,10 @@ sealed partial class MainForm2 : BaseForm
                 {
                     PersistDocumentState();
 
-                    new AddAnnotationsAction(cfo().ccq()).QueueTypewriterAnnotations(annotationConfigurations);
+                    new AddAnnotationsAction(GetCurrentSession().GetPdf()).QueueTypewriterAnnotations(annotationConfigurations);
 
                     // write it to the file
-                    cfo().ccq().PdfFile.WriteBytesToFile();
+                    GetCurrentSession().GetPdf().PdfFile.WriteBytesToFile();
 
                     RefreshSelection();
 
@@ -298,7 +298,7 @@ sealed partial class MainForm2 : BaseForm
                     DocumentView.UnloadDocument();
 
                     // update session attachment info
-                    AttachmentItemPanel.PopulatePanel(gridWidth, ContentContainer, cfo().ccq().Session.GetAttachments());
+                    AttachmentItemPanel.PopulatePanel(gridWidth, ContentContainer, GetCurrentSession().GetPdf().Session.GetAttachments());
 
                     DocumentView.LoadDocument(SavedSelection);
 
@@ -337,7 +337,7 @@ sealed partial class MainForm2 : BaseForm
 
     private void ApplyStampAnnotations(bool a)
     {
-        if (DocumentView == null || cfo().ccq() == null)
+        if (DocumentView == null || GetCurrentSession().GetPdf() == null)
         {
             return;
         }
@@ -353,10 +353,10 @@ sealed partial class MainForm2 : BaseForm
                 {
                     PersistDocumentState();
 
-                    new FreehandRotationCommand(cfo().ccq()).AddFreehandAnnotations(DocumentView.GetPageColor(), DocumentView.GetZoomFactor(), signatureAnnotationConfigurations);
+                    new FreehandRotationCommand(GetCurrentSession().GetPdf()).AddFreehandAnnotations(DocumentView.GetPageColor(), DocumentView.GetZoomFactor(), signatureAnnotationConfigurations);
 
                     // write it to the file
-                    cfo().ccq().PdfFile.WriteBytesToFile();
+                    GetCurrentSession().GetPdf().PdfFile.WriteBytesToFile();
 
                     RefreshSelection();
 
@@ -365,7 +365,7 @@ sealed partial class MainForm2 : BaseForm
                     DocumentView.UnloadDocument();
 
                     // update session attachment info
-                    AttachmentItemPanel.PopulatePanel(gridWidth, ContentContainer, cfo().ccq().Session.GetAttachments());
+                    AttachmentItemPanel.PopulatePanel(gridWidth, ContentContainer, GetCurrentSession().GetPdf().Session.GetAttachments());
 
                     DocumentView.LoadDocument(SavedSelection);
 
@@ -435,14 +435,14 @@ sealed partial class MainForm2 : BaseForm
 
         // When the document already has fields, all of them are walked. Otherwise the configured
         // value selects mandatory fields only, and the default is optional.
-        var hasFields = cfo().ccq().UndoHistory.HasFields(null, SigningSequence.FieldScope.All);
+        var hasFields = GetCurrentSession().GetPdf().UndoHistory.HasFields(null, SigningSequence.FieldScope.All);
         var configuredScope = AppConfiguration.GlobalConfig.GetRootSection().__nebac01d8a7f239e413b01995().__nc3512c565822d0f034484d98().Value;
         SigningSequence.FieldScope scope = SigningSequence.FieldScope.Optional;
         if (configuredScope != null && configuredScope.Trim().ToLower() == StringResolver.GetString(-378084756))
         {
             scope = SigningSequence.FieldScope.Mandatory;
         }
-        cfo().ccq().UndoHistory.Start(null, hasFields ? SigningSequence.FieldScope.All : scope);
+        GetCurrentSession().GetPdf().UndoHistory.Start(null, hasFields ? SigningSequence.FieldScope.All : scope);
     }
 
     private void OnResetSettingClicked(object a, EventArgs b)
@@ -468,11 +468,11 @@ sealed partial class MainForm2 : BaseForm
             ResetView();
             this.Refresh();
 
-            if (cfo().ccq() != null)
+            if (GetCurrentSession().GetPdf() != null)
             {
-                cfo().ccq().ClearSavedStates();
-                cfo().ccq().PendingSignatures.Clear();
-                cfo().ccq().Session.SetIsDirty(false);
+                GetCurrentSession().GetPdf().ClearSavedStates();
+                GetCurrentSession().GetPdf().PendingSignatures.Clear();
+                GetCurrentSession().GetPdf().Session.SetIsDirty(false);
             }
         }
         catch (Exception e)
@@ -575,16 +575,16 @@ sealed partial class MainForm2 : BaseForm
     {
         CommitPendingEdits(false);
 
-        if (cfo().ccq() != null && !System.IO.File.Exists(cfo().ccq().PdfFile.FileName))
+        if (GetCurrentSession().GetPdf() != null && !System.IO.File.Exists(GetCurrentSession().GetPdf().PdfFile.FileName))
         {
-            log.Error(StringResolver.GetString(-378108632) + cfo().ccq().PdfFile.FileName + StringResolver.GetString(-378084835));
+            log.Error(StringResolver.GetString(-378108632) + GetCurrentSession().GetPdf().PdfFile.FileName + StringResolver.GetString(-378084835));
             ShowError(Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378084821)));
             return;
         }
 
         try
         {
-            SecurityDialog cv = new SecurityDialog(cfo(), cfo().ccq().PdfFile.Data, cfo().ccq().PdfFile.GetPassword());
+            SecurityDialog cv = new SecurityDialog(GetCurrentSession(), GetCurrentSession().GetPdf().PdfFile.Data, GetCurrentSession().GetPdf().PdfFile.GetPassword());
             cv.ShowWithOverlay(this);
         }
         catch (Exception e)

@@ -13,7 +13,7 @@ internal sealed partial class MainForm2
     #region [ state and toolbar ]
     private void PersistDocumentState()
     {
-        this.cfo().ccq().SaveState();
+        this.GetCurrentSession().GetPdf().SaveState();
     }
 
     private void ApplyToolbarState()
@@ -138,7 +138,7 @@ internal sealed partial class MainForm2
 
     private void OnOperationStatusChanged(object sender, ValueEventArgs<NotificationKind> e)
     {
-        this.SessionManager.SetHasChanges(this.cfo().ccq().Session.GetIsDirty());
+        this.SessionManager.SetHasChanges(this.GetCurrentSession().GetPdf().Session.GetIsDirty());
     }
 
     private void OnZoomModeChanged(object sender, ValueEventArgs<StateChangeEvent> e)
@@ -155,9 +155,9 @@ internal sealed partial class MainForm2
         MainForm2.OpenWorkState workState = (MainForm2.OpenWorkState)e.Argument;
         if (!workState.GetEnabled())
         {
-            this.cfo().ccq().OpenPdf(workState.GetName(), workState.GetTags());
+            this.GetCurrentSession().GetPdf().OpenPdf(workState.GetName(), workState.GetTags());
         }
-        this.cfo().ccq().LoadSignatureFields();
+        this.GetCurrentSession().GetPdf().LoadSignatureFields();
         e.Result = workState;
     }
 
@@ -172,7 +172,7 @@ internal sealed partial class MainForm2
             return;
         }
         this.DocumentView.LoadDocument(this.SavedSelection);
-        this.AddSignatures(this.cfo().ccq().AllSignatures);
+        this.AddSignatures(this.GetCurrentSession().GetPdf().AllSignatures);
         this.SessionManager.RefreshStates();
     }
     #endregion

@@ -41,7 +41,6 @@ internal sealed class PendingRequest
 	}
 
 	// the names the forms call it by
-	public PdfSignController ccq() => this.payload;
 	public PdfSignController GetPdf() => this.payload;
 
 	public void SetPayload(PdfSignController value)
