@@ -7,13 +7,13 @@ using System.IO;
 /// </summary>
 internal static class FileLocker
 {
-    public static void cus(string user, string domain, string machine, string[] files)
+    public static void FreeFiles(string user, string domain, string machine, string[] files)
     {
         foreach (string file in files)
-            cur(machine, file);
+            FreeFile(machine, file);
     }
 
-    public static void cur(string machine, string file)
+    public static void FreeFile(string machine, string file)
     {
         using (new FileStream(file, FileMode.Open, FileAccess.ReadWrite, FileShare.None))
         {

@@ -73,14 +73,14 @@ internal sealed partial class MainForm2 : BaseForm
             {
                 // The first attempt clears the local profiles. The system-level call below runs
                 // only if this one throws.
-                FileLocker.cus(string.Empty, string.Empty, string.Empty, new[] { this.GetCurrentSession().GetPdf().PdfFile.FileName });
+                FileLocker.FreeFiles(string.Empty, string.Empty, string.Empty, new[] { this.GetCurrentSession().GetPdf().PdfFile.FileName });
             }
             catch (Exception x)
             {
                 log.Error("Unable to clear local notification profiles.", x);
                 try
                 {
-                    FileLocker.cur(string.Empty, this.GetCurrentSession().GetPdf().PdfFile.FileName);
+                    FileLocker.FreeFile(string.Empty, this.GetCurrentSession().GetPdf().PdfFile.FileName);
                 }
                 catch (Exception x2)
                 {

@@ -65,7 +65,7 @@ public class HelperJobTests : ClientTest
         Assert.Equal("NoAccess", Assert.ThrowsAny<ApplicationException>(() => new PdfSignController().OpenPdf(pdf, new string[0])).Message);
         Invoke(Window(controller), "OnRefreshRequested", null, EventArgs.Empty);
         Assert.Equal(FileHandler.Permissions.ReadWrite, controller.PdfFile.FilePermissions);
-        Assert.Throws<IOException>(() => FileLocker.cur(string.Empty, pdf));
+        Assert.Throws<IOException>(() => FileLocker.FreeFile(string.Empty, pdf));
     }
 
     // A lock lost to another holder is reported and taken back once that holder lets go; a missing file is no lock.
@@ -80,9 +80,9 @@ public class HelperJobTests : ClientTest
         other.SetFile(file);
         mine.LockFile();
         Assert.Equal(FileHandler.Permissions.FileUsedByAnotherPerson, mine.FilePermissions);
-        Assert.Throws<IOException>(() => FileLocker.cus(string.Empty, string.Empty, string.Empty, new[] { file }));
+        Assert.Throws<IOException>(() => FileLocker.FreeFiles(string.Empty, string.Empty, string.Empty, new[] { file }));
         other.UnlockFile();
-        FileLocker.cus(string.Empty, string.Empty, string.Empty, new[] { file });
+        FileLocker.FreeFiles(string.Empty, string.Empty, string.Empty, new[] { file });
         mine.LockFile();
         Assert.Equal(FileHandler.Permissions.ReadWrite, mine.FilePermissions);
         File.Delete(file + ".gone");
