@@ -20,19 +20,19 @@ internal sealed class FieldLayout : ResizableDragPanel
     }
 
     // The text typed into the box.
-    public string cui() => textBox.Text;
+    public string GetText() => textBox.Text;
 
     // The font height on screen.
-    public int cuh() => textBox.Font.Height;
+    public int GetTextFontHeight() => textBox.Font.Height;
 
     // The size of the text area.
-    public Size cuj() => textBox.Size;
+    public Size GetTextSize() => textBox.Size;
 
     // The bounds of the text area in the parent's coordinates.
-    public Rectangle cuk() => new Rectangle(Left + textBox.Left, Top + textBox.Top, textBox.Width, textBox.Height);
+    public Rectangle GetTextBounds() => new Rectangle(Left + textBox.Left, Top + textBox.Top, textBox.Width, textBox.Height);
 
     // Puts the cursor into the text area.
-    public void cul() => textBox.Focus();
+    public void FocusText() => textBox.Focus();
 
     protected override void OnResizeCompleted()
     {

@@ -534,24 +534,24 @@ internal sealed class PdfAnnotationView : PDFViewCtrl
         // with text produce an annotation.
         foreach (var box in typewriterBoxes)
         {
-            if (!string.IsNullOrEmpty(box.cui()))
+            if (!string.IsNullOrEmpty(box.GetText()))
             {
                 // Converts the on-screen font height to page points by dividing by the zoom. For
                 // example, a height of 20 at zoom 2 gives 10, and 13 after the 1.3 increase below.
-                var fontSize = box.cuh() / GetZoom();
+                var fontSize = box.GetTextFontHeight() / GetZoom();
 
                 // Aumentar tamaño de fuente
                 fontSize *= 1.3;
                 // The box's screen bounds are converted against the page stored in its payload,
                 // which ValidateTypewriterBoxMove keeps current.
-                var pageRect = ScreenToPageRect(box.GetPayload().GetPage(), box.cuk());
+                var pageRect = ScreenToPageRect(box.GetPayload().GetPage(), box.GetTextBounds());
                 var annotation = new TypewriterAnnotationConfiguration(0, default(PointD), null, null, default(quateza.Sdk.Utilities.Enumerations.HorizontalAlignment), null, null);
                 ((AnnotationConfiguration)annotation).PageNumber = box.GetPayload().GetPage();
                 // ScreenToPageRect already yields a lower-left origin, so X and Y are used
                 // directly as the lower-left position.
                 annotation.PositionInLowerLeft = new PointD(pageRect.X, pageRect.Y);
                 annotation.Size = new SizeD(pageRect.Width, pageRect.Height);
-                annotation.Text = box.cui();
+                annotation.Text = box.GetText();
                 annotation.TextAlign = quateza.Sdk.Utilities.Enumerations.HorizontalAlignment.Left;
                 annotation.TypewriterAnnotationFontSettings = new TypewriterAnnotationFont(default(Color), null, 0, false, false)
                 {
@@ -660,7 +660,7 @@ internal sealed class PdfAnnotationView : PDFViewCtrl
             typewriterBoxes = new List<FieldLayout>();
         typewriterBoxes.Add(box);
         box.AutoScaleMode = AutoScaleMode.None;
-        box.cul();
+        box.FocusText();
     }
 
     protected override void OnMouseMove(MouseEventArgs e)
@@ -1021,7 +1021,7 @@ internal sealed class PdfAnnotationView : PDFViewCtrl
 
         // A minimum of 50 pixels of width and a text area taller than 1 pixel. Anything smaller is
         // snapped back.
-        if (checkSize && (box.Bounds.Width < 50 || box.cuj().Height <= 1))
+        if (checkSize && (box.Bounds.Width < 50 || box.GetTextSize().Height <= 1))
         {
             var rect = GetScreenRect(box.GetPayload());
             box.SetBoundsAndShow(rect);
