@@ -3,8 +3,7 @@ using quateza.Sdk.Utilities.Xml.ConfigWrapper.BaseTypes;
 
 // Values the client reads from the configuration as such rather than as nodes, written from their
 // callers. Each reads the element of its own name (without "Get", "Is" or "Resolve") below the
-// root section; sign methods go through SignMethodParser, so an empty or unknown one is Ask. cdn is
-// the signer name that the enrolment dialog proposes.
+// root section; sign methods go through SignMethodParser, so an empty or unknown one is Ask.
 public partial class AppConfigFile
 {
     private ConfigNode Setting(string name) => new ConfigNode(GetRootSection(), name, Xml);
@@ -17,13 +16,12 @@ public partial class AppConfigFile
     public bool IsVerificationEnabled() => Setting("VerificationEnabled").Value_AsBool;
     public bool IsBioAuthCheckBoxVisible() => Setting("BioAuthCheckBoxVisible").Value_AsBool;
     // whether the user's signing certificate can be loaded
-    public bool cdo() => quateza.client.Classes.Utils.CertificateManager.GetDefaultSigningCertificate() != null;
+    public bool HasSigningCertificate() => quateza.client.Classes.Utils.CertificateManager.GetDefaultSigningCertificate() != null;
     public string ResolveKnownSignerId() => Setting("KnownSignerId").Value;
     public string ResolveDefaultSigner() => Setting("DefaultSigner").Value;
     public string GetDefaultSigner() => Setting("DefaultSigner").Value;
     public string GetSignerName() => Setting("SignerName").Value;
     public string GetConfiguredSignerName() => Setting("SignerName").Value;
-    public string cdn() => Setting("SignerName").Value;
     public string GetStampSigningCertificateFingerprint() => Setting("StampSigningCertificateFingerprint").Value;
     public string GetDefaultSigningCertificateFingerprint() => Setting("DefaultSigningCertificateFingerprint").Value;
     public string GetStampCertificate() => Setting("StampCertificate").Value;

@@ -332,7 +332,7 @@ internal sealed partial class MainForm2 : BaseForm
 
         try
         {
-            if (!AppConfiguration.GlobalConfig.cdo())
+            if (!AppConfiguration.GlobalConfig.HasSigningCertificate())
             {
                 MainForm2.log.Error("Cannot add certificate! Unable to load user certificate.");
                 MessageBoxes.Show(this, Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378102720)), Translator.Translate(StringResolver.GetString(-378134101)), MessageBoxButtons.OK, MessageBoxIcon.Hand);

@@ -97,7 +97,7 @@ internal sealed partial class MainForm2 : BaseForm {
       bool canOpen = AppConfiguration.GlobalConfig.__n4040efa73718e7474261fbc0().__naf360cd32634503095855556() == null || AppConfiguration.GlobalConfig.__n4040efa73718e7474261fbc0().__naf360cd32634503095855556().Value_AsBool;
       // The open menu item needs all three conditions at once: opening allowed, the second flag
       // off, and the global check returning true.
-      openMenuItem.Enabled = canOpen && !AppConfiguration.GlobalConfig.__n4040efa73718e7474261fbc0().__na674e6fb7a0fd121836be5d2().__na5e543258a342289d19ab625().Value_AsBool && AppConfiguration.GlobalConfig.cdo();
+      openMenuItem.Enabled = canOpen && !AppConfiguration.GlobalConfig.__n4040efa73718e7474261fbc0().__na674e6fb7a0fd121836be5d2().__na5e543258a342289d19ab625().Value_AsBool && AppConfiguration.GlobalConfig.HasSigningCertificate();
       ReadyImage = SkinDocument.GetImageOrDefault(StringResolver.GetString(-378090170), null);
       ConnectedImage = SkinDocument.GetImageOrDefault(StringResolver.GetString(-378090139), null);
       DisconnectedImage = SkinDocument.GetImageOrDefault(StringResolver.GetString(-378090225), null);

@@ -68,7 +68,7 @@ internal sealed partial class SignatureEnrollmentDialog : AccentForm {
         if (!string.IsNullOrEmpty(userName)) {
             _userNameTextBox.Text = userName;
         } else if (!string.IsNullOrEmpty(AppConfiguration.GlobalConfig.__n4040efa73718e7474261fbc0().__nceb611f0002a2db14bb2335b().Value)) {
-            _userNameTextBox.Text = AppConfiguration.GlobalConfig.cdn();
+            _userNameTextBox.Text = AppConfiguration.GlobalConfig.GetConfiguredSignerName();
         } else {
             _userNameTextBox.Text = string.Empty;
         }
