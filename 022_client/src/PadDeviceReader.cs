@@ -214,7 +214,7 @@ internal sealed class PadDeviceReader : DeviceControlBase
                             }
                             catch (Exception ex)
                             {
-                                throw ServiceException.dpd(StringResolver.GetString(-378122357), ex);
+                                throw ServiceException.Create(StringResolver.GetString(-378122357), ex);
                             }
                             that.realSize = kvp.Value.RealSize;
                             try
@@ -231,7 +231,7 @@ internal sealed class PadDeviceReader : DeviceControlBase
                             }
                             catch (Exception ex)
                             {
-                                throw ServiceException.dpd(StringResolver.GetString(-378122322), ex);
+                                throw ServiceException.Create(StringResolver.GetString(-378122322), ex);
                             }
                         }
                         // Set only after all captured data is stored, so the accept handler can

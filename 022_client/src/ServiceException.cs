@@ -12,7 +12,7 @@ internal sealed class ServiceException : ApplicationException
         this.errorCode = errorCode;
     }
 
-    public static ServiceException dpd(string errorCode, Exception innerException)
+    public static ServiceException Create(string errorCode, Exception innerException)
     {
         return new ServiceException(errorCode, innerException);
     }
