@@ -1116,7 +1116,7 @@ public sealed class BioServerUserProfileClient : System.Web.Services.Protocols.S
         }
         System.Uri wsUri = new System.Uri(url);
         if (((wsUri.Port >= 1024) 
-                    && (string.Compare(wsUri.Host, SoapActionNames.bgw(490466680), System.StringComparison.OrdinalIgnoreCase) == 0))) {
+                    && (string.Compare(wsUri.Host, SoapActionNames.GetString(490466680), System.StringComparison.OrdinalIgnoreCase) == 0))) {
             return true;
         }
         return false;

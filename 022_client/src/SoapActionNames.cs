@@ -4,7 +4,7 @@
 /// </summary>
 internal static class SoapActionNames
 {
-    public static string bgw(int id)
+    public static string GetString(int id)
     {
         return id.ToString();
     }
