@@ -287,7 +287,7 @@ internal sealed partial class MainForm2 : BaseForm
     {
         SettingsDialog settingsDialog = new SettingsDialog(this.GetCurrentSession());
 
-        // cgk shows the dialog modally with this form as owner.
+        // ShowWithOverlay shows the dialog modally with this form as owner.
         DialogResult result = settingsDialog.ShowWithOverlay(this);
         if (result == DialogResult.OK)
         {
