@@ -60,7 +60,7 @@ internal static class AppRunner
             // FileSignatures()[0] throws if the resource contains no signature field; that is
             // caught and logged as a failure.
             controller.SignItem(controller.FileSignatures[0], options, true, null);
-            controller.Close3();
+            controller.Close();
             Log.Info(StringResolver.GetString(-378128680));
         }
         catch (Exception e)

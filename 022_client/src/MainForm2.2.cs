@@ -774,7 +774,7 @@ internal sealed partial class MainForm2 : BaseForm
                     Refresh();
                     if (GetCurrentSession().GetPdf() != null)
                     {
-                        GetCurrentSession().GetPdf().Close3();
+                        GetCurrentSession().GetPdf().Close();
                         GetCurrentSession().GetPdf().PendingSignatures.Clear();
                         GetCurrentSession().GetPdf().Session.SetIsDirty(false);
                     }

@@ -1128,7 +1128,7 @@ internal sealed partial class MainForm2 : BaseForm
                 if (DocumentView != null)
                     DocumentView.UnloadDocument();
                 if (GetCurrentSession().GetPdf() != null)
-                    GetCurrentSession().GetPdf().Close3();
+                    GetCurrentSession().GetPdf().Close();
             }
             catch (Exception ex)
             {

@@ -966,7 +966,7 @@ internal sealed class PdfSignController
         PdfFile.Data = protectedData;
     }
 
-    public void Close3()
+    public void Close()
     {
         if (PdfFile != null)
         {

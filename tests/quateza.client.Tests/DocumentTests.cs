@@ -49,7 +49,7 @@ public class DocumentTests : ClientTest
         string passwordSwitch = StringResolver.GetString(-378114211);
         PdfSignController controller = Opened(switchLast ? new[] { "x", passwordSwitch } : new[] { passwordSwitch, "secret" });
         Assert.Equal(password, controller.PdfFile.GetPassword());
-        controller.Close3();
+        controller.Close();
     }
 
     // Job 022-12: "save as" copies the held bytes to the chosen file (onto itself copies nothing);
@@ -69,7 +69,7 @@ public class DocumentTests : ClientTest
         Assert.Throws<TypeInitializationException>(() => new PageRotationOperation(controller).RotatePages(controller.AllSignatures));
         Assert.True(controller.HasSavedStates());
         Assert.Same(data, controller.PdfFile.Data);
-        controller.Close3();
+        controller.Close();
     }
 
     // Job 022-13: closing (OnClearAllClicked, and OpenDocument before a new file) drops the undo
@@ -79,7 +79,7 @@ public class DocumentTests : ClientTest
     {
         PdfSignController controller = Opened();
         controller.SaveState();
-        controller.Close3();
+        controller.Close();
         Assert.False(controller.HasSavedStates());
         using (File.Open(controller.PdfFile.FileName, FileMode.Open, FileAccess.ReadWrite, FileShare.None)) { }
     }
@@ -99,7 +99,7 @@ public class DocumentTests : ClientTest
         controller.RestoreState();
         Assert.Equal(data, controller.PdfFile.Data);
         Assert.Empty(controller.PendingSignatures);
-        controller.Close3();
+        controller.Close();
     }
 
     // Job 022-24: the undo states form a stack; each restores its password (a state without one
@@ -125,7 +125,7 @@ public class DocumentTests : ClientTest
         Assert.Equal("", controller.PdfFile.GetPassword());
         Assert.Empty(controller.Session.GetFileEntries());
         Assert.Throws<ApplicationError>(() => controller.RestoreState());
-        controller.Close3();
+        controller.Close();
     }
 
     // Job 022-23: committing typed text writes it through AddAnnotationsAction, which stops at the
@@ -137,7 +137,7 @@ public class DocumentTests : ClientTest
         new PdfViewer().SaveDocument();
         var text = new TypewriterAnnotationConfiguration(1, new quateza.Sdk.Utilities.Types.PointD(), null, "Hello", default, null, "t");
         Assert.Throws<TypeInitializationException>(() => new AddAnnotationsAction(controller).QueueTypewriterAnnotations(new[] { text }));
-        controller.Close3();
+        controller.Close();
     }
 
     // Job 022-25: the dialog's Browse button starts in the configured folder, whose XPath starts at
@@ -153,7 +153,7 @@ public class DocumentTests : ClientTest
         File.WriteAllText(file, "x");
         Assert.Throws<TypeInitializationException>(() => controller.Session.AddFile(file, null, false));
         Assert.Empty(controller.Session.GetFileEntries());
-        controller.Close3();
+        controller.Close();
     }
 
     // Job 022-25: the picked file decides the options: a type the attachment manager supports (a
@@ -187,7 +187,7 @@ public class DocumentTests : ClientTest
         var failed = Assert.Throws<TaggedException<PdfErrorKind>>(() => controller.Session.ReloadAttachments());
         Assert.IsType<TypeInitializationException>(failed.InnerException);
         Assert.Empty(controller.Session.GetAttachments());
-        controller.Close3();
+        controller.Close();
 
         var panel = new FlowLayoutPanel();
         AttachmentItemPanel.PopulatePanel(200, panel, new[] { new PdfAttachmentInformation { Name = "a.txt" }, new PdfAttachmentInformation { Name = "b.pdf" } });
@@ -217,7 +217,7 @@ public class DocumentTests : ClientTest
             Assert.Throws<ArgumentException>(() => controller.PasswordProtect(""));
             Assert.Equal("", controller.PdfFile.GetPassword());
             Assert.Same(data, controller.PdfFile.Data);
-            controller.Close3();
+            controller.Close();
         }
     }
 
@@ -231,7 +231,7 @@ public class DocumentTests : ClientTest
         var request = new PendingRequest();
         request.SetPayload(controller);
         Assert.Throws<NullReferenceException>(() => new SecurityDialog(request, controller.PdfFile.Data, controller.PdfFile.GetPassword()));
-        controller.Close3();
+        controller.Close();
     }
 
     // Job 022-29: both service buttons first read their endpoint (source, target, status text,

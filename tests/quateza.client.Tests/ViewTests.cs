@@ -97,6 +97,6 @@ public class ViewTests : ClientTest
         var command = new FreehandRotationCommand(controller);
         command.AddFreehandAnnotations(picker.GetSelectedColor(), picker.GetLevel(), new FreehandStrokeList[0]);
         Assert.Throws<TypeInitializationException>(() => command.AddFreehandAnnotations(picker.GetSelectedColor(), picker.GetLevel(), new[] { strokes }));
-        controller.Close3();
+        controller.Close();
     }
 }
