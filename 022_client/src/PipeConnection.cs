@@ -134,7 +134,7 @@ internal sealed class PipeConnection {
             throw;
         }
     }
-    public void Close2() {
+    public void Close() {
         GetStream().Close();
         GetHandle().Close();
     }

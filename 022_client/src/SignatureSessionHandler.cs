@@ -109,7 +109,7 @@ internal sealed class SignatureSessionHandler
         {
           try
           {
-            pipe.Close2();
+            pipe.Close();
           }
           catch (Exception closeEx)
           {
@@ -316,7 +316,7 @@ internal sealed class SignatureSessionHandler
   {
     try
     {
-      pipe.Close2();
+      pipe.Close();
     }
     catch (Exception closeEx)
     {

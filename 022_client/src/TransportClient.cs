@@ -64,7 +64,7 @@ internal sealed class TransportClient
 			finally
 			{
 				this.isOpen = false;
-				this.connection.Close2();
+				this.connection.Close();
 				this.connection = null;
 			}
 		}
