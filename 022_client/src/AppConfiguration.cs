@@ -18,7 +18,7 @@ internal static class AppConfiguration
 {
     public static AppConfigFile GlobalConfig;
     public static AppConfigFile UserConfig;
-    public static XmlDocument dir = SafeXmlDocument.NewInstance(false);
+    public static XmlDocument GlobalTablet = SafeXmlDocument.NewInstance(false);
     public static ScaleSettings DisplayScale = new ScaleSettings(ScaleSettings.ScaleMode.setWidth, 100, 100, ScaleFallbackMode.None, 0, 0);
 
     private static XmlDocument globalLayouts = SafeXmlDocument.NewInstance(false);
@@ -47,7 +47,7 @@ internal static class AppConfiguration
 
     public static void LoadUserLayouts() => userLayouts = LoadOrEmpty(ClientConstants.FileUserLayouts);
 
-    public static void LoadGlobalTablet() => dir = LoadOrEmpty(ClientConstants.FileGlobalTablet);
+    public static void LoadGlobalTablet() => GlobalTablet = LoadOrEmpty(ClientConstants.FileGlobalTablet);
 
     public static void SaveUserConfig()
     {

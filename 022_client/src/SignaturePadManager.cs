@@ -237,7 +237,7 @@ internal sealed class SignaturePadManager
 
         // The first Connection with a matching type attribute and a Name child supplies the
         // profile name. Matching ignores case.
-        foreach (XmlNode connectionNode in AppConfiguration.dir.SelectNodes("Configuration/ConnectionList/Connection"))
+        foreach (XmlNode connectionNode in AppConfiguration.GlobalTablet.SelectNodes("Configuration/ConnectionList/Connection"))
         {
             if (connectionNode.Attributes["type"] != null)
             {
@@ -611,7 +611,7 @@ internal sealed class SignaturePadManager
             throw new ArgumentNullException("selectedConnection");
 
         XmlNode selectedConnectionNode = null;
-        foreach (XmlNode nameNode in AppConfiguration.dir.SelectNodes("Configuration/ConnectionList/Connection/Name"))
+        foreach (XmlNode nameNode in AppConfiguration.GlobalTablet.SelectNodes("Configuration/ConnectionList/Connection/Name"))
         {
             if (nameNode.InnerText.Equals(a, StringComparison.InvariantCultureIgnoreCase))
             {

@@ -111,11 +111,11 @@ public class ChannelTests : ClientTest
     public void RemotePadSendsItsTaskWithTheRefusedLicenceAndTakesTheSignature()
     {
         AppConfiguration.LoadGlobalConfig();
-        XmlDocument tablet = AppConfiguration.dir;
-        AppConfiguration.dir = new XmlDocument();
-        AppConfiguration.dir.LoadXml("<Configuration><ConnectionList><Connection type='idUsbCape'><Name>Remote</Name></Connection></ConnectionList></Configuration>");
+        XmlDocument tablet = AppConfiguration.GlobalTablet;
+        AppConfiguration.GlobalTablet = new XmlDocument();
+        AppConfiguration.GlobalTablet.LoadXml("<Configuration><ConnectionList><Connection type='idUsbCape'><Name>Remote</Name></Connection></ConnectionList></Configuration>");
         Assert.Throws<XPathException>(() => SignaturePadManager.StartSession("Remote"));
-        AppConfiguration.dir = tablet;
+        AppConfiguration.GlobalTablet = tablet;
         var reader = new PadDeviceReader(true);
         Assert.Throws<WrappedApplicationException>(() => PadDeviceReader.GetConnectionStatus());
         using (var peer = new Peer())

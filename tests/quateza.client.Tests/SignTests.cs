@@ -30,13 +30,13 @@ public class SignTests : ClientTest, IDisposable
 {
     // The configuration the tests change is put back after each test.
     private readonly AppConfigFile global = AppConfiguration.GlobalConfig, user = AppConfiguration.UserConfig;
-    private readonly XmlDocument tablet = AppConfiguration.dir;
+    private readonly XmlDocument tablet = AppConfiguration.GlobalTablet;
 
     public void Dispose()
     {
         AppConfiguration.GlobalConfig = global;
         AppConfiguration.UserConfig = user;
-        AppConfiguration.dir = tablet;
+        AppConfiguration.GlobalTablet = tablet;
     }
 
     static SignatureFieldModel NewField(bool signed = false)
@@ -209,8 +209,8 @@ public class SignTests : ClientTest, IDisposable
 
     static void UseTablet(string connections)
     {
-        AppConfiguration.dir = new XmlDocument();
-        AppConfiguration.dir.LoadXml("<Configuration><ConnectionList>" + connections + "</ConnectionList></Configuration>");
+        AppConfiguration.GlobalTablet = new XmlDocument();
+        AppConfiguration.GlobalTablet.LoadXml("<Configuration><ConnectionList>" + connections + "</ConnectionList></Configuration>");
     }
 
     // Job 022-34: device detection (HandleLoad → GetDetectedDeviceProfile) stops at its first
