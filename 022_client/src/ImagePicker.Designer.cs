@@ -85,7 +85,7 @@ partial class ImagePicker
         this._fileSelector.Size = new Size(388, 224);
         this._fileSelector.TabIndex = 0;
         this._fileSelector.SelectedIndexChanged +=
-            new EventHandler(this.HdndleSelectedIndexChanged);
+            new EventHandler(this.HandleSelectedIndexChanged);
         // 
         // _btnUploadDefaultFile
         // 

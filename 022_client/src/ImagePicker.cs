@@ -242,7 +242,7 @@ internal sealed partial class ImagePicker : UserControl, IExecutable
     /// </summary>
     /// <param name="sender"></param>
     /// <param name="e"></param>
-    private void HdndleSelectedIndexChanged(object sender, EventArgs e)
+    private void HandleSelectedIndexChanged(object sender, EventArgs e)
     {
         // A cleared selection or a non-Image item reports a null path and null image, but
         // _selectedImage keeps its previous value.
