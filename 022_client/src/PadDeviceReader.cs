@@ -54,7 +54,7 @@ internal sealed class PadDeviceReader : DeviceControlBase
     public PadDeviceReader(bool internalDisplay) : base(internalDisplay)
     {
         // The newest control becomes the loop target, unless a loop is still running for another one.
-        lock (ss)
+        lock (transport)
         {
             if (wt == null || !wt.Working())
             {
@@ -108,21 +108,21 @@ internal sealed class PadDeviceReader : DeviceControlBase
     /// One transport is shared by all instances, and every use of it locks on it, so open, receive
     /// and close never interleave across threads.
     /// </summary>
-    private static readonly TransportClient ss = new TransportClient();
+    private static readonly TransportClient transport = new TransportClient();
 
     public static SignTaskHandler.TaskStatusInfo GetConnectionStatus()
     {
-        lock (ss)
+        lock (transport)
         {
-            bool stayActive = ss.IsOpen();
-            if (!stayActive) ss.Open();
+            bool stayActive = transport.IsOpen();
+            if (!stayActive) transport.Open();
             try
             {
-                return ss.ReceiveStatus();
+                return transport.ReceiveStatus();
             }
             finally
             {
-                if (!stayActive) ss.Close();
+                if (!stayActive) transport.Close();
             }
         }
     }
@@ -133,13 +133,13 @@ internal sealed class PadDeviceReader : DeviceControlBase
     /// </summary>
     public static void FinishLoop()
     {
-        lock (ss)
+        lock (transport)
         {
             if (wt != null && wt.Working())
             {
                 wt.Stop(5000);
             }
-            ss.Close();
+            transport.Close();
         }
     }
     /// <summary>
@@ -148,11 +148,11 @@ internal sealed class PadDeviceReader : DeviceControlBase
     /// </summary>
     private static void ChangeLoop(PadDeviceReader newControl)
     {
-        lock (ss)
+        lock (transport)
         {
             FinishLoop();
             that = newControl;
-            ss.Open();
+            transport.Open();
             wt = new WorkerThread();
             // Runs after the loop stops itself; accepted and canceled decide whether the accept or
             // the cancel area raises its click event.
@@ -177,25 +177,25 @@ internal sealed class PadDeviceReader : DeviceControlBase
                 Thread.Sleep(100);
                 if (that == null || !that.clickable) return;
                 KeyValuePair<bool, SignatureSessionHandler.SignatureCaptureResult> kvp;
-                lock (ss)
+                lock (transport)
                 {
                     // The link may have been closed by FinishSigning or PerformCancel in the
                     // meantime; the loop ends then instead of reading from a closed link.
-                    if (!ss.IsOpen())
+                    if (!transport.IsOpen())
                     {
                         prevReset = true;
                         return;
                     }
-                    kvp = ss.ReceiveSignatureResult();
+                    kvp = transport.ReceiveSignatureResult();
                 }
                 // A true key means the pad canceled; a non-empty Title carries the signature XML;
                 // anything else means keep polling.
                 if (kvp.Key || (kvp.Value != null && !string.IsNullOrEmpty(kvp.Value.Title)))
                 {
                     prevReset = true;
-                    lock (ss)
+                    lock (transport)
                     {
-                        ss.Close();
+                        transport.Close();
                     }
                     that.clickable = false;
                     if (kvp.Key)
@@ -287,8 +287,8 @@ internal sealed class PadDeviceReader : DeviceControlBase
     {
         lock (syncObject)
         {
-            // Lock order is syncObject, then this, then ss; PerformStartSigning takes syncObject
-            // before ss, so keep this order to avoid deadlock.
+            // Lock order is syncObject, then this, then transport; PerformStartSigning takes syncObject
+            // before transport, so keep this order to avoid deadlock.
             lock (this)
             {
                 clickable = false;
@@ -297,17 +297,17 @@ internal sealed class PadDeviceReader : DeviceControlBase
                     drawmObjectOnlyData = RenderCapturedSignatureAsDrawnOnTheTablet(0, new Size(Width, Height), 1, PressureMode.Simulate, RenderQuality.UltraHigh, Color.DarkBlue, Color.Transparent);
                     RefreshSafe();
                 }
-                lock (ss)
+                lock (transport)
                 {
-                    if (ss.IsOpen())
+                    if (transport.IsOpen())
                     {
                         try
                         {
-                            ss.Ping();
+                            transport.Ping();
                         }
                         finally
                         {
-                            ss.Close();
+                            transport.Close();
                         }
                     }
                 }
@@ -326,17 +326,17 @@ internal sealed class PadDeviceReader : DeviceControlBase
                 drawmObjectOnlyData = null;
                 RefreshSafe();
             }
-            lock (ss)
+            lock (transport)
             {
-                if (ss.IsOpen())
+                if (transport.IsOpen())
                 {
                     try
                     {
-                        ss.Ping();
+                        transport.Ping();
                     }
                     finally
                     {
-                        ss.Close();
+                        transport.Close();
                     }
                 }
             }
@@ -471,12 +471,12 @@ internal sealed class PadDeviceReader : DeviceControlBase
             // Old captured data is cleared before the new loop starts, so results from an earlier
             // task cannot be returned.
             ClearCapturedSignatures();
-            lock (ss)
+            lock (transport)
             {
                 ChangeLoop(this);
                 try
                 {
-                    ss.SendSignTask(std);
+                    transport.SendSignTask(std);
                     // Set only after the send succeeds; the loop does nothing while clickable is
                     // false. If the send fails, the loop is torn down and the error is rethrown.
                     clickable = true;
