@@ -9,22 +9,22 @@ using quateza.Sdk.WinFormControls.Dialogs;
 sealed partial class MainForm2 : BaseForm
 {
     /// <summary>
-    /// Handles only PgUp and PgDn; any other key leaves g untouched so the caller keeps processing
-    /// it. Setting g to true marks the key as consumed.
+    /// Handles only PgUp and PgDn; any other key leaves consumed untouched so the caller keeps processing
+    /// it. Setting consumed to true marks the key as consumed.
     /// </summary>
-    protected override void HandlePageKeys(Keys a, Control b, ref bool g)
+    protected override void HandlePageKeys(Keys key, Control control, ref bool consumed)
     {
-        if (a == Keys.Prior && DocumentView != null)
+        if (key == Keys.Prior && DocumentView != null)
         {
             // PgUp: scroll to prev page
             DocumentView.GoToPreviousPage();
-            g = true;
+            consumed = true;
         }
-        else if (a == Keys.Next && DocumentView != null)
+        else if (key == Keys.Next && DocumentView != null)
         {
             // PgDn: scroll to next page
             DocumentView.GoToNextPage();
-            g = true;
+            consumed = true;
         }
     }
 
@@ -40,7 +40,7 @@ sealed partial class MainForm2 : BaseForm
     /// and only when neither exists is the document reset. The first two branches drop the pending
     /// items without writing them.
     /// </summary>
-    private void OnDeleteClicked(object a, EventArgs b)
+    private void OnDeleteClicked(object sender, EventArgs e)
     {
         if (DocumentView.IsReady())
         {
@@ -73,7 +73,7 @@ sealed partial class MainForm2 : BaseForm
         }
     }
 
-    private void OnAttachFileClicked(object a, EventArgs b)
+    private void OnAttachFileClicked(object sender, EventArgs args)
     {
         CommitPendingEdits(false);
 
@@ -253,20 +253,20 @@ sealed partial class MainForm2 : BaseForm
     /// Typed annotations are written before freehand ones. Each step reloads the document, so the
     /// second step works on the file the first one saved.
     /// </summary>
-    private void CommitPendingEdits(bool a)
+    private void CommitPendingEdits(bool requireChanges)
     {
         DocumentView.SaveDocument();
 
         // save unsaved changes/write it to the pdf
-        ApplyTypewriterAnnotations(a);
-        ApplyStampAnnotations(a);
+        ApplyTypewriterAnnotations(requireChanges);
+        ApplyStampAnnotations(requireChanges);
     }
 
     /// <summary>
-    /// When a is true and there is nothing to write, an error is raised and shown to the user. When
-    /// a is false, an empty view is silently accepted.
+    /// When requireChanges is true and there is nothing to write, an error is raised and shown to the user. When
+    /// requireChanges is false, an empty view is silently accepted.
     /// </summary>
-    private void ApplyTypewriterAnnotations(bool a)
+    private void ApplyTypewriterAnnotations(bool requireChanges)
     {
         if (DocumentView == null || GetCurrentSession().GetPdf() == null)
         {
@@ -305,7 +305,7 @@ sealed partial class MainForm2 : BaseForm
                     this.Refresh();
                 }
             }
-            else if (a)
+            else if (requireChanges)
             {
                 throw new ApplicationException(StringResolver.GetString(-378102860));
             }
@@ -335,7 +335,7 @@ sealed partial class MainForm2 : BaseForm
         return new List<FreehandStrokeList>();
     }
 
-    private void ApplyStampAnnotations(bool a)
+    private void ApplyStampAnnotations(bool requireChanges)
     {
         if (DocumentView == null || GetCurrentSession().GetPdf() == null)
         {
@@ -372,7 +372,7 @@ sealed partial class MainForm2 : BaseForm
                     this.Refresh();
                 }
             }
-            else if (a)
+            else if (requireChanges)
             {
                 throw new ApplicationException(StringResolver.GetString(-378103288));
             }
@@ -389,7 +389,7 @@ sealed partial class MainForm2 : BaseForm
     /// A second click toggles the mode. With pending signatures it writes them and requires that
     /// there be some; without any it starts signing mode.
     /// </summary>
-    private void OnApplyClicked(object a, EventArgs b)
+    private void OnApplyClicked(object sender, EventArgs args)
     {
         DocumentView.SaveDocument();
         ApplyTypewriterAnnotations(false);
@@ -413,7 +413,7 @@ sealed partial class MainForm2 : BaseForm
         }
     }
 
-    private void OnSaveClicked(object a, EventArgs b)
+    private void OnSaveClicked(object sender, EventArgs args)
     {
         CommitPendingEdits(false);
 
@@ -429,7 +429,7 @@ sealed partial class MainForm2 : BaseForm
         }
     }
 
-    private void OnChangeDisplayMode(object a, EventArgs b)
+    private void OnChangeDisplayMode(object sender, EventArgs e)
     {
         CommitPendingEdits(false);
 
@@ -445,14 +445,14 @@ sealed partial class MainForm2 : BaseForm
         GetCurrentSession().GetPdf().UndoHistory.Start(null, hasFields ? SigningSequence.FieldScope.All : scope);
     }
 
-    private void OnResetSettingClicked(object a, EventArgs b)
+    private void OnResetSettingClicked(object sender, EventArgs e)
     {
         AppConfiguration.UserConfig.GetRootSection().__n4b4aac5bc0d01dd9b061d408().Value = StringResolver.GetString(-378117509);
         AppConfiguration.SaveUserConfig();
         ApplyLayout();
     }
 
-    private void OnClearAllClicked(object a, EventArgs b)
+    private void OnClearAllClicked(object sender, EventArgs args)
     {
         try
         {
@@ -484,83 +484,83 @@ sealed partial class MainForm2 : BaseForm
     }
     #endregion
     #region [ content area controls setup ]
-    private void UpdateEditButtons(bool a, bool b)
+    private void UpdateEditButtons(bool loaded, bool dirty)
     {
         this.pageNavigationButtonG.Enabled = DocumentView.CanZoomOut();
         this.arrowButton.Enabled = DocumentView.CanZoomIn();
 
         // The assignments also store the new state in isLocked-style fields, isLoaded and isDirty,
         // along with enabling the buttons.
-        pageNavigationButtonE.Enabled = isLoaded = a;
-        eraserButton.Enabled = isDirty = b;
+        pageNavigationButtonE.Enabled = isLoaded = loaded;
+        eraserButton.Enabled = isDirty = dirty;
     }
 
-    private void OnEnableEditClicked(object a, EventArgs b)
+    private void OnEnableEditClicked(object sender, EventArgs e)
     {
         DocumentView.ZoomOut();
         UpdateEditButtons(true, true);
     }
 
-    private void OnDisableEditClicked(object a, EventArgs b)
+    private void OnDisableEditClicked(object sender, EventArgs e)
     {
         DocumentView.SetFitWidthMode();
         UpdateEditButtons(false, true);
     }
 
-    private void OnLockEditClicked(object a, EventArgs b)
+    private void OnLockEditClicked(object sender, EventArgs e)
     {
         DocumentView.SetSinglePageMode();
         UpdateEditButtons(true, false);
     }
 
-    private void OnRemoveItemClicked(object a, EventArgs b)
+    private void OnRemoveItemClicked(object sender, EventArgs e)
     {
         DocumentView.GoToLastPage();
     }
 
-    private void OnPreviousPageClicked(object a, EventArgs b)
+    private void OnPreviousPageClicked(object sender, EventArgs e)
     {
         DocumentView.GoToPreviousPage();
     }
 
-    private void OnNextPageClicked(object a, EventArgs b)
+    private void OnNextPageClicked(object sender, EventArgs e)
     {
         DocumentView.GoToFirstPage();
     }
 
-    private void OnCloseClicked(object a, EventArgs b)
+    private void OnCloseClicked(object sender, EventArgs e)
     {
         ExportDocument();
     }
 
-    private void OnPageNumberKeyPress(object a, KeyPressEventArgs b)
+    private void OnPageNumberKeyPress(object sender, KeyPressEventArgs e)
     {
-        if (b.KeyChar == '\r')
+        if (e.KeyChar == '\r')
         {
             DocumentView.GoToPage(TitleLabel.Text.Trim());
         }
     }
 
-    private void OnPageNumberEnter(object a, EventArgs b)
+    private void OnPageNumberEnter(object sender, EventArgs e)
     {
         TitleLabel.SelectAll();
     }
 
-    private void UpdatePageNavigation(int a, int b)
+    private void UpdatePageNavigation(int currentPage, int pageCount)
     {
-        // Backward buttons are enabled past page 1, and forward buttons before the last page b.
-        TitleLabel.Text = string.Format(StringResolver.GetString(-378108569), a, b);
+        // Backward buttons are enabled past page 1, and forward buttons before the last page pageCount.
+        TitleLabel.Text = string.Format(StringResolver.GetString(-378108569), currentPage, pageCount);
 
-        var f = a > 1;
+        var f = currentPage > 1;
         pageNavigationButtonA.Enabled = f;
         pageNavigationButtonB.Enabled = f;
 
-        f = a < b;
+        f = currentPage < pageCount;
         lineButton.Enabled = f;
         circleButton.Enabled = f;
     }
 
-    private void OnExportClicked(object a, EventArgs b)
+    private void OnExportClicked(object sender, EventArgs e)
     {
         CommitPendingEdits(false);
 
@@ -571,7 +571,7 @@ sealed partial class MainForm2 : BaseForm
             settings.__n7beabaed31c6df1f06c2c10f().Value);
     }
 
-    private void OnOpenSecurityClicked(object a, EventArgs b)
+    private void OnOpenSecurityClicked(object sender, EventArgs args)
     {
         CommitPendingEdits(false);
 
@@ -596,7 +596,7 @@ sealed partial class MainForm2 : BaseForm
         this.BringToFront();
     }
 
-    private void OnLabelTextChanged(object a, EventArgs b)
+    private void OnLabelTextChanged(object sender, EventArgs e)
     {
         var hasMessage = !string.IsNullOrEmpty(this.statusLabel.Text);
 
@@ -674,9 +674,9 @@ sealed partial class MainForm2 : BaseForm
             return name;
         }
 
-        public void SetName(string a)
+        public void SetName(string value)
         {
-            name = a;
+            name = value;
         }
 
         public bool GetEnabled()
@@ -684,9 +684,9 @@ sealed partial class MainForm2 : BaseForm
             return enabled;
         }
 
-        public void SetEnabled(bool a)
+        public void SetEnabled(bool value)
         {
-            enabled = a;
+            enabled = value;
         }
 
         public string[] GetTags()
@@ -694,9 +694,9 @@ sealed partial class MainForm2 : BaseForm
             return tags;
         }
 
-        public void SetTags(string[] a)
+        public void SetTags(string[] value)
         {
-            tags = a;
+            tags = value;
         }
 
         public SignatureFieldModel GetAnnotation()
@@ -704,9 +704,9 @@ sealed partial class MainForm2 : BaseForm
             return annotation;
         }
 
-        public void SetAnnotation(SignatureFieldModel a)
+        public void SetAnnotation(SignatureFieldModel value)
         {
-            annotation = a;
+            annotation = value;
         }
 
         public bool GetLocked()
@@ -714,9 +714,9 @@ sealed partial class MainForm2 : BaseForm
             return isLocked;
         }
 
-        public void SetLocked(bool a)
+        public void SetLocked(bool value)
         {
-            isLocked = a;
+            isLocked = value;
         }
 
         public PdfErrorKind GetStyle()
@@ -724,9 +724,9 @@ sealed partial class MainForm2 : BaseForm
             return style;
         }
 
-        public void SetStyle(PdfErrorKind a)
+        public void SetStyle(PdfErrorKind value)
         {
-            style = a;
+            style = value;
         }
 
         public NotificationKind GetLayout()
@@ -734,9 +734,9 @@ sealed partial class MainForm2 : BaseForm
             return layout;
         }
 
-        public void SetLayout(NotificationKind a)
+        public void SetLayout(NotificationKind value)
         {
-            layout = a;
+            layout = value;
         }
 
         public SignatureOptions GetItems()
@@ -744,9 +744,9 @@ sealed partial class MainForm2 : BaseForm
             return items;
         }
 
-        public void SetItems(SignatureOptions a)
+        public void SetItems(SignatureOptions value)
         {
-            items = a;
+            items = value;
         }
     }
 }

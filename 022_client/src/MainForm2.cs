@@ -310,10 +310,10 @@ internal sealed partial class MainForm2 : BaseForm {
    /// <summary>
    /// The designer components are released only on an explicit Dispose, never during finalization.
    /// </summary>
-   protected override void Dispose(bool a) {
-      if (a && components != null) {
+   protected override void Dispose(bool disposing) {
+      if (disposing && components != null) {
          components.Dispose();
       }
-      base.Dispose(a);
+      base.Dispose(disposing);
    }
 }
