@@ -44,11 +44,11 @@ public sealed class VerifyCompletedEventArgs8 : AsyncCompletedEventArgs
 
 [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.0.30319.33440")]
 [DebuggerStepThrough()]
-public sealed class Payload13 : AsyncCompletedEventArgs
+public sealed class IdentifyUserProfileBySignatureDynamicToDynamicSignedResponseV1CompletedEventArgs : AsyncCompletedEventArgs
 {
     private object[] results;
 
-    internal Payload13(object[] results, System.Exception exception, bool cancelled, object userState) :
+    internal IdentifyUserProfileBySignatureDynamicToDynamicSignedResponseV1CompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) :
         base(exception, cancelled, userState)
     {
         this.results = results;
@@ -63,11 +63,11 @@ public sealed class Payload13 : AsyncCompletedEventArgs
 
 [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.0.30319.33440")]
 [DebuggerStepThrough()]
-public sealed class Payload12 : AsyncCompletedEventArgs
+public sealed class VerifyUserBySignatureDynamicToStaticSignedResponseV1CompletedEventArgs : AsyncCompletedEventArgs
 {
     private object[] results;
 
-    internal Payload12(object[] results, System.Exception exception, bool cancelled, object userState) :
+    internal VerifyUserBySignatureDynamicToStaticSignedResponseV1CompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) :
         base(exception, cancelled, userState)
     {
         this.results = results;

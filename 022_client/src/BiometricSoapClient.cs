@@ -69,57 +69,57 @@ public sealed class BiometricSoapClient : System.Web.Services.Protocols.SoapHttp
     
     private bool useDefaultCredentialsSetExplicitly;
     
-    private Payload23Handler EnrollDynamicProfile_v2Completed;
+    private EnrollDynamicProfileV2CompletedEventHandler EnrollDynamicProfile_v2Completed;
     
-    private Payload30Handler EnrollDynamicProfile_v1Completed;
+    private EnrollDynamicProfileV1CompletedEventHandler EnrollDynamicProfile_v1Completed;
     
-    private Payload01Handler ValidateDynamicProfile_v1Completed;
+    private ValidateDynamicProfileV1CompletedEventHandler ValidateDynamicProfile_v1Completed;
     
-    private Payload16Handler EnrollStaticProfile_v1Completed;
+    private EnrollStaticProfileV1CompletedEventHandler EnrollStaticProfile_v1Completed;
     
-    private Payload55Handler EnrollStaticProfile_v2Completed;
+    private EnrollStaticProfileV2CompletedEventHandler EnrollStaticProfile_v2Completed;
     
-    private Payload25Handler IdentifyUserBySignatureDynamicToDynamic_v1Completed;
+    private IdentifyUserBySignatureDynamicToDynamicV1CompletedEventHandler IdentifyUserBySignatureDynamicToDynamic_v1Completed;
     
-    private Payload08Handler IdentifyUserProfileBySignatureDynamicToDynamic_v1Completed;
+    private IdentifyUserProfileBySignatureDynamicToDynamicV1CompletedEventHandler IdentifyUserProfileBySignatureDynamicToDynamic_v1Completed;
     
-    private Payload14Handler VerifyUserProfileBySignatureDynamicToDynamic_v1Completed;
+    private VerifyUserProfileBySignatureDynamicToDynamicV1CompletedEventHandler VerifyUserProfileBySignatureDynamicToDynamic_v1Completed;
     
-    private Payload51Handler VerifyUserProfileBySignatureStaticToStatic_v1Completed;
+    private VerifyUserProfileBySignatureStaticToStaticV1CompletedEventHandler VerifyUserProfileBySignatureStaticToStatic_v1Completed;
     
-    private Payload19Handler VerifyUserProfileBySignatureDynamicToStatic_v1Completed;
+    private VerifyUserProfileBySignatureDynamicToStaticV1CompletedEventHandler VerifyUserProfileBySignatureDynamicToStatic_v1Completed;
     
-    private Payload37Handler VerifyUserProfileBySignatureStaticToDynamic_v1Completed;
+    private VerifyUserProfileBySignatureStaticToDynamicV1CompletedEventHandler VerifyUserProfileBySignatureStaticToDynamic_v1Completed;
     
-    private Payload34Handler VerifyUserBySignatureDynamicToDynamic_v1Completed;
+    private VerifyUserBySignatureDynamicToDynamicV1CompletedEventHandler VerifyUserBySignatureDynamicToDynamic_v1Completed;
     
-    private Payload41Handler VerifyUserBySignatureDynamicToStatic_v1Completed;
+    private VerifyUserBySignatureDynamicToStaticV1CompletedEventHandler VerifyUserBySignatureDynamicToStatic_v1Completed;
     
-    private Payload26Handler VerifyUserBySignatureStaticToStatic_v1Completed;
+    private VerifyUserBySignatureStaticToStaticV1CompletedEventHandler VerifyUserBySignatureStaticToStatic_v1Completed;
     
-    private Payload32Handler VerifyUserBySignatureStaticToDynamic_v1Completed;
+    private VerifyUserBySignatureStaticToDynamicV1CompletedEventHandler VerifyUserBySignatureStaticToDynamic_v1Completed;
     
-    private Payload35Handler IdentifyUserBySignatureDynamicToDynamicSignedResponse_v1Completed;
+    private IdentifyUserBySignatureDynamicToDynamicSignedResponseV1CompletedEventHandler IdentifyUserBySignatureDynamicToDynamicSignedResponse_v1Completed;
     
-    private Payload13Handler IdentifyUserProfileBySignatureDynamicToDynamicSignedResponse_v1Completed;
+    private IdentifyUserProfileBySignatureDynamicToDynamicSignedResponseV1CompletedEventHandler IdentifyUserProfileBySignatureDynamicToDynamicSignedResponse_v1Completed;
     
-    private Payload49Handler VerifyUserProfileBySignatureDynamicToDynamicSignedResponse_v1Completed;
+    private VerifyUserProfileBySignatureDynamicToDynamicSignedResponseV1CompletedEventHandler VerifyUserProfileBySignatureDynamicToDynamicSignedResponse_v1Completed;
     
-    private Payload46Handler VerifyUserProfileBySignatureStaticToStaticSignedResponse_v1Completed;
+    private VerifyUserProfileBySignatureStaticToStaticSignedResponseV1CompletedEventHandler VerifyUserProfileBySignatureStaticToStaticSignedResponse_v1Completed;
     
-    private Payload54Handler VerifyUserProfileBySignatureDynamicToStaticSignedResponse_v1Completed;
+    private VerifyUserProfileBySignatureDynamicToStaticSignedResponseV1CompletedEventHandler VerifyUserProfileBySignatureDynamicToStaticSignedResponse_v1Completed;
     
-    private Payload43Handler VerifyUserProfileBySignatureStaticToDynamicSignedResponse_v1Completed;
+    private VerifyUserProfileBySignatureStaticToDynamicSignedResponseV1CompletedEventHandler VerifyUserProfileBySignatureStaticToDynamicSignedResponse_v1Completed;
     
-    private Payload33Handler VerifyUserBySignatureDynamicToDynamicSignedResponse_v1Completed;
+    private VerifyUserBySignatureDynamicToDynamicSignedResponseV1CompletedEventHandler VerifyUserBySignatureDynamicToDynamicSignedResponse_v1Completed;
     
-    private Payload12Handler VerifyUserBySignatureDynamicToStaticSignedResponse_v1Completed;
+    private VerifyUserBySignatureDynamicToStaticSignedResponseV1CompletedEventHandler VerifyUserBySignatureDynamicToStaticSignedResponse_v1Completed;
     
-    private Payload53Handler VerifyUserBySignatureStaticToStaticSignedResponse_v1Completed;
+    private VerifyUserBySignatureStaticToStaticSignedResponseV1CompletedEventHandler VerifyUserBySignatureStaticToStaticSignedResponse_v1Completed;
     
-    private Payload29Handler VerifyUserBySignatureStaticToDynamicSignedResponse_v1Completed;
+    private VerifyUserBySignatureStaticToDynamicSignedResponseV1CompletedEventHandler VerifyUserBySignatureStaticToDynamicSignedResponse_v1Completed;
     
-    private Payload15Handler EnrollDynamicProfile_v3Completed;
+    private EnrollDynamicProfileV3CompletedEventHandler EnrollDynamicProfile_v3Completed;
     
     public BiometricSoapClient(string url) {
         this.SetServiceUrl(url);
@@ -174,211 +174,211 @@ public sealed class BiometricSoapClient : System.Web.Services.Protocols.SoapHttp
         } while (current != previous);
     }
     
-    public void AddEnrollDynamicProfileV2Completed(Payload23Handler handler) {
+    public void AddEnrollDynamicProfileV2Completed(EnrollDynamicProfileV2CompletedEventHandler handler) {
         AddCompletedHandler(ref this.EnrollDynamicProfile_v2Completed, handler);
     }
     
-    public void RemoveEnrollDynamicProfileV2Completed(Payload23Handler handler) {
+    public void RemoveEnrollDynamicProfileV2Completed(EnrollDynamicProfileV2CompletedEventHandler handler) {
         RemoveCompletedHandler(ref this.EnrollDynamicProfile_v2Completed, handler);
     }
     
-    public void AddEnrollDynamicProfileV1Completed(Payload30Handler handler) {
+    public void AddEnrollDynamicProfileV1Completed(EnrollDynamicProfileV1CompletedEventHandler handler) {
         AddCompletedHandler(ref this.EnrollDynamicProfile_v1Completed, handler);
     }
     
-    public void RemoveEnrollDynamicProfileV1Completed(Payload30Handler handler) {
+    public void RemoveEnrollDynamicProfileV1Completed(EnrollDynamicProfileV1CompletedEventHandler handler) {
         RemoveCompletedHandler(ref this.EnrollDynamicProfile_v1Completed, handler);
     }
     
-    public void AddValidateDynamicProfileV1Completed(Payload01Handler handler) {
+    public void AddValidateDynamicProfileV1Completed(ValidateDynamicProfileV1CompletedEventHandler handler) {
         AddCompletedHandler(ref this.ValidateDynamicProfile_v1Completed, handler);
     }
     
-    public void RemoveValidateDynamicProfileV1Completed(Payload01Handler handler) {
+    public void RemoveValidateDynamicProfileV1Completed(ValidateDynamicProfileV1CompletedEventHandler handler) {
         RemoveCompletedHandler(ref this.ValidateDynamicProfile_v1Completed, handler);
     }
     
-    public void AddEnrollStaticProfileV1Completed(Payload16Handler handler) {
+    public void AddEnrollStaticProfileV1Completed(EnrollStaticProfileV1CompletedEventHandler handler) {
         AddCompletedHandler(ref this.EnrollStaticProfile_v1Completed, handler);
     }
     
-    public void RemoveEnrollStaticProfileV1Completed(Payload16Handler handler) {
+    public void RemoveEnrollStaticProfileV1Completed(EnrollStaticProfileV1CompletedEventHandler handler) {
         RemoveCompletedHandler(ref this.EnrollStaticProfile_v1Completed, handler);
     }
     
-    public void AddEnrollStaticProfileV2Completed(Payload55Handler handler) {
+    public void AddEnrollStaticProfileV2Completed(EnrollStaticProfileV2CompletedEventHandler handler) {
         AddCompletedHandler(ref this.EnrollStaticProfile_v2Completed, handler);
     }
     
-    public void RemoveEnrollStaticProfileV2Completed(Payload55Handler handler) {
+    public void RemoveEnrollStaticProfileV2Completed(EnrollStaticProfileV2CompletedEventHandler handler) {
         RemoveCompletedHandler(ref this.EnrollStaticProfile_v2Completed, handler);
     }
     
-    public void AddIdentifyUserBySignatureDynamicToDynamicV1Completed(Payload25Handler handler) {
+    public void AddIdentifyUserBySignatureDynamicToDynamicV1Completed(IdentifyUserBySignatureDynamicToDynamicV1CompletedEventHandler handler) {
         AddCompletedHandler(ref this.IdentifyUserBySignatureDynamicToDynamic_v1Completed, handler);
     }
     
-    public void RemoveIdentifyUserBySignatureDynamicToDynamicV1Completed(Payload25Handler handler) {
+    public void RemoveIdentifyUserBySignatureDynamicToDynamicV1Completed(IdentifyUserBySignatureDynamicToDynamicV1CompletedEventHandler handler) {
         RemoveCompletedHandler(ref this.IdentifyUserBySignatureDynamicToDynamic_v1Completed, handler);
     }
     
-    public void AddIdentifyUserProfileBySignatureDynamicToDynamicV1Completed(Payload08Handler handler) {
+    public void AddIdentifyUserProfileBySignatureDynamicToDynamicV1Completed(IdentifyUserProfileBySignatureDynamicToDynamicV1CompletedEventHandler handler) {
         AddCompletedHandler(ref this.IdentifyUserProfileBySignatureDynamicToDynamic_v1Completed, handler);
     }
     
-    public void RemoveIdentifyUserProfileBySignatureDynamicToDynamicV1Completed(Payload08Handler handler) {
+    public void RemoveIdentifyUserProfileBySignatureDynamicToDynamicV1Completed(IdentifyUserProfileBySignatureDynamicToDynamicV1CompletedEventHandler handler) {
         RemoveCompletedHandler(ref this.IdentifyUserProfileBySignatureDynamicToDynamic_v1Completed, handler);
     }
     
-    public void AddVerifyUserProfileBySignatureDynamicToDynamicV1Completed(Payload14Handler handler) {
+    public void AddVerifyUserProfileBySignatureDynamicToDynamicV1Completed(VerifyUserProfileBySignatureDynamicToDynamicV1CompletedEventHandler handler) {
         AddCompletedHandler(ref this.VerifyUserProfileBySignatureDynamicToDynamic_v1Completed, handler);
     }
     
-    public void RemoveVerifyUserProfileBySignatureDynamicToDynamicV1Completed(Payload14Handler handler) {
+    public void RemoveVerifyUserProfileBySignatureDynamicToDynamicV1Completed(VerifyUserProfileBySignatureDynamicToDynamicV1CompletedEventHandler handler) {
         RemoveCompletedHandler(ref this.VerifyUserProfileBySignatureDynamicToDynamic_v1Completed, handler);
     }
     
-    public void AddVerifyUserProfileBySignatureStaticToStaticV1Completed(Payload51Handler handler) {
+    public void AddVerifyUserProfileBySignatureStaticToStaticV1Completed(VerifyUserProfileBySignatureStaticToStaticV1CompletedEventHandler handler) {
         AddCompletedHandler(ref this.VerifyUserProfileBySignatureStaticToStatic_v1Completed, handler);
     }
     
-    public void RemoveVerifyUserProfileBySignatureStaticToStaticV1Completed(Payload51Handler handler) {
+    public void RemoveVerifyUserProfileBySignatureStaticToStaticV1Completed(VerifyUserProfileBySignatureStaticToStaticV1CompletedEventHandler handler) {
         RemoveCompletedHandler(ref this.VerifyUserProfileBySignatureStaticToStatic_v1Completed, handler);
     }
     
-    public void AddVerifyUserProfileBySignatureDynamicToStaticV1Completed(Payload19Handler handler) {
+    public void AddVerifyUserProfileBySignatureDynamicToStaticV1Completed(VerifyUserProfileBySignatureDynamicToStaticV1CompletedEventHandler handler) {
         AddCompletedHandler(ref this.VerifyUserProfileBySignatureDynamicToStatic_v1Completed, handler);
     }
     
-    public void RemoveVerifyUserProfileBySignatureDynamicToStaticV1Completed(Payload19Handler handler) {
+    public void RemoveVerifyUserProfileBySignatureDynamicToStaticV1Completed(VerifyUserProfileBySignatureDynamicToStaticV1CompletedEventHandler handler) {
         RemoveCompletedHandler(ref this.VerifyUserProfileBySignatureDynamicToStatic_v1Completed, handler);
     }
     
-    public void AddVerifyUserProfileBySignatureStaticToDynamicV1Completed(Payload37Handler handler) {
+    public void AddVerifyUserProfileBySignatureStaticToDynamicV1Completed(VerifyUserProfileBySignatureStaticToDynamicV1CompletedEventHandler handler) {
         AddCompletedHandler(ref this.VerifyUserProfileBySignatureStaticToDynamic_v1Completed, handler);
     }
     
-    public void RemoveVerifyUserProfileBySignatureStaticToDynamicV1Completed(Payload37Handler handler) {
+    public void RemoveVerifyUserProfileBySignatureStaticToDynamicV1Completed(VerifyUserProfileBySignatureStaticToDynamicV1CompletedEventHandler handler) {
         RemoveCompletedHandler(ref this.VerifyUserProfileBySignatureStaticToDynamic_v1Completed, handler);
     }
     
-    public void AddVerifyUserBySignatureDynamicToDynamicV1Completed(Payload34Handler handler) {
+    public void AddVerifyUserBySignatureDynamicToDynamicV1Completed(VerifyUserBySignatureDynamicToDynamicV1CompletedEventHandler handler) {
         AddCompletedHandler(ref this.VerifyUserBySignatureDynamicToDynamic_v1Completed, handler);
     }
     
-    public void RemoveVerifyUserBySignatureDynamicToDynamicV1Completed(Payload34Handler handler) {
+    public void RemoveVerifyUserBySignatureDynamicToDynamicV1Completed(VerifyUserBySignatureDynamicToDynamicV1CompletedEventHandler handler) {
         RemoveCompletedHandler(ref this.VerifyUserBySignatureDynamicToDynamic_v1Completed, handler);
     }
     
-    public void AddVerifyUserBySignatureDynamicToStaticV1Completed(Payload41Handler handler) {
+    public void AddVerifyUserBySignatureDynamicToStaticV1Completed(VerifyUserBySignatureDynamicToStaticV1CompletedEventHandler handler) {
         AddCompletedHandler(ref this.VerifyUserBySignatureDynamicToStatic_v1Completed, handler);
     }
     
-    public void RemoveVerifyUserBySignatureDynamicToStaticV1Completed(Payload41Handler handler) {
+    public void RemoveVerifyUserBySignatureDynamicToStaticV1Completed(VerifyUserBySignatureDynamicToStaticV1CompletedEventHandler handler) {
         RemoveCompletedHandler(ref this.VerifyUserBySignatureDynamicToStatic_v1Completed, handler);
     }
     
-    public void AddVerifyUserBySignatureStaticToStaticV1Completed(Payload26Handler handler) {
+    public void AddVerifyUserBySignatureStaticToStaticV1Completed(VerifyUserBySignatureStaticToStaticV1CompletedEventHandler handler) {
         AddCompletedHandler(ref this.VerifyUserBySignatureStaticToStatic_v1Completed, handler);
     }
     
-    public void RemoveVerifyUserBySignatureStaticToStaticV1Completed(Payload26Handler handler) {
+    public void RemoveVerifyUserBySignatureStaticToStaticV1Completed(VerifyUserBySignatureStaticToStaticV1CompletedEventHandler handler) {
         RemoveCompletedHandler(ref this.VerifyUserBySignatureStaticToStatic_v1Completed, handler);
     }
     
-    public void AddVerifyUserBySignatureStaticToDynamicV1Completed(Payload32Handler handler) {
+    public void AddVerifyUserBySignatureStaticToDynamicV1Completed(VerifyUserBySignatureStaticToDynamicV1CompletedEventHandler handler) {
         AddCompletedHandler(ref this.VerifyUserBySignatureStaticToDynamic_v1Completed, handler);
     }
     
-    public void RemoveVerifyUserBySignatureStaticToDynamicV1Completed(Payload32Handler handler) {
+    public void RemoveVerifyUserBySignatureStaticToDynamicV1Completed(VerifyUserBySignatureStaticToDynamicV1CompletedEventHandler handler) {
         RemoveCompletedHandler(ref this.VerifyUserBySignatureStaticToDynamic_v1Completed, handler);
     }
     
-    public void AddIdentifyUserBySignatureDynamicToDynamicSignedV1Completed(Payload35Handler handler) {
+    public void AddIdentifyUserBySignatureDynamicToDynamicSignedV1Completed(IdentifyUserBySignatureDynamicToDynamicSignedResponseV1CompletedEventHandler handler) {
         AddCompletedHandler(ref this.IdentifyUserBySignatureDynamicToDynamicSignedResponse_v1Completed, handler);
     }
     
-    public void RemoveIdentifyUserBySignatureDynamicToDynamicSignedV1Completed(Payload35Handler handler) {
+    public void RemoveIdentifyUserBySignatureDynamicToDynamicSignedV1Completed(IdentifyUserBySignatureDynamicToDynamicSignedResponseV1CompletedEventHandler handler) {
         RemoveCompletedHandler(ref this.IdentifyUserBySignatureDynamicToDynamicSignedResponse_v1Completed, handler);
     }
     
-    public void AddIdentifyUserProfileBySignatureDynamicToDynamicSignedV1Completed(Payload13Handler handler) {
+    public void AddIdentifyUserProfileBySignatureDynamicToDynamicSignedV1Completed(IdentifyUserProfileBySignatureDynamicToDynamicSignedResponseV1CompletedEventHandler handler) {
         AddCompletedHandler(ref this.IdentifyUserProfileBySignatureDynamicToDynamicSignedResponse_v1Completed, handler);
     }
     
-    public void RemoveIdentifyUserProfileBySignatureDynamicToDynamicSignedV1Completed(Payload13Handler handler) {
+    public void RemoveIdentifyUserProfileBySignatureDynamicToDynamicSignedV1Completed(IdentifyUserProfileBySignatureDynamicToDynamicSignedResponseV1CompletedEventHandler handler) {
         RemoveCompletedHandler(ref this.IdentifyUserProfileBySignatureDynamicToDynamicSignedResponse_v1Completed, handler);
     }
     
-    public void AddVerifyUserProfileBySignatureDynamicToDynamicSignedV1Completed(Payload49Handler handler) {
+    public void AddVerifyUserProfileBySignatureDynamicToDynamicSignedV1Completed(VerifyUserProfileBySignatureDynamicToDynamicSignedResponseV1CompletedEventHandler handler) {
         AddCompletedHandler(ref this.VerifyUserProfileBySignatureDynamicToDynamicSignedResponse_v1Completed, handler);
     }
     
-    public void RemoveVerifyUserProfileBySignatureDynamicToDynamicSignedV1Completed(Payload49Handler handler) {
+    public void RemoveVerifyUserProfileBySignatureDynamicToDynamicSignedV1Completed(VerifyUserProfileBySignatureDynamicToDynamicSignedResponseV1CompletedEventHandler handler) {
         RemoveCompletedHandler(ref this.VerifyUserProfileBySignatureDynamicToDynamicSignedResponse_v1Completed, handler);
     }
     
-    public void AddVerifyUserProfileBySignatureStaticToStaticSignedV1Completed(Payload46Handler handler) {
+    public void AddVerifyUserProfileBySignatureStaticToStaticSignedV1Completed(VerifyUserProfileBySignatureStaticToStaticSignedResponseV1CompletedEventHandler handler) {
         AddCompletedHandler(ref this.VerifyUserProfileBySignatureStaticToStaticSignedResponse_v1Completed, handler);
     }
     
-    public void RemoveVerifyUserProfileBySignatureStaticToStaticSignedV1Completed(Payload46Handler handler) {
+    public void RemoveVerifyUserProfileBySignatureStaticToStaticSignedV1Completed(VerifyUserProfileBySignatureStaticToStaticSignedResponseV1CompletedEventHandler handler) {
         RemoveCompletedHandler(ref this.VerifyUserProfileBySignatureStaticToStaticSignedResponse_v1Completed, handler);
     }
     
-    public void AddVerifyUserProfileBySignatureDynamicToStaticSignedV1Completed(Payload54Handler handler) {
+    public void AddVerifyUserProfileBySignatureDynamicToStaticSignedV1Completed(VerifyUserProfileBySignatureDynamicToStaticSignedResponseV1CompletedEventHandler handler) {
         AddCompletedHandler(ref this.VerifyUserProfileBySignatureDynamicToStaticSignedResponse_v1Completed, handler);
     }
     
-    public void RemoveVerifyUserProfileBySignatureDynamicToStaticSignedV1Completed(Payload54Handler handler) {
+    public void RemoveVerifyUserProfileBySignatureDynamicToStaticSignedV1Completed(VerifyUserProfileBySignatureDynamicToStaticSignedResponseV1CompletedEventHandler handler) {
         RemoveCompletedHandler(ref this.VerifyUserProfileBySignatureDynamicToStaticSignedResponse_v1Completed, handler);
     }
     
-    public void AddVerifyUserProfileBySignatureStaticToDynamicSignedV1Completed(Payload43Handler handler) {
+    public void AddVerifyUserProfileBySignatureStaticToDynamicSignedV1Completed(VerifyUserProfileBySignatureStaticToDynamicSignedResponseV1CompletedEventHandler handler) {
         AddCompletedHandler(ref this.VerifyUserProfileBySignatureStaticToDynamicSignedResponse_v1Completed, handler);
     }
     
-    public void RemoveVerifyUserProfileBySignatureStaticToDynamicSignedV1Completed(Payload43Handler handler) {
+    public void RemoveVerifyUserProfileBySignatureStaticToDynamicSignedV1Completed(VerifyUserProfileBySignatureStaticToDynamicSignedResponseV1CompletedEventHandler handler) {
         RemoveCompletedHandler(ref this.VerifyUserProfileBySignatureStaticToDynamicSignedResponse_v1Completed, handler);
     }
     
-    public void AddVerifyUserBySignatureDynamicToDynamicSignedV1Completed(Payload33Handler handler) {
+    public void AddVerifyUserBySignatureDynamicToDynamicSignedV1Completed(VerifyUserBySignatureDynamicToDynamicSignedResponseV1CompletedEventHandler handler) {
         AddCompletedHandler(ref this.VerifyUserBySignatureDynamicToDynamicSignedResponse_v1Completed, handler);
     }
     
-    public void RemoveVerifyUserBySignatureDynamicToDynamicSignedV1Completed(Payload33Handler handler) {
+    public void RemoveVerifyUserBySignatureDynamicToDynamicSignedV1Completed(VerifyUserBySignatureDynamicToDynamicSignedResponseV1CompletedEventHandler handler) {
         RemoveCompletedHandler(ref this.VerifyUserBySignatureDynamicToDynamicSignedResponse_v1Completed, handler);
     }
     
-    public void AddVerifyUserBySignatureDynamicToStaticSignedV1Completed(Payload12Handler handler) {
+    public void AddVerifyUserBySignatureDynamicToStaticSignedV1Completed(VerifyUserBySignatureDynamicToStaticSignedResponseV1CompletedEventHandler handler) {
         AddCompletedHandler(ref this.VerifyUserBySignatureDynamicToStaticSignedResponse_v1Completed, handler);
     }
     
-    public void RemoveVerifyUserBySignatureDynamicToStaticSignedV1Completed(Payload12Handler handler) {
+    public void RemoveVerifyUserBySignatureDynamicToStaticSignedV1Completed(VerifyUserBySignatureDynamicToStaticSignedResponseV1CompletedEventHandler handler) {
         RemoveCompletedHandler(ref this.VerifyUserBySignatureDynamicToStaticSignedResponse_v1Completed, handler);
     }
     
-    public void AddVerifyUserBySignatureStaticToStaticSignedV1Completed(Payload53Handler handler) {
+    public void AddVerifyUserBySignatureStaticToStaticSignedV1Completed(VerifyUserBySignatureStaticToStaticSignedResponseV1CompletedEventHandler handler) {
         AddCompletedHandler(ref this.VerifyUserBySignatureStaticToStaticSignedResponse_v1Completed, handler);
     }
     
-    public void RemoveVerifyUserBySignatureStaticToStaticSignedV1Completed(Payload53Handler handler) {
+    public void RemoveVerifyUserBySignatureStaticToStaticSignedV1Completed(VerifyUserBySignatureStaticToStaticSignedResponseV1CompletedEventHandler handler) {
         RemoveCompletedHandler(ref this.VerifyUserBySignatureStaticToStaticSignedResponse_v1Completed, handler);
     }
     
-    public void AddVerifyUserBySignatureStaticToDynamicSignedV1Completed(Payload29Handler handler) {
+    public void AddVerifyUserBySignatureStaticToDynamicSignedV1Completed(VerifyUserBySignatureStaticToDynamicSignedResponseV1CompletedEventHandler handler) {
         AddCompletedHandler(ref this.VerifyUserBySignatureStaticToDynamicSignedResponse_v1Completed, handler);
     }
     
-    public void RemoveVerifyUserBySignatureStaticToDynamicSignedV1Completed(Payload29Handler handler) {
+    public void RemoveVerifyUserBySignatureStaticToDynamicSignedV1Completed(VerifyUserBySignatureStaticToDynamicSignedResponseV1CompletedEventHandler handler) {
         RemoveCompletedHandler(ref this.VerifyUserBySignatureStaticToDynamicSignedResponse_v1Completed, handler);
     }
     
-    public void AddEnrollDynamicProfileV3Completed(Payload15Handler handler) {
+    public void AddEnrollDynamicProfileV3Completed(EnrollDynamicProfileV3CompletedEventHandler handler) {
         AddCompletedHandler(ref this.EnrollDynamicProfile_v3Completed, handler);
     }
     
-    public void RemoveEnrollDynamicProfileV3Completed(Payload15Handler handler) {
+    public void RemoveEnrollDynamicProfileV3Completed(EnrollDynamicProfileV3CompletedEventHandler handler) {
         RemoveCompletedHandler(ref this.EnrollDynamicProfile_v3Completed, handler);
     }
     
@@ -681,7 +681,7 @@ public sealed class BiometricSoapClient : System.Web.Services.Protocols.SoapHttp
     private void OnVerifyUserProfileBySignatureDynamicToStatic_v1OperationCompleted(object arg) {
         if ((this.VerifyUserProfileBySignatureDynamicToStatic_v1Completed != null)) {
             System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-            this.VerifyUserProfileBySignatureDynamicToStatic_v1Completed(this, new Payload19(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+            this.VerifyUserProfileBySignatureDynamicToStatic_v1Completed(this, new VerifyUserProfileBySignatureDynamicToStaticV1CompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
         }
     }
     
@@ -890,7 +890,7 @@ public sealed class BiometricSoapClient : System.Web.Services.Protocols.SoapHttp
     private void OnIdentifyUserProfileBySignatureDynamicToDynamicSignedResponse_v1OperationCompleted(object arg) {
         if ((this.IdentifyUserProfileBySignatureDynamicToDynamicSignedResponse_v1Completed != null)) {
             System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-            this.IdentifyUserProfileBySignatureDynamicToDynamicSignedResponse_v1Completed(this, new Payload13(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+            this.IdentifyUserProfileBySignatureDynamicToDynamicSignedResponse_v1Completed(this, new IdentifyUserProfileBySignatureDynamicToDynamicSignedResponseV1CompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
         }
     }
     
@@ -993,7 +993,7 @@ public sealed class BiometricSoapClient : System.Web.Services.Protocols.SoapHttp
     private void OnVerifyUserProfileBySignatureDynamicToStaticSignedResponse_v1OperationCompleted(object arg) {
         if ((this.VerifyUserProfileBySignatureDynamicToStaticSignedResponse_v1Completed != null)) {
             System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-            this.VerifyUserProfileBySignatureDynamicToStaticSignedResponse_v1Completed(this, new Payload54(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+            this.VerifyUserProfileBySignatureDynamicToStaticSignedResponse_v1Completed(this, new VerifyUserProfileBySignatureDynamicToStaticSignedResponseV1CompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
         }
     }
     
@@ -1092,7 +1092,7 @@ public sealed class BiometricSoapClient : System.Web.Services.Protocols.SoapHttp
     private void OnVerifyUserBySignatureDynamicToStaticSignedResponse_v1OperationCompleted(object arg) {
         if ((this.VerifyUserBySignatureDynamicToStaticSignedResponse_v1Completed != null)) {
             System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-            this.VerifyUserBySignatureDynamicToStaticSignedResponse_v1Completed(this, new Payload12(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+            this.VerifyUserBySignatureDynamicToStaticSignedResponse_v1Completed(this, new VerifyUserBySignatureDynamicToStaticSignedResponseV1CompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
         }
     }
     

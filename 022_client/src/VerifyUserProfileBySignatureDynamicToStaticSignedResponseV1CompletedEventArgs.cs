@@ -4,11 +4,11 @@ using System.Diagnostics;
 
 [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.0.30319.33440")]
 [DebuggerStepThrough()]
-public sealed class Payload54 : AsyncCompletedEventArgs
+public sealed class VerifyUserProfileBySignatureDynamicToStaticSignedResponseV1CompletedEventArgs : AsyncCompletedEventArgs
 {
     private object[] results;
 
-    internal Payload54(object[] results, System.Exception exception, bool cancelled, object userState) :
+    internal VerifyUserProfileBySignatureDynamicToStaticSignedResponseV1CompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) :
         base(exception, cancelled, userState)
     {
         this.results = results;

@@ -4,11 +4,11 @@ using System.Diagnostics;
 
 [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.0.30319.33440")]
 [DebuggerStepThrough()]
-public sealed class Payload19 : AsyncCompletedEventArgs
+public sealed class VerifyUserProfileBySignatureDynamicToStaticV1CompletedEventArgs : AsyncCompletedEventArgs
 {
     private object[] results;
 
-    internal Payload19(object[] results, System.Exception exception, bool cancelled, object userState) :
+    internal VerifyUserProfileBySignatureDynamicToStaticV1CompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) :
         base(exception, cancelled, userState)
     {
         this.results = results;
