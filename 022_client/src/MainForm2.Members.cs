@@ -5,8 +5,8 @@ using System.Diagnostics;
 using System.Windows.Forms;
 using quateza.Sdk.WinFormControls.Dialogs;
 
-// Handlers and helpers of the main window that its designer and code call but that the first
-// commit does not hold; each does what its caller's place asks of it, through the window's own
+// Handlers and helpers of the main window that its designer and code call but that the decompiled
+// sources lack; each does what its caller's place asks of it, through the window's own
 // routines.
 internal sealed partial class MainForm2
 {
