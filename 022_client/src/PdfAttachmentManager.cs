@@ -29,9 +29,9 @@ internal sealed class PdfAttachmentManager
     [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
     private bool isDirty;
     
-    public PdfAttachmentManager(PdfSignController a)
+    public PdfAttachmentManager(PdfSignController controller)
     {
-        this.SetDocument(a);
+        this.SetDocument(controller);
         this.SetPendingFiles(new List<KeyValuePair<string, string>>());
         this.SetFileEntries(new List<KeyValuePair<string, string>>());
         this.SetAttachments(new List<PdfAttachment.PdfAttachmentInformation>());
@@ -41,27 +41,27 @@ internal sealed class PdfAttachmentManager
     /// Lock-free subscribe: retries Combine and CompareExchange until no other thread has replaced
     /// the delegate in between. This keeps a concurrent add or remove from being lost.
     /// </summary>
-    public void AddChangeHandler(System.EventHandler<ValueEventArgs<NotificationKind>> a)
+    public void AddChangeHandler(System.EventHandler<ValueEventArgs<NotificationKind>> handler)
     {
         System.EventHandler<ValueEventArgs<NotificationKind>> current;
         System.EventHandler<ValueEventArgs<NotificationKind>> previous = this.changeHandler;
         do
         {
             current = previous;
-            System.EventHandler<ValueEventArgs<NotificationKind>> combined = (System.EventHandler<ValueEventArgs<NotificationKind>>)System.Delegate.Combine(current, a);
+            System.EventHandler<ValueEventArgs<NotificationKind>> combined = (System.EventHandler<ValueEventArgs<NotificationKind>>)System.Delegate.Combine(current, handler);
             previous = System.Threading.Interlocked.CompareExchange(ref this.changeHandler, combined, current);
         }
         while ((object)previous != current);
     }
     
-    public void RemoveChangeHandler(System.EventHandler<ValueEventArgs<NotificationKind>> a)
+    public void RemoveChangeHandler(System.EventHandler<ValueEventArgs<NotificationKind>> handler)
     {
         System.EventHandler<ValueEventArgs<NotificationKind>> current;
         System.EventHandler<ValueEventArgs<NotificationKind>> previous = this.changeHandler;
         do
         {
             current = previous;
-            System.EventHandler<ValueEventArgs<NotificationKind>> remaining = (System.EventHandler<ValueEventArgs<NotificationKind>>)System.Delegate.Remove(current, a);
+            System.EventHandler<ValueEventArgs<NotificationKind>> remaining = (System.EventHandler<ValueEventArgs<NotificationKind>>)System.Delegate.Remove(current, handler);
             previous = System.Threading.Interlocked.CompareExchange(ref this.changeHandler, remaining, current);
         }
         while ((object)previous != current);
@@ -71,11 +71,11 @@ internal sealed class PdfAttachmentManager
     /// The field is read twice, so a handler removed on another thread between the check and the
     /// call can still see a null invocation.
     /// </summary>
-    protected void RaiseChanged(ValueEventArgs<NotificationKind> a)
+    protected void RaiseChanged(ValueEventArgs<NotificationKind> args)
     {
         if ((object)this.changeHandler != null)
         {
-            this.changeHandler(this, a);
+            this.changeHandler(this, args);
         }
     }
     
@@ -84,9 +84,9 @@ internal sealed class PdfAttachmentManager
         return this.document;
     }
     
-    private void SetDocument(PdfSignController a)
+    private void SetDocument(PdfSignController value)
     {
-        this.document = a;
+        this.document = value;
     }
     
     public System.Collections.Generic.List<quateza.Sdk.Pdf.PdfAttachment.PdfAttachmentInformation> GetAttachments()
@@ -94,9 +94,9 @@ internal sealed class PdfAttachmentManager
         return this.attachments;
     }
 
-    private void SetAttachments(System.Collections.Generic.List<quateza.Sdk.Pdf.PdfAttachment.PdfAttachmentInformation> a)
+    private void SetAttachments(System.Collections.Generic.List<quateza.Sdk.Pdf.PdfAttachment.PdfAttachmentInformation> value)
     {
-        this.attachments = a;
+        this.attachments = value;
     }
     
     public System.Collections.Generic.List<System.Collections.Generic.KeyValuePair<string, string>> GetFileEntries()
@@ -104,9 +104,9 @@ internal sealed class PdfAttachmentManager
         return this.fileEntries;
     }
 
-    private void SetFileEntries(System.Collections.Generic.List<System.Collections.Generic.KeyValuePair<string, string>> a)
+    private void SetFileEntries(System.Collections.Generic.List<System.Collections.Generic.KeyValuePair<string, string>> value)
     {
-        this.fileEntries = a;
+        this.fileEntries = value;
     }
     
     public System.Collections.Generic.List<System.Collections.Generic.KeyValuePair<string, string>> GetPendingFiles()
@@ -114,9 +114,9 @@ internal sealed class PdfAttachmentManager
         return this.pendingFiles;
     }
 
-    private void SetPendingFiles(System.Collections.Generic.List<System.Collections.Generic.KeyValuePair<string, string>> a)
+    private void SetPendingFiles(System.Collections.Generic.List<System.Collections.Generic.KeyValuePair<string, string>> value)
     {
-        this.pendingFiles = a;
+        this.pendingFiles = value;
     }
     
     public bool GetIsDirty()
@@ -124,9 +124,9 @@ internal sealed class PdfAttachmentManager
         return this.isDirty;
     }
 
-    public void SetIsDirty(bool a)
+    public void SetIsDirty(bool value)
     {
-        this.isDirty = a;
+        this.isDirty = value;
     }
     
     public void ReloadAttachments()
@@ -139,26 +139,26 @@ internal sealed class PdfAttachmentManager
             this.GetAttachments().Clear();
             this.GetAttachments().AddRange(new AttachmentListOperation(this.GetDocument().PdfFile).GetAttachments());
         }
-        catch (System.Exception a)
+        catch (System.Exception ex)
         {
             this.GetAttachments().Clear();
-            throw new TaggedException<PdfErrorKind>(PdfErrorKind.AttachmentparseFail, a);
+            throw new TaggedException<PdfErrorKind>(PdfErrorKind.AttachmentparseFail, ex);
         }
     }
     
-    public static bool IsSupportedFile(string a)
+    public static bool IsSupportedFile(string fileName)
     {
         // This is a plain suffix match on the lowercased name, with no dot required. For example,
         // "report.PDF" and "mypdf" both match, and "" matches nothing.
         return "txt;pdf;doc;docx;png;bmp;tif;tiff".Split(new char[]
                                                                {
                                                                    ';'
-                                                               }).Any(a.ToLower().EndsWith);
+                                                               }).Any(fileName.ToLower().EndsWith);
     }
     
-    public bool AddEntries(System.Collections.Generic.List<System.Collections.Generic.KeyValuePair<string, string>> a)
+    public bool AddEntries(System.Collections.Generic.List<System.Collections.Generic.KeyValuePair<string, string>> entries)
     {
-        bool result = this.ProcessEntries(a);
+        bool result = this.ProcessEntries(entries);
         // The instance is marked dirty only when something was attached and the options require
         // saving. A call that attaches nothing clears the dirty flag even if it was set earlier.
         this.SetIsDirty(result && this.GetDocument().Options.NeedsSaving());
@@ -170,21 +170,21 @@ internal sealed class PdfAttachmentManager
     /// have a supported extension. When it is false, the file is also listed in the file entries,
     /// keyed by file name; the same name added twice gives duplicate entries.
     /// </summary>
-    public void AddFile(string a, string b, bool g)
+    public void AddFile(string path, string description, bool inDocument)
     {
-        if (!IsSupportedFile(a) && g)
+        if (!IsSupportedFile(path) && inDocument)
         {
-            throw new ArgumentException("Not supported file type: " + a);
+            throw new ArgumentException("Not supported file type: " + path);
         }
-        new AttachmentWriter(this.GetDocument()).Attach(a, b, g);
+        new AttachmentWriter(this.GetDocument()).Attach(path, description, inDocument);
         // Writes the PDF bytes to disk right after each single attachment. The batch paths in
         // ProcessEntries attach without writing.
         this.GetDocument().PdfFile.WriteBytesToFile();
-        Log.Info("Attachment " + a + " is " + (g ? "in" : "not"));
+        Log.Info("Attachment " + path + " is " + (inDocument ? "in" : "not"));
 
-        if (!g)
+        if (!inDocument)
         {
-            this.GetFileEntries().Add(new System.Collections.Generic.KeyValuePair<string, string>(Path.GetFileName(a), a));
+            this.GetFileEntries().Add(new System.Collections.Generic.KeyValuePair<string, string>(Path.GetFileName(path), path));
         }
         
         this.SetIsDirty(this.GetDocument().Options.NeedsSaving());
@@ -206,11 +206,11 @@ internal sealed class PdfAttachmentManager
         List<KeyValuePair<string, string>> list = new List<KeyValuePair<string, string>>();
         if (!string.IsNullOrEmpty(AppConfiguration.GlobalConfig.GetSettings().GetVolumeNames().GetDataFolder().Value))
         {
-            string text = AppConfiguration.GlobalConfig.GetSettings().GetVolumeNames().GetDataFolder().Value.Trim();
-            if (Directory.Exists(text))
+            string dataFolder = AppConfiguration.GlobalConfig.GetSettings().GetVolumeNames().GetDataFolder().Value.Trim();
+            if (Directory.Exists(dataFolder))
             {
-                Log.Info("Fetching data documents from " + text);
-                DirectoryInfo directoryInfo = new DirectoryInfo(text);
+                Log.Info("Fetching data documents from " + dataFolder);
+                DirectoryInfo directoryInfo = new DirectoryInfo(dataFolder);
                 FileInfo[] files = directoryInfo.GetFiles();
                 foreach (FileInfo fileInfo in files)
                 {
@@ -226,7 +226,7 @@ internal sealed class PdfAttachmentManager
             }
             else
             {
-                Log.Error("Fetching data documents failed. Path " + text + " does not exist.");
+                Log.Error("Fetching data documents failed. Path " + dataFolder + " does not exist.");
             }
         }
         else
@@ -235,21 +235,21 @@ internal sealed class PdfAttachmentManager
         }
         if (!string.IsNullOrEmpty(AppConfiguration.GlobalConfig.GetSettings().GetVolumeNames().GetDocumentFolder().Value))
         {
-            string text2 = AppConfiguration.GlobalConfig.GetSettings().GetVolumeNames().GetDocumentFolder().Value.Trim();
-            if (Directory.Exists(text2))
+            string documentFolder = AppConfiguration.GlobalConfig.GetSettings().GetVolumeNames().GetDocumentFolder().Value.Trim();
+            if (Directory.Exists(documentFolder))
             {
-                Log.Info("Fetching attachments/documents from " + text2);
-                DirectoryInfo directoryInfo2 = new DirectoryInfo(text2);
-                FileInfo[] files2 = directoryInfo2.GetFiles();
-                for (int i = 0; i < files2.Length; i++)
+                Log.Info("Fetching attachments/documents from " + documentFolder);
+                DirectoryInfo directoryInfo = new DirectoryInfo(documentFolder);
+                FileInfo[] files = directoryInfo.GetFiles();
+                for (int i = 0; i < files.Length; i++)
                 {
-                    FileInfo fileInfo2 = files2[i];
-                    list.Add(new KeyValuePair<string, string>(fileInfo2.FullName, "A"));
+                    FileInfo fileInfo = files[i];
+                    list.Add(new KeyValuePair<string, string>(fileInfo.FullName, "A"));
                 }
             }
             else
             {
-                Log.Error("Fetching attachment/document failed. Path " + text2 + " does not exist.");
+                Log.Error("Fetching attachment/document failed. Path " + documentFolder + " does not exist.");
             }
         }
         else
@@ -268,13 +268,13 @@ internal sealed class PdfAttachmentManager
     /// The update notification is raised before any attachments are processed, and it fires even
     /// when the request carries no attachments.
     /// </summary>
-    public bool ApplyChange(ChangeRequest a)
+    public bool ApplyChange(ChangeRequest request)
     {
-        if (a.HasUpdate())
+        if (request.HasUpdate())
         {
-            this.RaiseChanged(new ValueEventArgs<NotificationKind>(NotificationKind.AttachmentsUpdated, a.GetUpdateInfo()));
+            this.RaiseChanged(new ValueEventArgs<NotificationKind>(NotificationKind.AttachmentsUpdated, request.GetUpdateInfo()));
         }
-        return a.HasAttachments() && this.ProcessEntries(a.GetAttachmentEntries());
+        return request.HasAttachments() && this.ProcessEntries(request.GetAttachmentEntries());
     }
     
     /// <summary>
@@ -282,10 +282,10 @@ internal sealed class PdfAttachmentManager
     /// compared case-insensitively. Returns true if at least one file was attached; an empty list
     /// returns false.
     /// </summary>
-    private bool ProcessEntries(System.Collections.Generic.List<System.Collections.Generic.KeyValuePair<string, string>> a)
+    private bool ProcessEntries(System.Collections.Generic.List<System.Collections.Generic.KeyValuePair<string, string>> entries)
     {
         bool result = false;
-        foreach (KeyValuePair<string, string> current in a)
+        foreach (KeyValuePair<string, string> current in entries)
         {
             if (!current.Value.ToLower().Equals("a") && !current.Value.ToLower().Equals("r"))
             {
@@ -307,47 +307,47 @@ internal sealed class PdfAttachmentManager
                 }
                 else
                 {
-                    string text;
+                    string filePath;
                     // A key containing ":\" is taken as an absolute drive path. Anything else,
                     // including UNC paths, is joined to the base folder.
                     if (current.Key.Contains(":\\"))
                     {
-                        text = current.Key;
+                        filePath = current.Key;
                     }
                     else
                     {
                         // This calls Value.Trim() before the emptiness check, so a null Value
                         // throws here rather than falling back to the PDF folder.
-                        string text2 = AppConfiguration.GlobalConfig.GetSettings().GetVolumeNames().GetBaseFolder().Value.Trim();
+                        string baseFolder = AppConfiguration.GlobalConfig.GetSettings().GetVolumeNames().GetBaseFolder().Value.Trim();
                         // If the base folder is empty, the folder holding the PDF is used instead.
                         // For example, the key "a.txt" with the PDF at C:\docs\x.pdf resolves to
                         // C:\docs\a.txt.
-                        if (string.IsNullOrEmpty(text2))
+                        if (string.IsNullOrEmpty(baseFolder))
                         {
-                            text2 = Path.GetDirectoryName(this.GetDocument().PdfFile.FileName);
+                            baseFolder = Path.GetDirectoryName(this.GetDocument().PdfFile.FileName);
                         }
-                        text = Path.Combine(text2, current.Key);
+                        filePath = Path.Combine(baseFolder, current.Key);
                     }
                     // An unresolvable or missing file is reported per entry and skipped; the loop
                     // continues, so one bad entry never stops the rest from being attached.
-                    if (File.Exists(text))
+                    if (File.Exists(filePath))
                     {
                         // Data entries ("r") are attached with the flag false and also recorded in
                         // the file entries; document entries ("a") pass true. This is the opposite
                         // of what the codes might suggest, so keep the mapping in step with
                         // AddFile.
-                        bool flag = !current.Value.ToLower().Equals("r");
-                        new AttachmentWriter(this.GetDocument()).Attach(text, string.Empty, flag);
-                        if (!flag)
+                        bool inDocument = !current.Value.ToLower().Equals("r");
+                        new AttachmentWriter(this.GetDocument()).Attach(filePath, string.Empty, inDocument);
+                        if (!inDocument)
                         {
-                            this.GetFileEntries().Add(new System.Collections.Generic.KeyValuePair<string, string>(Path.GetFileName(text), text));
+                            this.GetFileEntries().Add(new System.Collections.Generic.KeyValuePair<string, string>(Path.GetFileName(filePath), filePath));
                         }
                         result = true;
                     }
                     else
                     {
-                        Log.Error("Attachment " + text);
-                        this.RaiseChanged(new ValueEventArgs<NotificationKind>(NotificationKind.AttachmentFileNotFound, text));
+                        Log.Error("Attachment " + filePath);
+                        this.RaiseChanged(new ValueEventArgs<NotificationKind>(NotificationKind.AttachmentFileNotFound, filePath));
                     }
                 }
             }
