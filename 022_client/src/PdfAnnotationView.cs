@@ -1459,10 +1459,10 @@ internal sealed class PdfAnnotationView : PDFViewCtrl
             new Point(rect.X + rect.Width, rect.Y + rect.Height)
         };
         deviceTransform.TransformPoints(points);
-        // num is the page-space extent along transformed Y and num2 along transformed X. Their
+        // extentY is the page-space extent along transformed Y and extentX along transformed X. Their
         // roles as width and height swap with rotation.
-        int num = Math.Abs(points[1].Y - points[0].Y);
-        int num2 = Math.Abs(points[1].X - points[0].X);
+        int extentY = Math.Abs(points[1].Y - points[0].Y);
+        int extentX = Math.Abs(points[1].X - points[0].X);
         PageInfo info = GetPageInfo(pageNumber);
         SizeD sizeD = info.GetSize();
         Rectangle result;
@@ -1471,16 +1471,16 @@ internal sealed class PdfAnnotationView : PDFViewCtrl
         case Page.Rotate.e_0:
             // For e_0, X comes from transformed Y and Y from transformed X minus the height, both
             // less the crop offset, giving a lower-left origin in whole points.
-            result = new Rectangle(points[0].Y - (int)info.GetCropX(), points[0].X - num2 - (int)info.GetCropY(), num, num2);
+            result = new Rectangle(points[0].Y - (int)info.GetCropX(), points[0].X - extentX - (int)info.GetCropY(), extentY, extentX);
             break;
         case Page.Rotate.e_90:
-            result = new Rectangle(points[0].X - (int)info.GetCropY(), (int)(sizeD.Height - points[0].Y - num) + (int)info.GetCropX(), num2, num);
+            result = new Rectangle(points[0].X - (int)info.GetCropY(), (int)(sizeD.Height - points[0].Y - extentY) + (int)info.GetCropX(), extentX, extentY);
             break;
         case Page.Rotate.e_180:
-            result = new Rectangle((int)((double)sizeD.Width - (double)points[0].Y), (int)((double)sizeD.Height - (double)points[0].X - (double)num2), num, num2);
+            result = new Rectangle((int)((double)sizeD.Width - (double)points[0].Y), (int)((double)sizeD.Height - (double)points[0].X - (double)extentX), extentY, extentX);
             break;
         case Page.Rotate.e_270:
-            result = new Rectangle((int)((double)sizeD.Width - (double)points[0].X), points[0].Y - num, num2, num);
+            result = new Rectangle((int)((double)sizeD.Width - (double)points[0].X), points[0].Y - extentY, extentX, extentY);
             break;
         default:
             result = default(Rectangle);

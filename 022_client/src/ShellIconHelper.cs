@@ -76,17 +76,17 @@ static class ShellIconHelper
         ShellIconHelper.ShellNative.ShellFileInfo fileInfo = new ShellIconHelper.ShellNative.ShellFileInfo();
         // The request flags are built up from a base value. The link overlay flag is added only
         // when linkOverlay is true, and one more flag is always added.
-        uint num = 272U;
+        uint flags = 272U;
         if (linkOverlay)
         {
 
-            num += 32768U;
+            flags += 32768U;
         }
-        num += 1u;
+        flags += 1u;
         // The struct size is passed so the shell can fill ShellFileInfo. The two fixed-length
         // string fields, 256 and 80 characters, must keep this layout for the marshalled size to
         // match.
-        ShellIconHelper.ShellNative.SHGetFileInfo(path, 128U, ref fileInfo, (uint)Marshal.SizeOf<ShellIconHelper.ShellNative.ShellFileInfo>(fileInfo), num);
+        ShellIconHelper.ShellNative.SHGetFileInfo(path, 128U, ref fileInfo, (uint)Marshal.SizeOf<ShellIconHelper.ShellNative.ShellFileInfo>(fileInfo), flags);
 
         // FromHandle does not take ownership of the handle. The Clone makes an independent icon,
         // so destroying the native handle on the next line is required to avoid leaking it.
