@@ -101,9 +101,9 @@ sealed class SignatureOptions
         return certificate;
     }
 
-    public void SetCertificate(X509Certificate2 a)
+    public void SetCertificate(X509Certificate2 value)
     {
-        certificate = a;
+        certificate = value;
     }
 
     public bool GetUseTimestamp()
@@ -111,9 +111,9 @@ sealed class SignatureOptions
         return useTimestamp;
     }
 
-    public void SetUseTimestamp(bool a)
+    public void SetUseTimestamp(bool value)
     {
-        useTimestamp = a;
+        useTimestamp = value;
     }
 
     public ComponentKind GetAppearance()
@@ -121,9 +121,9 @@ sealed class SignatureOptions
         return appearance;
     }
 
-    public void SetAppearance(ComponentKind a)
+    public void SetAppearance(ComponentKind value)
     {
-        appearance = a;
+        appearance = value;
     }
 
     public SignMethod GetSignMethod()
@@ -131,9 +131,9 @@ sealed class SignatureOptions
         return signMethod;
     }
 
-    public void SetSignMethod(SignMethod a)
+    public void SetSignMethod(SignMethod value)
     {
-        signMethod = a;
+        signMethod = value;
     }
 
     public SealTemplate GetPosition()
@@ -141,9 +141,9 @@ sealed class SignatureOptions
         return position;
     }
 
-    public void SetPosition(SealTemplate a)
+    public void SetPosition(SealTemplate value)
     {
-        position = a;
+        position = value;
     }
 
     public List<SignatureFieldModel> GetAnnotations()
@@ -151,9 +151,9 @@ sealed class SignatureOptions
         return annotations;
     }
 
-    public void SetAnnotations(List<SignatureFieldModel> a)
+    public void SetAnnotations(List<SignatureFieldModel> value)
     {
-        annotations = a;
+        annotations = value;
     }
 }
 
@@ -180,9 +180,9 @@ public sealed class StyledFlowPanel : FlowLayoutPanel, IExecutable
         return backgroundImagePath;
     }
 
-    public void SetBackgroundImagePath(string a)
+    public void SetBackgroundImagePath(string value)
     {
-        backgroundImagePath = a ?? string.Empty;
+        backgroundImagePath = value ?? string.Empty;
         needsUpdate = true;
         this.Refresh();
     }
@@ -192,9 +192,9 @@ public sealed class StyledFlowPanel : FlowLayoutPanel, IExecutable
         return backColorName;
     }
 
-    public void SetBackColorName(string a)
+    public void SetBackColorName(string value)
     {
-        backColorName = a ?? string.Empty;
+        backColorName = value ?? string.Empty;
         needsUpdate = true;
         this.Refresh();
     }
@@ -204,23 +204,23 @@ public sealed class StyledFlowPanel : FlowLayoutPanel, IExecutable
         return foreColorName;
     }
 
-    public void SetForeColorName(string a)
+    public void SetForeColorName(string value)
     {
-        foreColorName = a ?? string.Empty;
+        foreColorName = value ?? string.Empty;
         needsUpdate = true;
         this.Refresh();
     }
 
-    protected override void OnPaint(PaintEventArgs a)
+    protected override void OnPaint(PaintEventArgs e)
     {
         Execute();
-        base.OnPaint(a);
+        base.OnPaint(e);
     }
 
-    protected override void OnPaintBackground(PaintEventArgs a)
+    protected override void OnPaintBackground(PaintEventArgs e)
     {
         Execute();
-        base.OnPaintBackground(a);
+        base.OnPaintBackground(e);
     }
 
     public void Execute()
@@ -253,7 +253,7 @@ sealed class NumericTextBox : BorderedTextBox
     }
 
 
-    private void HandleTextChanged(object a, EventArgs b)
+    private void HandleTextChanged(object sender, EventArgs e)
     {
 
     }
@@ -272,27 +272,27 @@ sealed class NumericTextBox : BorderedTextBox
         return num > GetMaximum();
     }
 
-    private void HandleKeyPress(object a, KeyPressEventArgs b)
+    private void HandleKeyPress(object sender, KeyPressEventArgs e)
     {
         bool key = false;
 
         // Control characters such as backspace always pass, so the user can still edit a value
         // that is at the limit.
-        if (char.IsControl(b.KeyChar))
+        if (char.IsControl(e.KeyChar))
         {
             key = true;
         }
-        else if (char.IsDigit(b.KeyChar) && !ExceedsMaximum(b.KeyChar))
+        else if (char.IsDigit(e.KeyChar) && !ExceedsMaximum(e.KeyChar))
         {
             key = true;
         }
-        else if ((b.KeyChar == '.' || b.KeyChar == ',') && GetAllowDecimal()
+        else if ((e.KeyChar == '.' || e.KeyChar == ',') && GetAllowDecimal()
             && !(this.Text.Contains(StringResolver.GetString(-378126844)) || this.Text.Contains(StringResolver.GetString(-378116551))))
         {
             key = true;
         }
 
-        b.Handled = !key;
+        e.Handled = !key;
     }
 
     public bool GetAllowDecimal()
@@ -300,9 +300,9 @@ sealed class NumericTextBox : BorderedTextBox
         return allowDecimal;
     }
 
-    public void SetAllowDecimal(bool a)
+    public void SetAllowDecimal(bool value)
     {
-        allowDecimal = a;
+        allowDecimal = value;
     }
 
     public double GetMaximum()
@@ -310,9 +310,9 @@ sealed class NumericTextBox : BorderedTextBox
         return maximum;
     }
 
-    public void SetMaximum(double a)
+    public void SetMaximum(double value)
     {
-        maximum = a;
+        maximum = value;
     }
 }
 #endregion

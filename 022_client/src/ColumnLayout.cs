@@ -21,34 +21,34 @@ public sealed class ColumnLayout : TableLayoutPanel, IExecutable
         return backColorName;
     }
 
-    public void SetBackColorName(string a)
+    public void SetBackColorName(string value)
     {
-        backColorName = a ?? string.Empty;
+        backColorName = value ?? string.Empty;
         needsUpdate = true;
         this.Refresh();
     }
 
-    public void SetForeColorName(string a)
+    public void SetForeColorName(string value)
     {
-        foreColorName = a ?? string.Empty;
+        foreColorName = value ?? string.Empty;
         needsUpdate = true;
         this.Refresh();
     }
 
-    public void SetBackColorKey(string a) => SetBackColorName(a);
+    public void SetBackColorKey(string value) => SetBackColorName(value);
 
-    public void SetForeColorKey(string a) => SetForeColorName(a);
+    public void SetForeColorKey(string value) => SetForeColorName(value);
 
-    protected override void OnPaint(PaintEventArgs a)
+    protected override void OnPaint(PaintEventArgs e)
     {
         Execute();
-        base.OnPaint(a);
+        base.OnPaint(e);
     }
 
-    protected override void OnPaintBackground(PaintEventArgs a)
+    protected override void OnPaintBackground(PaintEventArgs e)
     {
         Execute();
-        base.OnPaintBackground(a);
+        base.OnPaintBackground(e);
     }
 
     public void Execute()

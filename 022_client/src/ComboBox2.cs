@@ -16,28 +16,28 @@ public sealed class ComboBox2 : ComboBox, IExecutable
     {
     }
 
-    public void SetBackColorName(string a)
+    public void SetBackColorName(string value)
     {
-        backColorName = a ?? string.Empty;
+        backColorName = value ?? string.Empty;
         needsUpdate = true;
         this.Refresh();
     }
 
-    public void SetForeColorName(string a)
+    public void SetForeColorName(string value)
     {
-        foreColorName = a ?? string.Empty;
+        foreColorName = value ?? string.Empty;
         needsUpdate = true;
         this.Refresh();
     }
 
-    public void SetBackColorKey(string a) => SetBackColorName(a);
+    public void SetBackColorKey(string value) => SetBackColorName(value);
 
-    public void SetForeColorKey(string a) => SetForeColorName(a);
+    public void SetForeColorKey(string value) => SetForeColorName(value);
 
-    protected override void OnHandleCreated(System.EventArgs a)
+    protected override void OnHandleCreated(System.EventArgs e)
     {
         Execute();
-        base.OnHandleCreated(a);
+        base.OnHandleCreated(e);
     }
 
     public void Execute()

@@ -162,9 +162,9 @@ internal sealed class SignatureDialog2 : BaseForm
         return _signerName;
     }
 
-    private void SetSignerName(string a)
+    private void SetSignerName(string value)
     {
-        _signerName = a;
+        _signerName = value;
     }
 
     public SignatureSnapshot GetCurrentSession()
@@ -289,7 +289,7 @@ internal sealed class SignatureDialog2 : BaseForm
         ((Control) _deviceHandling.GetDeviceControl()).BackgroundImage = c_signControlBackgroundImage;
     }
 
-    private void HandleFormClosing(object a, FormClosingEventArgs b)
+    private void HandleFormClosing(object sender, FormClosingEventArgs e)
     {
         try
         {
@@ -723,7 +723,7 @@ internal sealed class SignatureDialog2 : BaseForm
         DialogResult = DialogResult.OK;
     }
 
-    private void DelegateCancel(object a, EventArgs b)
+    private void DelegateCancel(object sender, EventArgs e)
     {
         DialogResult = DialogResult.Cancel;
         Close();
@@ -800,7 +800,7 @@ internal sealed class SignatureDialog2 : BaseForm
         ButtonConfirm_Click(null, null);
     }
 
-    private void MarableArea2Clicked(object a, EventArgs b)
+    private void MarableArea2Clicked(object sender, EventArgs e)
     {
         DialogResult = DialogResult.Ignore;
         Close();

@@ -145,7 +145,7 @@ internal sealed class SignaturePadManager
 
     public static string GetCurrentProfileName() => currentProfileName;
 
-    public static void SetCurrentProfileName(string a) => currentProfileName = a;
+    public static void SetCurrentProfileName(string value) => currentProfileName = value;
 
     public static SignaturePadManager StartSession(string a)
     {
@@ -261,15 +261,15 @@ internal sealed class SignaturePadManager
 
     public static SignPadDocumentViewer GetPdfSignatureSession() => pdfSignatureSession;
 
-    private static void SetPdfSignatureSession(SignPadDocumentViewer a) => pdfSignatureSession = a;
+    private static void SetPdfSignatureSession(SignPadDocumentViewer value) => pdfSignatureSession = value;
 
     public static Bitmap GetSignatureBitmap() => signatureBitmap;
 
-    private static void SetSignatureBitmap(Bitmap a) => signatureBitmap = a;
+    private static void SetSignatureBitmap(Bitmap value) => signatureBitmap = value;
 
     public static Rectangle GetSignatureBounds() => signatureBounds;
 
-    private static void SetSignatureBounds(Rectangle a) => signatureBounds = a;
+    private static void SetSignatureBounds(Rectangle value) => signatureBounds = value;
 
     public static void ClearSignatureImage()
     {
@@ -457,7 +457,7 @@ internal sealed class SignaturePadManager
 
     public static SignaturePadManager GetActiveInstance() => activeInstance;
 
-    private static void SetActiveInstance(SignaturePadManager a) => activeInstance = a;
+    private static void SetActiveInstance(SignaturePadManager value) => activeInstance = value;
 
     public static IBinding CreateTransactionBinding()
     {
@@ -474,15 +474,15 @@ internal sealed class SignaturePadManager
 
     public static Image GetBackgroundImage() => backgroundImage;
 
-    public static void SetBackgroundImage(Image a) => backgroundImage = a;
+    public static void SetBackgroundImage(Image value) => backgroundImage = value;
 
     public XmlNode GetConfigNode() => configNode;
 
-    private void SetConfigNode(XmlNode a) => configNode = a;
+    private void SetConfigNode(XmlNode value) => configNode = value;
 
     public DeviceControlBase GetDeviceControl() => deviceControl;
 
-    private void SetDeviceControl(DeviceControlBase a) => deviceControl = a;
+    private void SetDeviceControl(DeviceControlBase value) => deviceControl = value;
 
     public bool IsSignotecDevice()
     {
