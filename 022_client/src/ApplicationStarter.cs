@@ -16,9 +16,9 @@ static class ApplicationStarter
     /// Only the first argument is checked for the flag. An empty array yields false rather than
     /// throwing.
     /// </summary>
-    public static bool HasCommandFlag(string[] a)
+    public static bool HasCommandFlag(string[] args)
     {
-        return a.Length > 0 && a[0] == StringResolver.GetString(-378128935);
+        return args.Length > 0 && args[0] == StringResolver.GetString(-378128935);
     }
 
     // the main entry point for the client application
@@ -263,9 +263,9 @@ sealed class NumericTextBox : BorderedTextBox
     /// "12" with nothing selected and '5' typed at the end gives "125", which is then compared with
     /// the maximum, 999 by default.
     /// </summary>
-    private bool ExceedsMaximum(char a)
+    private bool ExceedsMaximum(char keyChar)
     {
-        string text = this.Text.Remove(this.SelectionStart, this.SelectionLength).Insert(this.SelectionStart, new string(a, 1));
+        string text = this.Text.Remove(this.SelectionStart, this.SelectionLength).Insert(this.SelectionStart, new string(keyChar, 1));
 
         Console.WriteLine(text);
         double num = quateza.client.Classes.Utils.Conversions.StringToDouble(text);

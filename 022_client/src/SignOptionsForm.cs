@@ -253,13 +253,13 @@ internal sealed class SignOptionsForm : AccentForm
         UpdateSignButton();
     }
 
-    protected override void Dispose(bool a)
+    protected override void Dispose(bool disposing)
     {
-        if (a && components != null)
+        if (disposing && components != null)
         {
             components.Dispose();
         }
-        base.Dispose(a);
+        base.Dispose(disposing);
     }
 
     #region Windows Form Designer generated code

@@ -172,9 +172,9 @@ internal sealed class SignatureDialog2 : BaseForm
         return _newSigBio;
     }
 
-    private void PutNewSigBio(SignatureSnapshot a)
+    private void PutNewSigBio(SignatureSnapshot value)
     {
-        _newSigBio = a;
+        _newSigBio = value;
     }
 
     public SignatureFieldModel GetRequest()
@@ -182,9 +182,9 @@ internal sealed class SignatureDialog2 : BaseForm
         return _pdfSettings;
     }
 
-    private void PutPdfSettings(SignatureFieldModel a)
+    private void PutPdfSettings(SignatureFieldModel value)
     {
-        _pdfSettings = a;
+        _pdfSettings = value;
     }
 
     public void PositionOverDocument(Rectangle a, int b)
@@ -321,20 +321,20 @@ internal sealed class SignatureDialog2 : BaseForm
         }
     }
 
-    private void CancelClicked(object a, ClickableArea b)
+    private void CancelClicked(object sender, ClickableArea area)
     {
         _deviceHandling.ShowSignatureImage();
         DialogResult = DialogResult.Cancel;
         Close();
     }
 
-    private void ButtonRepeatConfirmationClicked(object a, ClickableArea b)
+    private void ButtonRepeatConfirmationClicked(object sender, ClickableArea area)
     {
         _deviceHandling.ShowSignatureImage();
         ButtonConfirm_Click(_buttonConfirm, EventArgs.Empty);
     }
 
-    private void ButtonRetryClicked(object a, ClickableArea b)
+    private void ButtonRetryClicked(object sender, ClickableArea area)
     {
         _deviceHandling.ShowSignatureImage();
         _buttonRepeat_Click(null, EventArgs.Empty);
@@ -344,7 +344,7 @@ internal sealed class SignatureDialog2 : BaseForm
     /// Runs when capture is finished by the on-pad OK area or by the signature-finished timeout. It
     /// reads the result, checks for biometric data, optionally verifies the signer, and enables OK.
     /// </summary>
-    private void ButtonSpanClicked(object a, ClickableArea b)
+    private void ButtonSpanClicked(object sender, ClickableArea area)
     {
         _deviceHandling.ShowSignatureImage();
         var captured = false;
@@ -474,7 +474,7 @@ internal sealed class SignatureDialog2 : BaseForm
         }
     }
 
-    private void Timeout(object a)
+    private void Timeout(object sender)
     {
         _deviceHandling.ShowIdleInformation();
         _subPanelExclamMarable.BackgroundImage = _imageGuiNotOk;
@@ -484,14 +484,14 @@ internal sealed class SignatureDialog2 : BaseForm
         AbortBiometricAuthentication(false, false);
     }
 
-    private void ButtonConfirmTimeout(object a)
+    private void ButtonConfirmTimeout(object sender)
     {
         ButtonSpanClicked(null, null);
     }
 
-    private void PadCommError(object a, Exception b)
+    private void PadCommError(object sender, Exception ex)
     {
-        Log.Error("Pad communication Error occured", b);
+        Log.Error("Pad communication Error occured", ex);
         // The event may arrive off the UI thread; in that case the message and Close run through
         // Invoke, otherwise only the message is shown.
         if (Visible && InvokeRequired)
@@ -1187,7 +1187,7 @@ internal sealed class SignatureDialog2 : BaseForm
 
     internal sealed class SizeMismatchException : ApplicationException
     {
-        public SizeMismatchException(string a) : base(a)
+        public SizeMismatchException(string message) : base(message)
         {
         }
     }
