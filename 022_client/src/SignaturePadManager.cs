@@ -147,19 +147,19 @@ internal sealed class SignaturePadManager
 
     public static void SetCurrentProfileName(string value) => currentProfileName = value;
 
-    public static SignaturePadManager StartSession(string a)
+    public static SignaturePadManager StartSession(string connectionName)
     {
-        Log.Info("Selected connection is " + a);
+        Log.Info("Selected connection is " + connectionName);
 
-        var currentDevice = CreateForConnection(a, SkinDocument.Ink);
+        var currentDevice = CreateForConnection(connectionName, SkinDocument.Ink);
         if (currentDevice == null || currentDevice.GetDeviceControl() == null)
-            throw new ApplicationException("Connection with name \"" + a + "\" was not found or device not available. Please verify your configuration.");
+            throw new ApplicationException("Connection with name \"" + connectionName + "\" was not found or device not available. Please verify your configuration.");
 
-        SetCurrentProfileName(a);
+        SetCurrentProfileName(connectionName);
         return InitializeSession(SkinDocument.Ink);
     }
 
-    public static string GetDetectedDeviceProfile(Form a)
+    public static string GetDetectedDeviceProfile(Form parentForm)
     {
         string connectionName = string.Empty;
 
@@ -185,11 +185,11 @@ internal sealed class SignaturePadManager
             // MissingMethodException. In that case fall back to the overload without it.
             try
             {
-                deviceControlBase = foundHidDevices[0].WellKnownDevice.CreateDeviceControl(a, allowWconvUsage);
+                deviceControlBase = foundHidDevices[0].WellKnownDevice.CreateDeviceControl(parentForm, allowWconvUsage);
             }
             catch (MissingMethodException)
             {
-                deviceControlBase = foundHidDevices[0].WellKnownDevice.CreateDeviceControl(a);
+                deviceControlBase = foundHidDevices[0].WellKnownDevice.CreateDeviceControl(parentForm);
             }
         }
         else
@@ -297,23 +297,23 @@ internal sealed class SignaturePadManager
                GetSignatureBounds() != Rectangle.Empty;
     }
 
-    public static void CaptureSignatureImage(SignatureFieldModel a, PdfViewer b, StepOverSignPadDeviceControl g)
+    public static void CaptureSignatureImage(SignatureFieldModel field, PdfViewer viewer, StepOverSignPadDeviceControl deviceControl)
     {
         // Drops the previous preview so a failure below leaves no stale image and no stale bounds
         // behind.
         ClearSignatureImage();
-        if (!SignPadDocumentViewer.IsSupportedControl(g))
-            throw new ApplicationException("Device of type " + g.GetType().FullName +
+        if (!SignPadDocumentViewer.IsSupportedControl(deviceControl))
+            throw new ApplicationException("Device of type " + deviceControl.GetType().FullName +
                                            " is not derived from " +
                                            typeof(StepOverSignPadDeviceControl).FullName + "!");
-        SizeD pdfPageSize = b.GetPageSize(a.GetPage());
+        SizeD pdfPageSize = viewer.GetPageSize(field.GetPage());
         // The pad is queried for its device information before ExpectedImageSize is read. Keep
         // this call order if the sequence changes.
-        g.StepOverSetNextSignatureDefaultMode();
-        g.PerformGetDeviceInformation();
-        Size size = g.ExpectedImageSize;
+        deviceControl.StepOverSetNextSignatureDefaultMode();
+        deviceControl.PerformGetDeviceInformation();
+        Size size = deviceControl.ExpectedImageSize;
         // reduce "Miniatur size"
-        double pdfAspectRatio = a.GetBounds().Width / a.GetBounds().Height;
+        double pdfAspectRatio = field.GetBounds().Width / field.GetBounds().Height;
         Size preferredMiniatureSize, absoluteMiniatureSize;
         // The preview starts at 70% of the pad height, with its width taken from the field's
         // aspect ratio. Example: a 640x480 pad and a 3:1 field give 1008x336, which is too wide,
@@ -335,16 +335,16 @@ internal sealed class SignaturePadManager
             preferredMiniatureSize.Height);
         // Converts the pad margin into PDF units, using the ratio of field width to miniature
         // width, to learn how much page area the margin should show around the field.
-        double requiredWidth = b.UnscaleValue(size.Width - preferredMiniatureSize.Width,
-            a.GetBounds().Width, preferredMiniatureSize.Width);
-        double requiredHeight = b.UnscaleValue(size.Height - preferredMiniatureSize.Height,
-            a.GetBounds().Height, preferredMiniatureSize.Height);
+        double requiredWidth = viewer.UnscaleValue(size.Width - preferredMiniatureSize.Width,
+            field.GetBounds().Width, preferredMiniatureSize.Width);
+        double requiredHeight = viewer.UnscaleValue(size.Height - preferredMiniatureSize.Height,
+            field.GetBounds().Height, preferredMiniatureSize.Height);
         // Room actually available on the page around the field. The margins below are trimmed
         // wherever the page ends before the wanted margin.
-        double spaceLeft = a.GetBounds().Left;
-        double spaceRight = pdfPageSize.Width - a.GetBounds().Right;
-        double spaceTop = a.GetBounds().Top;
-        double spaceBottom = pdfPageSize.Height - a.GetBounds().Bottom;
+        double spaceLeft = field.GetBounds().Left;
+        double spaceRight = pdfPageSize.Width - field.GetBounds().Right;
+        double spaceTop = field.GetBounds().Top;
+        double spaceBottom = pdfPageSize.Height - field.GetBounds().Bottom;
         RectangleD usedMiniaturePosition;
         // Not enough page to the left: shift the miniature left and shrink the canvas by the
         // missing amount. The shift never exceeds the current left offset, so X stays at 0 or
@@ -352,7 +352,7 @@ internal sealed class SignaturePadManager
         if (requiredWidth > spaceLeft)
         {
             int diff = Math.Min(
-                (int)Math.Floor(b.ScaleValue((int)(requiredWidth - spaceLeft), a.GetBounds().Width,
+                (int)Math.Floor(viewer.ScaleValue((int)(requiredWidth - spaceLeft), field.GetBounds().Width,
                     preferredMiniatureSize.Width)), miniaturePosition.Left);
             miniaturePosition = new Rectangle(
                 new Point(miniaturePosition.X - diff, miniaturePosition.Y),
@@ -365,7 +365,7 @@ internal sealed class SignaturePadManager
         if (requiredWidth > spaceRight)
         {
             int diff = Math.Min(
-                (int)Math.Floor(b.ScaleValue((int)(requiredWidth - spaceRight), a.GetBounds().Width,
+                (int)Math.Floor(viewer.ScaleValue((int)(requiredWidth - spaceRight), field.GetBounds().Width,
                     preferredMiniatureSize.Width)),
                 absoluteMiniatureSize.Width - miniaturePosition.Right);
             absoluteMiniatureSize = new Size(absoluteMiniatureSize.Width - diff, absoluteMiniatureSize.Height);
@@ -376,7 +376,7 @@ internal sealed class SignaturePadManager
         if (requiredHeight > spaceBottom)
         {
             int diff = Math.Min(
-                (int)Math.Floor(b.ScaleValue((int)(requiredHeight - spaceBottom), a.GetBounds().Height,
+                (int)Math.Floor(viewer.ScaleValue((int)(requiredHeight - spaceBottom), field.GetBounds().Height,
                     preferredMiniatureSize.Height)), miniaturePosition.Top);
             miniaturePosition = new Rectangle(
                 new Point(miniaturePosition.X, miniaturePosition.Y - diff), miniaturePosition.Size);
@@ -388,7 +388,7 @@ internal sealed class SignaturePadManager
         if (requiredHeight > spaceTop)
         {
             int diff = Math.Min(
-                (int)Math.Floor(b.ScaleValue((int)(requiredHeight - spaceTop), a.GetBounds().Height,
+                (int)Math.Floor(viewer.ScaleValue((int)(requiredHeight - spaceTop), field.GetBounds().Height,
                     preferredMiniatureSize.Height)),
                 absoluteMiniatureSize.Height - miniaturePosition.Bottom);
             absoluteMiniatureSize = new Size(absoluteMiniatureSize.Width, absoluteMiniatureSize.Height - diff);
@@ -396,33 +396,33 @@ internal sealed class SignaturePadManager
 
         // Recompute the page margins from the trimmed pixel layout, so the page cut-out matches
         // the canvas exactly. Top and bottom swap here for the same Y-axis flip.
-        spaceLeft = b.UnscaleValue(miniaturePosition.Left, a.GetBounds().Width, preferredMiniatureSize.Width);
-        spaceRight = b.UnscaleValue(absoluteMiniatureSize.Width - miniaturePosition.Right, a.GetBounds().Width,
+        spaceLeft = viewer.UnscaleValue(miniaturePosition.Left, field.GetBounds().Width, preferredMiniatureSize.Width);
+        spaceRight = viewer.UnscaleValue(absoluteMiniatureSize.Width - miniaturePosition.Right, field.GetBounds().Width,
             preferredMiniatureSize.Width);
-        spaceTop = b.UnscaleValue(absoluteMiniatureSize.Height - miniaturePosition.Bottom, a.GetBounds().Height,
+        spaceTop = viewer.UnscaleValue(absoluteMiniatureSize.Height - miniaturePosition.Bottom, field.GetBounds().Height,
             preferredMiniatureSize.Height);
-        spaceBottom = b.UnscaleValue(miniaturePosition.Top, a.GetBounds().Height, preferredMiniatureSize.Height);
+        spaceBottom = viewer.UnscaleValue(miniaturePosition.Top, field.GetBounds().Height, preferredMiniatureSize.Height);
 
         // Page rectangle, in PDF units, of the field plus the margins that will be drawn around it
         // on the pad.
-        usedMiniaturePosition = new RectangleD(a.GetBounds().Left - (float)spaceLeft, a.GetBounds().Top - (float)spaceTop,
-            a.GetBounds().Width + (float)spaceLeft + (float)spaceRight,
-            a.GetBounds().Height + (float)spaceTop + (float)spaceBottom);
+        usedMiniaturePosition = new RectangleD(field.GetBounds().Left - (float)spaceLeft, field.GetBounds().Top - (float)spaceTop,
+            field.GetBounds().Width + (float)spaceLeft + (float)spaceRight,
+            field.GetBounds().Height + (float)spaceTop + (float)spaceBottom);
 
         // The page is rendered at twice the pad width so the cut-out keeps enough detail after it
         // is scaled onto the canvas.
-        using (Bitmap deviceImage = b.RenderPageBitmap(a.GetPage(), size.Width * 2, false))
+        using (Bitmap deviceImage = viewer.RenderPageBitmap(field.GetPage(), size.Width * 2, false))
         {
-            int imgXOld = (int)b.ScaleValue(usedMiniaturePosition.Left,
+            int imgXOld = (int)viewer.ScaleValue(usedMiniaturePosition.Left,
                 pdfPageSize.Width, deviceImage.Width);
             // Flips the Y axis: the distance from the page top equals the page height minus the
             // rectangle's bottom in PDF coordinates.
-            int imgYOld = (int)b.ScaleValue(
+            int imgYOld = (int)viewer.ScaleValue(
                 pdfPageSize.Height - usedMiniaturePosition.Bottom, pdfPageSize.Height, deviceImage.Height);
             int imgWidthOld =
-                (int)b.ScaleValue(usedMiniaturePosition.Width,
+                (int)viewer.ScaleValue(usedMiniaturePosition.Width,
                     pdfPageSize.Width, deviceImage.Width);
-            int imgHeightOld = (int)b.ScaleValue(
+            int imgHeightOld = (int)viewer.ScaleValue(
                 usedMiniaturePosition.Height, pdfPageSize.Height, deviceImage.Height);
 
             // Clamp the crop into the rendered bitmap. Bitmap.Clone throws when the rectangle
@@ -467,9 +467,9 @@ internal sealed class SignaturePadManager
         };
     }
 
-    public static IBinding CreateHashBinding(byte[] a)
+    public static IBinding CreateHashBinding(byte[] data)
     {
-        return HashBinding.FromData(a, Digest.DigestAlgorithms.Sha512, 0, a.Length);
+        return HashBinding.FromData(data, Digest.DigestAlgorithms.Sha512, 0, data.Length);
     }
 
     public static Image GetBackgroundImage() => backgroundImage;
@@ -556,14 +556,14 @@ internal sealed class SignaturePadManager
         return uint.Parse(maximalNoDataAvailableTimeMsNode.InnerText);
     }
 
-    private static ClickableArea GetClickableArea(XmlNode a, string b)
+    private static ClickableArea GetClickableArea(XmlNode areaListNode, string imageId)
     {
         // The XPath is built without a closing quote and bracket. Callers pass the area node
         // itself, and a null result yields a null area.
-        string cXpath = "ClickableAreaList/ImageId[text()=\"" + b;
-        if (a.SelectSingleNode(cXpath) != null)
+        string cXpath = "ClickableAreaList/ImageId[text()=\"" + imageId;
+        if (areaListNode.SelectSingleNode(cXpath) != null)
         {
-            XmlNode buttonNode = a.SelectSingleNode(cXpath);
+            XmlNode buttonNode = areaListNode.SelectSingleNode(cXpath);
             // Missing or non-numeric x, y, width or height attributes throw here rather than
             // skipping the area.
             int cx = int.Parse(buttonNode.Attributes["x"].Value);
@@ -572,7 +572,7 @@ internal sealed class SignaturePadManager
             int cheight = int.Parse(buttonNode.Attributes["height"].Value);
             ClickableArea c = new ClickableArea
             {
-                Name = b,
+                Name = imageId,
                 NeedsSignatureData = false,
                 Area = new Rectangle(cx, cy, cwidth, cheight)
             };
@@ -582,11 +582,11 @@ internal sealed class SignaturePadManager
         return null;
     }
 
-    public static SignaturePadManager InitializeSession(Color a)
+    public static SignaturePadManager InitializeSession(Color inkColor)
     {
         // Each call creates a fresh device control for the current profile and replaces the active
         // instance.
-        SetActiveInstance(CreateForConnection(GetCurrentProfileName(), a));
+        SetActiveInstance(CreateForConnection(GetCurrentProfileName(), inkColor));
         if (GetActiveInstance() != null && GetActiveInstance().GetDeviceControl() != null &&
             (GetActiveInstance().GetDeviceControl() is AxiomDeviceControl))
         {
@@ -603,17 +603,17 @@ internal sealed class SignaturePadManager
         return GetActiveInstance();
     }
 
-    private static SignaturePadManager CreateForConnection(string a, Color b)
+    private static SignaturePadManager CreateForConnection(string connectionName, Color inkColor)
     {
         // The parameter name in the exception does not match the actual parameter; callers see
         // "selectedConnection".
-        if (string.IsNullOrEmpty(a))
+        if (string.IsNullOrEmpty(connectionName))
             throw new ArgumentNullException("selectedConnection");
 
         XmlNode selectedConnectionNode = null;
         foreach (XmlNode nameNode in AppConfiguration.GlobalTablet.SelectNodes("Configuration/ConnectionList/Connection/Name"))
         {
-            if (nameNode.InnerText.Equals(a, StringComparison.InvariantCultureIgnoreCase))
+            if (nameNode.InnerText.Equals(connectionName, StringComparison.InvariantCultureIgnoreCase))
             {
                 selectedConnectionNode = nameNode.ParentNode;
                 break;
@@ -621,7 +621,7 @@ internal sealed class SignaturePadManager
         }
 
         if (selectedConnectionNode == null)
-            throw new ArgumentException("No node with name \"" + a);
+            throw new ArgumentException("No node with name \"" + connectionName);
 
         DeviceControlBase t = null;
         // A connection without a type attribute throws NullReferenceException. A type missing from
@@ -661,12 +661,12 @@ internal sealed class SignaturePadManager
         if (t is StepOverSignPadDeviceControl)
         {
             (t as StepOverSignPadDeviceControl).StepOverDisplaySandwatch = false;
-            t.RealtimeSignatureRenderer = new StepOverBitmapRealtimeSignatureRenderer(b);
+            t.RealtimeSignatureRenderer = new StepOverBitmapRealtimeSignatureRenderer(inkColor);
         }
         else
         {
             t.RealtimeSignatureRenderer =
-                new BezierSplineRealtimeSignatureRenderer(b);
+                new BezierSplineRealtimeSignatureRenderer(inkColor);
         }
 
         SignaturePadManager d = new SignaturePadManager();
@@ -726,12 +726,12 @@ internal sealed class SignaturePadManager
         catch { }
     }
 
-    public static void StartPdfSigning(string a, int b, StepOverSignPadDeviceControl g, FileHandler r)
+    public static void StartPdfSigning(string leftBottomContent, int signingProcessCount, StepOverSignPadDeviceControl deviceControl, FileHandler pdfFile)
     {
         Log.Debug("StartPdfSigning called");
         try
         {
-            new Thread(() => ExecutePdfSigning(a, b, g, r)).Start();
+            new Thread(() => ExecutePdfSigning(leftBottomContent, signingProcessCount, deviceControl, pdfFile)).Start();
         }
         catch { }
     }
@@ -746,7 +746,7 @@ internal sealed class SignaturePadManager
         catch { }
     }
 
-    public static void ExecutePdfSigning(string leftBottomContent, int signingProcessCount, StepOverSignPadDeviceControl g, FileHandler r)
+    public static void ExecutePdfSigning(string leftBottomContent, int signingProcessCount, StepOverSignPadDeviceControl deviceControl, FileHandler pdfFile)
     {
         Log.Debug("ExecutePdfSigning called");
         Log.InfoFormat("leftBottomContent = {0}", leftBottomContent ?? string.Empty);
@@ -762,7 +762,7 @@ internal sealed class SignaturePadManager
 
             // The new session is stored before listening starts. A failure is logged only, and no
             // exception reaches the caller.
-            SetPdfSignatureSession(new SignPadDocumentViewer(g, r.Data, r.GetPassword()));
+            SetPdfSignatureSession(new SignPadDocumentViewer(deviceControl, pdfFile.Data, pdfFile.GetPassword()));
             GetPdfSignatureSession().StartPageListen(signingProcessCount);
         }
         catch (Exception exception)
@@ -908,7 +908,7 @@ internal sealed class SignaturePadManager
         return pair;
     }
 
-    public ClickableAreaSet CreateSignLayout(bool b)
+    public ClickableAreaSet CreateSignLayout(bool withPadCancel)
     {
         // GX readers use a fixed set of named areas with no coordinates and skip the configuration
         // entirely.
@@ -924,7 +924,7 @@ internal sealed class SignaturePadManager
         }
 
         XmlNode clickableAreaListNode = GetConfigNode().SelectSingleNode("ClickableAreaList/ImageId[text()=\"" +
-                                                                         (b ? ScreenImageKind.positiveCancelImage : ScreenImageKind.signContentImage)
+                                                                         (withPadCancel ? ScreenImageKind.positiveCancelImage : ScreenImageKind.signContentImage)
                                                                          .ToString());
         if (clickableAreaListNode == null || string.IsNullOrEmpty(clickableAreaListNode.InnerText))
             return null;
@@ -933,7 +933,7 @@ internal sealed class SignaturePadManager
         r.SetSecondArea(GetClickableArea(clickableAreaListNode, "retry"));
         r.SetThirdArea(GetClickableArea(clickableAreaListNode, "cancel"));
         r.SetFourthArea(GetClickableArea(clickableAreaListNode, "clear"));
-        if (b)
+        if (withPadCancel)
             r.SetFifthArea(GetClickableArea(clickableAreaListNode, "padCancel"));
         // The second area is set twice, and the later assignment, false, is the one that sticks.
         r.GetFirstArea().NeedsSignatureData = true;
@@ -954,28 +954,28 @@ internal sealed class SignaturePadManager
         return ret;
     }
 
-    public Bitmap LoadDeviceImage(string a)
+    public Bitmap LoadDeviceImage(string fileName)
     {
         XmlNode imageBaseDirNode = GetConfigNode().SelectSingleNode("ImagePath");
         if (imageBaseDirNode == null || string.IsNullOrEmpty(imageBaseDirNode.InnerText))
             return null;
         // The path resolves relative to the application directory. A missing file throws from the
         // Bitmap constructor.
-        string p = Path.Combine(ClientConstants.DirApp, Path.Combine(imageBaseDirNode.InnerText, a));
+        string p = Path.Combine(ClientConstants.DirApp, Path.Combine(imageBaseDirNode.InnerText, fileName));
         return new Bitmap(p);
     }
 
-    public Bitmap RenderDeviceImage(ScreenImageKind a, string b)
+    public Bitmap RenderDeviceImage(ScreenImageKind imageKind, string text)
     {
-        var imgNode = GetConfigNode().SelectSingleNode("ClickableAreaList/ImageId[text()=\"" + a.ToString() + "\"]");
+        var imgNode = GetConfigNode().SelectSingleNode("ClickableAreaList/ImageId[text()=\"" + imageKind.ToString() + "\"]");
         if (imgNode == null || string.IsNullOrEmpty(imgNode.InnerText))
             return null;
         Bitmap imgClean = LoadDeviceImage(imgNode.InnerText);
-        if (!string.IsNullOrEmpty(b))
+        if (!string.IsNullOrEmpty(text))
         {
             // Text is drawn only when the image node has a text attribute; its x, y, size and
             // color attributes place the text.
-            imgNode = GetConfigNode().SelectSingleNode("ClickableAreaList/ImageId[text()=\"" + a.ToString() + "\"][@text]");
+            imgNode = GetConfigNode().SelectSingleNode("ClickableAreaList/ImageId[text()=\"" + imageKind.ToString() + "\"][@text]");
             if (imgNode != null)
             {
                 int x = int.Parse(imgNode.Attributes["x"].Value);
@@ -990,7 +990,7 @@ internal sealed class SignaturePadManager
                     {
                         using (SolidBrush s1 = new SolidBrush(c))
                         {
-                            gfx.DrawString(b, font, s1, x, y);
+                            gfx.DrawString(text, font, s1, x, y);
                         }
                     }
                 }
@@ -1003,10 +1003,10 @@ internal sealed class SignaturePadManager
         return imgClean;
     }
 
-    public Bitmap RenderImageOverlay(ScreenImageKind img, string b, Image x)
+    public Bitmap RenderImageOverlay(ScreenImageKind img, string text, Image background)
     {
         // A missing image node makes RenderDeviceImage return null, and a.Width then throws.
-        using (Bitmap a = RenderDeviceImage(img, b))
+        using (Bitmap a = RenderDeviceImage(img, text))
         {
             Bitmap bmpCleanBg = new Bitmap(a.Width, a.Height);
             using (Graphics gfxCleanBg = Graphics.FromImage(bmpCleanBg))
@@ -1020,9 +1020,9 @@ internal sealed class SignaturePadManager
                 // then the device image on top. Transparent parts of the device image show the
                 // layers beneath.
                 gfxCleanBg.Clear(bgColor);
-                if (x != null)
+                if (background != null)
                 {
-                    gfxCleanBg.DrawImage(x, 0, 0, bmpCleanBg.Width, bmpCleanBg.Height);
+                    gfxCleanBg.DrawImage(background, 0, 0, bmpCleanBg.Width, bmpCleanBg.Height);
                 }
 
                 gfxCleanBg.DrawImage(a, 0, 0, bmpCleanBg.Width, bmpCleanBg.Height);
@@ -1064,7 +1064,7 @@ internal sealed class SignaturePadManager
         }
     }
 
-    public void StartSigningOnGx(Image a, Rectangle b, ClickableArea[] g, IBinding r)
+    public void StartSigningOnGx(Image image, Rectangle rect, ClickableArea[] clickableAreas, IBinding binding)
     {
         // Signatures captured earlier are cleared before each new capture, for all three start
         // methods.
@@ -1072,19 +1072,19 @@ internal sealed class SignaturePadManager
         PadDeviceReader padDeviceReader = GetDeviceControl() as PadDeviceReader;
         if (padDeviceReader == null)
             throw new ApplicationException("This method may only be used with a TabletPc device. It is not supported for real signature devices.");
-        padDeviceReader.PerformStartSigning(a, b, g, r);
+        padDeviceReader.PerformStartSigning(image, rect, clickableAreas, binding);
     }
 
-    public void StartSigning(Image a, ClickableArea[] b, IBinding g)
+    public void StartSigning(Image image, ClickableArea[] clickableAreas, IBinding binding)
     {
         GetDeviceControl().ClearCapturedSignatures();
-        GetDeviceControl().PerformStartSigning(a, b, g);
+        GetDeviceControl().PerformStartSigning(image, clickableAreas, binding);
     }
 
-    public void StartSigningWithTimeouts(Image a, ClickableArea[] b, uint g, uint r, IBinding s)
+    public void StartSigningWithTimeouts(Image image, ClickableArea[] clickableAreas, uint noUserInteractionTimeoutInMilliseconds, uint signatureFinishedTimeoutInMilliseconds, IBinding binding)
     {
         GetDeviceControl().ClearCapturedSignatures();
-        GetDeviceControl().PerformStartSigningUsingTimeouts(a, b, g, r, s);
+        GetDeviceControl().PerformStartSigningUsingTimeouts(image, clickableAreas, noUserInteractionTimeoutInMilliseconds, signatureFinishedTimeoutInMilliseconds, binding);
     }
 
     public void FitDeviceControl(Control a, bool b)
