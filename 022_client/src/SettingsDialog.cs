@@ -676,7 +676,7 @@ internal sealed class SettingsDialog : AccentForm
         {
             foreach (ISetting setting in this.trackedSettings)
             {
-                setting.Save2();
+                setting.Save();
             }
 
             AppConfiguration.SaveUserConfig();
@@ -1615,7 +1615,7 @@ internal sealed class SettingsDialog : AccentForm
 
         void RemoveChanged(EventHandler handler);
 
-        void Save2();
+        void Save();
     }
 
     /// <summary>
@@ -1698,7 +1698,7 @@ internal sealed class SettingsDialog : AccentForm
             return this.GetColorString().Equals(this.FormatColor(this.GetSavedColor()));
         }
 
-        public void Save2()
+        public void Save()
         {
             if (!this.IsUnchanged())
             {
@@ -1837,7 +1837,7 @@ internal sealed class SettingsDialog : AccentForm
             return this.value.Equals(this.GetLoadedValue());
         }
 
-        public void Save2()
+        public void Save()
         {
             if (!this.IsUnchanged())
             {
@@ -1936,7 +1936,7 @@ internal sealed class SettingsDialog : AccentForm
             return this.GetFontString().Equals(this.FormatFont(this.GetSavedFont()));
         }
 
-        public void Save2()
+        public void Save()
         {
             if (!this.IsUnchanged())
             {
