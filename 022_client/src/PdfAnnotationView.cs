@@ -1155,7 +1155,7 @@ internal sealed class PdfAnnotationView : PDFViewCtrl
         // visible for it.
         SignatureOverlay.Hide();
         var bounds = GetScreenRect(field);
-        SignatureOverlay.Show2(bounds, field);
+        SignatureOverlay.Show(bounds, field);
     }
 
     /// <summary>

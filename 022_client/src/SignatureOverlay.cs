@@ -102,7 +102,7 @@ internal sealed class SignatureOverlay : ResizableDragPanel
 	/// <summary>
 	/// The payload is set before showing, because painting and the close-button rule both read it.
 	/// </summary>
-	public static void Show2(Rectangle bounds, SignatureFieldModel field)
+	public static void Show(Rectangle bounds, SignatureFieldModel field)
 	{
 		SignatureOverlay.GetInstance().SetPayload(field);
 		SignatureOverlay.GetInstance().SetBoundsAndShow(bounds);
