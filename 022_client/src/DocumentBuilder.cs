@@ -134,7 +134,6 @@ internal sealed class DocumentBuilder
 				valuesNode.AppendChild(valueElement);
 			}
 		}
-		ConfigDocument result = new ConfigDocument(document);
-		return result;
+		return new ConfigDocument(document);
 	}
 }
