@@ -16,8 +16,7 @@ internal sealed class TransportClient
 	/// </summary>
 	public void Open()
 	{
-		object syncRoot = this;
-		lock (syncRoot)
+		lock (this)
 		{
 			if (!this.isOpen)
 			{
@@ -50,8 +49,7 @@ internal sealed class TransportClient
 	/// </summary>
 	public void Close()
 	{
-		object syncRoot = this;
-		lock (syncRoot)
+		lock (this)
 		{
 			if (!this.isOpen)
 			{
@@ -72,9 +70,8 @@ internal sealed class TransportClient
 
 	public bool IsOpen()
 	{
-		object syncRoot = this;
 		bool result;
-		lock (syncRoot)
+		lock (this)
 		{
 			result = this.isOpen;
 		}
@@ -87,8 +84,7 @@ internal sealed class TransportClient
 	/// </summary>
 	private DataType[] Transmit(string command, DataType[] arguments)
 	{
-		object syncRoot = this.transmitLock;
-		lock (syncRoot)
+		lock (this.transmitLock)
 		{
 			if (arguments == null)
 			{
@@ -142,9 +138,8 @@ internal sealed class TransportClient
 
 	private DataType[] SendCommand(string command, DataType[] arguments)
 	{
-		object syncRoot = this;
 		DataType[] result;
-		lock (syncRoot)
+		lock (this)
 		{
 			if (!this.isOpen)
 			{
