@@ -187,22 +187,22 @@ internal sealed class SignatureDialog2 : BaseForm
         _pdfSettings = value;
     }
 
-    public void PositionOverDocument(Rectangle a, int b)
+    public void PositionOverDocument(Rectangle targetArea, int verticalOffset)
     {
         // Padding needed on each side so the document signature area lines up with the bio panel;
         // positive means the panel is wider than the target area.
-        double e = _splitPanel.Width - a.Width;
-        double f = _splitPanel.Height - a.Height;
+        double e = _splitPanel.Width - targetArea.Width;
+        double f = _splitPanel.Height - targetArea.Height;
         if (e != 0)
         {
             // Narrow targets (400 px or less) keep a 400 px form and centre the area with equal
             // left and right padding. Example: panel 400, area 300 gives e = 100 and 50 px padding
             // on each side.
-            if (e > 0 && a.Width <= 400)
+            if (e > 0 && targetArea.Width <= 400)
             {
                 Width = 400;
                 // Width changed above, so the surplus is measured again against the resized panel.
-                e = _splitPanel.Width - a.Width;
+                e = _splitPanel.Width - targetArea.Width;
                 var a1 = (int)Math.Floor(e / 2);
                 _splitPanel.Padding = new Padding(a1, 0, a1, 0);
             }
@@ -230,10 +230,10 @@ internal sealed class SignatureDialog2 : BaseForm
         }
 
         // Moves the form so that _panelBio's top-left sits on the target location, subtracting
-        // each nested container's offset; b is an extra vertical shift added on top.
-        var g = new Point(a.Location.X, a.Location.Y);
+        // each nested container's offset; verticalOffset is an extra vertical shift added on top.
+        var g = new Point(targetArea.Location.X, targetArea.Location.Y);
         g.X = g.X - _tableLayoutPanel.Location.X - _splitPanel.Location.X - _panelBio.Location.X;
-        g.Y = g.Y - _tableLayoutPanel.Location.Y - _splitPanel.Location.Y - _panelBio.Location.Y + b;
+        g.Y = g.Y - _tableLayoutPanel.Location.Y - _splitPanel.Location.Y - _panelBio.Location.Y + verticalOffset;
         Location = g;
         // The pad's document-mode image is sent again after moving, as in the constructor.
         if (SignaturePadManager.IsStepOverSignPad())
@@ -246,15 +246,15 @@ internal sealed class SignatureDialog2 : BaseForm
         _deviceHandling.FitDeviceControl(_panelBio, true);
     }
 
-    public void SetBackgroundBitmaps(Bitmap a, Rectangle b, Bitmap g, Rectangle r)
+    public void SetBackgroundBitmaps(Bitmap background, Rectangle signatureArea, Bitmap pageImage, Rectangle fieldArea)
     {
-        // The part of the document bitmap behind the split panel, in bitmap coordinates where b is
-        // the viewer's offset. Clone throws if this rectangle reaches outside a.
-        var c_pdfViewClientRect = new Rectangle(b.X + _tableLayoutPanel.Location.X + _splitPanel.Location.X,
-            b.Y + _tableLayoutPanel.Location.Y + _splitPanel.Location.Y, _splitPanel.Width,
+        // The part of the document bitmap behind the split panel, in bitmap coordinates where signatureArea is
+        // the viewer's offset. Clone throws if this rectangle reaches outside background.
+        var c_pdfViewClientRect = new Rectangle(signatureArea.X + _tableLayoutPanel.Location.X + _splitPanel.Location.X,
+            signatureArea.Y + _tableLayoutPanel.Location.Y + _splitPanel.Location.Y, _splitPanel.Width,
             _splitPanel.Height);
         _splitPanel.BackgroundImageLayout = ImageLayout.Stretch;
-        _splitPanel.BackgroundImage = a.Clone(c_pdfViewClientRect, a.PixelFormat);
+        _splitPanel.BackgroundImage = background.Clone(c_pdfViewClientRect, background.PixelFormat);
         _panelBio.BackColor = System.Drawing.Color.Transparent;
         _panelBio.SetBackColorKey(StringResolver.GetString(-378127642));
         var c_signControlCanvasClientRect = new Rectangle(
@@ -266,18 +266,18 @@ internal sealed class SignatureDialog2 : BaseForm
             ((Control) _deviceHandling.GetDeviceControl()).Height);
         // A separate crop covering only the device control's canvas, used later as the overlay
         // background for tablet pads.
-        _signBckGbitmap = a.Clone(c_signControlCanvasClientRect, a.PixelFormat);
+        _signBckGbitmap = background.Clone(c_signControlCanvasClientRect, background.PixelFormat);
         // With no separate large image or area given, the document bitmap and the canvas crop are
         // used for Gx signing.
-        if (g == null || r == Rectangle.Empty)
+        if (pageImage == null || fieldArea == Rectangle.Empty)
         {
-            _largeGuiBitmap = a;
+            _largeGuiBitmap = background;
             _largeGuiRectangle = c_signControlCanvasClientRect;
         }
         else
         {
-            _largeGuiBitmap = g;
-            _largeGuiRectangle = r;
+            _largeGuiBitmap = pageImage;
+            _largeGuiRectangle = fieldArea;
         }
 
         // The control gets its own copy, so it does not share the _signBckGbitmap instance that is

@@ -306,9 +306,9 @@ internal sealed partial class SignatureFieldModel
 		return GetProperty(StringResolver.GetString(-378137471));
 	}
 
-	private static KeyValuePair<string, string> makeValidPair(string a, string b)
+	private static KeyValuePair<string, string> makeValidPair(string key, string value)
 	{
-		return new KeyValuePair<string, string>(a ?? string.Empty, b ?? string.Empty);
+		return new KeyValuePair<string, string>(key ?? string.Empty, value ?? string.Empty);
 	}
 
 	private static bool hasAnyValueSet(KeyValuePair<string, string> pair)
