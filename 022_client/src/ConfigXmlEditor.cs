@@ -83,34 +83,34 @@ internal static class ConfigXmlEditor
 [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.0.30319.33440")]
 [System.Diagnostics.DebuggerStepThroughAttribute()]
 public sealed class UserProfileCompletedEventArgs2 : System.ComponentModel.AsyncCompletedEventArgs {
-    private object[] mPara0;
+    private object[] results;
 
     internal UserProfileCompletedEventArgs2(object[] results, System.Exception exception, bool cancelled, object userState)
         : base(exception, cancelled, userState) {
-        this.mPara0 = results;
+        this.results = results;
     }
 
     public quateza.client.BioServerUserProfile.ResultBase GetResult()
     {
         base.RaiseExceptionIfNecessary();
-        return ((quateza.client.BioServerUserProfile.ResultBase)(this.mPara0[0]));
+        return ((quateza.client.BioServerUserProfile.ResultBase)(this.results[0]));
     }
 }
 
 [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.0.30319.33440")]
 [System.Diagnostics.DebuggerStepThroughAttribute()]
 public sealed class UserProfileAlternateCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
-    private object[] mPara0;
+    private object[] results;
 
     internal UserProfileAlternateCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState)
         : base(exception, cancelled, userState) {
-        this.mPara0 = results;
+        this.results = results;
     }
 
     public quateza.client.BioServerUserProfile.ResultBase GetResult()
     {
         base.RaiseExceptionIfNecessary();
-        return ((quateza.client.BioServerUserProfile.ResultBase)(this.mPara0[0]));
+        return ((quateza.client.BioServerUserProfile.ResultBase)(this.results[0]));
     }
 }
 #endregion
