@@ -873,7 +873,7 @@ internal sealed class PdfSignController
         }
     }
 
-    public void SignItem(SignatureFieldModel item, SignatureOptions options, bool flag, string reason)
+    public void SignItem(SignatureFieldModel item, SignatureOptions options, bool writeBiometricData, string batchId)
     {
         try
         {
@@ -886,7 +886,7 @@ internal sealed class PdfSignController
             // signing job only after it.
             GC.Collect();
             // The second argument tells the job whether the field already exists in the file.
-            new PdfSigningJob(this).SignDocument(item, FileSignatures.Contains(item), options, false, flag, reason);
+            new PdfSigningJob(this).SignDocument(item, FileSignatures.Contains(item), options, false, writeBiometricData, batchId);
             item.SetDirty(false);
             item.SetSigned(true);
             PendingSignatures.Remove(item);
@@ -921,7 +921,7 @@ internal sealed class PdfSignController
         FileSignatures.Remove(item);
     }
 
-    public void PlaceItems(ICollection<SignatureFieldModel> items, bool flag)
+    public void PlaceItems(ICollection<SignatureFieldModel> items, bool usePermanentStorage)
     {
         if (items == null)
         {
@@ -931,7 +931,7 @@ internal sealed class PdfSignController
         // The items are copied so changes to the caller's collection while placing do not affect
         // the loop.
         list.AddRange(items);
-        new SignatureFieldAdder(this).AddSignatureFields((ICollection<SignatureFieldModel>)list, flag);
+        new SignatureFieldAdder(this).AddSignatureFields((ICollection<SignatureFieldModel>)list, usePermanentStorage);
         foreach (SignatureFieldModel item in list)
         {
             item.SetDirty(false);
@@ -944,13 +944,13 @@ internal sealed class PdfSignController
         }
     }
 
-    public void PlaceItem(SignatureFieldModel item, bool flag)
+    public void PlaceItem(SignatureFieldModel item, bool usePermanentStorage)
     {
         if (item == null)
         {
             return;
         }
-        PlaceItems(new SignatureFieldModel[] { item }, flag);
+        PlaceItems(new SignatureFieldModel[] { item }, usePermanentStorage);
     }
 
     public void PasswordProtect(string password)
