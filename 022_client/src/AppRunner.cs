@@ -46,9 +46,9 @@ internal static class AppRunner
         Log.Info(StringResolver.GetString(-378128864));
         try
         {
-            byte[] array = ControlState.GetBinaryResource();
+            byte[] testPdf = ControlState.GetBinaryResource();
             temp = Path.GetTempFileName();
-            File.WriteAllBytes(temp, array);
+            File.WriteAllBytes(temp, testPdf);
             PdfSignController controller = new PdfSignController();
             controller.OpenPdf(temp, null);
             controller.LoadSignatureFields();
