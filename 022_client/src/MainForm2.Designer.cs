@@ -27,14 +27,14 @@ internal sealed partial class MainForm2 : BaseForm
             this.statusLabel = new HoverImageLabel();
             this.contextMenu = new ActionMenu(this.components);
             this.closePdfMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.printMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.exitMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.openMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.fileMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.viewMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.optionsMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.aboutMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.windowMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.securityMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.passwordProtectMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.enrollmentMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.settingsMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.licenseMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.refreshMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.logFileMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.openLinkMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.LayoutPanel = new ColumnLayout();
             this.PreviewPicture = new ImagePanel();
             this.pasteItem = new ImagePanel();
@@ -597,14 +597,14 @@ internal sealed partial class MainForm2 : BaseForm
             // 
             this.contextMenu.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
             this.closePdfMenuItem,
-            this.printMenuItem,
-            this.exitMenuItem,
-            this.openMenuItem,
-            this.fileMenuItem,
-            this.viewMenuItem,
-            this.optionsMenuItem,
-            this.aboutMenuItem,
-            this.windowMenuItem});
+            this.securityMenuItem,
+            this.passwordProtectMenuItem,
+            this.enrollmentMenuItem,
+            this.settingsMenuItem,
+            this.licenseMenuItem,
+            this.refreshMenuItem,
+            this.logFileMenuItem,
+            this.openLinkMenuItem});
             this.contextMenu.Name = "cmsTopbarNewMenu";
             this.contextMenu.ShowImageMargin = false;
             this.contextMenu.Size = new System.Drawing.Size(126, 202);
@@ -617,19 +617,19 @@ internal sealed partial class MainForm2 : BaseForm
             this.closePdfMenuItem.Text = "New Document";
             this.closePdfMenuItem.Click += new System.EventHandler(this.OnClearAllClicked);
             // 
-            // printMenuItem
+            // securityMenuItem
             // 
-            this.printMenuItem.Name = "printMenuItem";
-            this.printMenuItem.Size = new System.Drawing.Size(125, 22);
-            this.printMenuItem.Text = "New Signpad";
-            this.printMenuItem.Click += new System.EventHandler(this.OnOpenSecurityClicked);
+            this.securityMenuItem.Name = "printMenuItem";
+            this.securityMenuItem.Size = new System.Drawing.Size(125, 22);
+            this.securityMenuItem.Text = "New Signpad";
+            this.securityMenuItem.Click += new System.EventHandler(this.OnOpenSecurityClicked);
             // 
-            // exitMenuItem
+            // passwordProtectMenuItem
             // 
-            this.exitMenuItem.Name = "exitMenuItem";
-            this.exitMenuItem.Size = new System.Drawing.Size(125, 22);
-            this.exitMenuItem.Text = "Save Document";
-            this.exitMenuItem.Click += (a, b) =>
+            this.passwordProtectMenuItem.Name = "exitMenuItem";
+            this.passwordProtectMenuItem.Size = new System.Drawing.Size(125, 22);
+            this.passwordProtectMenuItem.Text = "Save Document";
+            this.passwordProtectMenuItem.Click += (a, b) =>
 				{
 					try
 					{
@@ -651,30 +651,30 @@ internal sealed partial class MainForm2 : BaseForm
 					}
 				};
             // 
-            // openMenuItem
+            // enrollmentMenuItem
             // 
-            this.openMenuItem.Name = "openMenuItem";
-            this.openMenuItem.Size = new System.Drawing.Size(125, 22);
-            this.openMenuItem.Text = "Open Document";
-            this.openMenuItem.Click += (a, b) =>
+            this.enrollmentMenuItem.Name = "openMenuItem";
+            this.enrollmentMenuItem.Size = new System.Drawing.Size(125, 22);
+            this.enrollmentMenuItem.Text = "Open Document";
+            this.enrollmentMenuItem.Click += (a, b) =>
 				{
 					this.CommitPendingEdits(false);
 					this.StartSignatureCapture();
 				};
             // 
-            // fileMenuItem
+            // settingsMenuItem
             // 
-            this.fileMenuItem.Name = "fileMenuItem";
-            this.fileMenuItem.Size = new System.Drawing.Size(125, 22);
-            this.fileMenuItem.Text = "Settings";
-            this.fileMenuItem.Click += new System.EventHandler(this.OnSettingsRequested);
+            this.settingsMenuItem.Name = "fileMenuItem";
+            this.settingsMenuItem.Size = new System.Drawing.Size(125, 22);
+            this.settingsMenuItem.Text = "Settings";
+            this.settingsMenuItem.Click += new System.EventHandler(this.OnSettingsRequested);
             // 
-            // viewMenuItem
+            // licenseMenuItem
             // 
-            this.viewMenuItem.Name = "viewMenuItem";
-            this.viewMenuItem.Size = new System.Drawing.Size(125, 22);
-            this.viewMenuItem.Text = "Force Update";
-            this.viewMenuItem.Click += (a, b) =>
+            this.licenseMenuItem.Name = "viewMenuItem";
+            this.licenseMenuItem.Size = new System.Drawing.Size(125, 22);
+            this.licenseMenuItem.Text = "Force Update";
+            this.licenseMenuItem.Click += (a, b) =>
 				{
 					try
 					{
@@ -692,30 +692,30 @@ internal sealed partial class MainForm2 : BaseForm
 					}
 				};
             // 
-            // optionsMenuItem
+            // refreshMenuItem
             // 
-            this.optionsMenuItem.Name = "optionsMenuItem";
-            this.optionsMenuItem.Size = new System.Drawing.Size(125, 22);
-            this.optionsMenuItem.Text = "About";
-            this.optionsMenuItem.Click += new System.EventHandler(this.OnRefreshRequested);
+            this.refreshMenuItem.Name = "optionsMenuItem";
+            this.refreshMenuItem.Size = new System.Drawing.Size(125, 22);
+            this.refreshMenuItem.Text = "About";
+            this.refreshMenuItem.Click += new System.EventHandler(this.OnRefreshRequested);
             // 
-            // aboutMenuItem
+            // logFileMenuItem
             // 
-            this.aboutMenuItem.Name = "aboutMenuItem";
-            this.aboutMenuItem.Size = new System.Drawing.Size(125, 22);
-            this.aboutMenuItem.Text = "Exit";
-            this.aboutMenuItem.Click += (a, b) =>
+            this.logFileMenuItem.Name = "aboutMenuItem";
+            this.logFileMenuItem.Size = new System.Drawing.Size(125, 22);
+            this.logFileMenuItem.Text = "Exit";
+            this.logFileMenuItem.Click += (a, b) =>
 				{
 					this.CommitPendingEdits(false);
 					this.OpenLogFile();
 				};
             // 
-            // windowMenuItem
+            // openLinkMenuItem
             // 
-            this.windowMenuItem.Name = "windowMenuItem";
-            this.windowMenuItem.Size = new System.Drawing.Size(125, 22);
-            this.windowMenuItem.Text = "LogReader";
-            this.windowMenuItem.Click += new System.EventHandler(this.OnAboutRequested);
+            this.openLinkMenuItem.Name = "windowMenuItem";
+            this.openLinkMenuItem.Size = new System.Drawing.Size(125, 22);
+            this.openLinkMenuItem.Text = "LogReader";
+            this.openLinkMenuItem.Click += new System.EventHandler(this.OnOpenLinkClicked);
             // 
             // LayoutPanel
             // 

@@ -57,7 +57,7 @@ internal sealed partial class MainForm2
         this.RecoverFileAccess();
     }
 
-    private void OnAboutRequested(object sender, EventArgs e)
+    private void OnOpenLinkClicked(object sender, EventArgs e)
     {
         this.OpenLink();
     }

@@ -46,7 +46,7 @@ internal sealed partial class MainForm2 : BaseForm {
       editMode.SetActive(false);
       // Both controls share OnLeftMouseDown for mouse presses.
       browseButton.MouseDown += OnLeftMouseDown;
-      optionsMenuItem.MouseDown += OnLeftMouseDown;
+      refreshMenuItem.MouseDown += OnLeftMouseDown;
       toolTip.SetToolTip(InputBox, Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378093235)));
       toolTip.SetToolTip(deleteButton, Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378093232)));
       toolTip.SetToolTip(clearButton, Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378093194)));
@@ -68,13 +68,13 @@ internal sealed partial class MainForm2 : BaseForm {
       toolTip.SetToolTip(fillButton, Translator.Translate(StringResolver.GetString(-378127581), StringResolver.GetString(-378093405)));
       toolTip.SetToolTip(editMode, Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378092730)));
       toolTip.SetToolTip(textAnnotationButton, Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378092691)));
-      viewMenuItem.Text = Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378092684));
-      openMenuItem.Text = Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378092794));
+      licenseMenuItem.Text = Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378092684));
+      enrollmentMenuItem.Text = Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378092794));
       closePdfMenuItem.Text = Translator.Translate(StringResolver.GetString(-378092777));
-      fileMenuItem.Text = Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378092766));
-      optionsMenuItem.Text = Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378092596));
-      aboutMenuItem.Text = Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378092583));
-      windowMenuItem.Text = Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378092565));
+      settingsMenuItem.Text = Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378092766));
+      refreshMenuItem.Text = Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378092596));
+      logFileMenuItem.Text = Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378092583));
+      openLinkMenuItem.Text = Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378092565));
       toolTip.SetToolTip(helpButton, Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378092549)));
       InputBox.Text = Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378092642));
       removeButton.Text = Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378092631));
@@ -85,9 +85,9 @@ internal sealed partial class MainForm2 : BaseForm {
       clearButton.Text = Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378093049));
       editMode.Text = Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378093010));
       textAnnotationButton.Text = Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378092995));
-      printMenuItem.Text = Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378092852));
+      securityMenuItem.Text = Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378092852));
       rotateButton.Text = Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378092840));
-      exitMenuItem.Text = Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378092817));
+      passwordProtectMenuItem.Text = Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378092817));
       flipButton.Text = Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378092802));
       attachmentButton.Text = Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378092915));
       statusText.Text = Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378092907));
@@ -95,9 +95,9 @@ internal sealed partial class MainForm2 : BaseForm {
       // A missing setting counts as allowed: opening is enabled when the value is absent or set to
       // true.
       bool canOpen = AppConfiguration.GlobalConfig.__n4040efa73718e7474261fbc0().__naf360cd32634503095855556() == null || AppConfiguration.GlobalConfig.__n4040efa73718e7474261fbc0().__naf360cd32634503095855556().Value_AsBool;
-      // The open menu item needs all three conditions at once: opening allowed, the second flag
+      // The enrollment menu item needs all three conditions at once: opening allowed, the second flag
       // off, and the global check returning true.
-      openMenuItem.Enabled = canOpen && !AppConfiguration.GlobalConfig.__n4040efa73718e7474261fbc0().__na674e6fb7a0fd121836be5d2().__na5e543258a342289d19ab625().Value_AsBool && AppConfiguration.GlobalConfig.HasSigningCertificate();
+      enrollmentMenuItem.Enabled = canOpen && !AppConfiguration.GlobalConfig.__n4040efa73718e7474261fbc0().__na674e6fb7a0fd121836be5d2().__na5e543258a342289d19ab625().Value_AsBool && AppConfiguration.GlobalConfig.HasSigningCertificate();
       ReadyImage = SkinDocument.GetImageOrDefault(StringResolver.GetString(-378090170), null);
       ConnectedImage = SkinDocument.GetImageOrDefault(StringResolver.GetString(-378090139), null);
       DisconnectedImage = SkinDocument.GetImageOrDefault(StringResolver.GetString(-378090225), null);
@@ -215,10 +215,10 @@ internal sealed partial class MainForm2 : BaseForm {
    private HoverImageLabel statusLabel;
    private SignatureTreeView SignatureTree;
    private ActionMenu contextMenu;
-   private ToolStripMenuItem openMenuItem;
-   private ToolStripMenuItem fileMenuItem;
-   private ToolStripMenuItem optionsMenuItem;
-   private ToolStripMenuItem aboutMenuItem;
+   private ToolStripMenuItem enrollmentMenuItem;
+   private ToolStripMenuItem settingsMenuItem;
+   private ToolStripMenuItem refreshMenuItem;
+   private ToolStripMenuItem logFileMenuItem;
    private ColumnLayout mainLayout;
    private ColumnLayout LayoutPanel;
    private HoverImageLabel footerLabel;
@@ -271,17 +271,17 @@ internal sealed partial class MainForm2 : BaseForm {
    private StateImageButton customAction2Button;
    private ImagePanel pinButton;
    private ImagePanel DevicePicture;
-   private ToolStripMenuItem printMenuItem;
-   private ToolStripMenuItem exitMenuItem;
+   private ToolStripMenuItem securityMenuItem;
+   private ToolStripMenuItem passwordProtectMenuItem;
    private ColumnLayout footerLayout;
    private ImagePanel undoItem;
    private ImagePanel redoItem;
    private ImagePanel copyItem;
    private ImagePanel pasteItem;
    private ImagePanel PreviewPicture;
-   private ToolStripMenuItem viewMenuItem;
+   private ToolStripMenuItem licenseMenuItem;
    private StateImageButton customAction1Button;
-   private ToolStripMenuItem windowMenuItem;
+   private ToolStripMenuItem openLinkMenuItem;
    private readonly int CollapsedWidth;
    private readonly int ExpandedWidth;
    private readonly int gridWidth;
