@@ -58,7 +58,7 @@ internal sealed partial class MainForm2 : BaseForm
             this.circleButton = new StateImageButton();
             this.TitleLabel = new BorderedTextBox();
             this.customAction2Button = new StateImageButton();
-            this.firstPageButton = new ImagePanel();
+            this.bigLeftButtonTextShadow = new ImagePanel();
             this.toggleItem = new ImagePanel();
             this.contentPanel = new ImagePanel();
             this.ContentContainer = new StyledFlowPanel();
@@ -70,12 +70,12 @@ internal sealed partial class MainForm2 : BaseForm
             this.printButton = new ImagePanel();
             this.ContentPanel = new ImagePanel();
             this.UserConfigPanel = new StateImageButton();
-            this.lastPageButton = new ImagePanel();
+            this.naviButtonDescPanel = new ImagePanel();
             this.UserConfigNotice = new StateImageButton();
-            this.pageUpButton = new ImagePanel();
+            this.bigLeftButtonTextPanel = new ImagePanel();
             this.showAllItem = new ImagePanel();
             this.statusText = new HoverImageLabel();
-            this.pageDownButton = new ImagePanel();
+            this.leftButtonTextPanel = new ImagePanel();
             this.infoLabel = new HoverImageLabel();
             this.hideItem = new ImagePanel();
             this.mainLayout.SuspendLayout();
@@ -86,9 +86,9 @@ internal sealed partial class MainForm2 : BaseForm
             this.toolLayout.SuspendLayout();
             this.toggleItem.SuspendLayout();
             this.contentPanel.SuspendLayout();
-            this.lastPageButton.SuspendLayout();
-            this.pageUpButton.SuspendLayout();
-            this.pageDownButton.SuspendLayout();
+            this.naviButtonDescPanel.SuspendLayout();
+            this.bigLeftButtonTextPanel.SuspendLayout();
+            this.leftButtonTextPanel.SuspendLayout();
             this.SuspendLayout();
             // 
             // toolTip
@@ -735,7 +735,7 @@ internal sealed partial class MainForm2 : BaseForm
             this.LayoutPanel.Controls.Add(this.copyItem, 1, 6);
             this.LayoutPanel.Controls.Add(this.pinButton, 0, 9);
             this.LayoutPanel.Controls.Add(this.toolLayout, 4, 3);
-            this.LayoutPanel.Controls.Add(this.firstPageButton, 1, 4);
+            this.LayoutPanel.Controls.Add(this.bigLeftButtonTextShadow, 1, 4);
             this.LayoutPanel.Controls.Add(this.toggleItem, 0, 5);
             this.LayoutPanel.Controls.Add(this.contentPanel, 0, 7);
             this.LayoutPanel.Controls.Add(this.footerLabel, 0, 10);
@@ -749,9 +749,9 @@ internal sealed partial class MainForm2 : BaseForm
             this.LayoutPanel.Controls.Add(this.UserConfigPanel, 1, 3);
             this.LayoutPanel.Controls.Add(this.DocumentView, 3, 3);
             this.LayoutPanel.Controls.Add(this.statusLabel, 0, 8);
-            this.LayoutPanel.Controls.Add(this.lastPageButton, 0, 3);
-            this.LayoutPanel.Controls.Add(this.pageUpButton, 0, 4);
-            this.LayoutPanel.Controls.Add(this.pageDownButton, 0, 6);
+            this.LayoutPanel.Controls.Add(this.naviButtonDescPanel, 0, 3);
+            this.LayoutPanel.Controls.Add(this.bigLeftButtonTextPanel, 0, 4);
+            this.LayoutPanel.Controls.Add(this.leftButtonTextPanel, 0, 6);
             this.LayoutPanel.Dock = System.Windows.Forms.DockStyle.Fill;
             this.LayoutPanel.ForeColor = SkinDocument.Ink;
             this.LayoutPanel.SetForeColorKey("LeftToRight");
@@ -1249,21 +1249,21 @@ internal sealed partial class MainForm2 : BaseForm
             this.customAction2Button.UseVisualStyleBackColor = false;
             this.customAction2Button.Click += new System.EventHandler(this.OnExportClicked);
             // 
-            // firstPageButton
+            // bigLeftButtonTextShadow
             // 
-            this.firstPageButton.BackColor = SkinDocument.White;
-            this.firstPageButton.SetBackColorKey("LeftToolBar");
-            this.firstPageButton.BackgroundImage = ((System.Drawing.Image)(resources.GetObject("LeftToolBarShadow.BackgroundImage")));
-            this.firstPageButton.SetImageKey("LeftToolbarHeaderBigLeftButtonTextShadow");
-            this.firstPageButton.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Center;
-            this.firstPageButton.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.firstPageButton.ForeColor = SkinDocument.Ink;
-            this.firstPageButton.SetForeColorKey("LeftToRight");
-            this.firstPageButton.Location = new System.Drawing.Point(250, 138);
-            this.firstPageButton.Margin = new System.Windows.Forms.Padding(0, 1, 0, 1);
-            this.firstPageButton.Name = "ToolbarHeaderBigLeftButtonTextShadow";
-            this.firstPageButton.Size = new System.Drawing.Size(60, 48);
-            this.firstPageButton.TabIndex = 40;
+            this.bigLeftButtonTextShadow.BackColor = SkinDocument.White;
+            this.bigLeftButtonTextShadow.SetBackColorKey("LeftToolBar");
+            this.bigLeftButtonTextShadow.BackgroundImage = ((System.Drawing.Image)(resources.GetObject("LeftToolBarShadow.BackgroundImage")));
+            this.bigLeftButtonTextShadow.SetImageKey("LeftToolbarHeaderBigLeftButtonTextShadow");
+            this.bigLeftButtonTextShadow.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Center;
+            this.bigLeftButtonTextShadow.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.bigLeftButtonTextShadow.ForeColor = SkinDocument.Ink;
+            this.bigLeftButtonTextShadow.SetForeColorKey("LeftToRight");
+            this.bigLeftButtonTextShadow.Location = new System.Drawing.Point(250, 138);
+            this.bigLeftButtonTextShadow.Margin = new System.Windows.Forms.Padding(0, 1, 0, 1);
+            this.bigLeftButtonTextShadow.Name = "ToolbarHeaderBigLeftButtonTextShadow";
+            this.bigLeftButtonTextShadow.Size = new System.Drawing.Size(60, 48);
+            this.bigLeftButtonTextShadow.TabIndex = 40;
             // 
             // toggleItem
             // 
@@ -1452,20 +1452,20 @@ internal sealed partial class MainForm2 : BaseForm
                 this.ApplyLayout();
             };
             // 
-            // lastPageButton
+            // naviButtonDescPanel
             // 
-            this.lastPageButton.BackColor = SkinDocument.White;
-            this.lastPageButton.SetBackColorKey("LeftToolBar");
-            this.lastPageButton.SetImageKey(string.Empty);
-            this.lastPageButton.Controls.Add(this.UserConfigNotice);
-            this.lastPageButton.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.lastPageButton.ForeColor = SkinDocument.Ink;
-            this.lastPageButton.SetForeColorKey("LeftToRight");
-            this.lastPageButton.Location = new System.Drawing.Point(0, 87);
-            this.lastPageButton.Margin = new System.Windows.Forms.Padding(0);
-            this.lastPageButton.Name = "LayoutLeftMainToolbarHeaderNaviButtonDesc";
-            this.lastPageButton.Size = new System.Drawing.Size(250, 50);
-            this.lastPageButton.TabIndex = 41;
+            this.naviButtonDescPanel.BackColor = SkinDocument.White;
+            this.naviButtonDescPanel.SetBackColorKey("LeftToolBar");
+            this.naviButtonDescPanel.SetImageKey(string.Empty);
+            this.naviButtonDescPanel.Controls.Add(this.UserConfigNotice);
+            this.naviButtonDescPanel.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.naviButtonDescPanel.ForeColor = SkinDocument.Ink;
+            this.naviButtonDescPanel.SetForeColorKey("LeftToRight");
+            this.naviButtonDescPanel.Location = new System.Drawing.Point(0, 87);
+            this.naviButtonDescPanel.Margin = new System.Windows.Forms.Padding(0);
+            this.naviButtonDescPanel.Name = "LayoutLeftMainToolbarHeaderNaviButtonDesc";
+            this.naviButtonDescPanel.Size = new System.Drawing.Size(250, 50);
+            this.naviButtonDescPanel.TabIndex = 41;
             // 
             // UserConfigNotice
             // 
@@ -1484,21 +1484,21 @@ internal sealed partial class MainForm2 : BaseForm
             this.UserConfigNotice.TabIndex = 39;
             this.UserConfigNotice.Click += new System.EventHandler(this.OnResetSettingClicked);
             // 
-            // pageUpButton
+            // bigLeftButtonTextPanel
             // 
-            this.pageUpButton.BackColor = SkinDocument.White;
-            this.pageUpButton.SetBackColorKey("LeftToolBar");
-            this.pageUpButton.SetImageKey(string.Empty);
-            this.pageUpButton.Controls.Add(this.showAllItem);
-            this.pageUpButton.Controls.Add(this.statusText);
-            this.pageUpButton.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.pageUpButton.ForeColor = SkinDocument.Ink;
-            this.pageUpButton.SetForeColorKey("LeftToRight");
-            this.pageUpButton.Location = new System.Drawing.Point(0, 138);
-            this.pageUpButton.Margin = new System.Windows.Forms.Padding(0, 1, 0, 1);
-            this.pageUpButton.Name = "ToolbarHeaderBigLeftButtonText";
-            this.pageUpButton.Size = new System.Drawing.Size(250, 48);
-            this.pageUpButton.TabIndex = 42;
+            this.bigLeftButtonTextPanel.BackColor = SkinDocument.White;
+            this.bigLeftButtonTextPanel.SetBackColorKey("LeftToolBar");
+            this.bigLeftButtonTextPanel.SetImageKey(string.Empty);
+            this.bigLeftButtonTextPanel.Controls.Add(this.showAllItem);
+            this.bigLeftButtonTextPanel.Controls.Add(this.statusText);
+            this.bigLeftButtonTextPanel.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.bigLeftButtonTextPanel.ForeColor = SkinDocument.Ink;
+            this.bigLeftButtonTextPanel.SetForeColorKey("LeftToRight");
+            this.bigLeftButtonTextPanel.Location = new System.Drawing.Point(0, 138);
+            this.bigLeftButtonTextPanel.Margin = new System.Windows.Forms.Padding(0, 1, 0, 1);
+            this.bigLeftButtonTextPanel.Name = "ToolbarHeaderBigLeftButtonText";
+            this.bigLeftButtonTextPanel.Size = new System.Drawing.Size(250, 48);
+            this.bigLeftButtonTextPanel.TabIndex = 42;
             // 
             // showAllItem
             // 
@@ -1533,21 +1533,21 @@ internal sealed partial class MainForm2 : BaseForm
             this.statusText.Text = "Print";
             this.statusText.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
             // 
-            // pageDownButton
+            // leftButtonTextPanel
             // 
-            this.pageDownButton.BackColor = SkinDocument.White;
-            this.pageDownButton.SetBackColorKey("LeftToolBar");
-            this.pageDownButton.SetImageKey(string.Empty);
-            this.pageDownButton.Controls.Add(this.infoLabel);
-            this.pageDownButton.Controls.Add(this.hideItem);
-            this.pageDownButton.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.pageDownButton.ForeColor = SkinDocument.Ink;
-            this.pageDownButton.SetForeColorKey("LeftToRight");
-            this.pageDownButton.Location = new System.Drawing.Point(0, 346);
-            this.pageDownButton.Margin = new System.Windows.Forms.Padding(0, 1, 0, 1);
-            this.pageDownButton.Name = "ToolbarHeaderLeftButtonText";
-            this.pageDownButton.Size = new System.Drawing.Size(250, 48);
-            this.pageDownButton.TabIndex = 43;
+            this.leftButtonTextPanel.BackColor = SkinDocument.White;
+            this.leftButtonTextPanel.SetBackColorKey("LeftToolBar");
+            this.leftButtonTextPanel.SetImageKey(string.Empty);
+            this.leftButtonTextPanel.Controls.Add(this.infoLabel);
+            this.leftButtonTextPanel.Controls.Add(this.hideItem);
+            this.leftButtonTextPanel.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.leftButtonTextPanel.ForeColor = SkinDocument.Ink;
+            this.leftButtonTextPanel.SetForeColorKey("LeftToRight");
+            this.leftButtonTextPanel.Location = new System.Drawing.Point(0, 346);
+            this.leftButtonTextPanel.Margin = new System.Windows.Forms.Padding(0, 1, 0, 1);
+            this.leftButtonTextPanel.Name = "ToolbarHeaderLeftButtonText";
+            this.leftButtonTextPanel.Size = new System.Drawing.Size(250, 48);
+            this.leftButtonTextPanel.TabIndex = 43;
             // 
             // infoLabel
             // 
@@ -1607,9 +1607,9 @@ internal sealed partial class MainForm2 : BaseForm
             this.toolLayout.PerformLayout();
             this.toggleItem.ResumeLayout(false);
             this.contentPanel.ResumeLayout(false);
-            this.lastPageButton.ResumeLayout(false);
-            this.pageUpButton.ResumeLayout(false);
-            this.pageDownButton.ResumeLayout(false);
+            this.naviButtonDescPanel.ResumeLayout(false);
+            this.bigLeftButtonTextPanel.ResumeLayout(false);
+            this.leftButtonTextPanel.ResumeLayout(false);
             this.ResumeLayout(false);
 	}
 }

@@ -245,10 +245,10 @@ internal sealed partial class MainForm2 : BaseForm {
    private StateImageButton UserConfigNotice;
    private StateImageButton helpButton;
    private HoverImageLabel DeviceLabel;
-   private ImagePanel firstPageButton;
-   private ImagePanel lastPageButton;
-   private ImagePanel pageUpButton;
-   private ImagePanel pageDownButton;
+   private ImagePanel bigLeftButtonTextShadow;
+   private ImagePanel naviButtonDescPanel;
+   private ImagePanel bigLeftButtonTextPanel;
+   private ImagePanel leftButtonTextPanel;
    private HoverImageLabel statusText;
    private ImagePanel showAllItem;
    private ImagePanel hideItem;
