@@ -47,16 +47,16 @@ internal sealed partial class MainForm2 : BaseForm
             this.DevicePicture = new ImagePanel();
             this.toolLayout = new ColumnLayout();
             this.fillButton = new StateImageButton();
-            this.pageNavigationButtonA = new StateImageButton();
-            this.pageNavigationButtonB = new StateImageButton();
+            this.firstPageButton = new StateImageButton();
+            this.previousPageButton = new StateImageButton();
             this.arrowButton = new StateImageButton();
             this.helpButton = new StateImageButton();
             this.pageNavigationButtonG = new StateImageButton();
             this.eraserButton = new StateImageButton();
             this.pageNavigationButtonE = new StateImageButton();
-            this.lineButton = new StateImageButton();
-            this.circleButton = new StateImageButton();
-            this.TitleLabel = new BorderedTextBox();
+            this.lastPageButton = new StateImageButton();
+            this.nextPageButton = new StateImageButton();
+            this.pageNumberBox = new BorderedTextBox();
             this.customAction2Button = new StateImageButton();
             this.bigLeftButtonTextShadow = new ImagePanel();
             this.toggleItem = new ImagePanel();
@@ -926,11 +926,11 @@ internal sealed partial class MainForm2 : BaseForm
             this.toolLayout.ColumnCount = 1;
             this.toolLayout.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 100F));
             this.toolLayout.Controls.Add(this.helpButton, 0, 1);
-            this.toolLayout.Controls.Add(this.pageNavigationButtonA, 0, 3);
-            this.toolLayout.Controls.Add(this.pageNavigationButtonB, 0, 4);
-            this.toolLayout.Controls.Add(this.TitleLabel, 0, 5);
-            this.toolLayout.Controls.Add(this.circleButton, 0, 6);
-            this.toolLayout.Controls.Add(this.lineButton, 0, 7);
+            this.toolLayout.Controls.Add(this.firstPageButton, 0, 3);
+            this.toolLayout.Controls.Add(this.previousPageButton, 0, 4);
+            this.toolLayout.Controls.Add(this.pageNumberBox, 0, 5);
+            this.toolLayout.Controls.Add(this.nextPageButton, 0, 6);
+            this.toolLayout.Controls.Add(this.lastPageButton, 0, 7);
             this.toolLayout.Controls.Add(this.pageNavigationButtonE, 0, 9);
             this.toolLayout.Controls.Add(this.eraserButton, 0, 10);
             this.toolLayout.Controls.Add(this.pageNavigationButtonG, 0, 12);
@@ -990,51 +990,51 @@ internal sealed partial class MainForm2 : BaseForm
             this.fillButton.UseVisualStyleBackColor = false;
             this.fillButton.Click += new System.EventHandler(this.OnCloseClicked);
             // 
-            // pageNavigationButtonA
+            // firstPageButton
             // 
-            this.pageNavigationButtonA.Anchor = System.Windows.Forms.AnchorStyles.None;
-            this.pageNavigationButtonA.BackColor = SkinDocument.White;
-            this.pageNavigationButtonA.SetNormalCaption("TopToolBar");
-            this.pageNavigationButtonA.SetDisabledImage(((System.Drawing.Image)(resources.GetObject("RightPanelButtonPrev.Image"))));
-            this.pageNavigationButtonA.SetCheckedCaption("RightPanelButtonPrev");
-            this.pageNavigationButtonA.SetPressedImage(((System.Drawing.Image)(resources.GetObject("RightPanelButtonPrev.ImageOver"))));
-            this.pageNavigationButtonA.SetFocusCaption("RightPanelButtonPrev.ImageOver");
-            this.pageNavigationButtonA.Location = new System.Drawing.Point(14, 82);
-            this.pageNavigationButtonA.Margin = new System.Windows.Forms.Padding(0);
-            this.pageNavigationButtonA.Name = "RightPanelButtonPrev";
-            this.pageNavigationButtonA.SetNormalImage(((System.Drawing.Image)(resources.GetObject("RightPanelButtonPrev.ImageOverToDisabled"))));
-            this.pageNavigationButtonA.SetDisabledCaption("RightPanelButtonPrev.ImageOverToDisabled");
-            this.pageNavigationButtonA.Size = new System.Drawing.Size(32, 32);
-            this.pageNavigationButtonA.TabIndex = 35;
-            this.pageNavigationButtonA.SetDisabledTextColor(SkinDocument.Silver);
-            this.pageNavigationButtonA.SetPressedCaption("TimelessBitmap16pt");
-            this.pageNavigationButtonA.SetNormalTextColor(SkinDocument.Ink);
-            this.pageNavigationButtonA.SetHoverCaption("TimelessMediuM-Bold8pt");
-            this.pageNavigationButtonA.UseVisualStyleBackColor = false;
-            this.pageNavigationButtonA.Click += new System.EventHandler(this.OnNextPageClicked);
+            this.firstPageButton.Anchor = System.Windows.Forms.AnchorStyles.None;
+            this.firstPageButton.BackColor = SkinDocument.White;
+            this.firstPageButton.SetNormalCaption("TopToolBar");
+            this.firstPageButton.SetDisabledImage(((System.Drawing.Image)(resources.GetObject("RightPanelButtonPrev.Image"))));
+            this.firstPageButton.SetCheckedCaption("RightPanelButtonPrev");
+            this.firstPageButton.SetPressedImage(((System.Drawing.Image)(resources.GetObject("RightPanelButtonPrev.ImageOver"))));
+            this.firstPageButton.SetFocusCaption("RightPanelButtonPrev.ImageOver");
+            this.firstPageButton.Location = new System.Drawing.Point(14, 82);
+            this.firstPageButton.Margin = new System.Windows.Forms.Padding(0);
+            this.firstPageButton.Name = "RightPanelButtonPrev";
+            this.firstPageButton.SetNormalImage(((System.Drawing.Image)(resources.GetObject("RightPanelButtonPrev.ImageOverToDisabled"))));
+            this.firstPageButton.SetDisabledCaption("RightPanelButtonPrev.ImageOverToDisabled");
+            this.firstPageButton.Size = new System.Drawing.Size(32, 32);
+            this.firstPageButton.TabIndex = 35;
+            this.firstPageButton.SetDisabledTextColor(SkinDocument.Silver);
+            this.firstPageButton.SetPressedCaption("TimelessBitmap16pt");
+            this.firstPageButton.SetNormalTextColor(SkinDocument.Ink);
+            this.firstPageButton.SetHoverCaption("TimelessMediuM-Bold8pt");
+            this.firstPageButton.UseVisualStyleBackColor = false;
+            this.firstPageButton.Click += new System.EventHandler(this.OnFirstPageClicked);
             // 
-            // pageNavigationButtonB
+            // previousPageButton
             // 
-            this.pageNavigationButtonB.Anchor = System.Windows.Forms.AnchorStyles.None;
-            this.pageNavigationButtonB.BackColor = SkinDocument.White;
-            this.pageNavigationButtonB.SetNormalCaption("TopToolBar");
-            this.pageNavigationButtonB.SetDisabledImage(((System.Drawing.Image)(resources.GetObject("RightPanelButtonNext.Image"))));
-            this.pageNavigationButtonB.SetCheckedCaption("RightPanelButtonNext");
-            this.pageNavigationButtonB.SetPressedImage(((System.Drawing.Image)(resources.GetObject("RightPanelButtonNext.ImageOver"))));
-            this.pageNavigationButtonB.SetFocusCaption("RightPanelButtonNext.ImageOver");
-            this.pageNavigationButtonB.Location = new System.Drawing.Point(14, 122);
-            this.pageNavigationButtonB.Margin = new System.Windows.Forms.Padding(0);
-            this.pageNavigationButtonB.Name = "RightPanelButtonNext";
-            this.pageNavigationButtonB.SetNormalImage(((System.Drawing.Image)(resources.GetObject("RightPanelButtonNext.ImageOverToDisabled"))));
-            this.pageNavigationButtonB.SetDisabledCaption("RightPanelButtonNext.ImageOverToDisabled");
-            this.pageNavigationButtonB.Size = new System.Drawing.Size(32, 32);
-            this.pageNavigationButtonB.TabIndex = 36;
-            this.pageNavigationButtonB.SetDisabledTextColor(SkinDocument.Silver);
-            this.pageNavigationButtonB.SetPressedCaption("TimelessBitmap16pt");
-            this.pageNavigationButtonB.SetNormalTextColor(SkinDocument.Ink);
-            this.pageNavigationButtonB.SetHoverCaption("TimelessMediuM-Bold8pt");
-            this.pageNavigationButtonB.UseVisualStyleBackColor = false;
-            this.pageNavigationButtonB.Click += new System.EventHandler(this.OnPreviousPageClicked);
+            this.previousPageButton.Anchor = System.Windows.Forms.AnchorStyles.None;
+            this.previousPageButton.BackColor = SkinDocument.White;
+            this.previousPageButton.SetNormalCaption("TopToolBar");
+            this.previousPageButton.SetDisabledImage(((System.Drawing.Image)(resources.GetObject("RightPanelButtonNext.Image"))));
+            this.previousPageButton.SetCheckedCaption("RightPanelButtonNext");
+            this.previousPageButton.SetPressedImage(((System.Drawing.Image)(resources.GetObject("RightPanelButtonNext.ImageOver"))));
+            this.previousPageButton.SetFocusCaption("RightPanelButtonNext.ImageOver");
+            this.previousPageButton.Location = new System.Drawing.Point(14, 122);
+            this.previousPageButton.Margin = new System.Windows.Forms.Padding(0);
+            this.previousPageButton.Name = "RightPanelButtonNext";
+            this.previousPageButton.SetNormalImage(((System.Drawing.Image)(resources.GetObject("RightPanelButtonNext.ImageOverToDisabled"))));
+            this.previousPageButton.SetDisabledCaption("RightPanelButtonNext.ImageOverToDisabled");
+            this.previousPageButton.Size = new System.Drawing.Size(32, 32);
+            this.previousPageButton.TabIndex = 36;
+            this.previousPageButton.SetDisabledTextColor(SkinDocument.Silver);
+            this.previousPageButton.SetPressedCaption("TimelessBitmap16pt");
+            this.previousPageButton.SetNormalTextColor(SkinDocument.Ink);
+            this.previousPageButton.SetHoverCaption("TimelessMediuM-Bold8pt");
+            this.previousPageButton.UseVisualStyleBackColor = false;
+            this.previousPageButton.Click += new System.EventHandler(this.OnPreviousPageClicked);
             // 
             // arrowButton
             // 
@@ -1156,75 +1156,75 @@ internal sealed partial class MainForm2 : BaseForm
             this.pageNavigationButtonE.UseVisualStyleBackColor = false;
             this.pageNavigationButtonE.Click += new System.EventHandler(this.OnDisableEditClicked);
             // 
-            // lineButton
+            // lastPageButton
             // 
-            this.lineButton.Anchor = System.Windows.Forms.AnchorStyles.None;
-            this.lineButton.BackColor = SkinDocument.White;
-            this.lineButton.SetNormalCaption("TopToolBar");
-            this.lineButton.SetDisabledImage(((System.Drawing.Image)(resources.GetObject("RightPanelButtonRight.Image"))));
-            this.lineButton.SetCheckedCaption("RightPanelButtonMoveRight");
-            this.lineButton.SetPressedImage(((System.Drawing.Image)(resources.GetObject("RightPanelButtonRight.ImageOver"))));
-            this.lineButton.SetFocusCaption("RightPanelButtonRight.ImageOver");
-            this.lineButton.Location = new System.Drawing.Point(14, 232);
-            this.lineButton.Margin = new System.Windows.Forms.Padding(0);
-            this.lineButton.Name = "RightPanelButtonMoveRight";
-            this.lineButton.SetNormalImage(((System.Drawing.Image)(resources.GetObject("RightPanelButtonRight.ImageOverToDisabled"))));
-            this.lineButton.SetDisabledCaption("RightPanelButtonRight.ImageOverToDisabled");
-            this.lineButton.Size = new System.Drawing.Size(32, 32);
-            this.lineButton.TabIndex = 38;
-            this.lineButton.SetDisabledTextColor(SkinDocument.Silver);
-            this.lineButton.SetPressedCaption("TimelessBitmap16pt");
-            this.lineButton.SetNormalTextColor(SkinDocument.Ink);
-            this.lineButton.SetHoverCaption("TimelessMediuM-Bold8pt");
-            this.lineButton.UseVisualStyleBackColor = false;
-            this.lineButton.Click += new System.EventHandler(this.OnRemoveItemClicked);
+            this.lastPageButton.Anchor = System.Windows.Forms.AnchorStyles.None;
+            this.lastPageButton.BackColor = SkinDocument.White;
+            this.lastPageButton.SetNormalCaption("TopToolBar");
+            this.lastPageButton.SetDisabledImage(((System.Drawing.Image)(resources.GetObject("RightPanelButtonRight.Image"))));
+            this.lastPageButton.SetCheckedCaption("RightPanelButtonMoveRight");
+            this.lastPageButton.SetPressedImage(((System.Drawing.Image)(resources.GetObject("RightPanelButtonRight.ImageOver"))));
+            this.lastPageButton.SetFocusCaption("RightPanelButtonRight.ImageOver");
+            this.lastPageButton.Location = new System.Drawing.Point(14, 232);
+            this.lastPageButton.Margin = new System.Windows.Forms.Padding(0);
+            this.lastPageButton.Name = "RightPanelButtonMoveRight";
+            this.lastPageButton.SetNormalImage(((System.Drawing.Image)(resources.GetObject("RightPanelButtonRight.ImageOverToDisabled"))));
+            this.lastPageButton.SetDisabledCaption("RightPanelButtonRight.ImageOverToDisabled");
+            this.lastPageButton.Size = new System.Drawing.Size(32, 32);
+            this.lastPageButton.TabIndex = 38;
+            this.lastPageButton.SetDisabledTextColor(SkinDocument.Silver);
+            this.lastPageButton.SetPressedCaption("TimelessBitmap16pt");
+            this.lastPageButton.SetNormalTextColor(SkinDocument.Ink);
+            this.lastPageButton.SetHoverCaption("TimelessMediuM-Bold8pt");
+            this.lastPageButton.UseVisualStyleBackColor = false;
+            this.lastPageButton.Click += new System.EventHandler(this.OnLastPageClicked);
             // 
-            // circleButton
+            // nextPageButton
             // 
-            this.circleButton.Anchor = System.Windows.Forms.AnchorStyles.None;
-            this.circleButton.BackColor = SkinDocument.White;
-            this.circleButton.SetNormalCaption("TopToolBar");
-            this.circleButton.SetDisabledImage(((System.Drawing.Image)(resources.GetObject("RightPanelButtonDelete.Image"))));
-            this.circleButton.SetCheckedCaption("RightPanelButtonDelete");
-            this.circleButton.SetPressedImage(((System.Drawing.Image)(resources.GetObject("RightPanelButtonDelete.ImageOver"))));
-            this.circleButton.SetFocusCaption("RightPanelButtonDelete.ImageOver");
-            this.circleButton.Location = new System.Drawing.Point(14, 192);
-            this.circleButton.Margin = new System.Windows.Forms.Padding(0);
-            this.circleButton.Name = "RightPanelButtonDelete";
-            this.circleButton.SetNormalImage(((System.Drawing.Image)(resources.GetObject("RightPanelButtonDelete.ImageOverToDisabled"))));
-            this.circleButton.SetDisabledCaption("RightPanelButtonDelete.ImageOverToDisabled");
-            this.circleButton.Size = new System.Drawing.Size(32, 32);
-            this.circleButton.TabIndex = 37;
-            this.circleButton.SetDisabledTextColor(SkinDocument.Silver);
-            this.circleButton.SetPressedCaption("TimelessBitmap16pt");
-            this.circleButton.SetNormalTextColor(SkinDocument.Ink);
-            this.circleButton.SetHoverCaption("TimelessMediuM-Bold8pt");
-            this.circleButton.UseVisualStyleBackColor = false;
-            this.circleButton.Click += (a, b) =>
+            this.nextPageButton.Anchor = System.Windows.Forms.AnchorStyles.None;
+            this.nextPageButton.BackColor = SkinDocument.White;
+            this.nextPageButton.SetNormalCaption("TopToolBar");
+            this.nextPageButton.SetDisabledImage(((System.Drawing.Image)(resources.GetObject("RightPanelButtonDelete.Image"))));
+            this.nextPageButton.SetCheckedCaption("RightPanelButtonDelete");
+            this.nextPageButton.SetPressedImage(((System.Drawing.Image)(resources.GetObject("RightPanelButtonDelete.ImageOver"))));
+            this.nextPageButton.SetFocusCaption("RightPanelButtonDelete.ImageOver");
+            this.nextPageButton.Location = new System.Drawing.Point(14, 192);
+            this.nextPageButton.Margin = new System.Windows.Forms.Padding(0);
+            this.nextPageButton.Name = "RightPanelButtonDelete";
+            this.nextPageButton.SetNormalImage(((System.Drawing.Image)(resources.GetObject("RightPanelButtonDelete.ImageOverToDisabled"))));
+            this.nextPageButton.SetDisabledCaption("RightPanelButtonDelete.ImageOverToDisabled");
+            this.nextPageButton.Size = new System.Drawing.Size(32, 32);
+            this.nextPageButton.TabIndex = 37;
+            this.nextPageButton.SetDisabledTextColor(SkinDocument.Silver);
+            this.nextPageButton.SetPressedCaption("TimelessBitmap16pt");
+            this.nextPageButton.SetNormalTextColor(SkinDocument.Ink);
+            this.nextPageButton.SetHoverCaption("TimelessMediuM-Bold8pt");
+            this.nextPageButton.UseVisualStyleBackColor = false;
+            this.nextPageButton.Click += (a, b) =>
             {
                 this.DocumentView.GoToNextPage();
             };
             // 
-            // TitleLabel
+            // pageNumberBox
             // 
-            this.TitleLabel.Anchor = System.Windows.Forms.AnchorStyles.None;
-            this.TitleLabel.BackColor = SkinDocument.White;
-            this.TitleLabel.SetBackColorKey("TopToolBar");
-            this.TitleLabel.BorderStyle = System.Windows.Forms.BorderStyle.None;
-            this.TitleLabel.SetBorderColor(System.Drawing.Color.Transparent);
-            this.TitleLabel.SetBorderColorKey("TimelessLight8pt");
-            this.TitleLabel.SetForeColorKey("LeftToRight");
-            this.TitleLabel.Location = new System.Drawing.Point(3, 166);
-            this.TitleLabel.Name = "RightNUD_PageNr";
-            this.TitleLabel.Size = new System.Drawing.Size(54, 13);
-            this.TitleLabel.TabIndex = 44;
-            this.TitleLabel.TextAlign = System.Windows.Forms.HorizontalAlignment.Center;
-            this.TitleLabel.Click += (a, b) =>
+            this.pageNumberBox.Anchor = System.Windows.Forms.AnchorStyles.None;
+            this.pageNumberBox.BackColor = SkinDocument.White;
+            this.pageNumberBox.SetBackColorKey("TopToolBar");
+            this.pageNumberBox.BorderStyle = System.Windows.Forms.BorderStyle.None;
+            this.pageNumberBox.SetBorderColor(System.Drawing.Color.Transparent);
+            this.pageNumberBox.SetBorderColorKey("TimelessLight8pt");
+            this.pageNumberBox.SetForeColorKey("LeftToRight");
+            this.pageNumberBox.Location = new System.Drawing.Point(3, 166);
+            this.pageNumberBox.Name = "RightNUD_PageNr";
+            this.pageNumberBox.Size = new System.Drawing.Size(54, 13);
+            this.pageNumberBox.TabIndex = 44;
+            this.pageNumberBox.TextAlign = System.Windows.Forms.HorizontalAlignment.Center;
+            this.pageNumberBox.Click += (a, b) =>
             {
-                this.TitleLabel.SelectAll();
+                this.pageNumberBox.SelectAll();
             };
-            this.TitleLabel.Enter += new System.EventHandler(this.OnPageNumberEnter);
-            this.TitleLabel.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.OnPageNumberKeyPress);
+            this.pageNumberBox.Enter += new System.EventHandler(this.OnPageNumberEnter);
+            this.pageNumberBox.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.OnPageNumberKeyPress);
             // 
             // customAction2Button
             // 

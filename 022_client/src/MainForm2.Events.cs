@@ -887,7 +887,7 @@ internal sealed partial class MainForm2 : BaseForm
     public void ResetView()
     {
         this.statusLabel.Text = string.Empty;
-        this.TitleLabel.Text = string.Empty;
+        this.pageNumberBox.Text = string.Empty;
         this.Text = MainForm2.BaseTitle;
 
         this.SessionManager.ApplyDefaultStates();

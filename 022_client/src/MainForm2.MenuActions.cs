@@ -290,7 +290,7 @@ sealed partial class MainForm2 : BaseForm
 
                     RefreshSelection();
 
-                    TitleLabel.Text = string.Empty;
+                    pageNumberBox.Text = string.Empty;
 
                     // The view is unloaded before the attachment panel is rebuilt and reloaded
                     // afterwards, so it shows the file just written. SavedSelection brings back
@@ -360,7 +360,7 @@ sealed partial class MainForm2 : BaseForm
 
                     RefreshSelection();
 
-                    TitleLabel.Text = string.Empty;
+                    pageNumberBox.Text = string.Empty;
 
                     DocumentView.UnloadDocument();
 
@@ -513,7 +513,7 @@ sealed partial class MainForm2 : BaseForm
         UpdateEditButtons(true, false);
     }
 
-    private void OnRemoveItemClicked(object sender, EventArgs e)
+    private void OnLastPageClicked(object sender, EventArgs e)
     {
         DocumentView.GoToLastPage();
     }
@@ -523,7 +523,7 @@ sealed partial class MainForm2 : BaseForm
         DocumentView.GoToPreviousPage();
     }
 
-    private void OnNextPageClicked(object sender, EventArgs e)
+    private void OnFirstPageClicked(object sender, EventArgs e)
     {
         DocumentView.GoToFirstPage();
     }
@@ -537,27 +537,27 @@ sealed partial class MainForm2 : BaseForm
     {
         if (e.KeyChar == '\r')
         {
-            DocumentView.GoToPage(TitleLabel.Text.Trim());
+            DocumentView.GoToPage(pageNumberBox.Text.Trim());
         }
     }
 
     private void OnPageNumberEnter(object sender, EventArgs e)
     {
-        TitleLabel.SelectAll();
+        pageNumberBox.SelectAll();
     }
 
     private void UpdatePageNavigation(int currentPage, int pageCount)
     {
         // Backward buttons are enabled past page 1, and forward buttons before the last page pageCount.
-        TitleLabel.Text = string.Format(StringResolver.GetString(-378108569), currentPage, pageCount);
+        pageNumberBox.Text = string.Format(StringResolver.GetString(-378108569), currentPage, pageCount);
 
         var f = currentPage > 1;
-        pageNavigationButtonA.Enabled = f;
-        pageNavigationButtonB.Enabled = f;
+        firstPageButton.Enabled = f;
+        previousPageButton.Enabled = f;
 
         f = currentPage < pageCount;
-        lineButton.Enabled = f;
-        circleButton.Enabled = f;
+        lastPageButton.Enabled = f;
+        nextPageButton.Enabled = f;
     }
 
     private void OnExportClicked(object sender, EventArgs e)
