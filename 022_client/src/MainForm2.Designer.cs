@@ -49,11 +49,11 @@ internal sealed partial class MainForm2 : BaseForm
             this.fillButton = new StateImageButton();
             this.firstPageButton = new StateImageButton();
             this.previousPageButton = new StateImageButton();
-            this.arrowButton = new StateImageButton();
+            this.zoomInButton = new StateImageButton();
             this.helpButton = new StateImageButton();
-            this.pageNavigationButtonG = new StateImageButton();
-            this.eraserButton = new StateImageButton();
-            this.pageNavigationButtonE = new StateImageButton();
+            this.zoomOutButton = new StateImageButton();
+            this.singlePageButton = new StateImageButton();
+            this.fitWidthButton = new StateImageButton();
             this.lastPageButton = new StateImageButton();
             this.nextPageButton = new StateImageButton();
             this.pageNumberBox = new BorderedTextBox();
@@ -931,10 +931,10 @@ internal sealed partial class MainForm2 : BaseForm
             this.toolLayout.Controls.Add(this.pageNumberBox, 0, 5);
             this.toolLayout.Controls.Add(this.nextPageButton, 0, 6);
             this.toolLayout.Controls.Add(this.lastPageButton, 0, 7);
-            this.toolLayout.Controls.Add(this.pageNavigationButtonE, 0, 9);
-            this.toolLayout.Controls.Add(this.eraserButton, 0, 10);
-            this.toolLayout.Controls.Add(this.pageNavigationButtonG, 0, 12);
-            this.toolLayout.Controls.Add(this.arrowButton, 0, 13);
+            this.toolLayout.Controls.Add(this.fitWidthButton, 0, 9);
+            this.toolLayout.Controls.Add(this.singlePageButton, 0, 10);
+            this.toolLayout.Controls.Add(this.zoomOutButton, 0, 12);
+            this.toolLayout.Controls.Add(this.zoomInButton, 0, 13);
             this.toolLayout.Controls.Add(this.fillButton, 0, 15);
             this.toolLayout.Controls.Add(this.customAction2Button, 0, 17);
             this.toolLayout.Dock = System.Windows.Forms.DockStyle.Fill;
@@ -1036,31 +1036,31 @@ internal sealed partial class MainForm2 : BaseForm
             this.previousPageButton.UseVisualStyleBackColor = false;
             this.previousPageButton.Click += new System.EventHandler(this.OnPreviousPageClicked);
             // 
-            // arrowButton
+            // zoomInButton
             // 
-            this.arrowButton.Anchor = System.Windows.Forms.AnchorStyles.None;
-            this.arrowButton.BackColor = SkinDocument.White;
-            this.arrowButton.SetNormalCaption("TopToolBar");
-            this.arrowButton.SetDisabledImage(((System.Drawing.Image)(resources.GetObject("RightPanelButtonPreviewShowHideModifyNote.Image"))));
-            this.arrowButton.SetCheckedCaption("RightPanelButtonPreviewShowHideModifyNote");
-            this.arrowButton.SetPressedImage(((System.Drawing.Image)(resources.GetObject("RightPanelButtonPreviewShowHideModifyNote.ImageOver"))));
-            this.arrowButton.SetFocusCaption("RightPanelButtonPreviewShowHideModifyNote.ImageOver");
-            this.arrowButton.Location = new System.Drawing.Point(14, 417);
-            this.arrowButton.Margin = new System.Windows.Forms.Padding(0);
-            this.arrowButton.Name = "RightPanelButtonPreviewShowHideModifyNote";
-            this.arrowButton.SetNormalImage(((System.Drawing.Image)(resources.GetObject("RightPanelButtonPreviewShowHideModifyNote.ImageOverToDisabled"))));
-            this.arrowButton.SetDisabledCaption("RightPanelButtonPreviewShowHideModifyNote.ImageOverToDisabled");
-            this.arrowButton.Size = new System.Drawing.Size(32, 32);
-            this.arrowButton.TabIndex = 42;
-            this.arrowButton.SetDisabledTextColor(SkinDocument.Silver);
-            this.arrowButton.SetPressedCaption("TimelessBitmap16pt");
-            this.arrowButton.SetNormalTextColor(SkinDocument.Ink);
-            this.arrowButton.SetHoverCaption("TimelessMediuM-Bold8pt");
-            this.arrowButton.UseVisualStyleBackColor = false;
-            this.arrowButton.Click += new System.EventHandler((a, b) =>
+            this.zoomInButton.Anchor = System.Windows.Forms.AnchorStyles.None;
+            this.zoomInButton.BackColor = SkinDocument.White;
+            this.zoomInButton.SetNormalCaption("TopToolBar");
+            this.zoomInButton.SetDisabledImage(((System.Drawing.Image)(resources.GetObject("RightPanelButtonPreviewShowHideModifyNote.Image"))));
+            this.zoomInButton.SetCheckedCaption("RightPanelButtonPreviewShowHideModifyNote");
+            this.zoomInButton.SetPressedImage(((System.Drawing.Image)(resources.GetObject("RightPanelButtonPreviewShowHideModifyNote.ImageOver"))));
+            this.zoomInButton.SetFocusCaption("RightPanelButtonPreviewShowHideModifyNote.ImageOver");
+            this.zoomInButton.Location = new System.Drawing.Point(14, 417);
+            this.zoomInButton.Margin = new System.Windows.Forms.Padding(0);
+            this.zoomInButton.Name = "RightPanelButtonPreviewShowHideModifyNote";
+            this.zoomInButton.SetNormalImage(((System.Drawing.Image)(resources.GetObject("RightPanelButtonPreviewShowHideModifyNote.ImageOverToDisabled"))));
+            this.zoomInButton.SetDisabledCaption("RightPanelButtonPreviewShowHideModifyNote.ImageOverToDisabled");
+            this.zoomInButton.Size = new System.Drawing.Size(32, 32);
+            this.zoomInButton.TabIndex = 42;
+            this.zoomInButton.SetDisabledTextColor(SkinDocument.Silver);
+            this.zoomInButton.SetPressedCaption("TimelessBitmap16pt");
+            this.zoomInButton.SetNormalTextColor(SkinDocument.Ink);
+            this.zoomInButton.SetHoverCaption("TimelessMediuM-Bold8pt");
+            this.zoomInButton.UseVisualStyleBackColor = false;
+            this.zoomInButton.Click += new System.EventHandler((a, b) =>
             {
                 this.DocumentView.ZoomIn();
-                this.UpdateEditButtons(true, true);
+                this.UpdateZoomButtons(true, true);
             });
             // 
             // helpButton
@@ -1087,74 +1087,74 @@ internal sealed partial class MainForm2 : BaseForm
             this.helpButton.ImageAlign = System.Drawing.ContentAlignment.TopCenter;
             this.helpButton.Click += new System.EventHandler(this.OnNonEmptyEventReceived);
             // 
-            // pageNavigationButtonG
+            // zoomOutButton
             // 
-            this.pageNavigationButtonG.Anchor = System.Windows.Forms.AnchorStyles.None;
-            this.pageNavigationButtonG.BackColor = SkinDocument.White;
-            this.pageNavigationButtonG.SetNormalCaption("TopToolBar");
-            this.pageNavigationButtonG.SetDisabledImage(((System.Drawing.Image)(resources.GetObject("RightPanelButtonZoomIn.Image"))));
-            this.pageNavigationButtonG.SetCheckedCaption("RightPanelButtonZoomIn");
-            this.pageNavigationButtonG.SetPressedImage(((System.Drawing.Image)(resources.GetObject("RightPanelButtonZoomIn.ImageOver"))));
-            this.pageNavigationButtonG.SetFocusCaption("RightPanelButtonZoomIn.ImageOver");
-            this.pageNavigationButtonG.Location = new System.Drawing.Point(14, 377);
-            this.pageNavigationButtonG.Margin = new System.Windows.Forms.Padding(0);
-            this.pageNavigationButtonG.Name = "RightPanelButtonZoomIn";
-            this.pageNavigationButtonG.SetNormalImage(((System.Drawing.Image)(resources.GetObject("RightPanelButtonZoomIn.ImageOverToDisabled"))));
-            this.pageNavigationButtonG.SetDisabledCaption("RightPanelButtonZoomIn.ImageOverToDisabled");
-            this.pageNavigationButtonG.Size = new System.Drawing.Size(32, 32);
-            this.pageNavigationButtonG.TabIndex = 41;
-            this.pageNavigationButtonG.SetDisabledTextColor(SkinDocument.Silver);
-            this.pageNavigationButtonG.SetPressedCaption("TimelessBitmap16pt");
-            this.pageNavigationButtonG.SetNormalTextColor(SkinDocument.Ink);
-            this.pageNavigationButtonG.SetHoverCaption("TimelessMediuM-Bold8pt");
-            this.pageNavigationButtonG.UseVisualStyleBackColor = false;
-            this.pageNavigationButtonG.Click += new System.EventHandler(this.OnEnableEditClicked);
+            this.zoomOutButton.Anchor = System.Windows.Forms.AnchorStyles.None;
+            this.zoomOutButton.BackColor = SkinDocument.White;
+            this.zoomOutButton.SetNormalCaption("TopToolBar");
+            this.zoomOutButton.SetDisabledImage(((System.Drawing.Image)(resources.GetObject("RightPanelButtonZoomIn.Image"))));
+            this.zoomOutButton.SetCheckedCaption("RightPanelButtonZoomIn");
+            this.zoomOutButton.SetPressedImage(((System.Drawing.Image)(resources.GetObject("RightPanelButtonZoomIn.ImageOver"))));
+            this.zoomOutButton.SetFocusCaption("RightPanelButtonZoomIn.ImageOver");
+            this.zoomOutButton.Location = new System.Drawing.Point(14, 377);
+            this.zoomOutButton.Margin = new System.Windows.Forms.Padding(0);
+            this.zoomOutButton.Name = "RightPanelButtonZoomIn";
+            this.zoomOutButton.SetNormalImage(((System.Drawing.Image)(resources.GetObject("RightPanelButtonZoomIn.ImageOverToDisabled"))));
+            this.zoomOutButton.SetDisabledCaption("RightPanelButtonZoomIn.ImageOverToDisabled");
+            this.zoomOutButton.Size = new System.Drawing.Size(32, 32);
+            this.zoomOutButton.TabIndex = 41;
+            this.zoomOutButton.SetDisabledTextColor(SkinDocument.Silver);
+            this.zoomOutButton.SetPressedCaption("TimelessBitmap16pt");
+            this.zoomOutButton.SetNormalTextColor(SkinDocument.Ink);
+            this.zoomOutButton.SetHoverCaption("TimelessMediuM-Bold8pt");
+            this.zoomOutButton.UseVisualStyleBackColor = false;
+            this.zoomOutButton.Click += new System.EventHandler(this.OnZoomOutClicked);
             // 
-            // eraserButton
+            // singlePageButton
             // 
-            this.eraserButton.Anchor = System.Windows.Forms.AnchorStyles.None;
-            this.eraserButton.BackColor = SkinDocument.White;
-            this.eraserButton.SetNormalCaption("TopToolBar");
-            this.eraserButton.SetDisabledImage(((System.Drawing.Image)(resources.GetObject("RightPanelButtonZoomFit.Image"))));
-            this.eraserButton.SetCheckedCaption("RightPanelButtonZoomFit");
-            this.eraserButton.SetPressedImage(((System.Drawing.Image)(resources.GetObject("RightPanelButtonZoomFit.ImageOver"))));
-            this.eraserButton.SetFocusCaption("RightPanelButtonZoomFit.ImageOver");
-            this.eraserButton.Location = new System.Drawing.Point(14, 337);
-            this.eraserButton.Margin = new System.Windows.Forms.Padding(0);
-            this.eraserButton.Name = "RightPanelButtonZoomFit";
-            this.eraserButton.SetNormalImage(((System.Drawing.Image)(resources.GetObject("RightPanelButtonZoomFit.ImageOverToDisabled"))));
-            this.eraserButton.SetDisabledCaption("RightPanelButtonZoomFit.ImageOverToDisabled");
-            this.eraserButton.Size = new System.Drawing.Size(32, 32);
-            this.eraserButton.TabIndex = 40;
-            this.eraserButton.SetDisabledTextColor(SkinDocument.Silver);
-            this.eraserButton.SetPressedCaption("TimelessBitmap16pt");
-            this.eraserButton.SetNormalTextColor(SkinDocument.Ink);
-            this.eraserButton.SetHoverCaption("TimelessMediuM-Bold8pt");
-            this.eraserButton.UseVisualStyleBackColor = false;
-            this.eraserButton.Click += new System.EventHandler(this.OnLockEditClicked);
+            this.singlePageButton.Anchor = System.Windows.Forms.AnchorStyles.None;
+            this.singlePageButton.BackColor = SkinDocument.White;
+            this.singlePageButton.SetNormalCaption("TopToolBar");
+            this.singlePageButton.SetDisabledImage(((System.Drawing.Image)(resources.GetObject("RightPanelButtonZoomFit.Image"))));
+            this.singlePageButton.SetCheckedCaption("RightPanelButtonZoomFit");
+            this.singlePageButton.SetPressedImage(((System.Drawing.Image)(resources.GetObject("RightPanelButtonZoomFit.ImageOver"))));
+            this.singlePageButton.SetFocusCaption("RightPanelButtonZoomFit.ImageOver");
+            this.singlePageButton.Location = new System.Drawing.Point(14, 337);
+            this.singlePageButton.Margin = new System.Windows.Forms.Padding(0);
+            this.singlePageButton.Name = "RightPanelButtonZoomFit";
+            this.singlePageButton.SetNormalImage(((System.Drawing.Image)(resources.GetObject("RightPanelButtonZoomFit.ImageOverToDisabled"))));
+            this.singlePageButton.SetDisabledCaption("RightPanelButtonZoomFit.ImageOverToDisabled");
+            this.singlePageButton.Size = new System.Drawing.Size(32, 32);
+            this.singlePageButton.TabIndex = 40;
+            this.singlePageButton.SetDisabledTextColor(SkinDocument.Silver);
+            this.singlePageButton.SetPressedCaption("TimelessBitmap16pt");
+            this.singlePageButton.SetNormalTextColor(SkinDocument.Ink);
+            this.singlePageButton.SetHoverCaption("TimelessMediuM-Bold8pt");
+            this.singlePageButton.UseVisualStyleBackColor = false;
+            this.singlePageButton.Click += new System.EventHandler(this.OnSinglePageClicked);
             // 
-            // pageNavigationButtonE
+            // fitWidthButton
             // 
-            this.pageNavigationButtonE.Anchor = System.Windows.Forms.AnchorStyles.None;
-            this.pageNavigationButtonE.BackColor = SkinDocument.White;
-            this.pageNavigationButtonE.SetNormalCaption("TopToolBar");
-            this.pageNavigationButtonE.SetDisabledImage(((System.Drawing.Image)(resources.GetObject("RightPanelButtonZoomOut.Image"))));
-            this.pageNavigationButtonE.SetCheckedCaption("RightPanelButtonZoomOut");
-            this.pageNavigationButtonE.SetPressedImage(((System.Drawing.Image)(resources.GetObject("RightPanelButtonZoomOut.ImageOver"))));
-            this.pageNavigationButtonE.SetFocusCaption("RightPanelButtonZoomOut.ImageOver");
-            this.pageNavigationButtonE.Location = new System.Drawing.Point(14, 297);
-            this.pageNavigationButtonE.Margin = new System.Windows.Forms.Padding(0);
-            this.pageNavigationButtonE.Name = "RightPanelButtonZoomOut";
-            this.pageNavigationButtonE.SetNormalImage(((System.Drawing.Image)(resources.GetObject("RightPanelButtonZoomOut.ImageOverToDisabled"))));
-            this.pageNavigationButtonE.SetDisabledCaption("RightPanelButtonZoomOut.ImageOverToDisabled");
-            this.pageNavigationButtonE.Size = new System.Drawing.Size(32, 32);
-            this.pageNavigationButtonE.TabIndex = 39;
-            this.pageNavigationButtonE.SetDisabledTextColor(SkinDocument.Silver);
-            this.pageNavigationButtonE.SetPressedCaption("TimelessBitmap16pt");
-            this.pageNavigationButtonE.SetNormalTextColor(SkinDocument.Ink);
-            this.pageNavigationButtonE.SetHoverCaption("TimelessMediuM-Bold8pt");
-            this.pageNavigationButtonE.UseVisualStyleBackColor = false;
-            this.pageNavigationButtonE.Click += new System.EventHandler(this.OnDisableEditClicked);
+            this.fitWidthButton.Anchor = System.Windows.Forms.AnchorStyles.None;
+            this.fitWidthButton.BackColor = SkinDocument.White;
+            this.fitWidthButton.SetNormalCaption("TopToolBar");
+            this.fitWidthButton.SetDisabledImage(((System.Drawing.Image)(resources.GetObject("RightPanelButtonZoomOut.Image"))));
+            this.fitWidthButton.SetCheckedCaption("RightPanelButtonZoomOut");
+            this.fitWidthButton.SetPressedImage(((System.Drawing.Image)(resources.GetObject("RightPanelButtonZoomOut.ImageOver"))));
+            this.fitWidthButton.SetFocusCaption("RightPanelButtonZoomOut.ImageOver");
+            this.fitWidthButton.Location = new System.Drawing.Point(14, 297);
+            this.fitWidthButton.Margin = new System.Windows.Forms.Padding(0);
+            this.fitWidthButton.Name = "RightPanelButtonZoomOut";
+            this.fitWidthButton.SetNormalImage(((System.Drawing.Image)(resources.GetObject("RightPanelButtonZoomOut.ImageOverToDisabled"))));
+            this.fitWidthButton.SetDisabledCaption("RightPanelButtonZoomOut.ImageOverToDisabled");
+            this.fitWidthButton.Size = new System.Drawing.Size(32, 32);
+            this.fitWidthButton.TabIndex = 39;
+            this.fitWidthButton.SetDisabledTextColor(SkinDocument.Silver);
+            this.fitWidthButton.SetPressedCaption("TimelessBitmap16pt");
+            this.fitWidthButton.SetNormalTextColor(SkinDocument.Ink);
+            this.fitWidthButton.SetHoverCaption("TimelessMediuM-Bold8pt");
+            this.fitWidthButton.UseVisualStyleBackColor = false;
+            this.fitWidthButton.Click += new System.EventHandler(this.OnFitWidthClicked);
             // 
             // lastPageButton
             // 

@@ -484,33 +484,33 @@ sealed partial class MainForm2 : BaseForm
     }
     #endregion
     #region [ content area controls setup ]
-    private void UpdateEditButtons(bool loaded, bool dirty)
+    private void UpdateZoomButtons(bool fitWidthEnabled, bool singlePageEnabled)
     {
-        this.pageNavigationButtonG.Enabled = DocumentView.CanZoomOut();
-        this.arrowButton.Enabled = DocumentView.CanZoomIn();
+        this.zoomOutButton.Enabled = DocumentView.CanZoomOut();
+        this.zoomInButton.Enabled = DocumentView.CanZoomIn();
 
-        // The assignments also store the new state in isLocked-style fields, isLoaded and isDirty,
+        // The assignments also store the new state in the fields fitWidthButtonEnabled and singlePageButtonEnabled,
         // along with enabling the buttons.
-        pageNavigationButtonE.Enabled = isLoaded = loaded;
-        eraserButton.Enabled = isDirty = dirty;
+        fitWidthButton.Enabled = fitWidthButtonEnabled = fitWidthEnabled;
+        singlePageButton.Enabled = singlePageButtonEnabled = singlePageEnabled;
     }
 
-    private void OnEnableEditClicked(object sender, EventArgs e)
+    private void OnZoomOutClicked(object sender, EventArgs e)
     {
         DocumentView.ZoomOut();
-        UpdateEditButtons(true, true);
+        UpdateZoomButtons(true, true);
     }
 
-    private void OnDisableEditClicked(object sender, EventArgs e)
+    private void OnFitWidthClicked(object sender, EventArgs e)
     {
         DocumentView.SetFitWidthMode();
-        UpdateEditButtons(false, true);
+        UpdateZoomButtons(false, true);
     }
 
-    private void OnLockEditClicked(object sender, EventArgs e)
+    private void OnSinglePageClicked(object sender, EventArgs e)
     {
         DocumentView.SetSinglePageMode();
-        UpdateEditButtons(true, false);
+        UpdateZoomButtons(true, false);
     }
 
     private void OnLastPageClicked(object sender, EventArgs e)

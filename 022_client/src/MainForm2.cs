@@ -57,10 +57,10 @@ internal sealed partial class MainForm2 : BaseForm {
       toolTip.SetToolTip(sortButton, Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378093182)));
       toolTip.SetToolTip(flipButton, Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378093147)));
       toolTip.SetToolTip(rotateButton, Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378093492)));
-      toolTip.SetToolTip(arrowButton, Translator.Translate(StringResolver.GetString(-378127581), StringResolver.GetString(-378093477)));
-      toolTip.SetToolTip(pageNavigationButtonG, Translator.Translate(StringResolver.GetString(-378127581), StringResolver.GetString(-378093443)));
-      toolTip.SetToolTip(eraserButton, Translator.Translate(StringResolver.GetString(-378127581), StringResolver.GetString(-378093561)));
-      toolTip.SetToolTip(pageNavigationButtonE, Translator.Translate(StringResolver.GetString(-378127581), StringResolver.GetString(-378093525)));
+      toolTip.SetToolTip(zoomInButton, Translator.Translate(StringResolver.GetString(-378127581), StringResolver.GetString(-378093477)));
+      toolTip.SetToolTip(zoomOutButton, Translator.Translate(StringResolver.GetString(-378127581), StringResolver.GetString(-378093443)));
+      toolTip.SetToolTip(singlePageButton, Translator.Translate(StringResolver.GetString(-378127581), StringResolver.GetString(-378093561)));
+      toolTip.SetToolTip(fitWidthButton, Translator.Translate(StringResolver.GetString(-378127581), StringResolver.GetString(-378093525)));
       toolTip.SetToolTip(previousPageButton, Translator.Translate(StringResolver.GetString(-378127581), StringResolver.GetString(-378093362)));
       toolTip.SetToolTip(nextPageButton, Translator.Translate(StringResolver.GetString(-378127581), StringResolver.GetString(-378093359)));
       toolTip.SetToolTip(lastPageButton, Translator.Translate(StringResolver.GetString(-378127581), StringResolver.GetString(-378093324)));
@@ -261,10 +261,10 @@ internal sealed partial class MainForm2 : BaseForm {
    private StateImageButton previousPageButton;
    private StateImageButton nextPageButton;
    private StateImageButton lastPageButton;
-   private StateImageButton pageNavigationButtonE;
-   private StateImageButton eraserButton;
-   private StateImageButton pageNavigationButtonG;
-   private StateImageButton arrowButton;
+   private StateImageButton fitWidthButton;
+   private StateImageButton singlePageButton;
+   private StateImageButton zoomOutButton;
+   private StateImageButton zoomInButton;
    private StateImageButton fillButton;
    private ColumnLayout toolLayout;
    private BorderedTextBox pageNumberBox;
@@ -299,8 +299,8 @@ internal sealed partial class MainForm2 : BaseForm {
    private readonly ControlEnablementManager SessionManager = new ControlEnablementManager();
    private readonly HostedControlToolStrip sessionProvider = new HostedControlToolStrip();
    private PdfViewer.ViewState SavedSelection = null;
-   private bool isLoaded = false;
-   private bool isDirty = false;
+   private bool fitWidthButtonEnabled = false;
+   private bool singlePageButtonEnabled = false;
    private readonly BackgroundWorker SaveWorker = new BackgroundWorker();
    /// <summary>
    /// isBusy is volatile because it is read across threads, while background open work runs.
