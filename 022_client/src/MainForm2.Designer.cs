@@ -46,11 +46,11 @@ internal sealed partial class MainForm2 : BaseForm
             this.DeviceLabel = new HoverImageLabel();
             this.DevicePicture = new ImagePanel();
             this.toolLayout = new ColumnLayout();
-            this.fillButton = new StateImageButton();
+            this.rotatePagesButton = new StateImageButton();
             this.firstPageButton = new StateImageButton();
             this.previousPageButton = new StateImageButton();
             this.zoomInButton = new StateImageButton();
-            this.helpButton = new StateImageButton();
+            this.issueReportButton = new StateImageButton();
             this.zoomOutButton = new StateImageButton();
             this.singlePageButton = new StateImageButton();
             this.fitWidthButton = new StateImageButton();
@@ -925,7 +925,7 @@ internal sealed partial class MainForm2 : BaseForm
             this.toolLayout.SetBackColorKey("TopToolBar");
             this.toolLayout.ColumnCount = 1;
             this.toolLayout.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 100F));
-            this.toolLayout.Controls.Add(this.helpButton, 0, 1);
+            this.toolLayout.Controls.Add(this.issueReportButton, 0, 1);
             this.toolLayout.Controls.Add(this.firstPageButton, 0, 3);
             this.toolLayout.Controls.Add(this.previousPageButton, 0, 4);
             this.toolLayout.Controls.Add(this.pageNumberBox, 0, 5);
@@ -935,7 +935,7 @@ internal sealed partial class MainForm2 : BaseForm
             this.toolLayout.Controls.Add(this.singlePageButton, 0, 10);
             this.toolLayout.Controls.Add(this.zoomOutButton, 0, 12);
             this.toolLayout.Controls.Add(this.zoomInButton, 0, 13);
-            this.toolLayout.Controls.Add(this.fillButton, 0, 15);
+            this.toolLayout.Controls.Add(this.rotatePagesButton, 0, 15);
             this.toolLayout.Controls.Add(this.customAction2Button, 0, 17);
             this.toolLayout.Dock = System.Windows.Forms.DockStyle.Fill;
             this.toolLayout.ForeColor = SkinDocument.Ink;
@@ -967,28 +967,28 @@ internal sealed partial class MainForm2 : BaseForm
             this.toolLayout.Size = new System.Drawing.Size(60, 615);
             this.toolLayout.TabIndex = 44;
             // 
-            // fillButton
+            // rotatePagesButton
             // 
-            this.fillButton.Anchor = System.Windows.Forms.AnchorStyles.None;
-            this.fillButton.BackColor = SkinDocument.White;
-            this.fillButton.SetNormalCaption("TopToolBar");
-            this.fillButton.SetDisabledImage(((System.Drawing.Image)(resources.GetObject("RightPanelButtonRotateLeft.Image"))));
-            this.fillButton.SetCheckedCaption("RightPanelButtonRotateLeft");
-            this.fillButton.SetPressedImage(((System.Drawing.Image)(resources.GetObject("RightPanelButtonRotateLeft.ImageOver"))));
-            this.fillButton.SetFocusCaption("RightPanelButtonRotateLeft.ImageOver");
-            this.fillButton.Location = new System.Drawing.Point(14, 482);
-            this.fillButton.Margin = new System.Windows.Forms.Padding(0);
-            this.fillButton.Name = "RightPanelButtonRotateLeft";
-            this.fillButton.SetNormalImage(((System.Drawing.Image)(resources.GetObject("RightPanelButtonRotateLeft.ImageOverToDisabled"))));
-            this.fillButton.SetDisabledCaption("RightPanelButtonRotateLeft.ImageOverToDisabled");
-            this.fillButton.Size = new System.Drawing.Size(32, 32);
-            this.fillButton.TabIndex = 43;
-            this.fillButton.SetDisabledTextColor(SkinDocument.Silver);
-            this.fillButton.SetPressedCaption("TimelessBitmap16pt");
-            this.fillButton.SetNormalTextColor(SkinDocument.Ink);
-            this.fillButton.SetHoverCaption("TimelessMediuM-Bold8pt");
-            this.fillButton.UseVisualStyleBackColor = false;
-            this.fillButton.Click += new System.EventHandler(this.OnCloseClicked);
+            this.rotatePagesButton.Anchor = System.Windows.Forms.AnchorStyles.None;
+            this.rotatePagesButton.BackColor = SkinDocument.White;
+            this.rotatePagesButton.SetNormalCaption("TopToolBar");
+            this.rotatePagesButton.SetDisabledImage(((System.Drawing.Image)(resources.GetObject("RightPanelButtonRotateLeft.Image"))));
+            this.rotatePagesButton.SetCheckedCaption("RightPanelButtonRotateLeft");
+            this.rotatePagesButton.SetPressedImage(((System.Drawing.Image)(resources.GetObject("RightPanelButtonRotateLeft.ImageOver"))));
+            this.rotatePagesButton.SetFocusCaption("RightPanelButtonRotateLeft.ImageOver");
+            this.rotatePagesButton.Location = new System.Drawing.Point(14, 482);
+            this.rotatePagesButton.Margin = new System.Windows.Forms.Padding(0);
+            this.rotatePagesButton.Name = "RightPanelButtonRotateLeft";
+            this.rotatePagesButton.SetNormalImage(((System.Drawing.Image)(resources.GetObject("RightPanelButtonRotateLeft.ImageOverToDisabled"))));
+            this.rotatePagesButton.SetDisabledCaption("RightPanelButtonRotateLeft.ImageOverToDisabled");
+            this.rotatePagesButton.Size = new System.Drawing.Size(32, 32);
+            this.rotatePagesButton.TabIndex = 43;
+            this.rotatePagesButton.SetDisabledTextColor(SkinDocument.Silver);
+            this.rotatePagesButton.SetPressedCaption("TimelessBitmap16pt");
+            this.rotatePagesButton.SetNormalTextColor(SkinDocument.Ink);
+            this.rotatePagesButton.SetHoverCaption("TimelessMediuM-Bold8pt");
+            this.rotatePagesButton.UseVisualStyleBackColor = false;
+            this.rotatePagesButton.Click += new System.EventHandler(this.OnRotatePagesClicked);
             // 
             // firstPageButton
             // 
@@ -1063,29 +1063,29 @@ internal sealed partial class MainForm2 : BaseForm
                 this.UpdateZoomButtons(true, true);
             });
             // 
-            // helpButton
+            // issueReportButton
             // 
-            this.helpButton.BackColor = SkinDocument.White;
-            this.helpButton.SetNormalCaption("TopToolBar");
-            this.helpButton.SetDisabledImage(((System.Drawing.Image)(resources.GetObject("RightPanelLabelControlSignatures.Image"))));
-            this.helpButton.SetCheckedCaption("RightPanelLabelControlSignatures");
-            this.helpButton.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.helpButton.SetPressedImage(((System.Drawing.Image)(resources.GetObject("RightPanelLabelControlSignatures.ImageOver"))));
-            this.helpButton.SetFocusCaption("RightPanelLabelControlSignatures.ImageOver");
-            this.helpButton.Location = new System.Drawing.Point(0, 10);
-            this.helpButton.Margin = new System.Windows.Forms.Padding(0);
-            this.helpButton.Name = "RightPanelLabelControlSignatures";
-            this.helpButton.SetNormalImage(((System.Drawing.Image)(resources.GetObject("RightPanelLabelControlSignatures.ImageOverToDisabled"))));
-            this.helpButton.SetDisabledCaption("RightPanelLabelControlSignatures.ImageOverToDisabled");
-            this.helpButton.Size = new System.Drawing.Size(60, 50);
-            this.helpButton.TabIndex = 34;
-            this.helpButton.SetDisabledTextColor(SkinDocument.Silver);
-            this.helpButton.SetPressedCaption("TimelessBitmap16pt");
-            this.helpButton.SetNormalTextColor(SkinDocument.Ink);
-            this.helpButton.SetHoverCaption("TimelessMediuM-Bold8pt");
-            this.helpButton.UseVisualStyleBackColor = false;
-            this.helpButton.ImageAlign = System.Drawing.ContentAlignment.TopCenter;
-            this.helpButton.Click += new System.EventHandler(this.OnNonEmptyEventReceived);
+            this.issueReportButton.BackColor = SkinDocument.White;
+            this.issueReportButton.SetNormalCaption("TopToolBar");
+            this.issueReportButton.SetDisabledImage(((System.Drawing.Image)(resources.GetObject("RightPanelLabelControlSignatures.Image"))));
+            this.issueReportButton.SetCheckedCaption("RightPanelLabelControlSignatures");
+            this.issueReportButton.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.issueReportButton.SetPressedImage(((System.Drawing.Image)(resources.GetObject("RightPanelLabelControlSignatures.ImageOver"))));
+            this.issueReportButton.SetFocusCaption("RightPanelLabelControlSignatures.ImageOver");
+            this.issueReportButton.Location = new System.Drawing.Point(0, 10);
+            this.issueReportButton.Margin = new System.Windows.Forms.Padding(0);
+            this.issueReportButton.Name = "RightPanelLabelControlSignatures";
+            this.issueReportButton.SetNormalImage(((System.Drawing.Image)(resources.GetObject("RightPanelLabelControlSignatures.ImageOverToDisabled"))));
+            this.issueReportButton.SetDisabledCaption("RightPanelLabelControlSignatures.ImageOverToDisabled");
+            this.issueReportButton.Size = new System.Drawing.Size(60, 50);
+            this.issueReportButton.TabIndex = 34;
+            this.issueReportButton.SetDisabledTextColor(SkinDocument.Silver);
+            this.issueReportButton.SetPressedCaption("TimelessBitmap16pt");
+            this.issueReportButton.SetNormalTextColor(SkinDocument.Ink);
+            this.issueReportButton.SetHoverCaption("TimelessMediuM-Bold8pt");
+            this.issueReportButton.UseVisualStyleBackColor = false;
+            this.issueReportButton.ImageAlign = System.Drawing.ContentAlignment.TopCenter;
+            this.issueReportButton.Click += new System.EventHandler(this.OnSendIssueReportClicked);
             // 
             // zoomOutButton
             // 
@@ -1247,7 +1247,7 @@ internal sealed partial class MainForm2 : BaseForm
             this.customAction2Button.SetNormalTextColor(SkinDocument.Ink);
             this.customAction2Button.SetHoverCaption("TimelessMediuM-Bold8pt");
             this.customAction2Button.UseVisualStyleBackColor = false;
-            this.customAction2Button.Click += new System.EventHandler(this.OnExportClicked);
+            this.customAction2Button.Click += new System.EventHandler(this.OnCustomAction2Clicked);
             // 
             // bigLeftButtonTextShadow
             // 

@@ -960,7 +960,7 @@ internal sealed partial class MainForm2 : BaseForm
         }
     }
 
-    private void ExportDocument()
+    private void RotateDocument()
     {
         if (GetCurrentSession().GetPdf() != null && !File.Exists(GetCurrentSession().GetPdf().PdfFile.FileName))
         {

@@ -62,7 +62,7 @@ internal sealed partial class MainForm2
         this.OpenLink();
     }
 
-    private void OnNonEmptyEventReceived(object sender, EventArgs e)
+    private void OnSendIssueReportClicked(object sender, EventArgs e)
     {
         this.SendIssueReportAsync();
     }
@@ -123,7 +123,7 @@ internal sealed partial class MainForm2
 
     private void OnTextFilterRequested(object sender, ValueEventArgs<string> e)
     {
-        this.ExportDocument();
+        this.RotateDocument();
     }
 
     private void OnSearchTextSubmitted(object sender, ValueEventArgs<string> e)

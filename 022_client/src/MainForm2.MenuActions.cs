@@ -528,9 +528,9 @@ sealed partial class MainForm2 : BaseForm
         DocumentView.GoToFirstPage();
     }
 
-    private void OnCloseClicked(object sender, EventArgs e)
+    private void OnRotatePagesClicked(object sender, EventArgs e)
     {
-        ExportDocument();
+        RotateDocument();
     }
 
     private void OnPageNumberKeyPress(object sender, KeyPressEventArgs e)
@@ -560,7 +560,7 @@ sealed partial class MainForm2 : BaseForm
         nextPageButton.Enabled = f;
     }
 
-    private void OnExportClicked(object sender, EventArgs e)
+    private void OnCustomAction2Clicked(object sender, EventArgs e)
     {
         CommitPendingEdits(false);
 

@@ -65,7 +65,7 @@ internal sealed partial class MainForm2 : BaseForm {
       toolTip.SetToolTip(nextPageButton, Translator.Translate(StringResolver.GetString(-378127581), StringResolver.GetString(-378093359)));
       toolTip.SetToolTip(lastPageButton, Translator.Translate(StringResolver.GetString(-378127581), StringResolver.GetString(-378093324)));
       toolTip.SetToolTip(firstPageButton, Translator.Translate(StringResolver.GetString(-378127581), StringResolver.GetString(-378093409)));
-      toolTip.SetToolTip(fillButton, Translator.Translate(StringResolver.GetString(-378127581), StringResolver.GetString(-378093405)));
+      toolTip.SetToolTip(rotatePagesButton, Translator.Translate(StringResolver.GetString(-378127581), StringResolver.GetString(-378093405)));
       toolTip.SetToolTip(editMode, Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378092730)));
       toolTip.SetToolTip(textAnnotationButton, Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378092691)));
       licenseMenuItem.Text = Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378092684));
@@ -75,7 +75,7 @@ internal sealed partial class MainForm2 : BaseForm {
       refreshMenuItem.Text = Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378092596));
       logFileMenuItem.Text = Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378092583));
       openLinkMenuItem.Text = Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378092565));
-      toolTip.SetToolTip(helpButton, Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378092549)));
+      toolTip.SetToolTip(issueReportButton, Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378092549)));
       InputBox.Text = Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378092642));
       removeButton.Text = Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378092631));
       moveUpButton.Text = Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378092618));
@@ -243,7 +243,7 @@ internal sealed partial class MainForm2 : BaseForm {
    private StatefulImageButton editMode;
    private StateImageButton UserConfigPanel;
    private StateImageButton UserConfigNotice;
-   private StateImageButton helpButton;
+   private StateImageButton issueReportButton;
    private HoverImageLabel DeviceLabel;
    private ImagePanel bigLeftButtonTextShadow;
    private ImagePanel naviButtonDescPanel;
@@ -265,7 +265,7 @@ internal sealed partial class MainForm2 : BaseForm {
    private StateImageButton singlePageButton;
    private StateImageButton zoomOutButton;
    private StateImageButton zoomInButton;
-   private StateImageButton fillButton;
+   private StateImageButton rotatePagesButton;
    private ColumnLayout toolLayout;
    private BorderedTextBox pageNumberBox;
    private StateImageButton customAction2Button;
