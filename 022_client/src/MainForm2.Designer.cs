@@ -10,17 +10,17 @@ internal sealed partial class MainForm2 : BaseForm
             this.mainLayout = new ColumnLayout();
             this.customAction1Button = new StateImageButton();
             this.editMode = new StatefulImageButton();
-            this.flipButton = new StateImageButton();
-            this.sortButton = new StateImageButton();
-            this.browseButton = new StateImageButton();
-            this.attachmentButton = new StateImageButton();
+            this.discardButton = new StateImageButton();
+            this.signingSequenceButton = new StateImageButton();
+            this.undoButton = new StateImageButton();
+            this.openDocumentButton = new StateImageButton();
             this.InputBox = new StateImageButton();
-            this.rotateButton = new StateImageButton();
-            this.moveUpButton = new StateImageButton();
+            this.attachFileButton = new StateImageButton();
+            this.saveButton = new StateImageButton();
             this.removeButton = new StateImageButton();
             this.textAnnotationButton = new StateImageButton();
-            this.deleteButton = new StateImageButton();
-            this.clearButton = new StateImageButton();
+            this.copySignButton = new StateImageButton();
+            this.pasteSignButton = new StateImageButton();
             this.DocumentView = new PdfViewer();
             this.footerLabel = new HoverImageLabel();
             this.SignatureTree = new SignatureTreeView();
@@ -133,17 +133,17 @@ internal sealed partial class MainForm2 : BaseForm
             this.mainLayout.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 65F));
             this.mainLayout.Controls.Add(this.InputBox, 0, 0);
             this.mainLayout.Controls.Add(this.removeButton, 1, 0);
-            this.mainLayout.Controls.Add(this.moveUpButton, 2, 0);
-            this.mainLayout.Controls.Add(this.browseButton, 3, 0);
+            this.mainLayout.Controls.Add(this.saveButton, 2, 0);
+            this.mainLayout.Controls.Add(this.undoButton, 3, 0);
             this.mainLayout.Controls.Add(this.customAction1Button, 4, 0);
-            this.mainLayout.Controls.Add(this.sortButton, 6, 0);
-            this.mainLayout.Controls.Add(this.deleteButton, 8, 0);
-            this.mainLayout.Controls.Add(this.clearButton, 9, 0);
+            this.mainLayout.Controls.Add(this.signingSequenceButton, 6, 0);
+            this.mainLayout.Controls.Add(this.copySignButton, 8, 0);
+            this.mainLayout.Controls.Add(this.pasteSignButton, 9, 0);
             this.mainLayout.Controls.Add(this.textAnnotationButton, 10, 0);
             this.mainLayout.Controls.Add(this.editMode, 11, 0);
-            this.mainLayout.Controls.Add(this.rotateButton, 12, 0);
-            this.mainLayout.Controls.Add(this.attachmentButton, 13, 0);
-            this.mainLayout.Controls.Add(this.flipButton, 15, 0);
+            this.mainLayout.Controls.Add(this.attachFileButton, 12, 0);
+            this.mainLayout.Controls.Add(this.openDocumentButton, 13, 0);
+            this.mainLayout.Controls.Add(this.discardButton, 15, 0);
             this.mainLayout.ForeColor = SkinDocument.Ink;
             this.mainLayout.SetForeColorKey("LeftToRight");
             this.mainLayout.Location = new System.Drawing.Point(88, 0);
@@ -213,105 +213,105 @@ internal sealed partial class MainForm2 : BaseForm
             this.editMode.UseVisualStyleBackColor = false;
             this.editMode.Click += new System.EventHandler(this.OnApplyClicked);
             // 
-            // flipButton
+            // discardButton
             // 
-            this.flipButton.BackColor = SkinDocument.White;
-            this.flipButton.SetNormalCaption("TopToolBar");
-            this.flipButton.SetDisabledImage(((System.Drawing.Image)(resources.GetObject("TopButtonSetting.Image"))));
-            this.flipButton.SetCheckedCaption("TopButtonSetting");
-            this.flipButton.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.flipButton.SetPressedImage(((System.Drawing.Image)(resources.GetObject("TopButtonSetting.ImageOver"))));
-            this.flipButton.SetFocusCaption("TopButtonSetting_ImageOver");
-            this.flipButton.Location = new System.Drawing.Point(765, 0);
-            this.flipButton.Margin = new System.Windows.Forms.Padding(0);
-            this.flipButton.Name = "TopButtonSetting";
-            this.flipButton.SetNormalImage(((System.Drawing.Image)(resources.GetObject("TopButtonSetting.ImageOverToDisabled"))));
-            this.flipButton.SetDisabledCaption("TopButtonSetting_ImageOverToDisabled");
-            this.flipButton.Size = new System.Drawing.Size(65, 75);
-            this.flipButton.TabIndex = 39;
-            this.flipButton.Text = "Settings";
-            this.flipButton.Font = new System.Drawing.Font("Microsoft Sans Serif", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.flipButton.SetDisabledTextColor(SkinDocument.Silver);
-            this.flipButton.SetPressedCaption("TimelessBitmap16pt");
-            this.flipButton.SetNormalTextColor(SkinDocument.Ink);
-            this.flipButton.SetHoverCaption("TimelessMediuM-Bold8pt");
-            this.flipButton.UseVisualStyleBackColor = false;
-            this.flipButton.Click += new System.EventHandler(this.OnDeleteClicked);
+            this.discardButton.BackColor = SkinDocument.White;
+            this.discardButton.SetNormalCaption("TopToolBar");
+            this.discardButton.SetDisabledImage(((System.Drawing.Image)(resources.GetObject("TopButtonSetting.Image"))));
+            this.discardButton.SetCheckedCaption("TopButtonSetting");
+            this.discardButton.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.discardButton.SetPressedImage(((System.Drawing.Image)(resources.GetObject("TopButtonSetting.ImageOver"))));
+            this.discardButton.SetFocusCaption("TopButtonSetting_ImageOver");
+            this.discardButton.Location = new System.Drawing.Point(765, 0);
+            this.discardButton.Margin = new System.Windows.Forms.Padding(0);
+            this.discardButton.Name = "TopButtonSetting";
+            this.discardButton.SetNormalImage(((System.Drawing.Image)(resources.GetObject("TopButtonSetting.ImageOverToDisabled"))));
+            this.discardButton.SetDisabledCaption("TopButtonSetting_ImageOverToDisabled");
+            this.discardButton.Size = new System.Drawing.Size(65, 75);
+            this.discardButton.TabIndex = 39;
+            this.discardButton.Text = "Settings";
+            this.discardButton.Font = new System.Drawing.Font("Microsoft Sans Serif", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.discardButton.SetDisabledTextColor(SkinDocument.Silver);
+            this.discardButton.SetPressedCaption("TimelessBitmap16pt");
+            this.discardButton.SetNormalTextColor(SkinDocument.Ink);
+            this.discardButton.SetHoverCaption("TimelessMediuM-Bold8pt");
+            this.discardButton.UseVisualStyleBackColor = false;
+            this.discardButton.Click += new System.EventHandler(this.OnDeleteClicked);
             // 
-            // sortButton
+            // signingSequenceButton
             // 
-            this.sortButton.BackColor = SkinDocument.White;
-            this.sortButton.SetNormalCaption("TopToolBar");
-            this.sortButton.SetDisabledImage(((System.Drawing.Image)(resources.GetObject("TopButtonOCR.Image"))));
-            this.sortButton.SetCheckedCaption("TopButtonOCR");
-            this.sortButton.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.sortButton.SetPressedImage(((System.Drawing.Image)(resources.GetObject("TopButtonOCR.ImageOver"))));
-            this.sortButton.SetFocusCaption("TopButtonOCR_ImageOver");
-            this.sortButton.Location = new System.Drawing.Point(315, 0);
-            this.sortButton.Margin = new System.Windows.Forms.Padding(0);
-            this.sortButton.Name = "TopButtonOCR";
-            this.sortButton.SetNormalImage(((System.Drawing.Image)(resources.GetObject("TopButtonOCR.ImageOverToDisabled"))));
-            this.sortButton.SetDisabledCaption("TopButtonOCR_ImageOverToDisabled");
-            this.sortButton.Size = new System.Drawing.Size(65, 75);
-            this.sortButton.TabIndex = 35;
-            this.sortButton.Text = "OCR";
-            this.sortButton.Font = new System.Drawing.Font("Microsoft Sans Serif", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.sortButton.SetDisabledTextColor(SkinDocument.Silver);
-            this.sortButton.SetPressedCaption("TimelessBitmap16pt");
-            this.sortButton.SetNormalTextColor(SkinDocument.Ink);
-            this.sortButton.SetHoverCaption("TimelessMediuM-Bold8pt");
-            this.sortButton.UseVisualStyleBackColor = false;
-            this.sortButton.Click += new System.EventHandler(this.OnChangeDisplayMode);
+            this.signingSequenceButton.BackColor = SkinDocument.White;
+            this.signingSequenceButton.SetNormalCaption("TopToolBar");
+            this.signingSequenceButton.SetDisabledImage(((System.Drawing.Image)(resources.GetObject("TopButtonOCR.Image"))));
+            this.signingSequenceButton.SetCheckedCaption("TopButtonOCR");
+            this.signingSequenceButton.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.signingSequenceButton.SetPressedImage(((System.Drawing.Image)(resources.GetObject("TopButtonOCR.ImageOver"))));
+            this.signingSequenceButton.SetFocusCaption("TopButtonOCR_ImageOver");
+            this.signingSequenceButton.Location = new System.Drawing.Point(315, 0);
+            this.signingSequenceButton.Margin = new System.Windows.Forms.Padding(0);
+            this.signingSequenceButton.Name = "TopButtonOCR";
+            this.signingSequenceButton.SetNormalImage(((System.Drawing.Image)(resources.GetObject("TopButtonOCR.ImageOverToDisabled"))));
+            this.signingSequenceButton.SetDisabledCaption("TopButtonOCR_ImageOverToDisabled");
+            this.signingSequenceButton.Size = new System.Drawing.Size(65, 75);
+            this.signingSequenceButton.TabIndex = 35;
+            this.signingSequenceButton.Text = "OCR";
+            this.signingSequenceButton.Font = new System.Drawing.Font("Microsoft Sans Serif", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.signingSequenceButton.SetDisabledTextColor(SkinDocument.Silver);
+            this.signingSequenceButton.SetPressedCaption("TimelessBitmap16pt");
+            this.signingSequenceButton.SetNormalTextColor(SkinDocument.Ink);
+            this.signingSequenceButton.SetHoverCaption("TimelessMediuM-Bold8pt");
+            this.signingSequenceButton.UseVisualStyleBackColor = false;
+            this.signingSequenceButton.Click += new System.EventHandler(this.OnStartSigningSequenceClicked);
             // 
-            // browseButton
+            // undoButton
             // 
-            this.browseButton.BackColor = SkinDocument.White;
-            this.browseButton.SetNormalCaption("TopToolBar");
-            this.browseButton.SetDisabledImage(((System.Drawing.Image)(resources.GetObject("TopButtonSign.Image"))));
-            this.browseButton.SetCheckedCaption("TopButtonSign");
-            this.browseButton.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.browseButton.SetPressedImage(((System.Drawing.Image)(resources.GetObject("TopButtonSign.ImageOver"))));
-            this.browseButton.SetFocusCaption("TopToolBarButton1.ImageOver");
-            this.browseButton.Location = new System.Drawing.Point(180, 0);
-            this.browseButton.Margin = new System.Windows.Forms.Padding(0);
-            this.browseButton.Name = "TopButtonSign";
-            this.browseButton.SetNormalImage(((System.Drawing.Image)(resources.GetObject("TopButtonSign.ImageOverToDisabled"))));
-            this.browseButton.SetDisabledCaption("TopToolBarButton1.ImageOverToDisabled");
-            this.browseButton.Size = new System.Drawing.Size(65, 75);
-            this.browseButton.TabIndex = 34;
-            this.browseButton.Text = "Sign";
-            this.browseButton.Font = new System.Drawing.Font("Microsoft Sans Serif", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.browseButton.SetDisabledTextColor(SkinDocument.Silver);
-            this.browseButton.SetPressedCaption("TimelessBitmap16pt");
-            this.browseButton.SetNormalTextColor(SkinDocument.Ink);
-            this.browseButton.SetHoverCaption("TimelessMediuM-Bold8pt");
-            this.browseButton.UseVisualStyleBackColor = false;
-            this.browseButton.Click += new System.EventHandler(this.OnUndoRequested);
+            this.undoButton.BackColor = SkinDocument.White;
+            this.undoButton.SetNormalCaption("TopToolBar");
+            this.undoButton.SetDisabledImage(((System.Drawing.Image)(resources.GetObject("TopButtonSign.Image"))));
+            this.undoButton.SetCheckedCaption("TopButtonSign");
+            this.undoButton.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.undoButton.SetPressedImage(((System.Drawing.Image)(resources.GetObject("TopButtonSign.ImageOver"))));
+            this.undoButton.SetFocusCaption("TopToolBarButton1.ImageOver");
+            this.undoButton.Location = new System.Drawing.Point(180, 0);
+            this.undoButton.Margin = new System.Windows.Forms.Padding(0);
+            this.undoButton.Name = "TopButtonSign";
+            this.undoButton.SetNormalImage(((System.Drawing.Image)(resources.GetObject("TopButtonSign.ImageOverToDisabled"))));
+            this.undoButton.SetDisabledCaption("TopToolBarButton1.ImageOverToDisabled");
+            this.undoButton.Size = new System.Drawing.Size(65, 75);
+            this.undoButton.TabIndex = 34;
+            this.undoButton.Text = "Sign";
+            this.undoButton.Font = new System.Drawing.Font("Microsoft Sans Serif", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.undoButton.SetDisabledTextColor(SkinDocument.Silver);
+            this.undoButton.SetPressedCaption("TimelessBitmap16pt");
+            this.undoButton.SetNormalTextColor(SkinDocument.Ink);
+            this.undoButton.SetHoverCaption("TimelessMediuM-Bold8pt");
+            this.undoButton.UseVisualStyleBackColor = false;
+            this.undoButton.Click += new System.EventHandler(this.OnUndoRequested);
             // 
-            // attachmentButton
+            // openDocumentButton
             // 
-            this.attachmentButton.BackColor = SkinDocument.White;
-            this.attachmentButton.SetNormalCaption("TopToolBar");
-            this.attachmentButton.SetDisabledImage(((System.Drawing.Image)(resources.GetObject("TopButtonSignbox.Image"))));
-            this.attachmentButton.SetCheckedCaption("TopButtonSignbox");
-            this.attachmentButton.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.attachmentButton.SetPressedImage(((System.Drawing.Image)(resources.GetObject("TopButtonSignBox.ImageOver"))));
-            this.attachmentButton.SetFocusCaption("TopButtonSignature.ImageOver");
-            this.attachmentButton.Location = new System.Drawing.Point(690, 0);
-            this.attachmentButton.Margin = new System.Windows.Forms.Padding(0);
-            this.attachmentButton.Name = "TopButtonSignbox";
-            this.attachmentButton.SetNormalImage(((System.Drawing.Image)(resources.GetObject("TopButtonSignature.ImageOverToDisabled"))));
-            this.attachmentButton.SetDisabledCaption("TopButtonSignature.ImageOverToDisabled");
-            this.attachmentButton.Size = new System.Drawing.Size(65, 75);
-            this.attachmentButton.TabIndex = 38;
-            this.attachmentButton.Text = "Signbox";
-            this.attachmentButton.Font = new System.Drawing.Font("Microsoft Sans Serif", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.attachmentButton.SetDisabledTextColor(SkinDocument.Silver);
-            this.attachmentButton.SetPressedCaption("TimelessBitmap16pt");
-            this.attachmentButton.SetNormalTextColor(SkinDocument.Ink);
-            this.attachmentButton.SetHoverCaption("TimelessMediuM-Bold8pt");
-            this.attachmentButton.UseVisualStyleBackColor = false;
-            this.attachmentButton.Click += new System.EventHandler(this.OnOpenDocumentRequested);
+            this.openDocumentButton.BackColor = SkinDocument.White;
+            this.openDocumentButton.SetNormalCaption("TopToolBar");
+            this.openDocumentButton.SetDisabledImage(((System.Drawing.Image)(resources.GetObject("TopButtonSignbox.Image"))));
+            this.openDocumentButton.SetCheckedCaption("TopButtonSignbox");
+            this.openDocumentButton.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.openDocumentButton.SetPressedImage(((System.Drawing.Image)(resources.GetObject("TopButtonSignBox.ImageOver"))));
+            this.openDocumentButton.SetFocusCaption("TopButtonSignature.ImageOver");
+            this.openDocumentButton.Location = new System.Drawing.Point(690, 0);
+            this.openDocumentButton.Margin = new System.Windows.Forms.Padding(0);
+            this.openDocumentButton.Name = "TopButtonSignbox";
+            this.openDocumentButton.SetNormalImage(((System.Drawing.Image)(resources.GetObject("TopButtonSignature.ImageOverToDisabled"))));
+            this.openDocumentButton.SetDisabledCaption("TopButtonSignature.ImageOverToDisabled");
+            this.openDocumentButton.Size = new System.Drawing.Size(65, 75);
+            this.openDocumentButton.TabIndex = 38;
+            this.openDocumentButton.Text = "Signbox";
+            this.openDocumentButton.Font = new System.Drawing.Font("Microsoft Sans Serif", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.openDocumentButton.SetDisabledTextColor(SkinDocument.Silver);
+            this.openDocumentButton.SetPressedCaption("TimelessBitmap16pt");
+            this.openDocumentButton.SetNormalTextColor(SkinDocument.Ink);
+            this.openDocumentButton.SetHoverCaption("TimelessMediuM-Bold8pt");
+            this.openDocumentButton.UseVisualStyleBackColor = false;
+            this.openDocumentButton.Click += new System.EventHandler(this.OnOpenDocumentRequested);
             // 
             // InputBox
             // 
@@ -342,55 +342,55 @@ internal sealed partial class MainForm2 : BaseForm
 					this.OpenDocument(null);
 				};
             // 
-            // rotateButton
+            // attachFileButton
             // 
-            this.rotateButton.BackColor = SkinDocument.White;
-            this.rotateButton.SetNormalCaption("TopToolBar");
-            this.rotateButton.SetDisabledImage(((System.Drawing.Image)(resources.GetObject("TopButtonShare.Image"))));
-            this.rotateButton.SetCheckedCaption("TopButtonShare");
-            this.rotateButton.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.rotateButton.SetPressedImage(((System.Drawing.Image)(resources.GetObject("TopButtonShare.ImageOver"))));
-            this.rotateButton.SetFocusCaption("TopButtonShare.ImageOver");
-            this.rotateButton.Location = new System.Drawing.Point(630, 0);
-            this.rotateButton.Margin = new System.Windows.Forms.Padding(0);
-            this.rotateButton.Name = "TopButtonShare";
-            this.rotateButton.SetNormalImage(((System.Drawing.Image)(resources.GetObject("TopButtonShare.ImageOverToDisabled"))));
-            this.rotateButton.SetDisabledCaption("TopButtonShare.ImageOverToDisabled");
-            this.rotateButton.Size = new System.Drawing.Size(65, 75);
-            this.rotateButton.TabIndex = 37;
-            this.rotateButton.Text = "Sychronize";
-            this.rotateButton.Font = new System.Drawing.Font("Microsoft Sans Serif", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.rotateButton.SetDisabledTextColor(SkinDocument.Silver);
-            this.rotateButton.SetPressedCaption("TimelessBitmap16pt");
-            this.rotateButton.SetNormalTextColor(SkinDocument.Ink);
-            this.rotateButton.SetHoverCaption("TimelessMediuM-Bold8pt");
-            this.rotateButton.UseVisualStyleBackColor = false;
-            this.rotateButton.Click += new System.EventHandler(this.OnAttachFileClicked);
+            this.attachFileButton.BackColor = SkinDocument.White;
+            this.attachFileButton.SetNormalCaption("TopToolBar");
+            this.attachFileButton.SetDisabledImage(((System.Drawing.Image)(resources.GetObject("TopButtonShare.Image"))));
+            this.attachFileButton.SetCheckedCaption("TopButtonShare");
+            this.attachFileButton.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.attachFileButton.SetPressedImage(((System.Drawing.Image)(resources.GetObject("TopButtonShare.ImageOver"))));
+            this.attachFileButton.SetFocusCaption("TopButtonShare.ImageOver");
+            this.attachFileButton.Location = new System.Drawing.Point(630, 0);
+            this.attachFileButton.Margin = new System.Windows.Forms.Padding(0);
+            this.attachFileButton.Name = "TopButtonShare";
+            this.attachFileButton.SetNormalImage(((System.Drawing.Image)(resources.GetObject("TopButtonShare.ImageOverToDisabled"))));
+            this.attachFileButton.SetDisabledCaption("TopButtonShare.ImageOverToDisabled");
+            this.attachFileButton.Size = new System.Drawing.Size(65, 75);
+            this.attachFileButton.TabIndex = 37;
+            this.attachFileButton.Text = "Sychronize";
+            this.attachFileButton.Font = new System.Drawing.Font("Microsoft Sans Serif", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.attachFileButton.SetDisabledTextColor(SkinDocument.Silver);
+            this.attachFileButton.SetPressedCaption("TimelessBitmap16pt");
+            this.attachFileButton.SetNormalTextColor(SkinDocument.Ink);
+            this.attachFileButton.SetHoverCaption("TimelessMediuM-Bold8pt");
+            this.attachFileButton.UseVisualStyleBackColor = false;
+            this.attachFileButton.Click += new System.EventHandler(this.OnAttachFileClicked);
             // 
-            // moveUpButton
+            // saveButton
             // 
-            this.moveUpButton.BackColor = SkinDocument.White;
-            this.moveUpButton.SetNormalCaption("TopToolBar");
-            this.moveUpButton.SetDisabledImage(((System.Drawing.Image)(resources.GetObject("TopButtonOpen.Image"))));
-            this.moveUpButton.SetCheckedCaption("TopButtonOpen");
-            this.moveUpButton.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.moveUpButton.SetPressedImage(((System.Drawing.Image)(resources.GetObject("TopButtonOpen.ImageOver"))));
-            this.moveUpButton.SetFocusCaption("TopButtonOpen_ImageOver");
-            this.moveUpButton.Location = new System.Drawing.Point(120, 0);
-            this.moveUpButton.Margin = new System.Windows.Forms.Padding(0);
-            this.moveUpButton.Name = "TopButtonOpen";
-            this.moveUpButton.SetNormalImage(((System.Drawing.Image)(resources.GetObject("TopButtonOpen.ImageOverToDisabled"))));
-            this.moveUpButton.SetDisabledCaption("TopButtonOpen_ImageOverToDisabled");
-            this.moveUpButton.Size = new System.Drawing.Size(65, 75);
-            this.moveUpButton.TabIndex = 33;
-            this.moveUpButton.Text = "Open";
-            this.moveUpButton.Font = new System.Drawing.Font("Microsoft Sans Serif", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.moveUpButton.SetDisabledTextColor(SkinDocument.Silver);
-            this.moveUpButton.SetPressedCaption("TimelessBitmap16pt");
-            this.moveUpButton.SetNormalTextColor(SkinDocument.Ink);
-            this.moveUpButton.SetHoverCaption("TimelessMediuM-Bold8pt");
-            this.moveUpButton.UseVisualStyleBackColor = false;
-            this.moveUpButton.Click += new System.EventHandler(this.OnSaveRequested);
+            this.saveButton.BackColor = SkinDocument.White;
+            this.saveButton.SetNormalCaption("TopToolBar");
+            this.saveButton.SetDisabledImage(((System.Drawing.Image)(resources.GetObject("TopButtonOpen.Image"))));
+            this.saveButton.SetCheckedCaption("TopButtonOpen");
+            this.saveButton.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.saveButton.SetPressedImage(((System.Drawing.Image)(resources.GetObject("TopButtonOpen.ImageOver"))));
+            this.saveButton.SetFocusCaption("TopButtonOpen_ImageOver");
+            this.saveButton.Location = new System.Drawing.Point(120, 0);
+            this.saveButton.Margin = new System.Windows.Forms.Padding(0);
+            this.saveButton.Name = "TopButtonOpen";
+            this.saveButton.SetNormalImage(((System.Drawing.Image)(resources.GetObject("TopButtonOpen.ImageOverToDisabled"))));
+            this.saveButton.SetDisabledCaption("TopButtonOpen_ImageOverToDisabled");
+            this.saveButton.Size = new System.Drawing.Size(65, 75);
+            this.saveButton.TabIndex = 33;
+            this.saveButton.Text = "Open";
+            this.saveButton.Font = new System.Drawing.Font("Microsoft Sans Serif", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.saveButton.SetDisabledTextColor(SkinDocument.Silver);
+            this.saveButton.SetPressedCaption("TimelessBitmap16pt");
+            this.saveButton.SetNormalTextColor(SkinDocument.Ink);
+            this.saveButton.SetHoverCaption("TimelessMediuM-Bold8pt");
+            this.saveButton.UseVisualStyleBackColor = false;
+            this.saveButton.Click += new System.EventHandler(this.OnSaveRequested);
             // 
             // removeButton
             // 
@@ -446,60 +446,60 @@ internal sealed partial class MainForm2 : BaseForm
             this.textAnnotationButton.UseVisualStyleBackColor = false;
             this.textAnnotationButton.Click += new System.EventHandler(this.OnSaveClicked);
             // 
-            // deleteButton
+            // copySignButton
             // 
-            this.deleteButton.BackColor = SkinDocument.White;
-            this.deleteButton.SetNormalCaption("TopToolBar");
-            this.deleteButton.SetDisabledImage(((System.Drawing.Image)(resources.GetObject("TopButtonSaveSigRequestToClipboard.Image"))));
-            this.deleteButton.SetCheckedCaption("TopButtonSaveSigRequestToClipboard");
-            this.deleteButton.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.deleteButton.SetPressedImage(((System.Drawing.Image)(resources.GetObject("TopButtonSaveSigRequestToClipboard.ImageOver"))));
-            this.deleteButton.SetFocusCaption("TopButtonSaveSigRequestToClipboard_ImageOver");
-            this.deleteButton.Location = new System.Drawing.Point(390, 0);
-            this.deleteButton.Margin = new System.Windows.Forms.Padding(0);
-            this.deleteButton.Name = "TopButtonSaveSigRequestToClipboard";
-            this.deleteButton.SetNormalImage(((System.Drawing.Image)(resources.GetObject("TopButtonSaveSigRequestToClipboard.ImageOverToDisabled"))));
-            this.deleteButton.SetDisabledCaption("TopButtonSaveSigRequestToClipboard_ImageOverToDisabled");
-            this.deleteButton.Size = new System.Drawing.Size(65, 75);
-            this.deleteButton.TabIndex = 32;
-            this.deleteButton.Text = "Copy";
-            this.deleteButton.Font = new System.Drawing.Font("Microsoft Sans Serif", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.deleteButton.SetDisabledTextColor(SkinDocument.Silver);
-            this.deleteButton.SetPressedCaption("TimelessBitmap16pt");
-            this.deleteButton.SetNormalTextColor(SkinDocument.Ink);
-            this.deleteButton.SetHoverCaption("TimelessMediuM-Bold8pt");
-            this.deleteButton.UseVisualStyleBackColor = false;
-            this.deleteButton.Click += (a, b) =>
+            this.copySignButton.BackColor = SkinDocument.White;
+            this.copySignButton.SetNormalCaption("TopToolBar");
+            this.copySignButton.SetDisabledImage(((System.Drawing.Image)(resources.GetObject("TopButtonSaveSigRequestToClipboard.Image"))));
+            this.copySignButton.SetCheckedCaption("TopButtonSaveSigRequestToClipboard");
+            this.copySignButton.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.copySignButton.SetPressedImage(((System.Drawing.Image)(resources.GetObject("TopButtonSaveSigRequestToClipboard.ImageOver"))));
+            this.copySignButton.SetFocusCaption("TopButtonSaveSigRequestToClipboard_ImageOver");
+            this.copySignButton.Location = new System.Drawing.Point(390, 0);
+            this.copySignButton.Margin = new System.Windows.Forms.Padding(0);
+            this.copySignButton.Name = "TopButtonSaveSigRequestToClipboard";
+            this.copySignButton.SetNormalImage(((System.Drawing.Image)(resources.GetObject("TopButtonSaveSigRequestToClipboard.ImageOverToDisabled"))));
+            this.copySignButton.SetDisabledCaption("TopButtonSaveSigRequestToClipboard_ImageOverToDisabled");
+            this.copySignButton.Size = new System.Drawing.Size(65, 75);
+            this.copySignButton.TabIndex = 32;
+            this.copySignButton.Text = "Copy";
+            this.copySignButton.Font = new System.Drawing.Font("Microsoft Sans Serif", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.copySignButton.SetDisabledTextColor(SkinDocument.Silver);
+            this.copySignButton.SetPressedCaption("TimelessBitmap16pt");
+            this.copySignButton.SetNormalTextColor(SkinDocument.Ink);
+            this.copySignButton.SetHoverCaption("TimelessMediuM-Bold8pt");
+            this.copySignButton.UseVisualStyleBackColor = false;
+            this.copySignButton.Click += (a, b) =>
             {
                 this.CommitPendingEdits(false);
                 this.AddSignature(null, string.Empty, string.Empty, AppConfiguration.GlobalConfig.GetCopySignMethod(), false, string.Empty);
                 this.SessionManager.RefreshStates();
             };
             // 
-            // clearButton
+            // pasteSignButton
             // 
-            this.clearButton.BackColor = SkinDocument.White;
-            this.clearButton.SetNormalCaption("TopToolBar");
-            this.clearButton.SetDisabledImage(((System.Drawing.Image)(resources.GetObject("TopButtonOpenSigRequestFromClipboard.Image"))));
-            this.clearButton.SetCheckedCaption("TopButtonOpenSigRequestFromClipboard");
-            this.clearButton.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.clearButton.SetPressedImage(((System.Drawing.Image)(resources.GetObject("TopButtonOpenSigRequestFromClipboard.ImageOver"))));
-            this.clearButton.SetFocusCaption("TopButtonOpenSigRequestFromClipboard_ImageOver");
-            this.clearButton.Location = new System.Drawing.Point(450, 0);
-            this.clearButton.Margin = new System.Windows.Forms.Padding(0);
-            this.clearButton.Name = "TopButtonOpenSigRequestFromClipboard";
-            this.clearButton.SetNormalImage(((System.Drawing.Image)(resources.GetObject("TopButtonOpenSigRequestFromClipboard.ImageOverToDisabled"))));
-            this.clearButton.SetDisabledCaption("TopButtonOpenSigRequestFromClipboard_ImageOverToDisabled");
-            this.clearButton.Size = new System.Drawing.Size(65, 75);
-            this.clearButton.TabIndex = 33;
-            this.clearButton.Text = "Paste";
-            this.clearButton.Font = new System.Drawing.Font("Microsoft Sans Serif", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.clearButton.SetDisabledTextColor(SkinDocument.Silver);
-            this.clearButton.SetPressedCaption("TimelessBitmap16pt");
-            this.clearButton.SetNormalTextColor(SkinDocument.Ink);
-            this.clearButton.SetHoverCaption("TimelessMediuM-Bold8pt");
-            this.clearButton.UseVisualStyleBackColor = false;
-            this.clearButton.Click += (a, b) =>
+            this.pasteSignButton.BackColor = SkinDocument.White;
+            this.pasteSignButton.SetNormalCaption("TopToolBar");
+            this.pasteSignButton.SetDisabledImage(((System.Drawing.Image)(resources.GetObject("TopButtonOpenSigRequestFromClipboard.Image"))));
+            this.pasteSignButton.SetCheckedCaption("TopButtonOpenSigRequestFromClipboard");
+            this.pasteSignButton.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.pasteSignButton.SetPressedImage(((System.Drawing.Image)(resources.GetObject("TopButtonOpenSigRequestFromClipboard.ImageOver"))));
+            this.pasteSignButton.SetFocusCaption("TopButtonOpenSigRequestFromClipboard_ImageOver");
+            this.pasteSignButton.Location = new System.Drawing.Point(450, 0);
+            this.pasteSignButton.Margin = new System.Windows.Forms.Padding(0);
+            this.pasteSignButton.Name = "TopButtonOpenSigRequestFromClipboard";
+            this.pasteSignButton.SetNormalImage(((System.Drawing.Image)(resources.GetObject("TopButtonOpenSigRequestFromClipboard.ImageOverToDisabled"))));
+            this.pasteSignButton.SetDisabledCaption("TopButtonOpenSigRequestFromClipboard_ImageOverToDisabled");
+            this.pasteSignButton.Size = new System.Drawing.Size(65, 75);
+            this.pasteSignButton.TabIndex = 33;
+            this.pasteSignButton.Text = "Paste";
+            this.pasteSignButton.Font = new System.Drawing.Font("Microsoft Sans Serif", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.pasteSignButton.SetDisabledTextColor(SkinDocument.Silver);
+            this.pasteSignButton.SetPressedCaption("TimelessBitmap16pt");
+            this.pasteSignButton.SetNormalTextColor(SkinDocument.Ink);
+            this.pasteSignButton.SetHoverCaption("TimelessMediuM-Bold8pt");
+            this.pasteSignButton.UseVisualStyleBackColor = false;
+            this.pasteSignButton.Click += (a, b) =>
             {
                 this.CommitPendingEdits(false);
                 this.AddSignature(null, string.Empty, string.Empty, AppConfiguration.GlobalConfig.GetPasteSignMethod(), false, string.Empty);

@@ -429,7 +429,7 @@ sealed partial class MainForm2 : BaseForm
         }
     }
 
-    private void OnChangeDisplayMode(object sender, EventArgs e)
+    private void OnStartSigningSequenceClicked(object sender, EventArgs e)
     {
         CommitPendingEdits(false);
 
