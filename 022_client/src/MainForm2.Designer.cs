@@ -528,10 +528,10 @@ internal sealed partial class MainForm2 : BaseForm
             this.DocumentView.TabIndex = 12;
             this.DocumentView.SetZoomLevel(1D);
             this.DocumentView.AddPageChangedHandler(new PdfViewer.PageChangedHandler(this.UpdatePageNavigation));
-            this.DocumentView.AddSignatureSelectedHandler(new System.EventHandler<ValueEventArgs<SignatureFieldModel>>(this.OnItemOpened));
-            this.DocumentView.AddSignatureDeselectedHandler(new System.EventHandler<ValueEventArgs<SignatureFieldModel>>(this.OnDeleteRequested));
-            this.DocumentView.AddSignatureModifiedHandler(new System.EventHandler<ValueEventArgs<SignatureFieldModel>>(this.OnBookmarkEditRequested));
-            this.DocumentView.AddSignatureActivatedHandler(new System.EventHandler<ValueEventArgs<SignatureFieldModel>>(this.OnSignaturesLoaded));
+            this.DocumentView.AddSignatureSelectedHandler(new System.EventHandler<ValueEventArgs<SignatureFieldModel>>(this.OnViewerSignatureSelected));
+            this.DocumentView.AddSignatureDeselectedHandler(new System.EventHandler<ValueEventArgs<SignatureFieldModel>>(this.OnViewerSignatureDeselected));
+            this.DocumentView.AddSignatureModifiedHandler(new System.EventHandler<ValueEventArgs<SignatureFieldModel>>(this.OnViewerSignatureModified));
+            this.DocumentView.AddSignatureActivatedHandler(new System.EventHandler<ValueEventArgs<SignatureFieldModel>>(this.OnViewerSignatureActivated));
             // 
             // footerLabel
             // 
@@ -567,11 +567,11 @@ internal sealed partial class MainForm2 : BaseForm
             this.SignatureTree.RightToLeft = System.Windows.Forms.RightToLeft.No;
             this.SignatureTree.Size = new System.Drawing.Size(230, 138);
             this.SignatureTree.TabIndex = 7;
-            this.SignatureTree.AddItemsRequested(new System.EventHandler<ValueEventArgs<System.Collections.Generic.List<SignatureFieldModel>>>(this.OnSelectionOpened));
+            this.SignatureTree.AddItemsRequested(new System.EventHandler<ValueEventArgs<System.Collections.Generic.List<SignatureFieldModel>>>(this.OnSignItemsRequested));
             this.SignatureTree.AddUnsignedRequested(new System.EventHandler<ValueEventArgs<System.Collections.Generic.List<SignatureFieldModel>>>(this.OnMultiDeleteRequested));
-            this.SignatureTree.AddItemActivated(new System.EventHandler<ValueEventArgs<SignatureFieldModel>>(this.OnItemEditRequested));
-            this.SignatureTree.AddExportRequested(new System.EventHandler<ValueEventArgs<string>>(this.OnTextFilterRequested));
-            this.SignatureTree.AddImportRequested(new System.EventHandler<ValueEventArgs<string>>(this.OnSearchTextSubmitted));
+            this.SignatureTree.AddItemActivated(new System.EventHandler<ValueEventArgs<SignatureFieldModel>>(this.OnShowSignatureRequested));
+            this.SignatureTree.AddExportRequested(new System.EventHandler<ValueEventArgs<string>>(this.OnRotateDocumentRequested));
+            this.SignatureTree.AddImportRequested(new System.EventHandler<ValueEventArgs<string>>(this.OnOpenFileRequested));
             this.SignatureTree.AfterSelect += new System.Windows.Forms.TreeViewEventHandler(this.OnSignatureSelected);
             // 
             // statusLabel

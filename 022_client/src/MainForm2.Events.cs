@@ -107,7 +107,7 @@ internal sealed partial class MainForm2 : BaseForm
     /// Removes every unsigned field in the batch after one confirmation, then writes the PDF and
     /// reloads it. Signed and null entries are skipped silently.
     /// </summary>
-    private void SaveSignatureBatch(ICollection<SignatureFieldModel> items, string description)
+    private void RemoveUnsignedFields(ICollection<SignatureFieldModel> items, string description)
     {
         // A working file that vanished from disk is reported before anything else. Nothing is
         // written in that case.
@@ -449,7 +449,7 @@ internal sealed partial class MainForm2 : BaseForm
         return info;
     }
 
-    private void OnSignaturesLoaded(object sender, ValueEventArgs<SignatureFieldModel> e)
+    private void OnViewerSignatureActivated(object sender, ValueEventArgs<SignatureFieldModel> e)
     {
         this.SignatureTree.UpdateItemText(e.GetPayload());
         this.SignatureTree.SortNodes();
@@ -742,7 +742,7 @@ internal sealed partial class MainForm2 : BaseForm
         this.DocumentView.SetDocumentFile(this.GetCurrentSession().GetPdf());
         this.SignatureTree.SetDocument(this.GetCurrentSession().GetPdf());
 
-        this.GetCurrentSession().GetPdf().UndoHistory.AddSigned(this.OnTreeNodeActivated);
+        this.GetCurrentSession().GetPdf().UndoHistory.AddSigned(this.OnFieldSigned);
         this.GetCurrentSession().GetPdf().Session.AddChangeHandler(this.OnOperationStatusChanged);
         this.GetCurrentSession().GetPdf().AddStatusChangedHandler(this.OnZoomModeChanged);
 

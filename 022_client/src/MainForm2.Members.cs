@@ -78,60 +78,60 @@ internal sealed partial class MainForm2
     #endregion
 
     #region [ view and tree events ]
-    private void OnTreeSelectionReset(object sender, ValueEventArgs<SignatureFieldModel> e)
+    private void OnViewerSignatureAdded(object sender, ValueEventArgs<SignatureFieldModel> e)
     {
         this.SignatureTree.AddItemNode(e.GetPayload());
         this.SignatureTree.SortNodes();
     }
 
-    private void OnNodeDoubleClicked(object sender, ValueEventArgs<SignatureFieldModel> e)
+    private void OnViewerSignatureChanged(object sender, ValueEventArgs<SignatureFieldModel> e)
     {
         this.SignatureTree.UpdateItemText(e.GetPayload());
     }
 
-    private void OnItemOpened(object sender, ValueEventArgs<SignatureFieldModel> e)
+    private void OnViewerSignatureSelected(object sender, ValueEventArgs<SignatureFieldModel> e)
     {
         this.SignatureTree.SelectItem(e.GetPayload());
     }
 
-    private void OnDeleteRequested(object sender, ValueEventArgs<SignatureFieldModel> e)
+    private void OnViewerSignatureDeselected(object sender, ValueEventArgs<SignatureFieldModel> e)
     {
         this.SignatureTree.SelectedNode = null;
     }
 
-    private void OnBookmarkEditRequested(object sender, ValueEventArgs<SignatureFieldModel> e)
+    private void OnViewerSignatureModified(object sender, ValueEventArgs<SignatureFieldModel> e)
     {
         this.SignatureTree.UpdateItemText(e.GetPayload());
         this.SessionManager.SetHasChanges(true);
     }
 
-    private void OnSelectionOpened(object sender, ValueEventArgs<List<SignatureFieldModel>> e)
+    private void OnSignItemsRequested(object sender, ValueEventArgs<List<SignatureFieldModel>> e)
     {
         this.SignDocuments(e.GetPayload());
     }
 
     private void OnMultiDeleteRequested(object sender, ValueEventArgs<List<SignatureFieldModel>> e)
     {
-        this.SaveSignatureBatch(e.GetPayload(), string.Empty);
+        this.RemoveUnsignedFields(e.GetPayload(), string.Empty);
     }
 
-    private void OnItemEditRequested(object sender, ValueEventArgs<SignatureFieldModel> e)
+    private void OnShowSignatureRequested(object sender, ValueEventArgs<SignatureFieldModel> e)
     {
         this.DocumentView.SelectSignature(e.GetPayload());
         this.DocumentView.ScrollToSignature(e.GetPayload(), true);
     }
 
-    private void OnTextFilterRequested(object sender, ValueEventArgs<string> e)
+    private void OnRotateDocumentRequested(object sender, ValueEventArgs<string> e)
     {
         this.RotateDocument();
     }
 
-    private void OnSearchTextSubmitted(object sender, ValueEventArgs<string> e)
+    private void OnOpenFileRequested(object sender, ValueEventArgs<string> e)
     {
         this.OpenDocument(e.GetPayload());
     }
 
-    private void OnTreeNodeActivated(SigningSequence.SignedEventArgs e)
+    private void OnFieldSigned(SigningSequence.SignedEventArgs e)
     {
         this.SignatureTree.UpdateItemText(e.GetField());
     }

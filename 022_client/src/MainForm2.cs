@@ -162,8 +162,8 @@ internal sealed partial class MainForm2 : BaseForm {
       // Loading waits for the Shown event so that it starts after the window is visible, not while
       // it is being constructed.
       Shown += HandleLoad;
-      DocumentView.AddSignatureAddedHandler(OnTreeSelectionReset);
-      DocumentView.AddSignatureChangedHandler(OnNodeDoubleClicked);
+      DocumentView.AddSignatureAddedHandler(OnViewerSignatureAdded);
+      DocumentView.AddSignatureChangedHandler(OnViewerSignatureChanged);
       // SaveWorker's work and completion handlers are the open routines. Completion runs back on
       // the UI thread, so OnOpenCompleted can update controls.
       SaveWorker.DoWork += DoBackgroundOpen;
