@@ -7,7 +7,7 @@ internal sealed partial class MainForm2 : BaseForm
             this.toolTip = new System.Windows.Forms.ToolTip(this.components);
             this.openFileDialog = new System.Windows.Forms.OpenFileDialog();
             this.saveFileDialog = new System.Windows.Forms.SaveFileDialog();
-            this.mainLayout = new ColumnLayout();
+            this.topToolbarLayout = new ColumnLayout();
             this.customAction1Button = new StateImageButton();
             this.editMode = new StatefulImageButton();
             this.discardButton = new StateImageButton();
@@ -22,7 +22,7 @@ internal sealed partial class MainForm2 : BaseForm
             this.copySignButton = new StateImageButton();
             this.pasteSignButton = new StateImageButton();
             this.DocumentView = new PdfViewer();
-            this.footerLabel = new HoverImageLabel();
+            this.versionLabel = new HoverImageLabel();
             this.SignatureTree = new SignatureTreeView();
             this.statusLabel = new HoverImageLabel();
             this.contextMenu = new ActionMenu(this.components);
@@ -37,12 +37,12 @@ internal sealed partial class MainForm2 : BaseForm
             this.openLinkMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.LayoutPanel = new ColumnLayout();
             this.PreviewPicture = new ImagePanel();
-            this.pasteItem = new ImagePanel();
-            this.footerLayout = new ColumnLayout();
-            this.redoItem = new ImagePanel();
-            this.undoItem = new ImagePanel();
-            this.copyItem = new ImagePanel();
-            this.pinButton = new ImagePanel();
+            this.statusLeftPanel2 = new ImagePanel();
+            this.topToolbarWrapper = new ColumnLayout();
+            this.signPanelToolbar = new ImagePanel();
+            this.docPanelToolbar = new ImagePanel();
+            this.leftButtonShadow = new ImagePanel();
+            this.deviceStatusPanel = new ImagePanel();
             this.DeviceLabel = new HoverImageLabel();
             this.DevicePicture = new ImagePanel();
             this.toolLayout = new ColumnLayout();
@@ -59,32 +59,32 @@ internal sealed partial class MainForm2 : BaseForm
             this.pageNumberBox = new BorderedTextBox();
             this.customAction2Button = new StateImageButton();
             this.bigLeftButtonTextShadow = new ImagePanel();
-            this.toggleItem = new ImagePanel();
+            this.treeContainer = new ImagePanel();
             this.contentPanel = new ImagePanel();
             this.ContentContainer = new StyledFlowPanel();
-            this.previewPanel = new DropDownImageButton();
-            this.FooterPanel = new ImagePanel();
-            this.openButton = new ImagePanel();
-            this.HeaderPanel = new ImagePanel();
-            this.closeButton = new ImagePanel();
-            this.printButton = new ImagePanel();
-            this.ContentPanel = new ImagePanel();
+            this.contextMenuButton = new DropDownImageButton();
+            this.contentFrame = new ImagePanel();
+            this.topStripePanel = new ImagePanel();
+            this.dividingLine = new ImagePanel();
+            this.logoPanel = new ImagePanel();
+            this.naviButtonPanel = new ImagePanel();
+            this.topDividingLine = new ImagePanel();
             this.UserConfigPanel = new StateImageButton();
             this.naviButtonDescPanel = new ImagePanel();
             this.UserConfigNotice = new StateImageButton();
             this.bigLeftButtonTextPanel = new ImagePanel();
-            this.showAllItem = new ImagePanel();
-            this.statusText = new HoverImageLabel();
+            this.bigLeftButtonTextHover = new ImagePanel();
+            this.bigLeftButtonTextLabel = new HoverImageLabel();
             this.leftButtonTextPanel = new ImagePanel();
-            this.infoLabel = new HoverImageLabel();
-            this.hideItem = new ImagePanel();
-            this.mainLayout.SuspendLayout();
+            this.leftButtonTextLabel = new HoverImageLabel();
+            this.leftButtonTextHover = new ImagePanel();
+            this.topToolbarLayout.SuspendLayout();
             this.contextMenu.SuspendLayout();
             this.LayoutPanel.SuspendLayout();
-            this.footerLayout.SuspendLayout();
-            this.pinButton.SuspendLayout();
+            this.topToolbarWrapper.SuspendLayout();
+            this.deviceStatusPanel.SuspendLayout();
             this.toolLayout.SuspendLayout();
-            this.toggleItem.SuspendLayout();
+            this.treeContainer.SuspendLayout();
             this.contentPanel.SuspendLayout();
             this.naviButtonDescPanel.SuspendLayout();
             this.bigLeftButtonTextPanel.SuspendLayout();
@@ -108,51 +108,51 @@ internal sealed partial class MainForm2 : BaseForm
             this.saveFileDialog.Filter = "AllFiles|*.*";
             this.saveFileDialog.OverwritePrompt = false;
             // 
-            // mainLayout
+            // topToolbarLayout
             // 
-            this.mainLayout.Anchor = System.Windows.Forms.AnchorStyles.None;
-            this.mainLayout.AutoSize = true;
-            this.mainLayout.BackColor = SkinDocument.White;
-            this.mainLayout.SetBackColorKey("TopToolBar");
-            this.mainLayout.ColumnCount = 16;
-            this.mainLayout.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 65F));
-            this.mainLayout.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 65F));
-            this.mainLayout.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 65F));
-            this.mainLayout.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 65F));
-            this.mainLayout.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 65F));
-            this.mainLayout.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 10F));
-            this.mainLayout.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 65F));
-            this.mainLayout.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 10F));
-            this.mainLayout.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 65F));
-            this.mainLayout.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 65F));
-            this.mainLayout.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 65F));
-            this.mainLayout.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 65F));
-            this.mainLayout.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 65F));
-            this.mainLayout.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 65F));
-            this.mainLayout.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 10F));
-            this.mainLayout.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 65F));
-            this.mainLayout.Controls.Add(this.InputBox, 0, 0);
-            this.mainLayout.Controls.Add(this.removeButton, 1, 0);
-            this.mainLayout.Controls.Add(this.saveButton, 2, 0);
-            this.mainLayout.Controls.Add(this.undoButton, 3, 0);
-            this.mainLayout.Controls.Add(this.customAction1Button, 4, 0);
-            this.mainLayout.Controls.Add(this.signingSequenceButton, 6, 0);
-            this.mainLayout.Controls.Add(this.copySignButton, 8, 0);
-            this.mainLayout.Controls.Add(this.pasteSignButton, 9, 0);
-            this.mainLayout.Controls.Add(this.textAnnotationButton, 10, 0);
-            this.mainLayout.Controls.Add(this.editMode, 11, 0);
-            this.mainLayout.Controls.Add(this.attachFileButton, 12, 0);
-            this.mainLayout.Controls.Add(this.openDocumentButton, 13, 0);
-            this.mainLayout.Controls.Add(this.discardButton, 15, 0);
-            this.mainLayout.ForeColor = SkinDocument.Ink;
-            this.mainLayout.SetForeColorKey("LeftToRight");
-            this.mainLayout.Location = new System.Drawing.Point(88, 0);
-            this.mainLayout.Margin = new System.Windows.Forms.Padding(0);
-            this.mainLayout.Name = "TopToolbarLayout";
-            this.mainLayout.RowCount = 1;
-            this.mainLayout.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Percent, 100F));
-            this.mainLayout.Size = new System.Drawing.Size(875, 75);
-            this.mainLayout.TabIndex = 30;
+            this.topToolbarLayout.Anchor = System.Windows.Forms.AnchorStyles.None;
+            this.topToolbarLayout.AutoSize = true;
+            this.topToolbarLayout.BackColor = SkinDocument.White;
+            this.topToolbarLayout.SetBackColorKey("TopToolBar");
+            this.topToolbarLayout.ColumnCount = 16;
+            this.topToolbarLayout.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 65F));
+            this.topToolbarLayout.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 65F));
+            this.topToolbarLayout.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 65F));
+            this.topToolbarLayout.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 65F));
+            this.topToolbarLayout.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 65F));
+            this.topToolbarLayout.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 10F));
+            this.topToolbarLayout.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 65F));
+            this.topToolbarLayout.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 10F));
+            this.topToolbarLayout.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 65F));
+            this.topToolbarLayout.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 65F));
+            this.topToolbarLayout.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 65F));
+            this.topToolbarLayout.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 65F));
+            this.topToolbarLayout.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 65F));
+            this.topToolbarLayout.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 65F));
+            this.topToolbarLayout.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 10F));
+            this.topToolbarLayout.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 65F));
+            this.topToolbarLayout.Controls.Add(this.InputBox, 0, 0);
+            this.topToolbarLayout.Controls.Add(this.removeButton, 1, 0);
+            this.topToolbarLayout.Controls.Add(this.saveButton, 2, 0);
+            this.topToolbarLayout.Controls.Add(this.undoButton, 3, 0);
+            this.topToolbarLayout.Controls.Add(this.customAction1Button, 4, 0);
+            this.topToolbarLayout.Controls.Add(this.signingSequenceButton, 6, 0);
+            this.topToolbarLayout.Controls.Add(this.copySignButton, 8, 0);
+            this.topToolbarLayout.Controls.Add(this.pasteSignButton, 9, 0);
+            this.topToolbarLayout.Controls.Add(this.textAnnotationButton, 10, 0);
+            this.topToolbarLayout.Controls.Add(this.editMode, 11, 0);
+            this.topToolbarLayout.Controls.Add(this.attachFileButton, 12, 0);
+            this.topToolbarLayout.Controls.Add(this.openDocumentButton, 13, 0);
+            this.topToolbarLayout.Controls.Add(this.discardButton, 15, 0);
+            this.topToolbarLayout.ForeColor = SkinDocument.Ink;
+            this.topToolbarLayout.SetForeColorKey("LeftToRight");
+            this.topToolbarLayout.Location = new System.Drawing.Point(88, 0);
+            this.topToolbarLayout.Margin = new System.Windows.Forms.Padding(0);
+            this.topToolbarLayout.Name = "TopToolbarLayout";
+            this.topToolbarLayout.RowCount = 1;
+            this.topToolbarLayout.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Percent, 100F));
+            this.topToolbarLayout.Size = new System.Drawing.Size(875, 75);
+            this.topToolbarLayout.TabIndex = 30;
             // 
             // customAction1Button
             // 
@@ -533,20 +533,20 @@ internal sealed partial class MainForm2 : BaseForm
             this.DocumentView.AddSignatureModifiedHandler(new System.EventHandler<ValueEventArgs<SignatureFieldModel>>(this.OnViewerSignatureModified));
             this.DocumentView.AddSignatureActivatedHandler(new System.EventHandler<ValueEventArgs<SignatureFieldModel>>(this.OnViewerSignatureActivated));
             // 
-            // footerLabel
+            // versionLabel
             // 
-            this.footerLabel.BackColor = SkinDocument.White;
-            this.footerLabel.SetBackColorName("LeftToolbar");
-            this.footerLabel.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.footerLabel.ForeColor = SkinDocument.Ink;
-            this.footerLabel.SetForeColorName("LeftToRight");
-            this.footerLabel.Location = new System.Drawing.Point(0, 633);
-            this.footerLabel.Margin = new System.Windows.Forms.Padding(0);
-            this.footerLabel.Name = "HeaderLeftPanelButtonStamp";
-            this.footerLabel.Size = new System.Drawing.Size(250, 51);
-            this.footerLabel.TabIndex = 2;
-            this.footerLabel.Text = "Stamp";
-            this.footerLabel.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
+            this.versionLabel.BackColor = SkinDocument.White;
+            this.versionLabel.SetBackColorName("LeftToolbar");
+            this.versionLabel.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.versionLabel.ForeColor = SkinDocument.Ink;
+            this.versionLabel.SetForeColorName("LeftToRight");
+            this.versionLabel.Location = new System.Drawing.Point(0, 633);
+            this.versionLabel.Margin = new System.Windows.Forms.Padding(0);
+            this.versionLabel.Name = "HeaderLeftPanelButtonStamp";
+            this.versionLabel.Size = new System.Drawing.Size(250, 51);
+            this.versionLabel.TabIndex = 2;
+            this.versionLabel.Text = "Stamp";
+            this.versionLabel.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
             // 
             // SignatureTree
             // 
@@ -728,24 +728,24 @@ internal sealed partial class MainForm2 : BaseForm
             this.LayoutPanel.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 100F));
             this.LayoutPanel.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 60F));
             this.LayoutPanel.Controls.Add(this.PreviewPicture, 1, 9);
-            this.LayoutPanel.Controls.Add(this.pasteItem, 1, 10);
-            this.LayoutPanel.Controls.Add(this.footerLayout, 2, 1);
-            this.LayoutPanel.Controls.Add(this.redoItem, 1, 5);
-            this.LayoutPanel.Controls.Add(this.undoItem, 1, 7);
-            this.LayoutPanel.Controls.Add(this.copyItem, 1, 6);
-            this.LayoutPanel.Controls.Add(this.pinButton, 0, 9);
+            this.LayoutPanel.Controls.Add(this.statusLeftPanel2, 1, 10);
+            this.LayoutPanel.Controls.Add(this.topToolbarWrapper, 2, 1);
+            this.LayoutPanel.Controls.Add(this.signPanelToolbar, 1, 5);
+            this.LayoutPanel.Controls.Add(this.docPanelToolbar, 1, 7);
+            this.LayoutPanel.Controls.Add(this.leftButtonShadow, 1, 6);
+            this.LayoutPanel.Controls.Add(this.deviceStatusPanel, 0, 9);
             this.LayoutPanel.Controls.Add(this.toolLayout, 4, 3);
             this.LayoutPanel.Controls.Add(this.bigLeftButtonTextShadow, 1, 4);
-            this.LayoutPanel.Controls.Add(this.toggleItem, 0, 5);
+            this.LayoutPanel.Controls.Add(this.treeContainer, 0, 5);
             this.LayoutPanel.Controls.Add(this.contentPanel, 0, 7);
-            this.LayoutPanel.Controls.Add(this.footerLabel, 0, 10);
-            this.LayoutPanel.Controls.Add(this.previewPanel, 4, 1);
-            this.LayoutPanel.Controls.Add(this.FooterPanel, 3, 2);
-            this.LayoutPanel.Controls.Add(this.openButton, 0, 0);
-            this.LayoutPanel.Controls.Add(this.HeaderPanel, 2, 2);
-            this.LayoutPanel.Controls.Add(this.closeButton, 0, 1);
-            this.LayoutPanel.Controls.Add(this.printButton, 1, 1);
-            this.LayoutPanel.Controls.Add(this.ContentPanel, 0, 2);
+            this.LayoutPanel.Controls.Add(this.versionLabel, 0, 10);
+            this.LayoutPanel.Controls.Add(this.contextMenuButton, 4, 1);
+            this.LayoutPanel.Controls.Add(this.contentFrame, 3, 2);
+            this.LayoutPanel.Controls.Add(this.topStripePanel, 0, 0);
+            this.LayoutPanel.Controls.Add(this.dividingLine, 2, 2);
+            this.LayoutPanel.Controls.Add(this.logoPanel, 0, 1);
+            this.LayoutPanel.Controls.Add(this.naviButtonPanel, 1, 1);
+            this.LayoutPanel.Controls.Add(this.topDividingLine, 0, 2);
             this.LayoutPanel.Controls.Add(this.UserConfigPanel, 1, 3);
             this.LayoutPanel.Controls.Add(this.DocumentView, 3, 3);
             this.LayoutPanel.Controls.Add(this.statusLabel, 0, 8);
@@ -772,7 +772,7 @@ internal sealed partial class MainForm2 : BaseForm
             this.LayoutPanel.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, 30F));
             this.LayoutPanel.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, 50F));
             this.LayoutPanel.SetRowSpan(this.contentPanel, 2);
-            this.LayoutPanel.SetRowSpan(this.undoItem, 2);
+            this.LayoutPanel.SetRowSpan(this.docPanelToolbar, 2);
             this.LayoutPanel.Size = new System.Drawing.Size(1374, 684);
             this.LayoutPanel.TabIndex = 5;
             // 
@@ -791,102 +791,102 @@ internal sealed partial class MainForm2 : BaseForm
             this.PreviewPicture.Size = new System.Drawing.Size(60, 30);
             this.PreviewPicture.TabIndex = 42;
             // 
-            // pasteItem
+            // statusLeftPanel2
             // 
-            this.pasteItem.BackColor = SkinDocument.White;
-            this.pasteItem.SetBackColorKey("LeftToolbar");
-            this.pasteItem.SetImageKey(string.Empty);
-            this.pasteItem.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.pasteItem.ForeColor = SkinDocument.Ink;
-            this.pasteItem.SetForeColorKey("LeftToRight");
-            this.pasteItem.Location = new System.Drawing.Point(250, 633);
-            this.pasteItem.Margin = new System.Windows.Forms.Padding(0);
-            this.pasteItem.Name = "StatusLeftPanel2";
-            this.pasteItem.Size = new System.Drawing.Size(60, 51);
-            this.pasteItem.TabIndex = 42;
+            this.statusLeftPanel2.BackColor = SkinDocument.White;
+            this.statusLeftPanel2.SetBackColorKey("LeftToolbar");
+            this.statusLeftPanel2.SetImageKey(string.Empty);
+            this.statusLeftPanel2.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.statusLeftPanel2.ForeColor = SkinDocument.Ink;
+            this.statusLeftPanel2.SetForeColorKey("LeftToRight");
+            this.statusLeftPanel2.Location = new System.Drawing.Point(250, 633);
+            this.statusLeftPanel2.Margin = new System.Windows.Forms.Padding(0);
+            this.statusLeftPanel2.Name = "StatusLeftPanel2";
+            this.statusLeftPanel2.Size = new System.Drawing.Size(60, 51);
+            this.statusLeftPanel2.TabIndex = 42;
             // 
-            // footerLayout
+            // topToolbarWrapper
             // 
-            this.footerLayout.AutoScroll = true;
-            this.footerLayout.BackColor = SkinDocument.White;
-            this.footerLayout.SetBackColorKey("TopToolBar");
-            this.footerLayout.ColumnCount = 3;
-            this.footerLayout.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 50F));
-            this.footerLayout.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle());
-            this.footerLayout.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 50F));
-            this.footerLayout.Controls.Add(this.mainLayout, 1, 0);
-            this.footerLayout.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.footerLayout.ForeColor = SkinDocument.Ink;
-            this.footerLayout.SetForeColorKey("LeftToRight");
-            this.footerLayout.Location = new System.Drawing.Point(312, 10);
-            this.footerLayout.Margin = new System.Windows.Forms.Padding(0);
-            this.footerLayout.Name = "pnlTopToolBarWrapper";
-            this.footerLayout.RowCount = 1;
-            this.footerLayout.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Percent, 100F));
-            this.footerLayout.Size = new System.Drawing.Size(this.mainLayout.Size.Width, this.mainLayout.Size.Height);
-            this.footerLayout.TabIndex = 31;
-            this.LayoutPanel.SetColumnSpan(this.footerLayout, 2);
+            this.topToolbarWrapper.AutoScroll = true;
+            this.topToolbarWrapper.BackColor = SkinDocument.White;
+            this.topToolbarWrapper.SetBackColorKey("TopToolBar");
+            this.topToolbarWrapper.ColumnCount = 3;
+            this.topToolbarWrapper.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 50F));
+            this.topToolbarWrapper.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle());
+            this.topToolbarWrapper.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 50F));
+            this.topToolbarWrapper.Controls.Add(this.topToolbarLayout, 1, 0);
+            this.topToolbarWrapper.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.topToolbarWrapper.ForeColor = SkinDocument.Ink;
+            this.topToolbarWrapper.SetForeColorKey("LeftToRight");
+            this.topToolbarWrapper.Location = new System.Drawing.Point(312, 10);
+            this.topToolbarWrapper.Margin = new System.Windows.Forms.Padding(0);
+            this.topToolbarWrapper.Name = "pnlTopToolBarWrapper";
+            this.topToolbarWrapper.RowCount = 1;
+            this.topToolbarWrapper.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Percent, 100F));
+            this.topToolbarWrapper.Size = new System.Drawing.Size(this.topToolbarLayout.Size.Width, this.topToolbarLayout.Size.Height);
+            this.topToolbarWrapper.TabIndex = 31;
+            this.LayoutPanel.SetColumnSpan(this.topToolbarWrapper, 2);
             // 
-            // redoItem
+            // signPanelToolbar
             // 
-            this.redoItem.BackColor = SkinDocument.White;
-            this.redoItem.SetBackColorKey("LeftToolBar");
-            this.redoItem.SetImageKey(string.Empty);
-            this.redoItem.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.redoItem.ForeColor = SkinDocument.Ink;
-            this.redoItem.SetForeColorKey("LeftToRight");
-            this.redoItem.Location = new System.Drawing.Point(250, 187);
-            this.redoItem.Margin = new System.Windows.Forms.Padding(0);
-            this.redoItem.Name = "LeftSignPanelLeftToolBar";
-            this.redoItem.Size = new System.Drawing.Size(60, 158);
-            this.redoItem.TabIndex = 41;
+            this.signPanelToolbar.BackColor = SkinDocument.White;
+            this.signPanelToolbar.SetBackColorKey("LeftToolBar");
+            this.signPanelToolbar.SetImageKey(string.Empty);
+            this.signPanelToolbar.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.signPanelToolbar.ForeColor = SkinDocument.Ink;
+            this.signPanelToolbar.SetForeColorKey("LeftToRight");
+            this.signPanelToolbar.Location = new System.Drawing.Point(250, 187);
+            this.signPanelToolbar.Margin = new System.Windows.Forms.Padding(0);
+            this.signPanelToolbar.Name = "LeftSignPanelLeftToolBar";
+            this.signPanelToolbar.Size = new System.Drawing.Size(60, 158);
+            this.signPanelToolbar.TabIndex = 41;
             // 
-            // undoItem
+            // docPanelToolbar
             // 
-            this.undoItem.BackColor = SkinDocument.White;
-            this.undoItem.SetBackColorKey("LeftToolBar");
-            this.undoItem.SetImageKey(string.Empty);
-            this.undoItem.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.undoItem.ForeColor = SkinDocument.Ink;
-            this.undoItem.SetForeColorKey("LeftToRight");
-            this.undoItem.Location = new System.Drawing.Point(250, 395);
-            this.undoItem.Margin = new System.Windows.Forms.Padding(0);
-            this.undoItem.Name = "LeftDocPanelLeftToolbar";
-            this.LayoutPanel.SetRowSpan(this.undoItem, 2);
-            this.undoItem.Size = new System.Drawing.Size(60, 208);
-            this.undoItem.TabIndex = 41;
+            this.docPanelToolbar.BackColor = SkinDocument.White;
+            this.docPanelToolbar.SetBackColorKey("LeftToolBar");
+            this.docPanelToolbar.SetImageKey(string.Empty);
+            this.docPanelToolbar.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.docPanelToolbar.ForeColor = SkinDocument.Ink;
+            this.docPanelToolbar.SetForeColorKey("LeftToRight");
+            this.docPanelToolbar.Location = new System.Drawing.Point(250, 395);
+            this.docPanelToolbar.Margin = new System.Windows.Forms.Padding(0);
+            this.docPanelToolbar.Name = "LeftDocPanelLeftToolbar";
+            this.LayoutPanel.SetRowSpan(this.docPanelToolbar, 2);
+            this.docPanelToolbar.Size = new System.Drawing.Size(60, 208);
+            this.docPanelToolbar.TabIndex = 41;
             // 
-            // copyItem
+            // leftButtonShadow
             // 
-            this.copyItem.BackColor = SkinDocument.White;
-            this.copyItem.SetBackColorKey("LeftToolBar");
-            this.copyItem.BackgroundImage = ((System.Drawing.Image)(resources.GetObject("LeftToolBar.BackgroundImage")));
-            this.copyItem.SetImageKey("LeftToolbarHeaderLeftButtonShadow");
-            this.copyItem.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Center;
-            this.copyItem.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.copyItem.ForeColor = SkinDocument.Ink;
-            this.copyItem.SetForeColorKey("LeftToRight");
-            this.copyItem.Location = new System.Drawing.Point(250, 346);
-            this.copyItem.Margin = new System.Windows.Forms.Padding(0, 1, 0, 1);
-            this.copyItem.Name = "ToolbarHeaderLeftButtonShadow";
-            this.copyItem.Size = new System.Drawing.Size(60, 48);
-            this.copyItem.TabIndex = 41;
+            this.leftButtonShadow.BackColor = SkinDocument.White;
+            this.leftButtonShadow.SetBackColorKey("LeftToolBar");
+            this.leftButtonShadow.BackgroundImage = ((System.Drawing.Image)(resources.GetObject("LeftToolBar.BackgroundImage")));
+            this.leftButtonShadow.SetImageKey("LeftToolbarHeaderLeftButtonShadow");
+            this.leftButtonShadow.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Center;
+            this.leftButtonShadow.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.leftButtonShadow.ForeColor = SkinDocument.Ink;
+            this.leftButtonShadow.SetForeColorKey("LeftToRight");
+            this.leftButtonShadow.Location = new System.Drawing.Point(250, 346);
+            this.leftButtonShadow.Margin = new System.Windows.Forms.Padding(0, 1, 0, 1);
+            this.leftButtonShadow.Name = "ToolbarHeaderLeftButtonShadow";
+            this.leftButtonShadow.Size = new System.Drawing.Size(60, 48);
+            this.leftButtonShadow.TabIndex = 41;
             // 
-            // pinButton
+            // deviceStatusPanel
             // 
-            this.pinButton.BackColor = SkinDocument.White;
-            this.pinButton.SetBackColorKey("ToolStrip");
-            this.pinButton.SetImageKey(string.Empty);
-            this.pinButton.Controls.Add(this.DeviceLabel);
-            this.pinButton.Controls.Add(this.DevicePicture);
-            this.pinButton.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.pinButton.ForeColor = SkinDocument.Ink;
-            this.pinButton.SetForeColorKey("LeftToRight");
-            this.pinButton.Location = new System.Drawing.Point(0, 603);
-            this.pinButton.Margin = new System.Windows.Forms.Padding(0, 1, 0, 1);
-            this.pinButton.Name = "LeftStatusPanel";
-            this.pinButton.Size = new System.Drawing.Size(250, 30);
-            this.pinButton.TabIndex = 1;
+            this.deviceStatusPanel.BackColor = SkinDocument.White;
+            this.deviceStatusPanel.SetBackColorKey("ToolStrip");
+            this.deviceStatusPanel.SetImageKey(string.Empty);
+            this.deviceStatusPanel.Controls.Add(this.DeviceLabel);
+            this.deviceStatusPanel.Controls.Add(this.DevicePicture);
+            this.deviceStatusPanel.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.deviceStatusPanel.ForeColor = SkinDocument.Ink;
+            this.deviceStatusPanel.SetForeColorKey("LeftToRight");
+            this.deviceStatusPanel.Location = new System.Drawing.Point(0, 603);
+            this.deviceStatusPanel.Margin = new System.Windows.Forms.Padding(0, 1, 0, 1);
+            this.deviceStatusPanel.Name = "LeftStatusPanel";
+            this.deviceStatusPanel.Size = new System.Drawing.Size(250, 30);
+            this.deviceStatusPanel.TabIndex = 1;
             // 
             // DeviceLabel
             // 
@@ -1265,21 +1265,21 @@ internal sealed partial class MainForm2 : BaseForm
             this.bigLeftButtonTextShadow.Size = new System.Drawing.Size(60, 48);
             this.bigLeftButtonTextShadow.TabIndex = 40;
             // 
-            // toggleItem
+            // treeContainer
             // 
-            this.toggleItem.BackColor = SkinDocument.White;
-            this.toggleItem.SetBackColorKey("LeftToolBar");
-            this.toggleItem.SetImageKey(string.Empty);
-            this.toggleItem.Controls.Add(this.SignatureTree);
-            this.toggleItem.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.toggleItem.ForeColor = SkinDocument.Ink;
-            this.toggleItem.SetForeColorKey("LeftToRight");
-            this.toggleItem.Location = new System.Drawing.Point(0, 187);
-            this.toggleItem.Margin = new System.Windows.Forms.Padding(0);
-            this.toggleItem.Name = "ToolbarContainerTop";
-            this.toggleItem.Padding = new System.Windows.Forms.Padding(10);
-            this.toggleItem.Size = new System.Drawing.Size(250, 158);
-            this.toggleItem.TabIndex = 41;
+            this.treeContainer.BackColor = SkinDocument.White;
+            this.treeContainer.SetBackColorKey("LeftToolBar");
+            this.treeContainer.SetImageKey(string.Empty);
+            this.treeContainer.Controls.Add(this.SignatureTree);
+            this.treeContainer.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.treeContainer.ForeColor = SkinDocument.Ink;
+            this.treeContainer.SetForeColorKey("LeftToRight");
+            this.treeContainer.Location = new System.Drawing.Point(0, 187);
+            this.treeContainer.Margin = new System.Windows.Forms.Padding(0);
+            this.treeContainer.Name = "ToolbarContainerTop";
+            this.treeContainer.Padding = new System.Windows.Forms.Padding(10);
+            this.treeContainer.Size = new System.Drawing.Size(250, 158);
+            this.treeContainer.TabIndex = 41;
             // 
             // contentPanel
             // 
@@ -1313,122 +1313,122 @@ internal sealed partial class MainForm2 : BaseForm
             this.ContentContainer.Size = new System.Drawing.Size(230, 138);
             this.ContentContainer.TabIndex = 0;
             // 
-            // previewPanel
+            // contextMenuButton
             // 
-            this.previewPanel.BackColor = SkinDocument.White;
-            this.previewPanel.SetNormalCaption("TopToolBar");
-            this.previewPanel.SetDisabledImage(((System.Drawing.Image)(resources.GetObject("TopButtonClose.Image"))));
-            this.previewPanel.SetCheckedCaption("TopButtonClose");
-            this.previewPanel.SetSuppressDropDown(false);
-            this.previewPanel.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.previewPanel.SetDropDownBelow(false);
-            this.previewPanel.SetPressedImage(((System.Drawing.Image)(resources.GetObject("TopButtonClose.ImageOver"))));
-            this.previewPanel.SetFocusCaption("TopButtonClose.ImageOver");
-            this.previewPanel.Location = new System.Drawing.Point(1314, 10);
-            this.previewPanel.Margin = new System.Windows.Forms.Padding(0);
-            this.previewPanel.DropDownMenu = this.contextMenu;
-            this.previewPanel.Name = "TopButtonClose";
-            this.previewPanel.SetNormalImage(((System.Drawing.Image)(resources.GetObject("TopButtonClose.ImageOverToDisabled"))));
-            this.previewPanel.SetDisabledCaption("TopButtonClose.ImageOverToDisabled");
-            this.previewPanel.Size = new System.Drawing.Size(60, 75);
-            this.previewPanel.TabIndex = 36;
-            this.previewPanel.SetDisabledTextColor(SkinDocument.Silver);
-            this.previewPanel.SetPressedCaption("TimelessBitmap16pt");
-            this.previewPanel.SetNormalTextColor(SkinDocument.Ink);
-            this.previewPanel.SetHoverCaption("LeftToRight");
-            this.previewPanel.UseVisualStyleBackColor = false;
+            this.contextMenuButton.BackColor = SkinDocument.White;
+            this.contextMenuButton.SetNormalCaption("TopToolBar");
+            this.contextMenuButton.SetDisabledImage(((System.Drawing.Image)(resources.GetObject("TopButtonClose.Image"))));
+            this.contextMenuButton.SetCheckedCaption("TopButtonClose");
+            this.contextMenuButton.SetSuppressDropDown(false);
+            this.contextMenuButton.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.contextMenuButton.SetDropDownBelow(false);
+            this.contextMenuButton.SetPressedImage(((System.Drawing.Image)(resources.GetObject("TopButtonClose.ImageOver"))));
+            this.contextMenuButton.SetFocusCaption("TopButtonClose.ImageOver");
+            this.contextMenuButton.Location = new System.Drawing.Point(1314, 10);
+            this.contextMenuButton.Margin = new System.Windows.Forms.Padding(0);
+            this.contextMenuButton.DropDownMenu = this.contextMenu;
+            this.contextMenuButton.Name = "TopButtonClose";
+            this.contextMenuButton.SetNormalImage(((System.Drawing.Image)(resources.GetObject("TopButtonClose.ImageOverToDisabled"))));
+            this.contextMenuButton.SetDisabledCaption("TopButtonClose.ImageOverToDisabled");
+            this.contextMenuButton.Size = new System.Drawing.Size(60, 75);
+            this.contextMenuButton.TabIndex = 36;
+            this.contextMenuButton.SetDisabledTextColor(SkinDocument.Silver);
+            this.contextMenuButton.SetPressedCaption("TimelessBitmap16pt");
+            this.contextMenuButton.SetNormalTextColor(SkinDocument.Ink);
+            this.contextMenuButton.SetHoverCaption("LeftToRight");
+            this.contextMenuButton.UseVisualStyleBackColor = false;
             // 
-            // FooterPanel
+            // contentFrame
             // 
-            this.FooterPanel.BackColor = SkinDocument.LightGray;
-            this.FooterPanel.SetBackColorKey("Main");
-            this.FooterPanel.SetImageKey(string.Empty);
-            this.LayoutPanel.SetColumnSpan(this.FooterPanel, 2);
-            this.FooterPanel.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.FooterPanel.ForeColor = SkinDocument.Ink;
-            this.FooterPanel.SetForeColorKey("LeftToRight");
-            this.FooterPanel.Location = new System.Drawing.Point(312, 85);
-            this.FooterPanel.Margin = new System.Windows.Forms.Padding(0);
-            this.FooterPanel.Name = "ContentLayoutFrame";
-            this.FooterPanel.Size = new System.Drawing.Size(1062, 2);
-            this.FooterPanel.TabIndex = 37;
+            this.contentFrame.BackColor = SkinDocument.LightGray;
+            this.contentFrame.SetBackColorKey("Main");
+            this.contentFrame.SetImageKey(string.Empty);
+            this.LayoutPanel.SetColumnSpan(this.contentFrame, 2);
+            this.contentFrame.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.contentFrame.ForeColor = SkinDocument.Ink;
+            this.contentFrame.SetForeColorKey("LeftToRight");
+            this.contentFrame.Location = new System.Drawing.Point(312, 85);
+            this.contentFrame.Margin = new System.Windows.Forms.Padding(0);
+            this.contentFrame.Name = "ContentLayoutFrame";
+            this.contentFrame.Size = new System.Drawing.Size(1062, 2);
+            this.contentFrame.TabIndex = 37;
             // 
-            // openButton
+            // topStripePanel
             // 
-            this.openButton.BackColor = SkinDocument.SlateDark;
-            this.openButton.SetBackColorKey("LayoutTopMainGreenStripe");
-            this.openButton.SetImageKey(string.Empty);
-            this.LayoutPanel.SetColumnSpan(this.openButton, 5);
-            this.openButton.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.openButton.ForeColor = SkinDocument.Ink;
-            this.openButton.SetForeColorKey("LeftToRight");
-            this.openButton.Location = new System.Drawing.Point(0, 0);
-            this.openButton.Margin = new System.Windows.Forms.Padding(0);
-            this.openButton.Name = "LayoutTopMainGreenStripe";
-            this.openButton.Size = new System.Drawing.Size(1374, 10);
-            this.openButton.TabIndex = 32;
+            this.topStripePanel.BackColor = SkinDocument.SlateDark;
+            this.topStripePanel.SetBackColorKey("LayoutTopMainGreenStripe");
+            this.topStripePanel.SetImageKey(string.Empty);
+            this.LayoutPanel.SetColumnSpan(this.topStripePanel, 5);
+            this.topStripePanel.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.topStripePanel.ForeColor = SkinDocument.Ink;
+            this.topStripePanel.SetForeColorKey("LeftToRight");
+            this.topStripePanel.Location = new System.Drawing.Point(0, 0);
+            this.topStripePanel.Margin = new System.Windows.Forms.Padding(0);
+            this.topStripePanel.Name = "LayoutTopMainGreenStripe";
+            this.topStripePanel.Size = new System.Drawing.Size(1374, 10);
+            this.topStripePanel.TabIndex = 32;
             // 
-            // HeaderPanel
+            // dividingLine
             // 
-            this.HeaderPanel.BackColor = SkinDocument.LightGray;
-            this.HeaderPanel.SetBackColorKey("Main");
-            this.HeaderPanel.SetImageKey(string.Empty);
-            this.HeaderPanel.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.HeaderPanel.ForeColor = SkinDocument.Ink;
-            this.HeaderPanel.SetForeColorKey("LeftToRight");
-            this.HeaderPanel.Location = new System.Drawing.Point(310, 10);
-            this.HeaderPanel.Margin = new System.Windows.Forms.Padding(0);
-            this.HeaderPanel.Name = "LayoutLeftMainDividingLine";
-            this.LayoutPanel.SetRowSpan(this.HeaderPanel, 9);
-            this.HeaderPanel.Size = new System.Drawing.Size(2, 674);
-            this.HeaderPanel.TabIndex = 33;
+            this.dividingLine.BackColor = SkinDocument.LightGray;
+            this.dividingLine.SetBackColorKey("Main");
+            this.dividingLine.SetImageKey(string.Empty);
+            this.dividingLine.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.dividingLine.ForeColor = SkinDocument.Ink;
+            this.dividingLine.SetForeColorKey("LeftToRight");
+            this.dividingLine.Location = new System.Drawing.Point(310, 10);
+            this.dividingLine.Margin = new System.Windows.Forms.Padding(0);
+            this.dividingLine.Name = "LayoutLeftMainDividingLine";
+            this.LayoutPanel.SetRowSpan(this.dividingLine, 9);
+            this.dividingLine.Size = new System.Drawing.Size(2, 674);
+            this.dividingLine.TabIndex = 33;
             // 
-            // closeButton
+            // logoPanel
             // 
-            this.closeButton.BackColor = SkinDocument.White;
-            this.closeButton.SetBackColorKey("LeftToolBarHeader");
-            this.closeButton.BackgroundImage = ((System.Drawing.Image)(resources.GetObject("HeaderLeftPanelButtonLogo.BackgroundImage")));
-            this.closeButton.SetImageKey("LayoutLeftMainToolbarHeaderLogo");
-            this.closeButton.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Center;
-            this.closeButton.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.closeButton.ForeColor = SkinDocument.Ink;
-            this.closeButton.SetForeColorKey("LeftToRight");
-            this.closeButton.Location = new System.Drawing.Point(0, 10);
-            this.closeButton.Margin = new System.Windows.Forms.Padding(0);
-            this.closeButton.Name = "LayoutLeftMainToolbarHeaderLogo";
-            this.closeButton.Size = new System.Drawing.Size(250, 75);
-            this.closeButton.TabIndex = 34;
+            this.logoPanel.BackColor = SkinDocument.White;
+            this.logoPanel.SetBackColorKey("LeftToolBarHeader");
+            this.logoPanel.BackgroundImage = ((System.Drawing.Image)(resources.GetObject("HeaderLeftPanelButtonLogo.BackgroundImage")));
+            this.logoPanel.SetImageKey("LayoutLeftMainToolbarHeaderLogo");
+            this.logoPanel.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Center;
+            this.logoPanel.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.logoPanel.ForeColor = SkinDocument.Ink;
+            this.logoPanel.SetForeColorKey("LeftToRight");
+            this.logoPanel.Location = new System.Drawing.Point(0, 10);
+            this.logoPanel.Margin = new System.Windows.Forms.Padding(0);
+            this.logoPanel.Name = "LayoutLeftMainToolbarHeaderLogo";
+            this.logoPanel.Size = new System.Drawing.Size(250, 75);
+            this.logoPanel.TabIndex = 34;
             // 
-            // printButton
+            // naviButtonPanel
             // 
-            this.printButton.BackColor = SkinDocument.White;
-            this.printButton.SetBackColorKey("LeftToolBarHeader");
-            this.printButton.BackgroundImage = ((System.Drawing.Image)(resources.GetObject("ToolbarHeaderLeftButton.BackgroundImage")));
-            this.printButton.SetImageKey("LayoutLeftMainToolbarHeaderNaviButton");
-            this.printButton.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Center;
-            this.printButton.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.printButton.ForeColor = SkinDocument.Ink;
-            this.printButton.SetForeColorKey("LeftToRight");
-            this.printButton.Location = new System.Drawing.Point(250, 10);
-            this.printButton.Margin = new System.Windows.Forms.Padding(0);
-            this.printButton.Name = "LayoutLeftMainToolbarHeaderNaviButton";
-            this.printButton.Size = new System.Drawing.Size(60, 75);
-            this.printButton.TabIndex = 35;
+            this.naviButtonPanel.BackColor = SkinDocument.White;
+            this.naviButtonPanel.SetBackColorKey("LeftToolBarHeader");
+            this.naviButtonPanel.BackgroundImage = ((System.Drawing.Image)(resources.GetObject("ToolbarHeaderLeftButton.BackgroundImage")));
+            this.naviButtonPanel.SetImageKey("LayoutLeftMainToolbarHeaderNaviButton");
+            this.naviButtonPanel.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Center;
+            this.naviButtonPanel.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.naviButtonPanel.ForeColor = SkinDocument.Ink;
+            this.naviButtonPanel.SetForeColorKey("LeftToRight");
+            this.naviButtonPanel.Location = new System.Drawing.Point(250, 10);
+            this.naviButtonPanel.Margin = new System.Windows.Forms.Padding(0);
+            this.naviButtonPanel.Name = "LayoutLeftMainToolbarHeaderNaviButton";
+            this.naviButtonPanel.Size = new System.Drawing.Size(60, 75);
+            this.naviButtonPanel.TabIndex = 35;
             // 
-            // ContentPanel
+            // topDividingLine
             // 
-            this.ContentPanel.BackColor = SkinDocument.LightGray;
-            this.ContentPanel.SetBackColorKey("Main");
-            this.ContentPanel.SetImageKey(string.Empty);
-            this.LayoutPanel.SetColumnSpan(this.ContentPanel, 2);
-            this.ContentPanel.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.ContentPanel.ForeColor = SkinDocument.Ink;
-            this.ContentPanel.SetForeColorKey("LeftToRight");
-            this.ContentPanel.Location = new System.Drawing.Point(0, 85);
-            this.ContentPanel.Margin = new System.Windows.Forms.Padding(0);
-            this.ContentPanel.Name = "LayoutLeftMainDividingTopToSubText";
-            this.ContentPanel.Size = new System.Drawing.Size(310, 2);
-            this.ContentPanel.TabIndex = 36;
+            this.topDividingLine.BackColor = SkinDocument.LightGray;
+            this.topDividingLine.SetBackColorKey("Main");
+            this.topDividingLine.SetImageKey(string.Empty);
+            this.LayoutPanel.SetColumnSpan(this.topDividingLine, 2);
+            this.topDividingLine.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.topDividingLine.ForeColor = SkinDocument.Ink;
+            this.topDividingLine.SetForeColorKey("LeftToRight");
+            this.topDividingLine.Location = new System.Drawing.Point(0, 85);
+            this.topDividingLine.Margin = new System.Windows.Forms.Padding(0);
+            this.topDividingLine.Name = "LayoutLeftMainDividingTopToSubText";
+            this.topDividingLine.Size = new System.Drawing.Size(310, 2);
+            this.topDividingLine.TabIndex = 36;
             // 
             // UserConfigPanel
             // 
@@ -1489,8 +1489,8 @@ internal sealed partial class MainForm2 : BaseForm
             this.bigLeftButtonTextPanel.BackColor = SkinDocument.White;
             this.bigLeftButtonTextPanel.SetBackColorKey("LeftToolBar");
             this.bigLeftButtonTextPanel.SetImageKey(string.Empty);
-            this.bigLeftButtonTextPanel.Controls.Add(this.showAllItem);
-            this.bigLeftButtonTextPanel.Controls.Add(this.statusText);
+            this.bigLeftButtonTextPanel.Controls.Add(this.bigLeftButtonTextHover);
+            this.bigLeftButtonTextPanel.Controls.Add(this.bigLeftButtonTextLabel);
             this.bigLeftButtonTextPanel.Dock = System.Windows.Forms.DockStyle.Fill;
             this.bigLeftButtonTextPanel.ForeColor = SkinDocument.Ink;
             this.bigLeftButtonTextPanel.SetForeColorKey("LeftToRight");
@@ -1500,46 +1500,46 @@ internal sealed partial class MainForm2 : BaseForm
             this.bigLeftButtonTextPanel.Size = new System.Drawing.Size(250, 48);
             this.bigLeftButtonTextPanel.TabIndex = 42;
             // 
-            // showAllItem
+            // bigLeftButtonTextHover
             // 
-            this.showAllItem.BackColor = SkinDocument.White;
-            this.showAllItem.SetBackColorKey("LeftToolBar");
-            this.showAllItem.BackgroundImage = ((System.Drawing.Image)(resources.GetObject("HeaderLeftPanelButtonStamp2.BackgroundImage")));
-            this.showAllItem.SetImageKey("LeftToolbarHeaderBigLeftButtonTextShadow");
-            this.showAllItem.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Center;
-            this.showAllItem.Dock = System.Windows.Forms.DockStyle.Right;
-            this.showAllItem.ForeColor = SkinDocument.Ink;
-            this.showAllItem.SetForeColorKey("LeftToRight");
-            this.showAllItem.Location = new System.Drawing.Point(190, 0);
-            this.showAllItem.Margin = new System.Windows.Forms.Padding(0);
-            this.showAllItem.Name = "LeftToolbarHeaderBigLeftButtonTextHover";
-            this.showAllItem.Size = new System.Drawing.Size(60, 48);
-            this.showAllItem.TabIndex = 41;
+            this.bigLeftButtonTextHover.BackColor = SkinDocument.White;
+            this.bigLeftButtonTextHover.SetBackColorKey("LeftToolBar");
+            this.bigLeftButtonTextHover.BackgroundImage = ((System.Drawing.Image)(resources.GetObject("HeaderLeftPanelButtonStamp2.BackgroundImage")));
+            this.bigLeftButtonTextHover.SetImageKey("LeftToolbarHeaderBigLeftButtonTextShadow");
+            this.bigLeftButtonTextHover.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Center;
+            this.bigLeftButtonTextHover.Dock = System.Windows.Forms.DockStyle.Right;
+            this.bigLeftButtonTextHover.ForeColor = SkinDocument.Ink;
+            this.bigLeftButtonTextHover.SetForeColorKey("LeftToRight");
+            this.bigLeftButtonTextHover.Location = new System.Drawing.Point(190, 0);
+            this.bigLeftButtonTextHover.Margin = new System.Windows.Forms.Padding(0);
+            this.bigLeftButtonTextHover.Name = "LeftToolbarHeaderBigLeftButtonTextHover";
+            this.bigLeftButtonTextHover.Size = new System.Drawing.Size(60, 48);
+            this.bigLeftButtonTextHover.TabIndex = 41;
             // 
-            // statusText
+            // bigLeftButtonTextLabel
             // 
-            this.statusText.BackColor = SkinDocument.White;
-            this.statusText.SetBackColorName("LeftToolBar");
-            this.statusText.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.statusText.Font = new System.Drawing.Font("Microsoft Sans Serif", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.statusText.ForeColor = SkinDocument.Ink;
-            this.statusText.SetForeColorName("LeftToolbarHeaderBigLeftButtonText");
-            this.statusText.Location = new System.Drawing.Point(0, 0);
-            this.statusText.Margin = new System.Windows.Forms.Padding(0);
-            this.statusText.Name = "LeftToolbarHeaderBigLeftButtonText";
-            this.statusText.Padding = new System.Windows.Forms.Padding(15, 0, 0, 0);
-            this.statusText.Size = new System.Drawing.Size(250, 48);
-            this.statusText.TabIndex = 40;
-            this.statusText.Text = "Print";
-            this.statusText.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
+            this.bigLeftButtonTextLabel.BackColor = SkinDocument.White;
+            this.bigLeftButtonTextLabel.SetBackColorName("LeftToolBar");
+            this.bigLeftButtonTextLabel.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.bigLeftButtonTextLabel.Font = new System.Drawing.Font("Microsoft Sans Serif", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.bigLeftButtonTextLabel.ForeColor = SkinDocument.Ink;
+            this.bigLeftButtonTextLabel.SetForeColorName("LeftToolbarHeaderBigLeftButtonText");
+            this.bigLeftButtonTextLabel.Location = new System.Drawing.Point(0, 0);
+            this.bigLeftButtonTextLabel.Margin = new System.Windows.Forms.Padding(0);
+            this.bigLeftButtonTextLabel.Name = "LeftToolbarHeaderBigLeftButtonText";
+            this.bigLeftButtonTextLabel.Padding = new System.Windows.Forms.Padding(15, 0, 0, 0);
+            this.bigLeftButtonTextLabel.Size = new System.Drawing.Size(250, 48);
+            this.bigLeftButtonTextLabel.TabIndex = 40;
+            this.bigLeftButtonTextLabel.Text = "Print";
+            this.bigLeftButtonTextLabel.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
             // 
             // leftButtonTextPanel
             // 
             this.leftButtonTextPanel.BackColor = SkinDocument.White;
             this.leftButtonTextPanel.SetBackColorKey("LeftToolBar");
             this.leftButtonTextPanel.SetImageKey(string.Empty);
-            this.leftButtonTextPanel.Controls.Add(this.infoLabel);
-            this.leftButtonTextPanel.Controls.Add(this.hideItem);
+            this.leftButtonTextPanel.Controls.Add(this.leftButtonTextLabel);
+            this.leftButtonTextPanel.Controls.Add(this.leftButtonTextHover);
             this.leftButtonTextPanel.Dock = System.Windows.Forms.DockStyle.Fill;
             this.leftButtonTextPanel.ForeColor = SkinDocument.Ink;
             this.leftButtonTextPanel.SetForeColorKey("LeftToRight");
@@ -1549,38 +1549,38 @@ internal sealed partial class MainForm2 : BaseForm
             this.leftButtonTextPanel.Size = new System.Drawing.Size(250, 48);
             this.leftButtonTextPanel.TabIndex = 43;
             // 
-            // infoLabel
+            // leftButtonTextLabel
             // 
-            this.infoLabel.BackColor = SkinDocument.White;
-            this.infoLabel.SetBackColorName("LeftToolBar");
-            this.infoLabel.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.infoLabel.Font = new System.Drawing.Font("Microsoft Sans Serif", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.infoLabel.ForeColor = SkinDocument.Ink;
-            this.infoLabel.SetForeColorName("LeftToolbarHeaderBigLeftButtonText");
-            this.infoLabel.Location = new System.Drawing.Point(0, 0);
-            this.infoLabel.Margin = new System.Windows.Forms.Padding(0);
-            this.infoLabel.Name = "ToolbarHeaderLeftButtonText";
-            this.infoLabel.Padding = new System.Windows.Forms.Padding(15, 0, 0, 0);
-            this.infoLabel.Size = new System.Drawing.Size(190, 48);
-            this.infoLabel.TabIndex = 43;
-            this.infoLabel.Text = "Print";
-            this.infoLabel.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
+            this.leftButtonTextLabel.BackColor = SkinDocument.White;
+            this.leftButtonTextLabel.SetBackColorName("LeftToolBar");
+            this.leftButtonTextLabel.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.leftButtonTextLabel.Font = new System.Drawing.Font("Microsoft Sans Serif", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.leftButtonTextLabel.ForeColor = SkinDocument.Ink;
+            this.leftButtonTextLabel.SetForeColorName("LeftToolbarHeaderBigLeftButtonText");
+            this.leftButtonTextLabel.Location = new System.Drawing.Point(0, 0);
+            this.leftButtonTextLabel.Margin = new System.Windows.Forms.Padding(0);
+            this.leftButtonTextLabel.Name = "ToolbarHeaderLeftButtonText";
+            this.leftButtonTextLabel.Padding = new System.Windows.Forms.Padding(15, 0, 0, 0);
+            this.leftButtonTextLabel.Size = new System.Drawing.Size(190, 48);
+            this.leftButtonTextLabel.TabIndex = 43;
+            this.leftButtonTextLabel.Text = "Print";
+            this.leftButtonTextLabel.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
             // 
-            // hideItem
+            // leftButtonTextHover
             // 
-            this.hideItem.BackColor = SkinDocument.White;
-            this.hideItem.SetBackColorKey("LeftToolBar");
-            this.hideItem.BackgroundImage = ((System.Drawing.Image)(resources.GetObject("HeaderLeftPanelButtonStamp.BackgroundImage")));
-            this.hideItem.SetImageKey("LeftToolbarHeaderLeftButtonShadow");
-            this.hideItem.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Center;
-            this.hideItem.Dock = System.Windows.Forms.DockStyle.Right;
-            this.hideItem.ForeColor = SkinDocument.Ink;
-            this.hideItem.SetForeColorKey("LeftToRight");
-            this.hideItem.Location = new System.Drawing.Point(190, 0);
-            this.hideItem.Margin = new System.Windows.Forms.Padding(0);
-            this.hideItem.Name = "LeftToolbarHeaderLeftButtonTextHover";
-            this.hideItem.Size = new System.Drawing.Size(60, 48);
-            this.hideItem.TabIndex = 42;
+            this.leftButtonTextHover.BackColor = SkinDocument.White;
+            this.leftButtonTextHover.SetBackColorKey("LeftToolBar");
+            this.leftButtonTextHover.BackgroundImage = ((System.Drawing.Image)(resources.GetObject("HeaderLeftPanelButtonStamp.BackgroundImage")));
+            this.leftButtonTextHover.SetImageKey("LeftToolbarHeaderLeftButtonShadow");
+            this.leftButtonTextHover.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Center;
+            this.leftButtonTextHover.Dock = System.Windows.Forms.DockStyle.Right;
+            this.leftButtonTextHover.ForeColor = SkinDocument.Ink;
+            this.leftButtonTextHover.SetForeColorKey("LeftToRight");
+            this.leftButtonTextHover.Location = new System.Drawing.Point(190, 0);
+            this.leftButtonTextHover.Margin = new System.Windows.Forms.Padding(0);
+            this.leftButtonTextHover.Name = "LeftToolbarHeaderLeftButtonTextHover";
+            this.leftButtonTextHover.Size = new System.Drawing.Size(60, 48);
+            this.leftButtonTextHover.TabIndex = 42;
             // 
             // MainForm2
             // 
@@ -1597,15 +1597,15 @@ internal sealed partial class MainForm2 : BaseForm
             this.Name = "frmXGui";
             this.Text = "Signature Request";
             this.WindowState = System.Windows.Forms.FormWindowState.Maximized;
-            this.mainLayout.ResumeLayout(false);
+            this.topToolbarLayout.ResumeLayout(false);
             this.contextMenu.ResumeLayout(false);
             this.LayoutPanel.ResumeLayout(false);
-            this.footerLayout.ResumeLayout(false);
-            this.footerLayout.PerformLayout();
-            this.pinButton.ResumeLayout(false);
+            this.topToolbarWrapper.ResumeLayout(false);
+            this.topToolbarWrapper.PerformLayout();
+            this.deviceStatusPanel.ResumeLayout(false);
             this.toolLayout.ResumeLayout(false);
             this.toolLayout.PerformLayout();
-            this.toggleItem.ResumeLayout(false);
+            this.treeContainer.ResumeLayout(false);
             this.contentPanel.ResumeLayout(false);
             this.naviButtonDescPanel.ResumeLayout(false);
             this.bigLeftButtonTextPanel.ResumeLayout(false);

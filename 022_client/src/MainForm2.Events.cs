@@ -930,9 +930,9 @@ internal sealed partial class MainForm2 : BaseForm
             }
         }
         this.LayoutPanel.SetBackColorName(layoutState);
-        this.HeaderPanel.BringToFront();
-        this.ContentPanel.BringToFront();
-        this.FooterPanel.BringToFront();
+        this.dividingLine.BringToFront();
+        this.topDividingLine.BringToFront();
+        this.contentFrame.BringToFront();
         this.InputBox.Focus();
     }
 

@@ -90,8 +90,8 @@ internal sealed partial class MainForm2 : BaseForm {
       passwordProtectMenuItem.Text = Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378092817));
       discardButton.Text = Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378092802));
       openDocumentButton.Text = Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378092915));
-      statusText.Text = Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378092907));
-      infoLabel.Text = Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378092867));
+      bigLeftButtonTextLabel.Text = Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378092907));
+      leftButtonTextLabel.Text = Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378092867));
       // A missing setting counts as allowed: opening is enabled when the value is absent or set to
       // true.
       bool canOpen = AppConfiguration.GlobalConfig.__n4040efa73718e7474261fbc0().__naf360cd32634503095855556() == null || AppConfiguration.GlobalConfig.__n4040efa73718e7474261fbc0().__naf360cd32634503095855556().Value_AsBool;
@@ -112,11 +112,11 @@ internal sealed partial class MainForm2 : BaseForm {
       bool hasCustomAction1 = AppConfiguration.GlobalConfig.__n4040efa73718e7474261fbc0().__na674e6fb7a0fd121836be5d2().__n11342109020b72157b1bed41().__n336667d49524174137fd9036().Value.Length > 0;
       if (!hasCustomAction1) {
          customAction1Button.Parent.Controls.Remove(customAction1Button);
-         mainLayout.ColumnStyles[4].SizeType = SizeType.Absolute;
-         mainLayout.ColumnStyles[4].Width = 0;
+         topToolbarLayout.ColumnStyles[4].SizeType = SizeType.Absolute;
+         topToolbarLayout.ColumnStyles[4].Width = 0;
       }
       if (!hasCustomAction2) {
-         // Only the button is removed here; column 4 of mainLayout is collapsed to zero width when
+         // Only the button is removed here; column 4 of topToolbarLayout is collapsed to zero width when
          // the first custom action button is missing, so when the second one is missing its slot
          // keeps whatever column width the layout gives it.
          customAction2Button.Parent.Controls.Remove(customAction2Button);
@@ -147,7 +147,7 @@ internal sealed partial class MainForm2 : BaseForm {
          BaseTitle += Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378090494));
       }
       Text = BaseTitle;
-      footerLabel.Text = string.Format(StringResolver.GetString(-378090477), Environment.NewLine, AppConfiguration.GetVersionString());
+      versionLabel.Text = string.Format(StringResolver.GetString(-378090477), Environment.NewLine, AppConfiguration.GetVersionString());
       ApplyLayout();
       // When this setting is on, the first three rows of LayoutPanel are set to zero height. The
       // controls stay in the layout but take no space.
@@ -157,7 +157,7 @@ internal sealed partial class MainForm2 : BaseForm {
          LayoutPanel.RowStyles[2].Height = 0;
       }
       if (AppConfiguration.GlobalConfig.__n4040efa73718e7474261fbc0().__na674e6fb7a0fd121836be5d2().__nd2a519636f9fb41c22163bab().Value_AsBool) {
-         previewPanel.Visible = false;
+         contextMenuButton.Visible = false;
       }
       // Loading waits for the Shown event so that it starts after the window is visible, not while
       // it is being constructed.
@@ -219,15 +219,15 @@ internal sealed partial class MainForm2 : BaseForm {
    private ToolStripMenuItem settingsMenuItem;
    private ToolStripMenuItem refreshMenuItem;
    private ToolStripMenuItem logFileMenuItem;
-   private ColumnLayout mainLayout;
+   private ColumnLayout topToolbarLayout;
    private ColumnLayout LayoutPanel;
-   private HoverImageLabel footerLabel;
-   private ImagePanel openButton;
-   private ImagePanel HeaderPanel;
-   private ImagePanel closeButton;
-   private ImagePanel printButton;
-   private ImagePanel ContentPanel;
-   private ImagePanel FooterPanel;
+   private HoverImageLabel versionLabel;
+   private ImagePanel topStripePanel;
+   private ImagePanel dividingLine;
+   private ImagePanel logoPanel;
+   private ImagePanel naviButtonPanel;
+   private ImagePanel topDividingLine;
+   private ImagePanel contentFrame;
    private StateImageButton InputBox;
    private StateImageButton removeButton;
    private StateImageButton saveButton;
@@ -239,7 +239,7 @@ internal sealed partial class MainForm2 : BaseForm {
    private StateImageButton openDocumentButton;
    private StateImageButton discardButton;
    private StateImageButton signingSequenceButton;
-   private DropDownImageButton previewPanel;
+   private DropDownImageButton contextMenuButton;
    private StatefulImageButton editMode;
    private StateImageButton UserConfigPanel;
    private StateImageButton UserConfigNotice;
@@ -249,12 +249,12 @@ internal sealed partial class MainForm2 : BaseForm {
    private ImagePanel naviButtonDescPanel;
    private ImagePanel bigLeftButtonTextPanel;
    private ImagePanel leftButtonTextPanel;
-   private HoverImageLabel statusText;
-   private ImagePanel showAllItem;
-   private ImagePanel hideItem;
-   private HoverImageLabel infoLabel;
+   private HoverImageLabel bigLeftButtonTextLabel;
+   private ImagePanel bigLeftButtonTextHover;
+   private ImagePanel leftButtonTextHover;
+   private HoverImageLabel leftButtonTextLabel;
    private ToolStripMenuItem closePdfMenuItem;
-   private ImagePanel toggleItem;
+   private ImagePanel treeContainer;
    private ImagePanel contentPanel;
    private StyledFlowPanel ContentContainer;
    private StateImageButton firstPageButton;
@@ -269,15 +269,15 @@ internal sealed partial class MainForm2 : BaseForm {
    private ColumnLayout toolLayout;
    private BorderedTextBox pageNumberBox;
    private StateImageButton customAction2Button;
-   private ImagePanel pinButton;
+   private ImagePanel deviceStatusPanel;
    private ImagePanel DevicePicture;
    private ToolStripMenuItem securityMenuItem;
    private ToolStripMenuItem passwordProtectMenuItem;
-   private ColumnLayout footerLayout;
-   private ImagePanel undoItem;
-   private ImagePanel redoItem;
-   private ImagePanel copyItem;
-   private ImagePanel pasteItem;
+   private ColumnLayout topToolbarWrapper;
+   private ImagePanel docPanelToolbar;
+   private ImagePanel signPanelToolbar;
+   private ImagePanel leftButtonShadow;
+   private ImagePanel statusLeftPanel2;
    private ImagePanel PreviewPicture;
    private ToolStripMenuItem licenseMenuItem;
    private StateImageButton customAction1Button;
