@@ -14,10 +14,10 @@ internal sealed partial class MainForm2 : BaseForm
             this.signingSequenceButton = new StateImageButton();
             this.undoButton = new StateImageButton();
             this.openDocumentButton = new StateImageButton();
-            this.InputBox = new StateImageButton();
+            this.openFileButton = new StateImageButton();
             this.attachFileButton = new StateImageButton();
             this.saveButton = new StateImageButton();
-            this.removeButton = new StateImageButton();
+            this.saveFileButton = new StateImageButton();
             this.textAnnotationButton = new StateImageButton();
             this.copySignButton = new StateImageButton();
             this.pasteSignButton = new StateImageButton();
@@ -131,8 +131,8 @@ internal sealed partial class MainForm2 : BaseForm
             this.topToolbarLayout.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 65F));
             this.topToolbarLayout.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 10F));
             this.topToolbarLayout.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 65F));
-            this.topToolbarLayout.Controls.Add(this.InputBox, 0, 0);
-            this.topToolbarLayout.Controls.Add(this.removeButton, 1, 0);
+            this.topToolbarLayout.Controls.Add(this.openFileButton, 0, 0);
+            this.topToolbarLayout.Controls.Add(this.saveFileButton, 1, 0);
             this.topToolbarLayout.Controls.Add(this.saveButton, 2, 0);
             this.topToolbarLayout.Controls.Add(this.undoButton, 3, 0);
             this.topToolbarLayout.Controls.Add(this.customAction1Button, 4, 0);
@@ -313,30 +313,30 @@ internal sealed partial class MainForm2 : BaseForm
             this.openDocumentButton.UseVisualStyleBackColor = false;
             this.openDocumentButton.Click += new System.EventHandler(this.OnOpenDocumentRequested);
             // 
-            // InputBox
+            // openFileButton
             // 
-            this.InputBox.BackColor = SkinDocument.White;
-            this.InputBox.SetNormalCaption("TopToolBar");
-            this.InputBox.SetDisabledImage(((System.Drawing.Image)(resources.GetObject("TopButtonNew.Image"))));
-            this.InputBox.SetCheckedCaption("TopButtonNew");
-            this.InputBox.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.InputBox.SetPressedImage(((System.Drawing.Image)(resources.GetObject("TopButtonNew.ImageOver"))));
-            this.InputBox.SetFocusCaption("TopButtonNew_ImageOver");
-            this.InputBox.Location = new System.Drawing.Point(0, 0);
-            this.InputBox.Margin = new System.Windows.Forms.Padding(0);
-            this.InputBox.Name = "TopButtonNew";
-            this.InputBox.SetNormalImage(((System.Drawing.Image)(resources.GetObject("TopButtonNew.ImageOverToDisabled"))));
-            this.InputBox.SetDisabledCaption("TopButtonNew_ImageOverToDisabled");
-            this.InputBox.Size = new System.Drawing.Size(65, 75);
-            this.InputBox.TabIndex = 31;
-            this.InputBox.Text = "New";
-            this.InputBox.Font = new System.Drawing.Font("Microsoft Sans Serif", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.InputBox.SetDisabledTextColor(SkinDocument.Silver);
-            this.InputBox.SetPressedCaption("TimelessBitmap16pt");
-            this.InputBox.SetNormalTextColor(SkinDocument.Ink);
-            this.InputBox.SetHoverCaption("TimelessMediuM-Bold8pt");
-            this.InputBox.UseVisualStyleBackColor = false;
-            this.InputBox.Click += (a, b) =>
+            this.openFileButton.BackColor = SkinDocument.White;
+            this.openFileButton.SetNormalCaption("TopToolBar");
+            this.openFileButton.SetDisabledImage(((System.Drawing.Image)(resources.GetObject("TopButtonNew.Image"))));
+            this.openFileButton.SetCheckedCaption("TopButtonNew");
+            this.openFileButton.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.openFileButton.SetPressedImage(((System.Drawing.Image)(resources.GetObject("TopButtonNew.ImageOver"))));
+            this.openFileButton.SetFocusCaption("TopButtonNew_ImageOver");
+            this.openFileButton.Location = new System.Drawing.Point(0, 0);
+            this.openFileButton.Margin = new System.Windows.Forms.Padding(0);
+            this.openFileButton.Name = "TopButtonNew";
+            this.openFileButton.SetNormalImage(((System.Drawing.Image)(resources.GetObject("TopButtonNew.ImageOverToDisabled"))));
+            this.openFileButton.SetDisabledCaption("TopButtonNew_ImageOverToDisabled");
+            this.openFileButton.Size = new System.Drawing.Size(65, 75);
+            this.openFileButton.TabIndex = 31;
+            this.openFileButton.Text = "New";
+            this.openFileButton.Font = new System.Drawing.Font("Microsoft Sans Serif", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.openFileButton.SetDisabledTextColor(SkinDocument.Silver);
+            this.openFileButton.SetPressedCaption("TimelessBitmap16pt");
+            this.openFileButton.SetNormalTextColor(SkinDocument.Ink);
+            this.openFileButton.SetHoverCaption("TimelessMediuM-Bold8pt");
+            this.openFileButton.UseVisualStyleBackColor = false;
+            this.openFileButton.Click += (a, b) =>
 				{
 					this.CommitPendingEdits(false);
 					this.OpenDocument(null);
@@ -392,30 +392,30 @@ internal sealed partial class MainForm2 : BaseForm
             this.saveButton.UseVisualStyleBackColor = false;
             this.saveButton.Click += new System.EventHandler(this.OnSaveRequested);
             // 
-            // removeButton
+            // saveFileButton
             // 
-            this.removeButton.BackColor = SkinDocument.White;
-            this.removeButton.SetNormalCaption("TopToolBar");
-            this.removeButton.SetDisabledImage(((System.Drawing.Image)(resources.GetObject("TopButtonOpenFile.Image"))));
-            this.removeButton.SetCheckedCaption("TopButtonOpenFile");
-            this.removeButton.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.removeButton.SetPressedImage(((System.Drawing.Image)(resources.GetObject("TopButtonOpenFile.ImageOver"))));
-            this.removeButton.SetFocusCaption("TopButtonOpenFile_ImageOver");
-            this.removeButton.Location = new System.Drawing.Point(60, 0);
-            this.removeButton.Margin = new System.Windows.Forms.Padding(0);
-            this.removeButton.Name = "TopButtonOpenFile";
-            this.removeButton.SetNormalImage(((System.Drawing.Image)(resources.GetObject("TopButtonOpenFile.ImageOverToDisabled"))));
-            this.removeButton.SetDisabledCaption("TopButtonOpenFile_ImageOverToDisabled");
-            this.removeButton.Size = new System.Drawing.Size(65, 75);
-            this.removeButton.TabIndex = 32;
-            this.removeButton.Text = "Open File";
-            this.removeButton.Font = new System.Drawing.Font("Microsoft Sans Serif", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.removeButton.SetDisabledTextColor(SkinDocument.Silver);
-            this.removeButton.SetPressedCaption("TimelessBitmap16pt");
-            this.removeButton.SetNormalTextColor(SkinDocument.Ink);
-            this.removeButton.SetHoverCaption("TimelessMediuM-Bold8pt");
-            this.removeButton.UseVisualStyleBackColor = false;
-            this.removeButton.Click += (a, b) =>
+            this.saveFileButton.BackColor = SkinDocument.White;
+            this.saveFileButton.SetNormalCaption("TopToolBar");
+            this.saveFileButton.SetDisabledImage(((System.Drawing.Image)(resources.GetObject("TopButtonOpenFile.Image"))));
+            this.saveFileButton.SetCheckedCaption("TopButtonOpenFile");
+            this.saveFileButton.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.saveFileButton.SetPressedImage(((System.Drawing.Image)(resources.GetObject("TopButtonOpenFile.ImageOver"))));
+            this.saveFileButton.SetFocusCaption("TopButtonOpenFile_ImageOver");
+            this.saveFileButton.Location = new System.Drawing.Point(60, 0);
+            this.saveFileButton.Margin = new System.Windows.Forms.Padding(0);
+            this.saveFileButton.Name = "TopButtonOpenFile";
+            this.saveFileButton.SetNormalImage(((System.Drawing.Image)(resources.GetObject("TopButtonOpenFile.ImageOverToDisabled"))));
+            this.saveFileButton.SetDisabledCaption("TopButtonOpenFile_ImageOverToDisabled");
+            this.saveFileButton.Size = new System.Drawing.Size(65, 75);
+            this.saveFileButton.TabIndex = 32;
+            this.saveFileButton.Text = "Open File";
+            this.saveFileButton.Font = new System.Drawing.Font("Microsoft Sans Serif", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.saveFileButton.SetDisabledTextColor(SkinDocument.Silver);
+            this.saveFileButton.SetPressedCaption("TimelessBitmap16pt");
+            this.saveFileButton.SetNormalTextColor(SkinDocument.Ink);
+            this.saveFileButton.SetHoverCaption("TimelessMediuM-Bold8pt");
+            this.saveFileButton.UseVisualStyleBackColor = false;
+            this.saveFileButton.Click += (a, b) =>
 				{
 					this.CommitPendingEdits(false);
 					this.SaveDocumentAs();

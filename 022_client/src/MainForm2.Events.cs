@@ -744,7 +744,7 @@ internal sealed partial class MainForm2 : BaseForm
 
         this.GetCurrentSession().GetPdf().UndoHistory.AddSigned(this.OnFieldSigned);
         this.GetCurrentSession().GetPdf().Session.AddChangeHandler(this.OnOperationStatusChanged);
-        this.GetCurrentSession().GetPdf().AddStatusChangedHandler(this.OnZoomModeChanged);
+        this.GetCurrentSession().GetPdf().AddStatusChangedHandler(this.OnPdfStatusChanged);
 
         MainForm2.OpenWorkState workState = new MainForm2.OpenWorkState();
         workState.SetName(filePath);
@@ -933,7 +933,7 @@ internal sealed partial class MainForm2 : BaseForm
         this.dividingLine.BringToFront();
         this.topDividingLine.BringToFront();
         this.contentFrame.BringToFront();
-        this.InputBox.Focus();
+        this.openFileButton.Focus();
     }
 
     /// <summary>

@@ -141,7 +141,7 @@ internal sealed partial class MainForm2
         this.SessionManager.SetHasChanges(this.GetCurrentSession().GetPdf().Session.GetIsDirty());
     }
 
-    private void OnZoomModeChanged(object sender, ValueEventArgs<StateChangeEvent> e)
+    private void OnPdfStatusChanged(object sender, ValueEventArgs<StateChangeEvent> e)
     {
         this.SessionManager.RefreshStates();
     }

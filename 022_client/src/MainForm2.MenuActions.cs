@@ -31,7 +31,7 @@ sealed partial class MainForm2 : BaseForm
     #region [ additional helper functions ]
     public Rectangle GetContentBounds()
     {
-        return AbsoluteControlArea(InputBox);
+        return AbsoluteControlArea(openFileButton);
     }
     #endregion
     #region [ menu actions ]

@@ -47,11 +47,11 @@ internal sealed partial class MainForm2 : BaseForm {
       // Both controls share OnLeftMouseDown for mouse presses.
       undoButton.MouseDown += OnLeftMouseDown;
       refreshMenuItem.MouseDown += OnLeftMouseDown;
-      toolTip.SetToolTip(InputBox, Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378093235)));
+      toolTip.SetToolTip(openFileButton, Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378093235)));
       toolTip.SetToolTip(copySignButton, Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378093232)));
       toolTip.SetToolTip(pasteSignButton, Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378093194)));
       toolTip.SetToolTip(undoButton, Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378093291)));
-      toolTip.SetToolTip(removeButton, Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378093254)));
+      toolTip.SetToolTip(saveFileButton, Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378093254)));
       toolTip.SetToolTip(saveButton, Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378093089)));
       toolTip.SetToolTip(openDocumentButton, Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378093086)));
       toolTip.SetToolTip(signingSequenceButton, Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378093182)));
@@ -76,8 +76,8 @@ internal sealed partial class MainForm2 : BaseForm {
       logFileMenuItem.Text = Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378092583));
       openLinkMenuItem.Text = Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378092565));
       toolTip.SetToolTip(issueReportButton, Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378092549)));
-      InputBox.Text = Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378092642));
-      removeButton.Text = Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378092631));
+      openFileButton.Text = Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378092642));
+      saveFileButton.Text = Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378092631));
       saveButton.Text = Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378092618));
       undoButton.Text = Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378092991));
       signingSequenceButton.Text = Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378092946));
@@ -228,8 +228,8 @@ internal sealed partial class MainForm2 : BaseForm {
    private ImagePanel naviButtonPanel;
    private ImagePanel topDividingLine;
    private ImagePanel contentFrame;
-   private StateImageButton InputBox;
-   private StateImageButton removeButton;
+   private StateImageButton openFileButton;
+   private StateImageButton saveFileButton;
    private StateImageButton saveButton;
    private StateImageButton undoButton;
    private StateImageButton copySignButton;
