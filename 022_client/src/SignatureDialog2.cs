@@ -38,7 +38,7 @@ internal sealed class SignatureDialog2 : BaseForm
     private ThemedButton.PrimaryStyle _buttonOk;
     private ThemedButton.GhostStyle _buttonCancel;
     private ThemedButton.MutedStyle _buttonConfirm;
-    private ThemedButton.MutedStyle _buttonRepeat;
+    private ThemedButton.MutedStyle _buttonSkip;
     private ThemedButton.MutedStyle _buttonRetry;
     private Image _imageGuiNotOk = null;
     private Image _imageGuiOk = null;
@@ -51,7 +51,7 @@ internal sealed class SignatureDialog2 : BaseForm
         StartPosition = FormStartPosition.Manual;
         PutNewSigBio(null);
         InitializeComponent();
-        _buttonRepeat.Visible = request.GetPayload().Options.IsSkipAllowed() && !field.IsFieldRequired();
+        _buttonSkip.Visible = request.GetPayload().Options.IsSkipAllowed() && !field.IsFieldRequired();
         FormClosing += HandleFormClosing;
         _imageGuiNotOk = SkinDocument.GetImageOrDefault(StringResolver.GetString(-378105957), null);
         _imageGuiOk = SkinDocument.GetImageOrDefault(StringResolver.GetString(-378105950), null);
@@ -99,7 +99,7 @@ internal sealed class SignatureDialog2 : BaseForm
         _buttonOk.Text = Translator.Translate(StringResolver.GetString(-378133771));
         _bioAuthControlCheckBox.Text = Translator.Translate("information_CONFIRM_BIOSIGNATURE_BEFORE_USE");
         _buttonCancel.Text = Translator.Translate("information_CANCEL");
-        _buttonRepeat.Text = Translator.Translate("information_REPEAT");
+        _buttonSkip.Text = Translator.Translate("information_REPEAT");
         _buttonRetry.Text = Translator.Translate("BiometricWindowsGui", StringResolver.GetString(-378106344));
         PutPdfSettings(field);
         if (string.IsNullOrEmpty(field.GetLabel()))
@@ -294,12 +294,12 @@ internal sealed class SignatureDialog2 : BaseForm
         try
         {
             // Set before anything else so that a capture finishing on another path returns early
-            // in ButtonSpanClicked.
+            // in SignAreaClicked.
             _cancellationPending = true;
             // Unsubscribed first, so an error raised while shutting the pad does not open another
             // message box or Close on a closing form.
             _deviceHandling.GetDeviceControl().DeviceCommunicationError -= PadCommError;
-            // Shares the lock with ButtonSpanClicked, so a capture is never finished twice at
+            // Shares the lock with SignAreaClicked, so a capture is never finished twice at
             // once.
             lock (_syncObject)
             {
@@ -328,23 +328,23 @@ internal sealed class SignatureDialog2 : BaseForm
         Close();
     }
 
-    private void ButtonRepeatConfirmationClicked(object sender, ClickableArea area)
+    private void RetryAreaClicked(object sender, ClickableArea area)
     {
         _deviceHandling.ShowSignatureImage();
         ButtonConfirm_Click(_buttonConfirm, EventArgs.Empty);
     }
 
-    private void ButtonRetryClicked(object sender, ClickableArea area)
+    private void RotateAreaClicked(object sender, ClickableArea area)
     {
         _deviceHandling.ShowSignatureImage();
-        _buttonRepeat_Click(null, EventArgs.Empty);
+        RotatePadAndRestart(null, EventArgs.Empty);
     }
 
     /// <summary>
     /// Runs when capture is finished by the on-pad OK area or by the signature-finished timeout. It
     /// reads the result, checks for biometric data, optionally verifies the signer, and enables OK.
     /// </summary>
-    private void ButtonSpanClicked(object sender, ClickableArea area)
+    private void SignAreaClicked(object sender, ClickableArea area)
     {
         _deviceHandling.ShowSignatureImage();
         var captured = false;
@@ -372,7 +372,7 @@ internal sealed class SignatureDialog2 : BaseForm
                     case UserClicked.Ok:
                         break;
                     case UserClicked.Repeat:
-                        ButtonRepeatConfirmationClicked(null, null);
+                        RetryAreaClicked(null, null);
                         return;
                     default:
                         CancelClicked(null, null);
@@ -429,7 +429,7 @@ internal sealed class SignatureDialog2 : BaseForm
                             if (bioAuthMode == BioAuthConfirmEnum.retryCancelOnTablet)
                             {
                                 var workMenu = _deviceHandling.GetRetryCancelLayout();
-                                workMenu.GetFirstArea().AreaClicked += ButtonRepeatConfirmationClicked;
+                                workMenu.GetFirstArea().AreaClicked += RetryAreaClicked;
                                 workMenu.GetSecondArea().AreaClicked += CancelClicked;
                                 // The rendered image is disposed as soon as it has been handed to
                                 // the device call.
@@ -486,7 +486,7 @@ internal sealed class SignatureDialog2 : BaseForm
 
     private void ButtonConfirmTimeout(object sender)
     {
-        ButtonSpanClicked(null, null);
+        SignAreaClicked(null, null);
     }
 
     private void PadCommError(object sender, Exception ex)
@@ -517,7 +517,7 @@ internal sealed class SignatureDialog2 : BaseForm
     }
 
     /// <summary>
-    /// Returns 0, 1 or 2 as read in ButtonSpanClicked. The parse runs on a worker thread while
+    /// Returns 0, 1 or 2 as read in SignAreaClicked. The parse runs on a worker thread while
     /// ShowWaitDialog keeps the caller waiting until HideWaitDialog is invoked.
     /// </summary>
     private int PerformSignatureVerification(string signText, SignatureSnapshot newSigBio)
@@ -628,8 +628,8 @@ internal sealed class SignatureDialog2 : BaseForm
                     if (_deviceHandling.IsTabletSignPad())
                     {
                         // The repeat variant is used only when skipping is allowed, which matches
-                        // _buttonRepeat.Visible.
-                        var confirmImage = _buttonRepeat.Visible
+                        // _buttonSkip.Visible.
+                        var confirmImage = _buttonSkip.Visible
                             ? ScreenImageKind.repeatImage
                             : ScreenImageKind.defaultImage;
                         workSplashImage =
@@ -648,19 +648,19 @@ internal sealed class SignatureDialog2 : BaseForm
                         _deviceHandling.GetSignConfirmation() ==
                         SignConfirmationEnum.waitForConfirm)
                     {
-                        workMenu = _deviceHandling.CreateSignLayout(_buttonRepeat.Visible);
-                        workMenu.GetFirstArea().AreaClicked += ButtonSpanClicked;
-                        workMenu.GetSecondArea().AreaClicked += ButtonRepeatConfirmationClicked;
+                        workMenu = _deviceHandling.CreateSignLayout(_buttonSkip.Visible);
+                        workMenu.GetFirstArea().AreaClicked += SignAreaClicked;
+                        workMenu.GetSecondArea().AreaClicked += RetryAreaClicked;
                         workMenu.GetThirdArea().AreaClicked += CancelClicked;
                         if (workMenu.GetFourthArea() != null)
-                            workMenu.GetFourthArea().AreaClicked += ButtonRetryClicked;
+                            workMenu.GetFourthArea().AreaClicked += RotateAreaClicked;
                         // The fifth area acts like the desktop skip button and closes the dialog
                         // with Ignore.
                         if (workMenu.GetFifthArea() != null)
                             workMenu.GetFifthArea().AreaClicked += (_, clickableArea) =>
                             {
                                 _deviceHandling.ShowSignatureImage();
-                                MarableArea2Clicked(null, null);
+                                ButtonSkip_Click(null, null);
                             };
 
                         // The hash binding ties the captured signature to this revision's data.
@@ -675,7 +675,7 @@ internal sealed class SignatureDialog2 : BaseForm
                         {
                             workMenu = _deviceHandling.CreateSignTimeoutLayout();
                             if (workMenu.GetFourthArea() != null)
-                                workMenu.GetFourthArea().AreaClicked += ButtonRetryClicked;
+                                workMenu.GetFourthArea().AreaClicked += RotateAreaClicked;
                         }
 
                         if (_deviceHandling.GetDeviceControl() is StepOverSignPadDeviceControl)
@@ -729,7 +729,7 @@ internal sealed class SignatureDialog2 : BaseForm
         Close();
     }
 
-    private void ButtonRepeat_Click(object sender, EventArgs e)
+    private void ButtonRetry_Click(object sender, EventArgs e)
     {
         SignHelper.ShowSignDialog(this, GetSignerName());
         _buttonConfirm.Enabled = true;
@@ -779,7 +779,7 @@ internal sealed class SignatureDialog2 : BaseForm
     /// Cancels the current capture, turns the pad by 180 degrees while keeping its axis, and then
     /// restarts capture.
     /// </summary>
-    private void _buttonRepeat_Click(object sender, EventArgs e)
+    private void RotatePadAndRestart(object sender, EventArgs e)
     {
         _deviceHandling.GetDeviceControl().PerformCancel();
         switch (_deviceHandling.GetDeviceControl().AbsoluteClockwiseRotation)
@@ -800,7 +800,7 @@ internal sealed class SignatureDialog2 : BaseForm
         ButtonConfirm_Click(null, null);
     }
 
-    private void MarableArea2Clicked(object sender, EventArgs e)
+    private void ButtonSkip_Click(object sender, EventArgs e)
     {
         DialogResult = DialogResult.Ignore;
         Close();
@@ -832,7 +832,7 @@ internal sealed class SignatureDialog2 : BaseForm
         _buttonOk = new ThemedButton.PrimaryStyle();
         _buttonConfirm = new ThemedButton.MutedStyle();
         _buttonCancel = new ThemedButton.GhostStyle();
-        _buttonRepeat = new ThemedButton.MutedStyle();
+        _buttonSkip = new ThemedButton.MutedStyle();
         _buttonRetry = new ThemedButton.MutedStyle();
         _panel_box2 = new ColumnLayout();
         _panel_sign_1 = new ImagePanel();
@@ -982,7 +982,7 @@ internal sealed class SignatureDialog2 : BaseForm
         _panelBtn.Controls.Add(_buttonOk);
         _panelBtn.Controls.Add(_buttonConfirm);
         _panelBtn.Controls.Add(_buttonCancel);
-        _panelBtn.Controls.Add(_buttonRepeat);
+        _panelBtn.Controls.Add(_buttonSkip);
         _panelBtn.Controls.Add(_buttonRetry);
         _panelBtn.Controls.Add(_bioAuthControlCheckBox);
         _panelBtn.Dock = DockStyle.Fill;
@@ -1031,17 +1031,17 @@ internal sealed class SignatureDialog2 : BaseForm
         _buttonCancel.UseVisualStyleBackColor = false;
         _buttonCancel.Click += DelegateCancel;
         //
-        // _buttonRepeat
+        // _buttonSkip
         //
-        _buttonRepeat.Anchor = AnchorStyles.None;
-        _buttonRepeat.AutoSize = true;
-        _buttonRepeat.Location = new System.Drawing.Point(187, 3);
-        _buttonRepeat.Name = "_buttonRepeat";
-        _buttonRepeat.Size = new Size(80, 23);
-        _buttonRepeat.TabIndex = 23;
-        _buttonRepeat.Text = StringResolver.GetString(-378096025);
-        _buttonRepeat.UseVisualStyleBackColor = false;
-        _buttonRepeat.Click += MarableArea2Clicked;
+        _buttonSkip.Anchor = AnchorStyles.None;
+        _buttonSkip.AutoSize = true;
+        _buttonSkip.Location = new System.Drawing.Point(187, 3);
+        _buttonSkip.Name = "_buttonRepeat";
+        _buttonSkip.Size = new Size(80, 23);
+        _buttonSkip.TabIndex = 23;
+        _buttonSkip.Text = StringResolver.GetString(-378096025);
+        _buttonSkip.UseVisualStyleBackColor = false;
+        _buttonSkip.Click += ButtonSkip_Click;
         //
         // _buttonRetry
         //
@@ -1053,7 +1053,7 @@ internal sealed class SignatureDialog2 : BaseForm
         _buttonRetry.TabIndex = 24;
         _buttonRetry.Text = StringResolver.GetString(-378096634);
         _buttonRetry.UseVisualStyleBackColor = false;
-        _buttonRetry.Click += ButtonRepeat_Click;
+        _buttonRetry.Click += ButtonRetry_Click;
         //
         // _panel_box2
         //
