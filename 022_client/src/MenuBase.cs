@@ -12,9 +12,9 @@ internal abstract class MenuBase : ActionMenu
     protected ToolStripMenuItem SecondMenuItem;
     protected ToolStripMenuItem ThirdMenuItem;
 
-    private event EventHandler<ValueEventArgs<SignatureFieldModel>> StartEditing;
-    private event EventHandler<ValueEventArgs<SignatureFieldModel>> Clear;
-    private event EventHandler<ValueEventArgs<SignatureFieldModel>> ChangeZoom;
+    private event EventHandler<ValueEventArgs<SignatureFieldModel>> FirstAction;
+    private event EventHandler<ValueEventArgs<SignatureFieldModel>> SecondAction;
+    private event EventHandler<ValueEventArgs<SignatureFieldModel>> ThirdAction;
 
 	protected MenuBase(System.ComponentModel.IContainer container)
 		:
@@ -37,25 +37,25 @@ internal abstract class MenuBase : ActionMenu
             Size = new Size(152, 22),
             Text = Translator.Translate("ui_element_hint_clear")
         };
-        // The first item raises StartEditing even though its name and text say clear; the order of
+        // The first item raises FirstAction even though its name and text say clear; the order of
         // these wirings decides which Add*ActionHandler pair each item reaches.
-        this.FirstMenuItem.Click += (s, e) => OnStartEditing();
+        this.FirstMenuItem.Click += (s, e) => OnFirstItemClicked();
         this.SecondMenuItem = new ToolStripMenuItem
         {
             Name = "commitToolStripMenuItem",
             Size = new Size(152, 22),
             Text = Translator.Translate("ui_element_hint_commit")
         };
-        // The second item raises Clear even though its name and text say commit.
-        SecondMenuItem.Click += (s, e) => OnClear();
+        // The second item raises SecondAction even though its name and text say commit.
+        SecondMenuItem.Click += (s, e) => OnSecondItemClicked();
         this.ThirdMenuItem = new ToolStripMenuItem
         {
             Name = "undoToolStripMenuItem",
             Size = new Size(152, 22),
             Text = Translator.Translate("ui_element_hint_undo")
         };
-        // The third item raises ChangeZoom even though its name and text say undo.
-        this.ThirdMenuItem.Click += (s, e) => OnChangeZoom();
+        // The third item raises ThirdAction even though its name and text say undo.
+        this.ThirdMenuItem.Click += (s, e) => OnThirdItemClicked();
 
         this.Items.AddRange(new ToolStripItem[]
         {
@@ -69,19 +69,19 @@ internal abstract class MenuBase : ActionMenu
         this.Closing += (sender, e) => OnClosing(e);
     }
 	
-    private void OnStartEditing()
+    private void OnFirstItemClicked()
     {
-        DoStartEditing();
+        RaiseFirstAction();
     }
 
-    private void OnClear()
+    private void OnSecondItemClicked()
     {
-        DoClear();
+        RaiseSecondAction();
     }
 
-    private void OnChangeZoom()
+    private void OnThirdItemClicked()
     {
-        DoChangeZoom();
+        RaiseThirdAction();
     }
 
 	private void OnClosing(ToolStripDropDownClosingEventArgs e)
@@ -100,48 +100,48 @@ internal abstract class MenuBase : ActionMenu
     /// </summary>
     public void AddFirstActionHandler(EventHandler<ValueEventArgs<SignatureFieldModel>> handler)
     {
-        StartEditing += handler;
+        FirstAction += handler;
     }
 
     public void RemoveFirstActionHandler(EventHandler<ValueEventArgs<SignatureFieldModel>> handler)
     {
-        StartEditing -= handler;
+        FirstAction -= handler;
     }
 
     public void AddSecondActionHandler(EventHandler<ValueEventArgs<SignatureFieldModel>> handler)
     {
-        Clear += handler;
+        SecondAction += handler;
     }
 
     public void RemoveSecondActionHandler(EventHandler<ValueEventArgs<SignatureFieldModel>> handler)
     {
-        Clear -= handler;
+        SecondAction -= handler;
     }
 
     public void AddThirdActionHandler(EventHandler<ValueEventArgs<SignatureFieldModel>> handler)
     {
-        ChangeZoom += handler;
+        ThirdAction += handler;
     }
 
     public void RemoveThirdActionHandler(EventHandler<ValueEventArgs<SignatureFieldModel>> handler)
     {
-        ChangeZoom -= handler;
+        ThirdAction -= handler;
     }
 
-    private void DoStartEditing()
+    private void RaiseFirstAction()
     {
         // CreateSelection runs once per click, and it runs even when no handler is attached.
-        StartEditing?.Invoke(this, new ValueEventArgs<SignatureFieldModel>(CreateSelection()));
+        FirstAction?.Invoke(this, new ValueEventArgs<SignatureFieldModel>(CreateSelection()));
     }
 
-    private void DoClear()
+    private void RaiseSecondAction()
     {
-        Clear?.Invoke(this, new ValueEventArgs<SignatureFieldModel>(CreateSelection()));
+        SecondAction?.Invoke(this, new ValueEventArgs<SignatureFieldModel>(CreateSelection()));
     }
 
-    private void DoChangeZoom()
+    private void RaiseThirdAction()
     {
-        ChangeZoom?.Invoke(this, new ValueEventArgs<SignatureFieldModel>(CreateSelection()));
+        ThirdAction?.Invoke(this, new ValueEventArgs<SignatureFieldModel>(CreateSelection()));
     }
     #endregion
 
