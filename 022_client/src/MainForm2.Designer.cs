@@ -473,7 +473,7 @@ internal sealed partial class MainForm2 : BaseForm
             {
                 this.CommitPendingEdits(false);
                 this.AddSignature(null, string.Empty, string.Empty, AppConfiguration.GlobalConfig.GetCopySignMethod(), false, string.Empty);
-                this.SessionManager.RefreshStates();
+                this.EnablementManager.RefreshStates();
             };
             // 
             // pasteSignButton
@@ -503,7 +503,7 @@ internal sealed partial class MainForm2 : BaseForm
             {
                 this.CommitPendingEdits(false);
                 this.AddSignature(null, string.Empty, string.Empty, AppConfiguration.GlobalConfig.GetPasteSignMethod(), false, string.Empty);
-                this.SessionManager.RefreshStates();
+                this.EnablementManager.RefreshStates();
             };
             // 
             // DocumentView

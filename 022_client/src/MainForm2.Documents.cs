@@ -64,7 +64,7 @@ internal sealed partial class MainForm2 : BaseForm
 
         // This gate is checked only after the counting and file checks, so a disabled sign control
         // yields a message only when there is something to sign.
-        if (!SessionManager.GetControlEnabled(ControlEnablementManager.ControlType.SignSigfield))
+        if (!EnablementManager.GetControlEnabled(ControlEnablementManager.ControlType.SignSigfield))
         {
             MessageBoxes.Show(
                 this,
@@ -301,7 +301,7 @@ internal sealed partial class MainForm2 : BaseForm
 
                 // Certificates are loaded only for an unmodified session. A modified one keeps
                 // whatever is already loaded.
-                if (!SessionManager.IsModified())
+                if (!EnablementManager.IsModified())
                 {
                     log.Info(StringResolver.GetString(-378082633));
                     GetCurrentSession().GetPdf().LoadSignatureFields();

@@ -315,7 +315,7 @@ internal sealed partial class MainForm2 : BaseForm
             }
 
             // States are refreshed after OK even when no restart happens.
-            SessionManager.RefreshStates();
+            EnablementManager.RefreshStates();
         }
 
         this.BringToFront();
@@ -735,7 +735,7 @@ internal sealed partial class MainForm2 : BaseForm
     /// </summary>
     private void OpenDocument(string filePath, string[] tags)
     {
-        this.SessionManager.DisableOpenAndScan();
+        this.EnablementManager.DisableOpenAndScan();
 
         this.Text = MainForm2.BaseTitle + " - " + Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378102065)) + StringResolver.GetString(-378137893) + filePath;
         this.GetCurrentSession().SetPayload(new PdfSignController());
@@ -769,7 +769,7 @@ internal sealed partial class MainForm2 : BaseForm
         {
             // Restoring is offered only when a loaded document has saved states from
             // PersistDocumentState.
-            if (this.GetCurrentSession().GetPdf() != null && this.SessionManager.IsDocumentLoaded() && this.GetCurrentSession().GetPdf().HasSavedStates())
+            if (this.GetCurrentSession().GetPdf() != null && this.EnablementManager.IsDocumentLoaded() && this.GetCurrentSession().GetPdf().HasSavedStates())
             {
                 if (MessageBoxes.Show(this, Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378102118)), Translator.Translate(StringResolver.GetString(-378140970), StringResolver.GetString(-378102106)), MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
                 {
@@ -871,7 +871,7 @@ internal sealed partial class MainForm2 : BaseForm
             var viewState = this.DocumentView.GetViewState();
             if (viewState != null)
             {
-                this.SavedSelection = viewState;
+                this.SavedViewState = viewState;
             }
         }
         catch
@@ -890,7 +890,7 @@ internal sealed partial class MainForm2 : BaseForm
         this.pageNumberBox.Text = string.Empty;
         this.Text = MainForm2.BaseTitle;
 
-        this.SessionManager.ApplyDefaultStates();
+        this.EnablementManager.ApplyDefaultStates();
         this.SignatureTree.SelectedNode = null;
         this.SignatureTree.Nodes.Clear();
         this.ContentContainer.Controls.Clear();

@@ -18,7 +18,7 @@ internal sealed partial class MainForm2
 
     private void ApplyToolbarState()
     {
-        this.SessionManager.ApplyDefaultStates();
+        this.EnablementManager.ApplyDefaultStates();
     }
 
     private void OnLeftMouseDown(object sender, MouseEventArgs e)
@@ -102,7 +102,7 @@ internal sealed partial class MainForm2
     private void OnViewerSignatureModified(object sender, ValueEventArgs<SignatureFieldModel> e)
     {
         this.SignatureTree.UpdateItemText(e.GetPayload());
-        this.SessionManager.SetHasChanges(true);
+        this.EnablementManager.SetHasChanges(true);
     }
 
     private void OnSignItemsRequested(object sender, ValueEventArgs<List<SignatureFieldModel>> e)
@@ -138,12 +138,12 @@ internal sealed partial class MainForm2
 
     private void OnOperationStatusChanged(object sender, ValueEventArgs<NotificationKind> e)
     {
-        this.SessionManager.SetHasChanges(this.GetCurrentSession().GetPdf().Session.GetIsDirty());
+        this.EnablementManager.SetHasChanges(this.GetCurrentSession().GetPdf().Session.GetIsDirty());
     }
 
     private void OnPdfStatusChanged(object sender, ValueEventArgs<StateChangeEvent> e)
     {
-        this.SessionManager.RefreshStates();
+        this.EnablementManager.RefreshStates();
     }
     #endregion
 
@@ -171,9 +171,9 @@ internal sealed partial class MainForm2
             this.ResetView();
             return;
         }
-        this.DocumentView.LoadDocument(this.SavedSelection);
+        this.DocumentView.LoadDocument(this.SavedViewState);
         this.AddSignatures(this.GetCurrentSession().GetPdf().AllSignatures);
-        this.SessionManager.RefreshStates();
+        this.EnablementManager.RefreshStates();
     }
     #endregion
 

@@ -58,7 +58,7 @@ sealed partial class MainForm2 : BaseForm
             {
                 // Saving is switched off before the annotations are pulled out of the view, so the
                 // discarded typed annotations cannot be saved afterwards.
-                SessionManager.SetSaveAllowed(false);
+                EnablementManager.SetSaveAllowed(false);
                 DocumentView.GetAnnotations();
                 this.Refresh();
             }
@@ -88,7 +88,7 @@ sealed partial class MainForm2 : BaseForm
 
         try
         {
-            FilePickerDialog filedlg = new FilePickerDialog(GetCurrentSession(), SessionManager.IsControlEnabled(ControlEnablementManager.ControlType.AddAttachment));
+            FilePickerDialog filedlg = new FilePickerDialog(GetCurrentSession(), EnablementManager.IsControlEnabled(ControlEnablementManager.ControlType.AddAttachment));
             DialogResult ok = filedlg.ShowWithOverlay(this);
             if (ok == DialogResult.OK)
             {
@@ -210,7 +210,7 @@ sealed partial class MainForm2 : BaseForm
         {
             DocumentView.ClearSelection();
 
-            SessionManager.SetSaveAllowed(true);
+            EnablementManager.SetSaveAllowed(true);
         }
         catch (Exception e)
         {
@@ -229,9 +229,9 @@ sealed partial class MainForm2 : BaseForm
             if (!DocumentView.IsReady())
             {
                 DocumentView.CloseDocument();
-                DocumentView.SetPageColor(sessionProvider.GetHostedControl().GetSelectedColor());
-                DocumentView.SetZoomFactor(sessionProvider.GetHostedControl().GetLevel());
-                SessionManager.SetSigningAllowed(true);
+                DocumentView.SetPageColor(colorPickerMenu.GetHostedControl().GetSelectedColor());
+                DocumentView.SetZoomFactor(colorPickerMenu.GetHostedControl().GetLevel());
+                EnablementManager.SetSigningAllowed(true);
 
                 editMode.SetSuppressDropDown(true);
                 editMode.SetActive(true);
@@ -277,7 +277,7 @@ sealed partial class MainForm2 : BaseForm
         {
             if (DocumentView.IsDirty())
             {
-                SessionManager.SetSaveAllowed(false);
+                EnablementManager.SetSaveAllowed(false);
                 var annotationConfigurations = DocumentView.GetAnnotations();
                 if (annotationConfigurations != null && annotationConfigurations.Count > 0)
                 {
@@ -293,14 +293,14 @@ sealed partial class MainForm2 : BaseForm
                     pageNumberBox.Text = string.Empty;
 
                     // The view is unloaded before the attachment panel is rebuilt and reloaded
-                    // afterwards, so it shows the file just written. SavedSelection brings back
+                    // afterwards, so it shows the file just written. SavedViewState brings back
                     // the position that RefreshSelection stored.
                     DocumentView.UnloadDocument();
 
                     // update session attachment info
                     AttachmentItemPanel.PopulatePanel(gridWidth, ContentContainer, GetCurrentSession().GetPdf().Session.GetAttachments());
 
-                    DocumentView.LoadDocument(SavedSelection);
+                    DocumentView.LoadDocument(SavedViewState);
 
                     this.Refresh();
                 }
@@ -326,7 +326,7 @@ sealed partial class MainForm2 : BaseForm
     {
         if (DocumentView.IsReady())
         {
-            SessionManager.SetSigningAllowed(false);
+            EnablementManager.SetSigningAllowed(false);
             editMode.SetSuppressDropDown(false);
             editMode.SetActive(false);
             return DocumentView.GetSignatures();
@@ -367,7 +367,7 @@ sealed partial class MainForm2 : BaseForm
                     // update session attachment info
                     AttachmentItemPanel.PopulatePanel(gridWidth, ContentContainer, GetCurrentSession().GetPdf().Session.GetAttachments());
 
-                    DocumentView.LoadDocument(SavedSelection);
+                    DocumentView.LoadDocument(SavedViewState);
 
                     this.Refresh();
                 }

@@ -29,20 +29,20 @@ internal sealed partial class MainForm2 : BaseForm {
       ApplyToolbarState();
       SignatureTree.RightToLeft = RightToLeft.Inherit;
       SignatureTree.RightToLeftLayout = (SignatureTree.RightToLeft == RightToLeft.Yes);
-      editMode.DropDownMenu = sessionProvider;
+      editMode.DropDownMenu = colorPickerMenu;
       // Page color and zoom are passed to the viewer from the hosted control twice: by these
       // handlers on every later change, and once directly below so the viewer starts in step
       // before any event fires.
-      sessionProvider.GetHostedControl().AddSelectedColorChanged(delegate (Object sender, EventArgs e) {
-         DocumentView.SetPageColor(sessionProvider.GetHostedControl().GetSelectedColor());
+      colorPickerMenu.GetHostedControl().AddSelectedColorChanged(delegate (Object sender, EventArgs e) {
+         DocumentView.SetPageColor(colorPickerMenu.GetHostedControl().GetSelectedColor());
       });
-      sessionProvider.GetHostedControl().AddSelectedLevelChanged(delegate (Object sender, EventArgs e) {
-         DocumentView.SetZoomFactor(sessionProvider.GetHostedControl().GetLevel());
+      colorPickerMenu.GetHostedControl().AddSelectedLevelChanged(delegate (Object sender, EventArgs e) {
+         DocumentView.SetZoomFactor(colorPickerMenu.GetHostedControl().GetLevel());
       });
       // The current values are applied once now, because the handlers above only fire on a later
       // change.
-      DocumentView.SetPageColor(sessionProvider.GetHostedControl().GetSelectedColor());
-      DocumentView.SetZoomFactor(sessionProvider.GetHostedControl().GetLevel());
+      DocumentView.SetPageColor(colorPickerMenu.GetHostedControl().GetSelectedColor());
+      DocumentView.SetZoomFactor(colorPickerMenu.GetHostedControl().GetLevel());
       editMode.SetActive(false);
       // Both controls share OnLeftMouseDown for mouse presses.
       undoButton.MouseDown += OnLeftMouseDown;
@@ -179,7 +179,7 @@ internal sealed partial class MainForm2 : BaseForm {
             e.Effect = DragDropEffects.None;
             // Any other failure in the check, such as from the enablement lookup, is logged, and
             // the effect stays None.
-            if (SessionManager.GetControlEnabled(ControlEnablementManager.ControlType.OpenFile)) {
+            if (EnablementManager.GetControlEnabled(ControlEnablementManager.ControlType.OpenFile)) {
                // A failure reading the drag data leaves the effect at None, so the drop is refused
                // and nothing is logged.
                try {
@@ -296,9 +296,9 @@ internal sealed partial class MainForm2 : BaseForm {
    private IContainer components = null;
    private readonly String InitialFilePath = null;
    private readonly String[] InitialFiles = null;
-   private readonly ControlEnablementManager SessionManager = new ControlEnablementManager();
-   private readonly HostedControlToolStrip sessionProvider = new HostedControlToolStrip();
-   private PdfViewer.ViewState SavedSelection = null;
+   private readonly ControlEnablementManager EnablementManager = new ControlEnablementManager();
+   private readonly HostedControlToolStrip colorPickerMenu = new HostedControlToolStrip();
+   private PdfViewer.ViewState SavedViewState = null;
    private bool fitWidthButtonEnabled = false;
    private bool singlePageButtonEnabled = false;
    private readonly BackgroundWorker SaveWorker = new BackgroundWorker();
