@@ -76,7 +76,9 @@ namespace quatevio.Plugin.Internal
                         {
                             // Only direct children are rewritten, and in place. The caller's
                             // Settings element loses its markers, so a second load with the same
-                            // object does not decrypt again.
+                            // object does not decrypt again. The logged copy is taken first, so the
+                            // log shows the encrypted text rather than the decrypted values.
+                            System.Xml.Linq.XElement loggedSettings = new System.Xml.Linq.XElement( pluginSettings.Settings );
                             foreach ( System.Xml.Linq.XElement currentElement in pluginSettings.Settings.Elements() )
                             {
                                 if ( currentElement.Value.StartsWith( ConfigXmlConstants.EncryptedValuePrefix,
@@ -94,7 +96,7 @@ namespace quatevio.Plugin.Internal
                                 }
                             }
 
-                            this._log.Trace( InternalLogMessages.ConfiguringPluginWithSettings( this._pluginInterfaceType.Name, pluginSettings.Settings ) );
+                            this._log.Trace( InternalLogMessages.ConfiguringPluginWithSettings( this._pluginInterfaceType.Name, loggedSettings ) );
                             // A plugin that throws NotImplementedException here is still returned,
                             // with only a warning.
                             try
