@@ -18,8 +18,7 @@ namespace Quatevio.Sdk.Log4Net.Convertors
 		public new const string CONFIG_TAG = "escapedException";
 
 		/// <summary>
-		/// Writes nothing unless the event carries a QuatevioLogException; other exceptions are
-		/// left to other converters.
+		/// Writes nothing when the event carries no exception.
 		/// </summary>
 		override protected void Convert(TextWriter writer, object state)
 		{
@@ -28,7 +27,7 @@ namespace Quatevio.Sdk.Log4Net.Convertors
 			{
 				return;
 			}
-			var logMsg = le.ExceptionObject as  QuatevioLogException;
+			var logMsg = le.ExceptionObject;
 			if (logMsg == null)
 			{
 				return;
