@@ -10,7 +10,7 @@ internal sealed class DesCbcCipher
         var cipher = new BufferedBlockCipher(new CbcBlockCipher(new DesEngine()));
         var keySpec = new KeyParameter(key);
         ParametersWithIV keyParameterWithIv = new ParametersWithIV(keySpec, init);
-        cipher.Init(false, keyParameterWithIv);
+        cipher.Init(true, keyParameterWithIv);
         var buffer = new byte[cipher.GetOutputSize(inputBytes.Length)];
         var length = cipher.ProcessBytes(inputBytes, 0, inputBytes.Length, buffer, 0);
         length += cipher.DoFinal(buffer, length);
@@ -24,7 +24,7 @@ internal sealed class DesCbcCipher
         var cipher = new BufferedBlockCipher(new CbcBlockCipher(new DesEngine()));
         var keySpec = new KeyParameter(key);
         ParametersWithIV keyParameterWithIv = new ParametersWithIV(keySpec, init);
-        cipher.Init(true, keyParameterWithIv);
+        cipher.Init(false, keyParameterWithIv);
         var buffer = new byte[cipher.GetOutputSize(inputBytes.Length)];
         var length = cipher.ProcessBytes(inputBytes, 0, inputBytes.Length, buffer, 0);
         length += cipher.DoFinal(buffer, length);
