@@ -1,4 +1,6 @@
 using System;
+using System.Reflection;
+using System.Runtime.Serialization;
 using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.AspNet.SignalR.Client;
@@ -138,6 +140,36 @@ namespace quateza.DeviceService.Tests
                 finally
                 {
                     ApplicationLock.Instance.Release(connection.ConnectionId, true);
+                }
+            }
+        }
+
+        [Fact]
+        public async Task DocViewMonitorIsRefusedToAConnectionWithoutTheLock()
+        {
+            using (var holder = _service.Connect(out _, out var holderDeviceHub, out _, out _))
+            using (_service.Connect(out _, out var deviceHub, out _, out _))
+            {
+                // Device calls are run on the tray form, whose constructor stops at the hidden
+                // device notification guid; one made without it is never shown, so the calls run
+                // on the hub's thread.
+                var trayForm = FormatterServices.GetUninitializedObject(typeof(EventForwarder));
+                GC.SuppressFinalize(trayForm);
+                var mainForm = typeof(Program).GetField("_mainForm", BindingFlags.NonPublic | BindingFlags.Static);
+                mainForm.SetValue(null, trayForm);
+                ApplicationLock.Instance.Acquire(holder.ConnectionId);
+                try
+                {
+                    var hide = new { Device = new { LookupId = "SignotecSigmaLcdStepOver" }, ShowDocViewMonitor = false };
+                    var result = await deviceHub.Invoke<BaseResult_v1>("SetShowDocViewWithConfirmationMonitor_v1", hide);
+                    Assert.False(result.Success);
+                    Assert.Equal("E006", result.Error.Code);
+                    Assert.True((await holderDeviceHub.Invoke<BaseResult_v1>("SetShowDocViewWithConfirmationMonitor_v1", hide)).Success);
+                }
+                finally
+                {
+                    ApplicationLock.Instance.Release(holder.ConnectionId, true);
+                    mainForm.SetValue(null, null);
                 }
             }
         }

@@ -1063,6 +1063,7 @@ namespace quateza.DeviceService.HubLogic
         {
             return RunInvoked(methodName, () =>
             {
+                EnsureIsLocked();
                 DeviceControl device = SignatureDeviceManager.GetOrCreateDevice(parameter.Device);
                 if (device.IsDocViewWithConfirmationDevice())
                 {
