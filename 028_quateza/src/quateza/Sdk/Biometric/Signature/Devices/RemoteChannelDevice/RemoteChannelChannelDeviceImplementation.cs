@@ -855,10 +855,10 @@ namespace quateza.Sdk.Biometric.Signature.Devices.RemoteChannelDevice
                         this.fireDeviceCommunicationError_EVENT(new Exception("Server received a remote-channel protocol exception from the client"));
                     }
                     else if (command.Equals(RemoteChannelProtocolMessagesConstants.EVENT_MESSAGE_NO_USER_INTERACTION_TIMEOUT_REACHED, StringComparison.InvariantCultureIgnoreCase)) {
-                        this.fireSignatureFinishedTimeoutReached_EVENT();
+                        this.fireNoUserInteractionTimeoutReached_EVENT();
                     }
                     else if (command.Equals(RemoteChannelProtocolMessagesConstants.EVENT_MESSAGE_SIGNATURE_FINISHED_TIMEOUT_REACHED, StringComparison.InvariantCultureIgnoreCase)) {
-                        this.fireNoUserInteractionTimeoutReached_EVENT();
+                        this.fireSignatureFinishedTimeoutReached_EVENT();
                     }
                     else if (command.Equals(RemoteChannelProtocolMessagesConstants.EVENT_MESSAGE_SIGNATURE_STARTED, StringComparison.InvariantCultureIgnoreCase)) {
                         this.fireSignatureStarted_EVENT();
