@@ -11,22 +11,22 @@ namespace quateza.Sdk.Biometric.Signature.Types.Binding
     /// </summary>
     public static IBinding LoadFromXml(XmlNode bindingElement)
     {
-      if (bindingElement.Name.Trim().Equals("signatureData", StringComparison.InvariantCultureIgnoreCase))
+      if (bindingElement.Name.Trim().Equals("HashBinding", StringComparison.InvariantCultureIgnoreCase))
       {
         // Try reading as hash binding
         return HashBinding.FromXml((System.Xml.XmlElement)bindingElement);
       }
-      if (bindingElement.Name.Trim().Equals("transactionDataStage", StringComparison.InvariantCultureIgnoreCase))
+      if (bindingElement.Name.Trim().Equals("TransactionBinding", StringComparison.InvariantCultureIgnoreCase))
       {
         // Try reading as transaction binding
         return TransactionBinding.FromXml((System.Xml.XmlElement)bindingElement);
       }
-      if (bindingElement.Name.Trim().Equals("valuesToBind", StringComparison.InvariantCultureIgnoreCase))
+      if (bindingElement.Name.Trim().Equals("MultiBinding", StringComparison.InvariantCultureIgnoreCase))
       {
         // Try reading as multi binding
         return MultiBinding.FromXml((System.Xml.XmlElement)bindingElement);
       }
-      if (bindingElement.Name.Trim().Equals("signatureProofValue", StringComparison.InvariantCultureIgnoreCase))
+      if (bindingElement.Name.Trim().Equals("GetDocumentBinding", StringComparison.InvariantCultureIgnoreCase))
       {
         // Try reading as hash binding alternative format
         return HashBinding.FromXmlAlternativeFormat((System.Xml.XmlElement)bindingElement);
