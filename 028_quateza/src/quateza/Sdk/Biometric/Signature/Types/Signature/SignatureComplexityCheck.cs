@@ -66,7 +66,14 @@ namespace quateza.Sdk.Biometric.Signature.Types.Signature
         /// </return>
         public int GetComplexity()
         {
+            // CalculateComplexity rewrites the packet times to a 10 ms grid, so the real times are
+            // put back afterwards for the next call to read.
+            var times = Array.ConvertAll(_SignaturePackets, p => p.Time);
             LastCalculatedComplexityObject = CalculateComplexity();
+            for (var k = 0; k < times.Length; k++)
+            {
+                _SignaturePackets[k].Time = times[k];
+            }
 
             var SimpleSignature = true; // assume signature is simple
 
@@ -168,7 +175,8 @@ namespace quateza.Sdk.Biometric.Signature.Types.Signature
         }
 
         /// <summary>
-        /// This is a private copy. CalculateComplexity rewrites its timestamps to a 10 ms grid.
+        /// This is a private copy. CalculateComplexity rewrites its timestamps to a 10 ms grid,
+        /// and GetComplexity restores them after each run.
         /// </summary>
         private readonly SignaturePacket[] _SignaturePackets;
 
