@@ -15,7 +15,7 @@ namespace quateza.Sdk.PdfNetUtilities.PdfParser.Fields
 	{
 		private double width;
 		private double height;
-		private Dictionary<string, List<string>> parameters;
+		private Dictionary<string, List<string>> parameters = new Dictionary<string, List<string>>();
 
 		/// <summary>
 		/// Width of the signature field.
@@ -54,7 +54,7 @@ namespace quateza.Sdk.PdfNetUtilities.PdfParser.Fields
 		/// </param>
 		public void AddParameter(string key, string value, bool flipRtlSequences)
 		{
-			// Parameters must already be set, or this throws.
+			// Parameters starts empty; this throws only when it has been set to null.
 			if (flipRtlSequences)
 			    value = StringUtils.FlipRtlCharacterSequences(value);
 			// A repeated key appends to its existing list in call order, so one key can hold
