@@ -558,9 +558,8 @@ internal sealed class SignaturePadManager
 
     private static ClickableArea GetClickableArea(XmlNode areaListNode, string imageId)
     {
-        // The XPath is built without a closing quote and bracket. Callers pass the area node
-        // itself, and a null result yields a null area.
-        string cXpath = "ClickableAreaList/ImageId[text()=\"" + imageId;
+        // Callers pass the area node itself, and a null result yields a null area.
+        string cXpath = "ClickableAreaList/ImageId[text()=\"" + imageId + "\"]";
         if (areaListNode.SelectSingleNode(cXpath) != null)
         {
             XmlNode buttonNode = areaListNode.SelectSingleNode(cXpath);
