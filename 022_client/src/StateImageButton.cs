@@ -301,6 +301,10 @@ public class StateImageButton : HoverButton, IExecutable
             return;
         }
 
+        // Cleared before the setters below run: each of them repaints at once, and those repaints
+        // must return early instead of repeating the lookups.
+        this.needsUpdate = false;
+
         // Here the disabled caption is the key for the normal image, the checked caption for the
         // disabled image and the focus caption for the pressed image.
         this.SetNormalImage(SkinDocument.GetImageOrDefault(this.GetDisabledCaption(), this.GetNormalImage()));
@@ -310,9 +314,5 @@ public class StateImageButton : HoverButton, IExecutable
     this.BackColor = SkinDocument.GetColorOrDefault(this.GetNormalCaption(), SkinDocument.White);
     this.SetNormalTextColor(SkinDocument.GetColorOrDefault(this.GetHoverCaption(), SkinDocument.Ink));
     this.SetDisabledTextColor(SkinDocument.GetColorOrDefault(this.GetPressedCaption(), SkinDocument.Silver));
-
-        // Cleared only after the setters above have run, so the repaints they trigger return early
-        // instead of repeating the lookups.
-        this.needsUpdate = false;
     }
 }
