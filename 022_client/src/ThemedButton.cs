@@ -374,6 +374,10 @@ public class ThemedButton : HoverButton, IExecutable
             return;
         }
 
+        // Cleared first; the setters below trigger Refresh, and the repaints it runs at once must
+        // find the flag clear and return early.
+        colorsDirty = false;
+
         // An empty or unknown key falls back to the default given in each call, such as Ink for
         // borders and White for fills.
         SetBorderColor(SkinDocument.GetColorOrDefault(GetBorderColorKey(), SkinDocument.Ink));
@@ -395,10 +399,6 @@ public class ThemedButton : HoverButton, IExecutable
         SetDisabledFillColor(SkinDocument.GetColorOrDefault(GetDisabledFillColorKey(), SkinDocument.White));
 
         SetBorderFocusColor(SkinDocument.GetColorOrDefault(GetBorderFocusColorKey(), SkinDocument.Teal));
-
-        // Cleared last; the setters above trigger Refresh, and the flag still being set does not
-        // matter because the values are already current by then.
-        colorsDirty = false;
     }
 
     /// <summary>
