@@ -90,14 +90,14 @@ public class ColoredTreeView : TreeView, IExecutable
 		if (!_brandRequired)
 			return;
 
+		// Cleared first: SetSelectionColor below repaints at once, and that repaint must find the
+		// flag clear and return early.
+		_brandRequired = false;
+
 		this.BackColor = SkinDocument.GetColorOrDefault(GetBackColorKey(), SkinDocument.White);
 		this.ForeColor = SkinDocument.GetColorOrDefault(GetForeColorKey(), SkinDocument.Ink);
 		// The highlight falls back to white, not to a selection colour.
 		SetSelectionColor(SkinDocument.GetColorOrDefault(GetHighlightColorKey(), SkinDocument.White));
-
-		// Cleared last, so a lookup that throws leaves the flag set and the lookup is tried again
-		// on the next paint.
-		_brandRequired = false;
 	}
 
 	protected void RefreshIfVisible()
