@@ -896,7 +896,7 @@ internal sealed class SignaturePadManager
     {
         // When the node is found, the area lookups run relative to it. A missing retry or cancel
         // area throws on the following lines.
-        XmlNode clickableAreaListNode = GetConfigNode().SelectSingleNode("ClickableAreaList/ImageId[text()=\"" + ScreenImageKind.retryCancelImage.ToString());
+        XmlNode clickableAreaListNode = GetConfigNode().SelectSingleNode("ClickableAreaList/ImageId[text()=\"" + ScreenImageKind.retryCancelImage.ToString() + "\"]");
         if (clickableAreaListNode == null || string.IsNullOrEmpty(clickableAreaListNode.InnerText))
             return null;
         ClickableAreaPair pair = new ClickableAreaPair();
@@ -924,7 +924,7 @@ internal sealed class SignaturePadManager
 
         XmlNode clickableAreaListNode = GetConfigNode().SelectSingleNode("ClickableAreaList/ImageId[text()=\"" +
                                                                          (withPadCancel ? ScreenImageKind.positiveCancelImage : ScreenImageKind.signContentImage)
-                                                                         .ToString());
+                                                                         .ToString() + "\"]");
         if (clickableAreaListNode == null || string.IsNullOrEmpty(clickableAreaListNode.InnerText))
             return null;
         ClickableAreaSet r = new ClickableAreaSet();
@@ -944,7 +944,7 @@ internal sealed class SignaturePadManager
 
     public ClickableAreaSet CreateSignTimeoutLayout()
     {
-        XmlNode clickableAreaListNode = GetConfigNode().SelectSingleNode("ClickableAreaList/ImageId[text()=\"" + ScreenImageKind.signTimeoutImage.ToString());
+        XmlNode clickableAreaListNode = GetConfigNode().SelectSingleNode("ClickableAreaList/ImageId[text()=\"" + ScreenImageKind.signTimeoutImage.ToString() + "\"]");
         if (clickableAreaListNode == null || string.IsNullOrEmpty(clickableAreaListNode.InnerText))
             return null;
         ClickableAreaSet ret = new ClickableAreaSet();
