@@ -62,7 +62,6 @@ internal sealed class SignOptionsForm : AccentForm
             btnEnter.Enabled = false;
         }
 
-        chkTablet.Checked = field.GetRequiredMode() == SignatureFieldModel.SignItemKind.Tablet;
         txtChallenge.Text = field.GetContents();
         cmbSignMethod.Text = field.GetLabel();
 
@@ -79,6 +78,9 @@ internal sealed class SignOptionsForm : AccentForm
         {
             SignMethodItem.SelectMethodInCombo(cmbSignMethod, field.GetSignMethod());
         }
+
+        // Set after the method is selected, as a changed selection clears the tablet box.
+        chkTablet.Checked = field.GetRequiredMode() == SignatureFieldModel.SignItemKind.Tablet;
     }
 
     public SignOptionsForm(PendingRequest request, string path)
