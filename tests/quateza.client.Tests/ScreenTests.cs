@@ -1,6 +1,8 @@
 using System;
+using System.Drawing;
 using System.Reflection;
 using System.Text;
+using System.Windows.Forms;
 using System.Xml.XPath;
 using Xunit;
 
@@ -17,6 +19,65 @@ public class ScreenTests : ClientTest
         Assert.Contains("ApplyToolbarState", mainStop.StackTrace);
         var settingsStop = Assert.Throws<XPathException>(() => new SettingsDialog(new PendingRequest()));
         Assert.Contains("LoadSettingsToControls", settingsStop.StackTrace);
+    }
+
+    // Runs one paint and notes how deep paints nest; past ten levels a paint is dropped, so that
+    // endless nesting ends in a failed assert and not in a stack overflow.
+    static void Nest(ref int depth, ref int deepest, Action paint)
+    {
+        if (depth >= 10)
+            return;
+        deepest = Math.Max(deepest, ++depth);
+        try { paint(); } finally { depth--; }
+    }
+
+    sealed class ImageButtonProbe : StateImageButton
+    {
+        public int Depth, Deepest;
+        protected override void OnPaint(PaintEventArgs e) => Nest(ref Depth, ref Deepest, () => base.OnPaint(e));
+        protected override void OnPaintBackground(PaintEventArgs e) => Nest(ref Depth, ref Deepest, () => base.OnPaintBackground(e));
+    }
+
+    sealed class ThemedButtonProbe : ThemedButton
+    {
+        public int Depth, Deepest;
+        protected override void OnPaint(PaintEventArgs e) => Nest(ref Depth, ref Deepest, () => base.OnPaint(e));
+        protected override void OnPaintBackground(PaintEventArgs e) => Nest(ref Depth, ref Deepest, () => base.OnPaintBackground(e));
+    }
+
+    sealed class TreeViewProbe : ColoredTreeView
+    {
+        public int Depth, Deepest;
+        protected override void OnPaint(PaintEventArgs e) => Nest(ref Depth, ref Deepest, () => base.OnPaint(e));
+        protected override void OnPaintBackground(PaintEventArgs e) => Nest(ref Depth, ref Deepest, () => base.OnPaintBackground(e));
+    }
+
+    // The skinned controls of the windows resolve their skin keys on the first paint, and again
+    // after a key is set; the setters they call there repaint at once, and those repaints must
+    // not resolve again (one repaint inside a paint, no deeper).
+    [Fact]
+    public void SkinnedControlsResolveTheirKeysOncePerPaint()
+    {
+        var imageButton = new ImageButtonProbe { Size = new Size(40, 40) };
+        var themedButton = new ThemedButtonProbe { Size = new Size(40, 40), Location = new Point(50, 0) };
+        var tree = new TreeViewProbe { Size = new Size(40, 40), Location = new Point(100, 0) };
+        tree.Nodes.Add("node");
+        var form = new Form();
+        form.Controls.AddRange(new Control[] { imageButton, themedButton, tree });
+        form.Shown += (s, e) =>
+        {
+            imageButton.Refresh();
+            themedButton.Refresh();
+            tree.Refresh();
+            imageButton.SetNormalCaption("Background");
+            themedButton.SetFillColorKey("Background");
+            tree.SetBackColorKey("Background");
+            form.Close();
+        };
+        form.ShowDialog();
+        Assert.InRange(imageButton.Deepest, 1, 2);
+        Assert.InRange(themedButton.Deepest, 1, 2);
+        Assert.InRange(tree.Deepest, 1, 2);
     }
 
     // Job 022-02: the file from the start's arguments, plain or as "-b64" and a Base64 path.

@@ -289,6 +289,29 @@ public class SignTests : ClientTest, IDisposable
         Assert.Contains(Enumerable.Range(0, 40).SelectMany(x => Enumerable.Range(0, 20).Select(y => retry.GetPixel(x, y))), c => c.R < 128);
     }
 
+    // Job 022-35: the pad's retry/cancel and sign areas come from the areas listed under the
+    // connection's image entry (each with x, y, width and height); an image that is not listed
+    // gives no layout.
+    [Fact]
+    public void PadAreasComeFromTheConnectionsImageEntries()
+    {
+        AppConfiguration.GlobalConfig = null;
+        string areas = "<ClickableAreaList><ImageId x='10' y='20' width='30' height='40'>sign</ImageId><ImageId x='50' y='20' width='30' height='40'>retry</ImageId>" +
+            "<ImageId x='90' y='20' width='30' height='40'>cancel</ImageId><ImageId x='130' y='20' width='30' height='40'>clear</ImageId></ClickableAreaList>";
+        UseTablet("<Connection type='idCloseFocusMice'><Name>Mouse</Name><ClickableAreaList><ImageId>retryCancelImage" + areas + "</ImageId>" +
+            "<ImageId>signContentImage" + areas + "</ImageId></ClickableAreaList></Connection>");
+        SignaturePadManager pad = SignaturePadManager.StartSession("Mouse");
+
+        ClickableAreaPair retryCancel = pad.GetRetryCancelLayout();
+        Assert.Equal(new Rectangle(50, 20, 30, 40), retryCancel.GetFirstArea().Area);
+        Assert.Equal("cancel", retryCancel.GetSecondArea().Name);
+        ClickableAreaSet sign = pad.CreateSignLayout(false);
+        Assert.Equal(new Rectangle(10, 20, 30, 40), sign.GetFirstArea().Area);
+        Assert.True(sign.GetFirstArea().NeedsSignatureData);
+        Assert.Equal(new Rectangle(130, 20, 30, 40), sign.GetFourthArea().Area);
+        Assert.Null(pad.CreateSignTimeoutLayout());
+    }
+
     // Job 022-43: both sign dialogs lay out their controls and stop at the session's signing
     // options, which only an opened document sets (the open stops at the engine).
     [Fact]
