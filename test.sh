@@ -14,7 +14,9 @@ log=$(mktemp)
 set +e
 # one test class at a time in each test assembly: Mono 6.8 now and then fails a type that several threads
 # load at once ("Method has zero rva"), and then every test of that class fails
-xvfb-run -a dotnet test Quateza.sln --no-build -nologo --blame-hang-timeout 8m --blame-hang-dump-type none -- xUnit.ParallelizeTestCollections=false 2>&1 | tee "$log"
+# -noreset: by default Xvfb resets when its last client leaves, and a test host that connects during the reset
+# cannot open the display
+xvfb-run -a -s "-screen 0 1280x1024x24 -noreset" dotnet test Quateza.sln --no-build -nologo --blame-hang-timeout 8m --blame-hang-dump-type none -- xUnit.ParallelizeTestCollections=false 2>&1 | tee "$log"
 rc=${PIPESTATUS[0]}
 set -e
 passed=$(grep -oE 'Passed: +[0-9]+' "$log" | awk '{s+=$2} END {print s+0}')
