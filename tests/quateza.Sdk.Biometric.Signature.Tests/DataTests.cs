@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Security.Cryptography;
@@ -10,6 +11,7 @@ using quateza.Sdk.Biometric.Signature.Rendering.CubicSpline.BezierSpline;
 using quateza.Sdk.Biometric.Signature.Rendering.StepOver;
 using quateza.Sdk.Biometric.Signature.Types.Binding;
 using quateza.Sdk.Biometric.Signature.Types.IsoIec19794;
+using quateza.Sdk.Biometric.Signature.Types.IsoIec19794.Common;
 using quateza.Sdk.Biometric.Signature.Types.IsoIec19794.v2007;
 using quateza.Sdk.Biometric.Signature.Types.Signature;
 using quateza.Sdk.Biometric.Signature.Types.Signature.Processing;
@@ -52,6 +54,22 @@ namespace quateza.Sdk.Biometric.Signature.Tests
             Assert.Equal(Sample.SignaturePackets.Length, from2007.SignaturePackets.Length);
             Assert.Equal(Sample.SignaturePackets.Select(p => p.Pressure), from2007.SignaturePackets.Select(p => p.Pressure));
             Assert.ThrowsAny<Exception>(() => IsoIec19794v2007Signature.FromBytes(v2007.Take(20).ToArray()));
+        }
+
+        [Fact]
+        public void ConstantTimeDeltaMayStandInEachPoint()
+        {
+            // a fixed rate of 200 time units a second, the constant delta of one unit also given in each point
+            var signature = Sample.ToIsoIec19794v2007FullFormat();
+            signature.Channels.Remove(IsoIec19794Channel.T);
+            signature.Channels[IsoIec19794Channel.DT] = new IsoIec19794ChannelDescription { Channel = IsoIec19794Channel.DT,
+                Attributes = new Dictionary<IsoIec19794ChannelAttribute, double> { { IsoIec19794ChannelAttribute.ScalingValue, 200 }, { IsoIec19794ChannelAttribute.Const, 1 } } };
+            foreach (var point in signature.Body.SamplePoints) { point.Properties.Remove(IsoIec19794Channel.T); point.Properties[IsoIec19794Channel.DT] = 1; }
+
+            var imported = SignatureDataContainer.FromIsoIec19794v2007FullFormat(IsoIec19794v2007Signature.FromBytes(signature.ToBytes()), null, null);
+            Assert.Equal(new[] { 0, 5, 10 }, imported.SignaturePackets.Take(3).Select(p => p.Time));
+            signature.Body.SamplePoints[1].Properties[IsoIec19794Channel.DT] = 2;
+            Assert.Throws<IsoIec19794Exception>(() => signature.Validate());
         }
 
         [Fact]

@@ -140,7 +140,7 @@ namespace quateza.Sdk.Biometric.Signature.Types.IsoIec19794.Common
             if (channels[channel].Attributes.ContainsKey(IsoIec19794ChannelAttribute.Const))
             {
                 // It is permitted to export the variable properties in the sample points as well, but should be equal, so one should be beware
-                if (samplePoint.Properties.ContainsKey(channel) && samplePoint.Properties[channel] > 0.5)
+                if (samplePoint.Properties.ContainsKey(channel) && System.Math.Abs(samplePoint.Properties[channel] - channels[channel].Attributes[IsoIec19794ChannelAttribute.Const]) > 0.5)
                 {
                     throw new IsoIec19794Exception(string.Format(EmbeddedStrings.GetString(1456680180), channel, samplePoints.IndexOf(samplePoint)));
                 }

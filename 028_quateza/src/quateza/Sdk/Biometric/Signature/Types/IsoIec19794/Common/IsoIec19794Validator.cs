@@ -144,9 +144,9 @@ namespace quateza.Sdk.Biometric.Signature.Types.IsoIec19794.Common
 
             if (channels[channel].Attributes.ContainsKey(IsoIec19794ChannelAttribute.Const))
             {
-                // When Const is set, a value of 0 is tolerated but any positive value is rejected;
-                // negative values are not checked here.
-                if (point.Properties.ContainsKey(channel) && point.Properties[channel] > 0.5)
+                // When Const is set, a point may still carry the channel, but only with the
+                // constant's value.
+                if (point.Properties.ContainsKey(channel) && Math.Abs(point.Properties[channel] - channels[channel].Attributes[IsoIec19794ChannelAttribute.Const]) > 0.5)
                 {
                     throw new IsoIec19794Exception(string.Format("The {0} from the {1}. sample point should not be declared since Const {0} is set!",
                                                                  channel, samplePoints.IndexOf(point)));
