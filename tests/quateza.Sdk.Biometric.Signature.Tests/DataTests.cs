@@ -43,6 +43,18 @@ namespace quateza.Sdk.Biometric.Signature.Tests
         }
 
         [Fact]
+        public void RawXmlKeepsTimesBeyond32Bits()
+        {
+            var raw = RawSignatureDataContainer.FromSignatureDataContainer(Sample);
+            raw.SignaturePackets[0].DeviceTime = 3000000000;   // an unsigned 32 bit device clock
+            raw.SignaturePackets[1].TimerTime = 1700000000000; // milliseconds since 1970
+
+            var back = RawSignatureDataContainer.FromXmlString(raw.ToXmlDocument().OuterXml);
+
+            Assert.Equal(raw.SignaturePackets.Select(p => (p.X, p.Y, p.Pressure, p.DeviceTime, p.TimerTime)), back.SignaturePackets.Select(p => (p.X, p.Y, p.Pressure, p.DeviceTime, p.TimerTime)));
+        }
+
+        [Fact]
         public void IsoIec19794ExportAndImport()
         {
             byte[] v2007 = Sample.ToIsoIec19794v2007FullFormat().ToBytes();

@@ -217,10 +217,10 @@ namespace quateza.Sdk.Biometric.Signature.Types.Signature
         /// <param name="byte6">6. Byte</param>
         /// <param name="byte7">7. Byte</param>
         /// <param name="byte8">8. Byte</param>
-        /// <returns>nr. as Int</returns>
-        internal static int GetLongFromByteArray(byte byte1, byte byte2, byte byte3, byte byte4, byte byte5, byte byte6, byte byte7, byte byte8)
+        /// <returns>nr. as Long</returns>
+        internal static long GetLongFromByteArray(byte byte1, byte byte2, byte byte3, byte byte4, byte byte5, byte byte6, byte byte7, byte byte8)
         {
-            return (byte1 << 24) | (byte2 << 16) | (byte3 << 8) | byte4 | (byte5 << 24) | (byte6 << 16) | (byte7 << 8) | byte8;
+            return ((long)((byte1 << 24) | (byte2 << 16) | (byte3 << 8) | byte4) << 32) | (uint)((byte5 << 24) | (byte6 << 16) | (byte7 << 8) | byte8);
         }
         /// <summary>
         /// Converts Nr. to original nr.
@@ -324,9 +324,9 @@ namespace quateza.Sdk.Biometric.Signature.Types.Signature
         {
             var b = new byte[8];
             b[0] = ((byte)((nr & ~0x00ffffffL) >> 56));
-            b[1] = ((byte)((nr & 0x00ff0000) >> 48));
-            b[2] = ((byte)((nr & 0x0000ff00) >> 40));
-            b[3] = ((byte)((nr & 0x000000ff) >> 32));
+            b[1] = ((byte)((nr & 0x00ff000000000000L) >> 48));
+            b[2] = ((byte)((nr & 0x0000ff0000000000L) >> 40));
+            b[3] = ((byte)((nr & 0x000000ff00000000L) >> 32));
             b[4] = ((byte)((nr & 0xff000000) >> 24));
             b[5] = ((byte)((nr & 0x00ff0000) >> 16));
             b[6] = ((byte)((nr & 0x0000ff00) >> 8));

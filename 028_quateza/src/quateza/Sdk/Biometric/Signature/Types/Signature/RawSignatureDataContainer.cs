@@ -217,12 +217,11 @@ namespace quateza.Sdk.Biometric.Signature.Types.Signature
         /// <summary>
         /// Rebuilds a timestamp from the eight big-endian bytes written by EncodeTimestamp.
         /// </summary>
-        internal static int DecodeTimestamp(byte first, byte second, byte third, byte fourth, byte fifth, byte sixth, byte seventh, byte eighth)
+        internal static long DecodeTimestamp(byte first, byte second, byte third, byte fourth, byte fifth, byte sixth, byte seventh, byte eighth)
         {
-            // The two four-byte halves are OR-ed onto the same 32 bits, so the result fits an int
-            // only when the upper four bytes are zero. For example, bytes 0,0,0,0,0,0,1,2 give
-            // 258.
-            return (first << 24) | (second << 16) | (third << 8) | fourth | fifth << 24 | sixth << 16 | seventh << 8 | eighth;
+            // The first four bytes are the upper half and the last four the lower half. For
+            // example, bytes 0,0,0,0,0,0,1,2 give 258.
+            return ((long)((first << 24) | (second << 16) | (third << 8) | fourth) << 32) | (uint)(fifth << 24 | sixth << 16 | seventh << 8 | eighth);
         }
 
         /// <summary>
@@ -294,12 +293,9 @@ namespace quateza.Sdk.Biometric.Signature.Types.Signature
         {
             var bytes = new byte[8];
             bytes[0] = (byte)(value >> 56);
-            // The masks and shifts here do not pair by byte position. Values below 2^31 end with
-            // their low four bytes in bytes 4 to 7, which is the only range DecodeTimestamp reads
-            // back intact.
-            bytes[1] = (byte)((value & 0xFF0000000000L) >> 48);
-            bytes[2] = (byte)((value & 0xFF00000000L) >> 40);
-            bytes[3] = (byte)((value & 0xFF000000) >> 32);
+            bytes[1] = (byte)((value & 0xFF000000000000L) >> 48);
+            bytes[2] = (byte)((value & 0xFF0000000000L) >> 40);
+            bytes[3] = (byte)((value & 0xFF00000000L) >> 32);
             bytes[4] = (byte)((value & 0xFF000000) >> 24);
             bytes[5] = (byte)((value & 0xFF0000) >> 16);
             bytes[6] = (byte)((value & 0xFF00) >> 8);
