@@ -188,6 +188,26 @@ namespace quateza.Sdk.Biometric.Signature.Tests
                 Assert.Equal(new Size(300, 150), image.Size);
         }
 
+        [Theory]
+        [InlineData(0)]     // pen down from the first packet
+        [InlineData(1)]     // one hovering packet first
+        public void EachCornerOfAZigzagIsOneSharp(int hover)
+        {
+            // four strokes of 20 packets, each turning with one slow step
+            var zigzag = Pad.Sample();
+            int x = 100, y = 100;
+            zigzag.SignaturePackets = Enumerable.Range(-hover, 80 + hover).Select(i =>
+            {
+                int step = i < 0 ? 0 : i % 20 == 0 ? 2 : 20;
+                x += step; y += i / 20 % 2 == 0 ? step : -step;
+                return new SignaturePacket { X = x, Y = y, Pressure = (short)(i < 0 ? 0 : 500), Time = 5 * (i + hover) };
+            }).ToArray();
+
+            var check = new SignatureComplexityCheck(zigzag);
+            check.GetComplexity();
+            Assert.Equal(3, check.LastCalculatedComplexityObject.Sharps);
+        }
+
         [Fact]
         public void BezierSplineRendererDrawsTheStrokes()
         {

@@ -339,7 +339,7 @@ namespace quateza.Sdk.Biometric.Signature.Types.Signature
             int lastTime = originalSigPacket[nr].Time;
 
             nr = 0;
-            s1 = originalSigPacket[nr];
+            s2 = originalSigPacket[nr];
             nr++;
             if (nr == originalSigPacket.Length)
             {
@@ -354,6 +354,7 @@ namespace quateza.Sdk.Biometric.Signature.Types.Signature
 
             while (true)
             {
+                s1 = s2;
                 s2 = p3;
                 p3 = originalSigPacket[nr];
 
@@ -459,8 +460,8 @@ namespace quateza.Sdk.Biometric.Signature.Types.Signature
                                         {
                                             ret.Sharps++;
 
-                                            // After a sharp, s1 moves about five packets ahead so
-                                            // the same corner is not counted again.
+                                            // After a sharp, the search moves about five packets
+                                            // ahead so the same corner is not counted again.
                                             for (var t = 0; t < 6; t++)
                                             {
                                                 nr++;

@@ -294,7 +294,7 @@ namespace quateza.Sdk.Biometric.Signature.Types.Signature
             }
             i--; var maxTime = _SignaturePackets[i].Time;
             i = 0;
-            p0 = _SignaturePackets[i]; i++;
+            p1 = _SignaturePackets[i]; i++;
             // Two or three packets leave no triple to test, so the partial result is returned.
             if (i == _SignaturePackets.Length) { return complexity; }
             j0 = _SignaturePackets[i]; i++;
@@ -303,7 +303,7 @@ namespace quateza.Sdk.Biometric.Signature.Types.Signature
             {
                 // search for sharps inside the signature:
                 // A,B,C and p0,p1,j1
-                p1 = j0; j0 = _SignaturePackets[i]; i++;
+                p0 = p1; p1 = j0; j0 = _SignaturePackets[i]; i++;
                 if (i == _SignaturePackets.Length) { break; }
                 // A sharp is only looked for among three consecutive pressed samples.
                 if (p0.Pressure == 0) continue;
