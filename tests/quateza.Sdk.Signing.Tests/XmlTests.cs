@@ -57,7 +57,7 @@ namespace quateza.Sdk.Signing.Tests
         public void BiometricServerResponsesAreSignedParsedAndVerified()
         {
             var response = new BiometricServerResponse("bioserver", new DateTime(2024, 1, 2, 3, 4, 5, DateTimeKind.Utc), "audit-1",
-                new BiometricServerResponse.RequestInformation { Operation = "Verify", UserID = "user-1", ProfileID = "profile-1" },
+                new BiometricServerResponse.RequestInformation { Operation = "Verify", UserID = "user-1", ProfileID = "profile-1", ProfileName = "Profile 1" },
                 new BiometricServerResponse.VerifyResultInfo { verifyResult = VerifyResult.VerifyResultEnum.VerifyNoMatch, score = 12 },
                 new BiometricServerResponse.BioData
                 {

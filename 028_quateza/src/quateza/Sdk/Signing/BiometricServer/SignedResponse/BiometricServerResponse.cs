@@ -622,8 +622,8 @@ namespace quateza.Sdk.Signing.BiometricServer.SignedResponse
         #region Request Information
 
         /// <summary>
-        /// Operation is required. UserID and ProfileID are optional and are written only when
-        /// non-empty.
+        /// Operation is required. UserID, ProfileID and ProfileName are optional and are written
+        /// only when non-empty.
         /// </summary>
         public class RequestInformation
         {
@@ -692,6 +692,13 @@ namespace quateza.Sdk.Signing.BiometricServer.SignedResponse
                     reqInfoNode.AppendChild(profileIDNode);
                 }
 
+                if (!string.IsNullOrEmpty(ProfileName))
+                {
+                    XmlElement profileNameNode = doc.CreateElement("ProfileName");
+                    profileNameNode.InnerText = ProfileName;
+                    reqInfoNode.AppendChild(profileNameNode);
+                }
+
                 return reqInfoNode;
             }
 
@@ -708,8 +715,8 @@ namespace quateza.Sdk.Signing.BiometricServer.SignedResponse
                 }
 
                 // A missing element leaves the empty string, because the indexer returns null and
-                // the exception is swallowed. Absent optional fields therefore read back as ""
-                // rather than null.
+                // the exception is swallowed. Absent UserID and ProfileID therefore read back as ""
+                // rather than null; an absent ProfileName stays null.
                 string userID = string.Empty;
                 try
                 {
@@ -728,10 +735,20 @@ namespace quateza.Sdk.Signing.BiometricServer.SignedResponse
                 {
                 }
 
+                string profName = null;
+                try
+                {
+                    profName = requestInformationNode.GetElementsByTagName("ProfileName")[0].InnerText;
+                }
+                catch
+                {
+                }
+
                 RequestInformation retVal = new RequestInformation();
                 retVal.Operation = operation;
                 retVal.UserID = userID;
                 retVal.ProfileID = profID;
+                retVal.ProfileName = profName;
                 return retVal;
             }
         }

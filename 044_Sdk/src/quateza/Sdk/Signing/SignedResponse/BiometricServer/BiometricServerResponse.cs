@@ -1120,9 +1120,9 @@ namespace quateza.Sdk.Signing.SignedResponse.BiometricServer
                 }
 
                 // Operation must be non-null on both sides. For the other fields, two nulls count
-                // as equal. FromXml sets absent UserID and ProfileID to the empty string, and
-                // ToXml omits empty values. So an instance with a null UserID compares unequal to
-                // its own round-tripped copy, whose UserID is "".
+                // as equal. FromXml sets absent UserID and ProfileID to the empty string (an absent
+                // ProfileName stays null), and ToXml omits empty values. So an instance with a null
+                // UserID compares unequal to its own round-tripped copy, whose UserID is "".
                 if (Operation == null || reqInfo.Operation == null || !Operation.Equals(reqInfo.Operation, StringComparison.Ordinal))
                 {
                     return false;
@@ -1190,6 +1190,14 @@ namespace quateza.Sdk.Signing.SignedResponse.BiometricServer
                     reqInfoNode.AppendChild(profileIdNode);
                 }
 
+                // create the profile name node, if any
+                if (!string.IsNullOrEmpty(ProfileName))
+                {
+                    var profileNameNode = xmlDoc.CreateElement(BiometricServerResponseConstants.ElementProfileName);
+                    profileNameNode.InnerText = ProfileName;
+                    reqInfoNode.AppendChild(profileNameNode);
+                }
+
                 return reqInfoNode;
             }
 
@@ -1237,12 +1245,24 @@ namespace quateza.Sdk.Signing.SignedResponse.BiometricServer
                     // this is optional, so no action here
                 }
 
+                // get the profile name, if any (optional)
+                string storedProfileName = null;
+                try
+                {
+                    storedProfileName = requestInformationNode.GetElementsByTagName(BiometricServerResponseConstants.ElementProfileName)[0].InnerText;
+                }
+                catch
+                {
+                    // this is optional, so no action here
+                }
+
                 // now return a new instance.
                 return new RequestInformation
                 {
                     Operation = operation, 
                     UserID = storedUserId, 
-                    ProfileID = storedProfileId
+                    ProfileID = storedProfileId,
+                    ProfileName = storedProfileName
                 };
             }
 

@@ -31,6 +31,7 @@ namespace quateza.Sdk.Signing.SignedResponse.BiometricServer
         public const string ElementOperation = "Operation";
         public const string ElementUserId = "UserID";
         public const string ElementProfileId = "ProfileID";
+        public const string ElementProfileName = "ProfileName";
         public const string ElementResult = "VerifyResult";
         public const string ElementVerifyResult = "VerifyResult";
         public const string ElementIdentifyResult = "IdentifyResult";
