@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using quateza.Sdk.Utilities.Compression;
+using quateza.Sdk.Utilities.Encoding;
 using quateza.Sdk.Utilities.Locking;
 using quateza.Sdk.Utilities.SignificantTransportProtocol.Content;
 using quateza.Sdk.Utilities.SignificantTransportProtocol.Exceptions;
@@ -63,6 +64,15 @@ namespace quateza.Sdk.Utilities.Tests
             var message = new Message(new DataType[] { new Utf8StringDataType("ä"), new BoolDataType(true), new ZlibCompressedByteArrayDataType(new byte[500]), new VoidDataType() }, Message.MessageMethod);
             var parsed = new Message(message.ToBytes(), 0, Message.MessageMethod);
             Assert.Equal(new object[] { "ä", true, new byte[500], null }, parsed.Content.Select(c => c.GetValue()));
+        }
+
+        [Fact]
+        public void Asn1ElementsEndWithTheirContent()
+        {
+            // a SEQUENCE holding an INTEGER, followed by a NULL that is not part of it
+            var sequence = new Asn1(new byte[] { 0x30, 0x03, 0x02, 0x01, 0x05, 0x05, 0x00 });
+            Assert.Equal(1, sequence.Count);
+            Assert.Equal(new byte[] { 5 }, sequence[0].Value);
         }
 
         [Fact]

@@ -72,11 +72,11 @@ namespace quateza.Sdk.Utilities.Encoding
 			System.Buffer.BlockCopy(data, 2+length, mValue, 0, data_len);
 
 			// Bit 0x20 marks a constructed element. Its children are parsed from the first content
-			// byte to the end of data.
+			// byte to the end of its content.
 			if((mTag & 0x20)==0x20)
 			{
 				int nP=2+length;
-				Decode(data, ref nP, data.Length);
+				Decode(data, ref nP, nP+data_len);
 			}
 		}
 
