@@ -67,12 +67,14 @@ namespace quateza.Sdk.Utilities.Tests
         }
 
         [Fact]
-        public void Asn1ElementsEndWithTheirContent()
+        public void Asn1ElementsEndWithTheirContentAndMayBeEmpty()
         {
             // a SEQUENCE holding an INTEGER, followed by a NULL that is not part of it
             var sequence = new Asn1(new byte[] { 0x30, 0x03, 0x02, 0x01, 0x05, 0x05, 0x00 });
             Assert.Equal(1, sequence.Count);
             Assert.Equal(new byte[] { 5 }, sequence[0].Value);
+            Assert.Empty(new Asn1(0x05, null).Value);
+            Assert.True(new Asn1(0x05, null).CompareValue(new byte[0]));
         }
 
         [Fact]

@@ -118,13 +118,13 @@ namespace quateza.Sdk.Utilities.Encoding
 			get
 			{							
 				// An element built only from children has no content yet. GetBytes then caches
-				// their concatenated encoding in mValue.
+				// their concatenated encoding in mValue; with no children either, it is empty.
 				if(mValue==null)
 					GetBytes();
 
 				// Returns a copy, so changes to the returned array do not reach the stored
 				// content.
-				return (byte[])mValue.Clone();
+				return mValue==null ? new byte[0] : (byte[])mValue.Clone();
 			}
 			set
 			{	
@@ -178,7 +178,7 @@ namespace quateza.Sdk.Utilities.Encoding
 		/// </summary>
 		public bool CompareValue(byte[] value)
 		{
-			return Equals(mValue, value);
+			return Equals(Value, value);
 		}
 
 		public Asn1 Element(int index, byte anTag)
