@@ -45,13 +45,12 @@ namespace quateza.WorkstepController.Types {
                 // Not thread-safe: two threads reading at the same time can each create an
                 // instance.
                 if (_value == null) {
-                    // create value
-                    _value = new T();
+                    // create value, from the source element through T's constructor that takes an XElement
+                    _value = _element != null ? (T)System.Activator.CreateInstance(typeof(T), _element) : new T();
                     // With no source element the value keeps the defaults from T's parameterless
                     // constructor.
                     if (_element != null) {
-                        // The reader only advances to the first node and is then disposed; nothing
-                        // from the XML is copied into the value here.
+                        // The reader only advances to the first node and is then disposed.
                         using (var reader = _element.CreateReader()) {
                             if (reader.NodeType == XmlNodeType.None) {
                                 // A fresh XmlReader starts in state None, so a single Read moves
