@@ -31,6 +31,24 @@ namespace quateza.Sdk.WinFormControls.Tests
             Assert.Throws<ArgumentException>(() => new XmlEditorGenerator(null, null).GenerateCode(Config(), "/nothing", null, "Cfg", false));
         }
 
+        private static string ReadOnlyItem(string readOnly, string name)
+        {
+            return "readOnly = " + readOnly + ";" + Environment.NewLine + "            name = \"" + name + "\";";
+        }
+
+        // readOnly="1" on an element and the readOnly argument reach the generated leaf items
+        [Fact]
+        public void GeneratorWritesTheReadOnlyFlagIntoTheLeaves()
+        {
+            var xml = new XmlDocument();
+            xml.LoadXml("<config><server readOnly=\"1\"><port>8</port></server><mode>a</mode></config>");
+            var generator = new XmlEditorGenerator(null, null);
+            string code = generator.GenerateCode(xml, "/config", null, "Cfg", false).ToString();
+            Assert.Contains(ReadOnlyItem("true", "port"), code);
+            Assert.Contains(ReadOnlyItem("false", "mode"), code);
+            Assert.Contains(ReadOnlyItem("true", "mode"), generator.GenerateCode(xml, "/config", null, "Cfg", true).ToString());
+        }
+
         [Fact]
         public void CompilerBuildsValidSourceAndReportsErrors()
         {

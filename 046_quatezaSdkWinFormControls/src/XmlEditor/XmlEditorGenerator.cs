@@ -384,6 +384,7 @@ namespace quateza.Sdk.WinFormControls.XmlEditor
                         }
 
                         config.Code.AppendLine(string.Concat("            customEditor = ", customEditor ? "true" : "false", ";"));
+                        config.Code.AppendLine(string.Concat("            readOnly = ", readOnlyFromParent ? "true" : "false", ";"));
                         config.Code.AppendLine(string.Concat("            name = \"", variableName, "\";"));
                         config.Code.AppendLine(string.Concat("            parent = \"", parentName, "\";"));
                         config.Code.AppendLine(string.Concat("            label = \"", this.CreateHelpTextCode(config, currentNode), "\";"));
