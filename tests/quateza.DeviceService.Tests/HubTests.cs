@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.Serialization;
 using System.Threading;
@@ -8,6 +9,7 @@ using Newtonsoft.Json.Linq;
 using quateza.DeviceService.DataTypes.Results;
 using quateza.DeviceService.DataTypes.Types;
 using quateza.DeviceService.HubLogic;
+using quateza.DeviceService.Hubs;
 using quateza.Sdk.Biometric.Signature.Types.Binding;
 using quateza.Sdk.Crypto.Utilities.Digests;
 using Xunit;
@@ -74,6 +76,19 @@ namespace quateza.DeviceService.Tests
             {
                 var result = await device.Invoke<BaseResult_v1>("StartDocView_v2", new { AccessToken = "", Elements = new object[] { null } });
                 Assert.Equal("E009", result.Error.Code);
+            }
+        }
+
+        [Theory]
+        [InlineData(typeof(DeviceHub), typeof(DeviceLogic))]
+        public void RemoteChannelParsesEachCallAsTheTypeItsHubTakes(Type hub, Type logic)
+        {
+            // Over the remote channel LogicInvoker parses the call's JSON as the logic method's
+            // parameter type, so a newer version's fields (doc view elements) reach the logic only
+            // where that type is the hub's.
+            foreach (var method in hub.GetMethods().Where(m => m.Name.Contains("_v") && m.GetParameters().Length == 1))
+            {
+                Assert.Equal(method.GetParameters()[0].ParameterType, logic.GetMethod(method.Name).GetParameters()[1].ParameterType);
             }
         }
 

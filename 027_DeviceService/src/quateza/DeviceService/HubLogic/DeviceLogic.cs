@@ -951,7 +951,7 @@ namespace quateza.DeviceService.HubLogic
             return StartDocView(methodName, parameter);
         }
 
-        public BaseResult_v1 StartDocView_v2(string methodName, StartDocViewParameter_v1 parameter)
+        public BaseResult_v1 StartDocView_v2(string methodName, StartDocViewParameter_v2 parameter)
         {
             return StartDocView(methodName, parameter);
         }
