@@ -81,11 +81,12 @@ namespace quateza.DeviceService.Tests
 
         [Theory]
         [InlineData(typeof(DeviceHub), typeof(DeviceLogic))]
+        [InlineData(typeof(LocalResourcesHub), typeof(LocalResourcesLogic))]
         public void RemoteChannelParsesEachCallAsTheTypeItsHubTakes(Type hub, Type logic)
         {
             // Over the remote channel LogicInvoker parses the call's JSON as the logic method's
-            // parameter type, so a newer version's fields (doc view elements) reach the logic only
-            // where that type is the hub's.
+            // parameter type, so a newer version's fields (doc view elements, signing session, pin
+            // input) reach the logic only where that type is the hub's.
             foreach (var method in hub.GetMethods().Where(m => m.Name.Contains("_v") && m.GetParameters().Length == 1))
             {
                 Assert.Equal(method.GetParameters()[0].ParameterType, logic.GetMethod(method.Name).GetParameters()[1].ParameterType);

@@ -308,7 +308,7 @@ namespace quateza.DeviceService.HubLogic
             return SignHash(methodName, parameter);
         }
 
-        public StringResult_v1 SignHash_v3(string methodName, SignHashParameter_v2 parameter)
+        public StringResult_v1 SignHash_v3(string methodName, SignHashParameter_v3 parameter)
         {
             return SignHash(methodName, parameter);
         }
