@@ -42,6 +42,14 @@ namespace quateza.WorkstepController.Types.Tests
             Assert.Null(GeneralAuditTrailEvent.FromXElement(XElement.Parse("<Other />")));
         }
 
+        [Fact] // 047-15, 047-19: the checkbox texts of a disposable certificate disclaimer are kept in its audit text
+        public void KeepsDisclaimerCheckboxTexts()
+        {
+            var info = new AuditTrailDisposableDisclaimerInfo { CheckboxesTexts = new[] { "I agree", "I consent" } };
+
+            Assert.Equal("\nCheckbox-Nr. 1: I agree,\nCheckbox-Nr. 2: I consent", info.GetDisposableCertificateDisclaimerCheckboxesAsString());
+        }
+
         [Fact] // 047-13: a workstep information of an older server (no envelope) is read into one document and written so that it reads back the same
         public void RoundTripsClientWorkstepInformation()
         {

@@ -76,9 +76,8 @@ namespace quateza.WorkstepController.Types.Auditing
         #endregion
 
         /// <summary>
-        /// Returns null when there are no checkboxes. Each entry holds only a newline and a number,
-        /// not the checkbox text. For three checkboxes: "\nCheckbox-Nr. 1: ,\nCheckbox-Nr. 2:
-        /// ,\nCheckbox-Nr. 3: ".
+        /// Returns null when there are no checkboxes. Each entry holds a newline, the number and the
+        /// checkbox text. For the texts "a" and "b": "\nCheckbox-Nr. 1: a,\nCheckbox-Nr. 2: b".
         /// </summary>
         public string GetDisposableCertificateDisclaimerCheckboxesAsString()
         {
@@ -86,7 +85,7 @@ namespace quateza.WorkstepController.Types.Auditing
             // A null CheckboxesTexts counts as zero entries, so the loop body never runs on null.
             for (int i = 0; i < (CheckboxesTexts?.Length ?? 0); i++)
             {
-                ret += $"\nCheckbox-Nr. {i+1}: " + (i != CheckboxesTexts.Length - 1 ? "," : string.Empty);
+                ret += $"\nCheckbox-Nr. {i+1}: {CheckboxesTexts[i]}" + (i != CheckboxesTexts.Length - 1 ? "," : string.Empty);
             }
             return ret;
         }
