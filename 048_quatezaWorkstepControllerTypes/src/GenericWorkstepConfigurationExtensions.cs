@@ -24,9 +24,14 @@ namespace quateza.WorkstepController.Types
                     {
                         if (readingTask.Position != null)
                         {
-                            // The corner is converted before the unit. This means the offsets are
-                            // computed from page sizes and raw values together, before any scaling
-                            // to points.
+                            if (wsConfig.ReadingTaskInformation.PositionUnit != Enums.PositionUnits.PdfUnits)
+                            {
+                                readingTask.Position = TransformRectangleFloatToPoints(readingTask.Position,
+                                    wsConfig.ReadingTaskInformation.PositionUnit);
+                            }
+
+                            // The unit is converted before the corner, so the offsets are computed
+                            // from the page sizes, which are in points, and values in points.
                             if (wsConfig.ReadingTaskInformation.ReferenceCorner !=
                                 Enums.ReferenceCorners.Upper_Left)
                             {
@@ -34,12 +39,6 @@ namespace quateza.WorkstepController.Types
                                     UpdatePositionToUpperLeft(pageSizes, readingTask.Position,
                                         wsConfig.ReadingTaskInformation.ReferenceCorner, readingTask.DocRefNumber,
                                         readingTask.PageNumber, readingTask.Id);
-                            }
-
-                            if (wsConfig.ReadingTaskInformation.PositionUnit != Enums.PositionUnits.PdfUnits)
-                            {
-                                readingTask.Position = TransformRectangleFloatToPoints(readingTask.Position,
-                                    wsConfig.ReadingTaskInformation.PositionUnit);
                             }
                         }
                     }

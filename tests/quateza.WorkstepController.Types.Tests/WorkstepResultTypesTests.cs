@@ -13,8 +13,9 @@ namespace quateza.WorkstepController.Types.Tests
 {
     public class WorkstepResultTypesTests
     {
-        [Theory] // 047-23: positions become points from the upper left corner (the corner is moved before the unit is scaled)
+        [Theory] // 047-23: positions become points from the upper left corner (the unit is scaled before the corner is moved)
         [InlineData("Millimeters", "Upper_Left", 72, 0, 72, 144)]
+        [InlineData("Millimeters", "Lower_Left", 72, 698, 72, 144)]
         [InlineData("PdfUnits", "Lower_Right", 544.2, 791.2, 25.4, 50.8)]
         public void ConvertsReadingTaskPositionsToUpperLeftPoints(string unit, string corner, double x, double y, double width, double height)
         {
