@@ -43,9 +43,10 @@ namespace quateza.WorkstepController.Types
                         }
                     }
 				}
-				// Marked as upper-left even when no tasks exist, so a second call does not convert
-				// the positions again.
+				// Marked as upper-left and in points even when no tasks exist, so a second call does
+				// not convert the positions again.
 				wsConfig.ReadingTaskInformation.ReferenceCorner = Enums.ReferenceCorners.Upper_Left;
+				wsConfig.ReadingTaskInformation.PositionUnit = Enums.PositionUnits.PdfUnits;
 			}
 
 			if (wsConfig.SignatureTemplate != null && wsConfig.SignatureTemplate.ReferenceCorner != Enums.ReferenceCorners.Upper_Left)

@@ -27,6 +27,7 @@ namespace quateza.WorkstepController.Types.Tests
             RectangleFloat position = workstep.ReadingTaskInformation.ReadingTasks[0].Position;
             Assert.Equal(new[] { x, y, width, height }, new[] { position.X, position.Y, position.Width, position.Height }.Select(v => Math.Round(v, 1)));
             Assert.Equal(Enums.ReferenceCorners.Upper_Left, workstep.ReadingTaskInformation.ReferenceCorner);
+            Assert.Equal(Enums.PositionUnits.PdfUnits, workstep.ReadingTaskInformation.PositionUnit);
         }
 
         [Fact] // 047-19: an audit trail event is written under its class name and read back by GeneralAuditTrailEvent
