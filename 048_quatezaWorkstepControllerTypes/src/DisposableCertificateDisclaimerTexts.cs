@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Xml;
 using System.Xml.Linq;
 
@@ -12,6 +13,8 @@ namespace quateza.WorkstepController.Types
         /// The xml root name of this element.
         /// </summary>
         public const string XmlRoot = "disposableCertificateDisclaimerTexts";
+
+        private const string XmlCheckboxText = "CheckboxText";
 
         /// <summary>
         /// Initializes a new instance of the <see cref="DisposableCertificateDisclaimerTexts" /> class.
@@ -111,9 +114,16 @@ namespace quateza.WorkstepController.Types
             }
 
             if (outputDefinition.AddXmlComments) writer.WriteComment("checkbox text");
-            // The checkbox texts are joined with commas. Any text that itself contains a comma
-            // will come back split into several entries after parsing.
-            XmlUtils.WriteElement(writer, nameof(this.CheckboxesTexts), StringArray2String(this.CheckboxesTexts));
+            // The checkbox texts are joined with commas. When a text contains a comma or is empty,
+            // each text is written in its own element, so that it reads back as it was.
+            if (this.CheckboxesTexts != null && this.CheckboxesTexts.Any(text => string.IsNullOrEmpty(text) || text.Contains(",")))
+            {
+                writer.WriteStartElement(nameof(this.CheckboxesTexts));
+                foreach (var text in this.CheckboxesTexts) writer.WriteElementString(XmlCheckboxText, text);
+                writer.WriteEndElement();
+            }
+            else
+                XmlUtils.WriteElement(writer, nameof(this.CheckboxesTexts), StringArray2String(this.CheckboxesTexts));
             writer.WriteEndElement();
         }
 
@@ -150,7 +160,9 @@ namespace quateza.WorkstepController.Types
                 Text = XmlUtils.GetValue(root, nameof(Text), false),
                 LanguageCode = XmlUtils.GetValue(root, nameof(LanguageCode), false),
 				CheckboxesTitle = XmlUtils.GetValue(root, nameof(CheckboxesTitle), false),
-                CheckboxesTexts = String2StringArray(XmlUtils.GetValue(root, nameof(CheckboxesTexts), string.Empty)),
+                CheckboxesTexts = root.Element(nameof(CheckboxesTexts))?.HasElements == true
+                    ? root.Element(nameof(CheckboxesTexts)).Elements(XmlCheckboxText).Select(text => text.Value).ToArray()
+                    : String2StringArray(XmlUtils.GetValue(root, nameof(CheckboxesTexts), string.Empty)),
 
             };
         }

@@ -44,12 +44,15 @@ namespace quateza.WorkstepController.Types.Tests
             Assert.Null(GeneralAuditTrailEvent.FromXElement(XElement.Parse("<Other />")));
         }
 
-        [Fact] // 047-15, 047-19: the checkbox texts of a disposable certificate disclaimer are kept in its audit text
+        [Fact] // 047-15, 047-19: the checkbox texts of a disposable certificate disclaimer are kept in its audit text and through its XML
         public void KeepsDisclaimerCheckboxTexts()
         {
             var info = new AuditTrailDisposableDisclaimerInfo { CheckboxesTexts = new[] { "I agree", "I consent" } };
+            var texts = new DisposableCertificateDisclaimerTexts { Text = "Terms", CheckboxesTexts = new[] { "I agree, fully", "", "Yes" } };
 
             Assert.Equal("\nCheckbox-Nr. 1: I agree,\nCheckbox-Nr. 2: I consent", info.GetDisposableCertificateDisclaimerCheckboxesAsString());
+            Assert.Equal(texts.CheckboxesTexts, DisposableCertificateDisclaimerTexts.FromXElement(XElement.Parse(texts.ToXml(true))).CheckboxesTexts);
+            Assert.Contains("<CheckboxesTexts>I agree,Yes</CheckboxesTexts>", new DisposableCertificateDisclaimerTexts { Text = "Terms", CheckboxesTexts = new[] { "I agree", "Yes" } }.ToXml(true));
         }
 
         [Fact] // 047-13: a workstep information of an older server (no envelope) is read into one document and written so that it reads back the same
