@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using quateza.Sdk.Biometric.Signature.Devices;
 using quateza.Sdk.Biometric.Signature.Devices.AndroidUsbDevice;
 using quateza.Sdk.Biometric.Signature.Devices.Detector;
+using quateza.Sdk.Biometric.Signature.Devices.EnSignDevice;
+using quateza.Sdk.Biometric.Signature.Devices.EnSignDevice.Exceptions;
 using quateza.Sdk.Biometric.Signature.Devices.ScriptelDevice;
 using quateza.Sdk.Biometric.Signature.Devices.SignotecDevice;
 using quateza.Sdk.Biometric.Signature.Devices.SignotecDevice.Native;
@@ -42,6 +44,17 @@ namespace quateza.Sdk.Biometric.Signature.Tests
             Assert.Null(DynamicDeviceLibraryLoader.Instance.GetCustomLocation(DynamicDeviceLibraryType.Topaz));
             Assert.False(STPadLib.Instance.IsNativeLibraryLoaded);
             Assert.False(DeviceDetector.SignotecPadIsAvailable(SignotecDeviceType.Sigma));
+        }
+
+        [Fact]
+        public void EnSignPadWithoutDriverStaysClosed()
+        {
+            // no EN11 driver here: each driver call fails, with no last error recorded
+            using (var control = new EnSign11DeviceControl(true))
+            {
+                Assert.Throws<En11DriverException>(() => control.EnSignPadOpenConnection());
+                Assert.False(control.EnSignPadConnectionIsOpen());
+            }
         }
 
         [Theory]

@@ -5,21 +5,16 @@ namespace quateza.Sdk.Biometric.Signature.Devices.EnSignDevice.Exceptions
     {
         public static void CheckResult(string caller, Native.ENTD_Retcode resultCode)
         {
-            // A zero result returns at once. Otherwise the driver's last error decides the
-            // outcome.
+            // A zero result returns at once. Any other result throws with the driver's last
+            // error, whose key is zero when the driver recorded none.
             if (resultCode == 0)
             {
                 return;
             }
 
             var lastError = Native.En11Driver.Instance.GetLastError();
-            // A non-zero result whose last error key is zero returns without throwing, so the
-            // caller goes on as if the call had succeeded.
-            if (lastError.Key != 0)
-            {
-                SdkLogging.Log($"{lastError.Key} {lastError.Value}");
-                throw new En11DriverException(caller, lastError.Key, lastError.Value);
-            }
+            SdkLogging.Log($"{lastError.Key} {lastError.Value}");
+            throw new En11DriverException(caller, lastError.Key, lastError.Value);
         }
     }
 }
