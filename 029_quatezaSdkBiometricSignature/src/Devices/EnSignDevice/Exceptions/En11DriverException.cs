@@ -16,13 +16,9 @@ namespace quateza.Sdk.Biometric.Signature.Devices.EnSignDevice.Exceptions
                 return;
 
             KeyValuePair<int, string> lastError = En11Driver.Instance.GetLastError();
-            // A failing return code whose last error reads as none is not raised, so the caller
-            // continues as if the call had succeeded.
-            if ( lastError.Key != En11DriverException.ENTD_ERR_NONE )
-            {
-                SdkLogging.Log( String.Format( "ENTD_GetLastError returned: inteneral code={0}, description={1}, wrapping that inside En11DriverException ...", lastError.Key, lastError.Value ), null );
-                throw new En11DriverException( caller, lastError.Key, lastError.Value );
-            }
+            // A failing return code is raised even when the last error reads as none.
+            SdkLogging.Log( String.Format( "ENTD_GetLastError returned: inteneral code={0}, description={1}, wrapping that inside En11DriverException ...", lastError.Key, lastError.Value ), null );
+            throw new En11DriverException( caller, lastError.Key, lastError.Value );
         }
     }
 }

@@ -6,8 +6,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices.EnSignDevice.Exceptions
     public partial class En11DriverException : ApplicationException
     {
         /// <summary>
-        /// A failed return code alone does not throw; the decision rests on the driver's last
-        /// error.
+        /// A failed return code throws unless the driver's last error equals ignoreOnError.
         /// </summary>
         public static void CheckResult(string caller, ENTD_Retcode resultCode, ENTD_TypeError? ignoreOnError = null)
         {
@@ -17,9 +16,8 @@ namespace quateza.Sdk.Biometric.Signature.Devices.EnSignDevice.Exceptions
             var lastError = En11Driver.GetLastError();
             SdkLogging.Log($"En11Driver.GetLastDeviceError = {lastError}");
 
-            // No exception when the last error is ENTD_ERR_NOERR or equals ignoreOnError.
-            if (lastError != ENTD_TypeError.ENTD_ERR_NOERR && 
-                (!ignoreOnError.HasValue || ignoreOnError != (ENTD_TypeError)lastError))
+            // No exception when the last error equals ignoreOnError.
+            if (!ignoreOnError.HasValue || ignoreOnError != (ENTD_TypeError)lastError)
             {
                 throw new En11DriverException(caller, lastError);
             }
