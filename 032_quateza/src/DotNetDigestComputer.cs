@@ -43,13 +43,13 @@ internal sealed class DotNetDigestComputer : IByteBuffer {
    }
 
    /**
-     * return the size, in bits, of the hash produced by this message digest.
+     * return the size, in bytes, of the hash produced by this message digest.
      *
-     * @return the size, in bits, of the hash produced by this message digest.
+     * @return the size, in bytes, of the hash produced by this message digest.
      */
    public int GetLength () {
-      // HashSize is in bits, so SHA-256 gives 256, not 32.
-      return GetAlgorithm().HashSize;
+      // HashSize is in bits, so SHA-256 gives 256 / 8 = 32.
+      return GetAlgorithm().HashSize / 8;
    }
 
 

@@ -1,6 +1,6 @@
 /// <summary>
 /// A digest that collects bytes through Write and gives the hash through ToArray, or hashes one
-/// array at once through Transform. GetLength gives the hash size in bits.
+/// array at once through Transform. GetLength gives the hash size in bytes.
 /// </summary>
 internal interface IByteBuffer
 {

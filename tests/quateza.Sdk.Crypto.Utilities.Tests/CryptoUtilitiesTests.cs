@@ -78,6 +78,14 @@ namespace quateza.Sdk.Crypto.Utilities.Tests
             Assert.Throws<CmsException>(() => new CmsSignedData(new CmsProcessableByteArray(new byte[] { 1 }), signed.GetEncoded()).GetSignerInfos().GetSigners().Single().Verify(certificate));
         }
 
+        [Fact]
+        public void DigestHashSizeIsTheHashLengthInBytes()
+        {
+            var digest = new Digests.Digest(Digests.Digest.DigestAlgorithms.Sha256);
+            Assert.Equal(32, digest.ComputeHash(new byte[] { 1 }).Length);
+            Assert.Equal(32, digest.GetHashSize());
+        }
+
         private static Org.BouncyCastle.Crypto.AsymmetricCipherKeyPair NewKeyPair()
         {
             using (var rsa = new RSACryptoServiceProvider(1024))
