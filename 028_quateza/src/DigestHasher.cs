@@ -53,8 +53,8 @@ internal sealed class DigestHasher : DigestEngine
 
 	public int GetHashSize()
 	{
-		// The size is given in bits, not bytes; for example, SHA-256 gives 256.
-		return GetHashAlgorithm().HashSize;
+		// HashSize is in bits, so SHA-256 gives 256 / 8 = 32 bytes.
+		return GetHashAlgorithm().HashSize / 8;
 	}
 
 	#region helper
