@@ -95,19 +95,29 @@ internal sealed class SignatureTimestampChecker : ArchiveTimestampBuilder
         Asn1Sequence resultC = CreateDigestInfoSequenceCertificatePolicy(s, identifiedHashAlgorithm, oId);
         // A list that does not match what is recomputed here comes back empty rather than null, so
         // the rebuilt attribute then differs from the recorded one and verification fails.
+        // A sequence of three elements left the default algorithm out, and is rebuilt without it.
+        if (oId.Count == 3)
+        {
+            return new Attribute(ArchiveTimestampSequenceOid, new DerSet(new DerSequence(resultA, resultB, resultC)));
+        }
         return BuildArchiveTimestampAttribute(identifyHashAlgorithm, resultA, resultB, resultC);
     }
 
     /// <summary>
     /// An algorithm identifier is present only when the sequence has more than three elements; it
-    /// may be a full AlgorithmIdentifier or a bare OID with no parameters.
+    /// may be a full AlgorithmIdentifier or a bare OID with no parameters. With three elements it
+    /// is the default, SHA-256.
     /// </summary>
     private static AlgorithmIdentifier GetIdentifyHashAlgorithm(Asn1Sequence oId)
     {
         Asn1Sequence algorithmIdentifier = null;
         DerObjectIdentifier derObjectIdentifier = null;
-        // With three or fewer elements this returns null, so the whole check fails for that
+        // With fewer than three elements this returns null, so the whole check fails for that
         // layout.
+        if (oId != null && oId.Count == 3)
+        {
+            return new AlgorithmIdentifier(new DerObjectIdentifier(Digest.Sha256));
+        }
         if (oId != null && oId.Count > 3)
         {
             Asn1Encodable first = oId[0];
