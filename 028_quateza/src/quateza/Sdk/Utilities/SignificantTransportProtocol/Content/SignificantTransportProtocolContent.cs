@@ -407,6 +407,10 @@ namespace quateza.Sdk.Utilities.SignificantTransportProtocol.Content
         /// <returns> Das serialisierte Objekt als Bytearray.</returns>
         public abstract byte[] ToBytes();
 
+        protected SerializableObject()
+        {
+        }
+
         /// <summary>
         /// Initialisiert eine neue Instanz der <see cref="SerializableObject"/> Klasse
         /// von einem Bytearray.
@@ -476,6 +480,10 @@ namespace quateza.Sdk.Utilities.SignificantTransportProtocol.Content
         /// <param name="startIdx">Der aktuelle Index in der Liste.</param>
         /// <returns>Die verbrauchte Anzahl an serialisierten Objekten.</returns>
         public abstract int DeserializeFrom( List<DataType> dataTypeList, int startIdx );
+
+        protected SerializableObjectList()
+        {
+        }
 
         /// <summary>
         /// Initialisiert eine neue Instanz der <see cref="SerializableObjectList"/> Klasse
