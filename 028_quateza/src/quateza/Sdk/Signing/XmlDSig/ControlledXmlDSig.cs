@@ -528,7 +528,7 @@ namespace quateza.Sdk.Signing.XmlDSig
 				sigDataReference.Id = "Reference" + referenceId;
 				sigDataReference.DigestMethod = _digestMethodUrl;
 
-				if (_xmlDocument.DocumentElement != null)
+				if (_xmlDocument == null || _xmlDocument.DocumentElement != null)
 				{
 					XmlElement signatureDataElement = (XmlElement) signatureData.ToXml();
 
