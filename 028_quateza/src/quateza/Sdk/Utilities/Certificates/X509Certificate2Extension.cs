@@ -52,7 +52,7 @@ namespace quateza.Sdk.Utilities.Certificates
                     return true;
                 }
             }
-            catch (CryptographicException e)
+            catch (Exception e)
             {
                 // NTE_BAD_ALGID = 0x80090008 = -2146893816
                 if (e.HResult == unchecked((int)0x80090008)
@@ -63,8 +63,8 @@ namespace quateza.Sdk.Utilities.Certificates
                     return true;
                 }
                 SdkLogging.Log($"An error occured while checking the hash algorithm '{hashAlgorithm.Name}' for a certificate.", e);
-                // Any other crypto error means the certificate is treated as not supporting the
-                // algorithm.
+                // Any other error, such as a public key that is no CAPI RSA key, means the
+                // certificate is treated as not supporting the algorithm.
                 return false;
             }
         }
