@@ -78,6 +78,16 @@ namespace quateza.Sdk.Utilities.Tests
         }
 
         [Fact]
+        public void Asn1SavedOverALongerFileLeavesOnlyItsEncoding()
+        {
+            var path = System.IO.Path.GetTempFileName();
+            System.IO.File.WriteAllBytes(path, new byte[10]);
+            new Asn1(0x02, new byte[] { 5 }).SaveToFile(path);
+            Assert.Equal(new byte[] { 0x02, 0x01, 0x05 }, System.IO.File.ReadAllBytes(path));
+            System.IO.File.Delete(path);
+        }
+
+        [Fact]
         public void UnknownOrUnexpectedStpTypesAreRefused()
         {
             Assert.Throws<SignificantTransportProtocolException>(() => DataType.FromBytes(new byte[] { 11, 0 }, 0));

@@ -308,7 +308,7 @@ namespace quateza.Sdk.Utilities.Encoding
 			if(filename==null)
 				throw new System.ArgumentNullException("Asn1.SaveToFile: filename is null");
 
-			using(System.IO.FileStream fs = System.IO.File.OpenWrite(filename))
+			using(System.IO.FileStream fs = System.IO.File.Create(filename))
 			{
 				byte[] data = GetBytes();
 				fs.Write(data, 0, data.Length);							
