@@ -259,6 +259,14 @@ namespace quateza.Sdk.Pdf.Tests
             }
         }
 
+        [Fact] // 041-18: markers of two characters are found whole, not as any one of their characters
+        public void SigStringMarkersOfTwoCharactersAreFoundWhole()
+        {
+            PDFDoc doc = TestPdf.New(1, "Sign {here}: {{sig;w=10}}");
+            ParseResult found = new FieldParser(doc).ParseDocument(new List<ParsePattern> { new ParsePattern("{{", "}}") }).Single();
+            Assert.Equal("sig;w=10", found.Value);
+        }
+
         [Fact] // 041-18: the right-to-left check reads its shipped template; the stand-in keeps the stored order, so no flip
         public void RtlCheckAnswersAndKeepsTheSetting()
         {

@@ -24,9 +24,8 @@ namespace quateza.Sdk.Pdf.PdfParser
             //in some cases then (if the empty patterns were allowed in) 
             patterns.RemoveAll(a => { return a == null || string.IsNullOrWhiteSpace(a.StartPattern) && string.IsNullOrWhiteSpace(a.EndPattern); });
 
-            // Each start and end string is split into single characters, each escaped and joined
-            // with "|". Regex.Escape leaves "/" alone, so it is escaped here explicitly. Example:
-            // start "ab", end "c" gives "a|b(.*?)+(c){1}".
+            // Each start and end string is escaped as a whole. Regex.Escape leaves "/" alone, so it
+            // is escaped here explicitly. Example: start "ab", end "c" gives "ab(.*?)+(c){1}".
             string tmpJoinedPatterns;
             string tmpIteratorPattern = string.Empty;
             // Patterns are joined with "|". An empty list yields an empty regex, which matches the
@@ -34,8 +33,8 @@ namespace quateza.Sdk.Pdf.PdfParser
             for (var i = 0; i < patterns.Count; i++)
             {
                 var pattern = patterns[i];
-                string tmpStartEscaped = pattern.StartPattern == null ? null : string.Join("|", pattern.StartPattern.Select(a => Regex.Escape(a.ToString(CultureInfo.InvariantCulture)).Replace("/", @"\/")));
-                string tmpEndEscaped = pattern.EndPattern == null ? null : string.Join("|", pattern.EndPattern.Select(a => Regex.Escape(a.ToString(CultureInfo.InvariantCulture)).Replace("/", @"\/")));
+                string tmpStartEscaped = pattern.StartPattern == null ? null : Regex.Escape(pattern.StartPattern).Replace("/", @"\/");
+                string tmpEndEscaped = pattern.EndPattern == null ? null : Regex.Escape(pattern.EndPattern).Replace("/", @"\/");
 
                 if (i > 0)
                 {
