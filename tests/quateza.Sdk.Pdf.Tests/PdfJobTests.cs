@@ -267,6 +267,13 @@ namespace quateza.Sdk.Pdf.Tests
             Assert.Equal("sig;w=10", found.Value);
         }
 
+        [Fact] // 041-18: a start marker left open on a long line is no match, found at once (no endless backtracking)
+        public void AnOpenMarkerOnALongLineIsNoMatch()
+        {
+            string pattern = ParseResultCollection<ParseResult>.GenerateRegExForPatterns(new List<ParsePattern> { new ParsePattern("{", "}") }).ToString();
+            Assert.False(new System.Text.RegularExpressions.Regex(pattern, System.Text.RegularExpressions.RegexOptions.None, TimeSpan.FromSeconds(5)).IsMatch("Please sign {sig;w=10;h=2 on the line below, thank you"));
+        }
+
         [Fact] // 041-18: the right-to-left check reads its shipped template; the stand-in keeps the stored order, so no flip
         public void RtlCheckAnswersAndKeepsTheSetting()
         {

@@ -25,7 +25,7 @@ namespace quateza.Sdk.Pdf.PdfParser
             patterns.RemoveAll(a => { return a == null || string.IsNullOrWhiteSpace(a.StartPattern) && string.IsNullOrWhiteSpace(a.EndPattern); });
 
             // Each start and end string is escaped as a whole. Regex.Escape leaves "/" alone, so it
-            // is escaped here explicitly. Example: start "ab", end "c" gives "ab(.*?)+(c){1}".
+            // is escaped here explicitly. Example: start "ab", end "c" gives "ab(.*?)(c){1}".
             string tmpJoinedPatterns;
             string tmpIteratorPattern = string.Empty;
             // Patterns are joined with "|". An empty list yields an empty regex, which matches the
@@ -47,7 +47,7 @@ namespace quateza.Sdk.Pdf.PdfParser
                 if (!string.IsNullOrEmpty(tmpEndEscaped))
                 {
                     tmpJoinedPatterns = tmpJoinedPatterns + tmpStartEscaped;
-                    tmpJoinedPatterns = tmpJoinedPatterns + @"(.*?)+(" + tmpEndEscaped + @"){1}";
+                    tmpJoinedPatterns = tmpJoinedPatterns + @"(.*?)(" + tmpEndEscaped + @"){1}";
                 }
                 else if (pattern.SearchEntireWordOnly)
                 {
