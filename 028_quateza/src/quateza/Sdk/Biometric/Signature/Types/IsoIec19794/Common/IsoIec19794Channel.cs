@@ -20,6 +20,8 @@ namespace quateza.Sdk.Biometric.Signature.Types.IsoIec19794.Common
         TY = 3,
         AZ = 2,
         EL = 1,
-        R = 0
+        R = 0,
+        A = AZ,
+        E = EL
     }
 }
