@@ -12,7 +12,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices.MouseDevice
     {
       // The implementation is attached in the constructor, so the control can be used with no
       // separate driver-loading step.
-      base.SetImplementation(new MouseDeviceImplementation(this));
+      base.SetImplementation(new MouseDeviceImplementation(this, this));
     }
   }
 }
