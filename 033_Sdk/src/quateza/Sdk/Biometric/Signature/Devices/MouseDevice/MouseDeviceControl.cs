@@ -7,7 +7,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices.MouseDevice
         {
             // The implementation receives this control, so the control must be fully constructed
             // by the base constructor before this call.
-            SetImplementation( new MouseDeviceImplementation( this ) );
+            SetImplementation( new MouseDeviceImplementation( this, this ) );
         }
     }
 }
