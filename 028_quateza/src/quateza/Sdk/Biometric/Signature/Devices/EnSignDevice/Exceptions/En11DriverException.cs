@@ -10,7 +10,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices.EnSignDevice.Exceptions
         /// </summary>
         public static void CheckResult(string caller, ENTD_Retcode resultCode, ENTD_TypeError? ignoreOnError = null)
         {
-            if (resultCode == ENTD_Retcode.ENTD_OK) return;
+            if (resultCode == ENTD_Retcode.ENTD_RET_OK) return;
 
             // The last error is always logged on failure, even when it is ignored afterwards.
             var lastError = En11Driver.GetLastError();
