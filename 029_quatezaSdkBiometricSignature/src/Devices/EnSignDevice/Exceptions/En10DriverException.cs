@@ -8,7 +8,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices.EnSignDevice.Exceptions
         public static void CheckResult( String caller, ENTD_Retcode resultCode )
         {
             // Any code other than success always throws, carrying the raw return code.
-            if ( resultCode == ENTD_Retcode.ENTD_ERR_SUCCESS )
+            if ( resultCode == ENTD_Retcode.ENTD_RET_OK )
                 return;
 
             throw new En10DriverException( caller, resultCode );
