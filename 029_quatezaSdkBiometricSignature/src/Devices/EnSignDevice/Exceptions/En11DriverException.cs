@@ -12,7 +12,7 @@ namespace quateza.Sdk.Biometric.Signature.Devices.EnSignDevice.Exceptions
         public static void CheckResult( String caller, ENTD_Retcode resultCode )
         {
             // Success returns without querying the driver's last error.
-            if ( resultCode == ENTD_Retcode.ENTD_ERR_NONE )
+            if ( resultCode == ENTD_Retcode.ENTD_RET_OK )
                 return;
 
             KeyValuePair<int, string> lastError = En11Driver.Instance.GetLastError();
