@@ -16,9 +16,9 @@ namespace quateza.Sdk.Biometric.Signature.Devices.ViewSonicDevice.Exceptions
         /// <exception cref="ViewSonicTabletCoreDriverException">Thrown when method call failed.</exception>
         public static void CheckResult(string caller, VS_Error resultCode)
         {
-            // Any code other than VS_Error_OK throws, and the exception carries both the caller
+            // Any code other than ERR_NO_ERROR throws, and the exception carries both the caller
             // name and the code.
-            if (resultCode == VS_Error.VS_Error_OK) return;
+            if (resultCode == VS_Error.ERR_NO_ERROR) return;
             throw new ViewSonicTabletCoreDriverException(caller, resultCode);
         }
     }
