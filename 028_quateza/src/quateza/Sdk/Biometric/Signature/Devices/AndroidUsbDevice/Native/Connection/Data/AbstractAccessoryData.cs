@@ -12,5 +12,10 @@ namespace quateza.Sdk.Biometric.Signature.Devices.AndroidUsbDevice.Native.Connec
         {
             TypeId = (short)expectedTypeId;
         }
+
+        protected AbstractAccessoryData(byte[] data, int startIdx, AccessoryType expectedTypeId)
+            : base(data, startIdx, (short)expectedTypeId)
+        {
+        }
     }
 }
