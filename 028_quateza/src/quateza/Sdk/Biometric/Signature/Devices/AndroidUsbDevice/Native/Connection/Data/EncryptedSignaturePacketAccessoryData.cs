@@ -10,6 +10,9 @@ namespace quateza.Sdk.Biometric.Signature.Devices.AndroidUsbDevice.Native.Connec
     /// </summary>
     public class EncryptedSignaturePacketAccessoryData : AbstractAccessoryData
     {
+        public EncryptedSignaturePacketAccessoryData(byte[] data) : base(data, 0, AccessoryType.EncryptedSignaturePacketAccessoryData)
+        { }
+
         public int OriginalSignaturePacketByteLength { get; private set; }
         public byte[] EncryptedSignaturePacket { get; private set; }
         public SignaturePacket DecryptedSignaturePacket { get; set; }
