@@ -28,6 +28,14 @@ namespace quateza.Sdk.Biometric.Signature.Devices.AndroidUsbDevice.Native.Connec
 		/// </summary>
 		private SignaturePacket _decryptedSignaturePacket;
 
+        /// <summary>
+        /// Constructs a <see cref="EncryptedSignaturePacketAccessoryData"/>
+        /// </summary>
+        public EncryptedSignaturePacketAccessoryData() :
+            base(AccessoryType.EncryptedSignaturePacketAccessoryData)
+        {
+        }
+
 
 
         /// <summary>
