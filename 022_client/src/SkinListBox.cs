@@ -49,8 +49,10 @@ internal abstract class SkinListBox : ListBox
         {
             return;
         }
+        // Cleared first: the colour setters below repaint at once, and those repaints must find the
+        // flag clear.
+        needsUpdate = false;
         BackColor = SkinDocument.GetColorOrDefault(backColorName, SkinDocument.White);
         ForeColor = SkinDocument.GetColorOrDefault(foreColorName, SkinDocument.Ink);
-        needsUpdate = false;
     }
 }
