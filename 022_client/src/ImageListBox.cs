@@ -139,9 +139,10 @@ internal sealed class ImageListBox : SkinListBox, IExecutable
       return;
     }
 
-    // needs to be set only once
-    SetHighlightColor(SkinDocument.GetColorOrDefault(GetPlaceholderText(), SkinDocument.Red));
+    // needs to be set only once; cleared first, as SetHighlightColor repaints at once and that
+    // repaint must find the flag clear
     NeedToSetClickDefaultImageName = false;
+    SetHighlightColor(SkinDocument.GetColorOrDefault(GetPlaceholderText(), SkinDocument.Red));
   }
 
   // event handler delegate must be defined publically in order to be used by implementing controls/containers

@@ -62,22 +62,32 @@ public class ScreenTests : ClientTest
         var themedButton = new ThemedButtonProbe { Size = new Size(40, 40), Location = new Point(50, 0) };
         var tree = new TreeViewProbe { Size = new Size(40, 40), Location = new Point(100, 0) };
         tree.Nodes.Add("node");
+        // The image list is sealed: its item drawing is wrapped in its DrawItem event instead.
+        var list = new ImageListBox { Size = new Size(40, 40), Location = new Point(150, 0) };
+        list.Items.Add("item");
+        int listDepth = 0, listDeepest = 0;
+        var drawItem = (DrawItemEventHandler)Delegate.CreateDelegate(typeof(DrawItemEventHandler), list, typeof(SkinListBox).GetMethod("OnDrawItem", BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { typeof(object), typeof(DrawItemEventArgs) }, null));
+        list.DrawItem -= drawItem;
+        list.DrawItem += (s, e) => Nest(ref listDepth, ref listDeepest, () => drawItem(s, e));
         var form = new Form();
-        form.Controls.AddRange(new Control[] { imageButton, themedButton, tree });
+        form.Controls.AddRange(new Control[] { imageButton, themedButton, tree, list });
         form.Shown += (s, e) =>
         {
             imageButton.Refresh();
             themedButton.Refresh();
             tree.Refresh();
+            list.Refresh();
             imageButton.SetNormalCaption("Background");
             themedButton.SetFillColorKey("Background");
             tree.SetBackColorKey("Background");
+            list.SetPlaceholderText("Background");
             form.Close();
         };
         form.ShowDialog();
         Assert.InRange(imageButton.Deepest, 1, 2);
         Assert.InRange(themedButton.Deepest, 1, 2);
         Assert.InRange(tree.Deepest, 1, 2);
+        Assert.InRange(listDeepest, 1, 2);
     }
 
     // Job 022-02: the file from the start's arguments, plain or as "-b64" and a Base64 path.
