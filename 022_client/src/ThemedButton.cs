@@ -378,27 +378,26 @@ public class ThemedButton : HoverButton, IExecutable
         // find the flag clear and return early.
         colorsDirty = false;
 
-        // An empty or unknown key falls back to the default given in each call, such as Ink for
-        // borders and White for fills.
-        SetBorderColor(SkinDocument.GetColorOrDefault(GetBorderColorKey(), SkinDocument.Ink));
+        // An empty or unknown key keeps the literal colour, which each style sets before its key.
+        SetBorderColor(SkinDocument.GetColorOrDefault(GetBorderColorKey(), GetBorderColor()));
 
-        SetTextColor(SkinDocument.GetColorOrDefault(GetTextColorKey(), SkinDocument.Ink));
+        SetTextColor(SkinDocument.GetColorOrDefault(GetTextColorKey(), GetTextColor()));
 
-        SetFillColor(SkinDocument.GetColorOrDefault(GetFillColorKey(), SkinDocument.White));
+        SetFillColor(SkinDocument.GetColorOrDefault(GetFillColorKey(), GetFillColor()));
 
-        SetHoverFillColor(SkinDocument.GetColorOrDefault(GetHoverFillColorKey(), SkinDocument.Ink));
+        SetHoverFillColor(SkinDocument.GetColorOrDefault(GetHoverFillColorKey(), GetHoverFillColor()));
 
-        SetPressedFillColor(SkinDocument.GetColorOrDefault(GetPressedFillColorKey(), SkinDocument.Ink));
+        SetPressedFillColor(SkinDocument.GetColorOrDefault(GetPressedFillColorKey(), GetPressedFillColor()));
 
-        SetHoverTextColor(SkinDocument.GetColorOrDefault(GetHoverTextColorKey(), SkinDocument.White));
+        SetHoverTextColor(SkinDocument.GetColorOrDefault(GetHoverTextColorKey(), GetHoverTextColor()));
 
-        SetPressedTextColor(SkinDocument.GetColorOrDefault(GetPressedTextColorKey(), SkinDocument.Ink));
+        SetPressedTextColor(SkinDocument.GetColorOrDefault(GetPressedTextColorKey(), GetPressedTextColor()));
 
-        SetDisabledTextColor(SkinDocument.GetColorOrDefault(GetDisabledTextColorKey(), SkinDocument.Ink));
+        SetDisabledTextColor(SkinDocument.GetColorOrDefault(GetDisabledTextColorKey(), GetDisabledTextColor()));
 
-        SetDisabledFillColor(SkinDocument.GetColorOrDefault(GetDisabledFillColorKey(), SkinDocument.White));
+        SetDisabledFillColor(SkinDocument.GetColorOrDefault(GetDisabledFillColorKey(), GetDisabledFillColor()));
 
-        SetBorderFocusColor(SkinDocument.GetColorOrDefault(GetBorderFocusColorKey(), SkinDocument.Teal));
+        SetBorderFocusColor(SkinDocument.GetColorOrDefault(GetBorderFocusColorKey(), GetBorderFocusColor()));
     }
 
     /// <summary>

@@ -90,6 +90,17 @@ public class ScreenTests : ClientTest
         Assert.InRange(listDeepest, 1, 2);
     }
 
+    // A button style's literal colours stay where the skin has none of its keys (the default skin
+    // is empty): the primary button keeps its teal fill and border.
+    [Fact]
+    public void ButtonStylesKeepTheirColoursWithoutSkinKeys()
+    {
+        var button = new ThemedButton.PrimaryStyle();
+        button.Execute();
+        Assert.Equal(SkinDocument.TealLight, button.GetHoverTextColor());
+        Assert.Equal(SkinDocument.TealLight, button.GetPressedFillColor());
+    }
+
     // Job 022-02: the file from the start's arguments, plain or as "-b64" and a Base64 path.
     [Theory]
     [InlineData(new string[0], null)]
