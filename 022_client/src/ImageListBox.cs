@@ -142,7 +142,7 @@ internal sealed class ImageListBox : SkinListBox, IExecutable
     // needs to be set only once; cleared first, as SetHighlightColor repaints at once and that
     // repaint must find the flag clear
     NeedToSetClickDefaultImageName = false;
-    SetHighlightColor(SkinDocument.GetColorOrDefault(GetPlaceholderText(), SkinDocument.Red));
+    SetHighlightColor(SkinDocument.GetColorOrDefault(GetPlaceholderText(), GetHighlightColor()));
   }
 
   // event handler delegate must be defined publically in order to be used by implementing controls/containers
