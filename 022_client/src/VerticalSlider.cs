@@ -159,18 +159,18 @@ public sealed class VerticalSlider : UserControl
       double goalY;
       if (pForce)
       {
-         // Forced updates treat the argument as a value and turn it into a pixel position; at
-         // Height 264 the track is 256 pixels, so value 128 over a range of 255 gives position
-         // 128.
-         value = pPosition * (Height - (m_nSliderHeight * 2)) / (double)(m_nSelectedValueMax - m_nSelectedValueMin);
+         // Forced updates treat the argument as a value and turn its distance from the minimum into
+         // a pixel position; at Height 264 the track is 256 pixels, so value 128 over a range of
+         // 0 to 255 gives position 128.
+         value = (pPosition - m_nSelectedValueMin) * (Height - (m_nSliderHeight * 2)) / (double)(m_nSelectedValueMax - m_nSelectedValueMin);
          pPosition = (int)value;
-         goalY = value * (m_nSelectedValueMax - m_nSelectedValueMin) / (Height - (m_nSliderHeight * 2));
+         goalY = m_nSelectedValueMin + value * (m_nSelectedValueMax - m_nSelectedValueMin) / (Height - (m_nSliderHeight * 2));
       }
       else
       {
-         // Maps a pixel to a value; position 128 on a 256-pixel track with range 255 gives 127.5,
-         // rounded to 128.
-         goalY = ((pPosition * (m_nSelectedValueMax-m_nSelectedValueMin)) / (double)(Height - (m_nSliderHeight * 2)));               
+         // Maps a pixel to a value from the minimum; position 128 on a 256-pixel track with range
+         // 0 to 255 gives 127.5, rounded to 128.
+         goalY = m_nSelectedValueMin + ((pPosition * (m_nSelectedValueMax-m_nSelectedValueMin)) / (double)(Height - (m_nSliderHeight * 2)));               
       }
       m_nValue = roundValue(goalY);
       Trace.WriteLine(m_nValue);

@@ -101,6 +101,21 @@ public class ScreenTests : ClientTest
         Assert.Equal(SkinDocument.TealLight, button.GetPressedFillColor());
     }
 
+    // The brightness slider gives values between its minimum and maximum: dragged to the bottom
+    // of the track it gives the maximum, to the top the minimum.
+    [Fact]
+    public void SliderDragGivesValuesFromTheMinimum()
+    {
+        var slider = new VerticalSlider();
+        slider.SetMinimum(100);
+        slider.SetMaximum(200);
+        MethodInfo raise(string name) => typeof(Control).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance);
+        raise("OnMouseDown").Invoke(slider, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 0, slider.Height, 0) });
+        Assert.Equal(200, slider.GetValue());
+        raise("OnMouseMove").Invoke(slider, new object[] { new MouseEventArgs(MouseButtons.Left, 0, 0, 0, 0) });
+        Assert.Equal(100, slider.GetValue());
+    }
+
     // Job 022-02: the file from the start's arguments, plain or as "-b64" and a Base64 path.
     [Theory]
     [InlineData(new string[0], null)]
