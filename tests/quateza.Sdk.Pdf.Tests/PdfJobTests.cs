@@ -128,6 +128,20 @@ namespace quateza.Sdk.Pdf.Tests
             Assert.Contains("Signature Validation: Signature is Valid.", report);
         }
 
+        [Fact] // 041-13: the prepared hash result is kept between the two steps by serializing it; the hash to sign and the document hash stay apart
+        public void PreparedHashResultSerializesBothHashes()
+        {
+            SignaturePreparationResultHash prepared = Prepare(TestPdf.Bytes(TestPdf.New()), "Approval", null);
+            var formatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+            var stream = new MemoryStream();
+            formatter.Serialize(stream, prepared);
+            stream.Position = 0;
+            var restored = (SignaturePreparationResultHash)formatter.Deserialize(stream);
+
+            Assert.Equal(prepared.Hash, restored.Hash);
+            Assert.Equal(prepared.DocumentHash, restored.DocumentHash);
+        }
+
         [Fact] // 041-11: a field lock keeps the listed field from being signed later
         public void LockedFieldCannotBeSignedAgain()
         {
@@ -362,6 +376,16 @@ namespace quateza.Sdk.Pdf.Tests
 
         private static byte[] Sign(byte[] pdf, string fieldName, PdfSignatureLock fieldLock, SignatureInformation information = null)
         {
+            SignaturePreparationResultHash prepared = Prepare(pdf, fieldName, fieldLock, information);
+            var finalization = new SignatureFinalizationConfigurationHash(prepared)
+            {
+                Signature = TestPdf.Signer.GetRSAPrivateKey().SignHash(prepared.Hash, System.Security.Cryptography.HashAlgorithmName.SHA256, System.Security.Cryptography.RSASignaturePadding.Pkcs1)
+            };
+            return new SignatureFinalization().FinalizeSignature(finalization);
+        }
+
+        private static SignaturePreparationResultHash Prepare(byte[] pdf, string fieldName, PdfSignatureLock fieldLock, SignatureInformation information = null)
+        {
             var configuration = new SignaturePreparationConfiguration
             {
                 ExistingSignatureFieldName = fieldName,
@@ -369,12 +393,7 @@ namespace quateza.Sdk.Pdf.Tests
                 PdfSignatureLock = fieldLock,
             };
             var certificate = new SignatureCryptographicDataCertificate { SigningCertificate = TestPdf.Signer, HashAlgorithm = quateza.Sdk.Crypto.Utilities.Digests.Digest.DigestAlgorithms.Sha256 };
-            var prepared = (SignaturePreparationResultHash)new SignaturePreparation(pdf, null, true, null).PrepareSignature(configuration, certificate, true);
-            var finalization = new SignatureFinalizationConfigurationHash(prepared)
-            {
-                Signature = TestPdf.Signer.GetRSAPrivateKey().SignHash(prepared.Hash, System.Security.Cryptography.HashAlgorithmName.SHA256, System.Security.Cryptography.RSASignaturePadding.Pkcs1)
-            };
-            return new SignatureFinalization().FinalizeSignature(finalization);
+            return (SignaturePreparationResultHash)new SignaturePreparation(pdf, null, true, null).PrepareSignature(configuration, certificate, true);
         }
     }
 }

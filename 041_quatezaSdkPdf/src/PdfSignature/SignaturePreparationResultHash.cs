@@ -33,9 +33,9 @@ namespace quateza.Sdk.Pdf.PdfSignature
 			: base(info, context)
 		{
 			PreparedCms = (byte[])info.GetValue("PreparedCms", typeof(byte[]));
-			// Hash is stored under "DocumentHash". The keys here must match AddObjectData, not the
-			// property names.
-			Hash = (byte[])info.GetValue("DocumentHash", typeof(byte[]));
+			// Hash is stored under "Hash", apart from the base's "DocumentHash". The keys here must
+			// match AddObjectData.
+			Hash = (byte[])info.GetValue("Hash", typeof(byte[]));
 			// Certificates round-trip as raw DER bytes and are parsed again on reading, so only
 			// the public part is kept.
 			SigningCertificate = quateza.Sdk.Certificate.CertificateHelper.ParseCertificate((byte[])info.GetValue("SigningCertificate", typeof(byte[])), null, X509KeyStorageFlags.DefaultKeySet);
@@ -75,7 +75,7 @@ namespace quateza.Sdk.Pdf.PdfSignature
 		protected override void AddObjectData(SerializationInfo info, StreamingContext context)
 		{
 			info.AddValue("PreparedCms", PreparedCms);
-			info.AddValue("DocumentHash", Hash);
+			info.AddValue("Hash", Hash);
 			// SigningCertificate must be set before serialization; RawData is read without a null
 			// check.
 			info.AddValue("SigningCertificate", SigningCertificate.RawData);
